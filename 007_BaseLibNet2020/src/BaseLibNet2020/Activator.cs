@@ -1,0 +1,13 @@
+using System;
+using System.Drawing.Design;
+
+namespace BaseLibNet2020
+{
+    internal sealed class Activator
+    {
+        /// <summary>
+        /// Never assigned here, so it stays null.
+        /// </summary>
+        protected internal static readonly Activator nextColor;
+    }
+}

@@ -1,0 +1,10 @@
+namespace BaseLibNet2020
+{
+    internal sealed class ActivatorDictionary
+    {
+        /// <summary>
+        /// Never assigned here, so it stays null.
+        /// </summary>
+        protected internal static readonly ActivatorDictionary nextColor;
+    }
+}

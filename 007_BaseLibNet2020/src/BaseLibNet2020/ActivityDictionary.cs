@@ -1,0 +1,13 @@
+using System.ComponentModel.Design;
+
+namespace BaseLibNet2020
+{
+    internal sealed class ActivityDictionary
+    {
+        /// <summary>
+        /// Both fields are never assigned here, so both stay null.
+        /// </summary>
+        protected internal static readonly ActivityDictionary nextColor;
+        internal static readonly ActivityDictionary currentCategory;
+    }
+}

@@ -1,0 +1,11 @@
+namespace BaseLibNet2020
+{
+    internal sealed class ActivityManager
+    {
+        /// <summary>
+        /// Both fields are never assigned here, so both stay null.
+        /// </summary>
+        internal static readonly ActivityManager nextColor;
+        protected internal static readonly ActivityManager currentCategory;
+    }
+}

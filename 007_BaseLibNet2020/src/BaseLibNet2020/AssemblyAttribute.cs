@@ -1,0 +1,33 @@
+using DevExpress.XtraNavBar;
+using DevExpress.XtraNavBar.ViewInfo;
+
+namespace BaseLibNet2020
+{
+    /// <summary>
+    /// Supplies the navigation bar's texts for four ids only.
+    /// </summary>
+    internal class AssemblyAttribute : NavBarLocalizer
+    {
+		public AssemblyAttribute()
+		{
+		}
+
+		public override string GetLocalizedString(NavBarStringId id)
+		{
+			switch (id)
+			{
+				case NavBarStringId.InvalidFieldNameExceptionText:
+					return EmulatorFactory.SortBookmark(17365);
+				case NavBarStringId.PlaceHereText:
+					return EmulatorFactory.SortBookmark(17404);
+				case NavBarStringId.CaptionFormatString:
+					return EmulatorFactory.SortBookmark(17447);
+				case NavBarStringId.GroupClientHeightMinError:
+					return EmulatorFactory.SortBookmark(17502);
+				default:
+					// Every other navigation bar id gets an empty string, not the suite's default.
+					return "";
+				}
+		}
+	}
+}

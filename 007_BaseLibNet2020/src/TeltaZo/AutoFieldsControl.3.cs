@@ -1,0 +1,494 @@
+namespace TeltaZo
+{
+	using BaseLibNet2020;
+	using DevExpress.XtraEditors;
+	using DevExpress.XtraEditors.Controls;
+	using System;
+	using System.Collections;
+	using System.Collections.Generic;
+	using System.ComponentModel;
+	using System.Reflection;
+
+	public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, ISupportInitialize
+	{
+		/// <summary>
+		/// Adds a check box for one member to its group and to the control's node list. The result
+		/// tells whether a node was added: every early exit returns a fixed constant.
+		/// </summary>
+		private bool SortBookmark(
+		  Stack<ClassDefinitionAttribute> nextColor,
+		  Dictionary<string, StreamHelper> currentCategory,
+		  RadioDefinitionAttribute childFont,
+		  string messageMap,
+		  bool idHeader,
+		  int timerLength,
+		  MemberInfo optionsLength,
+		  object childNames)
+		{
+			// When gt is non-empty it acts as an allow-list: names not in it are skipped.
+			if (gt.Count > ActivityResolver.SortBookmark(4776) && !ControlSite.SortBookmark(gt, messageMap))
+			{
+				return ActivityResolver.SortBookmark(4780) != 0;
+			}
+
+			// Names in this.currentCategory are always skipped, even if gt lists them.
+			if (ControlSite.SortBookmark(this.currentCategory, messageMap))
+			{
+				return ActivityResolver.SortBookmark(4784) != 0;
+			}
+
+			// When a record instance is given, members that gq does not know are skipped.
+			if (!BookmarkService.SortBookmark(gq, messageMap) && childNames != null)
+			{
+				return ActivityResolver.SortBookmark(4788) != 0;
+			}
+
+			// A registered attribute for this member fully replaces the declared one.
+			if (BaseLibNet2020.ComponentConverter.SortBookmark(gq, messageMap) is RadioDefinitionAttribute
+			  src)
+			{
+				childFont = src;
+			}
+
+			// Uses the innermost class attribute on the stack, or the control-wide default when
+			// the stack yields none.
+			ClassDefinitionAttribute c = SirioUti.PeekSecure(nextColor) ?? AutoFieldsControl.nextColor;
+			// Invisible fields create no group, because this check runs before the group lookup.
+			if (!childFont.visible)
+			{
+				return ActivityResolver.SortBookmark(4792) != 0;
+			}
+
+			// The field's own group label wins, then the class label. Null falls back to the empty
+			// string, which is the key for the ungrouped bucket.
+			string str = childFont.groupLabel ?? c.groupLabel ?? string.Empty;
+			StreamHelper idction2;
+			// A group is created only on the first field that names it. Its order value, caption
+			// and size come from that first field and class attribute, and later fields reuse them
+			// unchanged.
+			if (DiskLoader.SortBookmark(currentCategory, str))
+			{
+				idction2 = PackageProvider.SortBookmark(currentCategory, str);
+			}
+			else
+			{
+				idction2 = new StreamHelper();
+				idction2.nt = c;
+				idction2.nextColor =
+				  ToolboxList.SortBookmark(str) ? ActivityResolver.SortBookmark(4796) : childFont.groupIndex;
+				idction2.ns = NodeSettings.SortBookmark(str, ActivityResolver.SortBookmark(4800) !=
+																0, ActivityResolver.SortBookmark(4804) !=
+																   0, this.he);
+				idction2.currentCategory = c.size;
+				currentCategory[str] = idction2;
+			}
+
+			// idHeader and timerLength are taken from the caller's pending state and can only be
+			// raised here. They are stored on the node and then reset, so they apply to this one
+			// field only.
+			if (DomainQueue.SortBookmark(childFont))
+			{
+				idHeader = ActivityResolver.SortBookmark(4808) != 0;
+			}
+
+			// Only a separatorSize above the threshold overrides the pending spacing. Smaller
+			// values keep the caller's value.
+			if (childFont.separatorSize > ActivityResolver.SortBookmark(4812))
+			{
+				timerLength = childFont.separatorSize;
+			}
+
+			Node node = new Node(this);
+			node.ob = childNames;
+			node.oc = optionsLength;
+			node.oi =
+			  childFont;
+			node.oa = messageMap;
+			Node index = node;
+			CheckEdit control = OptionsStream.SortBookmark();
+			ContextStack.SortBookmark(control, string.Empty);
+			PcitureList.SortBookmark(control, index);
+			SymbolQueue.SortBookmark(control, NodeSettings.SortBookmark(childFont.tooltip,
+						 ActivityResolver.SortBookmark(4816) !=
+						 0, ActivityResolver.SortBookmark(4820) !=
+							0, he));
+			CheckEdit checkEdit = control;
+			GroupContext.SortBookmark(ConnectionHelper.SortBookmark(checkEdit),
+							(CheckStyles)ActivityResolver.SortBookmark(4824));
+			ContextToken.SortBookmark(ConnectionHelper.SortBookmark(checkEdit),
+										childFont.groupIndex);
+
+			// A native label puts the caption inside the check box itself. The alignment selects
+			// between three fixed values, with 0 as its own case.
+			if (childFont.nativeLabel)
+			{
+				if (!ToolboxList.SortBookmark(childFont.label))
+				{
+					LineSite.SortBookmark(ConnectionHelper.SortBookmark(checkEdit),
+									(DevExpress.Utils.DefaultBoolean)ActivityResolver.SortBookmark(4828));
+					ControlConverter.SortBookmark(checkEdit,
+										(DevExpress.Utils.DefaultBoolean)ActivityResolver.SortBookmark(4832));
+					ContextStack.SortBookmark(checkEdit,
+							NodeSettings.SortBookmark(childFont.label, ActivityResolver.SortBookmark(4836)
+					  != 0, ActivityResolver.SortBookmark(4840) != 0, he));
+					ClientOptions.SortBookmark(ConnectionHelper.SortBookmark(checkEdit),
+				   (DevExpress.Utils.HorzAlignment)(!childFont.textOnTheRight ? ActivityResolver.SortBookmark(4848) : ActivityResolver.SortBookmark(4844)));
+					OutlineLayout.SortBookmark(BuilderInfo.SortBookmark(DialogToken.SortBookmark(ConnectionHelper.SortBookmark(checkEdit))),
+						(DevExpress.Utils.HorzAlignment)((int)childFont.alignment == 0 ? ActivityResolver.SortBookmark(4864) : (int)childFont.alignment == ActivityResolver.SortBookmark(4852) ? ActivityResolver.SortBookmark(4860)
+			  : ActivityResolver.SortBookmark(4856)));
+				}
+			}
+
+			ControlConverter.SortBookmark(checkEdit,
+											(DevExpress.Utils.DefaultBoolean)ActivityResolver.SortBookmark(4868));
+			LineSet.ClosePlugin(checkEdit, childFont.enabled);
+			View.SortBookmark(checkEdit, RemoveDrive);
+			WindowSettings.SortBookmark(checkEdit, ClosePlugin);
+			ServerHelper.SortBookmark(checkEdit, SortBookmark);
+			index.of = checkEdit;
+			index.od = childFont.index;
+			// A native-label field reserves a fixed label width, because no separate label control
+			// is built for it.
+			index.currentCategory = childFont.nativeLabel ?
+									ActivityResolver.SortBookmark(4872) : childFont.labelSize;
+			index.childFont = childFont.editSize;
+			index.og = idHeader;
+			index.messageMap = timerLength;
+			index.timerLength = childFont.leftOffsetSize;
+			idHeader = ActivityResolver.SortBookmark(4876) !=
+					   0;
+			timerLength = ActivityResolver.SortBookmark(4880);
+			// A separate label control is created only when the caption is not drawn by the check
+			// box.
+			if (!childFont.nativeLabel)
+			{
+				index.oe = SortBookmark((DataDefinitionAttribute)childFont);
+			}
+
+			int num = ActivityResolver.SortBookmark(4884);
+			// Find the insertion point in the group's list: stop at the first entry whose index is
+			// greater than this field's, so equal indexes keep their order of arrival. If no entry
+			// is greater, num ends at the list count and the field is appended.
+			for (num = ActivityResolver.SortBookmark(4888); num < BelleLio.SortBookmark(idction2.
+			  nu); num += ActivityResolver.SortBookmark(4892))
+			{
+				int index2 = FileDesigner.SortBookmark(idction2.nu, num).od;
+				if (childFont.index < index2)
+				{
+					break;
+				}
+			}
+
+			index.SortBookmark(this.gp,
+					   ActivityResolver.SortBookmark(4896) != 0);
+			AddinSite.SortBookmark(this.gn, index);
+			MenuItemConverter.SortBookmark(idction2.nu, num, index);
+			return ActivityResolver.SortBookmark(4900) !=
+				   0;
+		}
+
+		/// <summary>
+		/// Adds a drop-down for one member. It uses a fixed-list image combo when editing is
+		/// disabled and a free-text combo otherwise, then fills choices and the current value.
+		/// </summary>
+		private bool SortBookmark(
+		Stack<ClassDefinitionAttribute> nextColor,
+		Dictionary<string, StreamHelper> currentCategory,
+		SelectDefinitionAttribute childFont,
+		string messageMap,
+		bool idHeader,
+		int timerLength,
+		MemberInfo optionsLength,
+		object childNames)
+		{
+			if (gt.Count > ActivityResolver.SortBookmark(4904) && !ControlSite.SortBookmark(gt, messageMap))
+			{
+				return ActivityResolver.SortBookmark(4908) != 0;
+			}
+
+			if (ControlSite.SortBookmark(this.currentCategory, messageMap))
+			{
+				return ActivityResolver.SortBookmark(4912) != 0;
+			}
+
+			if (!BookmarkService.SortBookmark(gq, messageMap) && childNames != null)
+			{
+				return ActivityResolver.SortBookmark(4916) != 0;
+			}
+
+			// A registered attribute for this member replaces the declared one. It inherits the
+			// declared selectName only when its own is empty, and it takes editEnable only when
+			// the declared one enables editing, so an override never turns editing off.
+			if (BaseLibNet2020.ComponentConverter.SortBookmark(gq, messageMap) is SelectDefinitionAttribute
+			  src)
+			{
+				if (ToolboxList.SortBookmark(src.selectName))
+				{
+					src.selectName = childFont.selectName;
+				}
+
+				if (childFont.editEnable)
+				{
+					src.editEnable = childFont.editEnable;
+				}
+
+				childFont = src;
+			}
+
+			ClassDefinitionAttribute c = SirioUti.PeekSecure(nextColor) ?? AutoFieldsControl.nextColor;
+			if (!childFont.visible)
+			{
+				return ActivityResolver.SortBookmark(4920) != 0;
+			}
+
+			string str = childFont.groupLabel ?? c.groupLabel ?? string.Empty;
+			StreamHelper idction2;
+			if (DiskLoader.SortBookmark(currentCategory, str))
+			{
+				idction2 = PackageProvider.SortBookmark(currentCategory, str);
+			}
+			else
+			{
+				idction2 = new StreamHelper();
+				idction2.nt = c;
+				idction2.nextColor =
+				  ToolboxList.SortBookmark(str) ? ActivityResolver.SortBookmark(4924) : childFont.groupIndex;
+				idction2.ns = NodeSettings.SortBookmark(str, ActivityResolver.SortBookmark(4928) !=
+																0, ActivityResolver.SortBookmark(4932) !=
+																   0, this.he);
+				idction2.currentCategory = c.size;
+				currentCategory[str] = idction2;
+			}
+
+			if (DomainQueue.SortBookmark(childFont))
+			{
+				idHeader = ActivityResolver.SortBookmark(4936) != 0;
+			}
+
+			if (childFont.separatorSize > ActivityResolver.SortBookmark(4940))
+			{
+				timerLength = childFont.separatorSize;
+			}
+
+			// Layout values are copied onto the node before the editor exists, because the label
+			// at 255 is built from the same node.
+			Node node = new Node(this);
+			node.ob = childNames;
+			node.oc = optionsLength;
+			node.oi =
+			  childFont;
+			node.oa = messageMap;
+			node.od = childFont.index;
+			node.currentCategory = childFont.labelSize;
+			node.childFont = childFont.editSize;
+			node.og = idHeader;
+			node.messageMap = timerLength;
+			node.timerLength = childFont.leftOffsetSize;
+			Node index = node;
+			idHeader = ActivityResolver.SortBookmark(4944) != 0;
+			timerLength = ActivityResolver.SortBookmark(4948);
+			index.oe = SortBookmark((DataDefinitionAttribute)childFont);
+			ComboBoxEdit checkEdit2;
+			if (!childFont.editEnable)
+			{
+				ImageComboBoxEdit control = StreamInvoker.SortBookmark();
+				SymbolQueue.SortBookmark(control, NodeSettings.SortBookmark(childFont.
+						 tooltip, ActivityResolver.SortBookmark(4952) !=
+						 0, ActivityResolver.SortBookmark(4956) !=
+							0, he));
+				ControlConverter.SortBookmark(control,
+												(DevExpress.Utils.DefaultBoolean)ActivityResolver.SortBookmark(4960));
+				LineSet.ClosePlugin(control, childFont.enabled);
+				ImageComboBoxEdit imageComboBoxEdit = control;
+				GroupSite.SortBookmark(ConditionToken.ClosePlugin(
+											  imageComboBoxEdit), childFont.readOnly);
+				LineSet.ClosePlugin(imageComboBoxEdit, childFont.enabled);
+				Addin.SortBookmark(ConditionToken.ClosePlugin(
+									 imageComboBoxEdit), (DevExpress.Utils.DefaultBoolean)(ToolboxList.SortBookmark(childFont.emptyString) ?
+								   ActivityResolver.SortBookmark(4968) : ActivityResolver.SortBookmark(4964)));
+				WindowQueue.SortBookmark(ConditionToken.ClosePlugin(imageComboBoxEdit), NodeSettings.SortBookmark(childFont.emptyString, ActivityResolver.SortBookmark(4972)
+			  != 0, ActivityResolver.SortBookmark(4976) != 0, he));
+				// This repeats the outer condition, so inside this branch it is always true: the
+				// list is always fixed and never accepts typed text.
+				if (!childFont.editEnable)
+				{
+					GroupProvider.SortBookmark(ConditionToken.ClosePlugin(
+										  imageComboBoxEdit), (ShowDropDown)ActivityResolver.SortBookmark(4980));
+					ProcessFactory.SortBookmark(ConditionToken.ClosePlugin(
+											  imageComboBoxEdit), (TextEditStyles)ActivityResolver.SortBookmark(4984));
+				}
+
+				ServerHelper.SortBookmark(imageComboBoxEdit, ClosePlugin);
+				View.SortBookmark(imageComboBoxEdit, RemoveDrive);
+				PcitureList.SortBookmark(imageComboBoxEdit, index);
+				index.of = imageComboBoxEdit;
+				checkEdit2 = imageComboBoxEdit;
+			}
+			else
+			{
+				ComboBoxEdit control = PcitureQueue.SortBookmark();
+				SymbolQueue.SortBookmark(control, NodeSettings.SortBookmark(childFont.tooltip, ActivityResolver.SortBookmark(4988) !=
+																0, ActivityResolver.SortBookmark(4992) !=
+																   0, this.he));
+				ControlConverter.SortBookmark(control,
+												(DevExpress.Utils.DefaultBoolean)ActivityResolver.SortBookmark(4996));
+				LineSet.ClosePlugin(control, childFont.enabled);
+				ComboBoxEdit comboBoxEdit = control;
+				GroupSite.SortBookmark(ActivityTable.SortBookmark(comboBoxEdit),
+								 childFont.readOnly);
+				LineSet.ClosePlugin(comboBoxEdit, childFont.enabled);
+				Addin.SortBookmark(ActivityTable.SortBookmark(comboBoxEdit),
+								 (DevExpress.Utils.DefaultBoolean)(ToolboxList.SortBookmark(childFont.emptyString) ?
+								 ActivityResolver.SortBookmark(5004) : ActivityResolver.SortBookmark(5000)));
+				WindowQueue.SortBookmark(ActivityTable.SortBookmark(comboBoxEdit),
+					NodeSettings.SortBookmark(childFont.emptyString, ActivityResolver.SortBookmark(5008) != 0, ActivityResolver.SortBookmark(5012) != 0, he));
+				ServerHelper.SortBookmark(comboBoxEdit, ClosePlugin);
+				View.SortBookmark(comboBoxEdit, RemoveDrive);
+				PcitureList.SortBookmark(comboBoxEdit, index);
+				index.of = comboBoxEdit;
+				checkEdit2 = comboBoxEdit;
+			}
+
+			// hm is preferred over hn. Without either handler, no choices, value or empty item are
+			// loaded at all.
+			OnPopulateSelectEvent onPopulateSelectEvent = hm ?? hn;
+			if (onPopulateSelectEvent != null)
+			{
+				// Choices and value are loaded only for members that match
+				// AssemblyManager.nextColor.
+				if (ImageSite.SortBookmark(optionsLength, AssemblyManager.nextColor))
+				{
+					// The population callback is raised only for a non-empty selectName, which it
+					// receives as the list name.
+					if (!ToolboxList.SortBookmark(childFont.selectName))
+					{
+						OnPopulateSelectArgs onPopulateSelectArgs = TextFileInvoker.SortBookmark();
+						onPopulateSelectArgs.name = childFont.selectName;
+						onPopulateSelectArgs.select = ActivityTable.SortBookmark(checkEdit2);
+						DomainLoader.SortBookmark(onPopulateSelectEvent, this, onPopulateSelectArgs);
+					}
+
+					// Enum choices are generated only when the item list is still empty after the
+					// callback, and only for enum-typed members. Choices supplied by the callback
+					// are never mixed with enum values.
+					if (OptionsEventArgs.SortBookmark(
+					  OutlineEventArgs.SortBookmark(ActivityTable.SortBookmark(checkEdit2))) ==
+						0 && AssistantEditor.SortBookmark(PackageSet.
+						SortBookmark(optionsLength)))
+					{
+						XmlFileEditor.SortBookmark(OutlineEventArgs.SortBookmark(ActivityTable.SortBookmark(checkEdit2)));
+						// Each enum value becomes one item, with the value itself stored as the
+						// item's value.
+						IEnumerator enumerator = DialogManager.SortBookmark(PcitureOptions.SortBookmark(
+						  PackageSet.SortBookmark(optionsLength)));
+						try
+						{
+							while (ControlAttribute.SortBookmark(enumerator))
+							{
+								Enum value = DatabaseCollection.SortBookmark(AssemblySettings.SortBookmark(enumerator));
+								ImageComboBoxItem comboBoxItem = ComponentScope.SortBookmark();
+								DatabaseTree.SortBookmark(comboBoxItem,
+										SolutionTable.SortBookmark(value));
+								MenuFactory.SortBookmark(comboBoxItem, value);
+								ImageComboBoxItem fidAllowed = comboBoxItem;
+								int wt = PageDesigner.SortBookmark(OutlineEventArgs.SortBookmark(ActivityTable.SortBookmark(checkEdit2)), fidAllowed);
+							}
+						}
+						finally
+						{
+							// The enum enumerator is disposed only if it implements IDisposable,
+							// and this happens even when adding an item throws.
+							IDisposable disposable = AspectAttribute.SortBookmark(enumerator);
+							if (disposable != null)
+							{
+								MenuQueue.SortBookmark(disposable);
+							}
+						}
+					}
+
+					if (NetworkInvoker.SortBookmark(optionsLength, childNames) != null)
+					{
+						// The value is written into the editor while gs is set to a fixed value.
+						// The previous gs is restored in finally, so a failing conversion or
+						// assignment cannot leave the flag changed.
+						bool dPosition = gs;
+						gs = ActivityResolver.SortBookmark(5016) != 0;
+						try
+						{
+							// Enum members take the converted enum value. Other members pass their
+							// raw value through ActionType.
+							if (AssistantEditor.SortBookmark(PackageSet.SortBookmark(optionsLength)))
+							{
+								PaneInfo.SortBookmark(checkEdit2, ActivatorSerializer.SortBookmark(
+								  DatabaseCollection.SortBookmark(NetworkInvoker.SortBookmark(
+								  optionsLength, childNames)), ActivityResolver.SortBookmark(5020) != 0));
+							}
+							else
+							{
+								PaneInfo.SortBookmark(checkEdit2, ActionType.SortBookmark(
+								  NetworkInvoker.SortBookmark(optionsLength, childNames)));
+							}
+						}
+						finally
+						{
+							gs = dPosition;
+						}
+					}
+
+					index.SortBookmark(this.gp, ActivityResolver.SortBookmark(5024) != 0);
+					// A non-empty emptyString adds an item whose value is DBNull.Value. It is
+					// inserted at a fixed position after the other choices are loaded.
+					if (!ToolboxList.SortBookmark(childFont.emptyString))
+					{
+						ImageComboBoxItem imageComboBoxItem =
+						  ComponentScope.SortBookmark();
+						DatabaseTree.SortBookmark(imageComboBoxItem, NodeSettings.SortBookmark(childFont.
+						  emptyString, ActivityResolver.SortBookmark(5028) != 0, ActivityResolver.SortBookmark(5032) != 0, he));
+						MenuFactory.SortBookmark(imageComboBoxItem, DBNull.Value);
+						ImageComboBoxItem comboBoxItem = imageComboBoxItem;
+						TextFileScope.
+						  SortBookmark(OutlineEventArgs.SortBookmark(ActivityTable.SortBookmark(checkEdit2)), ActivityResolver.
+						  SortBookmark(5036), comboBoxItem);
+					}
+				}
+			}
+
+			int num = ActivityResolver.SortBookmark(5040);
+
+			num = ActivityResolver.SortBookmark(5044);
+			// Same ordered-insert scan as for check boxes. Entries with an equal index stay in
+			// arrival order, and a field with the highest index goes at the end.
+			while (num < BelleLio.SortBookmark(idction2.nu))
+			{
+				int index2 = FileDesigner.SortBookmark(idction2.nu, num).od;
+				if (childFont.index < index2)
+				{
+					break;
+				}
+
+				num += ActivityResolver.SortBookmark(5048);
+			}
+
+			// A non-editable drop-down that ended up with no items is switched by a fixed flag,
+			// and so is its label when one exists.
+			if (checkEdit2 != null && OptionsEventArgs.SortBookmark(OutlineEventArgs.SortBookmark(ActivityTable.
+			  SortBookmark(checkEdit2))) ==
+				0 && !childFont.editEnable)
+			{
+				LineSet.ClosePlugin(checkEdit2,
+								  ActivityResolver.SortBookmark(5052) != 0);
+				if (index.oe != null)
+				{
+					LineSet.ClosePlugin(index.oe,
+									  ActivityResolver.SortBookmark(5056) != 0);
+				}
+			}
+
+			AddinSite.SortBookmark(this.gn, index);
+			MenuItemConverter.SortBookmark(idction2.nu, num,
+									   index);
+			return ActivityResolver.SortBookmark(5060) !=
+				   0;
+		}
+	}
+}

@@ -1,0 +1,764 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using DevExpress.XtraEditors;
+using DevExpress.XtraTreeList.Nodes;
+using static TeltaZo.DaltaraUti;
+using DevExpress.XtraEditors.Controls;
+
+namespace TeltaZo
+{
+  public partial class AutoFieldsControl : PanelControl, System.ComponentModel.ISupportInitialize
+  {
+    /// <summary>
+    /// Adds a caption node for one member. Returning true always means "continue with the next
+    /// attribute", including when the member is skipped.
+    /// </summary>
+    private bool SortBookmark(Stack<ClassDefinitionAttribute> classStack, Dictionary<string, StreamHelper> groups, CaptionDefinitionAttribute attribute, string fieldName, bool header, int separator, System.Reflection.MemberInfo member, object host)
+    {
+      // An empty gt means no filter. Once it holds any names, only those fields get a node.
+      if (gt.Count > 0)
+      {
+        if (!gt.Contains(fieldName))
+        {
+          return true;
+        }
+      }
+
+      // don't do nothing if this property is never going to affect layout
+      if (this.currentCategory.Contains(fieldName))
+      {
+        return true;
+      }
+
+      // With no enclosing class definition on the stack, the shared static default supplies the
+      // group label and size.
+      ClassDefinitionAttribute nodeAtt = classStack.PeekSecure() ?? AutoFieldsControl.nextColor;
+
+
+      if (!attribute.visible)
+      {
+        return true;
+      }
+
+      if (host != null)
+      {
+        // With a host object, only fields the host lists in gq are shown. A field missing from gq
+        // is skipped rather than falling back to metadata.
+        if (!gq.ContainsKey(fieldName))
+        {
+          return true;
+        }
+
+        // override decoration using decoration stored in the object which owns this attribute column (not from metadata!!)
+        var refDecoratedAttribute = gq[fieldName] as CaptionDefinitionAttribute;
+        if (refDecoratedAttribute != null)
+        {
+          attribute = refDecoratedAttribute; // USE style from data atribute and not from arguments or ClassDef. 
+        }
+
+        // The host can veto this member by name. A false result skips the caption without stopping
+        // the scan.
+        if (!SortBookmark(host, member, attribute.name))
+        {
+          return true;
+        }
+      }
+
+      // Group key precedence is the attribute's groupLabel, then the class's groupLabel, then the
+      // empty string. All ungrouped members share one empty-key group.
+      var sn = attribute.groupLabel ?? nodeAtt.groupLabel ?? string.Empty;
+      StreamHelper aggregator;
+      if (groups.ContainsKey(sn))
+      {
+        aggregator = groups[sn];
+      }
+      else
+      {
+        // The first attribute to open a group fixes its index and size. Later members of the same
+        // group do not change them. The empty-key group always gets -1 instead of a groupIndex.
+        aggregator = new StreamHelper()
+        {
+          nt = nodeAtt,
+
+          nextColor = string.IsNullOrEmpty(sn) ? -1 : attribute.groupIndex,
+          ns = sn,
+          currentCategory = nodeAtt.size
+        };
+        groups[sn] = aggregator;
+      }
+
+      if (attribute.bold)
+      {
+        header = true;
+      }
+
+      if (attribute.separatorSize > 0)
+      {
+        separator = attribute.separatorSize;
+      }
+
+
+      var n = new Node(this)
+      {
+        oa = fieldName,  // field name
+        ob = host, // host object
+        oc = member,
+        oi = attribute
+      };
+
+      var caption = new BarCaption()
+      {
+        Tag = n,
+        Text = attribute.label
+      };
+      caption.Appearance.TextOptions.HAlignment = attribute.alignment == System.Drawing.StringAlignment.Center ? DevExpress.Utils.HorzAlignment.Center : attribute.alignment == System.Drawing.StringAlignment.Near ? DevExpress.Utils.HorzAlignment.Near : DevExpress.Utils.HorzAlignment.Far;
+      // Font size is scaled from the panel font. For example, 8.25 * 1.5 gives 12.375. Bold also
+      // turns the node into a header above.
+      caption.Font = new Font(Font.FontFamily, (float)(Font.Size * attribute.fontScale), attribute.bold ? FontStyle.Bold : FontStyle.Regular);
+      caption.Padding = new System.Windows.Forms.Padding(10, 5, 10, 5);
+
+      n.oe = caption;
+      n.od = attribute.index; // sequential ordering in input validation mode
+      n.currentCategory = attribute.labelSize; // % label size
+      n.childFont = 0;
+      n.og = header;
+      n.messageMap = separator;
+      n.timerLength = attribute.leftOffsetSize;
+
+      header = false;
+      separator = 0;
+
+      // Finds the first node with a strictly greater index. Equal indexes keep arrival order: with
+      // existing 1,3,3,5, a new 3 goes in at position 3, before the 5.
+      var i = 0;
+      for (i = 0; i < aggregator.nu.Count; ++i)
+      {
+        var item = aggregator.nu[i];
+        int deff = item.od;
+        if (attribute.index < deff)
+        {
+          break;
+        }
+      }
+
+      gn.Add(n);
+
+      aggregator.nu.Insert(i, n);
+
+
+      // Visibility is evaluated once on creation. SaveData re-evaluates it for every node after
+      // each save.
+      n.SortBookmark(gp, true); // set visibility
+      return true; // goto next attribute
+    }
+
+
+
+    /// <summary>
+    /// Same filtering and grouping as the caption overload. The visible control comes from the
+    /// shared label builder, and no host veto by name is applied.
+    /// </summary>
+    private bool SortBookmark(Stack<ClassDefinitionAttribute> classStack, Dictionary<string, StreamHelper> groups, LabelDefinitionAttribute attribute, string fieldName, bool header, int separator, System.Reflection.MemberInfo member, object host)
+    {
+      if (gt.Count > 0)
+      {
+        if (!gt.Contains(fieldName))
+        {
+          return true;
+        }
+      }
+
+      // don't do nothing if this property is never going to affect layout
+      if (this.currentCategory.Contains(fieldName))
+      {
+        return true;
+      }
+
+      ClassDefinitionAttribute nodeAtt = classStack.PeekSecure() ?? AutoFieldsControl.nextColor;
+
+
+      if (!attribute.visible)
+      {
+        return true;
+      }
+
+      if (host != null)
+      {
+        if (!gq.ContainsKey(fieldName))
+        {
+          return true;
+        }
+
+        // override decoration using decoration stored in the object which owns this attribute column (not from metadata!!)
+        var refDecoratedAttribute = gq[fieldName] as LabelDefinitionAttribute;
+        if (refDecoratedAttribute != null)
+        {
+          attribute = refDecoratedAttribute; // USE style from data atribute and not from arguments or ClassDef. 
+        }
+      }
+
+      var sn = attribute.groupLabel ?? nodeAtt.groupLabel ?? string.Empty;
+      StreamHelper aggregator;
+      if (groups.ContainsKey(sn))
+      {
+        aggregator = groups[sn];
+      }
+      else
+      {
+        aggregator = new StreamHelper()
+        {
+          nt = nodeAtt,
+
+          nextColor = string.IsNullOrEmpty(sn) ? -1 : attribute.groupIndex,
+          ns = sn,
+          currentCategory = nodeAtt.size
+        };
+        groups[sn] = aggregator;
+      }
+
+      if (attribute.bold)
+      {
+        header = true;
+      }
+
+      if (attribute.separatorSize > 0)
+      {
+        separator = attribute.separatorSize;
+      }
+
+      LabelControl labelControl = this.SortBookmark((DataDefinitionAttribute)attribute);
+
+      // The label builder may return null. The node is still added, with a null control.
+      if (labelControl != null)
+      {
+        switch (attribute.alignment)
+        {
+          case StringAlignment.Near:
+            labelControl.Appearance.TextOptions.HAlignment = DevExpress.Utils.HorzAlignment.Near;
+            break;
+          case StringAlignment.Center:
+            labelControl.Appearance.TextOptions.HAlignment = DevExpress.Utils.HorzAlignment.Center;
+            break;
+          case StringAlignment.Far:
+            labelControl.Appearance.TextOptions.HAlignment = DevExpress.Utils.HorzAlignment.Far;
+            break;
+        }
+      }
+      var n = new Node(this)
+      {
+        oa = fieldName,  // field name
+        ob = host, // host object
+        oc = member,
+        oi = attribute,
+        oe = labelControl,
+        od = attribute.index, // sequential ordering in input validation mode
+        currentCategory = attribute.labelSize, // % label size
+        childFont = 0,
+        og = header,
+        messageMap = separator,
+        timerLength = attribute.leftOffsetSize
+      };
+
+      header = false;
+      separator = 0;
+
+
+
+
+      var i = 0;
+      for (i = 0; i < aggregator.nu.Count; ++i)
+      {
+        var item = aggregator.nu[i];
+        int deff = item.od;
+        if (attribute.index < deff)
+        {
+          break;
+        }
+      }
+
+      gn.Add(n);
+
+      aggregator.nu.Insert(i, n);
+
+      return true; // goto next attribute
+    }
+
+
+    /// <summary>
+    /// Adds an empty, borderless panel used as a spacer. It follows the same filter, group and
+    /// ordering rules as the other overloads.
+    /// </summary>
+    private bool SortBookmark(Stack<ClassDefinitionAttribute> classStack, Dictionary<string, StreamHelper> groups, DummyDefinitionAttribute attribute, string fieldName, bool header, int separator, System.Reflection.MemberInfo member, object host)
+    {
+      if (gt.Count > 0)
+      {
+        if (!gt.Contains(fieldName))
+        {
+          return true;
+        }
+      }
+
+      // don't do nothing if this property is never going to affect layout
+      if (this.currentCategory.Contains(fieldName))
+      {
+        return true;
+      }
+
+      ClassDefinitionAttribute nodeAtt = classStack.PeekSecure() ?? AutoFieldsControl.nextColor;
+
+
+      if (!attribute.visible)
+      {
+        return true;
+      }
+
+      if (host != null)
+      {
+        if (!gq.ContainsKey(fieldName))
+        {
+          return true;
+        }
+
+        // override decoration using decoration stored in the object which owns this attribute column (not from metadata!!)
+        var refDecoratedAttribute = gq[fieldName] as DummyDefinitionAttribute;
+        if (refDecoratedAttribute != null)
+        {
+          attribute = refDecoratedAttribute; // USE style from data atribute and not from arguments or ClassDef. 
+        }
+      }
+
+      var sn = attribute.groupLabel ?? nodeAtt.groupLabel ?? string.Empty;
+      StreamHelper aggregator;
+      if (groups.ContainsKey(sn))
+      {
+        aggregator = groups[sn];
+      }
+      else
+      {
+        aggregator = new StreamHelper()
+        {
+          nt = nodeAtt,
+
+          nextColor = string.IsNullOrEmpty(sn) ? -1 : attribute.groupIndex,
+          ns = sn,
+          currentCategory = nodeAtt.size
+        };
+        groups[sn] = aggregator;
+      }
+
+      if (attribute.bold)
+      {
+        header = true;
+      }
+
+      if (attribute.separatorSize > 0)
+      {
+        separator = attribute.separatorSize;
+      }
+
+
+      var n = new Node(this)
+      {
+        oa = fieldName,  // field name
+        ob = host, // host object
+        oc = member,
+        oi = attribute
+      };
+
+      var panel = new PanelControl()
+      {
+        BorderStyle = BorderStyles.NoBorder,
+        Tag = n,
+        Text = attribute.label
+      };
+
+      n.oe = panel;
+      n.od = attribute.index; // sequential ordering in input validation mode
+      n.currentCategory = attribute.labelSize; // % label size
+      n.childFont = 0;
+      n.og = header;
+      n.messageMap = separator;
+      n.timerLength = attribute.leftOffsetSize;
+
+      header = false;
+      separator = 0;
+
+      var i = 0;
+      for (i = 0; i < aggregator.nu.Count; ++i)
+      {
+        var item = aggregator.nu[i];
+        int deff = item.od;
+        if (attribute.index < deff)
+        {
+          break;
+        }
+      }
+
+      gn.Add(n);
+
+      aggregator.nu.Insert(i, n);
+      return true; // goto next attribute
+    }
+
+
+
+
+
+    /// <summary>
+    /// Separator nodes skip the gt and currentCategory filters, so a separator is added even when
+    /// field filtering is active.
+    /// </summary>
+    private bool SortBookmark(Stack<ClassDefinitionAttribute> classStack, Dictionary<string, StreamHelper> groups, SeparatorDefinitionAttribute attribute, string fieldName, bool header, int separator, System.Reflection.MemberInfo member, object host)
+    {
+      ClassDefinitionAttribute nodeAtt = classStack.PeekSecure() ?? AutoFieldsControl.nextColor;
+
+
+      if (!attribute.visible)
+      {
+        return true;
+      }
+
+      if (host != null)
+      {
+        if (!gq.ContainsKey(fieldName))
+        {
+          return true;
+        }
+
+        // override decoration using decoration stored in the object which owns this attribute column (not from metadata!!)
+        var refDecoratedAttribute = gq[fieldName] as SeparatorDefinitionAttribute;
+        if (refDecoratedAttribute != null)
+        {
+          attribute = refDecoratedAttribute; // USE style from data atribute and not from arguments or ClassDef. 
+        }
+      }
+
+      var sn = attribute.groupLabel ?? nodeAtt.groupLabel ?? string.Empty;
+      StreamHelper aggregator;
+      if (groups.ContainsKey(sn))
+      {
+        aggregator = groups[sn];
+      }
+      else
+      {
+        aggregator = new StreamHelper()
+        {
+          nt = nodeAtt,
+
+          nextColor = string.IsNullOrEmpty(sn) ? -1 : attribute.groupIndex,
+          ns = sn,
+          currentCategory = nodeAtt.size
+        };
+        groups[sn] = aggregator;
+      }
+
+      if (attribute.bold)
+      {
+        header = true;
+      }
+
+
+      var n = new Node(this)
+      {
+        oa = fieldName,  // field name
+        ob = host, // host object
+        oc = member,
+        oi = attribute,
+        og = false
+      };
+
+      // A 1-pixel-high label with a centered horizontal line draws the rule. AutoSizeMode None
+      // keeps it from growing to fit text.
+      var label = new LabelControl()
+      {
+        Text = string.Empty,
+        AutoSizeMode = LabelAutoSizeMode.None,
+        Height = 1,
+        LineLocation = LineLocation.Center,
+        LineOrientation = LabelLineOrientation.Horizontal,
+        LineVisible = true
+      };
+
+      n.oe = label;
+      n.od = attribute.index; // sequential ordering in input validation mode
+      n.currentCategory = attribute.labelSize; // % label size
+      n.childFont = 0;
+      n.og = header;
+      n.timerLength = attribute.leftOffsetSize;
+
+      header = false;
+      separator = 0;
+
+      var i = 0;
+      for (i = 0; i < aggregator.nu.Count; ++i)
+      {
+        var item = aggregator.nu[i];
+        int deff = item.od;
+        if (attribute.index < deff)
+        {
+          break;
+        }
+      }
+
+      gn.Add(n);
+
+      aggregator.nu.Insert(i, n);
+      return true; // goto next attribute
+    }
+
+    /// <summary>
+    /// Supplies a default for an editor by asking the host through ho. It does nothing unless a
+    /// handler is attached, the sender is an EditDefault, and its Tag is a Node with a field name.
+    /// </summary>
+    private void SortBookmark(object sender, EditDefault.DefaultValueArgs e)
+    {
+      if (ho == null)
+      {
+        return;
+      }
+
+      var s = sender as EditDefault;
+      if (s == null)
+      {
+        return;
+      }
+
+      var sn = s.Tag as Node;
+      if (sn == null)
+      {
+        return;
+      }
+
+      if (string.IsNullOrEmpty(sn.oa))
+      {
+        return;
+      }
+
+      var square = new OnDefaultValueArgs() { name = sn.oa };
+      ho(this, square);
+      e.value = square.value;
+    }
+
+    /// <summary>
+    /// Enter saves only the editor currently marked as being edited. Keys in any other control are
+    /// ignored.
+    /// </summary>
+    private void SortBookmark(object sender, KeyEventArgs e)
+    {
+      var c = sender as Control;
+      if (c == null)
+      {
+        return;
+      }
+
+      if (e.KeyCode == Keys.Enter)
+      {
+        lock (this)
+        {
+          if (c == ht)
+          {
+            RemoveDrive();
+          }
+        }
+      }
+    }
+
+    private void ClosePlugin(object sender, KeyEventArgs e)
+    {
+      var c = sender as ImageComboBoxEdit;
+      if (c == null)
+      {
+        return;
+      }
+
+      // Space clears the combo only when null input is allowed. Otherwise it is left to the
+      // editor.
+      if (e.KeyCode == Keys.Space)
+      {
+        if (c.Properties.AllowNullInput == DevExpress.Utils.DefaultBoolean.True)
+        {
+          c.EditValue = null;
+        }
+      }
+
+    }
+
+
+    /// <summary>
+    /// Records the editor being typed in and restarts the typing pause. While gs is set, changes
+    /// raised by saving itself are ignored, so a save does not schedule another save.
+    /// </summary>
+    private void SortBookmark(object sender, ChangingEventArgs e)
+    {
+      if (gs)
+      {
+        return;
+      }
+
+      var c = sender as Control;
+      if (c == null)
+      {
+        return;
+      }
+
+      ht = c;
+
+      lock (this)
+      {
+        hs = DateTime.Now;
+
+        if (hr == null)
+        {
+          // The timer is created once and reused. It ticks every 100 ms, and the tick handler
+          // decides whether the pause is long enough.
+          hr = new Timer() { Interval = 100 };
+          hr.Tick += SortBookmark;
+        }
+
+        if (!hr.Enabled)
+        {
+          hr.Enabled = true;
+        }
+      }
+    }
+
+
+    /// <summary>
+    /// Saves once more than 500 ms have passed since the last change. For a change at t, ticks at
+    /// t+100 to t+500 do nothing, and the tick after t+500 saves.
+    /// </summary>
+    private void SortBookmark(object sender, EventArgs e)
+    {
+      lock (this)
+      {
+        if ((DateTime.Now - hs).TotalMilliseconds > 500)
+        {
+          RemoveDrive();
+        }
+      }
+    }
+
+
+
+
+    /// <summary>
+    /// Leaving focus saves only if this control holds pending edits.
+    /// </summary>
+    private void ClosePlugin(object sender, EventArgs e)
+    {
+      var c = sender as Control;
+      if (c == null)
+      {
+        return;
+      }
+
+      lock (this)
+      {
+        if (ht == c)
+        {
+          RemoveDrive();
+        }
+      }
+    }
+
+
+    // this event OnRemoveDrive directly to the onvalidating permit to save data while using TAB key (validation).
+    private void RemoveDrive(object sender, EventArgs e)
+    {
+      // Marks the sender as the edited control for the duration of the save, so Tab navigation
+      // still saves. ht is cleared in finally even if saving throws.
+      var c = sender as Control;
+      if (c == null)
+      {
+        return;
+      }
+      // Validation raised while a save is running is ignored, to avoid re-entering the save.
+      if (gs)
+      {
+        return;
+      }
+      lock (this)
+      {
+        ht = c;
+        try
+        {
+          RemoveDrive();
+        }
+        finally
+        {
+          ht = null;
+        }
+      }
+    }
+
+
+    /// <summary>
+    /// Writes the pending editor's value back, refreshes node visibility, stops the typing timer
+    /// and notifies the host. gs guards against re-entry from events raised during the save, and it
+    /// is reset in finally.
+    /// </summary>
+    public void SaveData()
+    {
+      lock (this)
+      {
+        if (gs)
+        {
+          return;
+
+        }
+
+        if (ht == null)
+        {
+          return;
+        }
+
+        try
+        {
+          gs = true;
+
+
+          var textEdit = ht as TextEdit;
+          if (textEdit != null)
+          {
+            // Validation runs first so the editor's value is committed before the node reads it.
+            var validated = textEdit.DoValidate();
+          }
+          var n = ht.Tag as Node;
+
+          if (n != null)
+          {
+
+            n.SortBookmark(gp);
+
+            // Visibility of every node is re-evaluated because the saved value can show or hide
+            // other fields.
+            foreach (var node in gn)
+            {
+              node.SortBookmark(gp, true);
+            }
+          }
+
+          if (hr != null)
+          {
+            hr.Enabled = false;
+          }
+
+          // ht is cleared before SaveClicked so the host callback sees no pending edit.
+          ht = null;
+
+
+          SaveClicked(this, n.oa, n.oc);
+
+
+        }
+        finally
+        {
+          gs = false;
+        }
+      }
+    }
+  }
+}
