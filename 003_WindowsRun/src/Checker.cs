@@ -28,8 +28,8 @@ namespace WindowsRun
         string _lastErrorForLiveDiag = "";
         bool _licenseIsInstalled = false;
         bool _hwIsChanged;
-        string _fileDateTime = System.IO.Path.Combine(System.Environment.CurrentDirectory, "\\windowsdths.bin");
-        string _fileconta = System.IO.Path.Combine(System.Environment.CurrentDirectory, "\\GSCfile.bin");
+        string _fileDateTime = System.IO.Path.Combine(System.Environment.CurrentDirectory, "windowsdths.bin");
+        string _fileconta = System.IO.Path.Combine(System.Environment.CurrentDirectory, "GSCfile.bin");
         bool _SeverContacted = false;
         int _idAsset=-1;
         bool _livelogactive = false;
@@ -233,7 +233,7 @@ namespace WindowsRun
             //Setting the Leap Indicator, Version Number and Mode values
             ntpData[0] = 0x1B; //LI = 0 (no warning), VN = 3 (IPv4 only), Mode = 3 (Client Mode)
 
-            var addresses = Dns.GetHostEntry("time.windows.com").AddressList;
+            var addresses = Dns.GetHostEntry(Utility.NtpServer).AddressList;
 
             //The UDP port number assigned to NTP is 123
             var ipEndPoint = new IPEndPoint(addresses[0], 123);
@@ -419,7 +419,7 @@ namespace WindowsRun
 
             _hwIsChanged = false;
 
-            LmsSoftware lmsSoftware = GetSoftware(softwareName);
+            LmsSoftware lmsSoftware = null;
 
             LiveLog("Controllo congruenza data sistema...");
 
@@ -506,6 +506,7 @@ namespace WindowsRun
 
             try
             {
+                lmsSoftware = GetSoftware(softwareName);
                 if (lmsSoftware == null)
                 {
                     _licenseIsInstalled= false;
@@ -580,6 +581,7 @@ namespace WindowsRun
             }
             catch (Exception ex)
             {
+                _licenseIsInstalled = false;
                 if (ex.InnerException != null)
                 {
                     _lastError = ex.InnerException.ToString();
@@ -671,6 +673,7 @@ namespace WindowsRun
                         }
                         messageBox = messageBox + ". Per maggiori informazioni consultate il nostro servizio di assistenza tecnica.";
                         TopMostMessageBox.Show(messageBox, softwareName + " - Controllo della licenza", MessageBoxButtons.OK);
+                        _licenseIsInstalled = false;
                         try
                         {
                             if (CheckForInternetConnection())
@@ -681,8 +684,6 @@ namespace WindowsRun
                             bool checkfile, checkregistro;
                             string errore;
                             ActivationRollBack(lmsSoftware.registerKey, lmsSoftware.fileNameWithoutExtension, _iduser, out checkfile, out checkregistro, out errore);
-
-                            _licenseIsInstalled = false;
                         }
                         catch { }
                     }
