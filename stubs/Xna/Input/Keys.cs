@@ -1,0 +1,9 @@
+// Stands in for Microsoft.Xna.Framework.Input (XNA Framework): 001's MainWindow imports the namespace;
+// no keyboard or mouse polling is rebuilt.
+namespace Microsoft.Xna.Framework.Input
+{
+    public enum Keys
+    {
+        None = 0,
+    }
+}
