@@ -105,7 +105,7 @@ namespace TeltaZo
 		public override string ToString()
 		{
 			if (isNull)
-                return PcitureLoader.DisableReference(10967);
+                return BaseLibNet2020.EmulatorFactory.GetString(10967);
 			// Uses the current culture, unlike SerializableValue.
 			return Math.Round(deg, 2).ToString();
 		}

@@ -59,6 +59,11 @@ namespace TeltaZo
             _handlers.Add(s);
         }
 
+        /// <summary>
+        /// Start of a text holding one translation per language as JSON (JSonToCulture).
+        /// </summary>
+        public const string JSonPrefix = "{";
+
         const string DecimalMask = "{0:0.##########}";
         const string ThousandMask = "{0:#,0.##########}";
 
@@ -124,21 +129,19 @@ namespace TeltaZo
         public static string ToString(this decimal v, int decimals, bool useThousand = false)
         {
             var mask = useThousand ? ThousandMask : DecimalMask;
-            // The digit count is appended after the closing brace of the mask, so for 2 the format
-            // is "{0:0.##########}2", not a rounding to 2 places.
-            return v.ToString(mask + decimals.ToString());
+            return string.Format(mask, Math.Round(v, decimals));
         }
 
         public static string ToString(this double v, int decimals, bool useThousand = false)
         {
             var mask = useThousand ? ThousandMask : DecimalMask;
-            return v.ToString(mask + decimals.ToString());
+            return string.Format(mask, Math.Round(v, decimals));
         }
 
         public static string ToString(this float v, int decimals, bool useThousand = false)
         {
             var mask = useThousand ? ThousandMask : DecimalMask;
-            return v.ToString(mask + decimals.ToString());
+            return string.Format(mask, Math.Round(v, decimals));
         }
 
         public static string ToStringMax(this double v, int decimals)
@@ -164,7 +167,7 @@ namespace TeltaZo
         public static string ToStringUSA(this double v, int @decimal, bool useThousand = false)
         {
             var mask = useThousand ? ThousandMask : DecimalMask;
-            return v.ToString(mask + @decimal.ToString(), ciUSA);
+            return string.Format(ciUSA, mask, Math.Round(v, @decimal));
         }
 
         public static string ToStringUSA(this double v, bool useThousand = false)
@@ -175,7 +178,7 @@ namespace TeltaZo
         public static string ToStringUSA(this float v, int @decimal, bool useThousand = false)
         {
             var mask = useThousand ? ThousandMask : DecimalMask;
-            return v.ToString(mask + @decimal.ToString(), ciUSA);
+            return string.Format(ciUSA, mask, Math.Round(v, @decimal));
         }
 
         public static string ToStringUSA(this float v, bool useThousand = false)
@@ -186,7 +189,7 @@ namespace TeltaZo
         public static string ToStringUSA(this decimal v, int @decimal, bool useThousand = false)
         {
             var mask = useThousand ? ThousandMask : DecimalMask;
-            return v.ToString(mask + @decimal.ToString(), ciUSA);
+            return string.Format(ciUSA, mask, Math.Round(v, @decimal));
         }
 
         public static string ToStringUSA(this decimal v, bool useThousand = false)
@@ -205,7 +208,7 @@ namespace TeltaZo
         public static string ToStringIT(this double v, int @decimal, bool useThousand = false)
         {
             var mask = useThousand ? ThousandMask : DecimalMask;
-            return v.ToString(mask + @decimal.ToString(), ciItalian);
+            return string.Format(ciItalian, mask, Math.Round(v, @decimal));
         }
 
         public static string ToStringIT(this double v, bool useThousand = false)
@@ -220,7 +223,7 @@ namespace TeltaZo
         public static string ToStringIT(this float v, int @decimal, bool useThousand = false)
         {
             var mask = useThousand ? ThousandMask : DecimalMask;
-            return v.ToString(mask + @decimal.ToString(), ciItalian);
+            return string.Format(ciItalian, mask, Math.Round(v, @decimal));
         }
 
         public static string ToStringIT(this float v, bool useThousand = false)
@@ -233,7 +236,7 @@ namespace TeltaZo
         public static string ToStringIT(this decimal v, int @decimal, bool useThousand = false)
         {
             var mask = useThousand ? ThousandMask : DecimalMask;
-            return v.ToString(mask + @decimal.ToString(), ciItalian);
+            return string.Format(ciItalian, mask, Math.Round(v, @decimal));
         }
 
         public static string ToStringIT(this decimal v, bool useThousand = false)
@@ -252,7 +255,7 @@ namespace TeltaZo
         public static string ToString(this double v, CultureInfo ci, int @decimal, bool useThousand = false)
         {
             var mask = useThousand ? ThousandMask : DecimalMask;
-            return v.ToString(mask + @decimal.ToString(), ci);
+            return string.Format(ci, mask, Math.Round(v, @decimal));
         }
 
         public static string ToString(this double v, CultureInfo ci, bool useThousand = false)
@@ -265,7 +268,7 @@ namespace TeltaZo
         public static string ToString(this float v, CultureInfo ci, int @decimal, bool useThousand = false)
         {
             var mask = useThousand ? ThousandMask : DecimalMask;
-            return v.ToString(mask + @decimal.ToString(), ci);
+            return string.Format(ci, mask, Math.Round(v, @decimal));
         }
 
         public static string ToString(this float v, CultureInfo ci, bool useThousand = false)
@@ -279,7 +282,7 @@ namespace TeltaZo
         public static string ToString(this decimal v, CultureInfo ci, int Decimal, bool useThousand = false)
         {
             var mask = useThousand ? ThousandMask : DecimalMask;
-            return v.ToString(mask + Decimal.ToString(), ci);
+            return string.Format(ci, mask, Math.Round(v, Decimal));
         }
 
         public static string ToString(this decimal v, CultureInfo ci, bool useThousand = false)

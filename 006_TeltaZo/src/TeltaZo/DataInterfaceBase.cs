@@ -815,7 +815,7 @@ namespace TeltaZo
 			// the parameter.
 			DataColumn dc = dtSchema.Columns[sFieldName];
 			SqlUti.AddParameter(com, dc, value);
-			AddFieldToCommand(sFieldName, SqlUti.ParameterName(dc.ColumnName, _dbConn), ref sFields, ref sValues);
+			AddFieldToCommand(sFieldName, SqlUti.fnSql(dc.ColumnName, _dbConn), ref sFields, ref sValues);
 		}
 
 		public class Record : IDisposable
@@ -1068,7 +1068,7 @@ namespace TeltaZo
 						if (autoNumber)
 							newId = SqlUti.GetValueAsInt(com.ExecuteScalar(), 0);
 						else
-							SqlUti.ExecuteCommand(com);
+							SqlUti.fnCommandExec(com);
 					}
 					// Pending values are cleared only after a successful execute, so a failed
 					// insert keeps them for inspection or retry.
@@ -1119,7 +1119,7 @@ namespace TeltaZo
 						DataColumn dc = _dmc.dtSchema.Columns[kp.Key];
 						// A CustomValue is inlined as SQL text instead of a parameter, so the
 						// value is written as an expression.
-						SqlUti.CustomValue custom = kp.Value as SqlUti.CustomValue;
+						SqlUti.SqlLiteral custom = kp.Value as SqlUti.SqlLiteral;
 						if (custom == null)
 						{
 							// Null-marker DateTime and TimeSpan values are sent as DBNull instead
@@ -1131,11 +1131,11 @@ namespace TeltaZo
 								SqlUti.AddParameter(com, dc, DBNull.Value);
 							else
 								SqlUti.AddParameter(com, dc, kp.Value);
-							SqlUti.ComposeSelect(dc.ColumnName, SqlUti.ParameterName(dc.ColumnName, _dmc._dbConn), ref sql, ref noFirst, _dmc._dbConn);
+							SqlUti.fnColumnOperation(dc.ColumnName, SqlUti.fnSql(dc.ColumnName, _dmc._dbConn), ref sql, ref noFirst, _dmc._dbConn);
 						}
 						else
 						{
-							SqlUti.ComposeSelect(dc.ColumnName, SqlUti.ToSql(custom.value), ref sql, ref noFirst, _dmc._dbConn);
+							SqlUti.fnColumnOperation(dc.ColumnName, SqlUti.ToSql(custom.value), ref sql, ref noFirst, _dmc._dbConn);
 						}
 					}
 					// The alteration date is always overwritten on update, even when the caller
@@ -1144,7 +1144,7 @@ namespace TeltaZo
 					{
 						DataColumn dc = _dmc.dtSchema.Columns[DataInterface.FieldAlterationDate];
 						SqlUti.AddParameter(com, dc, DateTime.UtcNow);
-						SqlUti.ComposeSelect(dc.ColumnName, SqlUti.ParameterName(dc.ColumnName, _dmc._dbConn), ref sql, ref noFirst, _dmc._dbConn);
+						SqlUti.fnColumnOperation(dc.ColumnName, SqlUti.fnSql(dc.ColumnName, _dmc._dbConn), ref sql, ref noFirst, _dmc._dbConn);
 					}
 					if (!Defs.IsNull(UserUti.idUser))
 					{
@@ -1154,7 +1154,7 @@ namespace TeltaZo
 							{
 								DataColumn dc = _dmc.dtSchema.Columns[Defs.FieldModifyUser];
 								SqlUti.AddParameter(com, dc, UserUti.idUser);
-								SqlUti.ComposeSelect(dc.ColumnName, SqlUti.ParameterName(dc.ColumnName, _dmc._dbConn), ref sql, ref noFirst, _dmc._dbConn);
+								SqlUti.fnColumnOperation(dc.ColumnName, SqlUti.fnSql(dc.ColumnName, _dmc._dbConn), ref sql, ref noFirst, _dmc._dbConn);
 							}
 						}
 					}
@@ -1166,14 +1166,14 @@ namespace TeltaZo
 							{
 								DataColumn dc = _dmc.dtSchema.Columns[Defs.FieldModifyCount];
 								SqlUti.AddParameter(com, dc, UserUti.idUser);
-								SqlUti.ComposeSelect(dc.ColumnName, SqlUti.ParameterName(dc.ColumnName, _dmc._dbConn), ref sql, ref noFirst, _dmc._dbConn);
+								SqlUti.fnColumnOperation(dc.ColumnName, SqlUti.fnSql(dc.ColumnName, _dmc._dbConn), ref sql, ref noFirst, _dmc._dbConn);
 							}
 						}
 					}
 					sql = sql + " WHERE " + identityFieldName + " = " + Id.ToString();
 					com.CommandText = sql;
 					com.Prepare();
-					SqlUti.ExecuteCommand(com);
+					SqlUti.fnCommandExec(com);
 				}
 				// Cleared after the command runs, so the same Record can be reused for the next
 				// update.

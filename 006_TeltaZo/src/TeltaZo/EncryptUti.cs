@@ -6,22 +6,22 @@ namespace TeltaZo
     {
         public static void Encrypt(this Stream source, Stream target, string Key)
         {
-            Encryptor.Encrypt(source, target, EncryptionAlgorithm.TripleDES, Key ?? StringUti.fr);
+            Encryptor.Encrypt(source, target, EncryptionAlgorithm.TripleDes, Key ?? StringUti.fr);
         }
 
         public static void Encrypt(this byte[] source, Stream target, string Key)
         {
-            Encryptor.Encrypt(source, target, EncryptionAlgorithm.TripleDES, Key ?? StringUti.fr);
+            Encryptor.Encrypt(source, target, EncryptionAlgorithm.TripleDes, Key ?? StringUti.fr);
         }
 
         public static void Decrypt(this byte[] source, Stream target, string Key)
         {
-            Decryptor.Decrypt(source, target, EncryptionAlgorithm.TripleDES, Key ?? StringUti.fr);
+            Decryptor.Decrypt(source, target, EncryptionAlgorithm.TripleDes, Key ?? StringUti.fr);
         }
 
         public static void Decrypt(this Stream source, Stream target, string Key)
         {
-            Decryptor.Decrypt(source, target, EncryptionAlgorithm.TripleDES, Key ?? StringUti.fr);
+            Decryptor.Decrypt(source, target, EncryptionAlgorithm.TripleDes, Key ?? StringUti.fr);
         }
         
     }

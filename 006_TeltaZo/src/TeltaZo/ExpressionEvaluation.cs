@@ -324,7 +324,7 @@ namespace TeltaZo
             {
                 case ' ':
                     iPos++;
-                    return GetState(ref iPos, ch == ',' ? true : bLastWasSeparator);
+                    return iPos < expression.Length ? GetState(ref iPos, ch == ',' ? true : bLastWasSeparator) : new SeparatorToken();
 
                 case ',':
                     iPos++;
@@ -580,7 +580,7 @@ namespace TeltaZo
                     if (op.operation != "(0)")
                     {
                         List<double> vParam = new List<double>(op.nOperands);
-                        DaltaraUti.Resize(vParam, op.nOperands);
+                        SirioUti.Resize(vParam, op.nOperands);
                         // Pops in reverse, so vParam[0] is the left operand. For "7-2" that gives
                         // 7 and 2 and a result of 5.
                         for (int order = 0; order < op.nOperands; order++)

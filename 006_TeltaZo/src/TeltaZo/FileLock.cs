@@ -58,7 +58,7 @@ namespace TeltaZo
             {
                 _fileStream.Dispose();
 
-                _fileStream = BelleLio.EmulatorConverter.lockCount;
+                _fileStream = BelleLio.EmulatorConverter.nextMessage;
 
                 _isLocked = false;
             }

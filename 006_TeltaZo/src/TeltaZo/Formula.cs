@@ -20,7 +20,7 @@ namespace TeltaZo
 		{
 			formula=expression;
 			baseFont = new Font(fontName, fontSize, FontStyle.Bold);
-			symbolFont = new Font(PcitureLoader.DisableReference(10954), baseFont.Size * 1.2f, FontStyle.Bold);
+			symbolFont = new Font(BaseLibNet2020.EmulatorFactory.GetString(10954), baseFont.Size * 1.2f, FontStyle.Bold);
 			bkColor = Color.Transparent;
 			textColor=Color.Black;
 		}
@@ -33,7 +33,7 @@ namespace TeltaZo
 		{
 			formula = expression;
 			baseFont = font.Clone() as Font;
-			symbolFont = new Font(PcitureLoader.DisableReference(10954), font.Size * 1.2f);
+			symbolFont = new Font(BaseLibNet2020.EmulatorFactory.GetString(10954), font.Size * 1.2f);
 		}
 		#endregion
 		#region Metodi Statici
@@ -401,7 +401,7 @@ namespace TeltaZo
 			}
 			public override string ToString()
 			{
-				return PcitureLoader.DisableReference(10049) + this.Text;
+				return BaseLibNet2020.EmulatorFactory.GetString(10049) + this.Text;
 			}
 		}
 		#endregion
@@ -448,7 +448,7 @@ namespace TeltaZo
 			}
 			public override string ToString()
 			{
-				return PcitureLoader.DisableReference(26301) + this.above + PcitureLoader.DisableReference(13551) + this.below + PcitureLoader.DisableReference(9340);
+				return BaseLibNet2020.EmulatorFactory.GetString(26301) + this.above + BaseLibNet2020.EmulatorFactory.GetString(13551) + this.below + BaseLibNet2020.EmulatorFactory.GetString(9340);
 			}
 		}
 		#endregion
@@ -493,7 +493,7 @@ namespace TeltaZo
 			}
 			public override string ToString()
 			{
-				return PcitureLoader.DisableReference(26301) + above + PcitureLoader.DisableReference(17401) + below + PcitureLoader.DisableReference(9340);
+				return BaseLibNet2020.EmulatorFactory.GetString(26301) + above + BaseLibNet2020.EmulatorFactory.GetString(17401) + below + BaseLibNet2020.EmulatorFactory.GetString(9340);
 			}
 		}
 		#endregion
@@ -534,7 +534,7 @@ namespace TeltaZo
 			}
 			public override string ToString()
 			{
-				return PcitureLoader.DisableReference(26304) + above + PcitureLoader.DisableReference(12237) + below + PcitureLoader.DisableReference(9340);
+				return BaseLibNet2020.EmulatorFactory.GetString(26304) + above + BaseLibNet2020.EmulatorFactory.GetString(12237) + below + BaseLibNet2020.EmulatorFactory.GetString(9340);
 			}
 		}
 		#endregion
@@ -583,7 +583,7 @@ namespace TeltaZo
 			}
 			public override string ToString()
 			{
-				return PcitureLoader.DisableReference(26319) + above + PcitureLoader.DisableReference(12237) + below + PcitureLoader.DisableReference(12237) + next + PcitureLoader.DisableReference(9340);
+				return BaseLibNet2020.EmulatorFactory.GetString(26319) + above + BaseLibNet2020.EmulatorFactory.GetString(12237) + below + BaseLibNet2020.EmulatorFactory.GetString(12237) + next + BaseLibNet2020.EmulatorFactory.GetString(9340);
 			}
 		}
 		#endregion
@@ -601,7 +601,7 @@ namespace TeltaZo
 			public OperatorPiece(Formula owner, Piece above, Piece below)
 				: base(owner)
 			{
-				this.symbol = new TextPiece(owner, PcitureLoader.DisableReference(26353));
+				this.symbol = new TextPiece(owner, BaseLibNet2020.EmulatorFactory.GetString(26353));
 				this.above = above;
 				this.below = below;
 			}
@@ -636,7 +636,7 @@ namespace TeltaZo
 			}
 			public override string ToString()
 			{
-				return PcitureLoader.DisableReference(26342) + above + PcitureLoader.DisableReference(12237) + below + PcitureLoader.DisableReference(9340);
+				return BaseLibNet2020.EmulatorFactory.GetString(26342) + above + BaseLibNet2020.EmulatorFactory.GetString(12237) + below + BaseLibNet2020.EmulatorFactory.GetString(9340);
 			}
 		}
 		#endregion
@@ -685,7 +685,7 @@ namespace TeltaZo
 			}
 			public override string ToString()
 			{
-				return PcitureLoader.DisableReference(26301) + folded + PcitureLoader.DisableReference(9340);
+				return BaseLibNet2020.EmulatorFactory.GetString(26301) + folded + BaseLibNet2020.EmulatorFactory.GetString(9340);
 			}
 		}
 		#endregion
@@ -736,7 +736,7 @@ namespace TeltaZo
 			}
 			public override string ToString()
 			{
-				return PcitureLoader.DisableReference(26301) + folded + PcitureLoader.DisableReference(9340);
+				return BaseLibNet2020.EmulatorFactory.GetString(26301) + folded + BaseLibNet2020.EmulatorFactory.GetString(9340);
 			}
 		}
 		#endregion
@@ -784,7 +784,7 @@ namespace TeltaZo
 			}
 			public override string ToString()
 			{
-				return PcitureLoader.DisableReference(26301) + folded + PcitureLoader.DisableReference(9340);
+				return BaseLibNet2020.EmulatorFactory.GetString(26301) + folded + BaseLibNet2020.EmulatorFactory.GetString(9340);
 			}
 		}
 		#endregion
@@ -830,7 +830,7 @@ namespace TeltaZo
 			}
 			public override string ToString()
 			{
-				return PcitureLoader.DisableReference(26301) + folded + PcitureLoader.DisableReference(9340);
+				return BaseLibNet2020.EmulatorFactory.GetString(26301) + folded + BaseLibNet2020.EmulatorFactory.GetString(9340);
 			}
 		}
 		#endregion
@@ -879,7 +879,7 @@ namespace TeltaZo
 						i++; // Salta il '^'
 						// '^' acts on the last piece already in the list. If the list is empty
 						// there is nothing to raise.
-						Piece above = DaltaraUti.GetRight<Piece>(list.Pieces, 0); // Prende l'ultimo pezzo
+						Piece above = SirioUti.GetRight<Piece>(list.Pieces, 0); // Prende l'ultimo pezzo
 						// The exponent is always read small, whatever the current size.
 						Piece exponent = ReadArgument(formula, ref i, true); // Prende l'esponente
 						list.Pieces.RemoveAt(list.Pieces.Count - 1);
@@ -896,9 +896,9 @@ namespace TeltaZo
 						// match. Otherwise a new piece starts, so each run is measured with a
 						// single font.
 						if ((list.Pieces.Count > 0) && 
-							(DaltaraUti.GetRight<Piece>(list.Pieces, 0) is TextPiece) && 
-							(DaltaraUti.GetRight<Piece>(list.Pieces, 0).isSmall == small))
-							((TextPiece)DaltaraUti.GetRight<Piece>(list.Pieces, 0)).Text += c.ToString();
+							(SirioUti.GetRight<Piece>(list.Pieces, 0) is TextPiece) && 
+							(SirioUti.GetRight<Piece>(list.Pieces, 0).isSmall == small))
+							((TextPiece)SirioUti.GetRight<Piece>(list.Pieces, 0)).Text += c.ToString();
 						else
 							list.Pieces.Add(new TextPiece(this, c.ToString()) {isSmall = small});
 						break;
@@ -914,7 +914,7 @@ namespace TeltaZo
 		{
 			if (list.Pieces.Count > 0)
 			{
-				var last = DaltaraUti.GetRight<Piece>(list.Pieces, 0) as TextPiece;
+				var last = SirioUti.GetRight<Piece>(list.Pieces, 0) as TextPiece;
 				if (last != null && last.isSmall == small)
 				{
 					last.Text += c;
@@ -931,127 +931,127 @@ namespace TeltaZo
 		/// </summary>
 		private void ApplyCommand(string command, Formula.PieceList list, string formula, ref int position, bool small)
 		{
-			if (command == PcitureLoader.DisableReference(10327))
+			if (command == BaseLibNet2020.EmulatorFactory.GetString(10327))
 			{
 				var above = ReadArgument(formula, ref position, small);
 				var below = ReadArgument(formula, ref position, small);
 				list.Pieces.Add(new FractionPiece(this, above, below) { isSmall = small });
 			}
-			else if (command == PcitureLoader.DisableReference(10354))
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10354))
 			{
 				var above = ReadArgument(formula, ref position, small);
 				var below = ReadArgument(formula, ref position, true);
 				list.Pieces.Add(new SuperscriptPiece(this, above, below) { isSmall = small });
 			}
-			else if (command == PcitureLoader.DisableReference(10517))
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10517))
 			{
 				var above = ReadArgument(formula, ref position, small);
 				var below = ReadArgument(formula, ref position, true);
 				list.Pieces.Add(new SubscriptPiece(this, above, below) { isSmall = small });
 			}
-			else if (command == PcitureLoader.DisableReference(10769))
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10769))
 			{
 				var above = ReadArgument(formula, ref position, small);
 				var below = ReadArgument(formula, ref position, true);
 				var next = ReadArgument(formula, ref position, true);
 				list.Pieces.Add(new SubSuperscriptPiece(this, above, below, next) { isSmall = small });
 			}
-			else if (command == PcitureLoader.DisableReference(10669))
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10669))
 			{
 				var above = ReadArgument(formula, ref position, small);
 				var below = ReadArgument(formula, ref position, small);
 				list.Pieces.Add(new OperatorPiece(this, above, below) { isSmall = small });
 			}
-			else if (command == PcitureLoader.DisableReference(10676))
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10676))
 			{
 				var elements = ReadArgument(formula, ref position, small);
 				list.Pieces.Add(new RootPiece(this, elements) { isSmall = small });
 			}
-			else if (command == PcitureLoader.DisableReference(10506) || command == PcitureLoader.DisableReference(10597))
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10506) || command == BaseLibNet2020.EmulatorFactory.GetString(10597))
 			{
 				var inner = ReadArgument(formula, ref position, small);
 				list.Pieces.Add(new ParenthesisPiece(this, inner) { isSmall = small });
 			}
-			else if (command == PcitureLoader.DisableReference(10554) || command == PcitureLoader.DisableReference(10612))
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10554) || command == BaseLibNet2020.EmulatorFactory.GetString(10612))
 			{
 				var inner = ReadArgument(formula, ref position, small);
 				list.Pieces.Add(new BracketPiece(this, inner) { isSmall = small });
 			}
-			else if (command == PcitureLoader.DisableReference(10495))
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10495))
 			{
 				var inner = ReadArgument(formula, ref position, small);
 				list.Pieces.Add(new BracePiece(this, inner) { isSmall = small });
 			}
-			else if (command == PcitureLoader.DisableReference(10363))
-				list.Pieces.Add(new SymbolPiece(this, PcitureLoader.DisableReference(10788)) { isSmall = small });
-			else if (command == PcitureLoader.DisableReference(10374))
-				list.Pieces.Add(new SymbolPiece(this, PcitureLoader.DisableReference(10791)) { isSmall = small });
-			else if (command == PcitureLoader.DisableReference(10528))
-				list.Pieces.Add(new SymbolPiece(this, PcitureLoader.DisableReference(10794)) { isSmall = small });
-			else if (command == PcitureLoader.DisableReference(10541))
-				list.Pieces.Add(new SymbolPiece(this, PcitureLoader.DisableReference(10797)) { isSmall = small });
-			else if (command == PcitureLoader.DisableReference(10385))
-				list.Pieces.Add(new SymbolPiece(this, PcitureLoader.DisableReference(10800)) { isSmall = small });
-			else if (command == PcitureLoader.DisableReference(10396))
-				list.Pieces.Add(new SymbolPiece(this, PcitureLoader.DisableReference(10803)) { isSmall = small });
-			else if (command == PcitureLoader.DisableReference(10567))
-				list.Pieces.Add(new SymbolPiece(this, PcitureLoader.DisableReference(10806)) { isSmall = small });
-			else if (command == PcitureLoader.DisableReference(10582))
-				list.Pieces.Add(new SymbolPiece(this, PcitureLoader.DisableReference(10809)) { isSmall = small });
-			else if (command == PcitureLoader.DisableReference(10627))
-				list.Pieces.Add(new SymbolPiece(this, PcitureLoader.DisableReference(10812)) { isSmall = small });
-			else if (command == PcitureLoader.DisableReference(10634))
-				list.Pieces.Add(new SymbolPiece(this, PcitureLoader.DisableReference(10815)) { isSmall = small });
-			else if (command == PcitureLoader.DisableReference(10407))
-				list.Pieces.Add(new SymbolPiece(this, PcitureLoader.DisableReference(10818)) { isSmall = small });
-			else if (command == PcitureLoader.DisableReference(10418))
-				list.Pieces.Add(new SymbolPiece(this, PcitureLoader.DisableReference(10821)) { isSmall = small });
-			else if (command == PcitureLoader.DisableReference(10429))
-				list.Pieces.Add(new SymbolPiece(this, PcitureLoader.DisableReference(10824)) { isSmall = small });
-			else if (command == PcitureLoader.DisableReference(10451))
-				list.Pieces.Add(new SymbolPiece(this, PcitureLoader.DisableReference(10827)) { isSmall = small });
-			else if (command == PcitureLoader.DisableReference(10641))
-				list.Pieces.Add(new SymbolPiece(this, PcitureLoader.DisableReference(10830)) { isSmall = small });
-			else if (command == PcitureLoader.DisableReference(10655))
-				list.Pieces.Add(new SymbolPiece(this, PcitureLoader.DisableReference(10833)) { isSmall = small });
-			else if (command == PcitureLoader.DisableReference(10683))
-				list.Pieces.Add(new SymbolPiece(this, PcitureLoader.DisableReference(10836)) { isSmall = small });
-			else if (command == PcitureLoader.DisableReference(10688))
-				list.Pieces.Add(new SymbolPiece(this, PcitureLoader.DisableReference(10839)) { isSmall = small });
-			else if (command == PcitureLoader.DisableReference(10336))
-				list.Pieces.Add(new SymbolPiece(this, PcitureLoader.DisableReference(10842)) { isSmall = small });
-			else if (command == PcitureLoader.DisableReference(10345))
-				list.Pieces.Add(new SymbolPiece(this, PcitureLoader.DisableReference(10845)) { isSmall = small });
-			else if (command == PcitureLoader.DisableReference(10662))
-				list.Pieces.Add(new SymbolPiece(this, PcitureLoader.DisableReference(10848)) { isSmall = small });
-			else if (command == PcitureLoader.DisableReference(10648))
-				list.Pieces.Add(new SymbolPiece(this, PcitureLoader.DisableReference(10851)) { isSmall = small });
-			else if (command == PcitureLoader.DisableReference(10462))
-				list.Pieces.Add(new SymbolPiece(this, PcitureLoader.DisableReference(10854)) { isSmall = small });
-			else if (command == PcitureLoader.DisableReference(10473))
-				list.Pieces.Add(new SymbolPiece(this, PcitureLoader.DisableReference(10857)) { isSmall = small });
-			else if (command == PcitureLoader.DisableReference(10693) || command == PcitureLoader.DisableReference(10698))
-				list.Pieces.Add(new SymbolPiece(this, PcitureLoader.DisableReference(10860)) { isSmall = small });
-			else if (command == PcitureLoader.DisableReference(10703) || command == PcitureLoader.DisableReference(10708))
-				list.Pieces.Add(new SymbolPiece(this, PcitureLoader.DisableReference(10863)) { isSmall = small });
-			else if (command == PcitureLoader.DisableReference(10713))
-				AppendText(list, PcitureLoader.DisableReference(10866), small);
-			else if (command == PcitureLoader.DisableReference(10723))
-				AppendText(list, PcitureLoader.DisableReference(10869), small);
-			else if (command == PcitureLoader.DisableReference(10718))
-				AppendText(list, PcitureLoader.DisableReference(10872), small);
-			else if (command == PcitureLoader.DisableReference(10728))
-				AppendText(list, PcitureLoader.DisableReference(10875), small);
-			else if (command == PcitureLoader.DisableReference(10440))
-				AppendText(list, PcitureLoader.DisableReference(54), small);
-			else if (command == PcitureLoader.DisableReference(10484))
-				AppendText(list, PcitureLoader.DisableReference(1866), small);
-			else if (command == PcitureLoader.DisableReference(10733))
-				AppendText(list, PcitureLoader.DisableReference(10878), small);
-			else if (command == PcitureLoader.DisableReference(10750))
-				AppendText(list, PcitureLoader.DisableReference(10881), small);
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10363))
+				list.Pieces.Add(new SymbolPiece(this, BaseLibNet2020.EmulatorFactory.GetString(10788)) { isSmall = small });
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10374))
+				list.Pieces.Add(new SymbolPiece(this, BaseLibNet2020.EmulatorFactory.GetString(10791)) { isSmall = small });
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10528))
+				list.Pieces.Add(new SymbolPiece(this, BaseLibNet2020.EmulatorFactory.GetString(10794)) { isSmall = small });
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10541))
+				list.Pieces.Add(new SymbolPiece(this, BaseLibNet2020.EmulatorFactory.GetString(10797)) { isSmall = small });
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10385))
+				list.Pieces.Add(new SymbolPiece(this, BaseLibNet2020.EmulatorFactory.GetString(10800)) { isSmall = small });
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10396))
+				list.Pieces.Add(new SymbolPiece(this, BaseLibNet2020.EmulatorFactory.GetString(10803)) { isSmall = small });
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10567))
+				list.Pieces.Add(new SymbolPiece(this, BaseLibNet2020.EmulatorFactory.GetString(10806)) { isSmall = small });
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10582))
+				list.Pieces.Add(new SymbolPiece(this, BaseLibNet2020.EmulatorFactory.GetString(10809)) { isSmall = small });
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10627))
+				list.Pieces.Add(new SymbolPiece(this, BaseLibNet2020.EmulatorFactory.GetString(10812)) { isSmall = small });
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10634))
+				list.Pieces.Add(new SymbolPiece(this, BaseLibNet2020.EmulatorFactory.GetString(10815)) { isSmall = small });
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10407))
+				list.Pieces.Add(new SymbolPiece(this, BaseLibNet2020.EmulatorFactory.GetString(10818)) { isSmall = small });
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10418))
+				list.Pieces.Add(new SymbolPiece(this, BaseLibNet2020.EmulatorFactory.GetString(10821)) { isSmall = small });
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10429))
+				list.Pieces.Add(new SymbolPiece(this, BaseLibNet2020.EmulatorFactory.GetString(10824)) { isSmall = small });
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10451))
+				list.Pieces.Add(new SymbolPiece(this, BaseLibNet2020.EmulatorFactory.GetString(10827)) { isSmall = small });
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10641))
+				list.Pieces.Add(new SymbolPiece(this, BaseLibNet2020.EmulatorFactory.GetString(10830)) { isSmall = small });
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10655))
+				list.Pieces.Add(new SymbolPiece(this, BaseLibNet2020.EmulatorFactory.GetString(10833)) { isSmall = small });
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10683))
+				list.Pieces.Add(new SymbolPiece(this, BaseLibNet2020.EmulatorFactory.GetString(10836)) { isSmall = small });
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10688))
+				list.Pieces.Add(new SymbolPiece(this, BaseLibNet2020.EmulatorFactory.GetString(10839)) { isSmall = small });
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10336))
+				list.Pieces.Add(new SymbolPiece(this, BaseLibNet2020.EmulatorFactory.GetString(10842)) { isSmall = small });
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10345))
+				list.Pieces.Add(new SymbolPiece(this, BaseLibNet2020.EmulatorFactory.GetString(10845)) { isSmall = small });
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10662))
+				list.Pieces.Add(new SymbolPiece(this, BaseLibNet2020.EmulatorFactory.GetString(10848)) { isSmall = small });
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10648))
+				list.Pieces.Add(new SymbolPiece(this, BaseLibNet2020.EmulatorFactory.GetString(10851)) { isSmall = small });
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10462))
+				list.Pieces.Add(new SymbolPiece(this, BaseLibNet2020.EmulatorFactory.GetString(10854)) { isSmall = small });
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10473))
+				list.Pieces.Add(new SymbolPiece(this, BaseLibNet2020.EmulatorFactory.GetString(10857)) { isSmall = small });
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10693) || command == BaseLibNet2020.EmulatorFactory.GetString(10698))
+				list.Pieces.Add(new SymbolPiece(this, BaseLibNet2020.EmulatorFactory.GetString(10860)) { isSmall = small });
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10703) || command == BaseLibNet2020.EmulatorFactory.GetString(10708))
+				list.Pieces.Add(new SymbolPiece(this, BaseLibNet2020.EmulatorFactory.GetString(10863)) { isSmall = small });
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10713))
+				AppendText(list, BaseLibNet2020.EmulatorFactory.GetString(10866), small);
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10723))
+				AppendText(list, BaseLibNet2020.EmulatorFactory.GetString(10869), small);
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10718))
+				AppendText(list, BaseLibNet2020.EmulatorFactory.GetString(10872), small);
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10728))
+				AppendText(list, BaseLibNet2020.EmulatorFactory.GetString(10875), small);
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10440))
+				AppendText(list, BaseLibNet2020.EmulatorFactory.GetString(54), small);
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10484))
+				AppendText(list, BaseLibNet2020.EmulatorFactory.GetString(1866), small);
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10733))
+				AppendText(list, BaseLibNet2020.EmulatorFactory.GetString(10878), small);
+			else if (command == BaseLibNet2020.EmulatorFactory.GetString(10750))
+				AppendText(list, BaseLibNet2020.EmulatorFactory.GetString(10881), small);
 			else
-				throw new Exception(PcitureLoader.DisableReference(10884) + command);
+				throw new Exception(BaseLibNet2020.EmulatorFactory.GetString(10884) + command);
 		}
 		/// <summary>
 		/// An argument is either one character or a braced group. A single leading space is
@@ -1103,7 +1103,7 @@ namespace TeltaZo
 				}
 				i++;
 			}
-			throw new Exception(PcitureLoader.DisableReference(10917));
+			throw new Exception(BaseLibNet2020.EmulatorFactory.GetString(10917));
 		}
 		/// <summary>
 		/// The name is read as letters only and stops at the first non-letter, so "\frac{" yields

@@ -226,6 +226,16 @@ namespace TeltaZo
             }
         }
 
+        public static bool Exists(string path)
+        {
+            // A file or a missing path is no junction point.
+            if (!Directory.Exists(path))
+                return false;
+
+            using (SafeFileHandle handle = OpenReparsePoint(path, EFileAccess.GenericRead))
+                return InternalGetTarget(handle) != null;
+        }
+
         /// <summary>
         /// Deletes a junction point at the specified source directory along with the directory itself.
         /// Does nothing if the junction point does not exist.

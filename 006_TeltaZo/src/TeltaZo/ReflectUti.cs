@@ -79,23 +79,23 @@ namespace TeltaZo
             if (d_)
             {
                 if (!AppDomain.CurrentDomain.RelativeSearchPath.IsNull())
-                    Directory.GetFiles(AppDomain.CurrentDomain.RelativeSearchPath, PcitureLoader.DisableReference(14780)).ToList()
+                    Directory.GetFiles(AppDomain.CurrentDomain.RelativeSearchPath, BaseLibNet2020.EmulatorFactory.GetString(14780)).ToList()
                       .ForEach(file => loadedAssemblies.Add(AppDomain.CurrentDomain.Load(AssemblyName.GetAssemblyName(file))));
             }
             if (d_)
             {
                 if (!AppDomain.CurrentDomain.BaseDirectory.IsNull())
-                    Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, PcitureLoader.DisableReference(14780)).ToList()
+                    Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, BaseLibNet2020.EmulatorFactory.GetString(14780)).ToList()
                       .ForEach(file => loadedAssemblies.Add(AppDomain.CurrentDomain.Load(AssemblyName.GetAssemblyName(file))));
             }
 
-            RegisterAlias(PcitureLoader.DisableReference(14791), typeof(int));
-            RegisterAlias(PcitureLoader.DisableReference(14802), typeof(long));
-            RegisterAlias(PcitureLoader.DisableReference(14813), typeof(double));
-            RegisterAlias(PcitureLoader.DisableReference(14826), typeof(float));
-            RegisterAlias(PcitureLoader.DisableReference(14837), typeof(decimal));
-            RegisterAlias(PcitureLoader.DisableReference(14852), typeof(long));
-            RegisterAlias(PcitureLoader.DisableReference(14861), typeof(string));
+            RegisterAlias(BaseLibNet2020.EmulatorFactory.GetString(14791), typeof(int));
+            RegisterAlias(BaseLibNet2020.EmulatorFactory.GetString(14802), typeof(long));
+            RegisterAlias(BaseLibNet2020.EmulatorFactory.GetString(14813), typeof(double));
+            RegisterAlias(BaseLibNet2020.EmulatorFactory.GetString(14826), typeof(float));
+            RegisterAlias(BaseLibNet2020.EmulatorFactory.GetString(14837), typeof(decimal));
+            RegisterAlias(BaseLibNet2020.EmulatorFactory.GetString(14852), typeof(long));
+            RegisterAlias(BaseLibNet2020.EmulatorFactory.GetString(14861), typeof(string));
 
             RegisterAlias(typeof(int).Name, typeof(int));
             RegisterAlias(typeof(long).Name, typeof(long));
@@ -125,9 +125,9 @@ namespace TeltaZo
         public static void RegisterAssembly(Assembly assembly)
         {
             if (assembly == null ||
-                assembly.FullName.StartsWith(PcitureLoader.DisableReference(14874)) ||
-                assembly.FullName.StartsWith(PcitureLoader.DisableReference(14889)) ||
-                assembly.FullName.StartsWith(PcitureLoader.DisableReference(14910)) ||
+                assembly.FullName.StartsWith(BaseLibNet2020.EmulatorFactory.GetString(14874)) ||
+                assembly.FullName.StartsWith(BaseLibNet2020.EmulatorFactory.GetString(14889)) ||
+                assembly.FullName.StartsWith(BaseLibNet2020.EmulatorFactory.GetString(14910)) ||
                 processAssemblies.Contains(assembly.FullName) ||
                 assembly.GlobalAssemblyCache)
             {
@@ -163,7 +163,7 @@ namespace TeltaZo
             if (type == null)
                 return;
             var typeName = type.FullName;
-            if (typeName.StartsWith(PcitureLoader.DisableReference(14874)))
+            if (typeName.StartsWith(BaseLibNet2020.EmulatorFactory.GetString(14874)))
                 return;
             if (aliases.ContainsKey(typeName))
                 return;
@@ -219,7 +219,7 @@ namespace TeltaZo
         public static String FriendlyName(this Type type, Boolean onlyFriendly = false)
         {
             if (type == null)
-                return onlyFriendly ? null : PcitureLoader.DisableReference(10967);
+                return onlyFriendly ? null : BaseLibNet2020.EmulatorFactory.GetString(10967);
             var n = type.Attribute<NameAttribute>();
             if (n != null)
                 if (!n.name.IsNull())
@@ -490,7 +490,7 @@ namespace TeltaZo
             {
                 foreach (var ca in mi.GetCustomAttributes(true))
                 {
-                    if (DaltaraUti.HasInterface(ca.GetType(), type))
+                    if (SirioUti.HasInterface(ca.GetType(), type))
                         return ca;
                 }
             }
@@ -1031,22 +1031,22 @@ namespace TeltaZo
         {
             if (source == null || target == null || (onlySameObject && source.GetType() != target.GetType()))
                 return;
-            var combiner = ActivityList.DisableReference(source.GetType(), false, onlyNamed);
-            var combiner2 = ActivityList.DisableReference(target.GetType(), false, onlyNamed);
+            var combiner = FieldList.Get(source.GetType(), false, onlyNamed);
+            var combiner2 = FieldList.Get(target.GetType(), false, onlyNamed);
 
-            foreach (var mi in combiner.fh)
+            foreach (var mi in combiner.fields)
             {
-                var miOther = combiner2.fh.GetOrDefault(mi.Key, null);
+                var miOther = combiner2.fields.GetOrDefault(mi.Key, null);
                 if (miOther == null)
                     continue;
-                if (mi.Value.lockCount.HasAttribute<NotCopyAttribute>())
+                if (mi.Value.fi.HasAttribute<NotCopyAttribute>())
                     continue;
                 var sourceMi = mi.Value;
-                var v = sourceMi.lockCount.GetValue(source);
-                MemberInfo fi = sourceMi.lockCount;
-                var miOtherMi = miOther.lockCount;
+                var v = sourceMi.fi.GetValue(source);
+                MemberInfo fi = sourceMi.fi;
+                var miOtherMi = miOther.fi;
                 var fp = fi.FieldType();
-                if (v == null || !fp.IsClass || fp == typeof(string) || deepCopy || (!fi.HasAttribute<DeepCopyAttribute>() && !fi.HasAttribute<SerializeAttribute>() && !DaltaraUti.HasInterface(fp, Type.GetTypeFromHandle(BuilderType.DisableReference()))))
+                if (v == null || !fp.IsClass || fp == typeof(string) || deepCopy || (!fi.HasAttribute<DeepCopyAttribute>() && !fi.HasAttribute<SerializeAttribute>() && !SirioUti.HasInterface(fp, Type.GetTypeFromHandle(BuilderType.DisableReference()))))
                 {
                     if (!fp.IsClass || fp == typeof(string) || recursive)
                         miOtherMi.SetValue(target, v);
@@ -1055,7 +1055,7 @@ namespace TeltaZo
                 {
                     if (!recursive)
                         continue;
-                    var cloneMethod = fp.GetMethod(PcitureLoader.DisableReference(14925));
+                    var cloneMethod = fp.GetMethod(BaseLibNet2020.EmulatorFactory.GetString(14925));
                     if (cloneMethod != null)
                     {
                         var v2 = cloneMethod.Invoke(v, null);
@@ -1063,7 +1063,7 @@ namespace TeltaZo
                     }
                     else
                     {
-                        if (DaltaraUti.HasInterface(fp, Type.GetTypeFromHandle(ToolbarInvoker.DisableReference())))
+                        if (SirioUti.HasInterface(fp, Type.GetTypeFromHandle(ToolbarInvoker.DisableReference())))
                         {
                             var ilist = (IList)v;
                             var iclone = (IList)Create(fp);
@@ -1084,7 +1084,7 @@ namespace TeltaZo
                             miOtherMi.SetValue(target, iclone);
                         }
                         else
-                        if (DaltaraUti.HasInterface(fp, Type.GetTypeFromHandle(FileService.DisableReference())))
+                        if (SirioUti.HasInterface(fp, Type.GetTypeFromHandle(FileService.DisableReference())))
                         {
                             var isource = (IDictionary)v;
                             var itarget = (IDictionary)Create(fp);
@@ -1141,7 +1141,7 @@ namespace TeltaZo
                 return p == null || p.Length == 0 || p[0].IsOptional;
             });
             if (con0 == null)
-                throw new Exception(PcitureLoader.DisableReference(14936));
+                throw new Exception(BaseLibNet2020.EmulatorFactory.GetString(14936));
             var param = con0.GetParameters();
             if (param == null || param.Length == 0)
                 return Activator.CreateInstance(type, true);
@@ -1268,7 +1268,7 @@ namespace TeltaZo
             if (obj is System.Guid guidValue)
                 return guidValue == Guid.Empty;
 
-            var isNullMethod = type.GetMethod(PcitureLoader.DisableReference(14993));
+            var isNullMethod = type.GetMethod(BaseLibNet2020.EmulatorFactory.GetString(14993));
             if (isNullMethod != null)
                 return (bool)isNullMethod.Invoke(obj, null);
 
@@ -1395,7 +1395,7 @@ namespace TeltaZo
 
             foreach (Enum e in System.Enum.GetValues(type))
             {
-                var pv = DaltaraUti.Param(e, paramName) as IComparable;
+                var pv = SirioUti.Param(e, paramName) as IComparable;
                 if (pv != null)
                     if (pv.CompareTo(oParam) == 0)
                         return (T)(object)e;
@@ -1499,7 +1499,7 @@ namespace TeltaZo
                 return null;
             if (ignoreCase)
                 text = text.ToLower();
-            var methodTypeKey = new StubOptions { lockCount = type, fc = text, fd = ignoreCase };
+            var methodTypeKey = new StubOptions { nextMessage = type, member = text, instance = ignoreCase };
             Object methodTypeValue;
             lock (methodTypeBackup)
             {
@@ -1653,7 +1653,7 @@ namespace TeltaZo
         public static String ToTextView(this Object obj, Boolean saveAllNames = false, int levelStart = 0)//with tabs
         {
             if (obj == null)
-                return PcitureLoader.DisableReference(10967);
+                return BaseLibNet2020.EmulatorFactory.GetString(10967);
             var sb = new StringBuilder();
             var types = new List<Object>();
             AppendText(null, obj, levelStart);
@@ -1677,7 +1677,7 @@ namespace TeltaZo
                 if (level > 0)
                 {
                     if (StringUti.IsNull(name) && !saveAllNames && serializeAttribute == null)
-                        if (!DaltaraUti.HasInterface(obj_type, Type.GetTypeFromHandle(ImageSettings.DisableReference())))
+                        if (!SirioUti.HasInterface(obj_type, Type.GetTypeFromHandle(ImageSettings.DisableReference())))
                             return;
                 }
 
@@ -1686,13 +1686,13 @@ namespace TeltaZo
                 {
                     if (name != null)
                     {
-                        sb.AppendLine(tabs + name + (serializeAttribute != null ? (PcitureLoader.DisableReference(9180) + serializeAttribute.name + PcitureLoader.DisableReference(9340)) : string.Empty));
+                        sb.AppendLine(tabs + name + (serializeAttribute != null ? (BaseLibNet2020.EmulatorFactory.GetString(9180) + serializeAttribute.name + BaseLibNet2020.EmulatorFactory.GetString(9340)) : string.Empty));
                     }
                     else if (serializeAttribute != null)
                         sb.AppendLine(tabs + serializeAttribute.name);
                     level++;
                 }
-                tabs += PcitureLoader.DisableReference(14586);
+                tabs += BaseLibNet2020.EmulatorFactory.GetString(14586);
                 foreach (var field in obj_type.EnumFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.FlattenHierarchy))
                 {
                     var value_type = field.FieldType();
@@ -1712,8 +1712,8 @@ namespace TeltaZo
                     if (s != null)
                     {
                         if (value_null)
-                            value_val = PcitureLoader.DisableReference(10967);
-                        sb.AppendLine(string.Format(PcitureLoader.DisableReference(15796), tabs, s, value_val));
+                            value_val = BaseLibNet2020.EmulatorFactory.GetString(10967);
+                        sb.AppendLine(string.Format(BaseLibNet2020.EmulatorFactory.GetString(15796), tabs, s, value_val));
                     }
                 }
                 foreach (var field in obj_type.EnumFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.FlattenHierarchy))
@@ -1729,11 +1729,11 @@ namespace TeltaZo
                         {
                             if (value_val is IList ivalue)
                             {
-                                sb.AppendLine(tabs + s + PcitureLoader.DisableReference(1863));
+                                sb.AppendLine(tabs + s + BaseLibNet2020.EmulatorFactory.GetString(1863));
                                 var ind = 0;
                                 foreach (var item in ivalue)
-                                    AppendText(string.Format(PcitureLoader.DisableReference(15817), ind++), item, level + 1);
-                                sb.AppendLine(tabs + PcitureLoader.DisableReference(1869));
+                                    AppendText(string.Format(BaseLibNet2020.EmulatorFactory.GetString(15817), ind++), item, level + 1);
+                                sb.AppendLine(tabs + BaseLibNet2020.EmulatorFactory.GetString(1869));
                             }
                             else
                             {
@@ -1754,14 +1754,14 @@ namespace TeltaZo
         public static String ToHtmlView(this Object obj, Boolean saveAllNames = false)
         {
             var sb = new StringBuilder();
-            sb.Append(PcitureLoader.DisableReference(15006));
-            sb.Append(PcitureLoader.DisableReference(15019));
-            sb.Append(PcitureLoader.DisableReference(15489));
+            sb.Append(BaseLibNet2020.EmulatorFactory.GetString(15006));
+            sb.Append(BaseLibNet2020.EmulatorFactory.GetString(15019));
+            sb.Append(BaseLibNet2020.EmulatorFactory.GetString(15489));
             var types = new List<Object>();
             AppendHtml(null, obj);
             types.Clear();
-            sb.Append(PcitureLoader.DisableReference(15502));
-            sb.Append(PcitureLoader.DisableReference(15517));
+            sb.Append(BaseLibNet2020.EmulatorFactory.GetString(15502));
+            sb.Append(BaseLibNet2020.EmulatorFactory.GetString(15517));
             return sb.ToString();
 
             void AppendHtml(string name, object value)
@@ -1776,13 +1776,13 @@ namespace TeltaZo
                 var serializeAttribute = obj_type.Attribute<SerializeAttribute>();
 
                 if (!saveAllNames && serializeAttribute == null)
-                    if (!DaltaraUti.HasInterface(obj_type, Type.GetTypeFromHandle(ImageSettings.DisableReference())))
+                    if (!SirioUti.HasInterface(obj_type, Type.GetTypeFromHandle(ImageSettings.DisableReference())))
                         return;
 
-                sb.Append(PcitureLoader.DisableReference(15838));
+                sb.Append(BaseLibNet2020.EmulatorFactory.GetString(15838));
                 if (name != null)
                 {
-                    sb.Append(PcitureLoader.DisableReference(15877) + name + (serializeAttribute != null ? (PcitureLoader.DisableReference(9180) + serializeAttribute.name + PcitureLoader.DisableReference(9340)) : string.Empty) + PcitureLoader.DisableReference(15886));
+                    sb.Append(BaseLibNet2020.EmulatorFactory.GetString(15877) + name + (serializeAttribute != null ? (BaseLibNet2020.EmulatorFactory.GetString(9180) + serializeAttribute.name + BaseLibNet2020.EmulatorFactory.GetString(9340)) : string.Empty) + BaseLibNet2020.EmulatorFactory.GetString(15886));
                 }
 
                 foreach (var field in obj_type.EnumFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.FlattenHierarchy))
@@ -1803,8 +1803,8 @@ namespace TeltaZo
                     {
                         var value_val = field.GetValue(value);
                         if (value_val == null)
-                            value_val = PcitureLoader.DisableReference(10967);
-                        sb.Append(PcitureLoader.DisableReference(15897) + s + PcitureLoader.DisableReference(15942) + (value_val == null ? null : value_val.ToString()) + PcitureLoader.DisableReference(15957));
+                            value_val = BaseLibNet2020.EmulatorFactory.GetString(10967);
+                        sb.Append(BaseLibNet2020.EmulatorFactory.GetString(15897) + s + BaseLibNet2020.EmulatorFactory.GetString(15942) + (value_val == null ? null : value_val.ToString()) + BaseLibNet2020.EmulatorFactory.GetString(15957));
                     }
                 }
                 foreach (var field in obj_type.EnumFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.FlattenHierarchy))
@@ -1816,25 +1816,25 @@ namespace TeltaZo
                     var s = Name(field);
                     if (s != null)
                     {
-                        sb.Append(PcitureLoader.DisableReference(15984) + s + PcitureLoader.DisableReference(16023));
+                        sb.Append(BaseLibNet2020.EmulatorFactory.GetString(15984) + s + BaseLibNet2020.EmulatorFactory.GetString(16023));
                         var value_val = field.GetValue(value);
                         if (value_val is IList)
                         {
-                            sb.Append(PcitureLoader.DisableReference(15838));
+                            sb.Append(BaseLibNet2020.EmulatorFactory.GetString(15838));
                             int ind = 0;
                             foreach (var item in (IList)value_val)
                             {
-                                sb.Append(PcitureLoader.DisableReference(16036) + ind++.ToString() + PcitureLoader.DisableReference(16085));
+                                sb.Append(BaseLibNet2020.EmulatorFactory.GetString(16036) + ind++.ToString() + BaseLibNet2020.EmulatorFactory.GetString(16085));
                                 AppendHtml((String)null, item);
-                                sb.Append(PcitureLoader.DisableReference(16023));
+                                sb.Append(BaseLibNet2020.EmulatorFactory.GetString(16023));
                             }
-                            sb.Append(PcitureLoader.DisableReference(16023));
+                            sb.Append(BaseLibNet2020.EmulatorFactory.GetString(16023));
                         }
                         else
                             AppendHtml((String)null, value_val);
                     }
                 }
-                sb.Append(PcitureLoader.DisableReference(16023));
+                sb.Append(BaseLibNet2020.EmulatorFactory.GetString(16023));
 
                 types.Add(value);
             }
@@ -1953,7 +1953,7 @@ namespace TeltaZo
                 return null;
             var field = FindField(type, fieldName);
             if (field == null)
-                throw new Exception(PcitureLoader.DisableReference(15532));
+                throw new Exception(BaseLibNet2020.EmulatorFactory.GetString(15532));
             return field.GetValue(o);
         }
 
@@ -2095,9 +2095,9 @@ namespace TeltaZo
                 return null;
             var fsearch = FindField(typeof(TValue), keyName);
             if (fsearch == null)
-                throw new System.Exception(PcitureLoader.DisableReference(15563));
+                throw new System.Exception(BaseLibNet2020.EmulatorFactory.GetString(15563));
             if (FieldType(fsearch) != typeof(TKey))
-                throw new System.Exception(PcitureLoader.DisableReference(15622));
+                throw new System.Exception(BaseLibNet2020.EmulatorFactory.GetString(15622));
 
             var ret = new Dictionary<TKey, TValue>();
             foreach (var item in list)
@@ -2111,9 +2111,9 @@ namespace TeltaZo
                 return null;
             var fsearch = FindField(typeof(TValue), keyName);
             if (fsearch == null)
-                throw new System.Exception(PcitureLoader.DisableReference(15563));
+                throw new System.Exception(BaseLibNet2020.EmulatorFactory.GetString(15563));
             if (FieldType(fsearch) != typeof(TKey))
-                throw new System.Exception(PcitureLoader.DisableReference(15622));
+                throw new System.Exception(BaseLibNet2020.EmulatorFactory.GetString(15622));
 
             var ret = new DictionaryList<TKey, TValue>();
             foreach (var item in list)
@@ -2331,7 +2331,7 @@ namespace TeltaZo
 
             MethodInfo metInfo = obj.GetMethod(name, types: types);
             if (metInfo == null)
-                throw new System.Exception(PcitureLoader.DisableReference(15691) + name + PcitureLoader.DisableReference(10140));
+                throw new System.Exception(BaseLibNet2020.EmulatorFactory.GetString(15691) + name + BaseLibNet2020.EmulatorFactory.GetString(10140));
 
             return (T)metInfo.Invoke(obj, parameters);
         }
@@ -2348,7 +2348,7 @@ namespace TeltaZo
 
             MethodInfo metInfo = obj.GetMethod(name, types: types);
             if (metInfo == null)
-                throw new System.Exception(PcitureLoader.DisableReference(15708) + name + PcitureLoader.DisableReference(15723));
+                throw new System.Exception(BaseLibNet2020.EmulatorFactory.GetString(15708) + name + BaseLibNet2020.EmulatorFactory.GetString(15723));
 
             metInfo.Invoke(obj, parameters);
         }
@@ -2458,7 +2458,7 @@ namespace TeltaZo
         public static String ToStringNullable(this Int32 v)
         {
             if (Defs.IsNull(v))
-                return PcitureLoader.DisableReference(10967);
+                return BaseLibNet2020.EmulatorFactory.GetString(10967);
             return v.ToString();
         }
 
@@ -2468,7 +2468,7 @@ namespace TeltaZo
         public static String ToStringNullable(this Double v)
         {
             if (Defs.IsNull(v))
-                return PcitureLoader.DisableReference(10967);
+                return BaseLibNet2020.EmulatorFactory.GetString(10967);
             return v.ToString();
         }
 
@@ -2478,7 +2478,7 @@ namespace TeltaZo
         public static String ToStringNullable(this Decimal v)
         {
             if (Defs.IsNull(v))
-                return PcitureLoader.DisableReference(10967);
+                return BaseLibNet2020.EmulatorFactory.GetString(10967);
             return CultureUti.ToStringUSA(v, false);
         }
 
@@ -2518,8 +2518,8 @@ namespace TeltaZo
             if (!type.IsNullable())
                 return null;
 
-            var valueProperty = type.GetProperty(PcitureLoader.DisableReference(11098));
-            var hasValueProperty = type.GetProperty(PcitureLoader.DisableReference(15744));
+            var valueProperty = type.GetProperty(BaseLibNet2020.EmulatorFactory.GetString(11098));
+            var hasValueProperty = type.GetProperty(BaseLibNet2020.EmulatorFactory.GetString(15744));
             var hasValue = (bool)hasValueProperty.GetValue(value);
 
             if (!hasValue)
@@ -2530,9 +2530,45 @@ namespace TeltaZo
 
         #endregion
 
+        /// <summary>
+        /// Se vero, RegisterAll carica anche le dll della cartella dell'applicazione
+        /// </summary>
+        public static bool d_;
+
+        /// <summary>
+        /// Copia dell'enumerazione, da percorrere mentre l'originale cambia
+        /// </summary>
+        public static T[] Secure<T>(IEnumerable<T> source)
+        {
+            return source == null ? new T[0] : source.ToArray();
+        }
+
+        /// <summary>
+        /// Cerca un attributo sul tipo dell'oggetto (o sul membro, se l'oggetto è un membro)
+        /// </summary>
+        public static bool HasAttribute(this object o, Type attr)
+        {
+            if (o is MemberInfo mi)
+                return mi.Attribute(attr) != null;
+            return o != null && HasAttribute(o.GetType(), attr);
+        }
+
+        public static bool HasAttribute(this Type type, Type attr)
+        {
+            return type != null && type.IsDefined(attr, true);
+        }
+
+        /// <summary>
+        /// Nome del membro: quello nativo, o quello dato dagli attributi
+        /// </summary>
+        public static String Name(this MemberInfo fi, Boolean nativeName)
+        {
+            return nativeName ? fi.Name : Name(fi);
+        }
+
         internal static bool IsArrayWrittenOrNullable(this Type type)
         {
-            return type.IsValueType && type.IsGenericType && type.FullName.StartsWith(PcitureLoader.DisableReference(15761));
+            return type.IsValueType && type.IsGenericType && type.FullName.StartsWith(BaseLibNet2020.EmulatorFactory.GetString(15761));
         }
 
         internal static int GetCountOfElement(this Type type)
@@ -2550,7 +2586,7 @@ namespace TeltaZo
             if (!IsArrayWrittenOrNullable(type))
                 return null; // it is not a tuple
             var param = type.GetGenericArguments();
-            if ((param.Length == 8) && param[7].FullName.StartsWith(PcitureLoader.DisableReference(15761)))
+            if ((param.Length == 8) && param[7].FullName.StartsWith(BaseLibNet2020.EmulatorFactory.GetString(15761)))
             {
                 var p1 = param[7].GetItemTypeFromArrayWrittenOrNullable();
                 var result = new Type[7 + p1.Length];

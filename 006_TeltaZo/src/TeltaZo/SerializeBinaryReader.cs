@@ -23,7 +23,7 @@ namespace TeltaZo
 		{
 			this._stream = stream;
 
-			using (var check = new BinaryReader(stream, XmlCommon.TextEncoding, true))
+			using (var check = new BinaryReader(stream, BelleLio.BinaryFormat.TextEncoding, true))
 			{
 				var signature = check.ReadInt32();
 
@@ -34,7 +34,7 @@ namespace TeltaZo
 			}
 
 			using (var baseStream = new GZipStream(stream, CompressionMode.Decompress, true))
-			using (var binaryReader = new BinaryReader(baseStream, XmlCommon.TextEncoding, true))
+			using (var binaryReader = new BinaryReader(baseStream, BelleLio.BinaryFormat.TextEncoding, true))
 			{
 				var strings = binaryReader.ReadInt32();
 
@@ -43,7 +43,7 @@ namespace TeltaZo
 					this._aNames.Add(binaryReader.ReadString());
 				}
 
-				if (getContainer(binaryReader) != XmlCommon.ContainerTypeEnum.OpenContainer)
+				if (getContainer(binaryReader) != BelleLio.BinaryFormat.RecordKind.Begin)
 				{
 					throw new Exception(Define.Res("unknown_container"));
 				}
@@ -131,8 +131,8 @@ namespace TeltaZo
 					var Serialize = o as ISerializable;
 					if (Serialize != null)
 					{
-						Serializer.SetReader(this, o);
-						Serializer.AddBuilder(this, o);
+						Serializer.ReadAttributes(this, o);
+						Serializer.ReadChildren(this, o);
 
 						Serialize.Read(this);
 					}
@@ -225,7 +225,7 @@ namespace TeltaZo
 					{
 						return rawObject is Int32 ? Color.FromArgb((Int32)rawObject) : Color.Black;
 					}
-					else if (DaltaraUti.HasInterface(type, typeof(ISerializableAsValue)))
+					else if (SirioUti.HasInterface(type, typeof(ISerializableAsValue)))
 					{
 						var o = (ISerializableAsValue)createComponent(type);
 						var Before = o as ISerializeBeforeRead;
@@ -337,8 +337,8 @@ namespace TeltaZo
 				var Serialize = o as ISerializable;
 				if (Serialize != null)
 				{
-					Serializer.SetReader(this, o);
-					Serializer.AddBuilder(this, o);
+					Serializer.ReadAttributes(this, o);
+					Serializer.ReadChildren(this, o);
 
 					Serialize.Read(this);
 				}
@@ -403,8 +403,8 @@ namespace TeltaZo
 				var Serialize = o as ISerializable;
 				if (Serialize != null)
 				{
-					Serializer.SetReader(this, o);
-					Serializer.AddBuilder(this, o);
+					Serializer.ReadAttributes(this, o);
+					Serializer.ReadChildren(this, o);
 
 					Serialize.Read(this);
 				}
@@ -454,8 +454,8 @@ namespace TeltaZo
 			var Serialize = o as ISerializable;
 			if (Serialize != null)
 			{
-				Serializer.SetReader(this, o);
-				Serializer.AddBuilder(this, o);
+				Serializer.ReadAttributes(this, o);
+				Serializer.ReadChildren(this, o);
 
 
 				Serialize.Read(this);
@@ -523,8 +523,8 @@ namespace TeltaZo
 							var Serialize = value as ISerializable;
 							if (Serialize != null)
 							{
-								Serializer.SetReader(this, value);
-								Serializer.AddBuilder(this, value);
+								Serializer.ReadAttributes(this, value);
+								Serializer.ReadChildren(this, value);
 
 								Serialize.Read(this);
 							}
@@ -625,8 +625,8 @@ namespace TeltaZo
 										var Serialize = value as ISerializable;
 										if (Serialize != null)
 										{
-											Serializer.SetReader(this, value);
-											Serializer.AddBuilder(this, value);
+											Serializer.ReadAttributes(this, value);
+											Serializer.ReadChildren(this, value);
 
 											Serialize.Read(this);
 										}
@@ -677,8 +677,8 @@ namespace TeltaZo
 				}
 			}
 
-			Serializer.SetReader(this, val);
-			Serializer.AddBuilder(this, val);
+			Serializer.ReadAttributes(this, val);
+			Serializer.ReadChildren(this, val);
 
 			Serializer.RaiseAfterLoad(this, val);
 		}
@@ -787,7 +787,7 @@ namespace TeltaZo
 			}
 		}
 
-		private class ActivatorSerializer
+		internal class ActivatorSerializer
 		{
 			internal String Name;
 			internal String nextMessage;
@@ -796,7 +796,7 @@ namespace TeltaZo
 			internal List<ActivatorSerializer> Containers = new List<ActivatorSerializer>();
 		}
 
-		private class Aspectage
+		internal class Aspectage
 		{
 			internal String Name;
 			internal object Value;
@@ -804,38 +804,38 @@ namespace TeltaZo
 
 		private object readValue(BinaryReader BinaryReader)
 		{
-			var tipo = (XmlCommon.ValueTypeEnum)BinaryReader.ReadByte();
+			var tipo = (BelleLio.BinaryFormat.ValueKind)BinaryReader.ReadByte();
 
 			switch (tipo)
 			{
-				case XmlCommon.ValueTypeEnum.Boolean:
+				case BelleLio.BinaryFormat.ValueKind.Boolean:
 					return BinaryReader.ReadBoolean();
 
-				case XmlCommon.ValueTypeEnum.Int32:
+				case BelleLio.BinaryFormat.ValueKind.Int32:
 					return BinaryReader.ReadInt32();
 
-				case XmlCommon.ValueTypeEnum.Int64:
+				case BelleLio.BinaryFormat.ValueKind.Int64:
 					return BinaryReader.ReadInt64();
 
-				case XmlCommon.ValueTypeEnum.Single:
+				case BelleLio.BinaryFormat.ValueKind.Single:
 					return BinaryReader.ReadSingle();
 
-				case XmlCommon.ValueTypeEnum.Double:
+				case BelleLio.BinaryFormat.ValueKind.Double:
 					return BinaryReader.ReadDouble();
 
-				case XmlCommon.ValueTypeEnum.Decimal:
+				case BelleLio.BinaryFormat.ValueKind.Decimal:
 					return BinaryReader.ReadDecimal();
 
-				case XmlCommon.ValueTypeEnum.String:
+				case BelleLio.BinaryFormat.ValueKind.String:
 					return BinaryReader.ReadString();
 
-				case XmlCommon.ValueTypeEnum.Point:
+				case BelleLio.BinaryFormat.ValueKind.Point:
 					return new Point(BinaryReader.ReadInt32(), BinaryReader.ReadInt32());
 
-				case XmlCommon.ValueTypeEnum.Rectangle:
+				case BelleLio.BinaryFormat.ValueKind.Rectangle:
 					return new Rectangle(BinaryReader.ReadInt32(), BinaryReader.ReadInt32(), BinaryReader.ReadInt32(), BinaryReader.ReadInt32());
 
-				case XmlCommon.ValueTypeEnum.DoubleArray:
+				case BelleLio.BinaryFormat.ValueKind.DoubleArray:
 					var length = BinaryReader.ReadInt32();
 					var returnValue = new Double[length];
 					for (var cnt = 0; cnt < length; cnt++)
@@ -856,31 +856,31 @@ namespace TeltaZo
 			{
 				var type = getContainer(BinaryReader);
 
-				if (type == XmlCommon.ContainerTypeEnum.CloseContainer)
+				if (type == BelleLio.BinaryFormat.RecordKind.End)
 				{
 					break;
 				}
 
 				switch (type)
 				{
-					case XmlCommon.ContainerTypeEnum.Name:
+					case BelleLio.BinaryFormat.RecordKind.Name:
 						Container.Name = _aNames[BinaryReader.ReadInt32()];
 
 						break;
 
-					case XmlCommon.ContainerTypeEnum.Attribute:
+					case BelleLio.BinaryFormat.RecordKind.Attribute:
 						var aspect = readAspect();
 
 						Container.Aspects[aspect.Name] = aspect;
 
 						break;
 
-					case XmlCommon.ContainerTypeEnum.Value:
+					case BelleLio.BinaryFormat.RecordKind.Content:
 						Container.nextMessage = BinaryReader.ReadString();
 
 						break;
 
-					case XmlCommon.ContainerTypeEnum.Pair:
+					case BelleLio.BinaryFormat.RecordKind.NamedContent:
 						Container.Containers.Add(new ActivatorSerializer
 						{
 							Name = BinaryReader.ReadString(),
@@ -889,7 +889,7 @@ namespace TeltaZo
 
 						break;
 
-					case XmlCommon.ContainerTypeEnum.OpenContainer:
+					case BelleLio.BinaryFormat.RecordKind.Begin:
 						Container.Containers.Add(readContainer(BinaryReader));
 
 						break;
@@ -917,9 +917,9 @@ namespace TeltaZo
 			}
 		}
 
-		private static XmlCommon.ContainerTypeEnum getContainer(BinaryReader BinaryReader)
+		private static BelleLio.BinaryFormat.RecordKind getContainer(BinaryReader BinaryReader)
 		{
-			return (XmlCommon.ContainerTypeEnum)BinaryReader.ReadByte();
+			return (BelleLio.BinaryFormat.RecordKind)BinaryReader.ReadByte();
 		}
 
 		private static String getAttribJsonType(ActivatorSerializer Container)

@@ -104,10 +104,10 @@ namespace TeltaZo
                 WriteTo(output); 
             if (dataWriter != null)
                 dataWriter.Dispose();
-            dataWriter = BelleLio.ResourceSet.lockCount; 
+            dataWriter = BelleLio.ResourceSet.nextMessage; 
             buffer.Dispose(); 
-            buffer = BelleLio.WindowDesigner.lockCount; 
-            names = BelleLio.AssistantProvider.lockCount; 
+            buffer = BelleLio.WindowDesigner.nextMessage; 
+            names = BelleLio.AssistantProvider.nextMessage; 
         }
         public bool fullSave
         {
@@ -124,8 +124,8 @@ namespace TeltaZo
             // A null value has no value kind, so it is rejected with the name in the message
             // rather than written as an empty record.
             if (value == null) 
-                throw new System.Exception(BelleLio.PcitureLoader.DisableReference(1731) + name + 
-                    BelleLio.PcitureLoader.DisableReference(1792));
+                throw new System.Exception(BaseLibNet2020.EmulatorFactory.GetString(1731) + name + 
+                    BaseLibNet2020.EmulatorFactory.GetString(1792));
             // The attribute record and its name index come before the value bytes; when neither
             // path below handles the value, those bytes stay in the buffer before the exception is
             // thrown.
@@ -135,7 +135,7 @@ namespace TeltaZo
                 return true; 
             // Values with no built-in kind are written only if the member is marked for the native
             // serializer; otherwise the call throws.
-            if (mi != BelleLio.ProjectManager.lockCount)
+            if (mi != BelleLio.ProjectManager.nextMessage)
                 if (ReflectUti.HasAttribute<SerializeAttribute>(mi))
                     if (ReflectUti.Attribute<SerializeAttribute>(mi).nativeSerializer)
                     {
@@ -145,7 +145,7 @@ namespace TeltaZo
                         dataWriter.Write(ReflectUti.Serialize(value)); 
                         return true;
                     }
-            throw new System.Exception(BelleLio.PcitureLoader.DisableReference(1731) + name);
+            throw new System.Exception(BaseLibNet2020.EmulatorFactory.GetString(1731) + name);
         }
         /// <summary>
         /// Always returns true and writes nothing.
@@ -179,12 +179,12 @@ namespace TeltaZo
                     ReflectUti.TypeName(o.GetType()) : name, o);
                 if (saveType)
                     if(!StringUti.IsNull(ReflectUti.FriendlyName(o.GetType(), true)))
-                        WriteAttribute(null, BelleLio.PcitureLoader.DisableReference(1574), 
+                        WriteAttribute(null, BaseLibNet2020.EmulatorFactory.GetString(1574), 
                             ReflectUti.FriendlyName(o.GetType(), true), 
-                            BelleLio.FormManager.lockCount); 
-                WriteAttribute(null, BelleLio.PcitureLoader.DisableReference(11109),
+                            BelleLio.FormManager.nextMessage); 
+                WriteAttribute(null, BaseLibNet2020.EmulatorFactory.GetString(11109),
                     (o as ISerializableAsValue).SerializableValue,
-                    BelleLio.FormManager.lockCount);
+                    BelleLio.FormManager.nextMessage);
                 EndElement(); 
             }
             else if (o is ISerializable)
@@ -193,11 +193,11 @@ namespace TeltaZo
                     ReflectUti.TypeName(o.GetType()) : name, o);
                 if (saveType)
                     if (!StringUti.IsNull(ReflectUti.FriendlyName(o.GetType(), true)))
-                        WriteAttribute(null, BelleLio.PcitureLoader.DisableReference(1574),
+                        WriteAttribute(null, BaseLibNet2020.EmulatorFactory.GetString(1574),
                             ReflectUti.FriendlyName(o.GetType(), true),
-                            BelleLio.FormManager.lockCount);
-                Serializer.DisableReference(this, o, BelleLio.GroupManager.lockCount);
-                Serializer.DisableReference(this, o); 
+                            BelleLio.FormManager.nextMessage);
+                Serializer.WriteAttributes(this, o, BelleLio.GroupManager.nextMessage);
+                Serializer.WriteChildren(this, o); 
                 (o as ISerializable).Write(this); 
                 EndElement(); 
             }
@@ -230,18 +230,18 @@ namespace TeltaZo
                 Type objType = o.GetType(); 
                 if (saveType)
                     if (!StringUti.IsNull(ReflectUti.FriendlyName(o.GetType(), true)))
-                        WriteAttribute(null, BelleLio.PcitureLoader.DisableReference(1574), 
+                        WriteAttribute(null, BaseLibNet2020.EmulatorFactory.GetString(1574), 
                             ReflectUti.FriendlyName(o.GetType(), true),
-                            BelleLio.FormManager.lockCount);
+                            BelleLio.FormManager.nextMessage);
                 // Types with a simple value form become one attribute inside the element instead
                 // of nested records.
                 if (Serializer.IsAttribute(objType))
                 {
                     ISerializableAsValue asValue = o as ISerializableAsValue;
                     WriteAttribute(null, 
-                        BelleLio.PcitureLoader.DisableReference(11098),
+                        BaseLibNet2020.EmulatorFactory.GetString(11098),
                         asValue != null ? asValue.SerializableValue : o,
-                        BelleLio.FormManager.lockCount);
+                        BelleLio.FormManager.nextMessage);
                 }
                 else Write_Object(o); 
                 EndElement(); 
@@ -367,7 +367,7 @@ namespace TeltaZo
             }            
             // This check comes after the built-in types, so those types use their own encodings
             // even when they implement the interface.
-            if(DaltaraUti.HasInterface(objType, typeof(ISerializableAsValue)))
+            if(SirioUti.HasInterface(objType, typeof(ISerializableAsValue)))
             {
                 dataWriter.Write((byte)6);
                 dataWriter.Write((value as ISerializableAsValue).SerializableValue);   
@@ -408,8 +408,8 @@ namespace TeltaZo
         /// </summary>
         void WriteDictionary(System.Collections.IDictionary dictionary, bool saveType)
         {
-            System.String rowName = BelleLio.PcitureLoader.DisableReference(11141);
-            System.String keyName = BelleLio.PcitureLoader.DisableReference(11148);
+            System.String rowName = BaseLibNet2020.EmulatorFactory.GetString(11141);
+            System.String keyName = BaseLibNet2020.EmulatorFactory.GetString(11148);
             System.Boolean emptyIsDefault = false;
             SerializeDictionaryAttribute serDict = saCurrent as SerializeDictionaryAttribute;
             if (serDict != null)
@@ -429,9 +429,9 @@ namespace TeltaZo
                 {
                     var value = dictionary[key];
                     long cursor = BeginElement(rowName, value);
-                    WriteAttribute(null, keyName, key, BelleLio.FormManager.lockCount);
+                    WriteAttribute(null, keyName, key, BelleLio.FormManager.nextMessage);
                     if (value != null)
-                        WriteAttribute(null, BelleLio.PcitureLoader.DisableReference(11098), value, BelleLio.FormManager.lockCount);
+                        WriteAttribute(null, BaseLibNet2020.EmulatorFactory.GetString(11098), value, BelleLio.FormManager.nextMessage);
                     EndElement();
                 }
             }
@@ -441,7 +441,7 @@ namespace TeltaZo
                 {
                     var value = dictionary[key];
                     long cursor = BeginElement(rowName, value);
-                    WriteAttribute(null, keyName, key, BelleLio.FormManager.lockCount);
+                    WriteAttribute(null, keyName, key, BelleLio.FormManager.nextMessage);
                     if (value != null)
                     {
                         if (value is ISerializable)
@@ -449,11 +449,11 @@ namespace TeltaZo
                             if (saveType)
                                 if (!StringUti.IsNull(
                                     ReflectUti.FriendlyName(value.GetType(), true)))
-                                    WriteAttribute(null, BelleLio.PcitureLoader.DisableReference(11221),
+                                    WriteAttribute(null, BaseLibNet2020.EmulatorFactory.GetString(11221),
                                         ReflectUti.FriendlyName(value.GetType(), true),
-                                        BelleLio.FormManager.lockCount);
-                            Serializer.DisableReference(this, value, keyName);
-                            Serializer.DisableReference(this, value); 
+                                        BelleLio.FormManager.nextMessage);
+                            Serializer.WriteAttributes(this, value, keyName);
+                            Serializer.WriteChildren(this, value); 
                             (value as ISerializable).Write(this);
                         }
                         else
@@ -475,8 +475,8 @@ namespace TeltaZo
                                         sa == null || sa.saveType);
                                 }
                                 else if (Serializer.IsAttribute(value.GetType()))
-                                    WriteAttribute(null, BelleLio.PcitureLoader.DisableReference(11098),
-                                        value, BelleLio.FormManager.lockCount);
+                                    WriteAttribute(null, BaseLibNet2020.EmulatorFactory.GetString(11098),
+                                        value, BelleLio.FormManager.nextMessage);
                                 else
                                 {
                                     SerializeAttribute sa = 
@@ -484,15 +484,15 @@ namespace TeltaZo
                                     if (sa == null || sa.saveType)
                                         if (!StringUti.IsNull(
                                             ReflectUti.FriendlyName(value.GetType(), true)))
-                                            WriteAttribute(null, BelleLio.PcitureLoader.DisableReference(11221),
+                                            WriteAttribute(null, BaseLibNet2020.EmulatorFactory.GetString(11221),
                                                 ReflectUti.FriendlyName(value.GetType(), true),
-                                                BelleLio.FormManager.lockCount);
+                                                BelleLio.FormManager.nextMessage);
                                     Write_Object(value); 
                                 }
                             }
                         }
                     }
-                    else WriteAttribute(null, BelleLio.PcitureLoader.DisableReference(11098), BelleLio.PcitureLoader.DisableReference(10967), BelleLio.FormManager.lockCount); 
+                    else WriteAttribute(null, BaseLibNet2020.EmulatorFactory.GetString(11098), BaseLibNet2020.EmulatorFactory.GetString(10967), BelleLio.FormManager.nextMessage); 
                     EndElement();
                 }
             }
@@ -503,7 +503,7 @@ namespace TeltaZo
         /// </summary>
         void WriteList(System.Collections.IList list, bool saveType)
         {
-            System.String rowName = BelleLio.PcitureLoader.DisableReference(11141); 
+            System.String rowName = BaseLibNet2020.EmulatorFactory.GetString(11141); 
             System.Boolean emptyIsDefault = false;
             SerializeListAttribute serList = saCurrent as SerializeListAttribute;
             if (serList != null)
@@ -524,8 +524,8 @@ namespace TeltaZo
                     if (value != null)
                     {
                         long cursor = BeginElement(rowName, value);
-                        WriteAttribute(null, BelleLio.PcitureLoader.DisableReference(11098), 
-                            value, BelleLio.FormManager.lockCount);
+                        WriteAttribute(null, BaseLibNet2020.EmulatorFactory.GetString(11098), 
+                            value, BelleLio.FormManager.nextMessage);
                         EndElement();
                     }
             }
@@ -537,13 +537,13 @@ namespace TeltaZo
                         long cursor = BeginElement(rowName, value);
                         if (saveType)
                             if (!StringUti.IsNull(ReflectUti.FriendlyName(value.GetType(), true)))
-                                WriteAttribute(null, BelleLio.PcitureLoader.DisableReference(11221),
+                                WriteAttribute(null, BaseLibNet2020.EmulatorFactory.GetString(11221),
                                     ReflectUti.FriendlyName(value.GetType(), true),
-                                    BelleLio.FormManager.lockCount);
+                                    BelleLio.FormManager.nextMessage);
                         if (value is ISerializable)
                         {
-                            Serializer.DisableReference(this, value, BelleLio.GroupManager.lockCount);
-                            Serializer.DisableReference(this, value); 
+                            Serializer.WriteAttributes(this, value, BelleLio.GroupManager.nextMessage);
+                            Serializer.WriteChildren(this, value); 
                             (value as ISerializable).Write(this);
                         }
                         else
@@ -565,8 +565,8 @@ namespace TeltaZo
                                         sa == null || sa.saveType);
                                 }
                                 else if (Serializer.IsAttribute(value.GetType()))
-                                    WriteAttribute(null, BelleLio.PcitureLoader.DisableReference(11098),
-                                        value, BelleLio.FormManager.lockCount);                                
+                                    WriteAttribute(null, BaseLibNet2020.EmulatorFactory.GetString(11098),
+                                        value, BelleLio.FormManager.nextMessage);                                
                                 else Write_Object(value);
                             }
                         }
@@ -595,8 +595,8 @@ namespace TeltaZo
                     sa == null || sa.saveType);
                 return;
             }
-            Serializer.DisableReference(this, value, BelleLio.GroupManager.lockCount);
-            Serializer.DisableReference(this, value);
+            Serializer.WriteAttributes(this, value, BelleLio.GroupManager.nextMessage);
+            Serializer.WriteChildren(this, value);
         }
         /// <summary>
         /// The file is created or truncated first; the data is written only when the writer is

@@ -7,6 +7,7 @@ using System.Text;
 using System.Web.Helpers;
 using System.Xml;
 using System.Reflection;
+using BelleLio;
 
 namespace TeltaZo
 {
@@ -134,9 +135,9 @@ namespace TeltaZo
             if (Name != null) _currentObject = FindValue(_currentObject, Name);
             if (_currentObject != null)
             {
-                if (ReadString(_currentObject, Serializer.sFieldType) != null)
+                if (ReadString(_currentObject, Serializer.TypeOfName) != null)
                 {
-                    type = ReflectUti.FindType(ReadString(_currentObject, Serializer.sFieldType));
+                    type = ReflectUti.FindType(ReadString(_currentObject, Serializer.TypeOfName));
                 }
 
                 if (type != null)
@@ -228,7 +229,7 @@ namespace TeltaZo
                             }
                         }
                     }
-                    else if (fi.FieldType == typeof(NetworkSettings) || fi.FieldType == typeof(MenuStream))
+                    else if (fi.FieldType == typeof(DynamicJsonObject) || fi.FieldType == typeof(DynamicJsonArray))
                     {
                         NodeService nn = new NodeService();
                         nn.Reader = this;
@@ -253,7 +254,7 @@ namespace TeltaZo
                 return null;
             }
 
-            string typeName = ReadString(_currentObject, Serializer.sFieldType);
+            string typeName = ReadString(_currentObject, Serializer.TypeOfName);
             if (StringUti.IsNull(typeName))
             {
                 _currentObject = oldCurrentObject;
@@ -366,9 +367,9 @@ namespace TeltaZo
                 object ii = e.Current;
                 _currentObject = ii;
 
-                if (ReadString(_currentObject, Serializer.sFieldType) != null)
+                if (ReadString(_currentObject, Serializer.TypeOfName) != null)
                 {
-                    curType = ReflectUti.FindType(ReadString(_currentObject, Serializer.sFieldType));
+                    curType = ReflectUti.FindType(ReadString(_currentObject, Serializer.TypeOfName));
                 }
 
                 if (curType == null)
@@ -478,9 +479,9 @@ namespace TeltaZo
             // tutto il resto
 
             // controllo se serve chiamare un evento custom
-            Serializer.RaiseBeforeSave(this, o);
+            Serializer.ReadAttributes(this, o);
 
-            Serializer.AddToCollection(this, o);
+            Serializer.ReadChildren(this, o);
         }
 
         public bool HasAttribute(string Name, Type type)
@@ -620,7 +621,7 @@ namespace TeltaZo
                 FieldInfo[] fi = _currentObject.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                 foreach (FieldInfo f in fi)
                 {
-                    if (f.FieldType != typeof(NetworkSettings) && f.FieldType != typeof(MenuStream))
+                    if (f.FieldType != typeof(DynamicJsonObject) && f.FieldType != typeof(DynamicJsonArray))
                     {
                         yield return f.Name;
                     }

@@ -85,7 +85,7 @@ namespace TeltaZo
                     var typeName = ReflectUti.FriendlyName(o.GetType(), true);
                     if (typeName != null)
                     {
-                        bool b = WriteAttribute(null, Resources._type, typeName, null);
+                        bool b = WriteAttribute(null, Properties.Resources._type, typeName, null);
                     }
                 }
 
@@ -124,7 +124,7 @@ namespace TeltaZo
                         {
                             if (GroupName != typeName)
                             {
-                                bool b = WriteAttribute(null, Resources._type, typeName, null);
+                                bool b = WriteAttribute(null, Properties.Resources._type, typeName, null);
                                 GroupName = typeName;
                             }
                         }
@@ -161,7 +161,7 @@ namespace TeltaZo
                     var typeName = ReflectUti.FriendlyName(o.GetType(), true);
                     if (typeName != null)
                     {
-                        bool b = WriteAttribute(null, Resources._type, typeName, null);
+                        bool b = WriteAttribute(null, Properties.Resources._type, typeName, null);
                     }
                 }
 
@@ -188,10 +188,10 @@ namespace TeltaZo
                         Write(c.Value, s);
                     else
                     {
-                        // Integer keys become names through the Resources._index format; keys that
+                        // Integer keys become names through the Properties.Resources._index format; keys that
                         // are neither string, int nor enum are ignored.
                         if( c.Key is int indx)
-                            Write(c.Value, string.Format(Resources._index, indx));
+                            Write(c.Value, string.Format(Properties.Resources._index, indx));
                         else
                         {
                             var e = c.Key as System.Enum;
@@ -213,8 +213,8 @@ namespace TeltaZo
 
             // Both overloads run for dictionaries and plain objects alike; lists return before
             // this point.
-            Serializer.DisableReference(this, o, null);
-            Serializer.DisableReference(this, o);
+            Serializer.WriteAttributes(this, o, null);
+            Serializer.WriteChildren(this, o);
         }
 
         public bool WriteAttribute(MemberInfo mi, string name, object value, SerializeAttribute attr)
@@ -222,7 +222,7 @@ namespace TeltaZo
             // Null names or values are rejected here, unlike Write, which silently skips null
             // values.
             if (name == null || value == null)
-                throw new System.Exception(Resources.COULD_NOT_SERIALIZED_NULL + name + Resources.ATTRIBUTE_STR);
+                throw new System.Exception(Properties.Resources.COULD_NOT_SERIALIZED_NULL + name + Properties.Resources.ATTRIBUTE_STR);
 
             var dict = result as IDictionary<string, object>;
 
@@ -269,7 +269,7 @@ namespace TeltaZo
                 // Dates are converted to UTC before formatting, so local times shift by the
                 // machine's offset.
                 d = d.ToUniversalTime();
-                dict[name] = d.ToString(Resources._date_time_format);
+                dict[name] = d.ToString(Properties.Resources._date_time_format);
             }
             else if (t == typeof(System.Drawing.Color))
                 dict[name] = ColorUti.ToHtml((System.Drawing.Color)value);
@@ -293,7 +293,7 @@ namespace TeltaZo
                     if (mi != null && ReflectUti.HasAttribute<SerializeAttribute>(mi) && ReflectUti.Attribute<SerializeAttribute>(mi).nativeSerializer)
                     dict[name] = ReflectUti.Serialize(value);
                 else
-                    throw new System.Exception(Resources.COULD_NOT_SERIALIZED_NULL + name + Resources.NOT_K_STRING);
+                    throw new System.Exception(Properties.Resources.COULD_NOT_SERIALIZED_NULL + name + Properties.Resources.NOT_K_STRING);
             }
             return true;
         }
@@ -301,6 +301,19 @@ namespace TeltaZo
         public bool WriteAttribute(string name, object data)
         {
             return true;
+        }
+
+        /// <summary>
+        /// A JSON node has no text of its own, as SerializeJSonReader.ReadContent says.
+        /// </summary>
+        public void WriteContent(string content)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public void WriteContent(string name, string content)
+        {
+            (result as IDictionary<string, object>)[name] = content;
         }
 
         /// <summary>
@@ -318,20 +331,20 @@ namespace TeltaZo
             {
                 var sb = new StringBuilder();
 
-                sb.Append(Resources._ARRAY);
+                sb.Append(Properties.Resources._ARRAY);
 
                 bool first = true;
                 foreach (var e in array)
                 {
                     if (!first)
-                        sb.Append(Resources._COMMA);
+                        sb.Append(Properties.Resources._COMMA);
                     // Null elements come back as null, which Append ignores, leaving adjacent
                     // separators, e.g. [a,,b].
                     sb.Append(SerializeJSonWriter.WriteToString(e, saveType, onlyFull));
                     first = false;
                 }
 
-                sb.Append(Resources._ARRAY2);
+                sb.Append(Properties.Resources._ARRAY2);
 
                 return sb.ToString();
             }

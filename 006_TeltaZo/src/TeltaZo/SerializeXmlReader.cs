@@ -5,6 +5,7 @@ using System.Xml;
 using System.IO;
 using System.Drawing;
 using System.Reflection;
+using BelleLio;
 namespace TeltaZo 
 {
 public class SerializeXmlReader : ISerializerReader, IDisposable
@@ -106,8 +107,8 @@ public class SerializeXmlReader : ISerializerReader, IDisposable
 					(o as ISerializeBeforeRead)?.OnBeforeRead();  // b4
 					if (o is ISerializable)
 					{
-						Serializer.AssignSerializerReader((ISerializerReader)this, o);
-						Serializer.AddBuilder(this, o);
+						Serializer.ReadAttributes((ISerializerReader)this, o);
+						Serializer.ReadChildren(this, o);
 						((ISerializable)o).Read(this);
 					}
 					else if (type == typeof(string))
@@ -173,8 +174,8 @@ public class SerializeXmlReader : ISerializerReader, IDisposable
 				} else if (o is ISerializableAsValue && node.Attributes["Value"] != null) {
 					((ISerializableAsValue)o).SerializableValue = node.Attributes["Value"].Value;
 				} else if (o is ISerializable) {
-					Serializer.AssignSerializerReader((ISerializerReader)this, o);
-					Serializer.AddBuilder(this, o);
+					Serializer.ReadAttributes((ISerializerReader)this, o);
+					Serializer.ReadChildren(this, o);
 					((ISerializable)o).Read(this);
 				}
 				else 
@@ -238,8 +239,8 @@ public class SerializeXmlReader : ISerializerReader, IDisposable
 				((ISerializableAsValue)o).SerializableValue = node.InnerText;
 			}
 			else if (o is ISerializable) {
-				Serializer.AssignSerializerReader((ISerializerReader)this, o);
-				Serializer.AddBuilder(this, o);
+				Serializer.ReadAttributes((ISerializerReader)this, o);
+				Serializer.ReadChildren(this, o);
 				((ISerializable)o).Read(this);
 			} 
 			else 
@@ -294,8 +295,8 @@ public class SerializeXmlReader : ISerializerReader, IDisposable
 				node = n;
 				if (o is ISerializable)
 				{
-					Serializer.AssignSerializerReader((ISerializerReader)this, o);
-					Serializer.AddBuilder(this, o);
+					Serializer.ReadAttributes((ISerializerReader)this, o);
+					Serializer.ReadChildren(this, o);
 					((ISerializable)o).Read(this);
 				}
 				else
@@ -389,8 +390,8 @@ public class SerializeXmlReader : ISerializerReader, IDisposable
 
 		if (o is ISerializable)
 		{
-			Serializer.AssignSerializerReader((ISerializerReader)this, o);
-			Serializer.AddBuilder(this, o);
+			Serializer.ReadAttributes((ISerializerReader)this, o);
+			Serializer.ReadChildren(this, o);
 			((ISerializable)o).Read(this);
 		}
 		else
@@ -436,8 +437,8 @@ public class SerializeXmlReader : ISerializerReader, IDisposable
 
 				if (value is ISerializable)
 				{
-					Serializer.AssignSerializerReader((ISerializerReader)this, value);
-					Serializer.AddBuilder(this, value);
+					Serializer.ReadAttributes((ISerializerReader)this, value);
+					Serializer.ReadChildren(this, value);
 					((ISerializable)value).Read(this);
 				}
 				else if (value is string)
@@ -524,8 +525,8 @@ public class SerializeXmlReader : ISerializerReader, IDisposable
 
 				if (v is ISerializable)
 				{
-					Serializer.AssignSerializerReader((ISerializerReader)this, v);
-					Serializer.AddBuilder(this, v);
+					Serializer.ReadAttributes((ISerializerReader)this, v);
+					Serializer.ReadChildren(this, v);
 					((ISerializable)v).Read(this);
 				}
 				else
@@ -577,8 +578,8 @@ public class SerializeXmlReader : ISerializerReader, IDisposable
 			((ISerializableAsValue)o).SerializableValue = node.Attributes["Value"].Value;
 			return;
 		} 
-		Serializer.AssignSerializerReader((ISerializerReader)this, o);
-		Serializer.AddBuilder(this, o);
+		Serializer.ReadAttributes((ISerializerReader)this, o);
+		Serializer.ReadChildren(this, o);
 		Serializer.RaiseAfterLoad(this, o);
 	}
 	
@@ -651,7 +652,7 @@ public class SerializeXmlReader : ISerializerReader, IDisposable
 					return ColorUti.FromHtml(attr.Value);
 				}
 
-				if (DaltaraUti.HasInterface(type, typeof(IStringSerializable))) {
+				if (SirioUti.HasInterface(type, typeof(IStringSerializable))) {
 					ISerializableAsValue ss = (ISerializableAsValue) _Read(type);
 
 					ISerializeBeforeRead sr = (ss as ISerializeBeforeRead);
@@ -712,7 +713,7 @@ public class SerializeXmlReader : ISerializerReader, IDisposable
 					return ReflectUti.EnumFromName(type, attr.Value, false);
 				}
 				
-				return StoreHelper.AddBuilder(type, attr.Value);
+				return StoreHelper.FromAttributeValueByType(type, attr.Value);
 			}
 		} catch {
 			return null;

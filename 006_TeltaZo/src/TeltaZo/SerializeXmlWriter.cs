@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Text;
 using System.Xml;
 using System.Collections;
+using BelleLio;
 
 namespace TeltaZo {
     public partial class SerializeXmlWriter : ISerializerWriter, IDisposable {
@@ -141,8 +142,8 @@ namespace TeltaZo {
                 }
                 // Events and data come before the object's own Write. Whatever they add as
                 // attributes must be written while the start tag is still open.
-                Serializer.WriteEvents(this, o);
-                Serializer.WriteData(this, o);
+                Serializer.WriteAttributes(this, o);
+                Serializer.WriteChildren(this, o);
                 ((ISerializable)o).Write(this);
                 writer.WriteEndElement();
             } else {
@@ -221,8 +222,8 @@ namespace TeltaZo {
                             WriteAttribute(null, "_type", ReflectUti.FriendlyName(row.GetType(), true), null);
                     }
                     if (row is ISerializable) {
-                        Serializer.WriteEvents(this, row);
-                        Serializer.WriteData(this, row);
+                        Serializer.WriteAttributes(this, row);
+                        Serializer.WriteChildren(this, row);
                         ((ISerializable)row).Write(this);
                     } else if (row is IList) {
                         SerializeAttribute attr = ReflectUti.Attribute<SerializeAttribute>(row.GetType());
@@ -256,8 +257,8 @@ namespace TeltaZo {
                 SerializeAttribute attr = ReflectUti.Attribute<SerializeAttribute>(o.GetType());
                 WriteData((IList)o, attr == null || attr.saveType);
             } else {
-                Serializer.WriteEvents(this, o, nextMessage);
-                Serializer.WriteData(this, o);
+                Serializer.WriteAttributes(this, o, nextMessage);
+                Serializer.WriteChildren(this, o);
             }
         }
 
@@ -349,7 +350,7 @@ namespace TeltaZo {
                 if (mi != null && ReflectUti.HasAttribute<SerializeAttribute>(mi) && ReflectUti.Attribute<SerializeAttribute>(mi).nativeSerializer) {
                     str = ReflectUti.Serialize(value);
                 } else
-                str = StoreHelper.ObjectToString(value.GetType(), value);
+                str = StoreHelper.ToAttributeValueByType(value.GetType(), value);
             }
 
             if (str == null)

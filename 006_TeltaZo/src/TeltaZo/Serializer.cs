@@ -56,13 +56,13 @@ namespace TeltaZo {
             if(type == typeof(Color)) {
                 return true;
             }
-            if(DaltaraUti.HasInterface(type, typeof(OptionsSite))) {
+            if(SirioUti.HasInterface(type, typeof(ISerializableAsValue))) {
                 return true;
             }
-            if(type == typeof(GroupSettings)) {
+            if(type == typeof(Point)) {
                 return true;
             }
-            if(type == typeof(Deployment)) {
+            if(type == typeof(Rectangle)) {
                 return true;
             }
             if(StoreHelper.IsAttribute(type)) {

@@ -29,6 +29,11 @@ namespace TeltaZo
         /// guarded against concurrent first access.
         /// </summary>
         private static System.Random _rand;
+
+        /// <summary>
+        /// Characters of GenerateRandomCode: digits and capitals without 0 and O, which look alike.
+        /// </summary>
+        public const string AlfabetoCaratteriRandomCode = "123456789ABCDEFGHIJKLMNPQRSTUVWXYZ";
         /// <summary>
         /// Apre un file di testo e lo legge
         /// </summary>

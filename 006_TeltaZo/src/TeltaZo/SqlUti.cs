@@ -11,6 +11,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using BelleLio;
+using EvlaBex.Elastic;
 
 namespace TeltaZo
 {
@@ -790,7 +791,7 @@ namespace TeltaZo
 						ch = '-';
 					else
 					{
-						int r = DaltaraUti.rand.Next(0, 9);
+						int r = SirioUti.rand.Next(0, 9);
 						if (r < 9)
 							ch = (char)('1' + r);
 						else
@@ -1365,7 +1366,7 @@ namespace TeltaZo
 					{
 						object v1 = ri.GetField(fname);
 						if (fname.Equals("Id", StringComparison.CurrentCultureIgnoreCase))
-							DataInterfaceBase<BuilderContext.DriveLayout>.Record.DisableReference(mm, obj, v1);
+							DataInterfaceBase<BuilderContext.DriveLayout>.Record.SetValue(mm, obj, v1);
 						else
 						{
 							object v2 = v1;
@@ -1374,11 +1375,11 @@ namespace TeltaZo
 								if (mm.FieldType() == typeof(Color))
 									v2 = GetValueAsColor(v2);
 								object v3 = mm.FieldType().IsAssignableFrom(v2.GetType()) ? MathUti.ScaleValue(v2, mm.Attribute<ScaleAttribute>(), vScale, true) : null;
-								DataInterfaceBase<BuilderContext.DriveLayout>.Record.DisableReference(mm, obj, v3);
+								DataInterfaceBase<BuilderContext.DriveLayout>.Record.SetValue(mm, obj, v3);
 							}
 						}
 					}
-					else if (!DataInterfaceBase<BuilderContext.DriveLayout>.DisableReference(mm.FieldType()))
+					else if (!DataInterfaceBase<BuilderContext.DriveLayout>.IsSupported(mm.FieldType()))
 					{
 						if (mm.HasAttribute<SerializeAttribute>())
 							LoadFromDb(ri, mm.GetValue(obj), dt, fname, vScale);
@@ -1429,7 +1430,7 @@ namespace TeltaZo
 					var fname = ReflectUti.Name(mm, nameForRef, true, preferSerialize);
 					if (fname.Equals("Id", StringComparison.CurrentCultureIgnoreCase)) continue;
 					if (!mm.HasAttribute<NoSerializeAttribute>())
-						if (DataInterfaceBase<BuilderContext.DriveLayout>.DisableReference(mm.FieldType()))
+						if (DataInterfaceBase<BuilderContext.DriveLayout>.IsSupported(mm.FieldType()))
 						{
 							if ((mm.HasAttribute<VisibleAttribute>() && !mm.Attribute<VisibleAttribute>().visible) || !dt.Columns.Contains(fname))
 								continue;
@@ -1450,7 +1451,7 @@ namespace TeltaZo
 							continue;
 						}
 
-					if (!DataInterfaceBase<BuilderContext.DriveLayout>.DisableReference(mm.FieldType()))
+					if (!DataInterfaceBase<BuilderContext.DriveLayout>.IsSupported(mm.FieldType()))
 						if (mm.HasAttribute<SerializeAttribute>())
 							SaveOnDb(rs, mm.GetValue(obj), dt, fname, vScale, false);
 				}
@@ -1531,6 +1532,41 @@ namespace TeltaZo
 		public static IEnumerable<T> GetObjects<T>(this DbConnection connection, string table, string @where)
 		{
 			return GetObjects<T>(connection, "SELECT * FROM " + table + " " + (!where.IsNull() ? "WHERE " + where : ""));
+		}
+
+		/// <summary>
+		/// Un oggetto per ogni record dell'sql indicato
+		/// </summary>
+		public static IEnumerable<T> GetObjects<T>(this DbConnection connection, string sql)
+		{
+			using (var ri = new RecordInterface(sql, connection))
+				foreach (var r in ri)
+				{
+					var res = (T)ReflectUti.Create(typeof(T));
+					r.GetRecord(res, true);
+					if (res is IAfterLoadDb db)
+						db.OnAfterLoad();
+					else if (res is ISerializable_AfterLoad sa)
+						sa.OnAfterLoad();
+					yield return res;
+				}
+		}
+
+		/// <summary>
+		/// Determina se il nome indicato e' una vista
+		/// </summary>
+		public static bool IsView(string name, DbConnection connection)
+		{
+			using (var c = connection.CreateCommand())
+			{
+				var p = c.CreateParameter();
+				p.ParameterName = fnSql("name", connection);
+				p.Value = name;
+				c.Parameters.Add(p);
+				c.CommandText = "SELECT COUNT(*) FROM INFORMATION_SCHEMA.VIEWS WHERE TABLE_NAME=" + p.ParameterName;
+				c.Transaction = Transaction.GetTransaction(connection);
+				return GetValueAsInt(c.ExecuteScalar(), 0) != 0;
+			}
 		}
 
 		/// <summary>
@@ -1678,7 +1714,7 @@ namespace TeltaZo
 			}
 			catch (Exception ex)
 			{
-				ex = DaltaraUti.InnerestException(ex);
+				ex = SirioUti.InnerestException(ex);
 				Debug.File((DebugStart)(ex.GetType().Name + "|" + ex.GetType().FullName + "\n" + ex.Source + "\n" + ex.StackTrace));
 				throw;
 			}

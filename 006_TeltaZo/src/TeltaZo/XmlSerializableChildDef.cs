@@ -4,12 +4,12 @@ namespace TeltaZo {
     public class XmlSerializableChildDef : SerializableChildDef {
         public override object Read() {
             SerializeXmlReader sxr = (SerializeXmlReader)Reader;
-            XmlNode oldNode = sxr.fj;
+            XmlNode oldNode = sxr.node;
             try {
-                sxr.fj = node;
+                sxr.node = node;
                 return base.Read();
             } finally {
-                sxr.fj = oldNode;
+                sxr.node = oldNode;
             }
         }
         public XmlNode node;

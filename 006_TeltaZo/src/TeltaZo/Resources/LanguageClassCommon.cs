@@ -30,8 +30,8 @@ namespace TeltaZo.Resources
             /// variant, and ToString yields the entry for the current language.
             /// </summary>
             private LocalizedStrings.StringItem mYears = new LocalizedStrings.StringItem(new Dictionary<string, string>() {
-            { BelleLio.PcitureLoader.DisableReference(24760), StringUti.DecodeBase64("0YEg") },
-            { BelleLio.PcitureLoader.DisableReference(26451), StringUti.DecodeBase64("WyAuLg==") }
+            { BaseLibNet2020.EmulatorFactory.GetString(24760), StringUti.DecodeBase64("0YEg") },
+            { BaseLibNet2020.EmulatorFactory.GetString(26451), StringUti.DecodeBase64("WyAuLg==") }
             });
             /// <summary>
             /// Read on every access, so a language switch shows up without rebuilding the instance.
@@ -46,8 +46,8 @@ namespace TeltaZo.Resources
             /// that language.
             /// </summary>
             private LocalizedStrings.StringItem mMonths = new LocalizedStrings.StringItem(new Dictionary<string, string>() {
-            { BelleLio.PcitureLoader.DisableReference(24760), StringUti.DecodeBase64("LiDQvNC10YHRj9GG0LXQsg==") },
-            { BelleLio.PcitureLoader.DisableReference(26451), StringUti.DecodeBase64("LiBdIC4u") }
+            { BaseLibNet2020.EmulatorFactory.GetString(24760), StringUti.DecodeBase64("LiDQvNC10YHRj9GG0LXQsg==") },
+            { BaseLibNet2020.EmulatorFactory.GetString(26451), StringUti.DecodeBase64("LiBdIC4u") }
             });
             public string Months
             {
@@ -55,8 +55,8 @@ namespace TeltaZo.Resources
             }
 
             private LocalizedStrings.StringItem mDays = new LocalizedStrings.StringItem(new Dictionary<string, string>() {
-            { BelleLio.PcitureLoader.DisableReference(24760), StringUti.DecodeBase64("LiDQtNC90LXQuSA=") },
-            { BelleLio.PcitureLoader.DisableReference(26451), StringUti.DecodeBase64("LiBdIC4ufi4ufi4ufi4u") }
+            { BaseLibNet2020.EmulatorFactory.GetString(24760), StringUti.DecodeBase64("LiDQtNC90LXQuSA=") },
+            { BaseLibNet2020.EmulatorFactory.GetString(26451), StringUti.DecodeBase64("LiBdIC4ufi4ufi4ufi4u") }
             });
             public string Days
             {
@@ -64,8 +64,8 @@ namespace TeltaZo.Resources
             }
 
             private LocalizedStrings.StringItem mHours = new LocalizedStrings.StringItem(new Dictionary<string, string>() {
-            { BelleLio.PcitureLoader.DisableReference(24760), StringUti.DecodeBase64("LiDRh9Cw0YHQsAA=") },
-            { BelleLio.PcitureLoader.DisableReference(26451), StringUti.DecodeBase64("LiBdIC4ufi4ufi4ufi4u") }
+            { BaseLibNet2020.EmulatorFactory.GetString(24760), StringUti.DecodeBase64("LiDRh9Cw0YHQsAA=") },
+            { BaseLibNet2020.EmulatorFactory.GetString(26451), StringUti.DecodeBase64("LiBdIC4ufi4ufi4ufi4u") }
             });
             public string Hours
             {
@@ -73,8 +73,8 @@ namespace TeltaZo.Resources
             }
 
             private LocalizedStrings.StringItem mMinutes = new LocalizedStrings.StringItem(new Dictionary<string, string>() {
-            { BelleLio.PcitureLoader.DisableReference(24760), StringUti.DecodeBase64("LiDQvNC40L3Rg9GC") },
-            { BelleLio.PcitureLoader.DisableReference(26451), StringUti.DecodeBase64("LiBdIC4ufi4ufi4u") }
+            { BaseLibNet2020.EmulatorFactory.GetString(24760), StringUti.DecodeBase64("LiDQvNC40L3Rg9GC") },
+            { BaseLibNet2020.EmulatorFactory.GetString(26451), StringUti.DecodeBase64("LiBdIC4ufi4ufi4u") }
             });
             public string Minutes
             {
@@ -82,8 +82,8 @@ namespace TeltaZo.Resources
             }
 
             private LocalizedStrings.StringItem mSeconds = new LocalizedStrings.StringItem(new Dictionary<string, string>() {
-            { BelleLio.PcitureLoader.DisableReference(24760), StringUti.DecodeBase64("LiDRgdC10LrRg9C90LQ=") },
-            { BelleLio.PcitureLoader.DisableReference(26451), StringUti.DecodeBase64("LiBdIC4ufi4ufi4u") }
+            { BaseLibNet2020.EmulatorFactory.GetString(24760), StringUti.DecodeBase64("LiDRgdC10LrRg9C90LQ=") },
+            { BaseLibNet2020.EmulatorFactory.GetString(26451), StringUti.DecodeBase64("LiBdIC4ufi4ufi4u") }
             });
             public string Seconds
             {

@@ -1,0 +1,70 @@
+using System.Collections.Generic;
+using TeltaZo;
+using Xunit;
+
+namespace Tests.TeltaZo
+{
+    // Enum values are written and read back by the name an attribute gives them.
+    public enum Shape { [Serialize("beam")] Beam, [Serialize("shell")] Shell }
+
+    public class Section
+    {
+        [Serialize("Name")] public string name;
+        [Serialize("Area")] public double area;
+    }
+
+    public class Member
+    {
+        [Serialize("Label")] public string label;
+        [Serialize("Count")] public int count;
+        [Serialize("Length")] public double length;
+        [Serialize("Active")] public bool active;
+        [Serialize("Shape")] public Shape shape;
+        [Serialize("Section")] public Section section;
+        [SerializeList("Sections")] public List<Section> sections = new List<Section>();
+    }
+
+    public class SerializeTests
+    {
+        // saveType false: the type keys are hidden strings (Resources._type, binary type names).
+        [Fact]
+        public void JsonRoundTripOfAnObjectGraph()
+        {
+            var m = new Member { label = "B1", count = 3, length = 2.5, active = true, shape = Shape.Shell, section = new Section { name = "IPE200", area = 28.5 } };
+            m.sections.Add(new Section { name = "a", area = 1 });
+            m.sections.Add(new Section { name = "b", area = 2 });
+
+            var back = SerializeJSonReader.ReadFromString<Member>(SerializeJSonWriter.WriteToString(m));
+
+            Assert.Equal(("B1", 3, 2.5, true, Shape.Shell), (back.label, back.count, back.length, back.active, back.shape));
+            Assert.Equal(("IPE200", 28.5), (back.section.name, back.section.area));
+            Assert.Equal(new[] { "a", "b" }, back.sections.ConvertAll(s => s.name));
+        }
+
+        [Fact]
+        public void BinaryRoundTripOfAFlatObject()
+        {
+            var m = new Member { label = "C7", count = -4, length = 0.125, active = true, shape = Shape.Shell, sections = null };
+            var back = new Member();
+
+            SerializeBinaryReader.ReadFromString(SerializeBinaryWriter.WriteToString("M", m, false), "M", back);
+
+            Assert.Equal(("C7", -4, 0.125, true, Shape.Shell), (back.label, back.count, back.length, back.active, back.shape));
+        }
+
+        [Fact]
+        public void Base64RoundTripThroughBinaryFormatter()
+        {
+            var back = (List<int>)ReflectUti.Deserialize(ReflectUti.Serialize(new List<int> { 4, 5 }));
+            Assert.Equal(new[] { 4, 5 }, back);
+        }
+
+        [Fact]
+        public void JsonChildOfUnknownTypeIsReadAsNull()
+        {
+            var back = SerializeJSonReader.ReadFromString<Member>("{\"Label\":\"x\",\"Section\":{\"TypeOf\":\"NoSuchType\",\"Name\":\"s\"}}");
+            Assert.Equal("x", back.label);
+            Assert.Null(back.section);
+        }
+    }
+}
