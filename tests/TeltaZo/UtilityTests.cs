@@ -1,0 +1,159 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using TeltaZo;
+using Xunit;
+
+namespace Tests.TeltaZo
+{
+    public class UtilityTests
+    {
+        // Number literals need the hidden Consts.ExpressionValidNumberChars: expressions use fields.
+        [Fact]
+        public void ExpressionWithFieldsAndFunctions()
+        {
+            var e = new ExpressionEvaluation("max([a], [b]) * sqrt([c]) - [a] ");
+            e.SetField("A", 3);
+            e.SetField("b", 5);
+            e.SetField("c", 4);
+            Assert.Equal(7, e.Evaluate());
+        }
+
+        [Theory]
+        [InlineData("sqrt([x])", -1.0)]
+        [InlineData("log([x])", -1.0)]
+        public void ExpressionWithNoRealResultGivesNull(string expression, double x)
+        {
+            var e = new ExpressionEvaluation(expression);
+            e.SetField("x", x);
+            Assert.True(Defs.IsNull(e.Evaluate()));
+        }
+
+        [Fact]
+        public void HtmlDocumentParsesTagsAttributesAndText()
+        {
+            var doc = new HtmlDocument("<div class=\"box\"><b>bold</b> text<br/></div>");
+            var div = (HtmlTag)doc.Single();
+            Assert.Equal(("div", "box"), (div.name, div.attributes["class"]));
+            Assert.Equal(new[] { "b", "text", "br" }, div.children.Select(c => c is HtmlTag t ? t.name : c.html.Trim()));
+            Assert.Equal("<b>bold</b>", div.children[0].html);
+        }
+
+        [Theory]
+        [InlineData(EncryptionAlgorithm.TripleDes)]
+        [InlineData(EncryptionAlgorithm.Rijndael)]
+        [InlineData(EncryptionAlgorithm.DES)]
+        public void EncryptDecryptRoundTripAndWrongKey(EncryptionAlgorithm alg)
+        {
+            string secret = Encryptor.Encrypt("model 42 àè", alg, "key-one");
+            Assert.NotEqual("model 42 àè", secret);
+            Assert.Equal("model 42 àè", Decryptor.Decrypt(secret, alg, "key-one"));
+            Assert.Throws<CryptographicException>(() => Decryptor.Decrypt(secret, alg, "key-two"));
+        }
+
+        [Fact]
+        public void Encrypt64UrlIsUrlSafeAndStable()
+        {
+            string a = StringUti.Encrypt64Url("product-id", "k");
+            Assert.Equal(a, StringUti.Encrypt64Url("product-id", "k"));
+            Assert.DoesNotContain(a, c => c == '+' || c == '/' || c == '=');
+        }
+
+        [Fact]
+        public void PasswordHashVerifies()
+        {
+            string hash = PasswordHasher.HashPassword("s3cret");
+            Assert.True(PasswordHasher.VerifyHashedPassword(hash, "s3cret"));
+            Assert.False(PasswordHasher.VerifyHashedPassword(hash, "s3creT"));
+        }
+
+        class Node : AStar.INode
+        {
+            public double x, y;
+            public double HeuristicDistance(AStar.INode target) => Math.Sqrt(Math.Pow(x - ((Node)target).x, 2) + Math.Pow(y - ((Node)target).y, 2));
+        }
+
+        class Link : AStar.ILink
+        {
+            public int iNode1 { get; set; }
+            public int iNode2 { get; set; }
+            public double distance { get; set; }
+        }
+
+        [Fact]
+        public void AStarFindsTheShortestPath()
+        {
+            var nodes = new List<AStar.INode> { new Node { x = 0 }, new Node { x = 1, y = 1 }, new Node { x = 1, y = -1 }, new Node { x = 2 } };
+            var links = new List<AStar.ILink>
+            {
+                new Link { iNode1 = 0, iNode2 = 1, distance = 1.5 }, new Link { iNode1 = 1, iNode2 = 3, distance = 1.5 },
+                new Link { iNode1 = 0, iNode2 = 2, distance = 1.4 }, new Link { iNode1 = 2, iNode2 = 3, distance = 1.4 },
+            };
+            Assert.Equal(new[] { 0, 2, 3 }, new AStar(nodes, links, 0, 3).bestPath);
+        }
+
+        [Fact]
+        public void PriorityQueueDequeuesHighestLevelFirst()
+        {
+            var q = new PriorityQueue<string>();
+            q.Enqueue("low", 1);
+            q.Enqueue("high", 9);
+            q.Enqueue("mid", 5);
+            Assert.Equal(new[] { "high", "mid", "low" }, new[] { q.Dequeue(), q.Dequeue(), q.Dequeue() });
+        }
+
+        [Fact]
+        public void DictionaryListKeepsInsertionOrder()
+        {
+            var d = new DictionaryList<string, int> { { "z", 1 }, { "a", 2 } };
+            d.Insert(1, "m", 3);
+            d["z"] = 4;
+            Assert.Equal(new[] { "z", "m", "a" }, d.Keys);
+            Assert.Equal(new[] { 4, 3, 2 }, d.Values);
+            d.RemoveAt(0);
+            Assert.Equal(("m", 2), (d.KeyAtIndex(0), d.Count));
+        }
+
+        [Theory]
+        [InlineData(3.14159, 2, false, "3.14")]
+        [InlineData(1234.5, 3, true, "1,234.5")]
+        public void NumberFormattingUSA(double v, int decimals, bool thousands, string expected)
+        {
+            Assert.Equal(expected, v.ToStringUSA(decimals, thousands));
+        }
+
+        [Fact]
+        public void NumberFormattingItalianAndParsing()
+        {
+            Assert.Equal("1.234,57", 1234.5678.ToStringIT(2, true));
+            Assert.Equal(2.5, "2.5".ToDoubleUSA(0));
+            Assert.True(Defs.IsNull("x".ToDoubleUSA()));
+        }
+
+        [Fact]
+        public void FileAndStreamHelpers()
+        {
+            string file = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllText(file, "abc", Encoding.Unicode);
+                Assert.Equal(Encoding.Unicode, FileUti.GetEncoding(file));
+                Assert.Equal(8, FileUti.Size(file));
+                Assert.Equal(32, FileUti.MD5(file).Length);
+                using (var s = File.OpenRead(file))
+                    Assert.Equal("abc", s.ReadAll());
+                var ms = new MemoryStream();
+                ms.Write(new byte[] { 1, 2, 3 });
+                ms.Position = 0;
+                Assert.Equal(new byte[] { 1, 2, 3 }, ms.ToBytes());
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+    }
+}
