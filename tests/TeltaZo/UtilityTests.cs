@@ -42,6 +42,14 @@ namespace Tests.TeltaZo
             Assert.Equal("<b>bold</b>", div.children[0].html);
         }
 
+        [Fact]
+        public void HtmlTemplateFillsVariablesAndConditions()
+        {
+            var p = new global::TeltaZo.Pdf.HtmlParser("<p>Hi <$Variable('name')/></p><$if a><b condition=\"[x]\">yes</b><$/if><$if a><i condition=\"[y]\">no</i><$/if>");
+            p.onVariable += (s, e) => e.value = e.name == "name" ? "Ann" : e.name == "x" ? "1" : "0";
+            Assert.Equal("<body><p>Hi Ann</p>yes</body>", p.Parse());
+        }
+
         [Theory]
         [InlineData(EncryptionAlgorithm.TripleDes)]
         [InlineData(EncryptionAlgorithm.Rijndael)]

@@ -124,22 +124,22 @@ namespace TeltaZo
         }
 
         /// <summary>
-        /// Removes the first start marker and the next end marker after it (removeStart,
-        /// removeEnd), keeping what lies between them: ("&lt;$b&gt;x&lt;/$b&gt;", "&lt;$", "&gt;") gives "b&gt;x&lt;/$b".
+        /// Removes the first span from start to the next end (removeStart) and the last such span
+        /// (removeEnd), markers included: ("&lt;$b x&gt;in&lt;$/b&gt;", "&lt;$", "&gt;", true, true) gives "in".
         /// </summary>
         public static string RemoveBetween(this string s, string start, string end, bool removeStart, bool removeEnd)
         {
-            int i = s.IndexOf(start);
-            if (i < 0)
-                return s;
-            int j = s.LastIndexOf(end);
-            if (j < i + start.Length)
-                return s;
             if (removeEnd)
-                s = s.Remove(j, end.Length);
+                s = RemoveSpan(s, s.LastIndexOf(start), start, end);
             if (removeStart)
-                s = s.Remove(i, start.Length);
+                s = RemoveSpan(s, s.IndexOf(start), start, end);
             return s;
+        }
+
+        static string RemoveSpan(string s, int i, string start, string end)
+        {
+            int j = i < 0 ? -1 : s.IndexOf(end, i + start.Length);
+            return j < 0 ? s : s.Remove(i, j + end.Length - i);
         }
 
         public static string ToFilename(this string s)
