@@ -34,6 +34,12 @@ namespace UtilityLibrary.Matematics
             return (int)Math.Round(x, MidpointRounding.AwayFromZero);
         }
 
+        /// <summary>value rounded to digits decimals and written with format and that many decimals ("F", 2: "3.14").</summary>
+        public static string ArrotondaNumero(this double value, int digits, string format)
+        {
+            return Math.Round(value, digits).ToString(format + digits);
+        }
+
         /// <summary>acos of x rounded to digits decimals; x is clamped to [-1, 1] first.</summary>
         public static float Acos(float x, int digits)
         {

@@ -39,6 +39,12 @@ namespace UtilityLibrary.Units
             UnitSetDefault = GetUnitSetByUnitSetEnum(unitSetEnum);
         }
 
+        /// <summary>value in the default set.</summary>
+        public static float ConvertFromBase(float value, DimensionalFigureEnum figure)
+        {
+            return UnitSetDefault.ConvertFromBase(value, figure);
+        }
+
         /// <summary>value in the default set, with decimals digits and, with withSymbol, its unit.</summary>
         public static string ConvertFromBaseToString(double value, DimensionalFigureEnum figure, bool withSymbol, int decimals)
         {
