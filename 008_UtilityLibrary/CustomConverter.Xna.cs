@@ -44,7 +44,9 @@ namespace UtilityLibrary
                 if (t <= map[i].Value)
                 {
                     float span = map[i].Value - map[i - 1].Value;
-                    return Color.Lerp(map[i - 1].Color, map[i].Color, span > 0 ? (t - map[i - 1].Value) / span : 1f);
+                    float f = span > 0 ? (t - map[i - 1].Value) / span : 1f;
+                    Color a = map[i - 1].Color, b = map[i].Color;
+                    return new Color((int)Math.Round(a.R + (b.R - a.R) * f), (int)Math.Round(a.G + (b.G - a.G) * f), (int)Math.Round(a.B + (b.B - a.B) * f), (int)Math.Round(a.A + (b.A - a.A) * f));
                 }
             }
             return map[map.Length - 1].Color;
