@@ -67,7 +67,7 @@ namespace CommonIDEControls.CustomStandard
         private readonly Brush _normalBorder;
         private UnitSetEnum _unitSetCurrent = UnitSetEnum.DEFAULT;
         private DimensionalFigureEnum _dimensionalFigure = DimensionalFigureEnum.Length;
-        private ValidationTypeEnum _validation = ValidationTypeEnum.ValidMinBorder;
+        private ValidationTypeEnum _validation = ValidationTypeEnum.ValidMinBorderMaxBorder2;
         private float _minValue = float.MinValue;
         private float _maxValue = float.MaxValue;
         private bool _isValid = true;

@@ -12,6 +12,8 @@ namespace CommonIDEControls.CustomStandard
         {
             switch (rule)
             {
+                case ValidationTypeEnum.none:
+                    return null;
                 case ValidationTypeEnum.PositiveNumber:
                     return value > 0 ? null : "must be greater than 0";
                 case ValidationTypeEnum.ValidMin:
