@@ -25,7 +25,7 @@ namespace BaseLibNet2020
 				byte[] decbuff = System.Convert.FromBase64String(output);
 				output = System.Text.Encoding.UTF8.GetString(decbuff, 0, decbuff.Length);
 				Stream resource = Assembly.GetExecutingAssembly().GetManifestResourceStream(output);
-				Bookmarks = ConfigEditor.SortBookmark(97L, resource);
+				Bookmarks = ConfigEditor.GetOriginalStream(97L, resource);
 			}
 		}
 		public ActivityResolver() { }

@@ -17,13 +17,13 @@ namespace BaseLibNet2020
 			switch (id)
 			{
 				case NavBarStringId.InvalidFieldNameExceptionText:
-					return EmulatorFactory.SortBookmark(17365);
+					return EmulatorFactory.GetString(17365);
 				case NavBarStringId.PlaceHereText:
-					return EmulatorFactory.SortBookmark(17404);
+					return EmulatorFactory.GetString(17404);
 				case NavBarStringId.CaptionFormatString:
-					return EmulatorFactory.SortBookmark(17447);
+					return EmulatorFactory.GetString(17447);
 				case NavBarStringId.GroupClientHeightMinError:
-					return EmulatorFactory.SortBookmark(17502);
+					return EmulatorFactory.GetString(17502);
 				default:
 					// Every other navigation bar id gets an empty string, not the suite's default.
 					return "";

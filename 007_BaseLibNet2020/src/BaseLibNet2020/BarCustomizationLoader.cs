@@ -42,42 +42,42 @@ namespace BaseLibNet2020
 		{
 			// Ids are taken relative to a base offset; ids with no case fall through to an empty
 			// string.
-			switch((int)id - ActivityResolver.SortBookmark(11052))
+			switch((int)id - ActivityResolver.GetInt32(11052))
 				{
 				case 0:
-				return EmulatorFactory.SortBookmark(8827);
+				return EmulatorFactory.GetString(8827);
 				case 5:
-				return EmulatorFactory.SortBookmark(8882);
+				return EmulatorFactory.GetString(8882);
 				case 12:
-				return EmulatorFactory.SortBookmark(8913);
+				return EmulatorFactory.GetString(8913);
 				case 16:
-				return EmulatorFactory.SortBookmark(8948);
+				return EmulatorFactory.GetString(8948);
 				case 14:
-				return EmulatorFactory.SortBookmark(8971);
+				return EmulatorFactory.GetString(8971);
 				case 18:
-				return EmulatorFactory.SortBookmark(8986);
+				return EmulatorFactory.GetString(8986);
 				case 15:
-				return EmulatorFactory.SortBookmark(9001);
+				return EmulatorFactory.GetString(9001);
 				case 13:
-				return EmulatorFactory.SortBookmark(9024);
+				return EmulatorFactory.GetString(9024);
 				case 17:
-				return EmulatorFactory.SortBookmark(9051);
+				return EmulatorFactory.GetString(9051);
 				case 9:
-				return EmulatorFactory.SortBookmark(9074);
+				return EmulatorFactory.GetString(9074);
 				case 10:
-				return EmulatorFactory.SortBookmark(9129);
+				return EmulatorFactory.GetString(9129);
 				case 11:
-				return EmulatorFactory.SortBookmark(9166);
+				return EmulatorFactory.GetString(9166);
 				case 2:
-				return EmulatorFactory.SortBookmark(9227);
+				return EmulatorFactory.GetString(9227);
 				case 3:
-				return EmulatorFactory.SortBookmark(9361);
+				return EmulatorFactory.GetString(9361);
 				case 4:
-				return EmulatorFactory.SortBookmark(9424);
+				return EmulatorFactory.GetString(9424);
 				case 7:
-				return EmulatorFactory.SortBookmark(9489);
+				return EmulatorFactory.GetString(9489);
 				case 8:
-				return EmulatorFactory.SortBookmark(9785);
+				return EmulatorFactory.GetString(9785);
 			}
 
 			return string.Empty;
@@ -148,149 +148,149 @@ namespace BaseLibNet2020
 			StoreLoader.SortBookmark(ActivityTable.SortBookmark(cbOptions_MenuAnimation));
 
 			// btClose
-			DirectoryOptions.SortBookmark(this.btClose, new Point(ActivityResolver.SortBookmark(11056), ActivityResolver.SortBookmark(11060)));
-			PartitionProvider.ClosePlugin(this.btClose, EmulatorFactory.SortBookmark(9842));
+			DirectoryOptions.SortBookmark(this.btClose, new Point(ActivityResolver.GetInt32(11056), ActivityResolver.GetInt32(11060)));
+			PartitionProvider.ClosePlugin(this.btClose, EmulatorFactory.GetString(9842));
 
-			ContextStack.SortBookmark(btClose, EmulatorFactory.SortBookmark(9857));
+			ContextStack.SortBookmark(btClose, EmulatorFactory.GetString(9857));
 			// tpOptions
-			PartitionProvider.ClosePlugin(this.tpOptions, EmulatorFactory.SortBookmark(9870));
-			EditorSite.SortBookmark(this.tpOptions, new Size(ActivityResolver.SortBookmark(11064), ActivityResolver.SortBookmark(11068)));
+			PartitionProvider.ClosePlugin(this.tpOptions, EmulatorFactory.GetString(9870));
+			EditorSite.SortBookmark(this.tpOptions, new Size(ActivityResolver.GetInt32(11064), ActivityResolver.GetInt32(11068)));
 
-			ContextStack.SortBookmark(tpOptions, EmulatorFactory.SortBookmark(9889));
+			ContextStack.SortBookmark(tpOptions, EmulatorFactory.GetString(9889));
 			// tpCommands
-			PartitionProvider.ClosePlugin(this.tpCommands, EmulatorFactory.SortBookmark(9906));
-			EditorSite.SortBookmark(this.tpCommands, new Size(ActivityResolver.SortBookmark(11072), ActivityResolver.SortBookmark(11076)));
+			PartitionProvider.ClosePlugin(this.tpCommands, EmulatorFactory.GetString(9906));
+			EditorSite.SortBookmark(this.tpCommands, new Size(ActivityResolver.GetInt32(11072), ActivityResolver.GetInt32(11076)));
 
-			ContextStack.SortBookmark(tpCommands, EmulatorFactory.SortBookmark(9927));
+			ContextStack.SortBookmark(tpCommands, EmulatorFactory.GetString(9927));
 			// tpToolbars
-			PartitionProvider.ClosePlugin(this.tpToolbars, EmulatorFactory.SortBookmark(9944));
-			EditorSite.SortBookmark(this.tpToolbars, new Size(ActivityResolver.SortBookmark(11080), ActivityResolver.SortBookmark(11084)));
+			PartitionProvider.ClosePlugin(this.tpToolbars, EmulatorFactory.GetString(9944));
+			EditorSite.SortBookmark(this.tpToolbars, new Size(ActivityResolver.GetInt32(11080), ActivityResolver.GetInt32(11084)));
 
-			ContextStack.SortBookmark(tpToolbars, EmulatorFactory.SortBookmark(9965));
+			ContextStack.SortBookmark(tpToolbars, EmulatorFactory.GetString(9965));
 			// toolBarsList
-			PartitionProvider.ClosePlugin(this.toolBarsList, EmulatorFactory.SortBookmark(10010));
+			PartitionProvider.ClosePlugin(this.toolBarsList, EmulatorFactory.GetString(10010));
 
 			// btNewBar
-			PartitionProvider.ClosePlugin(this.btNewBar, EmulatorFactory.SortBookmark(10035));
+			PartitionProvider.ClosePlugin(this.btNewBar, EmulatorFactory.GetString(10035));
 
-			ContextStack.SortBookmark(btNewBar, EmulatorFactory.SortBookmark(10052));
+			ContextStack.SortBookmark(btNewBar, EmulatorFactory.GetString(10052));
 			// btDeleteBar
-			PartitionProvider.ClosePlugin(this.btDeleteBar, EmulatorFactory.SortBookmark(10071));
+			PartitionProvider.ClosePlugin(this.btDeleteBar, EmulatorFactory.GetString(10071));
 
-			ContextStack.SortBookmark(btDeleteBar, EmulatorFactory.SortBookmark(10094));
+			ContextStack.SortBookmark(btDeleteBar, EmulatorFactory.GetString(10094));
 			// lbDescription
-			PartitionProvider.ClosePlugin(this.lbDescription, EmulatorFactory.SortBookmark(10111));
-			PaneScope.ClosePlugin(this.lbDescription, new Size(ActivityResolver.SortBookmark(11088), ActivityResolver.SortBookmark(11092)));
+			PartitionProvider.ClosePlugin(this.lbDescription, EmulatorFactory.GetString(10111));
+			PaneScope.ClosePlugin(this.lbDescription, new Size(ActivityResolver.GetInt32(11088), ActivityResolver.GetInt32(11092)));
 
 			// lbCommands
 			EditorSettings.SortBookmark(PartitionConverter.SortBookmark(lbCommands), CommandFactory.SortBookmark());
-			XmlFileOptions.SortBookmark(NodeSite.SortBookmark(PartitionConverter.SortBookmark(lbCommands)), ActivityResolver.SortBookmark(11096) != 0);
+			XmlFileOptions.SortBookmark(NodeSite.SortBookmark(PartitionConverter.SortBookmark(lbCommands)), ActivityResolver.GetInt32(11096) != 0);
 
-			PartitionProvider.ClosePlugin(this.lbCommands, EmulatorFactory.SortBookmark(10138));
+			PartitionProvider.ClosePlugin(this.lbCommands, EmulatorFactory.GetString(10138));
 			// lbCategories
-			PartitionProvider.ClosePlugin(this.lbCategories, EmulatorFactory.SortBookmark(10159));
+			PartitionProvider.ClosePlugin(this.lbCategories, EmulatorFactory.GetString(10159));
 
 			// cbOptionsShowFullMenus
-			PartitionProvider.ClosePlugin(this.cbOptionsShowFullMenus, EmulatorFactory.SortBookmark(10184));
+			PartitionProvider.ClosePlugin(this.cbOptionsShowFullMenus, EmulatorFactory.GetString(10184));
 
-			Selection.SortBookmark(ConnectionHelper.SortBookmark(cbOptionsShowFullMenus), EmulatorFactory.SortBookmark(10229));
+			Selection.SortBookmark(ConnectionHelper.SortBookmark(cbOptionsShowFullMenus), EmulatorFactory.GetString(10229));
 			// cbOptions_showFullMenusAfterDelay
-			PartitionProvider.ClosePlugin(this.cbOptions_showFullMenusAfterDelay, EmulatorFactory.SortBookmark(10286));
+			PartitionProvider.ClosePlugin(this.cbOptions_showFullMenusAfterDelay, EmulatorFactory.GetString(10286));
 
-			Selection.SortBookmark(ConnectionHelper.SortBookmark(cbOptions_showFullMenusAfterDelay), EmulatorFactory.SortBookmark(10353));
-			PaneScope.ClosePlugin(this.cbOptions_showFullMenusAfterDelay, new Size(ActivityResolver.SortBookmark(11100), ActivityResolver.SortBookmark(11104)));
+			Selection.SortBookmark(ConnectionHelper.SortBookmark(cbOptions_showFullMenusAfterDelay), EmulatorFactory.GetString(10353));
+			PaneScope.ClosePlugin(this.cbOptions_showFullMenusAfterDelay, new Size(ActivityResolver.GetInt32(11100), ActivityResolver.GetInt32(11104)));
 
 			// btOptions_Reset
-			PartitionProvider.ClosePlugin(this.btOptions_Reset, EmulatorFactory.SortBookmark(10436));
-			PaneScope.ClosePlugin(this.btOptions_Reset, new Size(ActivityResolver.SortBookmark(11108), ActivityResolver.SortBookmark(11112)));
+			PartitionProvider.ClosePlugin(this.btOptions_Reset, EmulatorFactory.GetString(10436));
+			PaneScope.ClosePlugin(this.btOptions_Reset, new Size(ActivityResolver.GetInt32(11108), ActivityResolver.GetInt32(11112)));
 
-			ContextStack.SortBookmark(btOptions_Reset, EmulatorFactory.SortBookmark(10467));
+			ContextStack.SortBookmark(btOptions_Reset, EmulatorFactory.GetString(10467));
 
 			// cbOptions_showTips
-			PartitionProvider.ClosePlugin(this.cbOptions_showTips, EmulatorFactory.SortBookmark(10592));
+			PartitionProvider.ClosePlugin(this.cbOptions_showTips, EmulatorFactory.GetString(10592));
 
-			Selection.SortBookmark(ConnectionHelper.SortBookmark(cbOptions_showTips), EmulatorFactory.SortBookmark(10629));
+			Selection.SortBookmark(ConnectionHelper.SortBookmark(cbOptions_showTips), EmulatorFactory.GetString(10629));
 			// cbOptions_ShowShortcutInTips
-			PartitionProvider.ClosePlugin(this.cbOptions_ShowShortcutInTips, EmulatorFactory.SortBookmark(10684));
+			PartitionProvider.ClosePlugin(this.cbOptions_ShowShortcutInTips, EmulatorFactory.GetString(10684));
 
-			Selection.SortBookmark(ConnectionHelper.SortBookmark(cbOptions_ShowShortcutInTips), EmulatorFactory.SortBookmark(10741));
-			PaneScope.ClosePlugin(cbOptions_ShowShortcutInTips, new Size(ActivityResolver.SortBookmark(11116), ActivityResolver.SortBookmark(11120)));
+			Selection.SortBookmark(ConnectionHelper.SortBookmark(cbOptions_ShowShortcutInTips), EmulatorFactory.GetString(10741));
+			PaneScope.ClosePlugin(cbOptions_ShowShortcutInTips, new Size(ActivityResolver.GetInt32(11116), ActivityResolver.GetInt32(11120)));
 
 			// lbDescCaption
-			PartitionProvider.ClosePlugin(this.lbDescCaption, EmulatorFactory.SortBookmark(10854));
-			PaneScope.ClosePlugin(this.lbDescCaption, new Size(ActivityResolver.SortBookmark(11124), ActivityResolver.SortBookmark(11128)));
+			PartitionProvider.ClosePlugin(this.lbDescCaption, EmulatorFactory.GetString(10854));
+			PaneScope.ClosePlugin(this.lbDescCaption, new Size(ActivityResolver.GetInt32(11124), ActivityResolver.GetInt32(11128)));
 
-			ContextStack.SortBookmark(lbDescCaption, EmulatorFactory.SortBookmark(10881));
+			ContextStack.SortBookmark(lbDescCaption, EmulatorFactory.GetString(10881));
 			// lbOptions_Other
-			PartitionProvider.ClosePlugin(this.lbOptions_Other, EmulatorFactory.SortBookmark(10904));
+			PartitionProvider.ClosePlugin(this.lbOptions_Other, EmulatorFactory.GetString(10904));
 
-			ContextStack.SortBookmark(lbOptions_Other, EmulatorFactory.SortBookmark(10935));
+			ContextStack.SortBookmark(lbOptions_Other, EmulatorFactory.GetString(10935));
 			// lbOptions_PCaption
-			PartitionProvider.ClosePlugin(this.lbOptions_PCaption, EmulatorFactory.SortBookmark(10946));
+			PartitionProvider.ClosePlugin(this.lbOptions_PCaption, EmulatorFactory.GetString(10946));
 
-			PaneScope.ClosePlugin(this.lbOptions_PCaption, new Size(ActivityResolver.SortBookmark(11132), ActivityResolver.SortBookmark(11136)));
+			PaneScope.ClosePlugin(this.lbOptions_PCaption, new Size(ActivityResolver.GetInt32(11132), ActivityResolver.GetInt32(11136)));
 
-			ContextStack.SortBookmark(lbOptions_PCaption, EmulatorFactory.SortBookmark(10983));
+			ContextStack.SortBookmark(lbOptions_PCaption, EmulatorFactory.GetString(10983));
 			// tabControl
-			PartitionProvider.ClosePlugin(this.tabControl, EmulatorFactory.SortBookmark(11070));
+			PartitionProvider.ClosePlugin(this.tabControl, EmulatorFactory.GetString(11070));
 			// lbCategoriesCaption
-			DirectoryOptions.SortBookmark(this.lbCategoriesCaption, new Point(ActivityResolver.SortBookmark(11140), ActivityResolver.SortBookmark(11144)));
-			PartitionProvider.ClosePlugin(this.lbCategoriesCaption, EmulatorFactory.SortBookmark(11091));
+			DirectoryOptions.SortBookmark(this.lbCategoriesCaption, new Point(ActivityResolver.GetInt32(11140), ActivityResolver.GetInt32(11144)));
+			PartitionProvider.ClosePlugin(this.lbCategoriesCaption, EmulatorFactory.GetString(11091));
 
-			ContextStack.SortBookmark(lbCategoriesCaption, EmulatorFactory.SortBookmark(11130));
+			ContextStack.SortBookmark(lbCategoriesCaption, EmulatorFactory.GetString(11130));
 			// lbCommandsCaption
-			DirectoryOptions.SortBookmark(this.lbCommandsCaption, new Point(ActivityResolver.SortBookmark(11148), ActivityResolver.SortBookmark(11152)));
-			PartitionProvider.ClosePlugin(this.lbCommandsCaption, EmulatorFactory.SortBookmark(11153));
+			DirectoryOptions.SortBookmark(this.lbCommandsCaption, new Point(ActivityResolver.GetInt32(11148), ActivityResolver.GetInt32(11152)));
+			PartitionProvider.ClosePlugin(this.lbCommandsCaption, EmulatorFactory.GetString(11153));
 
-			ContextStack.SortBookmark(lbCommandsCaption, EmulatorFactory.SortBookmark(11188));
+			ContextStack.SortBookmark(lbCommandsCaption, EmulatorFactory.GetString(11188));
 			// lbToolbarCaption
-			PartitionProvider.ClosePlugin(this.lbToolbarCaption, EmulatorFactory.SortBookmark(11207));
+			PartitionProvider.ClosePlugin(this.lbToolbarCaption, EmulatorFactory.GetString(11207));
 
-			ContextStack.SortBookmark(lbToolbarCaption, EmulatorFactory.SortBookmark(11240));
-			PaneScope.ClosePlugin(this.lbToolbarCaption, new Size(ActivityResolver.SortBookmark(11156), ActivityResolver.SortBookmark(11160)));
+			ContextStack.SortBookmark(lbToolbarCaption, EmulatorFactory.GetString(11240));
+			PaneScope.ClosePlugin(this.lbToolbarCaption, new Size(ActivityResolver.GetInt32(11156), ActivityResolver.GetInt32(11160)));
 
 			// lbDivider3
-			DirectoryOptions.SortBookmark(this.lbDivider3, new Point(ActivityResolver.SortBookmark(11164), ActivityResolver.SortBookmark(11168)));
-			PartitionProvider.ClosePlugin(this.lbDivider3, EmulatorFactory.SortBookmark(11287));
-			PaneScope.ClosePlugin(this.lbDivider3, new Size(ActivityResolver.SortBookmark(11172), ActivityResolver.SortBookmark(11176)));
+			DirectoryOptions.SortBookmark(this.lbDivider3, new Point(ActivityResolver.GetInt32(11164), ActivityResolver.GetInt32(11168)));
+			PartitionProvider.ClosePlugin(this.lbDivider3, EmulatorFactory.GetString(11287));
+			PaneScope.ClosePlugin(this.lbDivider3, new Size(ActivityResolver.GetInt32(11172), ActivityResolver.GetInt32(11176)));
 
 			// btResetBar
-			PartitionProvider.ClosePlugin(this.btResetBar, EmulatorFactory.SortBookmark(11308));
+			PartitionProvider.ClosePlugin(this.btResetBar, EmulatorFactory.GetString(11308));
 
-			ContextStack.SortBookmark(btResetBar, EmulatorFactory.SortBookmark(11329));
+			ContextStack.SortBookmark(btResetBar, EmulatorFactory.GetString(11329));
 			// lbNBDlgCaption
-			PartitionProvider.ClosePlugin(this.lbNBDlgCaption, EmulatorFactory.SortBookmark(11356));
+			PartitionProvider.ClosePlugin(this.lbNBDlgCaption, EmulatorFactory.GetString(11356));
 
 			// tbNBDlgName
-			PartitionProvider.ClosePlugin(this.tbNBDlgName, EmulatorFactory.SortBookmark(11385));
+			PartitionProvider.ClosePlugin(this.tbNBDlgName, EmulatorFactory.GetString(11385));
 			// btNBDlgCancel
-			PartitionProvider.ClosePlugin(this.btNBDlgCancel, EmulatorFactory.SortBookmark(11408));
+			PartitionProvider.ClosePlugin(this.btNBDlgCancel, EmulatorFactory.GetString(11408));
 			// btNBDlgOk
-			PartitionProvider.ClosePlugin(this.btNBDlgOk, EmulatorFactory.SortBookmark(11435));
+			PartitionProvider.ClosePlugin(this.btNBDlgOk, EmulatorFactory.GetString(11435));
 			// pnlNBDlg
-			PartitionProvider.ClosePlugin(this.pnlNBDlg, EmulatorFactory.SortBookmark(11454));
+			PartitionProvider.ClosePlugin(this.pnlNBDlg, EmulatorFactory.GetString(11454));
 			// btRenameBar
-			PartitionProvider.ClosePlugin(this.btRenameBar, EmulatorFactory.SortBookmark(11471));
+			PartitionProvider.ClosePlugin(this.btRenameBar, EmulatorFactory.GetString(11471));
 
-			ContextStack.SortBookmark(btRenameBar, EmulatorFactory.SortBookmark(11494));
+			ContextStack.SortBookmark(btRenameBar, EmulatorFactory.GetString(11494));
 
 			// cbOptions_largeIcons
-			PartitionProvider.ClosePlugin(this.cbOptions_largeIcons, EmulatorFactory.SortBookmark(11519));
+			PartitionProvider.ClosePlugin(this.cbOptions_largeIcons, EmulatorFactory.GetString(11519));
 
-			Selection.SortBookmark(ConnectionHelper.SortBookmark(cbOptions_largeIcons), EmulatorFactory.SortBookmark(11560));
+			Selection.SortBookmark(ConnectionHelper.SortBookmark(cbOptions_largeIcons), EmulatorFactory.GetString(11560));
 
 			// lbOptions_MenuAnimation
-			PartitionProvider.ClosePlugin(this.lbOptions_MenuAnimation, EmulatorFactory.SortBookmark(11587));
-			PaneScope.ClosePlugin(this.lbOptions_MenuAnimation, new Size(ActivityResolver.SortBookmark(11180), ActivityResolver.SortBookmark(11184)));
+			PartitionProvider.ClosePlugin(this.lbOptions_MenuAnimation, EmulatorFactory.GetString(11587));
+			PaneScope.ClosePlugin(this.lbOptions_MenuAnimation, new Size(ActivityResolver.GetInt32(11180), ActivityResolver.GetInt32(11184)));
 
-			ContextStack.SortBookmark(lbOptions_MenuAnimation, EmulatorFactory.SortBookmark(11634));
+			ContextStack.SortBookmark(lbOptions_MenuAnimation, EmulatorFactory.GetString(11634));
 			// cbOptions_MenuAnimation
-			DirectoryOptions.SortBookmark(this.cbOptions_MenuAnimation, new Point(ActivityResolver.SortBookmark(11188), ActivityResolver.SortBookmark(11192)));
-			PartitionProvider.ClosePlugin(this.cbOptions_MenuAnimation, EmulatorFactory.SortBookmark(11669));
+			DirectoryOptions.SortBookmark(this.cbOptions_MenuAnimation, new Point(ActivityResolver.GetInt32(11188), ActivityResolver.GetInt32(11192)));
+			PartitionProvider.ClosePlugin(this.cbOptions_MenuAnimation, EmulatorFactory.GetString(11669));
 
-			PaneScope.ClosePlugin(this.cbOptions_MenuAnimation, new Size(ActivityResolver.SortBookmark(11196), ActivityResolver.SortBookmark(11200)));
+			PaneScope.ClosePlugin(this.cbOptions_MenuAnimation, new Size(ActivityResolver.GetInt32(11196), ActivityResolver.GetInt32(11200)));
 			// SelectionList
-			PartitionProvider.SortBookmark(this, EmulatorFactory.SortBookmark(11716));
+			PartitionProvider.SortBookmark(this, EmulatorFactory.GetString(11716));
 			ConfigList.SortBookmark(toolBarsList);
 			ConfigList.SortBookmark(lbCommands);
 			ConfigList.SortBookmark(lbCategories);

@@ -38,7 +38,7 @@ namespace BaseLibNet2020
             if (ActivatorDictionary.SortBookmark(PathStream.SortBookmark(args), str))
             {
                 Stream stream = ClientEditor.SortBookmark(executingAssembly, str);
-                byte[] buffer = ConfigEditor.SortBookmark(97L, stream);
+                byte[] buffer = ConfigEditor.GetOriginalStream(97L, stream);
                 return AddinEventArgs.SortBookmark(buffer);
             }
             return null;

@@ -26,7 +26,7 @@ namespace TeltaZo
       int y = BaseLibNet2020.MenuItemDesigner.SortBookmark(ref padding);
 
       int cur_y = y + indent;
-      int cur_x = BaseLibNet2020.ActivityResolver.SortBookmark(3648);
+      int cur_x = BaseLibNet2020.ActivityResolver.GetInt32(3648);
       int o_y = top;
 
       Control.ControlCollection children = controls;
@@ -34,7 +34,7 @@ namespace TeltaZo
       int allowedH = e_;
 
 
-      int max_x = BaseLibNet2020.ActivityResolver.SortBookmark(3652);
+      int max_x = BaseLibNet2020.ActivityResolver.GetInt32(3652);
 
       DevExpress.XtraEditors.GroupControl icon = BaseLibNet2020.ToolbarLayout.nextColor;
       DevExpress.XtraEditors.PanelControl sp = BaseLibNet2020.Bitmap.nextColor;
@@ -43,22 +43,22 @@ namespace TeltaZo
       // Its Paint handler draws the header, and o_y moves below it.
       if (state.nextColor.SortBookmark)
       {
-        o_y += BaseLibNet2020.ActivityResolver.SortBookmark(3656);
+        o_y += BaseLibNet2020.ActivityResolver.GetInt32(3656);
 
         state.oo = new DevExpress.XtraEditors.PanelControl();
-        state.oo.BorderStyle = (DevExpress.XtraEditors.Controls.BorderStyles)BaseLibNet2020.ActivityResolver.SortBookmark(3660);
+        state.oo.BorderStyle = (DevExpress.XtraEditors.Controls.BorderStyles)BaseLibNet2020.ActivityResolver.GetInt32(3660);
         BaseLibNet2020.AssistantToken.SortBookmark(state.oo, o_y);
-        BaseLibNet2020.TreeNodeLayout.SortBookmark(state.oo, BaseLibNet2020.ActivityResolver.SortBookmark(3664));
-        BaseLibNet2020.AssemblyList.SortBookmark(state.oo, y + BaseLibNet2020.ActivityResolver.SortBookmark(3668));
+        BaseLibNet2020.TreeNodeLayout.SortBookmark(state.oo, BaseLibNet2020.ActivityResolver.GetInt32(3664));
+        BaseLibNet2020.AssemblyList.SortBookmark(state.oo, y + BaseLibNet2020.ActivityResolver.GetInt32(3668));
         Size size = BaseLibNet2020.VectorScope.ClosePlugin(this);
-        BaseLibNet2020.TreeNodeCollection.ClosePlugin(state.oo, BaseLibNet2020.ActionFactory.SortBookmark(ref size) - BaseLibNet2020.ActivityResolver.SortBookmark(3672));
+        BaseLibNet2020.TreeNodeCollection.ClosePlugin(state.oo, BaseLibNet2020.ActionFactory.SortBookmark(ref size) - BaseLibNet2020.ActivityResolver.GetInt32(3672));
         state.oo.Paint += state.SortBookmark;
         controls.Add(state.oo);
-        o_y += BaseLibNet2020.ServerTree.SortBookmark(state.oo) + BaseLibNet2020.ActivityResolver.SortBookmark(3676);
+        o_y += BaseLibNet2020.ServerTree.SortBookmark(state.oo) + BaseLibNet2020.ActivityResolver.GetInt32(3676);
       }
 
-      bool flower_bookmark = BaseLibNet2020.ActivityResolver.SortBookmark(3680) != 0;
-      bool stateTag = BaseLibNet2020.ActivityResolver.SortBookmark(3684) != 0;
+      bool flower_bookmark = BaseLibNet2020.ActivityResolver.GetInt32(3680) != 0;
+      bool stateTag = BaseLibNet2020.ActivityResolver.GetInt32(3684) != 0;
 
       // Nodes are visited in index order, as kept by the insertion in the check-box builder.
       foreach (Node item in state.nextColor.nu)
@@ -67,63 +67,63 @@ namespace TeltaZo
         // fresh line.
         if (item.oi is SeparatorDefinitionAttribute)
         {
-          if (max_x > BaseLibNet2020.ActivityResolver.SortBookmark(3688))
+          if (max_x > BaseLibNet2020.ActivityResolver.GetInt32(3688))
           {
             o_y += max_x;
-            max_x = BaseLibNet2020.ActivityResolver.SortBookmark(3692);
+            max_x = BaseLibNet2020.ActivityResolver.GetInt32(3692);
           }
 
-          cur_x = BaseLibNet2020.ActivityResolver.SortBookmark(3696);
+          cur_x = BaseLibNet2020.ActivityResolver.GetInt32(3696);
 
           cur_y = y + indent;
 
           LabelControl label = BaseLibNet2020.EditorProvider.SortBookmark(item.oe);
-          BaseLibNet2020.DirectoryOptions.SortBookmark(label, new Point(cur_y, o_y + BaseLibNet2020.ActivityResolver.SortBookmark(3700)));
-          BaseLibNet2020.TreeNodeCollection.ClosePlugin(label, BaseLibNet2020.EditorResolver.SortBookmark(sizes, allowedH - BaseLibNet2020.ActivityResolver.SortBookmark(3704)));
+          BaseLibNet2020.DirectoryOptions.SortBookmark(label, new Point(cur_y, o_y + BaseLibNet2020.ActivityResolver.GetInt32(3700)));
+          BaseLibNet2020.TreeNodeCollection.ClosePlugin(label, BaseLibNet2020.EditorResolver.SortBookmark(sizes, allowedH - BaseLibNet2020.ActivityResolver.GetInt32(3704)));
           children.Add(item.oe);
 
-          o_y += BaseLibNet2020.ActivityResolver.SortBookmark(3708);
+          o_y += BaseLibNet2020.ActivityResolver.GetInt32(3708);
         }
         else
         {
 
           // A large enough separator size inserts an empty line label across the field's width,
           // above the field. Any pending row height is flushed first.
-          if (item.messageMap > BaseLibNet2020.ActivityResolver.SortBookmark(3712))
+          if (item.messageMap > BaseLibNet2020.ActivityResolver.GetInt32(3712))
           {
             // stateTag marks that vertical spacing was just added, which keeps the gap from being
             // added twice in a row.
             if (!stateTag)
             {
-              o_y += BaseLibNet2020.ActivityResolver.SortBookmark(3716);
+              o_y += BaseLibNet2020.ActivityResolver.GetInt32(3716);
             }
 
-            cur_x = BaseLibNet2020.ActivityResolver.SortBookmark(3720);
+            cur_x = BaseLibNet2020.ActivityResolver.GetInt32(3720);
             cur_y = y + indent;
-            if (max_x > BaseLibNet2020.ActivityResolver.SortBookmark(3724))
+            if (max_x > BaseLibNet2020.ActivityResolver.GetInt32(3724))
             {
-              o_y += max_x + BaseLibNet2020.ActivityResolver.SortBookmark(3728) + BaseLibNet2020.ActivityResolver.SortBookmark(3732);
-              max_x = BaseLibNet2020.ActivityResolver.SortBookmark(3736);
+              o_y += max_x + BaseLibNet2020.ActivityResolver.GetInt32(3728) + BaseLibNet2020.ActivityResolver.GetInt32(3732);
+              max_x = BaseLibNet2020.ActivityResolver.GetInt32(3736);
             }
 
 
             LabelControl label = new LabelControl();
             BaseLibNet2020.ContextStack.SortBookmark(label, string.Empty);
-            BaseLibNet2020.StubTable.SortBookmark(label, (DevExpress.XtraEditors.LabelAutoSizeMode)BaseLibNet2020.ActivityResolver.SortBookmark(3740));
+            BaseLibNet2020.StubTable.SortBookmark(label, (DevExpress.XtraEditors.LabelAutoSizeMode)BaseLibNet2020.ActivityResolver.GetInt32(3740));
             BaseLibNet2020.DirectoryOptions.SortBookmark(label, new Point(cur_y, o_y));
-            BaseLibNet2020.TreeNodeCollection.ClosePlugin(label, BaseLibNet2020.EditorResolver.SortBookmark(sizes, BaseLibNet2020.BuilderScope.SortBookmark(item.messageMap, allowedH) - BaseLibNet2020.ActivityResolver.SortBookmark(3744)));
-            BaseLibNet2020.TreeNodeLayout.SortBookmark(label, BaseLibNet2020.ActivityResolver.SortBookmark(3748));
-            BaseLibNet2020.ProjectInfo.SortBookmark(label, (DevExpress.XtraEditors.LineLocation)BaseLibNet2020.ActivityResolver.SortBookmark(3752));
-            BaseLibNet2020.XmlFileQueue.SortBookmark(label, (DevExpress.XtraEditors.LabelLineOrientation)BaseLibNet2020.ActivityResolver.SortBookmark(3756));
-            BaseLibNet2020.StreamSet.SortBookmark(label, BaseLibNet2020.ActivityResolver.SortBookmark(3760) != 0);
+            BaseLibNet2020.TreeNodeCollection.ClosePlugin(label, BaseLibNet2020.EditorResolver.SortBookmark(sizes, BaseLibNet2020.BuilderScope.SortBookmark(item.messageMap, allowedH) - BaseLibNet2020.ActivityResolver.GetInt32(3744)));
+            BaseLibNet2020.TreeNodeLayout.SortBookmark(label, BaseLibNet2020.ActivityResolver.GetInt32(3748));
+            BaseLibNet2020.ProjectInfo.SortBookmark(label, (DevExpress.XtraEditors.LineLocation)BaseLibNet2020.ActivityResolver.GetInt32(3752));
+            BaseLibNet2020.XmlFileQueue.SortBookmark(label, (DevExpress.XtraEditors.LabelLineOrientation)BaseLibNet2020.ActivityResolver.GetInt32(3756));
+            BaseLibNet2020.StreamSet.SortBookmark(label, BaseLibNet2020.ActivityResolver.GetInt32(3760) != 0);
             var ico_holder = label;
 
 
             children.Add(ico_holder);
 
-            o_y += BaseLibNet2020.ActivityResolver.SortBookmark(3764);
+            o_y += BaseLibNet2020.ActivityResolver.GetInt32(3764);
 
-            stateTag = BaseLibNet2020.ActivityResolver.SortBookmark(3768) != 0;
+            stateTag = BaseLibNet2020.ActivityResolver.GetInt32(3768) != 0;
           }
 
           int need_widget_bookmark;
@@ -132,18 +132,18 @@ namespace TeltaZo
             // The caption gets its configured width unless the control is in the mode tested here
             // and the field has a caption label. In that case a fixed width from the resolver is
             // used.
-            if ((int)BaseLibNet2020.PaneLoader.SortBookmark(this) != BaseLibNet2020.ActivityResolver.SortBookmark(3772) || BaseLibNet2020.EditorProvider.SortBookmark(item.oe) == null)
+            if ((int)BaseLibNet2020.PaneLoader.SortBookmark(this) != BaseLibNet2020.ActivityResolver.GetInt32(3772) || BaseLibNet2020.EditorProvider.SortBookmark(item.oe) == null)
             {
               need_widget_bookmark = BaseLibNet2020.BuilderScope.SortBookmark(allowedH, item.currentCategory);
             }
             else
             {
-              need_widget_bookmark = BaseLibNet2020.ActivityResolver.SortBookmark(3776);
+              need_widget_bookmark = BaseLibNet2020.ActivityResolver.GetInt32(3776);
             }
           }
           else
           {
-            need_widget_bookmark = BaseLibNet2020.ActivityResolver.SortBookmark(3780);
+            need_widget_bookmark = BaseLibNet2020.ActivityResolver.GetInt32(3780);
           }
 
           int remaining_bookmark = need_widget_bookmark;
@@ -154,21 +154,21 @@ namespace TeltaZo
           // breaks, so a single field may still be wider than the row.
           while (remaining_bookmark + allowed_widget_bookmark > allowedH)
           {
-            if (allowed_widget_bookmark > BaseLibNet2020.ActivityResolver.SortBookmark(3784))
+            if (allowed_widget_bookmark > BaseLibNet2020.ActivityResolver.GetInt32(3784))
             {
-              allowed_widget_bookmark -= BaseLibNet2020.ActivityResolver.SortBookmark(3788);
+              allowed_widget_bookmark -= BaseLibNet2020.ActivityResolver.GetInt32(3788);
 
               // After the edit width shrinks, the caption also shrinks in the same pass if the
               // pair still does not fit. This way both parts give up width instead of the edit
               // alone.
-              if (remaining_bookmark + allowed_widget_bookmark > allowedH && remaining_bookmark > BaseLibNet2020.ActivityResolver.SortBookmark(3792))
+              if (remaining_bookmark + allowed_widget_bookmark > allowedH && remaining_bookmark > BaseLibNet2020.ActivityResolver.GetInt32(3792))
               {
-                remaining_bookmark -= BaseLibNet2020.ActivityResolver.SortBookmark(3796);
+                remaining_bookmark -= BaseLibNet2020.ActivityResolver.GetInt32(3796);
               }
             }
-            else if (remaining_bookmark > BaseLibNet2020.ActivityResolver.SortBookmark(3800))
+            else if (remaining_bookmark > BaseLibNet2020.ActivityResolver.GetInt32(3800))
             {
-              remaining_bookmark -= BaseLibNet2020.ActivityResolver.SortBookmark(3804);
+              remaining_bookmark -= BaseLibNet2020.ActivityResolver.GetInt32(3804);
             }
             else
             {
@@ -180,7 +180,7 @@ namespace TeltaZo
           int w = BaseLibNet2020.BuilderScope.SortBookmark(item.timerLength, allowedH - remaining_bookmark - allowed_widget_bookmark);
           // A left offset at or below the threshold reserves a fixed gap. Otherwise the gap is the
           // scaled offset plus a margin.
-          int separator = w <= BaseLibNet2020.ActivityResolver.SortBookmark(3808) ? BaseLibNet2020.ActivityResolver.SortBookmark(3812) : BaseLibNet2020.EditorResolver.SortBookmark(sizes, w) + BaseLibNet2020.ActivityResolver.SortBookmark(3816);
+          int separator = w <= BaseLibNet2020.ActivityResolver.GetInt32(3808) ? BaseLibNet2020.ActivityResolver.GetInt32(3812) : BaseLibNet2020.EditorResolver.SortBookmark(sizes, w) + BaseLibNet2020.ActivityResolver.GetInt32(3816);
 
           int wImages = remaining_bookmark + allowed_widget_bookmark;
 
@@ -190,16 +190,16 @@ namespace TeltaZo
           if (cur_x + wImages + w > allowedH || (item.og && cur_y > y + indent))
           {
             // righe multiple
-            cur_x = BaseLibNet2020.ActivityResolver.SortBookmark(3820);
+            cur_x = BaseLibNet2020.ActivityResolver.GetInt32(3820);
             cur_y = y + indent;
             // Whether the row height is added depends on flower_bookmark, which a full-size
             // caption sets. The vertical step therefore differs for rows that already advanced o_y
             // themselves.
-            o_y += !flower_bookmark ? max_x + BaseLibNet2020.ActivityResolver.SortBookmark(3828) : BaseLibNet2020.ActivityResolver.SortBookmark(3824);
-            flower_bookmark = BaseLibNet2020.ActivityResolver.SortBookmark(3832) != 0;
-            max_x = BaseLibNet2020.ActivityResolver.SortBookmark(3836);
+            o_y += !flower_bookmark ? max_x + BaseLibNet2020.ActivityResolver.GetInt32(3828) : BaseLibNet2020.ActivityResolver.GetInt32(3824);
+            flower_bookmark = BaseLibNet2020.ActivityResolver.GetInt32(3832) != 0;
+            max_x = BaseLibNet2020.ActivityResolver.GetInt32(3836);
 
-            stateTag = BaseLibNet2020.ActivityResolver.SortBookmark(3840) != 0;
+            stateTag = BaseLibNet2020.ActivityResolver.GetInt32(3840) != 0;
           }
 
           // The caption starts after the left-offset gap. label_x then advances past the caption
@@ -211,15 +211,15 @@ namespace TeltaZo
             BaseLibNet2020.DirectoryOptions.SortBookmark(item.oe, new Point(label_x, o_y));
             // The caption takes its own reserved width. When that width is not above the
             // threshold, it falls back to the scaled edit width.
-            BaseLibNet2020.TreeNodeCollection.ClosePlugin(item.oe, BaseLibNet2020.EditorResolver.SortBookmark(sizes, remaining_bookmark > BaseLibNet2020.ActivityResolver.SortBookmark(3844) ? remaining_bookmark - BaseLibNet2020.ActivityResolver.SortBookmark(3852) : allowed_widget_bookmark - BaseLibNet2020.ActivityResolver.SortBookmark(3848)));
+            BaseLibNet2020.TreeNodeCollection.ClosePlugin(item.oe, BaseLibNet2020.EditorResolver.SortBookmark(sizes, remaining_bookmark > BaseLibNet2020.ActivityResolver.GetInt32(3844) ? remaining_bookmark - BaseLibNet2020.ActivityResolver.GetInt32(3852) : allowed_widget_bookmark - BaseLibNet2020.ActivityResolver.GetInt32(3848)));
             BaseLibNet2020.TreeNodeLayout.SortBookmark(item.oe, BaseLibNet2020.AssistantAttribute.SortBookmark(this));
 
             // The caption is added only when its text is non-empty.
             if (!BaseLibNet2020.ToolboxList.SortBookmark(BaseLibNet2020.PaneLayout.SortBookmark(item.oe)))
               children.Add(item.oe);
 
-            if (remaining_bookmark > BaseLibNet2020.ActivityResolver.SortBookmark(3856))
-              label_x += BaseLibNet2020.ConditionLayout.ClosePlugin(item.oe) + BaseLibNet2020.ActivityResolver.SortBookmark(3860);
+            if (remaining_bookmark > BaseLibNet2020.ActivityResolver.GetInt32(3856))
+              label_x += BaseLibNet2020.ConditionLayout.ClosePlugin(item.oe) + BaseLibNet2020.ActivityResolver.GetInt32(3860);
 
             // This branch applies only to nodes whose definition is a CaptionDefinitionAttribute.
             // A non-mini caption moves down once per row and sets the row height. A mini caption
@@ -230,25 +230,25 @@ namespace TeltaZo
               {
                 if (!flower_bookmark)
                 {
-                  flower_bookmark = BaseLibNet2020.ActivityResolver.SortBookmark(3864) != 0;
+                  flower_bookmark = BaseLibNet2020.ActivityResolver.GetInt32(3864) != 0;
                   if (!stateTag)
                   {
-                    o_y += BaseLibNet2020.ActivityResolver.SortBookmark(3868);
+                    o_y += BaseLibNet2020.ActivityResolver.GetInt32(3868);
                   }
                   BaseLibNet2020.AssistantToken.SortBookmark(item.oe, o_y);
                 }
 
-                BaseLibNet2020.TreeNodeLayout.SortBookmark(item.oe, BaseLibNet2020.ActivityResolver.SortBookmark(3872));
-                max_x = BaseLibNet2020.MenuItemCollection.SortBookmark(BaseLibNet2020.ActivityResolver.SortBookmark(3876), max_x);
+                BaseLibNet2020.TreeNodeLayout.SortBookmark(item.oe, BaseLibNet2020.ActivityResolver.GetInt32(3872));
+                max_x = BaseLibNet2020.MenuItemCollection.SortBookmark(BaseLibNet2020.ActivityResolver.GetInt32(3876), max_x);
               }
               else
               {
-                BaseLibNet2020.AssistantToken.SortBookmark(item.oe, o_y + BaseLibNet2020.ActivityResolver.SortBookmark(3880));
-                BaseLibNet2020.TreeNodeLayout.SortBookmark(item.oe, BaseLibNet2020.ActivityResolver.SortBookmark(3884));
+                BaseLibNet2020.AssistantToken.SortBookmark(item.oe, o_y + BaseLibNet2020.ActivityResolver.GetInt32(3880));
+                BaseLibNet2020.TreeNodeLayout.SortBookmark(item.oe, BaseLibNet2020.ActivityResolver.GetInt32(3884));
                 max_x = BaseLibNet2020.MenuItemCollection.SortBookmark(BaseLibNet2020.AssistantAttribute.SortBookmark(this), max_x);
               }
             }
-            else if (remaining_bookmark > BaseLibNet2020.ActivityResolver.SortBookmark(3888))
+            else if (remaining_bookmark > BaseLibNet2020.ActivityResolver.GetInt32(3888))
             {
               // When the caption sits beside the editor, the row height is the larger of the two.
               // Otherwise the heights add up, because the caption is stacked above the editor.
@@ -271,12 +271,12 @@ namespace TeltaZo
 
               // For fields with a column count, the height is col rows of line height plus (col
               // minus the resolver step) gaps.
-              gg = col * BaseLibNet2020.AssistantAttribute.SortBookmark(this) + (col - BaseLibNet2020.ActivityResolver.SortBookmark(3892)) * BaseLibNet2020.ActivityResolver.SortBookmark(3896); // padding orizontale fra etichetta e numero!
+              gg = col * BaseLibNet2020.AssistantAttribute.SortBookmark(this) + (col - BaseLibNet2020.ActivityResolver.GetInt32(3892)) * BaseLibNet2020.ActivityResolver.GetInt32(3896); // padding orizontale fra etichetta e numero!
             }
             max_x = BaseLibNet2020.MenuItemCollection.SortBookmark(gg, max_x);
             BaseLibNet2020.TreeNodeLayout.SortBookmark(item.of, gg);
 
-            int len = BaseLibNet2020.EditorResolver.SortBookmark(sizes, allowed_widget_bookmark - BaseLibNet2020.ActivityResolver.SortBookmark(3900));
+            int len = BaseLibNet2020.EditorResolver.SortBookmark(sizes, allowed_widget_bookmark - BaseLibNet2020.ActivityResolver.GetInt32(3900));
 
 
             // A check box without a native label is sized to its own width. It is then aligned
@@ -292,7 +292,7 @@ namespace TeltaZo
                 case StringAlignment.Center:
                   // Centering uses integer division, so an odd leftover puts the extra pixel on
                   // the right.
-                  start += (len - BaseLibNet2020.ConditionLayout.ClosePlugin(item.of)) / BaseLibNet2020.ActivityResolver.SortBookmark(3904);
+                  start += (len - BaseLibNet2020.ConditionLayout.ClosePlugin(item.of)) / BaseLibNet2020.ActivityResolver.GetInt32(3904);
                   break;
                 case StringAlignment.Far:
                   start += len - BaseLibNet2020.ConditionLayout.ClosePlugin(item.of);
@@ -312,7 +312,7 @@ namespace TeltaZo
                 switch (kk.alignment)
                 {
                   case StringAlignment.Center:
-                    start += (len - BaseLibNet2020.ConditionLayout.ClosePlugin(item.of)) / BaseLibNet2020.ActivityResolver.SortBookmark(3908);
+                    start += (len - BaseLibNet2020.ConditionLayout.ClosePlugin(item.of)) / BaseLibNet2020.ActivityResolver.GetInt32(3908);
                     break;
                   case StringAlignment.Far:
                     start += len - BaseLibNet2020.ConditionLayout.ClosePlugin(item.of);
@@ -339,7 +339,7 @@ namespace TeltaZo
             children.Add(item.of);
 
             // Moves past the editor plus a spacing, so the next field on the row starts after it.
-            label_x += len + BaseLibNet2020.ActivityResolver.SortBookmark(3912);
+            label_x += len + BaseLibNet2020.ActivityResolver.GetInt32(3912);
           }
 
           cur_x += wImages + w;
@@ -348,23 +348,23 @@ namespace TeltaZo
       }
 
       // ultimo capo riga
-      if (cur_y > BaseLibNet2020.ActivityResolver.SortBookmark(3916))
+      if (cur_y > BaseLibNet2020.ActivityResolver.GetInt32(3916))
       {
         o_y += max_x;
-        max_x = BaseLibNet2020.ActivityResolver.SortBookmark(3920);
+        max_x = BaseLibNet2020.ActivityResolver.GetInt32(3920);
 
-        stateTag = BaseLibNet2020.ActivityResolver.SortBookmark(3924) != 0;
+        stateTag = BaseLibNet2020.ActivityResolver.GetInt32(3924) != 0;
 
       }
 
       if (icon != null)
       {
         // The gap before the group frame depends on whether the last row already advanced o_y.
-        o_y += flower_bookmark ? BaseLibNet2020.ActivityResolver.SortBookmark(3932) : BaseLibNet2020.ActivityResolver.SortBookmark(3928);
+        o_y += flower_bookmark ? BaseLibNet2020.ActivityResolver.GetInt32(3932) : BaseLibNet2020.ActivityResolver.GetInt32(3928);
 
         controls.Add(icon);
         BaseLibNet2020.MenuItemInvoker.ClosePlugin(icon);
-        BaseLibNet2020.ActivityDictionary.SortBookmark(icon, BaseLibNet2020.ActivityResolver.SortBookmark(3936) != 0);
+        BaseLibNet2020.ActivityDictionary.SortBookmark(icon, BaseLibNet2020.ActivityResolver.GetInt32(3936) != 0);
         BaseLibNet2020.FileManager.SortBookmark(icon);
         // The group frame grows by the difference between the content bottom and the inner panel's
         // height, so the content fits inside it.
@@ -376,7 +376,7 @@ namespace TeltaZo
         height = o_y - top;
       }
 
-      hb = BaseLibNet2020.ActivityResolver.SortBookmark(3940) != 0;
+      hb = BaseLibNet2020.ActivityResolver.GetInt32(3940) != 0;
 
 
     }
@@ -408,26 +408,26 @@ namespace TeltaZo
       }
 
       LabelControl o_label = new LabelControl();
-      BaseLibNet2020.VectorDesigner.SortBookmark(o_label, BaseLibNet2020.ActivityResolver.SortBookmark(4128) != 0);
-      BaseLibNet2020.ControlConverter.SortBookmark(o_label, (DevExpress.Utils.DefaultBoolean)BaseLibNet2020.ActivityResolver.SortBookmark(4132));
-      BaseLibNet2020.ContextStack.SortBookmark(o_label, BaseLibNet2020.NodeSettings.SortBookmark(definition.label, BaseLibNet2020.ActivityResolver.SortBookmark(4136) != 0, BaseLibNet2020.ActivityResolver.SortBookmark(4140) != 0, he));
-      BaseLibNet2020.DriveLoader.SortBookmark(o_label, BaseLibNet2020.ActivityResolver.SortBookmark(4144) != 0);
+      BaseLibNet2020.VectorDesigner.SortBookmark(o_label, BaseLibNet2020.ActivityResolver.GetInt32(4128) != 0);
+      BaseLibNet2020.ControlConverter.SortBookmark(o_label, (DevExpress.Utils.DefaultBoolean)BaseLibNet2020.ActivityResolver.GetInt32(4132));
+      BaseLibNet2020.ContextStack.SortBookmark(o_label, BaseLibNet2020.NodeSettings.SortBookmark(definition.label, BaseLibNet2020.ActivityResolver.GetInt32(4136) != 0, BaseLibNet2020.ActivityResolver.GetInt32(4140) != 0, he));
+      BaseLibNet2020.DriveLoader.SortBookmark(o_label, BaseLibNet2020.ActivityResolver.GetInt32(4144) != 0);
       // The auto-size mode depends on whether the label text contains a given text.
-      BaseLibNet2020.StubTable.SortBookmark(o_label, (DevExpress.XtraEditors.LabelAutoSizeMode)(!BaseLibNet2020.PathQueue.SortBookmark(definition.label, BaseLibNet2020.EmulatorFactory.SortBookmark(1790)) ? BaseLibNet2020.ActivityResolver.SortBookmark(4152) : BaseLibNet2020.ActivityResolver.SortBookmark(4148)));
+      BaseLibNet2020.StubTable.SortBookmark(o_label, (DevExpress.XtraEditors.LabelAutoSizeMode)(!BaseLibNet2020.PathQueue.SortBookmark(definition.label, BaseLibNet2020.EmulatorFactory.GetString(1790)) ? BaseLibNet2020.ActivityResolver.GetInt32(4152) : BaseLibNet2020.ActivityResolver.GetInt32(4148)));
 
       BaseLibNet2020.EditorSettings.SortBookmark(BaseLibNet2020.OptionsDictionary.SortBookmark(o_label), BaseLibNet2020.DirectorySite.SortBookmark());
       BaseLibNet2020.SymbolQueue.SortBookmark(o_label, BaseLibNet2020.PaneLayout.SortBookmark(o_label));
       // In the mode tested here the alignment is forced. Otherwise it follows the definition's
       // label alignment.
-      BaseLibNet2020.OutlineLayout.SortBookmark(BaseLibNet2020.BuilderInfo.SortBookmark(BaseLibNet2020.OptionsDictionary.SortBookmark(o_label)), (int)BaseLibNet2020.PaneLoader.SortBookmark(this) == BaseLibNet2020.ActivityResolver.SortBookmark(4156) ? (DevExpress.Utils.HorzAlignment)BaseLibNet2020.ActivityResolver.SortBookmark(4160) : BaseLibNet2020.DeviceList.SortBookmark(definition.labelAlignment));
+      BaseLibNet2020.OutlineLayout.SortBookmark(BaseLibNet2020.BuilderInfo.SortBookmark(BaseLibNet2020.OptionsDictionary.SortBookmark(o_label)), (int)BaseLibNet2020.PaneLoader.SortBookmark(this) == BaseLibNet2020.ActivityResolver.GetInt32(4156) ? (DevExpress.Utils.HorzAlignment)BaseLibNet2020.ActivityResolver.GetInt32(4160) : BaseLibNet2020.DeviceList.SortBookmark(definition.labelAlignment));
       BaseLibNet2020.LineSet.ClosePlugin(o_label, definition.enabled);
 
       NumberDefinitionAttribute bb = definition as NumberDefinitionAttribute;
       // A measure unit is added to the caption text only when it is non-empty and the unit target
       // equals the resolver value.
       if (bb != null)
-        if (!BaseLibNet2020.ToolboxList.SortBookmark(bb.measureUnit) && (int)bb.unitTarget == BaseLibNet2020.ActivityResolver.SortBookmark(4164))
-          BaseLibNet2020.ContextStack.SortBookmark(o_label, BaseLibNet2020.ContextSite.SortBookmark(BaseLibNet2020.PaneLayout.SortBookmark(o_label), BaseLibNet2020.EmulatorFactory.SortBookmark(2188), bb.measureUnit, BaseLibNet2020.EmulatorFactory.SortBookmark(1516)));
+        if (!BaseLibNet2020.ToolboxList.SortBookmark(bb.measureUnit) && (int)bb.unitTarget == BaseLibNet2020.ActivityResolver.GetInt32(4164))
+          BaseLibNet2020.ContextStack.SortBookmark(o_label, BaseLibNet2020.ContextSite.SortBookmark(BaseLibNet2020.PaneLayout.SortBookmark(o_label), BaseLibNet2020.EmulatorFactory.GetString(2188), bb.measureUnit, BaseLibNet2020.EmulatorFactory.GetString(1516)));
 
       return o_label;
     }
@@ -440,13 +440,13 @@ namespace TeltaZo
     bool SortBookmark(object target, MemberInfo member, string name)
     {
       if (hw == null || BaseLibNet2020.ToolboxList.SortBookmark(name))
-        return BaseLibNet2020.ActivityResolver.SortBookmark(4168) != 0;
+        return BaseLibNet2020.ActivityResolver.GetInt32(4168) != 0;
 
       OnVisibleArgs state = new OnVisibleArgs();
       state.o = target;
       state.fi = member;
       state.name = name;
-      state.visible = BaseLibNet2020.ActivityResolver.SortBookmark(4172) != 0;
+      state.visible = BaseLibNet2020.ActivityResolver.GetInt32(4172) != 0;
       OnVisibleArgs i = state;
       hw(this, i);
       return i.visible;
@@ -461,20 +461,20 @@ namespace TeltaZo
 
       // A non-empty gt acts as an allow list, so only the names it holds are built. An empty gt
       // allows every name, subject to the exclusion in currentCategory.
-      if (gt.Count > BaseLibNet2020.ActivityResolver.SortBookmark(4652))
+      if (gt.Count > BaseLibNet2020.ActivityResolver.GetInt32(4652))
       {
         if (!gt.Contains(name))
-          return BaseLibNet2020.ActivityResolver.SortBookmark(4656) != 0;
+          return BaseLibNet2020.ActivityResolver.GetInt32(4656) != 0;
       }
 
       if (currentCategory.Contains(name))
-        return BaseLibNet2020.ActivityResolver.SortBookmark(4660) != 0;
+        return BaseLibNet2020.ActivityResolver.GetInt32(4660) != 0;
 
 
       // A field missing from gq is skipped only when a target exists. With a null target the name
       // must be present in gq, otherwise the indexer below throws KeyNotFoundException.
       if (!gq.ContainsKey(name) && target != null)
-        return BaseLibNet2020.ActivityResolver.SortBookmark(4664) != 0;
+        return BaseLibNet2020.ActivityResolver.GetInt32(4664) != 0;
 
       // A definition stored in gq for this name replaces the one passed in, but only when it is a
       // CheckDefinitionAttribute.
@@ -487,7 +487,7 @@ namespace TeltaZo
       ClassDefinitionAttribute cc = DaltaraUti.PeekSecure<ClassDefinitionAttribute>(classes) ?? nextColor;
       if (!definition.visible)
       {
-        return BaseLibNet2020.ActivityResolver.SortBookmark(4668) != 0;
+        return BaseLibNet2020.ActivityResolver.GetInt32(4668) != 0;
       }
 
       // The field's own group label wins, then the class's label. With neither, the field joins
@@ -504,8 +504,8 @@ namespace TeltaZo
         chs = new StreamHelper()
         {
           nt = cc,
-          nextColor = BaseLibNet2020.ToolboxList.SortBookmark(groupLabel) ? BaseLibNet2020.ActivityResolver.SortBookmark(4672) : definition.groupIndex,
-          ns = BaseLibNet2020.NodeSettings.SortBookmark(groupLabel, BaseLibNet2020.ActivityResolver.SortBookmark(4676) != 0, BaseLibNet2020.ActivityResolver.SortBookmark(4680) != 0, he),
+          nextColor = BaseLibNet2020.ToolboxList.SortBookmark(groupLabel) ? BaseLibNet2020.ActivityResolver.GetInt32(4672) : definition.groupIndex,
+          ns = BaseLibNet2020.NodeSettings.SortBookmark(groupLabel, BaseLibNet2020.ActivityResolver.GetInt32(4676) != 0, BaseLibNet2020.ActivityResolver.GetInt32(4680) != 0, he),
           currentCategory = cc.size,
         };
 
@@ -514,11 +514,11 @@ namespace TeltaZo
 
       // Some definitions force a new line whatever the caller passed.
       if (BaseLibNet2020.DomainQueue.SortBookmark(definition))
-        newLine = BaseLibNet2020.ActivityResolver.SortBookmark(4684) != 0;
+        newLine = BaseLibNet2020.ActivityResolver.GetInt32(4684) != 0;
 
       // The definition's separator size overrides the inherited one only when it is above the
       // threshold.
-      if (definition.separatorSize > BaseLibNet2020.ActivityResolver.SortBookmark(4688))
+      if (definition.separatorSize > BaseLibNet2020.ActivityResolver.GetInt32(4688))
         separatorSize = definition.separatorSize;
 
       Node node = new Node(this)
@@ -533,8 +533,8 @@ namespace TeltaZo
       CheckEdit o_label = new CheckEdit();
       BaseLibNet2020.ContextStack.SortBookmark(o_label, string.Empty);
       BaseLibNet2020.PcitureList.SortBookmark(o_label, node);
-      BaseLibNet2020.SymbolQueue.SortBookmark(o_label, BaseLibNet2020.NodeSettings.SortBookmark(definition.tooltip, BaseLibNet2020.ActivityResolver.SortBookmark(4692) != 0, BaseLibNet2020.ActivityResolver.SortBookmark(4696) != 0, he));
-      BaseLibNet2020.ControlConverter.SortBookmark(o_label, (DevExpress.Utils.DefaultBoolean)BaseLibNet2020.ActivityResolver.SortBookmark(4700));
+      BaseLibNet2020.SymbolQueue.SortBookmark(o_label, BaseLibNet2020.NodeSettings.SortBookmark(definition.tooltip, BaseLibNet2020.ActivityResolver.GetInt32(4692) != 0, BaseLibNet2020.ActivityResolver.GetInt32(4696) != 0, he));
+      BaseLibNet2020.ControlConverter.SortBookmark(o_label, (DevExpress.Utils.DefaultBoolean)BaseLibNet2020.ActivityResolver.GetInt32(4700));
       BaseLibNet2020.LineSet.ClosePlugin(o_label, definition.enabled);
 
       BaseLibNet2020.View.SortBookmark(o_label, new EventHandler(RemoveDrive));
@@ -546,17 +546,17 @@ namespace TeltaZo
       {
         if (!BaseLibNet2020.ToolboxList.SortBookmark(definition.label))
         {
-          BaseLibNet2020.LineSite.SortBookmark(BaseLibNet2020.ConnectionHelper.SortBookmark(o_label), (DevExpress.Utils.DefaultBoolean)BaseLibNet2020.ActivityResolver.SortBookmark(4704));
-          BaseLibNet2020.ControlConverter.SortBookmark(o_label, (DevExpress.Utils.DefaultBoolean)BaseLibNet2020.ActivityResolver.SortBookmark(4708));
-          BaseLibNet2020.ContextStack.SortBookmark(o_label, BaseLibNet2020.NodeSettings.SortBookmark(definition.label, BaseLibNet2020.ActivityResolver.SortBookmark(4712) != 0, BaseLibNet2020.ActivityResolver.SortBookmark(4716) != 0, he));
-          BaseLibNet2020.ClientOptions.SortBookmark(BaseLibNet2020.ConnectionHelper.SortBookmark(o_label), (DevExpress.Utils.HorzAlignment)(!definition.textOnTheRight ? BaseLibNet2020.ActivityResolver.SortBookmark(4724) : BaseLibNet2020.ActivityResolver.SortBookmark(4720)));
-          BaseLibNet2020.OutlineLayout.SortBookmark(BaseLibNet2020.BuilderInfo.SortBookmark(BaseLibNet2020.DialogToken.SortBookmark(BaseLibNet2020.ConnectionHelper.SortBookmark(o_label))), (DevExpress.Utils.HorzAlignment)(definition.alignment == StringAlignment.Near ? BaseLibNet2020.ActivityResolver.SortBookmark(4740) : ((int)definition.alignment == BaseLibNet2020.ActivityResolver.SortBookmark(4728) ? BaseLibNet2020.ActivityResolver.SortBookmark(4736) : BaseLibNet2020.ActivityResolver.SortBookmark(4732))));
+          BaseLibNet2020.LineSite.SortBookmark(BaseLibNet2020.ConnectionHelper.SortBookmark(o_label), (DevExpress.Utils.DefaultBoolean)BaseLibNet2020.ActivityResolver.GetInt32(4704));
+          BaseLibNet2020.ControlConverter.SortBookmark(o_label, (DevExpress.Utils.DefaultBoolean)BaseLibNet2020.ActivityResolver.GetInt32(4708));
+          BaseLibNet2020.ContextStack.SortBookmark(o_label, BaseLibNet2020.NodeSettings.SortBookmark(definition.label, BaseLibNet2020.ActivityResolver.GetInt32(4712) != 0, BaseLibNet2020.ActivityResolver.GetInt32(4716) != 0, he));
+          BaseLibNet2020.ClientOptions.SortBookmark(BaseLibNet2020.ConnectionHelper.SortBookmark(o_label), (DevExpress.Utils.HorzAlignment)(!definition.textOnTheRight ? BaseLibNet2020.ActivityResolver.GetInt32(4724) : BaseLibNet2020.ActivityResolver.GetInt32(4720)));
+          BaseLibNet2020.OutlineLayout.SortBookmark(BaseLibNet2020.BuilderInfo.SortBookmark(BaseLibNet2020.DialogToken.SortBookmark(BaseLibNet2020.ConnectionHelper.SortBookmark(o_label))), (DevExpress.Utils.HorzAlignment)(definition.alignment == StringAlignment.Near ? BaseLibNet2020.ActivityResolver.GetInt32(4740) : ((int)definition.alignment == BaseLibNet2020.ActivityResolver.GetInt32(4728) ? BaseLibNet2020.ActivityResolver.GetInt32(4736) : BaseLibNet2020.ActivityResolver.GetInt32(4732))));
         }
       }
 
       node.of = o_label;
       node.od = definition.index;
-      node.currentCategory = definition.nativeLabel ? BaseLibNet2020.ActivityResolver.SortBookmark(4744) : definition.labelSize; //  senza label non inserisce!
+      node.currentCategory = definition.nativeLabel ? BaseLibNet2020.ActivityResolver.GetInt32(4744) : definition.labelSize; //  senza label non inserisce!
       node.childFont = definition.editSize;
       node.og = newLine;
       node.messageMap = separatorSize;
@@ -572,7 +572,7 @@ namespace TeltaZo
       // their declaration order, because the loop stops only on a strict less-than. Each group's
       // nu list stays sorted by index.
       int n;
-      for (n = BaseLibNet2020.ActivityResolver.SortBookmark(4760); n < chs.nu.Count; n += BaseLibNet2020.ActivityResolver.SortBookmark(4764))
+      for (n = BaseLibNet2020.ActivityResolver.GetInt32(4760); n < chs.nu.Count; n += BaseLibNet2020.ActivityResolver.GetInt32(4764))
       {
         int orderHelp = chs.nu[n].od;
         if (definition.index < orderHelp)
@@ -582,12 +582,12 @@ namespace TeltaZo
       }
 
       // The node is also registered in gn, so it must be added there as well as to its group list.
-      node.SortBookmark(gp, BaseLibNet2020.ActivityResolver.SortBookmark(4768) != 0);
+      node.SortBookmark(gp, BaseLibNet2020.ActivityResolver.GetInt32(4768) != 0);
       gn.Add(node);
       chs.nu.Insert(n, node);
 
 
-      return BaseLibNet2020.ActivityResolver.SortBookmark(4772) != 0;
+      return BaseLibNet2020.ActivityResolver.GetInt32(4772) != 0;
     }
 
   }

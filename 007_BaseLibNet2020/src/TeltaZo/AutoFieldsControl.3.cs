@@ -26,21 +26,21 @@ namespace TeltaZo
 		  object childNames)
 		{
 			// When gt is non-empty it acts as an allow-list: names not in it are skipped.
-			if (gt.Count > ActivityResolver.SortBookmark(4776) && !ControlSite.SortBookmark(gt, messageMap))
+			if (gt.Count > ActivityResolver.GetInt32(4776) && !ControlSite.SortBookmark(gt, messageMap))
 			{
-				return ActivityResolver.SortBookmark(4780) != 0;
+				return ActivityResolver.GetInt32(4780) != 0;
 			}
 
 			// Names in this.currentCategory are always skipped, even if gt lists them.
 			if (ControlSite.SortBookmark(this.currentCategory, messageMap))
 			{
-				return ActivityResolver.SortBookmark(4784) != 0;
+				return ActivityResolver.GetInt32(4784) != 0;
 			}
 
 			// When a record instance is given, members that gq does not know are skipped.
 			if (!BookmarkService.SortBookmark(gq, messageMap) && childNames != null)
 			{
-				return ActivityResolver.SortBookmark(4788) != 0;
+				return ActivityResolver.GetInt32(4788) != 0;
 			}
 
 			// A registered attribute for this member fully replaces the declared one.
@@ -56,7 +56,7 @@ namespace TeltaZo
 			// Invisible fields create no group, because this check runs before the group lookup.
 			if (!childFont.visible)
 			{
-				return ActivityResolver.SortBookmark(4792) != 0;
+				return ActivityResolver.GetInt32(4792) != 0;
 			}
 
 			// The field's own group label wins, then the class label. Null falls back to the empty
@@ -75,9 +75,9 @@ namespace TeltaZo
 				idction2 = new StreamHelper();
 				idction2.nt = c;
 				idction2.nextColor =
-				  ToolboxList.SortBookmark(str) ? ActivityResolver.SortBookmark(4796) : childFont.groupIndex;
-				idction2.ns = NodeSettings.SortBookmark(str, ActivityResolver.SortBookmark(4800) !=
-																0, ActivityResolver.SortBookmark(4804) !=
+				  ToolboxList.SortBookmark(str) ? ActivityResolver.GetInt32(4796) : childFont.groupIndex;
+				idction2.ns = NodeSettings.SortBookmark(str, ActivityResolver.GetInt32(4800) !=
+																0, ActivityResolver.GetInt32(4804) !=
 																   0, this.he);
 				idction2.currentCategory = c.size;
 				currentCategory[str] = idction2;
@@ -88,12 +88,12 @@ namespace TeltaZo
 			// field only.
 			if (DomainQueue.SortBookmark(childFont))
 			{
-				idHeader = ActivityResolver.SortBookmark(4808) != 0;
+				idHeader = ActivityResolver.GetInt32(4808) != 0;
 			}
 
 			// Only a separatorSize above the threshold overrides the pending spacing. Smaller
 			// values keep the caller's value.
-			if (childFont.separatorSize > ActivityResolver.SortBookmark(4812))
+			if (childFont.separatorSize > ActivityResolver.GetInt32(4812))
 			{
 				timerLength = childFont.separatorSize;
 			}
@@ -109,12 +109,12 @@ namespace TeltaZo
 			ContextStack.SortBookmark(control, string.Empty);
 			PcitureList.SortBookmark(control, index);
 			SymbolQueue.SortBookmark(control, NodeSettings.SortBookmark(childFont.tooltip,
-						 ActivityResolver.SortBookmark(4816) !=
-						 0, ActivityResolver.SortBookmark(4820) !=
+						 ActivityResolver.GetInt32(4816) !=
+						 0, ActivityResolver.GetInt32(4820) !=
 							0, he));
 			CheckEdit checkEdit = control;
 			GroupContext.SortBookmark(ConnectionHelper.SortBookmark(checkEdit),
-							(CheckStyles)ActivityResolver.SortBookmark(4824));
+							(CheckStyles)ActivityResolver.GetInt32(4824));
 			ContextToken.SortBookmark(ConnectionHelper.SortBookmark(checkEdit),
 										childFont.groupIndex);
 
@@ -125,22 +125,22 @@ namespace TeltaZo
 				if (!ToolboxList.SortBookmark(childFont.label))
 				{
 					LineSite.SortBookmark(ConnectionHelper.SortBookmark(checkEdit),
-									(DevExpress.Utils.DefaultBoolean)ActivityResolver.SortBookmark(4828));
+									(DevExpress.Utils.DefaultBoolean)ActivityResolver.GetInt32(4828));
 					ControlConverter.SortBookmark(checkEdit,
-										(DevExpress.Utils.DefaultBoolean)ActivityResolver.SortBookmark(4832));
+										(DevExpress.Utils.DefaultBoolean)ActivityResolver.GetInt32(4832));
 					ContextStack.SortBookmark(checkEdit,
-							NodeSettings.SortBookmark(childFont.label, ActivityResolver.SortBookmark(4836)
-					  != 0, ActivityResolver.SortBookmark(4840) != 0, he));
+							NodeSettings.SortBookmark(childFont.label, ActivityResolver.GetInt32(4836)
+					  != 0, ActivityResolver.GetInt32(4840) != 0, he));
 					ClientOptions.SortBookmark(ConnectionHelper.SortBookmark(checkEdit),
-				   (DevExpress.Utils.HorzAlignment)(!childFont.textOnTheRight ? ActivityResolver.SortBookmark(4848) : ActivityResolver.SortBookmark(4844)));
+				   (DevExpress.Utils.HorzAlignment)(!childFont.textOnTheRight ? ActivityResolver.GetInt32(4848) : ActivityResolver.GetInt32(4844)));
 					OutlineLayout.SortBookmark(BuilderInfo.SortBookmark(DialogToken.SortBookmark(ConnectionHelper.SortBookmark(checkEdit))),
-						(DevExpress.Utils.HorzAlignment)((int)childFont.alignment == 0 ? ActivityResolver.SortBookmark(4864) : (int)childFont.alignment == ActivityResolver.SortBookmark(4852) ? ActivityResolver.SortBookmark(4860)
-			  : ActivityResolver.SortBookmark(4856)));
+						(DevExpress.Utils.HorzAlignment)((int)childFont.alignment == 0 ? ActivityResolver.GetInt32(4864) : (int)childFont.alignment == ActivityResolver.GetInt32(4852) ? ActivityResolver.GetInt32(4860)
+			  : ActivityResolver.GetInt32(4856)));
 				}
 			}
 
 			ControlConverter.SortBookmark(checkEdit,
-											(DevExpress.Utils.DefaultBoolean)ActivityResolver.SortBookmark(4868));
+											(DevExpress.Utils.DefaultBoolean)ActivityResolver.GetInt32(4868));
 			LineSet.ClosePlugin(checkEdit, childFont.enabled);
 			View.SortBookmark(checkEdit, RemoveDrive);
 			WindowSettings.SortBookmark(checkEdit, ClosePlugin);
@@ -150,14 +150,14 @@ namespace TeltaZo
 			// A native-label field reserves a fixed label width, because no separate label control
 			// is built for it.
 			index.currentCategory = childFont.nativeLabel ?
-									ActivityResolver.SortBookmark(4872) : childFont.labelSize;
+									ActivityResolver.GetInt32(4872) : childFont.labelSize;
 			index.childFont = childFont.editSize;
 			index.og = idHeader;
 			index.messageMap = timerLength;
 			index.timerLength = childFont.leftOffsetSize;
-			idHeader = ActivityResolver.SortBookmark(4876) !=
+			idHeader = ActivityResolver.GetInt32(4876) !=
 					   0;
-			timerLength = ActivityResolver.SortBookmark(4880);
+			timerLength = ActivityResolver.GetInt32(4880);
 			// A separate label control is created only when the caption is not drawn by the check
 			// box.
 			if (!childFont.nativeLabel)
@@ -165,12 +165,12 @@ namespace TeltaZo
 				index.oe = SortBookmark((DataDefinitionAttribute)childFont);
 			}
 
-			int num = ActivityResolver.SortBookmark(4884);
+			int num = ActivityResolver.GetInt32(4884);
 			// Find the insertion point in the group's list: stop at the first entry whose index is
 			// greater than this field's, so equal indexes keep their order of arrival. If no entry
 			// is greater, num ends at the list count and the field is appended.
-			for (num = ActivityResolver.SortBookmark(4888); num < BelleLio.SortBookmark(idction2.
-			  nu); num += ActivityResolver.SortBookmark(4892))
+			for (num = ActivityResolver.GetInt32(4888); num < BelleLio.SortBookmark(idction2.
+			  nu); num += ActivityResolver.GetInt32(4892))
 			{
 				int index2 = FileDesigner.SortBookmark(idction2.nu, num).od;
 				if (childFont.index < index2)
@@ -180,10 +180,10 @@ namespace TeltaZo
 			}
 
 			index.SortBookmark(this.gp,
-					   ActivityResolver.SortBookmark(4896) != 0);
+					   ActivityResolver.GetInt32(4896) != 0);
 			AddinSite.SortBookmark(this.gn, index);
 			MenuItemConverter.SortBookmark(idction2.nu, num, index);
-			return ActivityResolver.SortBookmark(4900) !=
+			return ActivityResolver.GetInt32(4900) !=
 				   0;
 		}
 
@@ -201,19 +201,19 @@ namespace TeltaZo
 		MemberInfo optionsLength,
 		object childNames)
 		{
-			if (gt.Count > ActivityResolver.SortBookmark(4904) && !ControlSite.SortBookmark(gt, messageMap))
+			if (gt.Count > ActivityResolver.GetInt32(4904) && !ControlSite.SortBookmark(gt, messageMap))
 			{
-				return ActivityResolver.SortBookmark(4908) != 0;
+				return ActivityResolver.GetInt32(4908) != 0;
 			}
 
 			if (ControlSite.SortBookmark(this.currentCategory, messageMap))
 			{
-				return ActivityResolver.SortBookmark(4912) != 0;
+				return ActivityResolver.GetInt32(4912) != 0;
 			}
 
 			if (!BookmarkService.SortBookmark(gq, messageMap) && childNames != null)
 			{
-				return ActivityResolver.SortBookmark(4916) != 0;
+				return ActivityResolver.GetInt32(4916) != 0;
 			}
 
 			// A registered attribute for this member replaces the declared one. It inherits the
@@ -238,7 +238,7 @@ namespace TeltaZo
 			ClassDefinitionAttribute c = SirioUti.PeekSecure(nextColor) ?? AutoFieldsControl.nextColor;
 			if (!childFont.visible)
 			{
-				return ActivityResolver.SortBookmark(4920) != 0;
+				return ActivityResolver.GetInt32(4920) != 0;
 			}
 
 			string str = childFont.groupLabel ?? c.groupLabel ?? string.Empty;
@@ -252,9 +252,9 @@ namespace TeltaZo
 				idction2 = new StreamHelper();
 				idction2.nt = c;
 				idction2.nextColor =
-				  ToolboxList.SortBookmark(str) ? ActivityResolver.SortBookmark(4924) : childFont.groupIndex;
-				idction2.ns = NodeSettings.SortBookmark(str, ActivityResolver.SortBookmark(4928) !=
-																0, ActivityResolver.SortBookmark(4932) !=
+				  ToolboxList.SortBookmark(str) ? ActivityResolver.GetInt32(4924) : childFont.groupIndex;
+				idction2.ns = NodeSettings.SortBookmark(str, ActivityResolver.GetInt32(4928) !=
+																0, ActivityResolver.GetInt32(4932) !=
 																   0, this.he);
 				idction2.currentCategory = c.size;
 				currentCategory[str] = idction2;
@@ -262,10 +262,10 @@ namespace TeltaZo
 
 			if (DomainQueue.SortBookmark(childFont))
 			{
-				idHeader = ActivityResolver.SortBookmark(4936) != 0;
+				idHeader = ActivityResolver.GetInt32(4936) != 0;
 			}
 
-			if (childFont.separatorSize > ActivityResolver.SortBookmark(4940))
+			if (childFont.separatorSize > ActivityResolver.GetInt32(4940))
 			{
 				timerLength = childFont.separatorSize;
 			}
@@ -285,19 +285,19 @@ namespace TeltaZo
 			node.messageMap = timerLength;
 			node.timerLength = childFont.leftOffsetSize;
 			Node index = node;
-			idHeader = ActivityResolver.SortBookmark(4944) != 0;
-			timerLength = ActivityResolver.SortBookmark(4948);
+			idHeader = ActivityResolver.GetInt32(4944) != 0;
+			timerLength = ActivityResolver.GetInt32(4948);
 			index.oe = SortBookmark((DataDefinitionAttribute)childFont);
 			ComboBoxEdit checkEdit2;
 			if (!childFont.editEnable)
 			{
 				ImageComboBoxEdit control = StreamInvoker.SortBookmark();
 				SymbolQueue.SortBookmark(control, NodeSettings.SortBookmark(childFont.
-						 tooltip, ActivityResolver.SortBookmark(4952) !=
-						 0, ActivityResolver.SortBookmark(4956) !=
+						 tooltip, ActivityResolver.GetInt32(4952) !=
+						 0, ActivityResolver.GetInt32(4956) !=
 							0, he));
 				ControlConverter.SortBookmark(control,
-												(DevExpress.Utils.DefaultBoolean)ActivityResolver.SortBookmark(4960));
+												(DevExpress.Utils.DefaultBoolean)ActivityResolver.GetInt32(4960));
 				LineSet.ClosePlugin(control, childFont.enabled);
 				ImageComboBoxEdit imageComboBoxEdit = control;
 				GroupSite.SortBookmark(ConditionToken.ClosePlugin(
@@ -305,17 +305,17 @@ namespace TeltaZo
 				LineSet.ClosePlugin(imageComboBoxEdit, childFont.enabled);
 				Addin.SortBookmark(ConditionToken.ClosePlugin(
 									 imageComboBoxEdit), (DevExpress.Utils.DefaultBoolean)(ToolboxList.SortBookmark(childFont.emptyString) ?
-								   ActivityResolver.SortBookmark(4968) : ActivityResolver.SortBookmark(4964)));
-				WindowQueue.SortBookmark(ConditionToken.ClosePlugin(imageComboBoxEdit), NodeSettings.SortBookmark(childFont.emptyString, ActivityResolver.SortBookmark(4972)
-			  != 0, ActivityResolver.SortBookmark(4976) != 0, he));
+								   ActivityResolver.GetInt32(4968) : ActivityResolver.GetInt32(4964)));
+				WindowQueue.SortBookmark(ConditionToken.ClosePlugin(imageComboBoxEdit), NodeSettings.SortBookmark(childFont.emptyString, ActivityResolver.GetInt32(4972)
+			  != 0, ActivityResolver.GetInt32(4976) != 0, he));
 				// This repeats the outer condition, so inside this branch it is always true: the
 				// list is always fixed and never accepts typed text.
 				if (!childFont.editEnable)
 				{
 					GroupProvider.SortBookmark(ConditionToken.ClosePlugin(
-										  imageComboBoxEdit), (ShowDropDown)ActivityResolver.SortBookmark(4980));
+										  imageComboBoxEdit), (ShowDropDown)ActivityResolver.GetInt32(4980));
 					ProcessFactory.SortBookmark(ConditionToken.ClosePlugin(
-											  imageComboBoxEdit), (TextEditStyles)ActivityResolver.SortBookmark(4984));
+											  imageComboBoxEdit), (TextEditStyles)ActivityResolver.GetInt32(4984));
 				}
 
 				ServerHelper.SortBookmark(imageComboBoxEdit, ClosePlugin);
@@ -327,11 +327,11 @@ namespace TeltaZo
 			else
 			{
 				ComboBoxEdit control = PcitureQueue.SortBookmark();
-				SymbolQueue.SortBookmark(control, NodeSettings.SortBookmark(childFont.tooltip, ActivityResolver.SortBookmark(4988) !=
-																0, ActivityResolver.SortBookmark(4992) !=
+				SymbolQueue.SortBookmark(control, NodeSettings.SortBookmark(childFont.tooltip, ActivityResolver.GetInt32(4988) !=
+																0, ActivityResolver.GetInt32(4992) !=
 																   0, this.he));
 				ControlConverter.SortBookmark(control,
-												(DevExpress.Utils.DefaultBoolean)ActivityResolver.SortBookmark(4996));
+												(DevExpress.Utils.DefaultBoolean)ActivityResolver.GetInt32(4996));
 				LineSet.ClosePlugin(control, childFont.enabled);
 				ComboBoxEdit comboBoxEdit = control;
 				GroupSite.SortBookmark(ActivityTable.SortBookmark(comboBoxEdit),
@@ -339,9 +339,9 @@ namespace TeltaZo
 				LineSet.ClosePlugin(comboBoxEdit, childFont.enabled);
 				Addin.SortBookmark(ActivityTable.SortBookmark(comboBoxEdit),
 								 (DevExpress.Utils.DefaultBoolean)(ToolboxList.SortBookmark(childFont.emptyString) ?
-								 ActivityResolver.SortBookmark(5004) : ActivityResolver.SortBookmark(5000)));
+								 ActivityResolver.GetInt32(5004) : ActivityResolver.GetInt32(5000)));
 				WindowQueue.SortBookmark(ActivityTable.SortBookmark(comboBoxEdit),
-					NodeSettings.SortBookmark(childFont.emptyString, ActivityResolver.SortBookmark(5008) != 0, ActivityResolver.SortBookmark(5012) != 0, he));
+					NodeSettings.SortBookmark(childFont.emptyString, ActivityResolver.GetInt32(5008) != 0, ActivityResolver.GetInt32(5012) != 0, he));
 				ServerHelper.SortBookmark(comboBoxEdit, ClosePlugin);
 				View.SortBookmark(comboBoxEdit, RemoveDrive);
 				PcitureList.SortBookmark(comboBoxEdit, index);
@@ -412,7 +412,7 @@ namespace TeltaZo
 						// The previous gs is restored in finally, so a failing conversion or
 						// assignment cannot leave the flag changed.
 						bool dPosition = gs;
-						gs = ActivityResolver.SortBookmark(5016) != 0;
+						gs = ActivityResolver.GetInt32(5016) != 0;
 						try
 						{
 							// Enum members take the converted enum value. Other members pass their
@@ -421,7 +421,7 @@ namespace TeltaZo
 							{
 								PaneInfo.SortBookmark(checkEdit2, ActivatorSerializer.SortBookmark(
 								  DatabaseCollection.SortBookmark(NetworkInvoker.SortBookmark(
-								  optionsLength, childNames)), ActivityResolver.SortBookmark(5020) != 0));
+								  optionsLength, childNames)), ActivityResolver.GetInt32(5020) != 0));
 							}
 							else
 							{
@@ -435,7 +435,7 @@ namespace TeltaZo
 						}
 					}
 
-					index.SortBookmark(this.gp, ActivityResolver.SortBookmark(5024) != 0);
+					index.SortBookmark(this.gp, ActivityResolver.GetInt32(5024) != 0);
 					// A non-empty emptyString adds an item whose value is DBNull.Value. It is
 					// inserted at a fixed position after the other choices are loaded.
 					if (!ToolboxList.SortBookmark(childFont.emptyString))
@@ -443,7 +443,7 @@ namespace TeltaZo
 						ImageComboBoxItem imageComboBoxItem =
 						  ComponentScope.SortBookmark();
 						DatabaseTree.SortBookmark(imageComboBoxItem, NodeSettings.SortBookmark(childFont.
-						  emptyString, ActivityResolver.SortBookmark(5028) != 0, ActivityResolver.SortBookmark(5032) != 0, he));
+						  emptyString, ActivityResolver.GetInt32(5028) != 0, ActivityResolver.GetInt32(5032) != 0, he));
 						MenuFactory.SortBookmark(imageComboBoxItem, DBNull.Value);
 						ImageComboBoxItem comboBoxItem = imageComboBoxItem;
 						TextFileScope.
@@ -453,9 +453,9 @@ namespace TeltaZo
 				}
 			}
 
-			int num = ActivityResolver.SortBookmark(5040);
+			int num = ActivityResolver.GetInt32(5040);
 
-			num = ActivityResolver.SortBookmark(5044);
+			num = ActivityResolver.GetInt32(5044);
 			// Same ordered-insert scan as for check boxes. Entries with an equal index stay in
 			// arrival order, and a field with the highest index goes at the end.
 			while (num < BelleLio.SortBookmark(idction2.nu))
@@ -466,7 +466,7 @@ namespace TeltaZo
 					break;
 				}
 
-				num += ActivityResolver.SortBookmark(5048);
+				num += ActivityResolver.GetInt32(5048);
 			}
 
 			// A non-editable drop-down that ended up with no items is switched by a fixed flag,
@@ -476,18 +476,18 @@ namespace TeltaZo
 				0 && !childFont.editEnable)
 			{
 				LineSet.ClosePlugin(checkEdit2,
-								  ActivityResolver.SortBookmark(5052) != 0);
+								  ActivityResolver.GetInt32(5052) != 0);
 				if (index.oe != null)
 				{
 					LineSet.ClosePlugin(index.oe,
-									  ActivityResolver.SortBookmark(5056) != 0);
+									  ActivityResolver.GetInt32(5056) != 0);
 				}
 			}
 
 			AddinSite.SortBookmark(this.gn, index);
 			MenuItemConverter.SortBookmark(idction2.nu, num,
 									   index);
-			return ActivityResolver.SortBookmark(5060) !=
+			return ActivityResolver.GetInt32(5060) !=
 				   0;
 		}
 	}

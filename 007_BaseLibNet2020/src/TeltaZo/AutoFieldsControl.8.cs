@@ -34,7 +34,7 @@ namespace TeltaZo
                 // Factor and decimals stay null until something supplies them. A null factor
                 // leaves numbers unscaled, and null decimals leave them unrounded.
                 double? factor = null;
-                ActivityList.SortBookmark(ref factor, ActivityResolver.uc(0x32F8));
+                ActivityList.SortBookmark(ref factor, ActivityResolver.GetDouble(0x32F8));
                 int? decimals = null;
                 AssistantLoader.SortBookmark(ref decimals);
 
@@ -42,7 +42,7 @@ namespace TeltaZo
                 // key and the table are present.
                 if (oh != null && unitFactors != null)
                 {
-                    ActivityList.SortBookmark(ref factor, DeploymentConverter.SortBookmark(ToolboxSite.SortBookmark((object)ActivityResolver.uc(0x3300), oh, unitFactors, ActivityResolver.SortBookmark(0x3308) != 0)));
+                    ActivityList.SortBookmark(ref factor, DeploymentConverter.SortBookmark(ToolboxSite.SortBookmark((object)ActivityResolver.GetDouble(0x3300), oh, unitFactors, ActivityResolver.GetInt32(0x3308) != 0)));
                 }
 
                 // The decimals setting is read from idHeader only when idHeader passes this check.
@@ -79,7 +79,7 @@ namespace TeltaZo
                     }
                     else
                     {
-                        value = MenuType.SortBookmark(number, FileStream.SortBookmark(ref decimals), ActivityResolver.SortBookmark(0x330C) != 0);
+                        value = MenuType.SortBookmark(number, FileStream.SortBookmark(ref decimals), ActivityResolver.GetInt32(0x330C) != 0);
                     }
                 }
                 else if (SelectionContext.SortBookmark(type, Activity.SortBookmark(PathLoader.SortBookmark())))
@@ -97,7 +97,7 @@ namespace TeltaZo
                     }
                     else
                     {
-                        value = MenuType.SortBookmark(number, FileStream.SortBookmark(ref decimals), ActivityResolver.SortBookmark(0x3310) != 0);
+                        value = MenuType.SortBookmark(number, FileStream.SortBookmark(ref decimals), ActivityResolver.GetInt32(0x3310) != 0);
                     }
                 }
                 else if (SelectionContext.SortBookmark(type, Activity.SortBookmark(PathLoader.SortBookmark())))
@@ -115,7 +115,7 @@ namespace TeltaZo
                     }
                     else
                     {
-                        value = MenuType.SortBookmark(number, FileStream.SortBookmark(ref decimals), ActivityResolver.SortBookmark(0x3314) != 0);
+                        value = MenuType.SortBookmark(number, FileStream.SortBookmark(ref decimals), ActivityResolver.GetInt32(0x3314) != 0);
                     }
                 }
                 else if (SelectionContext.SortBookmark(type, Activity.SortBookmark(ConditionScope.SortBookmark())))
@@ -133,7 +133,7 @@ namespace TeltaZo
                     }
                     else
                     {
-                        value = MenuType.SortBookmark(number, FileStream.SortBookmark(ref decimals), ActivityResolver.SortBookmark(0x3318) != 0);
+                        value = MenuType.SortBookmark(number, FileStream.SortBookmark(ref decimals), ActivityResolver.GetInt32(0x3318) != 0);
                     }
                 }
                 else if (SelectionContext.SortBookmark(type, Activity.SortBookmark(AspectScope.SortBookmark())))
@@ -202,7 +202,7 @@ namespace TeltaZo
                 // outer state.
                 bool wasUpdating = this.nextColor.gs;
 
-                this.nextColor.gs = ActivityResolver.SortBookmark(0x331C) != 0;
+                this.nextColor.gs = ActivityResolver.GetInt32(0x331C) != 0;
                 try
                 {
                     if (value != null)
@@ -278,7 +278,7 @@ namespace TeltaZo
             {
                 get
                 {
-                    return BaseLibNet2020.ActivityResolver.SortBookmark(0x3324) != 0;
+                    return BaseLibNet2020.ActivityResolver.GetInt32(0x3324) != 0;
                 }
             }
         }
@@ -301,7 +301,7 @@ namespace TeltaZo
             {
                 get
                 {
-                    return ActivityResolver.SortBookmark(0x3328);
+                    return ActivityResolver.GetInt32(0x3328);
                 }
             }
 
@@ -309,7 +309,7 @@ namespace TeltaZo
             {
                 get
                 {
-                    return ActivityResolver.SortBookmark(0x332C) != 0;
+                    return ActivityResolver.GetInt32(0x332C) != 0;
                 }
             }
         }

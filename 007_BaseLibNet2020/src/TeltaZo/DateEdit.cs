@@ -224,14 +224,14 @@ namespace TeltaZo
 		/// </summary>
 		public void SuspendChangedEvent()
 		{
-			this.suspendEnable = (ActivityResolver.SortBookmark(1008) != 0);
+			this.suspendEnable = (ActivityResolver.GetInt32(1008) != 0);
 		}
 		/// <summary>
 		/// Resume change event
 		/// </summary>
 		public void ResumeChangedEvent()
 		{
-			this.suspendEnable = (ActivityResolver.SortBookmark(1012) != 0);
+			this.suspendEnable = (ActivityResolver.GetInt32(1012) != 0);
 		}
 		public event EventHandler OnChange
 		{

@@ -225,7 +225,7 @@ namespace TeltaZo
 
         private static string ToWhere(DateTime value)
         {
-            return string.Concat(BaseLibNet2020.EmulatorFactory.SortBookmark(1185), value.ToString(BaseLibNet2020.EmulatorFactory.SortBookmark(1222)), BaseLibNet2020.EmulatorFactory.SortBookmark(1265));
+            return string.Concat(BaseLibNet2020.EmulatorFactory.GetString(1185), value.ToString(BaseLibNet2020.EmulatorFactory.GetString(1222)), BaseLibNet2020.EmulatorFactory.GetString(1265));
         }
 
         private static string ToWhere(BinaryOperator op)
@@ -233,57 +233,57 @@ namespace TeltaZo
             // The opening fragment here also starts unary and group results, and the closing
             // fragment appended at the end of all three wraps each node, so nested criteria keep
             // their grouping.
-            string result = BaseLibNet2020.EmulatorFactory.SortBookmark(1278) + FilterToWhere(op.LeftOperand);
+            string result = BaseLibNet2020.EmulatorFactory.GetString(1278) + FilterToWhere(op.LeftOperand);
 
             switch (op.OperatorType)
             {
-                case BinaryOperatorType.BitwiseAnd: result += BaseLibNet2020.EmulatorFactory.SortBookmark(1281); break;
-                case BinaryOperatorType.BitwiseOr: result += BaseLibNet2020.EmulatorFactory.SortBookmark(1292); break;
-                case BinaryOperatorType.Equal: result += BaseLibNet2020.EmulatorFactory.SortBookmark(1301); break;
-                case BinaryOperatorType.Greater: result += BaseLibNet2020.EmulatorFactory.SortBookmark(1304); break;
-                case BinaryOperatorType.GreaterOrEqual: result += BaseLibNet2020.EmulatorFactory.SortBookmark(1307); break;
-                case BinaryOperatorType.Less: result += BaseLibNet2020.EmulatorFactory.SortBookmark(1312); break;
-                case BinaryOperatorType.LessOrEqual: result += BaseLibNet2020.EmulatorFactory.SortBookmark(1315); break;
-                case BinaryOperatorType.Divide: result += BaseLibNet2020.EmulatorFactory.SortBookmark(6); break;
-                case BinaryOperatorType.Minus: result += BaseLibNet2020.EmulatorFactory.SortBookmark(1320); break;
-                case BinaryOperatorType.Multiply: result += BaseLibNet2020.EmulatorFactory.SortBookmark(1323); break;
-                case BinaryOperatorType.NotEqual: result += BaseLibNet2020.EmulatorFactory.SortBookmark(1326); break;
-                case BinaryOperatorType.Plus: result += BaseLibNet2020.EmulatorFactory.SortBookmark(1331); break;
+                case BinaryOperatorType.BitwiseAnd: result += BaseLibNet2020.EmulatorFactory.GetString(1281); break;
+                case BinaryOperatorType.BitwiseOr: result += BaseLibNet2020.EmulatorFactory.GetString(1292); break;
+                case BinaryOperatorType.Equal: result += BaseLibNet2020.EmulatorFactory.GetString(1301); break;
+                case BinaryOperatorType.Greater: result += BaseLibNet2020.EmulatorFactory.GetString(1304); break;
+                case BinaryOperatorType.GreaterOrEqual: result += BaseLibNet2020.EmulatorFactory.GetString(1307); break;
+                case BinaryOperatorType.Less: result += BaseLibNet2020.EmulatorFactory.GetString(1312); break;
+                case BinaryOperatorType.LessOrEqual: result += BaseLibNet2020.EmulatorFactory.GetString(1315); break;
+                case BinaryOperatorType.Divide: result += BaseLibNet2020.EmulatorFactory.GetString(6); break;
+                case BinaryOperatorType.Minus: result += BaseLibNet2020.EmulatorFactory.GetString(1320); break;
+                case BinaryOperatorType.Multiply: result += BaseLibNet2020.EmulatorFactory.GetString(1323); break;
+                case BinaryOperatorType.NotEqual: result += BaseLibNet2020.EmulatorFactory.GetString(1326); break;
+                case BinaryOperatorType.Plus: result += BaseLibNet2020.EmulatorFactory.GetString(1331); break;
 
                 // Operator types without a mapping, such as Modulo, throw instead of producing
                 // partial SQL.
                 default:
-                    throw new ArgumentException(string.Concat(BaseLibNet2020.EmulatorFactory.SortBookmark(1334), op.OperatorType.ToString(), BaseLibNet2020.EmulatorFactory.SortBookmark(1399)));
+                    throw new ArgumentException(string.Concat(BaseLibNet2020.EmulatorFactory.GetString(1334), op.OperatorType.ToString(), BaseLibNet2020.EmulatorFactory.GetString(1399)));
             }
 
-            result += FilterToWhere(op.RightOperand) + BaseLibNet2020.EmulatorFactory.SortBookmark(1438);
+            result += FilterToWhere(op.RightOperand) + BaseLibNet2020.EmulatorFactory.GetString(1438);
 
             return result;
         }
 
         private static string ToWhere(UnaryOperator op)
         {
-            string result = BaseLibNet2020.EmulatorFactory.SortBookmark(1278);
+            string result = BaseLibNet2020.EmulatorFactory.GetString(1278);
 
             switch (op.OperatorType)
             {
-                case UnaryOperatorType.IsNull: result += string.Concat(FilterToWhere(op.Operand), BaseLibNet2020.EmulatorFactory.SortBookmark(1441)); break;
-                case UnaryOperatorType.Minus: result += string.Concat(BaseLibNet2020.EmulatorFactory.SortBookmark(1320), FilterToWhere(op.Operand)); break;
-                case UnaryOperatorType.Not: result += string.Concat(BaseLibNet2020.EmulatorFactory.SortBookmark(1458), FilterToWhere(op.Operand)); break;
-                case UnaryOperatorType.Plus: result += string.Concat(BaseLibNet2020.EmulatorFactory.SortBookmark(1469), FilterToWhere(op.Operand)); break;
+                case UnaryOperatorType.IsNull: result += string.Concat(FilterToWhere(op.Operand), BaseLibNet2020.EmulatorFactory.GetString(1441)); break;
+                case UnaryOperatorType.Minus: result += string.Concat(BaseLibNet2020.EmulatorFactory.GetString(1320), FilterToWhere(op.Operand)); break;
+                case UnaryOperatorType.Not: result += string.Concat(BaseLibNet2020.EmulatorFactory.GetString(1458), FilterToWhere(op.Operand)); break;
+                case UnaryOperatorType.Plus: result += string.Concat(BaseLibNet2020.EmulatorFactory.GetString(1469), FilterToWhere(op.Operand)); break;
 
                 default:
-                    throw new ArgumentException(string.Concat(BaseLibNet2020.EmulatorFactory.SortBookmark(1334), op.OperatorType.ToString(), BaseLibNet2020.EmulatorFactory.SortBookmark(1476)));
+                    throw new ArgumentException(string.Concat(BaseLibNet2020.EmulatorFactory.GetString(1334), op.OperatorType.ToString(), BaseLibNet2020.EmulatorFactory.GetString(1476)));
             }
 
-            result += BaseLibNet2020.EmulatorFactory.SortBookmark(1438);
+            result += BaseLibNet2020.EmulatorFactory.GetString(1438);
 
             return result;
         }
 
         private static string ToWhere(OperandProperty op)
         {
-            return string.Concat(BaseLibNet2020.EmulatorFactory.SortBookmark(1513), op.PropertyName, BaseLibNet2020.EmulatorFactory.SortBookmark(1516));
+            return string.Concat(BaseLibNet2020.EmulatorFactory.GetString(1513), op.PropertyName, BaseLibNet2020.EmulatorFactory.GetString(1516));
         }
 
         private static string ToWhere(GroupOperator op)
@@ -294,11 +294,11 @@ namespace TeltaZo
 
             switch (op.OperatorType)
             {
-                case GroupOperatorType.And: breakCommand = BaseLibNet2020.EmulatorFactory.SortBookmark(1281); break;
-                case GroupOperatorType.Or: breakCommand = BaseLibNet2020.EmulatorFactory.SortBookmark(1292); break;
+                case GroupOperatorType.And: breakCommand = BaseLibNet2020.EmulatorFactory.GetString(1281); break;
+                case GroupOperatorType.Or: breakCommand = BaseLibNet2020.EmulatorFactory.GetString(1292); break;
 
                 default:
-                    throw new ArgumentException(string.Concat(BaseLibNet2020.EmulatorFactory.SortBookmark(1334), op.OperatorType.ToString(), BaseLibNet2020.EmulatorFactory.SortBookmark(1519)));
+                    throw new ArgumentException(string.Concat(BaseLibNet2020.EmulatorFactory.GetString(1334), op.OperatorType.ToString(), BaseLibNet2020.EmulatorFactory.GetString(1519)));
             }
 
             foreach (CriteriaOperator criteria in op.Operands)
@@ -306,12 +306,12 @@ namespace TeltaZo
                 // The opening fragment goes before the first operand only; each later operand is
                 // preceded by the AND/OR separator. With no operands the result is just the
                 // closing fragment.
-                result += string.IsNullOrEmpty(result) ? BaseLibNet2020.EmulatorFactory.SortBookmark(1278) : breakCommand;
+                result += string.IsNullOrEmpty(result) ? BaseLibNet2020.EmulatorFactory.GetString(1278) : breakCommand;
 
                 result += FilterToWhere(criteria);
             }
 
-            result += BaseLibNet2020.EmulatorFactory.SortBookmark(1438);
+            result += BaseLibNet2020.EmulatorFactory.GetString(1438);
 
             return result;
         }
@@ -333,11 +333,11 @@ namespace TeltaZo
             {
                 // Any occurrence of the quote fragment inside the value is replaced before
                 // wrapping, so the string stays one literal.
-                result = string.Concat(BaseLibNet2020.EmulatorFactory.SortBookmark(1556), Convert.ToString(op.Value).Replace(BaseLibNet2020.EmulatorFactory.SortBookmark(1556), BaseLibNet2020.EmulatorFactory.SortBookmark(1559)), BaseLibNet2020.EmulatorFactory.SortBookmark(1556));
+                result = string.Concat(BaseLibNet2020.EmulatorFactory.GetString(1556), Convert.ToString(op.Value).Replace(BaseLibNet2020.EmulatorFactory.GetString(1556), BaseLibNet2020.EmulatorFactory.GetString(1559)), BaseLibNet2020.EmulatorFactory.GetString(1556));
             }
             else if (op.Value.GetType() == typeof(bool))
             {
-                result = (bool)op.Value ? BaseLibNet2020.EmulatorFactory.SortBookmark(1567) : BaseLibNet2020.EmulatorFactory.SortBookmark(1564);
+                result = (bool)op.Value ? BaseLibNet2020.EmulatorFactory.GetString(1567) : BaseLibNet2020.EmulatorFactory.GetString(1564);
             }
             else if (op.Value.GetType() == typeof(DateTime))
             {
@@ -345,7 +345,7 @@ namespace TeltaZo
             }
             else
             {
-                throw new ArgumentException(string.Concat(BaseLibNet2020.EmulatorFactory.SortBookmark(1570), op.Value.GetType().ToString(), BaseLibNet2020.EmulatorFactory.SortBookmark(1645)));
+                throw new ArgumentException(string.Concat(BaseLibNet2020.EmulatorFactory.GetString(1570), op.Value.GetType().ToString(), BaseLibNet2020.EmulatorFactory.GetString(1645)));
             }
 
             return result;
@@ -360,7 +360,7 @@ namespace TeltaZo
                 case FunctionOperatorType.IsNull:
                     // Only the first operand is read; IsNull is written the same way as the unary
                     // IsNull.
-                    result = FilterToWhere(op.Operands[0]) + BaseLibNet2020.EmulatorFactory.SortBookmark(1441);
+                    result = FilterToWhere(op.Operands[0]) + BaseLibNet2020.EmulatorFactory.GetString(1441);
                     break;
                 case FunctionOperatorType.LocalDateTimeDayAfterTomorrow:
                     result = ToWhere(DateTime.Today.AddDays(2));
@@ -386,7 +386,7 @@ namespace TeltaZo
                     result = ToWhere(DateTime.Today.AddDays(-DateTime.Today.DayOfYear).AddYears(1));
                     break;
                 default:
-                    throw new ArgumentException(string.Concat(BaseLibNet2020.EmulatorFactory.SortBookmark(1570), op.OperatorType.ToString(), BaseLibNet2020.EmulatorFactory.SortBookmark(1680)));
+                    throw new ArgumentException(string.Concat(BaseLibNet2020.EmulatorFactory.GetString(1570), op.OperatorType.ToString(), BaseLibNet2020.EmulatorFactory.GetString(1680)));
             }
 
             return result;
@@ -414,7 +414,7 @@ namespace TeltaZo
             else if (FilterCriteria is OperandProperty)
                 result = ToWhere((OperandProperty)FilterCriteria);
             else
-                throw new ArgumentException(string.Concat(BaseLibNet2020.EmulatorFactory.SortBookmark(1723), FilterCriteria.GetType().ToString(), BaseLibNet2020.EmulatorFactory.SortBookmark(1556)));
+                throw new ArgumentException(string.Concat(BaseLibNet2020.EmulatorFactory.GetString(1723), FilterCriteria.GetType().ToString(), BaseLibNet2020.EmulatorFactory.GetString(1556)));
 
             return result;
         }
@@ -466,7 +466,7 @@ namespace TeltaZo
                         // When the element has no fore color, the color comes from the common skin
                         // of the active look and feel.
                         if (colorText.IsEmpty)
-                            colorText = CommonSkins.GetSkin(UserLookAndFeel.Default.ActiveLookAndFeel).Colors.GetColor(BaseLibNet2020.EmulatorFactory.SortBookmark(1128));
+                            colorText = CommonSkins.GetSkin(UserLookAndFeel.Default.ActiveLookAndFeel).Colors.GetColor(BaseLibNet2020.EmulatorFactory.GetString(1128));
                         // A system color is translated through the group's skin. This reads the
                         // element's fore color again, so it replaces even the fallback color taken
                         // above.

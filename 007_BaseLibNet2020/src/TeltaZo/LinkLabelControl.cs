@@ -87,25 +87,25 @@ namespace TeltaZo
         /// </summary>
         private void ParseLinksFrom(string text)
         {
-            int linkIndex = BaseLibNet2020.IconCollection.SortBookmark(text, BaseLibNet2020.EmulatorFactory.SortBookmark(0x891));
+            int linkIndex = BaseLibNet2020.IconCollection.SortBookmark(text, BaseLibNet2020.EmulatorFactory.GetString(0x891));
 
-            if (linkIndex == BaseLibNet2020.ActivityResolver.SortBookmark(0x1710))
+            if (linkIndex == BaseLibNet2020.ActivityResolver.GetInt32(0x1710))
             {
                 return;
             }
 
-            int endIndex = BaseLibNet2020.IconCollection.SortBookmark(text, BaseLibNet2020.EmulatorFactory.SortBookmark(0x89E));
+            int endIndex = BaseLibNet2020.IconCollection.SortBookmark(text, BaseLibNet2020.EmulatorFactory.GetString(0x89E));
 
-            if (endIndex == BaseLibNet2020.ActivityResolver.SortBookmark(0x1714))
+            if (endIndex == BaseLibNet2020.ActivityResolver.GetInt32(0x1714))
             {
                 return;
             }
 
             // The URL starts right after the start tag, so the tag length is added to the tag's
             // index.
-            int urlStart = linkIndex + BaseLibNet2020.DomainProvider.ClosePlugin(BaseLibNet2020.EmulatorFactory.SortBookmark(0x891));
-            int markerIndex = BaseLibNet2020.TemplateDictionary.SortBookmark(text, BaseLibNet2020.EmulatorFactory.SortBookmark(0x520), urlStart);
-            int urlEnd = BaseLibNet2020.TemplateDictionary.SortBookmark(text, BaseLibNet2020.EmulatorFactory.SortBookmark(0x518), urlStart);
+            int urlStart = linkIndex + BaseLibNet2020.DomainProvider.ClosePlugin(BaseLibNet2020.EmulatorFactory.GetString(0x891));
+            int markerIndex = BaseLibNet2020.TemplateDictionary.SortBookmark(text, BaseLibNet2020.EmulatorFactory.GetString(0x520), urlStart);
+            int urlEnd = BaseLibNet2020.TemplateDictionary.SortBookmark(text, BaseLibNet2020.EmulatorFactory.GetString(0x518), urlStart);
 
             // The link is skipped when the marker appears before the URL ends, which means the
             // markup is malformed. Because of the return here, all later links are skipped too.
@@ -117,11 +117,11 @@ namespace TeltaZo
             string url = BaseLibNet2020.SolutionAttribute.SortBookmark(text, urlStart, urlEnd - urlStart);
             // The caption runs from just after the URL terminator to the end tag, with fixed
             // offsets subtracted for the delimiters.
-            string caption = BaseLibNet2020.SolutionAttribute.SortBookmark(text, urlEnd + BaseLibNet2020.ActivityResolver.SortBookmark(0x1718), endIndex - urlEnd - BaseLibNet2020.ActivityResolver.SortBookmark(0x171C));
-            AddLink(url, caption, BaseLibNet2020.ActivityResolver.SortBookmark(0x1720) != 0);
+            string caption = BaseLibNet2020.SolutionAttribute.SortBookmark(text, urlEnd + BaseLibNet2020.ActivityResolver.GetInt32(0x1718), endIndex - urlEnd - BaseLibNet2020.ActivityResolver.GetInt32(0x171C));
+            AddLink(url, caption, BaseLibNet2020.ActivityResolver.GetInt32(0x1720) != 0);
 
             // Only the text after this end tag is parsed next, which ensures the recursion ends.
-            ParseLinksFrom(BaseLibNet2020.DirectoryTree.SortBookmark(text, endIndex + BaseLibNet2020.DomainProvider.ClosePlugin(BaseLibNet2020.EmulatorFactory.SortBookmark(0x89E))));
+            ParseLinksFrom(BaseLibNet2020.DirectoryTree.SortBookmark(text, endIndex + BaseLibNet2020.DomainProvider.ClosePlugin(BaseLibNet2020.EmulatorFactory.GetString(0x89E))));
         }
 
         private void AddLink(string url, string caption, bool flag)
@@ -209,12 +209,12 @@ namespace TeltaZo
         {
             // The text blocks and their bounds are read from the painted layout. Both lists have
             // the same order, so one index addresses both.
-            List<DevExpress.Utils.Text.Internal.StringBlock> blocks = BaseLibNet2020.PageOptions.SortBookmark(BaseLibNet2020.ToolboxSerializer.SortBookmark(BaseLibNet2020.XmlFileDesigner.SortBookmark(BaseLibNet2020.MethodInvoker.ClosePlugin(BaseLibNet2020.ViewStack.SortBookmark(BaseLibNet2020.ReferenceScope.SortBookmark(this))), BaseLibNet2020.EmulatorFactory.SortBookmark(0x8AD), (System.Reflection.BindingFlags)BaseLibNet2020.ActivityResolver.SortBookmark(0x1724)), BaseLibNet2020.ViewStack.SortBookmark(BaseLibNet2020.ReferenceScope.SortBookmark(this)), BaseLibNet2020.VectorInvoker.nextColor));
-            List<System.Drawing.Rectangle> bounds = BaseLibNet2020.TreeNodeManager.SortBookmark(BaseLibNet2020.ToolboxSerializer.SortBookmark(BaseLibNet2020.XmlFileDesigner.SortBookmark(BaseLibNet2020.MethodInvoker.ClosePlugin(BaseLibNet2020.ViewStack.SortBookmark(BaseLibNet2020.ReferenceScope.SortBookmark(this))), BaseLibNet2020.EmulatorFactory.SortBookmark(0x8BA), (System.Reflection.BindingFlags)BaseLibNet2020.ActivityResolver.SortBookmark(0x1728)), BaseLibNet2020.ViewStack.SortBookmark(BaseLibNet2020.ReferenceScope.SortBookmark(this)), BaseLibNet2020.VectorInvoker.nextColor));
+            List<DevExpress.Utils.Text.Internal.StringBlock> blocks = BaseLibNet2020.PageOptions.SortBookmark(BaseLibNet2020.ToolboxSerializer.SortBookmark(BaseLibNet2020.XmlFileDesigner.SortBookmark(BaseLibNet2020.MethodInvoker.ClosePlugin(BaseLibNet2020.ViewStack.SortBookmark(BaseLibNet2020.ReferenceScope.SortBookmark(this))), BaseLibNet2020.EmulatorFactory.GetString(0x8AD), (System.Reflection.BindingFlags)BaseLibNet2020.ActivityResolver.GetInt32(0x1724)), BaseLibNet2020.ViewStack.SortBookmark(BaseLibNet2020.ReferenceScope.SortBookmark(this)), BaseLibNet2020.VectorInvoker.nextColor));
+            List<System.Drawing.Rectangle> bounds = BaseLibNet2020.TreeNodeManager.SortBookmark(BaseLibNet2020.ToolboxSerializer.SortBookmark(BaseLibNet2020.XmlFileDesigner.SortBookmark(BaseLibNet2020.MethodInvoker.ClosePlugin(BaseLibNet2020.ViewStack.SortBookmark(BaseLibNet2020.ReferenceScope.SortBookmark(this))), BaseLibNet2020.EmulatorFactory.GetString(0x8BA), (System.Reflection.BindingFlags)BaseLibNet2020.ActivityResolver.GetInt32(0x1728)), BaseLibNet2020.ViewStack.SortBookmark(BaseLibNet2020.ReferenceScope.SortBookmark(this)), BaseLibNet2020.VectorInvoker.nextColor));
 
             // The first bounding box that contains the pointer gives the block text. Empty means
             // the pointer is not over any block.
-            int index = BaseLibNet2020.ActivityResolver.SortBookmark(0x172C);
+            int index = BaseLibNet2020.ActivityResolver.GetInt32(0x172C);
             while (index < BaseLibNet2020.FunctionResolver.SortBookmark(bounds))
             {
                 System.Drawing.Rectangle rectangle = BaseLibNet2020.PluginSite.SortBookmark(bounds, index);
@@ -224,7 +224,7 @@ namespace TeltaZo
                     return BaseLibNet2020.MemoryConverter.SortBookmark(BaseLibNet2020.IconType.SortBookmark(blocks, index));
                 }
 
-                index += BaseLibNet2020.ActivityResolver.SortBookmark(0x1730);
+                index += BaseLibNet2020.ActivityResolver.GetInt32(0x1730);
             }
 
             return string.Empty;
@@ -267,7 +267,7 @@ namespace TeltaZo
             if (PressedLink != null)
             {
                 OpenPressedLink();
-                PressedLink.SortBookmark = BaseLibNet2020.ActivityResolver.SortBookmark(0x1734) != 0;
+                PressedLink.SortBookmark = BaseLibNet2020.ActivityResolver.GetInt32(0x1734) != 0;
                 PressedLink = BaseLibNet2020.StreamToken.nextColor;
             }
         }
@@ -297,21 +297,21 @@ namespace TeltaZo
             DevExpress.XtraEditors.LabelAutoSizeMode mode = BaseLibNet2020.BuilderContext.SortBookmark(this);
             // In this mode, a zero width or height in the proposed size is replaced before
             // measuring. Otherwise the text would be measured in a space with no room.
-            if ((int)mode == BaseLibNet2020.ActivityResolver.SortBookmark(0x1738))
+            if ((int)mode == BaseLibNet2020.ActivityResolver.GetInt32(0x1738))
             {
-                if (BaseLibNet2020.ActionFactory.SortBookmark(ref proposedSize) == BaseLibNet2020.ActivityResolver.SortBookmark(0x173C))
+                if (BaseLibNet2020.ActionFactory.SortBookmark(ref proposedSize) == BaseLibNet2020.ActivityResolver.GetInt32(0x173C))
                 {
-                    BaseLibNet2020.Reference.SortBookmark(ref proposedSize, BaseLibNet2020.ActivityResolver.SortBookmark(0x1740));
+                    BaseLibNet2020.Reference.SortBookmark(ref proposedSize, BaseLibNet2020.ActivityResolver.GetInt32(0x1740));
                 }
 
-                if (BaseLibNet2020.EditorToken.SortBookmark(ref proposedSize) == BaseLibNet2020.ActivityResolver.SortBookmark(0x1744))
+                if (BaseLibNet2020.EditorToken.SortBookmark(ref proposedSize) == BaseLibNet2020.ActivityResolver.GetInt32(0x1744))
                 {
-                    BaseLibNet2020.PluginEventArgs.SortBookmark(ref proposedSize, BaseLibNet2020.ActivityResolver.SortBookmark(0x1748));
+                    BaseLibNet2020.PluginEventArgs.SortBookmark(ref proposedSize, BaseLibNet2020.ActivityResolver.GetInt32(0x1748));
                 }
             }
-            else if ((int)mode == BaseLibNet2020.ActivityResolver.SortBookmark(0x174C))
+            else if ((int)mode == BaseLibNet2020.ActivityResolver.GetInt32(0x174C))
             {
-                if (BaseLibNet2020.ActionFactory.SortBookmark(ref proposedSize) == BaseLibNet2020.ActivityResolver.SortBookmark(0x1750) || BaseLibNet2020.ActionFactory.SortBookmark(ref proposedSize) == BaseLibNet2020.ActivityResolver.SortBookmark(0x1754))
+                if (BaseLibNet2020.ActionFactory.SortBookmark(ref proposedSize) == BaseLibNet2020.ActivityResolver.GetInt32(0x1750) || BaseLibNet2020.ActionFactory.SortBookmark(ref proposedSize) == BaseLibNet2020.ActivityResolver.GetInt32(0x1754))
                 {
                     BaseLibNet2020.Reference.SortBookmark(ref proposedSize, BaseLibNet2020.ConditionLayout.SortBookmark(this));
                 }
@@ -319,7 +319,7 @@ namespace TeltaZo
 
             BaseLibNet2020.IconDictionary.SortBookmark(BaseLibNet2020.ReferenceScope.SortBookmark(this));
 
-            System.Drawing.Size size = BaseLibNet2020.WindowDesigner.SortBookmark(BaseLibNet2020.ReferenceScope.SortBookmark(this), BaseLibNet2020.ProjectEventArgs.SortBookmark(BaseLibNet2020.ReferenceScope.SortBookmark(this), BaseLibNet2020.DiskOptions.SortBookmark(BaseLibNet2020.ReferenceScope.SortBookmark(this)), BaseLibNet2020.ActivityResolver.SortBookmark(0x1758) != 0, mode, BaseLibNet2020.ActionFactory.SortBookmark(ref proposedSize)));
+            System.Drawing.Size size = BaseLibNet2020.WindowDesigner.SortBookmark(BaseLibNet2020.ReferenceScope.SortBookmark(this), BaseLibNet2020.ProjectEventArgs.SortBookmark(BaseLibNet2020.ReferenceScope.SortBookmark(this), BaseLibNet2020.DiskOptions.SortBookmark(BaseLibNet2020.ReferenceScope.SortBookmark(this)), BaseLibNet2020.ActivityResolver.GetInt32(0x1758) != 0, mode, BaseLibNet2020.ActionFactory.SortBookmark(ref proposedSize)));
 
             // Padding is added on both sides of each axis. For example, text 100 wide with 3 left
             // and 3 right padding gives 106.
@@ -341,15 +341,15 @@ namespace TeltaZo
 
             // Two of the modes keep the proposed width and take only the measured height, so the
             // text wraps within the width it is given.
-            if ((int)mode == BaseLibNet2020.ActivityResolver.SortBookmark(0x175C))
+            if ((int)mode == BaseLibNet2020.ActivityResolver.GetInt32(0x175C))
             {
                 return new System.Drawing.Size(BaseLibNet2020.ActionFactory.SortBookmark(ref proposedSize), BaseLibNet2020.EditorToken.SortBookmark(ref size));
             }
-            else if ((int)mode == BaseLibNet2020.ActivityResolver.SortBookmark(0x1760))
+            else if ((int)mode == BaseLibNet2020.ActivityResolver.GetInt32(0x1760))
             {
                 return size;
             }
-            else if ((int)mode == BaseLibNet2020.ActivityResolver.SortBookmark(0x1764))
+            else if ((int)mode == BaseLibNet2020.ActivityResolver.GetInt32(0x1764))
             {
                 return new System.Drawing.Size(BaseLibNet2020.ActionFactory.SortBookmark(ref proposedSize), BaseLibNet2020.EditorToken.SortBookmark(ref size));
             }
@@ -366,14 +366,14 @@ namespace TeltaZo
         {
             System.Drawing.Size limit = BaseLibNet2020.ControlTree.SortBookmark(this);
 
-            if (BaseLibNet2020.ActionFactory.SortBookmark(ref limit) > BaseLibNet2020.ActivityResolver.SortBookmark(0x1768))
+            if (BaseLibNet2020.ActionFactory.SortBookmark(ref limit) > BaseLibNet2020.ActivityResolver.GetInt32(0x1768))
             {
                 limit = BaseLibNet2020.ControlTree.SortBookmark(this);
                 BaseLibNet2020.Reference.SortBookmark(ref size, BaseLibNet2020.BuilderScope.SortBookmark(BaseLibNet2020.ActionFactory.SortBookmark(ref limit), BaseLibNet2020.ActionFactory.SortBookmark(ref size)));
             }
 
             limit = BaseLibNet2020.ControlTree.SortBookmark(this);
-            if (BaseLibNet2020.EditorToken.SortBookmark(ref limit) > BaseLibNet2020.ActivityResolver.SortBookmark(0x176C))
+            if (BaseLibNet2020.EditorToken.SortBookmark(ref limit) > BaseLibNet2020.ActivityResolver.GetInt32(0x176C))
             {
                 limit = BaseLibNet2020.ControlTree.SortBookmark(this);
                 BaseLibNet2020.PluginEventArgs.SortBookmark(ref size, BaseLibNet2020.BuilderScope.SortBookmark(BaseLibNet2020.EditorToken.SortBookmark(ref limit), BaseLibNet2020.EditorToken.SortBookmark(ref size)));

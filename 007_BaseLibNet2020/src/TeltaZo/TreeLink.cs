@@ -224,20 +224,20 @@ namespace TeltaZo
             if (e.Node == treeList.FocusedNode && e.Column == treeList.FocusedColumn)
             {
                 var skin = BaseLibNet2020.NetworkScope.SortBookmark(BaseLibNet2020.MemoryEditor.SortBookmark());
-                backColor = BaseLibNet2020.MenuLayout.SortBookmark(BaseLibNet2020.ActionList.SortBookmark(BaseLibNet2020.AssistantDictionary.SortBookmark(skin)), BaseLibNet2020.EmulatorFactory.SortBookmark(1067));
-                borderColor = BaseLibNet2020.MenuLayout.SortBookmark(BaseLibNet2020.ActionList.SortBookmark(BaseLibNet2020.AssistantDictionary.SortBookmark(skin)), BaseLibNet2020.EmulatorFactory.SortBookmark(1086));
+                backColor = BaseLibNet2020.MenuLayout.SortBookmark(BaseLibNet2020.ActionList.SortBookmark(BaseLibNet2020.AssistantDictionary.SortBookmark(skin)), BaseLibNet2020.EmulatorFactory.GetString(1067));
+                borderColor = BaseLibNet2020.MenuLayout.SortBookmark(BaseLibNet2020.ActionList.SortBookmark(BaseLibNet2020.AssistantDictionary.SortBookmark(skin)), BaseLibNet2020.EmulatorFactory.GetString(1086));
             }
             else if (e.Node == DragNode)
             {
                 var skin = BaseLibNet2020.NetworkScope.SortBookmark(BaseLibNet2020.MemoryEditor.SortBookmark());
-                backColor = BaseLibNet2020.MenuLayout.SortBookmark(BaseLibNet2020.ActionList.SortBookmark(BaseLibNet2020.AssistantDictionary.SortBookmark(skin)), BaseLibNet2020.EmulatorFactory.SortBookmark(1113));
-                borderColor = BaseLibNet2020.MenuLayout.SortBookmark(BaseLibNet2020.ActionList.SortBookmark(BaseLibNet2020.AssistantDictionary.SortBookmark(skin)), BaseLibNet2020.EmulatorFactory.SortBookmark(1128));
+                backColor = BaseLibNet2020.MenuLayout.SortBookmark(BaseLibNet2020.ActionList.SortBookmark(BaseLibNet2020.AssistantDictionary.SortBookmark(skin)), BaseLibNet2020.EmulatorFactory.GetString(1113));
+                borderColor = BaseLibNet2020.MenuLayout.SortBookmark(BaseLibNet2020.ActionList.SortBookmark(BaseLibNet2020.AssistantDictionary.SortBookmark(skin)), BaseLibNet2020.EmulatorFactory.GetString(1128));
             }
             else
             {
                 var skin = BaseLibNet2020.NetworkScope.SortBookmark(BaseLibNet2020.MemoryEditor.SortBookmark());
-                backColor = BaseLibNet2020.MenuLayout.SortBookmark(BaseLibNet2020.ActionList.SortBookmark(BaseLibNet2020.AssistantDictionary.SortBookmark(skin)), BaseLibNet2020.EmulatorFactory.SortBookmark(1151));
-                borderColor = BaseLibNet2020.MenuLayout.SortBookmark(BaseLibNet2020.ActionList.SortBookmark(BaseLibNet2020.AssistantDictionary.SortBookmark(skin)), BaseLibNet2020.EmulatorFactory.SortBookmark(1164));
+                backColor = BaseLibNet2020.MenuLayout.SortBookmark(BaseLibNet2020.ActionList.SortBookmark(BaseLibNet2020.AssistantDictionary.SortBookmark(skin)), BaseLibNet2020.EmulatorFactory.GetString(1151));
+                borderColor = BaseLibNet2020.MenuLayout.SortBookmark(BaseLibNet2020.ActionList.SortBookmark(BaseLibNet2020.AssistantDictionary.SortBookmark(skin)), BaseLibNet2020.EmulatorFactory.GetString(1164));
             }
 
             BaseLibNet2020.PcitureDictionary.SortBookmark(BaseLibNet2020.OptionsContext.SortBookmark(BaseLibNet2020.AssemblyScope.SortBookmark(e)), BaseLibNet2020.AspectList.SortBookmark(e), BaseLibNet2020.ActivatorSet.SortBookmark(backColor), BaseLibNet2020.DeviceConverter.SortBookmark(e));

@@ -58,24 +58,24 @@ namespace TeltaZo.Controls
         {
             modifiedTime = BaseLibNet2020.GroupFactory.SortBookmark();
 
-            BaseLibNet2020.WindowDictionary.SortBookmark(this, BaseLibNet2020.ActivityResolver.SortBookmark(10432) != 0);
-            BaseLibNet2020.SymbolFactory.SortBookmark(BaseLibNet2020.ContextSerializer.SortBookmark(this), BaseLibNet2020.ActivityResolver.SortBookmark(10436) != 0);
+            BaseLibNet2020.WindowDictionary.SortBookmark(this, BaseLibNet2020.ActivityResolver.GetInt32(10432) != 0);
+            BaseLibNet2020.SymbolFactory.SortBookmark(BaseLibNet2020.ContextSerializer.SortBookmark(this), BaseLibNet2020.ActivityResolver.GetInt32(10436) != 0);
             if (BaseLibNet2020.SolutionInvoker.SortBookmark())
             {
                 return;
             }
 
-            BaseLibNet2020.RegistryService.SortBookmark(BaseLibNet2020.RegistryType.SortBookmark(this), BaseLibNet2020.ActivityResolver.SortBookmark(10440));
-            BaseLibNet2020.DomainSet.SortBookmark(BaseLibNet2020.RegistryType.SortBookmark(this), BaseLibNet2020.ActivityResolver.SortBookmark(10444) != 0);
-            BaseLibNet2020.AssemblyEventArgs.SortBookmark(BaseLibNet2020.ContextSerializer.SortBookmark(this), (PropertySort)BaseLibNet2020.ActivityResolver.SortBookmark(10448));
+            BaseLibNet2020.RegistryService.SortBookmark(BaseLibNet2020.RegistryType.SortBookmark(this), BaseLibNet2020.ActivityResolver.GetInt32(10440));
+            BaseLibNet2020.DomainSet.SortBookmark(BaseLibNet2020.RegistryType.SortBookmark(this), BaseLibNet2020.ActivityResolver.GetInt32(10444) != 0);
+            BaseLibNet2020.AssemblyEventArgs.SortBookmark(BaseLibNet2020.ContextSerializer.SortBookmark(this), (PropertySort)BaseLibNet2020.ActivityResolver.GetInt32(10448));
             BaseLibNet2020.ConditionResolver.SortBookmark(this, new CustomPropertyDescriptorsEventHandler(OnCustomPropertyDescriptors));
             BaseLibNet2020.ProjectTable.SortBookmark(this, new FocusedRowChangedEventHandler(OnFocusedRowChanged));
         }
 
         static AutoPropertiesControl()
         {
-            defaultClassDefinition = BaseLibNet2020.ResourceInfo.SortBookmark(null, null, BaseLibNet2020.ActivityResolver.SortBookmark(10452), BaseLibNet2020.ActivityResolver.SortBookmark(10456) != 0, BaseLibNet2020.ActivityResolver.SortBookmark(10460), BaseLibNet2020.ActivityResolver.SortBookmark(10464) != 0, BaseLibNet2020.ActivityResolver.SortBookmark(10468) != 0, BaseLibNet2020.ActivityResolver.SortBookmark(10472) != 0, BaseLibNet2020.ActivityResolver.SortBookmark(10476) != 0, BaseLibNet2020.ActivityResolver.SortBookmark(10480));
-            defaultModifiedTime = BaseLibNet2020.ActivityResolver.SortBookmark(10484);
+            defaultClassDefinition = BaseLibNet2020.ResourceInfo.SortBookmark(null, null, BaseLibNet2020.ActivityResolver.GetInt32(10452), BaseLibNet2020.ActivityResolver.GetInt32(10456) != 0, BaseLibNet2020.ActivityResolver.GetInt32(10460), BaseLibNet2020.ActivityResolver.GetInt32(10464) != 0, BaseLibNet2020.ActivityResolver.GetInt32(10468) != 0, BaseLibNet2020.ActivityResolver.GetInt32(10472) != 0, BaseLibNet2020.ActivityResolver.GetInt32(10476) != 0, BaseLibNet2020.ActivityResolver.GetInt32(10480));
+            defaultModifiedTime = BaseLibNet2020.ActivityResolver.GetInt32(10484);
         }
         #endregion
 
@@ -107,7 +107,7 @@ namespace TeltaZo.Controls
                 return;
             }
 
-            BaseLibNet2020.AssemblyEventArgs.SortBookmark(BaseLibNet2020.ContextSerializer.SortBookmark(this), (PropertySort)BaseLibNet2020.ActivityResolver.SortBookmark(9128));
+            BaseLibNet2020.AssemblyEventArgs.SortBookmark(BaseLibNet2020.ContextSerializer.SortBookmark(this), (PropertySort)BaseLibNet2020.ActivityResolver.GetInt32(9128));
         }
 
         #region Public Static Properties
@@ -205,7 +205,7 @@ namespace TeltaZo.Controls
         {
             // Skips rebuilding when nothing is selected or when the selection count exceeds the
             // limit. Without an explicit scale, the last scale used is kept.
-            if (BaseLibNet2020.ComponentList.SortBookmark(this) == null || BaseLibNet2020.SelectionSite.SortBookmark(BaseLibNet2020.ComponentList.SortBookmark(this)) > BaseLibNet2020.ActivityResolver.SortBookmark(9132))
+            if (BaseLibNet2020.ComponentList.SortBookmark(this) == null || BaseLibNet2020.SelectionSite.SortBookmark(BaseLibNet2020.ComponentList.SortBookmark(this)) > BaseLibNet2020.ActivityResolver.GetInt32(9132))
             {
                 return;
             }
@@ -264,7 +264,7 @@ namespace TeltaZo.Controls
                         }
 
                         Field field = BaseLibNet2020.Domain.SortBookmark(BaseLibNet2020.PageSet.SortBookmark(categoryRow)) as Field;
-                        field.LoadValue(currentScale, BaseLibNet2020.ActivityResolver.SortBookmark(9136) != 0);
+                        field.LoadValue(currentScale, BaseLibNet2020.ActivityResolver.GetInt32(9136) != 0);
                         BaseLibNet2020.CommandContext.SortBookmark(BaseLibNet2020.PackageFactory.SortBookmark(BaseLibNet2020.PageSet.SortBookmark(categoryRow)), categoryRow);
                         // Only the group whose row was clicked is removed. The loop below renames
                         // the groups that remain.
@@ -294,7 +294,7 @@ namespace TeltaZo.Controls
             // The icon bitmap is static and loaded once, then shared by all instances.
             if (listIcon == null)
             {
-                listIcon = BaseLibNet2020.MenuItemDictionary.SortBookmark(BaseLibNet2020.EmulatorFactory.SortBookmark(7620));
+                listIcon = BaseLibNet2020.MenuItemDictionary.SortBookmark(BaseLibNet2020.EmulatorFactory.GetString(7620));
             }
 
             int height, iconX;
@@ -303,21 +303,21 @@ namespace TeltaZo.Controls
             Size size = BaseLibNet2020.PluginScope.SortBookmark(ref bounds);
             height = BaseLibNet2020.EditorToken.SortBookmark(ref size);
             bounds = BaseLibNet2020.DriveSerializer.SortBookmark(e);
-            iconX = BaseLibNet2020.DockingPaneResolver.SortBookmark(ref bounds) - (int)(BaseLibNet2020.ActivityResolver.uc(9140) * height);
+            iconX = BaseLibNet2020.DockingPaneResolver.SortBookmark(ref bounds) - (int)(BaseLibNet2020.ActivityResolver.GetDouble(9140) * height);
             bounds = BaseLibNet2020.DriveSerializer.SortBookmark(e);
             BaseLibNet2020.TemplateAttribute.SortBookmark(ref textBounds, BaseLibNet2020.IconInvoker.SortBookmark(ref bounds), new Size(iconX, height));
 
-            int iconLeft = iconX + BaseLibNet2020.ActivityResolver.SortBookmark(9148);
+            int iconLeft = iconX + BaseLibNet2020.ActivityResolver.GetInt32(9148);
             bounds = BaseLibNet2020.DriveSerializer.SortBookmark(e);
-            categoryRow.iconBounds = new Rectangle(iconLeft, BaseLibNet2020.ConfigDesigner.SortBookmark(ref bounds) + BaseLibNet2020.ActivityResolver.SortBookmark(9152), height - BaseLibNet2020.ActivityResolver.SortBookmark(9156), height - BaseLibNet2020.ActivityResolver.SortBookmark(9160));
+            categoryRow.iconBounds = new Rectangle(iconLeft, BaseLibNet2020.ConfigDesigner.SortBookmark(ref bounds) + BaseLibNet2020.ActivityResolver.GetInt32(9152), height - BaseLibNet2020.ActivityResolver.GetInt32(9156), height - BaseLibNet2020.ActivityResolver.GetInt32(9160));
 
-            using (Font font = BaseLibNet2020.WindowManager.SortBookmark(BaseLibNet2020.MenuEventArgs.SortBookmark(BaseLibNet2020.SelectionHelper.SortBookmark(e)), (FontStyle)BaseLibNet2020.ActivityResolver.SortBookmark(9164)))
+            using (Font font = BaseLibNet2020.WindowManager.SortBookmark(BaseLibNet2020.MenuEventArgs.SortBookmark(BaseLibNet2020.SelectionHelper.SortBookmark(e)), (FontStyle)BaseLibNet2020.ActivityResolver.GetInt32(9164)))
             {
                 BaseLibNet2020.ProjectEditor.SortBookmark(BaseLibNet2020.ProjectList.SortBookmark(e), BaseLibNet2020.ToolbarProvider.SortBookmark(e), font, BaseLibNet2020.SolutionStack.SortBookmark(BaseLibNet2020.SelectionHelper.SortBookmark(e), BaseLibNet2020.ProjectList.SortBookmark(e)), textBounds, BaseLibNet2020.AddinQueue.SortBookmark(BaseLibNet2020.SelectionHelper.SortBookmark(e)));
             }
 
             BaseLibNet2020.PathInvoker.SortBookmark(BaseLibNet2020.ProjectList.SortBookmark(e), listIcon, categoryRow.iconBounds);
-            BaseLibNet2020.DomainContext.SortBookmark(e, BaseLibNet2020.ActivityResolver.SortBookmark(9168) != 0);
+            BaseLibNet2020.DomainContext.SortBookmark(e, BaseLibNet2020.ActivityResolver.GetInt32(9168) != 0);
         }
 
         public List<object> selectedObjects
@@ -349,13 +349,13 @@ namespace TeltaZo.Controls
         /// </summary>
         void AddFieldRow(VGridRows rows, Field field)
         {
-            EditorRow row = BaseLibNet2020.ActivityService.SortBookmark(BaseLibNet2020.CommandEditor.SortBookmark(BaseLibNet2020.BuilderList.SortBookmark(field.fi), BaseLibNet2020.EmulatorFactory.SortBookmark(8398)));
+            EditorRow row = BaseLibNet2020.ActivityService.SortBookmark(BaseLibNet2020.CommandEditor.SortBookmark(BaseLibNet2020.BuilderList.SortBookmark(field.fi), BaseLibNet2020.EmulatorFactory.GetString(8398)));
             BaseLibNet2020.GroupHelper.SortBookmark(BaseLibNet2020.StoreDesigner.SortBookmark(row), BaseLibNet2020.QueueCollection.ClosePlugin(field.editor));
             BaseLibNet2020.StreamList.SortBookmark(BaseLibNet2020.StoreDesigner.SortBookmark(row), field.caption);
             BaseLibNet2020.ConnectionProvider.SortBookmark(BaseLibNet2020.StoreDesigner.SortBookmark(row), new bool?(field.readOnly));
             BaseLibNet2020.WindowInfo.SortBookmark(row, field.enabled);
             BaseLibNet2020.DeploymentType.SortBookmark(row, BaseLibNet2020.PaneToken.SortBookmark(field.editor));
-            BaseLibNet2020.DeploymentService.SortBookmark(row, BaseLibNet2020.ActivityResolver.SortBookmark(9216) != 0);
+            BaseLibNet2020.DeploymentService.SortBookmark(row, BaseLibNet2020.ActivityResolver.GetInt32(9216) != 0);
             BaseLibNet2020.SelectionConverter.SortBookmark(row, field.visible);
             field.row = row;
 
@@ -367,8 +367,8 @@ namespace TeltaZo.Controls
                 foreach (ListItemGroup group in field.listGroups)
                 {
                     CategoryRow groupRow = group.CreateRow();
-                    BaseLibNet2020.BuilderEventArgs.SortBookmark(BaseLibNet2020.ActionQueue.SortBookmark(groupRow), BaseLibNet2020.ActivityResolver.SortBookmark(9220) != 0);
-                    BaseLibNet2020.DeploymentService.SortBookmark(groupRow, BaseLibNet2020.ActivityResolver.SortBookmark(9224) != 0);
+                    BaseLibNet2020.BuilderEventArgs.SortBookmark(BaseLibNet2020.ActionQueue.SortBookmark(groupRow), BaseLibNet2020.ActivityResolver.GetInt32(9220) != 0);
+                    BaseLibNet2020.DeploymentService.SortBookmark(groupRow, BaseLibNet2020.ActivityResolver.GetInt32(9224) != 0);
                     BaseLibNet2020.PageStack.SortBookmark(BaseLibNet2020.PackageFactory.SortBookmark(row), groupRow);
                     foreach (Field child in group.fields)
                     {
@@ -379,7 +379,7 @@ namespace TeltaZo.Controls
 
             if (field.group != null)
             {
-                if (BaseLibNet2020.DirectorySet.SortBookmark(field.group.fields) > BaseLibNet2020.ActivityResolver.SortBookmark(9228))
+                if (BaseLibNet2020.DirectorySet.SortBookmark(field.group.fields) > BaseLibNet2020.ActivityResolver.GetInt32(9228))
                 {
                     // Label sub-headers are inserted only when the children span more than one
                     // distinct group label. Sorting by label, then by order, keeps each label's
@@ -390,8 +390,8 @@ namespace TeltaZo.Controls
                     foreach (Field item in field.group.fields.OrderBy(item => item.definition.groupLabel).ThenBy(item => item.definition.order))
                     {
                         string label = item.definition.groupLabel;
-                        string groupName = (label == null ? null : BaseLibNet2020.ClientSerializer.SortBookmark(label, BaseLibNet2020.ActivityResolver.SortBookmark(9232) != 0)) ?? string.Empty;
-                        if (BaseLibNet2020.EmulatorToken.SortBookmark(lastGroupName, groupName) && count > BaseLibNet2020.ActivityResolver.SortBookmark(9236))
+                        string groupName = (label == null ? null : BaseLibNet2020.ClientSerializer.SortBookmark(label, BaseLibNet2020.ActivityResolver.GetInt32(9232) != 0)) ?? string.Empty;
+                        if (BaseLibNet2020.EmulatorToken.SortBookmark(lastGroupName, groupName) && count > BaseLibNet2020.ActivityResolver.GetInt32(9236))
                         {
                             lastGroupName = groupName;
                             BaseLibNet2020.PageStack.SortBookmark(BaseLibNet2020.PackageFactory.SortBookmark(field.row), BaseLibNet2020.EmulatorProvider.SortBookmark(groupName));
@@ -411,8 +411,8 @@ namespace TeltaZo.Controls
             }
 
             CategoryRow groupRow = group.CreateRow();
-            BaseLibNet2020.BuilderEventArgs.SortBookmark(BaseLibNet2020.ActionQueue.SortBookmark(groupRow), BaseLibNet2020.ActivityResolver.SortBookmark(9240) != 0);
-            BaseLibNet2020.DeploymentService.SortBookmark(groupRow, BaseLibNet2020.ActivityResolver.SortBookmark(9244) != 0);
+            BaseLibNet2020.BuilderEventArgs.SortBookmark(BaseLibNet2020.ActionQueue.SortBookmark(groupRow), BaseLibNet2020.ActivityResolver.GetInt32(9240) != 0);
+            BaseLibNet2020.DeploymentService.SortBookmark(groupRow, BaseLibNet2020.ActivityResolver.GetInt32(9244) != 0);
             BaseLibNet2020.PageStack.SortBookmark(rows, groupRow);
 
             foreach (Field child in group.fields)
@@ -436,8 +436,8 @@ namespace TeltaZo.Controls
             if (!BaseLibNet2020.ToolboxList.SortBookmark(group.title))
             {
                 CategoryRow categoryRow = BaseLibNet2020.EmulatorProvider.SortBookmark(group.title);
-                BaseLibNet2020.BuilderEventArgs.SortBookmark(BaseLibNet2020.ActionQueue.SortBookmark(categoryRow), BaseLibNet2020.ActivityResolver.SortBookmark(9248) != 0);
-                BaseLibNet2020.DeploymentService.SortBookmark(categoryRow, BaseLibNet2020.ActivityResolver.SortBookmark(9252) != 0);
+                BaseLibNet2020.BuilderEventArgs.SortBookmark(BaseLibNet2020.ActionQueue.SortBookmark(categoryRow), BaseLibNet2020.ActivityResolver.GetInt32(9248) != 0);
+                BaseLibNet2020.DeploymentService.SortBookmark(categoryRow, BaseLibNet2020.ActivityResolver.GetInt32(9252) != 0);
                 BaseLibNet2020.PageStack.SortBookmark(rows, categoryRow);
                 rows = BaseLibNet2020.PackageFactory.SortBookmark(categoryRow);
             }
@@ -459,13 +459,13 @@ namespace TeltaZo.Controls
                 return null;
             }
 
-            string result = BaseLibNet2020.NodeSettings.SortBookmark(definition.label, BaseLibNet2020.ActivityResolver.SortBookmark(9256) != 0, BaseLibNet2020.ActivityResolver.SortBookmark(9260) != 0, BaseLibNet2020.DialogStream.nextColor);
+            string result = BaseLibNet2020.NodeSettings.SortBookmark(definition.label, BaseLibNet2020.ActivityResolver.GetInt32(9256) != 0, BaseLibNet2020.ActivityResolver.GetInt32(9260) != 0, BaseLibNet2020.DialogStream.nextColor);
             AutoFieldsControl.NumberDefinitionAttribute number = definition as AutoFieldsControl.NumberDefinitionAttribute;
             if (number != null)
             {
-                if (!BaseLibNet2020.ToolboxList.SortBookmark(number.measureUnit) && (int)number.unitTarget == BaseLibNet2020.ActivityResolver.SortBookmark(9264))
+                if (!BaseLibNet2020.ToolboxList.SortBookmark(number.measureUnit) && (int)number.unitTarget == BaseLibNet2020.ActivityResolver.GetInt32(9264))
                 {
-                    result = BaseLibNet2020.ContextSite.SortBookmark(result, BaseLibNet2020.EmulatorFactory.SortBookmark(2188), number.measureUnit, BaseLibNet2020.EmulatorFactory.SortBookmark(1516));
+                    result = BaseLibNet2020.ContextSite.SortBookmark(result, BaseLibNet2020.EmulatorFactory.GetString(2188), number.measureUnit, BaseLibNet2020.EmulatorFactory.GetString(1516));
                 }
             }
 
@@ -514,7 +514,7 @@ namespace TeltaZo.Controls
                 return;
             }
 
-            if ((int)BaseLibNet2020.WindowEventArgs.SortBookmark(e) == BaseLibNet2020.ActivityResolver.SortBookmark(10340))
+            if ((int)BaseLibNet2020.WindowEventArgs.SortBookmark(e) == BaseLibNet2020.ActivityResolver.GetInt32(10340))
             {
                 lock (this)
                 {
@@ -534,7 +534,7 @@ namespace TeltaZo.Controls
                 return;
             }
 
-            if ((int)BaseLibNet2020.WindowEventArgs.SortBookmark(e) == BaseLibNet2020.ActivityResolver.SortBookmark(10348))
+            if ((int)BaseLibNet2020.WindowEventArgs.SortBookmark(e) == BaseLibNet2020.ActivityResolver.GetInt32(10348))
             {
                 if (BaseLibNet2020.PcitureTree.SortBookmark(BaseLibNet2020.ConditionToken.ClosePlugin(combo)) == DefaultBoolean.True)
                 {
@@ -565,7 +565,7 @@ namespace TeltaZo.Controls
             {
                 // ignoreEvents is raised while the editor value is pushed back, so this handler
                 // does not re-enter itself. It is reset in finally.
-                ignoreEvents = BaseLibNet2020.ActivityResolver.SortBookmark(10352) != 0;
+                ignoreEvents = BaseLibNet2020.ActivityResolver.GetInt32(10352) != 0;
                 BaseRow row = BaseLibNet2020.FileFactory.SortBookmark(this);
                 object tag = row == null ? null : BaseLibNet2020.Domain.ClosePlugin(row);
                 if (tag == null)
@@ -588,20 +588,20 @@ namespace TeltaZo.Controls
                     if (changeTimer == null)
                     {
                         System.Windows.Forms.Timer timer = BaseLibNet2020.RegistrySerializer.SortBookmark();
-                        BaseLibNet2020.ActivityScope.SortBookmark(timer, BaseLibNet2020.ActivityResolver.SortBookmark(10360));
+                        BaseLibNet2020.ActivityScope.SortBookmark(timer, BaseLibNet2020.ActivityResolver.GetInt32(10360));
                         changeTimer = timer;
                         BaseLibNet2020.PackageManager.SortBookmark(changeTimer, new EventHandler(OnChangeTimerTick));
                     }
 
                     if (!BaseLibNet2020.ControlService.SortBookmark(changeTimer))
                     {
-                        BaseLibNet2020.OptionsList.SortBookmark(changeTimer, BaseLibNet2020.ActivityResolver.SortBookmark(10364) != 0);
+                        BaseLibNet2020.OptionsList.SortBookmark(changeTimer, BaseLibNet2020.ActivityResolver.GetInt32(10364) != 0);
                     }
                 }
             }
             finally
             {
-                ignoreEvents = BaseLibNet2020.ActivityResolver.SortBookmark(10368) != 0;
+                ignoreEvents = BaseLibNet2020.ActivityResolver.GetInt32(10368) != 0;
             }
         }
 
@@ -687,7 +687,7 @@ namespace TeltaZo.Controls
                 Field field = BaseLibNet2020.PaneToken.SortBookmark(activeControl) as Field;
                 try
                 {
-                    ignoreEvents = BaseLibNet2020.ActivityResolver.SortBookmark(10388) != 0;
+                    ignoreEvents = BaseLibNet2020.ActivityResolver.GetInt32(10388) != 0;
                     TextEdit textEdit = BaseLibNet2020.ConnectionToken.SortBookmark(activeControl);
                     if (textEdit != null)
                     {
@@ -710,13 +710,13 @@ namespace TeltaZo.Controls
                         field.SaveValue(currentScale);
                         foreach (Field item in fieldList)
                         {
-                            item.LoadValue(currentScale, BaseLibNet2020.ActivityResolver.SortBookmark(10392) != 0);
+                            item.LoadValue(currentScale, BaseLibNet2020.ActivityResolver.GetInt32(10392) != 0);
                         }
                     }
 
                     if (changeTimer != null)
                     {
-                        BaseLibNet2020.OptionsList.SortBookmark(changeTimer, BaseLibNet2020.ActivityResolver.SortBookmark(10396) != 0);
+                        BaseLibNet2020.OptionsList.SortBookmark(changeTimer, BaseLibNet2020.ActivityResolver.GetInt32(10396) != 0);
                     }
 
                     // The active control is cleared before notifications, so a handler that calls
@@ -725,7 +725,7 @@ namespace TeltaZo.Controls
                 }
                 finally
                 {
-                    ignoreEvents = BaseLibNet2020.ActivityResolver.SortBookmark(10400) != 0;
+                    ignoreEvents = BaseLibNet2020.ActivityResolver.GetInt32(10400) != 0;
                 }
 
                 // RaiseChange runs after the finally block on purpose. While ignoreEvents is still
@@ -752,19 +752,19 @@ namespace TeltaZo.Controls
 
                 try
                 {
-                    ignoreEvents = BaseLibNet2020.ActivityResolver.SortBookmark(10408) != 0;
-                    if (BaseLibNet2020.SelectionSite.SortBookmark(BaseLibNet2020.ComponentList.SortBookmark(this)) > BaseLibNet2020.ActivityResolver.SortBookmark(10412))
+                    ignoreEvents = BaseLibNet2020.ActivityResolver.GetInt32(10408) != 0;
+                    if (BaseLibNet2020.SelectionSite.SortBookmark(BaseLibNet2020.ComponentList.SortBookmark(this)) > BaseLibNet2020.ActivityResolver.GetInt32(10412))
                     {
-                        IChangeReceiver receiver = BaseLibNet2020.BookmarkDictionary.SortBookmark(BaseLibNet2020.ComponentList.SortBookmark(this), BaseLibNet2020.ActivityResolver.SortBookmark(10416)) as IChangeReceiver;
+                        IChangeReceiver receiver = BaseLibNet2020.BookmarkDictionary.SortBookmark(BaseLibNet2020.ComponentList.SortBookmark(this), BaseLibNet2020.ActivityResolver.GetInt32(10416)) as IChangeReceiver;
                         if (receiver != null)
                         {
                             BaseLibNet2020.Package.SortBookmark(receiver, this);
                         }
                     }
 
-                    if (BaseLibNet2020.SelectionSite.SortBookmark(BaseLibNet2020.ComponentList.SortBookmark(this)) > BaseLibNet2020.ActivityResolver.SortBookmark(10420))
+                    if (BaseLibNet2020.SelectionSite.SortBookmark(BaseLibNet2020.ComponentList.SortBookmark(this)) > BaseLibNet2020.ActivityResolver.GetInt32(10420))
                     {
-                        IChangeFieldReceiver fieldReceiver = BaseLibNet2020.BookmarkDictionary.SortBookmark(BaseLibNet2020.ComponentList.SortBookmark(this), BaseLibNet2020.ActivityResolver.SortBookmark(10424)) as IChangeFieldReceiver;
+                        IChangeFieldReceiver fieldReceiver = BaseLibNet2020.BookmarkDictionary.SortBookmark(BaseLibNet2020.ComponentList.SortBookmark(this), BaseLibNet2020.ActivityResolver.GetInt32(10424)) as IChangeFieldReceiver;
                         if (fieldReceiver != null)
                         {
                             // Field receivers are not called for an empty field name. The other
@@ -794,7 +794,7 @@ namespace TeltaZo.Controls
                 }
                 finally
                 {
-                    ignoreEvents = BaseLibNet2020.ActivityResolver.SortBookmark(10428) != 0;
+                    ignoreEvents = BaseLibNet2020.ActivityResolver.GetInt32(10428) != 0;
                 }
             }
         }
@@ -1033,10 +1033,10 @@ namespace TeltaZo.Controls
                 {
                     if (!BaseLibNet2020.ToolboxList.SortBookmark(title))
                     {
-                        return (BaseLibNet2020.ActivatorDictionary.SortBookmark(title, BaseLibNet2020.EmulatorFactory.SortBookmark(17694)) ? 1 : 0) == BaseLibNet2020.ActivityResolver.SortBookmark(13844);
+                        return (BaseLibNet2020.ActivatorDictionary.SortBookmark(title, BaseLibNet2020.EmulatorFactory.GetString(17694)) ? 1 : 0) == BaseLibNet2020.ActivityResolver.GetInt32(13844);
                     }
 
-                    return BaseLibNet2020.ActivityResolver.SortBookmark(13848) != 0;
+                    return BaseLibNet2020.ActivityResolver.GetInt32(13848) != 0;
                 }
             }
 
@@ -1044,7 +1044,7 @@ namespace TeltaZo.Controls
             {
                 if (other == null || order == other.order)
                 {
-                    return BaseLibNet2020.ActivityResolver.SortBookmark(13852);
+                    return BaseLibNet2020.ActivityResolver.GetInt32(13852);
                 }
 
                 return BaseLibNet2020.FileOptions.SortBookmark(ref order, other.order);
@@ -1074,9 +1074,9 @@ namespace TeltaZo.Controls
 
             internal Field(AutoPropertiesControl owner)
             {
-                precision = BaseLibNet2020.ActivityResolver.SortBookmark(13988);
-                enabled = BaseLibNet2020.ActivityResolver.SortBookmark(13992) != 0;
-                visible = BaseLibNet2020.ActivityResolver.SortBookmark(13996) != 0;
+                precision = BaseLibNet2020.ActivityResolver.GetInt32(13988);
+                enabled = BaseLibNet2020.ActivityResolver.GetInt32(13992) != 0;
+                visible = BaseLibNet2020.ActivityResolver.GetInt32(13996) != 0;
                 this.owner = owner;
             }
 
@@ -1089,12 +1089,12 @@ namespace TeltaZo.Controls
             internal void SaveValue(Dictionary<object, double> scales)
             {
                 double? scale = null;
-                BaseLibNet2020.ActivityList.SortBookmark(ref scale, BaseLibNet2020.ActivityResolver.uc(13856));
+                BaseLibNet2020.ActivityList.SortBookmark(ref scale, BaseLibNet2020.ActivityResolver.GetDouble(13856));
                 if (scaleKey != null)
                 {
                     if (scales != null)
                     {
-                        BaseLibNet2020.ActivityList.SortBookmark(ref scale, BaseLibNet2020.DeploymentConverter.SortBookmark(BaseLibNet2020.ToolboxSite.SortBookmark((object)BaseLibNet2020.ActivityResolver.uc(13864), scaleKey, scales, BaseLibNet2020.ActivityResolver.SortBookmark(13872) != 0)));
+                        BaseLibNet2020.ActivityList.SortBookmark(ref scale, BaseLibNet2020.DeploymentConverter.SortBookmark(BaseLibNet2020.ToolboxSite.SortBookmark((object)BaseLibNet2020.ActivityResolver.GetDouble(13864), scaleKey, scales, BaseLibNet2020.ActivityResolver.GetInt32(13872) != 0)));
                     }
                 }
 
@@ -1112,7 +1112,7 @@ namespace TeltaZo.Controls
                     || BaseLibNet2020.SelectionContext.SortBookmark(type, BaseLibNet2020.Activity.SortBookmark(BaseLibNet2020.PathLoader.SortBookmark()))
                     || BaseLibNet2020.SelectionContext.SortBookmark(type, BaseLibNet2020.Activity.SortBookmark(BaseLibNet2020.ConditionScope.SortBookmark())))
                 {
-                    value = BaseLibNet2020.EmulatorStack.SortBookmark(BaseLibNet2020.EmulatorHelper.SortBookmark(editor), BaseLibNet2020.ActivityResolver.uc(13876));
+                    value = BaseLibNet2020.EmulatorStack.SortBookmark(BaseLibNet2020.EmulatorHelper.SortBookmark(editor), BaseLibNet2020.ActivityResolver.GetDouble(13876));
                 }
 
                 if (!BaseLibNet2020.PageResolver.SortBookmark(value))
@@ -1120,8 +1120,8 @@ namespace TeltaZo.Controls
                     AutoFieldsControl.NumberDefinitionAttribute number = definition as AutoFieldsControl.NumberDefinitionAttribute;
                     if (number != null)
                     {
-                        bool useMin = (BaseLibNet2020.PageResolver.SortBookmark(number.min) ? 1 : 0) == BaseLibNet2020.ActivityResolver.SortBookmark(13884);
-                        bool useMax = (BaseLibNet2020.PageResolver.SortBookmark(number.max) ? 1 : 0) == BaseLibNet2020.ActivityResolver.SortBookmark(13888);
+                        bool useMin = (BaseLibNet2020.PageResolver.SortBookmark(number.min) ? 1 : 0) == BaseLibNet2020.ActivityResolver.GetInt32(13884);
+                        bool useMax = (BaseLibNet2020.PageResolver.SortBookmark(number.max) ? 1 : 0) == BaseLibNet2020.ActivityResolver.GetInt32(13888);
                         // Only one bound is applied per save. A value below min is never also
                         // checked against max.
                         if (useMin && value < number.min)
@@ -1154,10 +1154,10 @@ namespace TeltaZo.Controls
                         // suppressed section stays suppressed after this nested write to the
                         // editor.
                         bool oldIgnore = owner.ignoreEvents;
-                        owner.ignoreEvents = BaseLibNet2020.ActivityResolver.SortBookmark(13892) != 0;
+                        owner.ignoreEvents = BaseLibNet2020.ActivityResolver.GetInt32(13892) != 0;
                         try
                         {
-                            BaseLibNet2020.PaneInfo.SortBookmark(editor, (object)(BaseLibNet2020.ActivityResolver.SortBookmark(13896) != 0));
+                            BaseLibNet2020.PaneInfo.SortBookmark(editor, (object)(BaseLibNet2020.ActivityResolver.GetInt32(13896) != 0));
                         }
                         finally
                         {
@@ -1174,7 +1174,7 @@ namespace TeltaZo.Controls
                 {
                     foreach (object target in objs)
                     {
-                        SetMemberValue(fi, target, BaseLibNet2020.AssistantManager.SortBookmark(BaseLibNet2020.EmulatorHelper.SortBookmark(editor), BaseLibNet2020.ActivityResolver.SortBookmark(13900)));
+                        SetMemberValue(fi, target, BaseLibNet2020.AssistantManager.SortBookmark(BaseLibNet2020.EmulatorHelper.SortBookmark(editor), BaseLibNet2020.ActivityResolver.GetInt32(13900)));
                     }
                 }
                 else if (BaseLibNet2020.SelectionContext.SortBookmark(type, BaseLibNet2020.Activity.SortBookmark(BaseLibNet2020.DockingPaneList.SortBookmark())))
@@ -1219,7 +1219,7 @@ namespace TeltaZo.Controls
                     string text = BaseLibNet2020.ActionType.SortBookmark(BaseLibNet2020.EmulatorHelper.SortBookmark(editor) ?? "");
                     string[] enumNames = BaseLibNet2020.DiskType.SortBookmark(BaseLibNet2020.PackageSet.SortBookmark(fi));
                     Enum enumValue = BaseLibNet2020.ComponentSite.nextColor;
-                    for (int i = BaseLibNet2020.ActivityResolver.SortBookmark(13904); i < (int)BaseLibNet2020.TemplateQueue.SortBookmark(enumNames); i += BaseLibNet2020.ActivityResolver.SortBookmark(13908))
+                    for (int i = BaseLibNet2020.ActivityResolver.GetInt32(13904); i < (int)BaseLibNet2020.TemplateQueue.SortBookmark(enumNames); i += BaseLibNet2020.ActivityResolver.GetInt32(13908))
                     {
                         string enumName = enumNames[i];
                         if (BaseLibNet2020.MenuItemProvider.SortBookmark(enumName, text))
@@ -1337,7 +1337,7 @@ namespace TeltaZo.Controls
                             break;
                         }
 
-                        BaseLibNet2020.ContextStack.SortBookmark(editor, BaseLibNet2020.NodeSettings.SortBookmark(BaseLibNet2020.EmulatorFactory.SortBookmark(20788), BaseLibNet2020.ActivityResolver.SortBookmark(13912) != 0, BaseLibNet2020.ActivityResolver.SortBookmark(13916) != 0, BaseLibNet2020.DialogStream.nextColor));
+                        BaseLibNet2020.ContextStack.SortBookmark(editor, BaseLibNet2020.NodeSettings.SortBookmark(BaseLibNet2020.EmulatorFactory.GetString(20788), BaseLibNet2020.ActivityResolver.GetInt32(13912) != 0, BaseLibNet2020.ActivityResolver.GetInt32(13916) != 0, BaseLibNet2020.DialogStream.nextColor));
                         return;
                     }
                 }
@@ -1349,14 +1349,14 @@ namespace TeltaZo.Controls
                     ListBase list = value as ListBase;
                     if (list != null)
                     {
-                        owner.ignoreEvents = BaseLibNet2020.ActivityResolver.SortBookmark(13920) != 0;
+                        owner.ignoreEvents = BaseLibNet2020.ActivityResolver.GetInt32(13920) != 0;
                         try
                         {
                             BaseLibNet2020.PaneInfo.SortBookmark(editor, BaseLibNet2020.DockingPaneStream.SortBookmark(list));
                         }
                         finally
                         {
-                            owner.ignoreEvents = BaseLibNet2020.ActivityResolver.SortBookmark(13924) != 0;
+                            owner.ignoreEvents = BaseLibNet2020.ActivityResolver.GetInt32(13924) != 0;
                         }
 
                         return;
@@ -1365,16 +1365,16 @@ namespace TeltaZo.Controls
 
                 // The scale and decimals are resolved before the type switch. Each numeric branch
                 // multiplies by the scale, the inverse of the division in SaveValue.
-                BaseLibNet2020.ActivityList.SortBookmark(ref scale, BaseLibNet2020.ActivityResolver.uc(13928));
+                BaseLibNet2020.ActivityList.SortBookmark(ref scale, BaseLibNet2020.ActivityResolver.GetDouble(13928));
                 BaseLibNet2020.AssistantLoader.SortBookmark(ref decimals);
                 if (scaleKey != null && scales != null)
                 {
-                    BaseLibNet2020.ActivityList.SortBookmark(ref scale, BaseLibNet2020.DeploymentConverter.SortBookmark(BaseLibNet2020.ToolboxSite.SortBookmark((object)BaseLibNet2020.ActivityResolver.uc(13936), scaleKey, scales, BaseLibNet2020.ActivityResolver.SortBookmark(13944) != 0)));
+                    BaseLibNet2020.ActivityList.SortBookmark(ref scale, BaseLibNet2020.DeploymentConverter.SortBookmark(BaseLibNet2020.ToolboxSite.SortBookmark((object)BaseLibNet2020.ActivityResolver.GetDouble(13936), scaleKey, scales, BaseLibNet2020.ActivityResolver.GetInt32(13944) != 0)));
                 }
 
                 if (!BaseLibNet2020.NodeContext.SortBookmark(precision))
                 {
-                    BaseLibNet2020.PageHelper.SortBookmark(ref decimals, BaseLibNet2020.NodeCollection.SortBookmark(precision, BaseLibNet2020.MethodProvider.SortBookmark(ref scale), BaseLibNet2020.ActivityResolver.SortBookmark(13948) != 0));
+                    BaseLibNet2020.PageHelper.SortBookmark(ref decimals, BaseLibNet2020.NodeCollection.SortBookmark(precision, BaseLibNet2020.MethodProvider.SortBookmark(ref scale), BaseLibNet2020.ActivityResolver.GetInt32(13948) != 0));
                 }
 
                 object displayValue = BaseLibNet2020.ResourceSet.nextColor;
@@ -1382,7 +1382,7 @@ namespace TeltaZo.Controls
                 // Every editor assignment below is made with events suppressed, so loading a value
                 // is not mistaken for a user edit. The finally block resets the flag even when a
                 // conversion throws.
-                owner.ignoreEvents = BaseLibNet2020.ActivityResolver.SortBookmark(13952) != 0;
+                owner.ignoreEvents = BaseLibNet2020.ActivityResolver.GetInt32(13952) != 0;
                 try
                 {
                     if (value == null)
@@ -1390,8 +1390,8 @@ namespace TeltaZo.Controls
                         CheckEdit check = BaseLibNet2020.FormStack.SortBookmark(editor);
                         if (check != null)
                         {
-                            BaseLibNet2020.QueueLoader.SortBookmark(BaseLibNet2020.ConnectionHelper.SortBookmark(check), BaseLibNet2020.ActivityResolver.SortBookmark(13956) != 0);
-                            BaseLibNet2020.PageProvider.SortBookmark(check, (CheckState)BaseLibNet2020.ActivityResolver.SortBookmark(13960));
+                            BaseLibNet2020.QueueLoader.SortBookmark(BaseLibNet2020.ConnectionHelper.SortBookmark(check), BaseLibNet2020.ActivityResolver.GetInt32(13956) != 0);
+                            BaseLibNet2020.PageProvider.SortBookmark(check, (CheckState)BaseLibNet2020.ActivityResolver.GetInt32(13960));
                         }
                         else
                         {
@@ -1404,7 +1404,7 @@ namespace TeltaZo.Controls
                         CheckEdit check = BaseLibNet2020.FormStack.SortBookmark(editor);
                         BaseLibNet2020.SolutionEventArgs.SortBookmark(check);
                         BaseLibNet2020.PaneInfo.SortBookmark(check, (object)isChecked);
-                        BaseLibNet2020.QueueLoader.SortBookmark(BaseLibNet2020.ConnectionHelper.SortBookmark(check), BaseLibNet2020.ActivityResolver.SortBookmark(13964) != 0);
+                        BaseLibNet2020.QueueLoader.SortBookmark(BaseLibNet2020.ConnectionHelper.SortBookmark(check), BaseLibNet2020.ActivityResolver.GetInt32(13964) != 0);
                         BaseLibNet2020.BuilderType.SortBookmark(check);
                     }
                     else if (BaseLibNet2020.DirectoryManager.SortBookmark(value) != null)
@@ -1440,7 +1440,7 @@ namespace TeltaZo.Controls
                             doubleValue *= BaseLibNet2020.MethodProvider.SortBookmark(ref scale);
                         }
 
-                        owner.ignoreEvents = BaseLibNet2020.ActivityResolver.SortBookmark(13968) != 0;
+                        owner.ignoreEvents = BaseLibNet2020.ActivityResolver.GetInt32(13968) != 0;
                         BaseLibNet2020.PaneInfo.SortBookmark(editor, (object)doubleValue);
                     }
                     else if (BaseLibNet2020.SelectionContext.SortBookmark(type, BaseLibNet2020.Activity.SortBookmark(BaseLibNet2020.ConditionScope.SortBookmark())))
@@ -1457,7 +1457,7 @@ namespace TeltaZo.Controls
                         }
                         else
                         {
-                            displayValue = BaseLibNet2020.MenuType.SortBookmark(doubleValue, BaseLibNet2020.FileStream.SortBookmark(ref decimals), BaseLibNet2020.ActivityResolver.SortBookmark(13972) != 0);
+                            displayValue = BaseLibNet2020.MenuType.SortBookmark(doubleValue, BaseLibNet2020.FileStream.SortBookmark(ref decimals), BaseLibNet2020.ActivityResolver.GetInt32(13972) != 0);
                         }
                     }
                     else if (BaseLibNet2020.SelectionContext.SortBookmark(type, BaseLibNet2020.Activity.SortBookmark(BaseLibNet2020.AspectScope.SortBookmark())) || BaseLibNet2020.ActivatorOptions.SortBookmark(value) != null)
@@ -1484,18 +1484,18 @@ namespace TeltaZo.Controls
                 }
                 finally
                 {
-                    owner.ignoreEvents = BaseLibNet2020.ActivityResolver.SortBookmark(13976) != 0;
+                    owner.ignoreEvents = BaseLibNet2020.ActivityResolver.GetInt32(13976) != 0;
                 }
             }
 
             internal PropertyDescriptor CreateDescriptor()
             {
-                return BaseLibNet2020.ResourceDesigner.SortBookmark(this, BaseLibNet2020.CommandEditor.SortBookmark(BaseLibNet2020.BuilderList.SortBookmark(fi), BaseLibNet2020.EmulatorFactory.SortBookmark(8398)), BaseLibNet2020.PackageSet.SortBookmark(fi));
+                return BaseLibNet2020.ResourceDesigner.SortBookmark(this, BaseLibNet2020.CommandEditor.SortBookmark(BaseLibNet2020.BuilderList.SortBookmark(fi), BaseLibNet2020.EmulatorFactory.GetString(8398)), BaseLibNet2020.PackageSet.SortBookmark(fi));
             }
 
             public override string ToString()
             {
-                return BaseLibNet2020.ContextType.SortBookmark(fi, null, BaseLibNet2020.ActivityResolver.SortBookmark(13980) != 0, BaseLibNet2020.ActivityResolver.SortBookmark(13984) != 0);
+                return BaseLibNet2020.ContextType.SortBookmark(fi, null, BaseLibNet2020.ActivityResolver.GetInt32(13980) != 0, BaseLibNet2020.ActivityResolver.GetInt32(13984) != 0);
             }
 
             /// <summary>
@@ -1537,14 +1537,14 @@ namespace TeltaZo.Controls
             {
                 get
                 {
-                    return BaseLibNet2020.EmulatorFactory.SortBookmark(20835);
+                    return BaseLibNet2020.EmulatorFactory.GetString(20835);
                 }
             }
 
             public static void RegisterCustomSpinEdit()
             {
                 Image image = BaseLibNet2020.DatabaseContext.nextColor;
-                BaseLibNet2020.ConnectionResolver.SortBookmark(BaseLibNet2020.ConditionOptions.SortBookmark(BaseLibNet2020.CommandResolver.SortBookmark()), BaseLibNet2020.ClientEventArgs.SortBookmark(BaseLibNet2020.EmulatorFactory.SortBookmark(20835), BaseLibNet2020.Activity.SortBookmark(typeof(CustomSpinEdit).TypeHandle), BaseLibNet2020.Activity.SortBookmark(typeof(RepositoryItemCustomSpinEdit).TypeHandle), BaseLibNet2020.Activity.SortBookmark(BaseLibNet2020.ActivityStream.SortBookmark()), BaseLibNet2020.ReferenceFactory.SortBookmark(), BaseLibNet2020.ActivityResolver.SortBookmark(14000) != 0, image));
+                BaseLibNet2020.ConnectionResolver.SortBookmark(BaseLibNet2020.ConditionOptions.SortBookmark(BaseLibNet2020.CommandResolver.SortBookmark()), BaseLibNet2020.ClientEventArgs.SortBookmark(BaseLibNet2020.EmulatorFactory.GetString(20835), BaseLibNet2020.Activity.SortBookmark(typeof(CustomSpinEdit).TypeHandle), BaseLibNet2020.Activity.SortBookmark(typeof(RepositoryItemCustomSpinEdit).TypeHandle), BaseLibNet2020.Activity.SortBookmark(BaseLibNet2020.ActivityStream.SortBookmark()), BaseLibNet2020.ReferenceFactory.SortBookmark(), BaseLibNet2020.ActivityResolver.GetInt32(14000) != 0, image));
             }
 
             /// <summary>
@@ -1595,7 +1595,7 @@ namespace TeltaZo.Controls
             {
                 get
                 {
-                    return BaseLibNet2020.EmulatorFactory.SortBookmark(20835);
+                    return BaseLibNet2020.EmulatorFactory.GetString(20835);
                 }
             }
 
@@ -1641,7 +1641,7 @@ namespace TeltaZo.Controls
                 set
                 {
                     string text = BaseLibNet2020.ActivatorOptions.SortBookmark(value);
-                    object newValue = text == null ? value : BaseLibNet2020.DriveTree.SortBookmark(text, BaseLibNet2020.ActivityResolver.uc(14004));
+                    object newValue = text == null ? value : BaseLibNet2020.DriveTree.SortBookmark(text, BaseLibNet2020.ActivityResolver.GetDouble(14004));
                     BaseLibNet2020.ConfigContext.SortBookmark(this, newValue);
                 }
             }
@@ -1669,13 +1669,13 @@ namespace TeltaZo.Controls
             {
                 get
                 {
-                    return BaseLibNet2020.EmulatorFactory.SortBookmark(20864);
+                    return BaseLibNet2020.EmulatorFactory.GetString(20864);
                 }
             }
 
             public override bool CanResetValue(object component)
             {
-                return BaseLibNet2020.ActivityResolver.SortBookmark(14012) != 0;
+                return BaseLibNet2020.ActivityResolver.GetInt32(14012) != 0;
             }
 
             public override Type ComponentType
@@ -1690,7 +1690,7 @@ namespace TeltaZo.Controls
             {
                 get
                 {
-                    return BaseLibNet2020.ActivityResolver.SortBookmark(14016) != 0;
+                    return BaseLibNet2020.ActivityResolver.GetInt32(14016) != 0;
                 }
             }
 
@@ -1710,7 +1710,7 @@ namespace TeltaZo.Controls
                     if (definition == null) return null;
                     string tooltip = definition.tooltip;
                     if (tooltip == null) return null;
-                    return BaseLibNet2020.NodeSettings.SortBookmark(tooltip, BaseLibNet2020.ActivityResolver.SortBookmark(14020) != 0, BaseLibNet2020.ActivityResolver.SortBookmark(14024) != 0, BaseLibNet2020.DialogStream.nextColor);
+                    return BaseLibNet2020.NodeSettings.SortBookmark(tooltip, BaseLibNet2020.ActivityResolver.GetInt32(14020) != 0, BaseLibNet2020.ActivityResolver.GetInt32(14024) != 0, BaseLibNet2020.DialogStream.nextColor);
                 }
             }
 
@@ -1752,7 +1752,7 @@ namespace TeltaZo.Controls
 
             public override bool ShouldSerializeValue(object component)
             {
-                return BaseLibNet2020.ActivityResolver.SortBookmark(14028) != 0;
+                return BaseLibNet2020.ActivityResolver.GetInt32(14028) != 0;
             }
 
             /// <summary>
@@ -1834,7 +1834,7 @@ namespace TeltaZo.Controls
             {
                 get
                 {
-                    return BaseLibNet2020.ActivityResolver.SortBookmark(14032) != 0;
+                    return BaseLibNet2020.ActivityResolver.GetInt32(14032) != 0;
                 }
             }
 
@@ -1842,7 +1842,7 @@ namespace TeltaZo.Controls
             {
                 get
                 {
-                    return BaseLibNet2020.ActivityResolver.SortBookmark(14036) != 0;
+                    return BaseLibNet2020.ActivityResolver.GetInt32(14036) != 0;
                 }
             }
 
@@ -1853,7 +1853,7 @@ namespace TeltaZo.Controls
 
             public override string ToString()
             {
-                return BaseLibNet2020.ViewEditor.SortBookmark(BaseLibNet2020.NodeSettings.SortBookmark(BaseLibNet2020.EmulatorFactory.SortBookmark(20891), BaseLibNet2020.ActivityResolver.SortBookmark(14040) != 0, BaseLibNet2020.ActivityResolver.SortBookmark(14044) != 0, BaseLibNet2020.DialogStream.nextColor), (object)BaseLibNet2020.XmlFileConverter.SortBookmark(this));
+                return BaseLibNet2020.ViewEditor.SortBookmark(BaseLibNet2020.NodeSettings.SortBookmark(BaseLibNet2020.EmulatorFactory.GetString(20891), BaseLibNet2020.ActivityResolver.GetInt32(14040) != 0, BaseLibNet2020.ActivityResolver.GetInt32(14044) != 0, BaseLibNet2020.DialogStream.nextColor), (object)BaseLibNet2020.XmlFileConverter.SortBookmark(this));
             }
         }
 
@@ -1868,7 +1868,7 @@ namespace TeltaZo.Controls
             {
                 get
                 {
-                    return BaseLibNet2020.ActivityResolver.SortBookmark(14048) != 0;
+                    return BaseLibNet2020.ActivityResolver.GetInt32(14048) != 0;
                 }
             }
 
@@ -1881,13 +1881,13 @@ namespace TeltaZo.Controls
                         return BaseLibNet2020.ActionType.SortBookmark(BaseLibNet2020.DeviceLayout.SortBookmark(this));
                     }
 
-                    return BaseLibNet2020.EmulatorFactory.SortBookmark(20942);
+                    return BaseLibNet2020.EmulatorFactory.GetString(20942);
                 }
             }
 
             public virtual bool Delete()
             {
-                return BaseLibNet2020.ActivityResolver.SortBookmark(14052) != 0;
+                return BaseLibNet2020.ActivityResolver.GetInt32(14052) != 0;
             }
         }
 

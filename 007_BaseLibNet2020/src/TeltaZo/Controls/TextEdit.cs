@@ -131,12 +131,12 @@ namespace TeltaZo.Controls
         {
             // The flag is taken from a helper result compared with zero rather than set to a
             // literal, so suspension holds only when that call returns nonzero.
-            changedEventSuspended = ActivityResolver.SortBookmark(10488) != 0;
+            changedEventSuspended = ActivityResolver.GetInt32(10488) != 0;
         }
 
         public void ResumeChangedEvent()
         {
-            changedEventSuspended = ActivityResolver.SortBookmark(10492) != 0;
+            changedEventSuspended = ActivityResolver.GetInt32(10492) != 0;
         }
 
         /// <summary>

@@ -30,7 +30,7 @@ namespace TeltaZo.Forms
 		/// <summary>
 		/// should save position in TOC
 		/// </summary>
-		public virtual bool MustSavePosition => ActivityResolver.SortBookmark(11036) != 0;
+		public virtual bool MustSavePosition => ActivityResolver.GetInt32(11036) != 0;
 
 	#endregion
 

@@ -36,7 +36,7 @@ namespace TeltaZo.Forms
 
 			// Skips sibling nodes until the root element whose name matches the one SaveView
 			// writes first, so leading declarations or comments are ignored.
-			while(dock != null && WindowAttribute.SortBookmark(dock) != null && EmulatorToken.SortBookmark(WindowAttribute.SortBookmark(dock), EmulatorFactory.SortBookmark(8733)))
+			while(dock != null && WindowAttribute.SortBookmark(dock) != null && EmulatorToken.SortBookmark(WindowAttribute.SortBookmark(dock), EmulatorFactory.GetString(8733)))
 			{
 				dock = SolutionEditor.SortBookmark(dock);
 			}
@@ -52,7 +52,7 @@ namespace TeltaZo.Forms
 			{
 				// Only the window element carries state, position and size attributes; other
 				// children are ignored.
-				if(MenuItemProvider.SortBookmark(WindowAttribute.SortBookmark(node), EmulatorFactory.SortBookmark(8742)))
+				if(MenuItemProvider.SortBookmark(WindowAttribute.SortBookmark(node), EmulatorFactory.GetString(8742)))
 				{
 					foreach(XmlAttribute attribute in DeviceInvoker.SortBookmark(node))
 					{
@@ -62,12 +62,12 @@ namespace TeltaZo.Forms
 						// bounds when SaveView wrote them that way.
 						switch(name)
 						{
-							case { } when MenuItemProvider.SortBookmark(name, EmulatorFactory.SortBookmark(8759)):
+							case { } when MenuItemProvider.SortBookmark(name, EmulatorFactory.GetString(8759)):
 								{
 									CommandQueue.SortBookmark(form, ControlInvoker.SortBookmark(SymbolDictionary.SortBookmark(Activity.SortBookmark(BitmapType.SortBookmark()), ProcessLayout.SortBookmark(attribute))));
 									break;
 								}
-							case { } when MenuItemProvider.SortBookmark(name, EmulatorFactory.SortBookmark(8784)):
+							case { } when MenuItemProvider.SortBookmark(name, EmulatorFactory.GetString(8784)):
 								{
 									// A bad number in one attribute is dropped so the remaining
 									// attributes still load.
@@ -82,7 +82,7 @@ namespace TeltaZo.Forms
 									break;
 								}
 
-							case { } when MenuItemProvider.SortBookmark(name, EmulatorFactory.SortBookmark(8793)):
+							case { } when MenuItemProvider.SortBookmark(name, EmulatorFactory.GetString(8793)):
 								{
 									try
 									{
@@ -95,7 +95,7 @@ namespace TeltaZo.Forms
 									break;
 								}
 
-							case { } when MenuItemProvider.SortBookmark(name, EmulatorFactory.SortBookmark(8800)):
+							case { } when MenuItemProvider.SortBookmark(name, EmulatorFactory.GetString(8800)):
 								{
 									try
 									{
@@ -108,7 +108,7 @@ namespace TeltaZo.Forms
 									break;
 								}
 
-							case { } when MenuItemProvider.SortBookmark(name, EmulatorFactory.SortBookmark(8811)):
+							case { } when MenuItemProvider.SortBookmark(name, EmulatorFactory.GetString(8811)):
 								{
 									try
 									{
@@ -150,13 +150,13 @@ namespace TeltaZo.Forms
 
 			var settings = DiskHelper.SortBookmark();
 
-			OptionsSettings.SortBookmark(settings, ActivityResolver.SortBookmark(11040) != 0);
+			OptionsSettings.SortBookmark(settings, ActivityResolver.GetInt32(11040) != 0);
 
-			LineCollection.SortBookmark(settings, EmulatorFactory.SortBookmark(8824));
+			LineCollection.SortBookmark(settings, EmulatorFactory.GetString(8824));
 
-			DatabaseConverter.SortBookmark(settings, EmulatorFactory.SortBookmark(1790));
+			DatabaseConverter.SortBookmark(settings, EmulatorFactory.GetString(1790));
 
-			OptionsFactory.SortBookmark(settings, ActivityResolver.SortBookmark(11044) != 0);
+			OptionsFactory.SortBookmark(settings, ActivityResolver.GetInt32(11044) != 0);
 
 			var writer = SolutionResolver.SortBookmark(builder, settings);
 
@@ -164,23 +164,23 @@ namespace TeltaZo.Forms
 			{
 				// The root element is written before the window element so LoadView can find it by
 				// name.
-				ConfigInvoker.SortBookmark(writer, EmulatorFactory.SortBookmark(8733));
+				ConfigInvoker.SortBookmark(writer, EmulatorFactory.GetString(8733));
 
 				int value;
 
 				if(baseForm != null)
 				{
 					value = PaneSerializer.SortBookmark(baseForm);
-					ProcessStack.SortBookmark(writer, EmulatorFactory.SortBookmark(7462), AssemblyCollection.SortBookmark(ref value));
+					ProcessStack.SortBookmark(writer, EmulatorFactory.GetString(7462), AssemblyCollection.SortBookmark(ref value));
 				}
 
 				// Window bounds are written when there is no base form or when the base form
 				// allows it.
 				if(baseForm == null || AssemblyService.SortBookmark(baseForm))
 				{
-					ConfigInvoker.SortBookmark(writer, EmulatorFactory.SortBookmark(8742));
+					ConfigInvoker.SortBookmark(writer, EmulatorFactory.GetString(8742));
 
-					ProcessStack.SortBookmark(writer, EmulatorFactory.SortBookmark(8759), TreeNodeSerializer.SortBookmark(form).ToString());
+					ProcessStack.SortBookmark(writer, EmulatorFactory.GetString(8759), TreeNodeSerializer.SortBookmark(form).ToString());
 
 					// Bounds are written only in the normal state, since a maximized or minimized
 					// window reports bounds that should not be restored.
@@ -188,13 +188,13 @@ namespace TeltaZo.Forms
 					{
 						// never save as maximized / minimized
 						value = ProcessSite.SortBookmark(form);
-						ProcessStack.SortBookmark(writer, EmulatorFactory.SortBookmark(8784), AssemblyCollection.SortBookmark(ref value));
+						ProcessStack.SortBookmark(writer, EmulatorFactory.GetString(8784), AssemblyCollection.SortBookmark(ref value));
 						value = MenuStream.SortBookmark(form);
-						ProcessStack.SortBookmark(writer, EmulatorFactory.SortBookmark(8793), AssemblyCollection.SortBookmark(ref value));
+						ProcessStack.SortBookmark(writer, EmulatorFactory.GetString(8793), AssemblyCollection.SortBookmark(ref value));
 						value = ConditionLayout.ClosePlugin(form);
-						ProcessStack.SortBookmark(writer, EmulatorFactory.SortBookmark(8800), AssemblyCollection.SortBookmark(ref value));
+						ProcessStack.SortBookmark(writer, EmulatorFactory.GetString(8800), AssemblyCollection.SortBookmark(ref value));
 						value = ServerTree.SortBookmark(form);
-						ProcessStack.SortBookmark(writer, EmulatorFactory.SortBookmark(8811), AssemblyCollection.SortBookmark(ref value));
+						ProcessStack.SortBookmark(writer, EmulatorFactory.GetString(8811), AssemblyCollection.SortBookmark(ref value));
 					}
 
 					// Closes the window element; the following call closes the root element, so

@@ -29,7 +29,7 @@ namespace TeltaZo.Forms
 		/// <summary>
 		/// should save position in TOC
 		/// </summary>
-		public virtual bool MustSavePosition => ActivityResolver.SortBookmark(11048) != 0;
+		public virtual bool MustSavePosition => ActivityResolver.GetInt32(11048) != 0;
 
 	#endregion
 
