@@ -3,7 +3,6 @@ using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraEditors.ViewInfo;
 using DevExpress.XtraLayout;
-using DevExpress.XtraLayout.Utils;
 using DevExpress.XtraVerticalGrid;
 
 namespace BaseLibNet2020

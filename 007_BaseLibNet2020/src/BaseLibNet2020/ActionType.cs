@@ -8,5 +8,6 @@ namespace BaseLibNet2020
         /// Never assigned here, so it stays null.
         /// </summary>
         protected internal static readonly ActionType nextColor;
+        internal static string SortBookmark(object value) => value.ToString();
     }
 }

@@ -10,5 +10,6 @@ namespace BaseLibNet2020
         /// Never assigned here, so it stays null.
         /// </summary>
         internal static readonly Activity nextColor;
+        internal static global::System.Type SortBookmark(global::System.RuntimeTypeHandle h) => global::System.Type.GetTypeFromHandle(h);
     }
 }

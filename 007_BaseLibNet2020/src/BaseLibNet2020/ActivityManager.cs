@@ -7,5 +7,6 @@ namespace BaseLibNet2020
         /// </summary>
         internal static readonly ActivityManager nextColor;
         protected internal static readonly ActivityManager currentCategory;
+        internal static void ClosePlugin(global::System.Windows.Forms.Form f, bool value) => f.ShowInTaskbar = value;
     }
 }

@@ -1,5 +1,4 @@
 using DevExpress.XtraNavBar;
-using DevExpress.XtraNavBar.ViewInfo;
 
 namespace BaseLibNet2020
 {

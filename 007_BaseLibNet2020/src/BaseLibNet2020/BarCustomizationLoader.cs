@@ -9,7 +9,6 @@ namespace BaseLibNet2020
 	using DevExpress.XtraEditors;
 	using DevExpress.XtraEditors.Controls;
 	using DevExpress.XtraLayout;
-	using DevExpress.XtraLayout.Utils;
 
 	/*
 		localize bar editing control

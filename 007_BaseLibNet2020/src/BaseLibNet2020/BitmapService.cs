@@ -27,7 +27,7 @@ namespace BaseLibNet2020
 					{
 						// Ids with no case of their own get the suite's default text through this
 						// call.
-						return PartitionTree.SortBookmark(this, id);
+						return base.GetLocalizedString(id);
 					}
 					break;
 				case StringId.None:

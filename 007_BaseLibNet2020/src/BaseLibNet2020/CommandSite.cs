@@ -1,6 +1,5 @@
 using System;
 using DevExpress.XtraEditors;
-using TeltaZo.Tools;
 
 namespace BaseLibNet2020
 {

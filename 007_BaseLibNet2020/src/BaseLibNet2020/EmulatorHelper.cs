@@ -48,6 +48,7 @@ namespace BaseLibNet2020
     internal sealed class EmulatorToken
     {
         internal static readonly EmulatorToken nextColor;
+        internal static bool SortBookmark(string a, string b) => a != b;
     }
 }
 namespace BaseLibNet2020

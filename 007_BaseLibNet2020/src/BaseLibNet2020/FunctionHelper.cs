@@ -100,6 +100,7 @@ namespace BaseLibNet2020
     internal sealed class FunctionList
     {
         internal static readonly FunctionList nextColor;
+        internal static global::System.Delegate SortBookmark(global::System.Delegate a, global::System.Delegate b) => global::System.Delegate.Combine(a, b);
     }
 }
 namespace BaseLibNet2020
@@ -188,6 +189,7 @@ namespace BaseLibNet2020
     internal sealed class FunctionStream
     {
         protected internal static readonly FunctionStream nextColor;
+        internal static void SortBookmark(global::System.Xml.XmlDocument document, string xml) => document.LoadXml(xml);
     }
 }
 namespace BaseLibNet2020

@@ -168,6 +168,7 @@ namespace BaseLibNet2020
     internal sealed class GroupSite
     {
         protected internal static readonly GroupSite nextColor;
+        internal static void SortBookmark(global::DevExpress.XtraEditors.Repository.RepositoryItem p, bool value) => p.ReadOnly = value;
     }
 }
 namespace BaseLibNet2020

@@ -23,6 +23,7 @@ namespace BaseLibNet2020
     internal sealed class LineCollection
     {
         protected internal static readonly LineCollection nextColor;
+        internal static void SortBookmark(global::System.Xml.XmlWriterSettings settings, string value) => settings.IndentChars = value;
     }
 }
 namespace BaseLibNet2020
@@ -146,6 +147,7 @@ namespace BaseLibNet2020
     {
         internal static readonly LineSet nextColor;
         protected internal static readonly LineSet currentCategory;
+        internal static void SortBookmark(global::System.Windows.Forms.Control c, bool value) => c.Enabled = value;
     }
 }
 namespace BaseLibNet2020

@@ -103,6 +103,7 @@ namespace BaseLibNet2020
     {
         internal static readonly MenuItemAttribute nextColor;
         protected internal static readonly MenuItemAttribute currentCategory;
+        internal static bool SortBookmark(global::System.Windows.Forms.Control c) => c.Enabled;
     }
 }
 namespace BaseLibNet2020
@@ -227,6 +228,7 @@ namespace BaseLibNet2020
     internal sealed class MenuItemProvider
     {
         internal static readonly MenuItemProvider nextColor;
+        internal static bool SortBookmark(string a, string b) => a == b;
     }
 }
 namespace BaseLibNet2020
@@ -273,6 +275,7 @@ namespace BaseLibNet2020
     internal sealed class MenuItemSet
     {
         internal static readonly MenuItemSet nextColor;
+        internal static global::System.Xml.XmlDocument SortBookmark() => new global::System.Xml.XmlDocument();
     }
 }
 namespace BaseLibNet2020
@@ -280,6 +283,7 @@ namespace BaseLibNet2020
     internal sealed class MenuItemSettings
     {
         internal static readonly MenuItemSettings nextColor;
+        internal static int SortBookmark(object value) => global::System.Convert.ToInt32(value);
     }
 }
 namespace BaseLibNet2020
@@ -400,6 +404,7 @@ namespace BaseLibNet2020
     internal sealed class MenuStream
     {
         protected internal static readonly MenuStream nextColor;
+        internal static int SortBookmark(global::System.Windows.Forms.Control c) => c.Top;
     }
 }
 namespace BaseLibNet2020

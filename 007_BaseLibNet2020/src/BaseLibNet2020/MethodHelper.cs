@@ -198,5 +198,6 @@ namespace BaseLibNet2020
     internal sealed class MethodType
     {
         protected internal static readonly MethodType nextColor;
+        internal static bool SortBookmark(global::System.Collections.Generic.Dictionary<string, global::TeltaZo.Fields.IDefinition> d, string key) => d.ContainsKey(key);
     }
 }

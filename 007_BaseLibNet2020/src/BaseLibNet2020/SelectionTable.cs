@@ -139,7 +139,7 @@ namespace BaseLibNet2020
 				default:
 					// Any grid id without its own case gets the suite's built-in text through this
 					// call.
-					return WindowProvider.SortBookmark(this, id);
+					return base.GetLocalizedString(id);
 				case GridStringId.MenuColumnEditSummary:
 					return EmulatorFactory.GetString(17078);
 				case GridStringId.MenuColumnMoveSummaryToFooter:

@@ -5,7 +5,7 @@ using System.Security.Principal;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
-using ApplicationManager;
+using static TeltaZo.ApplicationManager;
 using System.Reflection;
 
 
@@ -17,7 +17,7 @@ namespace TeltaZo
         {
             // Runs on first use of any App member, so the service is in place before anything
             // reads it.
-            ApplicationBase.Register(new TreeNodeService());
+            ApplicationManager.SetApplicationBase(new TreeNodeService());
             // Version info comes from the running executable, so ApplicationName is that file's
             // product name.
             vi = FileVersionInfo.GetVersionInfo(Application.ExecutablePath);

@@ -1,13 +1,6 @@
 using BaseLibNet2020;
 using DevExpress.Utils;
 using DevExpress.XtraEditors;
-using Sirio.Resources;
-using Sirio.Resources.Fields;
-using Sirio.Resources.Fields.CustomFields;
-using Sirio.Resources.Fields.DssFields;
-using Sirio.Resources.Fields.LookupFields;
-using Sirio.Util.Binding.Dg;
-using Sirio.Util.Binding.SirioTemplate;
 using System;
 using System.Collections.Generic;
 using System.Reflection;

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using DevExpress.XtraTreeList.Nodes;
-using static TeltaZo.DaltaraUti;
+using static TeltaZo.SirioUti;
 using DevExpress.XtraEditors.Controls;
 
 namespace TeltaZo

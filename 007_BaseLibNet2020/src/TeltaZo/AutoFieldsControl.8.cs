@@ -6,7 +6,6 @@ using System.Web.Helpers;
 using System.Windows.Forms;
 using DevExpress.Utils;
 using DevExpress.XtraEditors;
-using DevExpress.XtraEditors.DXErrorProvider;
 using DevExpress.XtraEditors.Repository;
 using BaseLibNet2020;
 

@@ -1,6 +1,5 @@
 using DevExpress.XtraEditors;
 using DevExpress.XtraTab;
-using Plot;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -296,13 +295,6 @@ namespace TeltaZo
         }
         #endregion
         #region Delegate
-        public delegate void OnInitEvent(object sender, OnInitArgs e);
-        public delegate void OnButtonClickEvent(xObject sender, OnButtonClickArgs e);
-        public delegate void OnPopulateSelectEvent(object sender, OnPopulateSelectArgs e);
-        public delegate void OnDefaultValueEvent(object sender, OnDefaultValueArgs e);
-        public delegate void OnChangeFieldEvent(object sender, OnChangeFieldArgs e);
-        public delegate void OnVisibleEvent(object sender, OnVisibleArgs e);
-        public delegate void OnEnabledEvent(object sender, OnEnabledArgs e);
         #endregion
         #region Public Delegate Event
         public event OnInitEvent OnInit

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using DevExpress.Utils;
 using DevExpress.XtraEditors;
-using DevExpress.XtraEditors.Internal;
 using BaseLibNet2020;
 
 namespace TeltaZo
@@ -122,9 +121,9 @@ namespace TeltaZo
             if (ToolboxList.SortBookmark(fieldDefinition))
                 return;
 
-            if (MethodType.SortBookmark(Fields.a_, fieldDefinition))
+            if (MethodType.SortBookmark(Fields.Campi, fieldDefinition))
             {
-                Fields.IDefinition oFieldDefinition = BookmarkOptions.SortBookmark(Fields.a_, fieldDefinition);
+                Fields.IDefinition oFieldDefinition = BookmarkOptions.SortBookmark(Fields.Campi, fieldDefinition);
 
                 // The lookup may return null even when the name exists; in that case the control
                 // keeps its designer settings.
@@ -140,11 +139,11 @@ namespace TeltaZo
             {
 	            // With no definition, an unknown definition or NoScale set, there is no unit to
 	            // report.
-	            if (ToolboxList.SortBookmark(fieldDefinition) || !MethodType.SortBookmark(Fields.a_, fieldDefinition) || NoScale)
+	            if (ToolboxList.SortBookmark(fieldDefinition) || !MethodType.SortBookmark(Fields.Campi, fieldDefinition) || NoScale)
 		            return null;
 
 	            // Only numeric definitions carry a unit; any other kind gives null.
-	            Fields.INumeric oFieldDefNumeric = BookmarkOptions.SortBookmark(Fields.a_, fieldDefinition) as Fields.INumeric;
+	            Fields.INumeric oFieldDefNumeric = BookmarkOptions.SortBookmark(Fields.Campi, fieldDefinition) as Fields.INumeric;
 	            if(oFieldDefNumeric == null)
 		            return null;
             		
@@ -162,10 +161,10 @@ namespace TeltaZo
 
                 // A missing or unknown definition returns a table value, which is a different
                 // result from the Defs.Null.Int given for a non-numeric definition.
-                if (ToolboxList.SortBookmark(fieldDefinition) || !MethodType.SortBookmark(Fields.a_, fieldDefinition))
+                if (ToolboxList.SortBookmark(fieldDefinition) || !MethodType.SortBookmark(Fields.Campi, fieldDefinition))
                     return ActivityResolver.GetInt32(896);
             		
-                Fields.INumeric oFieldDefNumeric = BookmarkOptions.SortBookmark(Fields.a_, fieldDefinition) as Fields.INumeric;
+                Fields.INumeric oFieldDefNumeric = BookmarkOptions.SortBookmark(Fields.Campi, fieldDefinition) as Fields.INumeric;
                 if(oFieldDefNumeric == null)
                     return Defs.Null.Int;
             		

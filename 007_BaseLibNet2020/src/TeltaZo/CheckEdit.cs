@@ -122,9 +122,9 @@ namespace TeltaZo
             if (ToolboxList.SortBookmark(fieldDefinition))
                 return;
 
-            if (MethodType.SortBookmark(Fields.a_, fieldDefinition))
+            if (MethodType.SortBookmark(Fields.Campi, fieldDefinition))
             {
-                Fields.IDefinition oFieldDefinition = BookmarkOptions.SortBookmark(Fields.a_, fieldDefinition);
+                Fields.IDefinition oFieldDefinition = BookmarkOptions.SortBookmark(Fields.Campi, fieldDefinition);
 
                 // A null lookup result leaves the designer settings in place.
                 if (oFieldDefinition != null)

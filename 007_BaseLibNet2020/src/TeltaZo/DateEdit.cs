@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
-using DaltaraCalcWizard;
 using System.ComponentModel;
 using BaseLibNet2020;
 
@@ -176,9 +175,9 @@ namespace TeltaZo
 			// context pass, and a missing definition leaves the editor settings unchanged.
 			if (!ToolboxList.SortBookmark(ConnectionContext.SortBookmark(this)))
 			{
-				if (MethodType.SortBookmark(Fields.a_, ConnectionContext.SortBookmark(this)))
+				if (MethodType.SortBookmark(Fields.Campi, ConnectionContext.SortBookmark(this)))
 				{
-					Fields.IDefinition def = BookmarkOptions.SortBookmark(Fields.a_, ConnectionContext.SortBookmark(this));
+					Fields.IDefinition def = BookmarkOptions.SortBookmark(Fields.Campi, ConnectionContext.SortBookmark(this));
 					if (def != null)
 					{
 						SymbolQueue.SortBookmark(this, ServerConverter.SortBookmark(def));

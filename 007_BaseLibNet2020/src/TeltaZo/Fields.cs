@@ -11,6 +11,7 @@ namespace TeltaZo {
     /// </summary>
     public static partial class Fields {
         private static Dictionary<string, IDefinition> __instances = new Dictionary<string, IDefinition>();
+        public static Dictionary<string, IDefinition> Campi { get { return __instances; } }
 
 
         /// <summary>

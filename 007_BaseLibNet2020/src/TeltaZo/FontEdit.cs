@@ -119,9 +119,9 @@ private string productName;
             base.OnLoaded();
             if (!string.IsNullOrEmpty(this.fieldDefinition))
             {
-                if (Fields.a_.ContainsKey(this.fieldDefinition))
+                if (Fields.Campi.ContainsKey(this.fieldDefinition))
                 {
-                    Fields.IDefinition def = Fields.a_[this.fieldDefinition];
+                    Fields.IDefinition def = Fields.Campi[this.fieldDefinition];
                     if (def != null)
                     {
                         this.ToolTip = def.Description;

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Linq;
 using System.Windows.Forms;
-using DaltaraGlobal;
+using static TeltaZo.DaltaraGlobal;
 
 namespace TeltaZo
 {

@@ -61,9 +61,9 @@ namespace TeltaZo
             // type; otherwise any data source set elsewhere stays as it is.
             if (!string.IsNullOrEmpty(fieldDefinition))
             {
-                if (Fields.Definitions.ContainsKey(fieldDefinition))
+                if (Fields.Campi.ContainsKey(fieldDefinition))
                 {
-                    Fields.ISelect select = Fields.Definitions[fieldDefinition] as Fields.ISelect;
+                    Fields.ISelect select = Fields.Campi[fieldDefinition] as Fields.ISelect;
                     
                     if (select != null)
                     {

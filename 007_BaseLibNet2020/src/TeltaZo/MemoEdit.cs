@@ -66,9 +66,9 @@ namespace TeltaZo
             
             if (!string.IsNullOrEmpty(fieldDefinition))
             {
-                if (Fields.Definitions.ContainsKey(fieldDefinition))
+                if (Fields.Campi.ContainsKey(fieldDefinition))
                 {
-                    Fields.IDefinition definition = Fields.Definitions[fieldDefinition];
+                    Fields.IDefinition definition = Fields.Campi[fieldDefinition];
                     
                     if (definition != null)
                     {

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using DevExpress.LookAndFeel;
 using DevExpress.Skins;
-using DevExpress.Skins.Info;
 using System.Drawing.Design;
 
 namespace TeltaZo

@@ -161,9 +161,9 @@ namespace TeltaZo
 			base.OnLoaded();
 			if (!string.IsNullOrEmpty(FieldName))
 			{
-				if (Fields.a_.ContainsKey(FieldName))
+				if (Fields.Campi.ContainsKey(FieldName))
 				{
-					Fields.IDefinition definition = Fields.a_[FieldName];
+					Fields.IDefinition definition = Fields.Campi[FieldName];
 					if (definition != null)
 						ToolTip = definition.Description;
 				}

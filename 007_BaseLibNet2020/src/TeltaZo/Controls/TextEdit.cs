@@ -124,7 +124,7 @@ namespace TeltaZo.Controls
             if (changedEventSuspended)
                 return;
 
-            OptionsResolver.SortBookmark(this);
+            base.RaiseEditValueChanged();
         }
 
         public void SuspendChangedEvent()

@@ -14,7 +14,7 @@ namespace TeltaZo.Forms
 		/// </summary>
 		/// <param name="form"> form to load options for</param>
 		/// <param name="xml"> xml DockingPanes options</param>
-		public static void LoadView(this Form form, string xml)
+		public static void LoadView(this System.Windows.Forms.Form form, string xml)
 		{
 			// When this check holds, loading does nothing and the form keeps its current state.
 			if(SolutionInvoker.SortBookmark())
@@ -131,7 +131,7 @@ namespace TeltaZo.Forms
 		/// </summary>
 		/// <param name="form"> form</param>
 		/// <returns> xml content</returns>
-		public static string SaveView(this Form form)
+		public static string SaveView(this System.Windows.Forms.Form form)
 		{
 			// Returns null here, distinct from the empty string returned for a null form.
 			if(SolutionInvoker.SortBookmark())

@@ -1,4 +1,3 @@
-using SyleRen.Resources;
 
 namespace TeltaZo.Resources
 {
