@@ -147,14 +147,14 @@ namespace TeltaZo
 						}
 						if (tl == null && ReflectUti.HasAttribute<SerializeAttribute>(member))
 						{
-							if (!string.IsNullOrEmpty(ReflectUti.Attribute<SerializeAttribute>(member).name()))
+							if (!string.IsNullOrEmpty(ReflectUti.Attribute<SerializeAttribute>(member).name))
 							{
 								SerializeAttribute serializeAttribute = ReflectUti.Attribute<SerializeAttribute>(member);
 								tl = new AddinProvider()
 								{
 									parent = Prm,
 									prop = member,
-									name = serializeAttribute.name(),
+									name = serializeAttribute.name,
 									id = idHeader
 								};
 							}
@@ -284,6 +284,34 @@ namespace TeltaZo
 			public override bool IsBrowsable => tag;
 			public override void ResetValue(object component) { }
 			public override bool ShouldSerializeValue(object component) => false;
+
+			/// <summary>
+			/// Follows the provider chain from the row object down to this column; a null on the
+			/// way gives null.
+			/// </summary>
+			public override object GetValue(object component)
+			{
+				object o = component;
+				foreach (AddinProvider p in provider.GetSubItems())
+				{
+					if (o == null)
+						return null;
+					o = p.prop.GetValue(o);
+				}
+				return o;
+			}
+
+			public override void SetValue(object component, object value)
+			{
+				object o = component;
+				List<AddinProvider> chain = provider.GetSubItems();
+				for (int i = 0; i < chain.Count - 1 && o != null; i++)
+					o = chain[i].prop.GetValue(o);
+				if (o == null)
+					return;
+				provider.prop.SetValue(o, value);
+				OnValueChanged(component, EventArgs.Empty);
+			}
 		}
 
 		partial class AddinProvider

@@ -6,7 +6,7 @@ using System.Data.Common;
 
 namespace TeltaZo
 {
-	public class DataInterface : DataInterfaceBase<Control>
+	public partial class DataInterface : DataInterfaceBase<Control>
 	{
 		public DataInterface(string tableName, DbConnection connection)
 			: base(tableName, null, null, connection)
