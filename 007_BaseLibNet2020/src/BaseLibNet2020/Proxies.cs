@@ -53,7 +53,7 @@ namespace BaseLibNet2020
 	}
 	internal sealed class ServerConverter
 	{
-		internal static string SortBookmark(global::TeltaZo.Fields.IDefinition d) => d.Description;
+		internal static string SortBookmark(global::TeltaZo.Fields.IDefinition d) => d.tooltip;
 	}
 	internal sealed class VectorConverter
 	{

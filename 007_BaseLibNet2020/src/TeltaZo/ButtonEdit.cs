@@ -147,7 +147,7 @@ namespace TeltaZo
 	            if(oFieldDefNumeric == null)
 		            return null;
             		
-	            return oFieldDefNumeric.Unit;
+	            return oFieldDefNumeric.unit;
             }
         }
 
@@ -168,7 +168,7 @@ namespace TeltaZo
                 if(oFieldDefNumeric == null)
                     return Defs.Null.Int;
             		
-                return oFieldDefNumeric.Decimals;
+                return oFieldDefNumeric.decimals;
 	        }
         }
 

@@ -162,7 +162,7 @@ namespace TeltaZo
                 // would run again on every call.
                 if (_height == 0)
                 {
-                    Form form = new Form();
+                    System.Windows.Forms.Form form = new System.Windows.Forms.Form();
                     TextEdit textEdit = new TextEdit();
                     form.Controls.Add(textEdit);
                     ActivityManager.ClosePlugin(form, ActivityResolver.GetInt32(932) != 0);

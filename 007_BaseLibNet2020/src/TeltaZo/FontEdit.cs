@@ -124,7 +124,7 @@ private string productName;
                     Fields.IDefinition def = Fields.Campi[this.fieldDefinition];
                     if (def != null)
                     {
-                        this.ToolTip = def.Description;
+                        this.ToolTip = def.tooltip;
                     }
                 }
             }

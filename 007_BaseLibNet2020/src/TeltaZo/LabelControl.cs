@@ -60,8 +60,8 @@ namespace TeltaZo
                     
                     if (definition != null)
                     {
-                        Text = TextHelper.Translate(definition.Caption, false, false, string.Empty);
-                        ToolTip = TextHelper.Translate(definition.Description, false, false, string.Empty);
+                        Text = TextHelper.Translate(definition.label, false, false, string.Empty);
+                        ToolTip = TextHelper.Translate(definition.tooltip, false, false, string.Empty);
                     }
                 }
             }

@@ -74,7 +74,7 @@ namespace TeltaZo
                     {
                         // Only the tooltip comes from the definition; the text itself is left
                         // untouched.
-                        ToolTip = definition.Description;
+                        ToolTip = definition.tooltip;
                     }
                 }
             }

@@ -165,7 +165,7 @@ namespace TeltaZo
 				{
 					Fields.IDefinition definition = Fields.Campi[FieldName];
 					if (definition != null)
-						ToolTip = definition.Description;
+						ToolTip = definition.tooltip;
 				}
 			}
 		}

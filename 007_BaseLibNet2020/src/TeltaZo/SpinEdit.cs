@@ -115,20 +115,20 @@ namespace TeltaZo
                     Fields.INumeric field = Fields.Campi[fieldDefinition] as Fields.INumeric;
                     if (field != null)
                     {
-                        ToolTip = field.Description;
+                        ToolTip = field.tooltip;
 
                         // Equal bounds mean the definition sets no range, so the spin keeps its
                         // own limits. If both bounds are NaN they are unequal, the branch runs,
                         // and each NaN bound is still skipped.
-                        if (field.MinValue != field.MaxValue)
+                        if (field.min != field.max)
                         {
                             // Changing MinValue or MaxValue can adjust the current value. Muting
                             // here stops that from being reported as a user edit.
                             suspendChangedEvent = true;
-                            if (!double.IsNaN(field.MinValue))
-                                Properties.MinValue = Convert.ToDecimal(field.MinValue);
-                            if (!double.IsNaN(field.MaxValue))
-                                Properties.MaxValue = Convert.ToDecimal(field.MaxValue);
+                            if (!double.IsNaN(field.min))
+                                Properties.MinValue = Convert.ToDecimal(field.min);
+                            if (!double.IsNaN(field.max))
+                                Properties.MaxValue = Convert.ToDecimal(field.max);
                             suspendChangedEvent = false;
                         }
                     }
@@ -214,7 +214,7 @@ namespace TeltaZo
                 Fields.INumeric field = Fields.Campi[fieldDefinition] as Fields.INumeric;
                 if (field == null)
                     return null;
-                return field.Unit;
+                return field.unit;
             }
             set { Unit = value; }
         }
@@ -241,7 +241,7 @@ namespace TeltaZo
                 Fields.INumeric field = Fields.Campi[fieldDefinition] as Fields.INumeric;
                 if (field == null)
                     return Convert.ToInt32(Defs.Null);
-                return field.Decimals;
+                return field.decimals;
             }
             set { Decimals = value; }
         }

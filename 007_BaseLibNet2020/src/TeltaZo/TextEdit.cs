@@ -117,7 +117,7 @@ namespace TeltaZo
                     // the tooltip. No limits are applied to text.
                     Fields.IDefinition field = Fields.Campi[fieldDefinition];
                     if (field != null)
-                        ToolTip = field.Description;
+                        ToolTip = field.tooltip;
                 }
 
             }
@@ -138,7 +138,7 @@ namespace TeltaZo
                 Fields.INumeric field = Fields.Campi[fieldDefinition] as Fields.INumeric;
                 if (field == null)
                     return null;
-                return field.Unit;
+                return field.unit;
             }
         }
 
@@ -160,7 +160,7 @@ namespace TeltaZo
                 Fields.INumeric field = Fields.Campi[fieldDefinition] as Fields.INumeric;
                 if (field == null)
                     return Convert.ToInt32(Defs.Null);
-                return field.Decimals;
+                return field.decimals;
             }
         }
 

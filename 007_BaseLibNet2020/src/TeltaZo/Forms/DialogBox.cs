@@ -135,7 +135,7 @@ namespace TeltaZo.Forms
         private PanelControl panel;
         private PanelControl pnBottom;
         public PanelControl botPanel;
-        private LabelControl labTitle;
+        private DevExpress.XtraEditors.LabelControl labTitle;
 
         #region Constructor
 
