@@ -65,7 +65,7 @@ namespace TeltaZo
       {
         // A separator attribute ends the current row and places its caption at the start of a
         // fresh line.
-        if (item.oi is SeparatorDefinitionAttribute)
+        if (item.definition is SeparatorDefinitionAttribute)
         {
           if (max_x > BaseLibNet2020.ActivityResolver.GetInt32(3688))
           {
@@ -77,10 +77,10 @@ namespace TeltaZo
 
           cur_y = y + indent;
 
-          LabelControl label = BaseLibNet2020.EditorProvider.SortBookmark(item.oe);
+          LabelControl label = BaseLibNet2020.EditorProvider.SortBookmark(item.control);
           BaseLibNet2020.DirectoryOptions.SortBookmark(label, new Point(cur_y, o_y + BaseLibNet2020.ActivityResolver.GetInt32(3700)));
           BaseLibNet2020.TreeNodeCollection.ClosePlugin(label, BaseLibNet2020.EditorResolver.SortBookmark(sizes, allowedH - BaseLibNet2020.ActivityResolver.GetInt32(3704)));
-          children.Add(item.oe);
+          children.Add(item.control);
 
           o_y += BaseLibNet2020.ActivityResolver.GetInt32(3708);
         }
@@ -127,12 +127,12 @@ namespace TeltaZo
           }
 
           int need_widget_bookmark;
-          if (item.oe != null)
+          if (item.control != null)
           {
             // The caption gets its configured width unless the control is in the mode tested here
             // and the field has a caption label. In that case a fixed width from the resolver is
             // used.
-            if ((int)BaseLibNet2020.PaneLoader.SortBookmark(this) != BaseLibNet2020.ActivityResolver.GetInt32(3772) || BaseLibNet2020.EditorProvider.SortBookmark(item.oe) == null)
+            if ((int)BaseLibNet2020.PaneLoader.SortBookmark(this) != BaseLibNet2020.ActivityResolver.GetInt32(3772) || BaseLibNet2020.EditorProvider.SortBookmark(item.control) == null)
             {
               need_widget_bookmark = BaseLibNet2020.BuilderScope.SortBookmark(allowedH, item.currentCategory);
             }
@@ -206,27 +206,27 @@ namespace TeltaZo
           // and the editor, and becomes the next field's x.
           int label_x = cur_y + separator;
 
-          if (item.oe != null)
+          if (item.control != null)
           {
-            BaseLibNet2020.DirectoryOptions.SortBookmark(item.oe, new Point(label_x, o_y));
+            BaseLibNet2020.DirectoryOptions.SortBookmark(item.control, new Point(label_x, o_y));
             // The caption takes its own reserved width. When that width is not above the
             // threshold, it falls back to the scaled edit width.
-            BaseLibNet2020.TreeNodeCollection.ClosePlugin(item.oe, BaseLibNet2020.EditorResolver.SortBookmark(sizes, remaining_bookmark > BaseLibNet2020.ActivityResolver.GetInt32(3844) ? remaining_bookmark - BaseLibNet2020.ActivityResolver.GetInt32(3852) : allowed_widget_bookmark - BaseLibNet2020.ActivityResolver.GetInt32(3848)));
-            BaseLibNet2020.TreeNodeLayout.SortBookmark(item.oe, BaseLibNet2020.AssistantAttribute.SortBookmark(this));
+            BaseLibNet2020.TreeNodeCollection.ClosePlugin(item.control, BaseLibNet2020.EditorResolver.SortBookmark(sizes, remaining_bookmark > BaseLibNet2020.ActivityResolver.GetInt32(3844) ? remaining_bookmark - BaseLibNet2020.ActivityResolver.GetInt32(3852) : allowed_widget_bookmark - BaseLibNet2020.ActivityResolver.GetInt32(3848)));
+            BaseLibNet2020.TreeNodeLayout.SortBookmark(item.control, BaseLibNet2020.AssistantAttribute.SortBookmark(this));
 
             // The caption is added only when its text is non-empty.
-            if (!BaseLibNet2020.ToolboxList.SortBookmark(BaseLibNet2020.PaneLayout.SortBookmark(item.oe)))
-              children.Add(item.oe);
+            if (!BaseLibNet2020.ToolboxList.SortBookmark(BaseLibNet2020.PaneLayout.SortBookmark(item.control)))
+              children.Add(item.control);
 
             if (remaining_bookmark > BaseLibNet2020.ActivityResolver.GetInt32(3856))
-              label_x += BaseLibNet2020.ConditionLayout.ClosePlugin(item.oe) + BaseLibNet2020.ActivityResolver.GetInt32(3860);
+              label_x += BaseLibNet2020.ConditionLayout.ClosePlugin(item.control) + BaseLibNet2020.ActivityResolver.GetInt32(3860);
 
             // This branch applies only to nodes whose definition is a CaptionDefinitionAttribute.
             // A non-mini caption moves down once per row and sets the row height. A mini caption
             // is offset within the current row.
-            if (BaseLibNet2020.SymbolLayout.SortBookmark(item.oe) != null)
+            if (BaseLibNet2020.SymbolLayout.SortBookmark(item.control) != null)
             {
-              if (!((CaptionDefinitionAttribute)item.oi).mini)
+              if (!((CaptionDefinitionAttribute)item.definition).mini)
               {
                 if (!flower_bookmark)
                 {
@@ -235,16 +235,16 @@ namespace TeltaZo
                   {
                     o_y += BaseLibNet2020.ActivityResolver.GetInt32(3868);
                   }
-                  BaseLibNet2020.AssistantToken.SortBookmark(item.oe, o_y);
+                  BaseLibNet2020.AssistantToken.SortBookmark(item.control, o_y);
                 }
 
-                BaseLibNet2020.TreeNodeLayout.SortBookmark(item.oe, BaseLibNet2020.ActivityResolver.GetInt32(3872));
+                BaseLibNet2020.TreeNodeLayout.SortBookmark(item.control, BaseLibNet2020.ActivityResolver.GetInt32(3872));
                 max_x = BaseLibNet2020.MenuItemCollection.SortBookmark(BaseLibNet2020.ActivityResolver.GetInt32(3876), max_x);
               }
               else
               {
-                BaseLibNet2020.AssistantToken.SortBookmark(item.oe, o_y + BaseLibNet2020.ActivityResolver.GetInt32(3880));
-                BaseLibNet2020.TreeNodeLayout.SortBookmark(item.oe, BaseLibNet2020.ActivityResolver.GetInt32(3884));
+                BaseLibNet2020.AssistantToken.SortBookmark(item.control, o_y + BaseLibNet2020.ActivityResolver.GetInt32(3880));
+                BaseLibNet2020.TreeNodeLayout.SortBookmark(item.control, BaseLibNet2020.ActivityResolver.GetInt32(3884));
                 max_x = BaseLibNet2020.MenuItemCollection.SortBookmark(BaseLibNet2020.AssistantAttribute.SortBookmark(this), max_x);
               }
             }
@@ -252,91 +252,91 @@ namespace TeltaZo
             {
               // When the caption sits beside the editor, the row height is the larger of the two.
               // Otherwise the heights add up, because the caption is stacked above the editor.
-              max_x = MathUti.Max<int>(BaseLibNet2020.AssistantAttribute.SortBookmark(this), BaseLibNet2020.ServerTree.SortBookmark(item.oe), max_x);
+              max_x = MathUti.Max<int>(BaseLibNet2020.AssistantAttribute.SortBookmark(this), BaseLibNet2020.ServerTree.SortBookmark(item.control), max_x);
 
             }
             else
             {
-              max_x = BaseLibNet2020.MenuItemCollection.SortBookmark(BaseLibNet2020.AssistantAttribute.SortBookmark(this) + BaseLibNet2020.ServerTree.SortBookmark(item.oe), max_x);
+              max_x = BaseLibNet2020.MenuItemCollection.SortBookmark(BaseLibNet2020.AssistantAttribute.SortBookmark(this) + BaseLibNet2020.ServerTree.SortBookmark(item.control), max_x);
             }
           }
 
-          if (item.of != null)
+          if (item.editor != null)
           {
-            int gg = BaseLibNet2020.ServerTree.SortBookmark(item.of);
+            int gg = BaseLibNet2020.ServerTree.SortBookmark(item.editor);
 
-            if (BaseLibNet2020.ViewScope.SortBookmark(item.of) != null)
+            if (BaseLibNet2020.ViewScope.SortBookmark(item.editor) != null)
             {
-              int col = BaseLibNet2020.GroupQueue.SortBookmark((StringDefinitionAttribute)item.oi);
+              int col = BaseLibNet2020.GroupQueue.SortBookmark((StringDefinitionAttribute)item.definition);
 
               // For fields with a column count, the height is col rows of line height plus (col
               // minus the resolver step) gaps.
               gg = col * BaseLibNet2020.AssistantAttribute.SortBookmark(this) + (col - BaseLibNet2020.ActivityResolver.GetInt32(3892)) * BaseLibNet2020.ActivityResolver.GetInt32(3896); // padding orizontale fra etichetta e numero!
             }
             max_x = BaseLibNet2020.MenuItemCollection.SortBookmark(gg, max_x);
-            BaseLibNet2020.TreeNodeLayout.SortBookmark(item.of, gg);
+            BaseLibNet2020.TreeNodeLayout.SortBookmark(item.editor, gg);
 
             int len = BaseLibNet2020.EditorResolver.SortBookmark(sizes, allowed_widget_bookmark - BaseLibNet2020.ActivityResolver.GetInt32(3900));
 
 
             // A check box without a native label is sized to its own width. It is then aligned
             // inside the edit width len by the definition's alignment.
-            if (item.oi is CheckDefinitionAttribute dd && !dd.nativeLabel)
+            if (item.definition is CheckDefinitionAttribute dd && !dd.nativeLabel)
             {
 
               int start = label_x;
-              BaseLibNet2020.TreeNodeCollection.ClosePlugin(item.of, BaseLibNet2020.ServerTree.SortBookmark(item.of));
+              BaseLibNet2020.TreeNodeCollection.ClosePlugin(item.editor, BaseLibNet2020.ServerTree.SortBookmark(item.editor));
 
               switch (dd.alignment)
               {
                 case StringAlignment.Center:
                   // Centering uses integer division, so an odd leftover puts the extra pixel on
                   // the right.
-                  start += (len - BaseLibNet2020.ConditionLayout.ClosePlugin(item.of)) / BaseLibNet2020.ActivityResolver.GetInt32(3904);
+                  start += (len - BaseLibNet2020.ConditionLayout.ClosePlugin(item.editor)) / BaseLibNet2020.ActivityResolver.GetInt32(3904);
                   break;
                 case StringAlignment.Far:
-                  start += len - BaseLibNet2020.ConditionLayout.ClosePlugin(item.of);
+                  start += len - BaseLibNet2020.ConditionLayout.ClosePlugin(item.editor);
                   break;
                 case StringAlignment.Near:
                   break;
               }
-              BaseLibNet2020.DirectoryOptions.SortBookmark(item.of, new Point(start, o_y));
+              BaseLibNet2020.DirectoryOptions.SortBookmark(item.editor, new Point(start, o_y));
             }
             else
             {
-              RadioDefinitionAttribute kk = item.oi as RadioDefinitionAttribute;
+              RadioDefinitionAttribute kk = item.definition as RadioDefinitionAttribute;
               if (kk != null && !kk.nativeLabel)
               {
                 int start = label_x;
-                BaseLibNet2020.TreeNodeCollection.ClosePlugin(item.of, BaseLibNet2020.ServerTree.SortBookmark(item.of));
+                BaseLibNet2020.TreeNodeCollection.ClosePlugin(item.editor, BaseLibNet2020.ServerTree.SortBookmark(item.editor));
                 switch (kk.alignment)
                 {
                   case StringAlignment.Center:
-                    start += (len - BaseLibNet2020.ConditionLayout.ClosePlugin(item.of)) / BaseLibNet2020.ActivityResolver.GetInt32(3908);
+                    start += (len - BaseLibNet2020.ConditionLayout.ClosePlugin(item.editor)) / BaseLibNet2020.ActivityResolver.GetInt32(3908);
                     break;
                   case StringAlignment.Far:
-                    start += len - BaseLibNet2020.ConditionLayout.ClosePlugin(item.of);
+                    start += len - BaseLibNet2020.ConditionLayout.ClosePlugin(item.editor);
                     break;
                   case StringAlignment.Near:
                     break;
                 }
-                BaseLibNet2020.DirectoryOptions.SortBookmark(item.of, new Point(start, o_y));
+                BaseLibNet2020.DirectoryOptions.SortBookmark(item.editor, new Point(start, o_y));
               }
               else
               {
                 // Custom editors get the same column width list, so they can size their inner
                 // parts the same way as the layout.
-                if (item.of is CustomControl ctrl)
+                if (item.editor is CustomControl ctrl)
                 {
                   ctrl.sizes = hq;
                 }
-                BaseLibNet2020.DirectoryOptions.SortBookmark(item.of, new Point(label_x, o_y));
-                BaseLibNet2020.TreeNodeCollection.ClosePlugin(item.of, len);
+                BaseLibNet2020.DirectoryOptions.SortBookmark(item.editor, new Point(label_x, o_y));
+                BaseLibNet2020.TreeNodeCollection.ClosePlugin(item.editor, len);
               }
             }
 
 
-            children.Add(item.of);
+            children.Add(item.editor);
 
             // Moves past the editor plus a spacing, so the next field on the row starts after it.
             label_x += len + BaseLibNet2020.ActivityResolver.GetInt32(3912);
@@ -439,7 +439,7 @@ namespace TeltaZo
     /// </summary>
     bool SortBookmark(object target, MemberInfo member, string name)
     {
-      if (hw == null || BaseLibNet2020.ToolboxList.SortBookmark(name))
+      if (visibleHandler == null || BaseLibNet2020.ToolboxList.SortBookmark(name))
         return BaseLibNet2020.ActivityResolver.GetInt32(4168) != 0;
 
       OnVisibleArgs state = new OnVisibleArgs();
@@ -448,7 +448,7 @@ namespace TeltaZo
       state.name = name;
       state.visible = BaseLibNet2020.ActivityResolver.GetInt32(4172) != 0;
       OnVisibleArgs i = state;
-      hw(this, i);
+      visibleHandler(this, i);
       return i.visible;
     }
 
@@ -523,10 +523,10 @@ namespace TeltaZo
 
       Node node = new Node(this)
       {
-        ob = target,
-        oc = member,
-        oi = definition,
-        oa = name,
+        target = target,
+        member = member,
+        definition = definition,
+        name = name,
       };
 
 
@@ -554,8 +554,8 @@ namespace TeltaZo
         }
       }
 
-      node.of = o_label;
-      node.od = definition.index;
+      node.editor = o_label;
+      node.index = definition.index;
       node.currentCategory = definition.nativeLabel ? BaseLibNet2020.ActivityResolver.GetInt32(4744) : definition.labelSize; //  senza label non inserisce!
       node.childFont = definition.editSize;
       node.og = newLine;
@@ -564,7 +564,7 @@ namespace TeltaZo
 
       if (!definition.nativeLabel)
       {
-        node.oe = this.SortBookmark((DataDefinitionAttribute)definition);
+        node.control = this.SortBookmark((DataDefinitionAttribute)definition);
       }
 
 
@@ -574,7 +574,7 @@ namespace TeltaZo
       int n;
       for (n = BaseLibNet2020.ActivityResolver.GetInt32(4760); n < chs.nu.Count; n += BaseLibNet2020.ActivityResolver.GetInt32(4764))
       {
-        int orderHelp = chs.nu[n].od;
+        int orderHelp = chs.nu[n].index;
         if (definition.index < orderHelp)
         {
           break;
@@ -583,7 +583,7 @@ namespace TeltaZo
 
       // The node is also registered in gn, so it must be added there as well as to its group list.
       node.SortBookmark(gp, BaseLibNet2020.ActivityResolver.GetInt32(4768) != 0);
-      gn.Add(node);
+      nodes.Add(node);
       chs.nu.Insert(n, node);
 
 

@@ -99,11 +99,11 @@ namespace TeltaZo
 			}
 
 			Node node = new Node(this);
-			node.ob = childNames;
-			node.oc = optionsLength;
-			node.oi =
+			node.target = childNames;
+			node.member = optionsLength;
+			node.definition =
 			  childFont;
-			node.oa = messageMap;
+			node.name = messageMap;
 			Node index = node;
 			CheckEdit control = OptionsStream.SortBookmark();
 			ContextStack.SortBookmark(control, string.Empty);
@@ -145,8 +145,8 @@ namespace TeltaZo
 			View.SortBookmark(checkEdit, RemoveDrive);
 			WindowSettings.SortBookmark(checkEdit, ClosePlugin);
 			ServerHelper.SortBookmark(checkEdit, SortBookmark);
-			index.of = checkEdit;
-			index.od = childFont.index;
+			index.editor = checkEdit;
+			index.index = childFont.index;
 			// A native-label field reserves a fixed label width, because no separate label control
 			// is built for it.
 			index.currentCategory = childFont.nativeLabel ?
@@ -162,7 +162,7 @@ namespace TeltaZo
 			// box.
 			if (!childFont.nativeLabel)
 			{
-				index.oe = SortBookmark((DataDefinitionAttribute)childFont);
+				index.control = SortBookmark((DataDefinitionAttribute)childFont);
 			}
 
 			int num = ActivityResolver.GetInt32(4884);
@@ -172,7 +172,7 @@ namespace TeltaZo
 			for (num = ActivityResolver.GetInt32(4888); num < BelleLio.SortBookmark(idction2.
 			  nu); num += ActivityResolver.GetInt32(4892))
 			{
-				int index2 = FileDesigner.SortBookmark(idction2.nu, num).od;
+				int index2 = FileDesigner.SortBookmark(idction2.nu, num).index;
 				if (childFont.index < index2)
 				{
 					break;
@@ -181,7 +181,7 @@ namespace TeltaZo
 
 			index.SortBookmark(this.gp,
 					   ActivityResolver.GetInt32(4896) != 0);
-			AddinSite.SortBookmark(this.gn, index);
+			AddinSite.SortBookmark(this.nodes, index);
 			MenuItemConverter.SortBookmark(idction2.nu, num, index);
 			return ActivityResolver.GetInt32(4900) !=
 				   0;
@@ -273,12 +273,12 @@ namespace TeltaZo
 			// Layout values are copied onto the node before the editor exists, because the label
 			// at 255 is built from the same node.
 			Node node = new Node(this);
-			node.ob = childNames;
-			node.oc = optionsLength;
-			node.oi =
+			node.target = childNames;
+			node.member = optionsLength;
+			node.definition =
 			  childFont;
-			node.oa = messageMap;
-			node.od = childFont.index;
+			node.name = messageMap;
+			node.index = childFont.index;
 			node.currentCategory = childFont.labelSize;
 			node.childFont = childFont.editSize;
 			node.og = idHeader;
@@ -287,7 +287,7 @@ namespace TeltaZo
 			Node index = node;
 			idHeader = ActivityResolver.GetInt32(4944) != 0;
 			timerLength = ActivityResolver.GetInt32(4948);
-			index.oe = SortBookmark((DataDefinitionAttribute)childFont);
+			index.control = SortBookmark((DataDefinitionAttribute)childFont);
 			ComboBoxEdit checkEdit2;
 			if (!childFont.editEnable)
 			{
@@ -321,7 +321,7 @@ namespace TeltaZo
 				ServerHelper.SortBookmark(imageComboBoxEdit, ClosePlugin);
 				View.SortBookmark(imageComboBoxEdit, RemoveDrive);
 				PcitureList.SortBookmark(imageComboBoxEdit, index);
-				index.of = imageComboBoxEdit;
+				index.editor = imageComboBoxEdit;
 				checkEdit2 = imageComboBoxEdit;
 			}
 			else
@@ -345,7 +345,7 @@ namespace TeltaZo
 				ServerHelper.SortBookmark(comboBoxEdit, ClosePlugin);
 				View.SortBookmark(comboBoxEdit, RemoveDrive);
 				PcitureList.SortBookmark(comboBoxEdit, index);
-				index.of = comboBoxEdit;
+				index.editor = comboBoxEdit;
 				checkEdit2 = comboBoxEdit;
 			}
 
@@ -460,7 +460,7 @@ namespace TeltaZo
 			// arrival order, and a field with the highest index goes at the end.
 			while (num < BelleLio.SortBookmark(idction2.nu))
 			{
-				int index2 = FileDesigner.SortBookmark(idction2.nu, num).od;
+				int index2 = FileDesigner.SortBookmark(idction2.nu, num).index;
 				if (childFont.index < index2)
 				{
 					break;
@@ -477,14 +477,14 @@ namespace TeltaZo
 			{
 				LineSet.ClosePlugin(checkEdit2,
 								  ActivityResolver.GetInt32(5052) != 0);
-				if (index.oe != null)
+				if (index.control != null)
 				{
-					LineSet.ClosePlugin(index.oe,
+					LineSet.ClosePlugin(index.control,
 									  ActivityResolver.GetInt32(5056) != 0);
 				}
 			}
 
-			AddinSite.SortBookmark(this.gn, index);
+			AddinSite.SortBookmark(this.nodes, index);
 			MenuItemConverter.SortBookmark(idction2.nu, num,
 									   index);
 			return ActivityResolver.GetInt32(5060) !=

@@ -71,7 +71,7 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	if (definition.separatorSize > 0) {
 	separator = definition.separatorSize;
 	} // end if
-	Node newNode = new AutoFieldsControl.Node(this) {ob= owner, oc = member, oi = definition, oa = name};
+	Node newNode = new AutoFieldsControl.Node(this) {target= owner, member = member, definition = definition, name = name};
 	AutoFieldsControl.Node node = newNode;
 	if (!definition.isMemo) {
 	DevExpress.XtraEditors.TextEdit editor;
@@ -114,7 +114,7 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	editor.EditValueChanging += new DevExpress.XtraEditors.Controls.ChangingEventHandler(editor_EditValueChanging);
 	editor.GotFocus += new EventHandler(editor_GotFocus);
 	editor.KeyDown += new System.Windows.Forms.KeyEventHandler(editor_KeyDown);
-	node.of = editor;
+	node.editor = editor;
 	}
 	else
 	{
@@ -137,30 +137,30 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	memo.Properties.ReadOnly = true;
 	} // end if
 	} // end if
-	node.of = memo;
+	node.editor = memo;
 	}
 	// Reapplies readOnly after either branch so a read-only definition holds for both text and
 	// memo editors.
 	if (definition.readOnly) {
-	node.of.Properties.ReadOnly = definition.readOnly;
+	node.editor.Properties.ReadOnly = definition.readOnly;
 	} // end if
-	node.od = definition.index;
+	node.index = definition.index;
 	node.currentCategory = definition.labelSize;
 	node.childFont = definition.editSize;
 	node.og = forceTextBox;
 	node.messageMap = separator;
 	node.timerLength = definition.leftOffsetSize;
-	node.oe = this.GetLabel((AutoFieldsControl.DataDefinitionAttribute)definition);
+	node.control = this.GetLabel((AutoFieldsControl.DataDefinitionAttribute)definition);
 	// Inserts after every node whose index is equal or lower, so equal indexes keep the order they
 	// were added in; e.g. existing 1,3,3 and new 3 goes to position 3.
 	int position = 0;
 	while (position < group.nu.Count) {
-	int index = group.nu[position].od;
+	int index = group.nu[position].index;
 	if (definition.index < index) break ;
 	position += 1;
 	} // end while
 	node.SortBookmark(gp, false);
-	gn.Add(node);
+	nodes.Add(node);
 	group.nu.Insert(position, node);
 	return true;
 	}
@@ -212,10 +212,10 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	if (definition.separatorSize > 0) {
 	separator = definition.separatorSize;
 	} // end if
-	Node newNode = new AutoFieldsControl.Node(this) {oa = name};
-	newNode.ob = owner;
-	newNode.oc = member;
-	newNode.oi = definition;
+	Node newNode = new AutoFieldsControl.Node(this) {name = name};
+	newNode.target = owner;
+	newNode.member = member;
+	newNode.definition = definition;
 	AutoFieldsControl.Node node = newNode;
 	// A scale delegate, when present, is evaluated against gp and wins over the fixed scale.
 	double scale = definition.scaleSetting != null ? definition.scaleSetting(gp) : definition.scale;
@@ -267,8 +267,8 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	// Applied after the setter check, so it replaces the read-only state set for a property
 	// without a setter.
 	spin.Properties.ReadOnly = definition.readOnly;
-	node.of = spin;
-	node.od = definition.index;
+	node.editor = spin;
+	node.index = definition.index;
 	node.currentCategory = definition.labelSize;
 	node.childFont = definition.editSize;
 	node.og = forceTextBox;
@@ -277,19 +277,19 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	node.oh = definition.scaleSetting;
 	node.timerLength = definition.leftOffsetSize;
 	node.idHeader = decimals;
-	node.oe = this.GetLabel((AutoFieldsControl.DataDefinitionAttribute)definition);
-	LabelControl label = node.oe as LabelControl;
+	node.control = this.GetLabel((AutoFieldsControl.DataDefinitionAttribute)definition);
+	LabelControl label = node.control as LabelControl;
 	if (label != null) {
 	label.Appearance.TextOptions.HAlignment = definition.alignment == HorizontalAlignment.Left ? HorzAlignment.Near : definition.alignment == HorizontalAlignment.Right ? HorzAlignment.Far : HorzAlignment.Center;
 	} // end if
 	int position = 0;
 	while (position < group.nu.Count) {
-	int index = group.nu[position].od;
+	int index = group.nu[position].index;
 	if (definition.index < index) break ;
 	position += 1;
 	} // end while
 	node.SortBookmark(gp, false);
-	gn.Add(node);
+	nodes.Add(node);
 	group.nu.Insert(position, node);
 	return true;
 	}
@@ -332,10 +332,10 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	if (definition.separatorSize > 0) {
 	separator = definition.separatorSize;
 	} // end if
-	Node newNode = new AutoFieldsControl.Node(this) {oa = name};
-	newNode.ob = owner;
-	newNode.oc = member;
-	newNode.oi = definition;
+	Node newNode = new AutoFieldsControl.Node(this) {name = name};
+	newNode.target = owner;
+	newNode.member = member;
+	newNode.definition = definition;
 	AutoFieldsControl.Node node = newNode;
 	AutoFieldsControl.CustomControl control = VectorAttribute.Create(definition.cc, owner, definition.editSize, definition.attributes, he);
 	// Back-references let the custom control reach this panel and the member it edits.
@@ -353,27 +353,27 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	if (control.Control != null) {
 	control.Control.Click += new EventHandler(click);
 	} // end if
-	node.of = control;
-	node.od = definition.index;
+	node.editor = control;
+	node.index = definition.index;
 	node.currentCategory = definition.labelSize;
 	// Edit width is taken from the created control rather than editSize.
 	node.childFont = control.Width;
 	node.og = forceTextBox;
 	node.messageMap = separator;
 	node.timerLength = definition.leftOffsetSize;
-	node.oe = this.GetLabel((AutoFieldsControl.DataDefinitionAttribute)definition);
-	LabelControl label = node.oe as LabelControl;
+	node.control = this.GetLabel((AutoFieldsControl.DataDefinitionAttribute)definition);
+	LabelControl label = node.control as LabelControl;
 	if (label != null) {
 	label.Appearance.TextOptions.HAlignment = definition.alignment == HorizontalAlignment.Left ? HorzAlignment.Near : definition.alignment == HorizontalAlignment.Right ? HorzAlignment.Far : HorzAlignment.Center;
 	} // end if
 	int position = 0;
 	while (position < group.nu.Count) {
-	int index = group.nu[position].od;
+	int index = group.nu[position].index;
 	if (definition.index < index) break ;
 	position += 1;
 	} // end while
 	node.SortBookmark(gp, false);
-	gn.Add(node);
+	nodes.Add(node);
 	group.nu.Insert(position, node);
 	return true;
 	}

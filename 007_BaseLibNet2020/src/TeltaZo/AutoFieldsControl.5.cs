@@ -103,10 +103,10 @@ namespace TeltaZo
 
       var n = new Node(this)
       {
-        oa = fieldName,  // field name
-        ob = host, // host object
-        oc = member,
-        oi = attribute
+        name = fieldName,  // field name
+        target = host, // host object
+        member = member,
+        definition = attribute
       };
 
       var caption = new BarCaption()
@@ -120,8 +120,8 @@ namespace TeltaZo
       caption.Font = new Font(Font.FontFamily, (float)(Font.Size * attribute.fontScale), attribute.bold ? FontStyle.Bold : FontStyle.Regular);
       caption.Padding = new System.Windows.Forms.Padding(10, 5, 10, 5);
 
-      n.oe = caption;
-      n.od = attribute.index; // sequential ordering in input validation mode
+      n.control = caption;
+      n.index = attribute.index; // sequential ordering in input validation mode
       n.currentCategory = attribute.labelSize; // % label size
       n.childFont = 0;
       n.og = header;
@@ -137,14 +137,14 @@ namespace TeltaZo
       for (i = 0; i < aggregator.nu.Count; ++i)
       {
         var item = aggregator.nu[i];
-        int deff = item.od;
+        int deff = item.index;
         if (attribute.index < deff)
         {
           break;
         }
       }
 
-      gn.Add(n);
+      nodes.Add(n);
 
       aggregator.nu.Insert(i, n);
 
@@ -249,12 +249,12 @@ namespace TeltaZo
       }
       var n = new Node(this)
       {
-        oa = fieldName,  // field name
-        ob = host, // host object
-        oc = member,
-        oi = attribute,
-        oe = labelControl,
-        od = attribute.index, // sequential ordering in input validation mode
+        name = fieldName,  // field name
+        target = host, // host object
+        member = member,
+        definition = attribute,
+        control = labelControl,
+        index = attribute.index, // sequential ordering in input validation mode
         currentCategory = attribute.labelSize, // % label size
         childFont = 0,
         og = header,
@@ -272,14 +272,14 @@ namespace TeltaZo
       for (i = 0; i < aggregator.nu.Count; ++i)
       {
         var item = aggregator.nu[i];
-        int deff = item.od;
+        int deff = item.index;
         if (attribute.index < deff)
         {
           break;
         }
       }
 
-      gn.Add(n);
+      nodes.Add(n);
 
       aggregator.nu.Insert(i, n);
 
@@ -362,10 +362,10 @@ namespace TeltaZo
 
       var n = new Node(this)
       {
-        oa = fieldName,  // field name
-        ob = host, // host object
-        oc = member,
-        oi = attribute
+        name = fieldName,  // field name
+        target = host, // host object
+        member = member,
+        definition = attribute
       };
 
       var panel = new PanelControl()
@@ -375,8 +375,8 @@ namespace TeltaZo
         Text = attribute.label
       };
 
-      n.oe = panel;
-      n.od = attribute.index; // sequential ordering in input validation mode
+      n.control = panel;
+      n.index = attribute.index; // sequential ordering in input validation mode
       n.currentCategory = attribute.labelSize; // % label size
       n.childFont = 0;
       n.og = header;
@@ -390,14 +390,14 @@ namespace TeltaZo
       for (i = 0; i < aggregator.nu.Count; ++i)
       {
         var item = aggregator.nu[i];
-        int deff = item.od;
+        int deff = item.index;
         if (attribute.index < deff)
         {
           break;
         }
       }
 
-      gn.Add(n);
+      nodes.Add(n);
 
       aggregator.nu.Insert(i, n);
       return true; // goto next attribute
@@ -463,10 +463,10 @@ namespace TeltaZo
 
       var n = new Node(this)
       {
-        oa = fieldName,  // field name
-        ob = host, // host object
-        oc = member,
-        oi = attribute,
+        name = fieldName,  // field name
+        target = host, // host object
+        member = member,
+        definition = attribute,
         og = false
       };
 
@@ -482,8 +482,8 @@ namespace TeltaZo
         LineVisible = true
       };
 
-      n.oe = label;
-      n.od = attribute.index; // sequential ordering in input validation mode
+      n.control = label;
+      n.index = attribute.index; // sequential ordering in input validation mode
       n.currentCategory = attribute.labelSize; // % label size
       n.childFont = 0;
       n.og = header;
@@ -496,14 +496,14 @@ namespace TeltaZo
       for (i = 0; i < aggregator.nu.Count; ++i)
       {
         var item = aggregator.nu[i];
-        int deff = item.od;
+        int deff = item.index;
         if (attribute.index < deff)
         {
           break;
         }
       }
 
-      gn.Add(n);
+      nodes.Add(n);
 
       aggregator.nu.Insert(i, n);
       return true; // goto next attribute
@@ -532,12 +532,12 @@ namespace TeltaZo
         return;
       }
 
-      if (string.IsNullOrEmpty(sn.oa))
+      if (string.IsNullOrEmpty(sn.name))
       {
         return;
       }
 
-      var square = new OnDefaultValueArgs() { name = sn.oa };
+      var square = new OnDefaultValueArgs() { name = sn.name };
       ho(this, square);
       e.value = square.value;
     }
@@ -735,7 +735,7 @@ namespace TeltaZo
 
             // Visibility of every node is re-evaluated because the saved value can show or hide
             // other fields.
-            foreach (var node in gn)
+            foreach (var node in nodes)
             {
               node.SortBookmark(gp, true);
             }
@@ -750,7 +750,7 @@ namespace TeltaZo
           ht = null;
 
 
-          SaveClicked(this, n.oa, n.oc);
+          SaveClicked(this, n.name, n.member);
 
 
         }

@@ -19,14 +19,14 @@ namespace TeltaZo {
 		/// ask for a rebuild.
 		/// </summary>
 		public void RaiseChanged( string name, MemberInfo fi ) {
-			hv?.Invoke( this, EventArgs.Empty );
+			modifiedHandler?.Invoke( this, EventArgs.Empty );
 			// Without OnChangeField subscribers there is nothing to request a reset, so the values
 			// are only reloaded.
-			if ( hu != null ) {
+			if ( changeFieldHandler != null ) {
 				var e = new OnChangeFieldArgs { fieldName = name, fi = fi };
 				// Handlers share one args object, so the last one to set reset decides whether the
 				// form is rebuilt.
-				hu?.Invoke( this, e );
+				changeFieldHandler?.Invoke( this, e );
 				// reset rebuilds the form through OnInit; otherwise only the values are reloaded
 				// with DataLoad.
 				if ( e.reset )
@@ -46,13 +46,13 @@ namespace TeltaZo {
 		/// null and invoke it directly.
 		/// </summary>
 		public event OnChangeFieldEvent OnChangeField {
-			add => hu = (OnChangeFieldEvent)Delegate.Combine( hu, value );
-			remove => hu = (OnChangeFieldEvent)Delegate.Remove( hu, value );
+			add => changeFieldHandler = (OnChangeFieldEvent)Delegate.Combine( changeFieldHandler, value );
+			remove => changeFieldHandler = (OnChangeFieldEvent)Delegate.Remove( changeFieldHandler, value );
 		}
 
 		public event EventHandler OnChange {
-			add => hv = (EventHandler)Delegate.Combine( hv, value );
-			remove => hv = (EventHandler)Delegate.Remove( hv, value );
+			add => modifiedHandler = (EventHandler)Delegate.Combine( modifiedHandler, value );
+			remove => modifiedHandler = (EventHandler)Delegate.Remove( modifiedHandler, value );
 		}
 
 		public void Enable( string fieldname, bool enable ) {
@@ -66,19 +66,19 @@ namespace TeltaZo {
 					info.nz.Enabled = enable;
 			}
 
-			foreach ( var node in gn ) {
-				if ( node.oa == fieldname ) {
+			foreach ( var node in nodes ) {
+				if ( node.name == fieldname ) {
 					// Only the first node with this name is handled. If its editor is missing or
 					// already in the requested state, its oe partner is left unchanged as well.
-					if ( node.of == null || node.of.Enabled == enable )
+					if ( node.editor == null || node.editor.Enabled == enable )
 						break;
-					node.of.Enabled = enable;
+					node.editor.Enabled = enable;
 					// oe is optional, so a node without it only toggles of.
-					if ( node.oe == null )
+					if ( node.control == null )
 						break;
 					// oe follows the state of of, so both controls of a field are enabled or
 					// disabled together.
-					node.oe.Enabled = enable;
+					node.control.Enabled = enable;
 					return;
 				}
 			}
@@ -89,11 +89,11 @@ namespace TeltaZo {
 		/// matches or that node has no editor.
 		/// </summary>
 		public void Focus( string fieldname ) {
-			foreach ( var node in gn ) {
-				if ( node.oa == fieldname ) {
-					if ( node.of == null )
+			foreach ( var node in nodes ) {
+				if ( node.name == fieldname ) {
+					if ( node.editor == null )
 						break;
-					node.of.Focus();
+					node.editor.Focus();
 					return;
 				}
 			}
@@ -104,23 +104,23 @@ namespace TeltaZo {
 		/// they are returned unchanged.
 		/// </summary>
 		private void RaiseEnabled( object obj, MemberInfo fi, string name, ref bool enabled, ref bool readOnly ) {
-			if ( hx == null )
+			if ( enabledHandler == null )
 				return;
 			// Handlers share one args object, so the last one to write enabled or readOnly wins.
 			var e = new OnEnabledArgs { o = obj, fi = fi, name = name, enabled = enabled, readOnly = readOnly };
-			hx( this, e );
+			enabledHandler( this, e );
 			enabled = e.enabled;
 			readOnly = e.readOnly;
 		}
 
 		public event OnVisibleEvent OnVisible {
-			add => hw = (OnVisibleEvent)Delegate.Combine( hw, value );
-			remove => hw = (OnVisibleEvent)Delegate.Remove( hw, value );
+			add => visibleHandler = (OnVisibleEvent)Delegate.Combine( visibleHandler, value );
+			remove => visibleHandler = (OnVisibleEvent)Delegate.Remove( visibleHandler, value );
 		}
 
 		public event OnEnabledEvent OnEnabled {
-			add => hx = (OnEnabledEvent)Delegate.Combine( hx, value );
-			remove => hx = (OnEnabledEvent)Delegate.Remove( hx, value );
+			add => enabledHandler = (OnEnabledEvent)Delegate.Combine( enabledHandler, value );
+			remove => enabledHandler = (OnEnabledEvent)Delegate.Remove( enabledHandler, value );
 		}
 
 		/// <summary>

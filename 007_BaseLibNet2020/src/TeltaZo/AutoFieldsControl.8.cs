@@ -25,7 +25,7 @@ namespace TeltaZo
             {
                 // Leaves at once when the member is unset, so nothing below has to deal with a
                 // missing member.
-                if (ClientSettings.SortBookmark(oc, AssemblyManager.nextColor))
+                if (ClientSettings.SortBookmark(member, AssemblyManager.nextColor))
                 {
                     return;
                 }
@@ -53,15 +53,15 @@ namespace TeltaZo
                 // Starts from the shared default. Each type branch below may replace it, and the
                 // code after the branches treats null as "nothing to write".
                 object value = ResourceSet.nextColor;
-                Type type = PackageSet.SortBookmark(oc);
+                Type type = PackageSet.SortBookmark(member);
 
                 if (SelectionContext.SortBookmark(type, Activity.SortBookmark(TemplateContext.SortBookmark())))
                 {
-                    value = DatabaseHelper.SortBookmark(NetworkInvoker.SortBookmark(oc, ob));
+                    value = DatabaseHelper.SortBookmark(NetworkInvoker.SortBookmark(member, target));
                 }
                 else if (SelectionContext.SortBookmark(type, Activity.SortBookmark(DockingPaneList.SortBookmark())))
                 {
-                    double number = DeploymentConverter.SortBookmark(NetworkInvoker.SortBookmark(oc, ob));
+                    double number = DeploymentConverter.SortBookmark(NetworkInvoker.SortBookmark(member, target));
 
                     // Scaling happens before rounding, so the rounding applies to the displayed
                     // unit. For example, 1234.567 with a factor of 0.001 gives 1.234567, which
@@ -83,7 +83,7 @@ namespace TeltaZo
                 }
                 else if (SelectionContext.SortBookmark(type, Activity.SortBookmark(PathLoader.SortBookmark())))
                 {
-                    double number = (double)TextFileSite.SortBookmark(ActionStream.SortBookmark(NetworkInvoker.SortBookmark(oc, ob)));
+                    double number = (double)TextFileSite.SortBookmark(ActionStream.SortBookmark(NetworkInvoker.SortBookmark(member, target)));
 
                     if (ProcessInfo.SortBookmark(ref factor))
                     {
@@ -101,7 +101,7 @@ namespace TeltaZo
                 }
                 else if (SelectionContext.SortBookmark(type, Activity.SortBookmark(PathLoader.SortBookmark())))
                 {
-                    double number = (double)TextFileSite.SortBookmark(ActionStream.SortBookmark(NetworkInvoker.SortBookmark(oc, ob)));
+                    double number = (double)TextFileSite.SortBookmark(ActionStream.SortBookmark(NetworkInvoker.SortBookmark(member, target)));
 
                     if (ProcessInfo.SortBookmark(ref factor))
                     {
@@ -119,7 +119,7 @@ namespace TeltaZo
                 }
                 else if (SelectionContext.SortBookmark(type, Activity.SortBookmark(ConditionScope.SortBookmark())))
                 {
-                    double number = NetworkDesigner.SortBookmark(Function.SortBookmark(NetworkInvoker.SortBookmark(oc, ob)));
+                    double number = NetworkDesigner.SortBookmark(Function.SortBookmark(NetworkInvoker.SortBookmark(member, target)));
 
                     if (ProcessInfo.SortBookmark(ref factor))
                     {
@@ -137,16 +137,16 @@ namespace TeltaZo
                 }
                 else if (SelectionContext.SortBookmark(type, Activity.SortBookmark(AspectScope.SortBookmark())))
                 {
-                    value = ActivatorOptions.SortBookmark(NetworkInvoker.SortBookmark(oc, ob));
+                    value = ActivatorOptions.SortBookmark(NetworkInvoker.SortBookmark(member, target));
 
                     // A null reference-type value clears the editor when it currently holds
                     // something, so a stale value does not stay on screen.
                     if (value == null)
                     {
-                        if (EmulatorHelper.SortBookmark(of) != null)
+                        if (EmulatorHelper.SortBookmark(editor) != null)
                         {
-                            PaneInfo.SortBookmark(of, ResourceSet.nextColor);
-                            ProjectDesigner.SortBookmark(of);
+                            PaneInfo.SortBookmark(editor, ResourceSet.nextColor);
+                            ProjectDesigner.SortBookmark(editor);
                         }
                     }
                 }
@@ -154,41 +154,41 @@ namespace TeltaZo
                 {
                     // Flags and colors are written straight to the editor, so value stays at its
                     // default and the common write step below does not write them again.
-                    bool flag = EmulatorDictionary.SortBookmark(NetworkInvoker.SortBookmark(oc, ob));
+                    bool flag = EmulatorDictionary.SortBookmark(NetworkInvoker.SortBookmark(member, target));
 
-                    PaneInfo.SortBookmark(of, (object)flag);
+                    PaneInfo.SortBookmark(editor, (object)flag);
                 }
                 else if (SelectionContext.SortBookmark(type, Activity.SortBookmark(VectorStream.SortBookmark())))
                 {
-                    System.Drawing.Color color = LineResolver.SortBookmark(NetworkInvoker.SortBookmark(oc, ob));
+                    System.Drawing.Color color = LineResolver.SortBookmark(NetworkInvoker.SortBookmark(member, target));
 
-                    PaneInfo.SortBookmark(of, (object)color);
+                    PaneInfo.SortBookmark(editor, (object)color);
                 }
                 else if (AssistantEditor.SortBookmark(type))
                 {
                     // Only editors that pass this check receive text values. Other editors are
                     // left as they are.
-                    if (BitmapStack.SortBookmark(of) != null)
+                    if (BitmapStack.SortBookmark(editor) != null)
                     {
-                        string text = SolutionTable.SortBookmark(StoreScope.SortBookmark(NetworkInvoker.SortBookmark(oc, ob)));
+                        string text = SolutionTable.SortBookmark(StoreScope.SortBookmark(NetworkInvoker.SortBookmark(member, target)));
 
                         value = text;
                         if (value == null)
                         {
-                            if (EmulatorHelper.SortBookmark(of) != null)
+                            if (EmulatorHelper.SortBookmark(editor) != null)
                             {
-                                PaneInfo.SortBookmark(of, ResourceSet.nextColor);
-                                ProjectDesigner.SortBookmark(of);
+                                PaneInfo.SortBookmark(editor, ResourceSet.nextColor);
+                                ProjectDesigner.SortBookmark(editor);
                             }
                         }
 
-                        PaneInfo.SortBookmark(of, text);
+                        PaneInfo.SortBookmark(editor, text);
                     }
                 }
 
                 // A caption node shows the value as text, or the fallback text when it is null,
                 // and then returns without the update guard below.
-                BarCaption caption = SymbolLayout.SortBookmark(oe);
+                BarCaption caption = SymbolLayout.SortBookmark(control);
 
                 if (caption != null)
                 {
@@ -208,15 +208,15 @@ namespace TeltaZo
                     {
                         // Values are compared by their text form, so two values that print the
                         // same count as unchanged and are not written again.
-                        if (!onlyIfChanged || (EmulatorHelper.SortBookmark(of) == null || EmulatorToken.SortBookmark(ActionType.SortBookmark(value), ActionType.SortBookmark(EmulatorHelper.SortBookmark(of)))))
+                        if (!onlyIfChanged || (EmulatorHelper.SortBookmark(editor) == null || EmulatorToken.SortBookmark(ActionType.SortBookmark(value), ActionType.SortBookmark(EmulatorHelper.SortBookmark(editor)))))
                         {
-                            PaneInfo.SortBookmark(of, value);
-                            ProjectDesigner.SortBookmark(of);
+                            PaneInfo.SortBookmark(editor, value);
+                            ProjectDesigner.SortBookmark(editor);
                         }
                     }
-                    else if (ImageSite.SortBookmark(oc, AssemblyManager.nextColor) && ob != null)
+                    else if (ImageSite.SortBookmark(member, AssemblyManager.nextColor) && target != null)
                     {
-                        PaneInfo.SortBookmark(of, NetworkInvoker.SortBookmark(oc, ob));
+                        PaneInfo.SortBookmark(editor, NetworkInvoker.SortBookmark(member, target));
                     }
                 }
                 finally
@@ -230,7 +230,7 @@ namespace TeltaZo
             /// </summary>
             public override string ToString()
             {
-                return oa;
+                return name;
             }
         }
 
