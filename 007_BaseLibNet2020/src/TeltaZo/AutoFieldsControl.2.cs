@@ -61,7 +61,7 @@ namespace TeltaZo
       bool stateTag = BaseLibNet2020.ActivityResolver.GetInt32(3684) != 0;
 
       // Nodes are visited in index order, as kept by the insertion in the check-box builder.
-      foreach (Node item in state.nextColor.nu)
+      foreach (Node item in state.nextColor.nodes)
       {
         // A separator attribute ends the current row and places its caption at the start of a
         // fresh line.
@@ -503,10 +503,10 @@ namespace TeltaZo
         // fields with the same label reuse the existing group unchanged.
         chs = new StreamHelper()
         {
-          nt = cc,
-          nextColor = BaseLibNet2020.ToolboxList.SortBookmark(groupLabel) ? BaseLibNet2020.ActivityResolver.GetInt32(4672) : definition.groupIndex,
-          ns = BaseLibNet2020.NodeSettings.SortBookmark(groupLabel, BaseLibNet2020.ActivityResolver.GetInt32(4676) != 0, BaseLibNet2020.ActivityResolver.GetInt32(4680) != 0, he),
-          currentCategory = cc.size,
+          definition = cc,
+          order = BaseLibNet2020.ToolboxList.SortBookmark(groupLabel) ? BaseLibNet2020.ActivityResolver.GetInt32(4672) : definition.groupIndex,
+          name = BaseLibNet2020.NodeSettings.SortBookmark(groupLabel, BaseLibNet2020.ActivityResolver.GetInt32(4676) != 0, BaseLibNet2020.ActivityResolver.GetInt32(4680) != 0, he),
+          category = cc.size,
         };
 
         groups[groupLabel] = chs;
@@ -572,9 +572,9 @@ namespace TeltaZo
       // their declaration order, because the loop stops only on a strict less-than. Each group's
       // nu list stays sorted by index.
       int n;
-      for (n = BaseLibNet2020.ActivityResolver.GetInt32(4760); n < chs.nu.Count; n += BaseLibNet2020.ActivityResolver.GetInt32(4764))
+      for (n = BaseLibNet2020.ActivityResolver.GetInt32(4760); n < chs.nodes.Count; n += BaseLibNet2020.ActivityResolver.GetInt32(4764))
       {
-        int orderHelp = chs.nu[n].index;
+        int orderHelp = chs.nodes[n].index;
         if (definition.index < orderHelp)
         {
           break;
@@ -584,7 +584,7 @@ namespace TeltaZo
       // The node is also registered in gn, so it must be added there as well as to its group list.
       node.SortBookmark(gp, BaseLibNet2020.ActivityResolver.GetInt32(4768) != 0);
       nodes.Add(node);
-      chs.nu.Insert(n, node);
+      chs.nodes.Insert(n, node);
 
 
       return BaseLibNet2020.ActivityResolver.GetInt32(4772) != 0;

@@ -172,7 +172,7 @@ namespace TeltaZo
 			for (num = ActivityResolver.GetInt32(4888); num < BelleLio.SortBookmark(idction2.
 			  nu); num += ActivityResolver.GetInt32(4892))
 			{
-				int index2 = FileDesigner.SortBookmark(idction2.nu, num).index;
+				int index2 = FileDesigner.SortBookmark(idction2.nodes, num).index;
 				if (childFont.index < index2)
 				{
 					break;
@@ -182,7 +182,7 @@ namespace TeltaZo
 			index.SortBookmark(this.gp,
 					   ActivityResolver.GetInt32(4896) != 0);
 			AddinSite.SortBookmark(this.nodes, index);
-			MenuItemConverter.SortBookmark(idction2.nu, num, index);
+			MenuItemConverter.SortBookmark(idction2.nodes, num, index);
 			return ActivityResolver.GetInt32(4900) !=
 				   0;
 		}
@@ -250,13 +250,13 @@ namespace TeltaZo
 			else
 			{
 				idction2 = new StreamHelper();
-				idction2.nt = c;
-				idction2.nextColor =
+				idction2.definition = c;
+				idction2.order =
 				  ToolboxList.SortBookmark(str) ? ActivityResolver.GetInt32(4924) : childFont.groupIndex;
-				idction2.ns = NodeSettings.SortBookmark(str, ActivityResolver.GetInt32(4928) !=
+				idction2.name = NodeSettings.SortBookmark(str, ActivityResolver.GetInt32(4928) !=
 																0, ActivityResolver.GetInt32(4932) !=
 																   0, this.he);
-				idction2.currentCategory = c.size;
+				idction2.category = c.size;
 				currentCategory[str] = idction2;
 			}
 
@@ -458,9 +458,9 @@ namespace TeltaZo
 			num = ActivityResolver.GetInt32(5044);
 			// Same ordered-insert scan as for check boxes. Entries with an equal index stay in
 			// arrival order, and a field with the highest index goes at the end.
-			while (num < BelleLio.SortBookmark(idction2.nu))
+			while (num < BelleLio.SortBookmark(idction2.nodes))
 			{
-				int index2 = FileDesigner.SortBookmark(idction2.nu, num).index;
+				int index2 = FileDesigner.SortBookmark(idction2.nodes, num).index;
 				if (childFont.index < index2)
 				{
 					break;
@@ -485,7 +485,7 @@ namespace TeltaZo
 			}
 
 			AddinSite.SortBookmark(this.nodes, index);
-			MenuItemConverter.SortBookmark(idction2.nu, num,
+			MenuItemConverter.SortBookmark(idction2.nodes, num,
 									   index);
 			return ActivityResolver.GetInt32(5060) !=
 				   0;

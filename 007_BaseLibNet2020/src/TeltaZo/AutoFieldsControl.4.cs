@@ -154,14 +154,14 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	// Inserts after every node whose index is equal or lower, so equal indexes keep the order they
 	// were added in; e.g. existing 1,3,3 and new 3 goes to position 3.
 	int position = 0;
-	while (position < group.nu.Count) {
-	int index = group.nu[position].index;
+	while (position < group.nodes.Count) {
+	int index = group.nodes[position].index;
 	if (definition.index < index) break ;
 	position += 1;
 	} // end while
 	node.SortBookmark(gp, false);
 	nodes.Add(node);
-	group.nu.Insert(position, node);
+	group.nodes.Insert(position, node);
 	return true;
 	}
 	/// <summary>
@@ -283,14 +283,14 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	label.Appearance.TextOptions.HAlignment = definition.alignment == HorizontalAlignment.Left ? HorzAlignment.Near : definition.alignment == HorizontalAlignment.Right ? HorzAlignment.Far : HorzAlignment.Center;
 	} // end if
 	int position = 0;
-	while (position < group.nu.Count) {
-	int index = group.nu[position].index;
+	while (position < group.nodes.Count) {
+	int index = group.nodes[position].index;
 	if (definition.index < index) break ;
 	position += 1;
 	} // end while
 	node.SortBookmark(gp, false);
 	nodes.Add(node);
-	group.nu.Insert(position, node);
+	group.nodes.Insert(position, node);
 	return true;
 	}
 	/// <summary>
@@ -367,14 +367,14 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	label.Appearance.TextOptions.HAlignment = definition.alignment == HorizontalAlignment.Left ? HorzAlignment.Near : definition.alignment == HorizontalAlignment.Right ? HorzAlignment.Far : HorzAlignment.Center;
 	} // end if
 	int position = 0;
-	while (position < group.nu.Count) {
-	int index = group.nu[position].index;
+	while (position < group.nodes.Count) {
+	int index = group.nodes[position].index;
 	if (definition.index < index) break ;
 	position += 1;
 	} // end while
 	node.SortBookmark(gp, false);
 	nodes.Add(node);
-	group.nu.Insert(position, node);
+	group.nodes.Insert(position, node);
 	return true;
 	}
 }

@@ -134,9 +134,9 @@ namespace TeltaZo
       // Finds the first node with a strictly greater index. Equal indexes keep arrival order: with
       // existing 1,3,3,5, a new 3 goes in at position 3, before the 5.
       var i = 0;
-      for (i = 0; i < aggregator.nu.Count; ++i)
+      for (i = 0; i < aggregator.nodes.Count; ++i)
       {
-        var item = aggregator.nu[i];
+        var item = aggregator.nodes[i];
         int deff = item.index;
         if (attribute.index < deff)
         {
@@ -146,7 +146,7 @@ namespace TeltaZo
 
       nodes.Add(n);
 
-      aggregator.nu.Insert(i, n);
+      aggregator.nodes.Insert(i, n);
 
 
       // Visibility is evaluated once on creation. SaveData re-evaluates it for every node after
@@ -269,9 +269,9 @@ namespace TeltaZo
 
 
       var i = 0;
-      for (i = 0; i < aggregator.nu.Count; ++i)
+      for (i = 0; i < aggregator.nodes.Count; ++i)
       {
-        var item = aggregator.nu[i];
+        var item = aggregator.nodes[i];
         int deff = item.index;
         if (attribute.index < deff)
         {
@@ -281,7 +281,7 @@ namespace TeltaZo
 
       nodes.Add(n);
 
-      aggregator.nu.Insert(i, n);
+      aggregator.nodes.Insert(i, n);
 
       return true; // goto next attribute
     }
@@ -387,9 +387,9 @@ namespace TeltaZo
       separator = 0;
 
       var i = 0;
-      for (i = 0; i < aggregator.nu.Count; ++i)
+      for (i = 0; i < aggregator.nodes.Count; ++i)
       {
-        var item = aggregator.nu[i];
+        var item = aggregator.nodes[i];
         int deff = item.index;
         if (attribute.index < deff)
         {
@@ -399,7 +399,7 @@ namespace TeltaZo
 
       nodes.Add(n);
 
-      aggregator.nu.Insert(i, n);
+      aggregator.nodes.Insert(i, n);
       return true; // goto next attribute
     }
 
@@ -493,9 +493,9 @@ namespace TeltaZo
       separator = 0;
 
       var i = 0;
-      for (i = 0; i < aggregator.nu.Count; ++i)
+      for (i = 0; i < aggregator.nodes.Count; ++i)
       {
-        var item = aggregator.nu[i];
+        var item = aggregator.nodes[i];
         int deff = item.index;
         if (attribute.index < deff)
         {
@@ -505,7 +505,7 @@ namespace TeltaZo
 
       nodes.Add(n);
 
-      aggregator.nu.Insert(i, n);
+      aggregator.nodes.Insert(i, n);
       return true; // goto next attribute
     }
 

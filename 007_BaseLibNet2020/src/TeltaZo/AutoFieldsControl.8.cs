@@ -15,6 +15,9 @@ namespace TeltaZo
     {
         internal partial class Node
         {
+            // label, edit, separator and left-offset sizes; new line; force a text box
+            internal int currentCategory, childFont, messageMap, timerLength;
+            internal bool og, oh;
             /// <summary>
             /// Reads the member behind this node from the given object and pushes it into the
             /// editor, first scaling numbers by the unit factor and rounding them. With
