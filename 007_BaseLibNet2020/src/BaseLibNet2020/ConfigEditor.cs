@@ -12,8 +12,8 @@ namespace BaseLibNet2020
         private static readonly object SyncLock;
         private static readonly int decryptedLength;
         private static readonly int decompressedLength;
-        private static readonly MemoryStream decryptedStream;
-        private static readonly MemoryStream decompressedStream;
+        private static readonly System.IO.MemoryStream decryptedStream;
+        private static readonly System.IO.MemoryStream decompressedStream;
         private static readonly byte[] NoPublicKeyStrongName = new byte[0];
 
         static ConfigEditor()
@@ -22,8 +22,8 @@ namespace BaseLibNet2020
             decompressedStream = null;
             decryptedLength = Int32.MaxValue;
             decompressedLength = Int32.MinValue;
-            decryptedStream = new MemoryStream(0);
-            decompressedStream = new MemoryStream(0);
+            decryptedStream = new System.IO.MemoryStream(0);
+            decompressedStream = new System.IO.MemoryStream(0);
             SyncLock = new object();
         }
 
@@ -104,7 +104,7 @@ namespace BaseLibNet2020
         {
             var stream = (Stream)obj;
             var source = stream;
-            MemoryStream result = null;
+            System.IO.MemoryStream result = null;
 
             for (var ptr = 1; ptr < 4; ptr++)
                 stream.ReadByte();
