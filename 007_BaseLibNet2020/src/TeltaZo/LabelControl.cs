@@ -54,14 +54,14 @@ namespace TeltaZo
             
             if (!string.IsNullOrEmpty(fieldDefinition))
             {
-                if (Fields.Definitions.ContainsKey(fieldDefinition))
+                if (Fields.Campi.ContainsKey(fieldDefinition))
                 {
-                    Fields.IDefinition definition = Fields.Definitions[fieldDefinition];
+                    Fields.IDefinition definition = Fields.Campi[fieldDefinition];
                     
                     if (definition != null)
                     {
-                        Text = TextHelper.Translate(definition.Caption, false, false, string.Empty);
-                        ToolTip = TextHelper.Translate(definition.Description, false, false, string.Empty);
+                        Text = TextHelper.Translate(definition.label, false, false, string.Empty);
+                        ToolTip = TextHelper.Translate(definition.tooltip, false, false, string.Empty);
                     }
                 }
             }
