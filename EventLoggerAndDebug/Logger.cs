@@ -29,6 +29,10 @@ namespace EventLoggerAndDebug
         /// <summary>When false no entry is shown to the user (set while a run is being stopped).</summary>
         public static bool ShowMessage = true;
 
+        /// <summary>SMTP server and address used by SendMail.</summary>
+        public static string MailHost = "localhost";
+        public static string MailAddress = "support@localhost";
+
         private Logger(string path)
         {
             string dir = Path.GetDirectoryName(path);
@@ -114,10 +118,6 @@ namespace EventLoggerAndDebug
                 Log(ex, "Error in Logger>SendMail: " + subject, DebugLevel.Warning);
             }
         }
-
-        /// <summary>SMTP server and address used by SendMail.</summary>
-        public static string MailHost = "localhost";
-        public static string MailAddress = "support@localhost";
 
         private static string Line(string message, DebugLevel debugLevel)
         {
