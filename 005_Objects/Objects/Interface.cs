@@ -1,0 +1,94 @@
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using TeltaZo;
+using UtilityLibrary.Tipi;
+
+namespace Objects
+{
+    /// <summary>
+    /// Interface between two computational elements along a common edge: rows of springs for
+    /// the transversal (normal) response on the two faces, the in-plane sliding and the
+    /// out-of-plane sliding.
+    /// </summary>
+    public class Interface : ComputationalElement
+    {
+        /// <summary>
+        /// Whether the response maps show the sliding springs, and scaled by thickness.
+        /// </summary>
+        public static bool ShowSlidResponse { get; set; }
+        public static bool ShowSlidResponseThickness { get; set; }
+
+        public Interface()
+        {
+            TypeElem = ElementTypeEnum.Interface;
+        }
+
+        [Browsable(false)] [Serialize("ParentElementKey1")] public int ParentElementKey1 { get; set; } = -1;
+        [Browsable(false)] [Serialize("ParentElementKey2")] public int ParentElementKey2 { get; set; } = -1;
+        [Browsable(false)] [Serialize("ParentTypeElement1")] public ElementTypeEnum ParentTypeElement1 { get; set; } = ElementTypeEnum.NotDefined;
+        [Browsable(false)] [Serialize("ParentTypeElement2")] public ElementTypeEnum ParentTypeElement2 { get; set; } = ElementTypeEnum.NotDefined;
+
+        [Browsable(false)] [SerializeList("Trasv_1", true, false, 0, "Spring")] public List<Spring> Trasv_1 { get; set; } = new List<Spring>();
+        [Browsable(false)] [SerializeList("Trasv_2", true, false, 0, "Spring")] public List<Spring> Trasv_2 { get; set; } = new List<Spring>();
+        [Browsable(false)] [SerializeList("Slid", true, false, 0, "Spring")] public List<Spring> Slid { get; set; } = new List<Spring>();
+        [Browsable(false)] [SerializeList("SlidOutPlan", true, false, 0, "Spring")] public List<Spring> SlidOutPlan { get; set; } = new List<Spring>();
+
+        public override Spring[] GetTrasv() { return Trasv_1.Concat(Trasv_2).ToArray(); }
+        public override Spring[] GetSlid() { return Slid.ToArray(); }
+        public override Spring[] GetSlidOutPlan() { return SlidOutPlan.ToArray(); }
+    }
+
+    /// <summary>
+    /// Interface of a multi-frame (masonry-to-frame) connection: one row of transversal springs
+    /// and the two sliding rows.
+    /// </summary>
+    public class InterfaceMF : ComputationalElement
+    {
+        public InterfaceMF()
+        {
+            TypeElem = ElementTypeEnum.InterfaceMF;
+        }
+
+        [Browsable(false)] [SerializeList("Trasv", true, false, 0, "Spring")] public List<Spring> Trasv { get; set; } = new List<Spring>();
+        [Browsable(false)] [SerializeList("Slid", true, false, 0, "Spring")] public List<Spring> Slid { get; set; } = new List<Spring>();
+        [Browsable(false)] [SerializeList("SlidOutPlan", true, false, 0, "Spring")] public List<Spring> SlidOutPlan { get; set; } = new List<Spring>();
+
+        public override Spring[] GetTrasv() { return Trasv.ToArray(); }
+        public override Spring[] GetSlid() { return Slid.ToArray(); }
+        public override Spring[] GetSlidOutPlan() { return SlidOutPlan.ToArray(); }
+    }
+
+    /// <summary>
+    /// Two-node axial element (tie rod) whose law is its spring.
+    /// </summary>
+    public class Truss : ComputationalElement
+    {
+        public Truss()
+        {
+            TypeElem = ElementTypeEnum.Truss;
+            _nodeKeys = new int[2];
+        }
+
+        [Browsable(false)] [Serialize("Spring")] public Spring Spring { get; set; } = new Spring { SpringPurpose = SpringPurposeEnum.Truss };
+
+        public override bool SetGeometry(List<Node> nodes = null, bool ShowAlert = true, bool SolverCall = false)
+        {
+            if (nodes == null)
+                nodes = getNodes();
+            double l = UtilityLibrary.Matematics.Operations.DistanceBetween(nodes[0].Point, nodes[1].Point);
+            if (l < UtilityLibrary.Matematics.Operations.ToleranceNode)
+                return false;
+            _length = new[] { l };
+            ComputeG(nodes);
+            Spring.Length = l;
+            ReferenceSystem.SetFromAxis(nodes[1].Point - nodes[0].Point, nodes[0].Point);
+            return true;
+        }
+
+        protected override double ElementVolume()
+        {
+            return Spring.Area * (_length.Length > 0 ? _length[0] : 0);
+        }
+    }
+}

@@ -1,0 +1,190 @@
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Objects.Template;
+using TeltaZo;
+using UtilityLibrary.Tipi;
+
+namespace Objects.Loads
+{
+    /// <summary>
+    /// Load condition (load case): its action category (key of the action table), partial
+    /// factors for the EQU, STR and GEO limit states, the role in the combinations, the share of
+    /// the load taken as mass in each direction and, for bridge loads, the kind of load.
+    /// </summary>
+    public class LoadCondition
+    {
+        [Serialize("Id")] public int Id { get; set; }
+        [Serialize("Name")] public string Name { get; set; } = "";
+        [Serialize("Description")] public string Description { get; set; } = "";
+        [Serialize("Action")] public int Action { get; set; } = 1;
+        [Serialize("GammaFavEQU")] public double GammaFavEQU { get; set; }
+        [Serialize("GammaUnfavEQU")] public double GammaUnfavEQU { get; set; }
+        [Serialize("GammaFavSTR")] public double GammaFavSTR { get; set; }
+        [Serialize("GammaUnfavSTR")] public double GammaUnfavSTR { get; set; }
+        [Serialize("GammaFavGEO")] public double GammaFavGEO { get; set; }
+        [Serialize("GammaUnfavGEO")] public double GammaUnfavGEO { get; set; }
+        [Serialize("isFavourable")] public bool isFavourable { get; set; }
+        [Serialize("isUnFavourable")] public bool isUnFavourable { get; set; } = true;
+        [Serialize("isMainLoad")] public bool isMainLoad { get; set; }
+        [Serialize("MassInDirX")] public double MassInDirX { get; set; }
+        [Serialize("MassInDirY")] public double MassInDirY { get; set; }
+        [Serialize("MassInDirZ")] public double MassInDirZ { get; set; }
+        [Serialize("TypeData")] public TypeDataEnum TypeData { get; set; } = TypeDataEnum.Number;
+
+        public string GetName()
+        {
+            return Name;
+        }
+
+        public bool IsVehicle() { return TypeData == TypeDataEnum.Vehicle; }
+        public bool IsCentrifuga() { return TypeData == TypeDataEnum.Centrifuga; }
+        public bool IsfrenaturaAvviamento() { return TypeData == TypeDataEnum.Frenatura; }
+        public bool IsSerpeggio() { return TypeData == TypeDataEnum.Serpeggio; }
+
+        /// <summary>
+        /// True when any datum differs from other's.
+        /// </summary>
+        public bool AreNotEquals(LoadCondition other)
+        {
+            return other == null || Id != other.Id || Name != other.Name || Description != other.Description || Action != other.Action
+                || GammaFavEQU != other.GammaFavEQU || GammaUnfavEQU != other.GammaUnfavEQU
+                || GammaFavSTR != other.GammaFavSTR || GammaUnfavSTR != other.GammaUnfavSTR
+                || GammaFavGEO != other.GammaFavGEO || GammaUnfavGEO != other.GammaUnfavGEO
+                || isFavourable != other.isFavourable || isUnFavourable != other.isUnFavourable || isMainLoad != other.isMainLoad
+                || MassInDirX != other.MassInDirX || MassInDirY != other.MassInDirY || MassInDirZ != other.MassInDirZ
+                || TypeData != other.TypeData;
+        }
+    }
+
+    /// <summary>
+    /// Coefficient of a load condition in a sub-combination: a number, or a symbolic factor
+    /// (TypeData: vehicle, braking, seismic, earth pressure ...) whose value comes from the
+    /// bridge schema, times Value or times a second symbolic factor.
+    /// </summary>
+    public class CombinationCoefficientData
+    {
+        public CombinationCoefficientData() { }
+
+        public CombinationCoefficientData(TypeDataEnum typeData, float value, TypeDataEnum secondTypeData)
+        {
+            TypeData = typeData;
+            Value = value;
+            SecondTypeData = secondTypeData;
+        }
+
+        [Serialize("TypeData")] public TypeDataEnum TypeData { get; set; } = TypeDataEnum.Number;
+        [Serialize("Value")] public float Value { get; set; }
+        [Serialize("SecondTypeData")] public TypeDataEnum SecondTypeData { get; set; } = TypeDataEnum.Number;
+
+        public override string ToString()
+        {
+            if (TypeData == TypeDataEnum.Number)
+                return Value.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            return TypeData + "*" + (SecondTypeData == TypeDataEnum.Number ? Value.ToString(System.Globalization.CultureInfo.InvariantCulture) : SecondTypeData.ToString());
+        }
+    }
+
+    /// <summary>
+    /// Load combination: limit state and the coefficient table, one row per sub-combination
+    /// ("SubComboName", one CombinationCoefficientData column per load condition name, and for
+    /// bridges "Schema", "Position", "Combination").
+    /// </summary>
+    public class LoadCombination
+    {
+        [Serialize("Key")] public int Key { get; set; }
+        [Serialize("Name")] public string Name { get; set; } = "";
+        [Serialize("Description")] public string Description { get; set; } = "";
+        [Serialize("LimitState")] public LimitStateEnum LimitState { get; set; }
+        [Serialize("Coefficient")] public DataTable Coefficient { get; set; } = new DataTable("Coefficient");
+
+        public int NumSubCombination()
+        {
+            return Coefficient.Rows.Count;
+        }
+
+        /// <summary>
+        /// Numeric coefficient of a load condition in sub-combination comb (1-based); zero when
+        /// the condition has no column or no coefficient.
+        /// </summary>
+        public double GetCoefficient(int comb, string loadConditionName)
+        {
+            if (!Coefficient.Columns.Contains(loadConditionName) || comb < 1 || comb > Coefficient.Rows.Count)
+                return 0;
+            return Coefficient.Rows[comb - 1][loadConditionName] is CombinationCoefficientData c ? c.Value : 0;
+        }
+    }
+
+    /// <summary>
+    /// Value of a load template for one load condition.
+    /// </summary>
+    public class LoadTemplateItem
+    {
+        [Serialize("Key")] public int Key { get; set; }
+        [Serialize("IdLoadCondition")] public int IdLoadCondition { get; set; }
+        [Serialize("Value")] public double Value { get; set; }
+        [Serialize("Direction")] public DirectionEnum Direction { get; set; } = DirectionEnum.Z;
+    }
+
+    /// <summary>
+    /// Load template (area, line, point load ...): its values per load condition.
+    /// </summary>
+    public class LoadTemplate : TemplateBase
+    {
+        public LoadTemplate()
+        {
+            PurposeType = PurposeTypeEnum.Load;
+        }
+
+        [SerializeList("LoadtemplateItemList", true, false, 0, "Item")] public SortedList<int, LoadTemplateItem> LoadtemplateItemList { get; set; } = new SortedList<int, LoadTemplateItem>();
+    }
+
+    /// <summary>
+    /// Bridge load schema: the coefficients of the traffic actions and the number of load
+    /// positions defined.
+    /// </summary>
+    public class Schema : TemplateBase
+    {
+        public Schema()
+        {
+            PurposeType = PurposeTypeEnum.Schema;
+        }
+
+        [Serialize("VehicleCoeff")] public float VehicleCoeff { get; set; } = 1;
+        [Serialize("CentrifugaCoeff")] public float CentrifugaCoeff { get; set; } = 1;
+        [Serialize("FrenaturaCoeff")] public float FrenaturaCoeff { get; set; } = 1;
+        [Serialize("SerpeggioCoeff")] public float SerpeggioCoeff { get; set; } = 1;
+        [Serialize("NumPositionsDefined")] public int NumPositionsDefined { get; set; }
+    }
+
+    /// <summary>
+    /// Equilibrium stage of an analysis: number of steps, and whether it is the last.
+    /// </summary>
+    public class StageItem
+    {
+        [Serialize("Key")] public int Key { get; set; }
+        [Serialize("ParentKey")] public int ParentKey { get; set; }
+        [Serialize("Steps")] public int Steps { get; set; } = 10;
+        [Serialize("EndOfStages")] public bool EndOfStages { get; set; }
+    }
+
+    /// <summary>
+    /// Load function (load multiplier against pseudo-time), discretised with step DiscrVal
+    /// (typeDiscr true) or on its own points.
+    /// </summary>
+    public class LoadFunction
+    {
+        [Serialize("key")] public int key { get; set; }
+        [Serialize("Name")] public string Name { get; set; } = "";
+        [Serialize("DiscrVal")] public double DiscrVal { get; set; } = 1;
+        [Serialize("typeDiscr")] public bool typeDiscr { get; set; }
+    }
+
+    public class LoadFunctionItem
+    {
+        [Serialize("key")] public int key { get; set; }
+        [Serialize("loadFunctionKey")] public int loadFunctionKey { get; set; }
+        [Serialize("pseudoTime")] public double pseudoTime { get; set; }
+        [Serialize("multiplier")] public double multiplier { get; set; }
+    }
+}

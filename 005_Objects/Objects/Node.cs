@@ -1,0 +1,114 @@
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using Microsoft.Xna.Framework;
+using TeltaZo;
+using UtilityLibrary.Tipi;
+
+namespace Objects
+{
+    /// <summary>
+    /// Point of the model. Geometric nodes define the geometric elements (panels, frames,
+    /// arches); the others belong to the computational mesh.
+    /// </summary>
+    public class Node : Element
+    {
+        private Vector3 _point;
+
+        public Node()
+        {
+            TypeElem = ElementTypeEnum.Node;
+        }
+
+        public Node(int key, Vector3 point) : this()
+        {
+            Key = key;
+            _point = point;
+        }
+
+        [Browsable(false)]
+        [Serialize("Point")]
+        public Vector3 Point { get => _point; set => _point = value; }
+
+        [Category("Geometry")]
+        public float X { get => _point.X; set => _point.X = value; }
+        [Category("Geometry")]
+        public float Y { get => _point.Y; set => _point.Y = value; }
+        [Category("Geometry")]
+        public float Z { get => _point.Z; set => _point.Z = value; }
+
+        [Browsable(false)]
+        [Serialize("IsGeometric")]
+        public bool IsGeometric { get; set; }
+
+        public void SetAsGeometric(bool isGeometric)
+        {
+            IsGeometric = isGeometric;
+        }
+
+        public static string[] GetExcelHeadersNodeCoordinate()
+        {
+            return new[] { "Node", "X", "Y", "Z" };
+        }
+
+        public static string[] GetExcelHeadersDimensionNodeCoordinate()
+        {
+            return new[] { "", "[L]", "[L]", "[L]" };
+        }
+
+        public object[] GetExcelValuesNodeCoordinate()
+        {
+            return new object[] { Key, X, Y, Z };
+        }
+    }
+
+    /// <summary>
+    /// Computational node: the six degrees of freedom of a model node (three translations, three
+    /// rotations) used by the elements that connect through nodes (frames, fibers, springs).
+    /// </summary>
+    public class NodeC : ComputationalElement
+    {
+        public NodeC()
+        {
+            TypeElem = ElementTypeEnum.NodeC;
+            Aff = Enumerable.Repeat<MatrixManager.AfferenceMatrix>(null, 6).ToList();
+            P = new double[6];
+            Restrained = new bool[6];
+        }
+
+        public NodeC(Node node) : this()
+        {
+            this.node = node;
+            Key = node.Key;
+            NodeKeys = new[] { node.Key };
+            G = node.Point;
+        }
+
+        /// <summary>
+        /// The model node this computational node stands on.
+        /// </summary>
+        [Browsable(false)]
+        public Node node { get; set; }
+
+        /// <summary>
+        /// Restrained degrees of freedom (UX, UY, UZ, RX, RY, RZ).
+        /// </summary>
+        [SerializeList("Restrained", true, false, 0, "r")]
+        public bool[] Restrained { get; set; }
+
+        /// <summary>
+        /// False when the node is a slave of a rigid master joint: its degrees of freedom are
+        /// those of the master (MasterKey).
+        /// </summary>
+        [Serialize("IsIndipendent")]
+        public bool IsIndipendent { get; set; } = true;
+
+        [Serialize("MasterKey")]
+        public int MasterKey { get; set; } = -1;
+
+        public bool IsRestrained()
+        {
+            return Restrained.Any(r => r);
+        }
+    }
+}

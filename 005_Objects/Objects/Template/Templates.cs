@@ -1,0 +1,143 @@
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using TeltaZo;
+using UtilityLibrary.Tipi;
+
+namespace Objects.Template
+{
+    /// <summary>
+    /// Base of the model's templates (materials, sections, groups, load templates, schemas ...),
+    /// kept in Collections.Templates by Key; PurposeType tells what a template is for.
+    /// </summary>
+    public class TemplateBase
+    {
+        [Browsable(false)] [Serialize("Key")] public int Key { get; set; }
+        [Category("General")] [Serialize("Name")] public string Name { get; set; } = "";
+        [Category("General")] [Serialize("Description")] public string Description { get; set; } = "";
+        [Browsable(false)] [Serialize("PurposeType")] public PurposeTypeEnum PurposeType { get; set; }
+        [Category("General")] [Serialize("Color")] public Color Color { get; set; } = Color.LightGray;
+
+        public override string ToString()
+        {
+            return Name;
+        }
+    }
+}
+
+namespace Objects.Material
+{
+    using Objects.Template;
+
+    /// <summary>
+    /// Base of the material templates.
+    /// </summary>
+    public class MaterialBase : TemplateBase
+    {
+        /// <summary>Unit weight.</summary>
+        [Serialize("w")] public float w { get; set; }
+
+        public int GetKey()
+        {
+            return Key;
+        }
+    }
+
+    /// <summary>
+    /// Masonry: unit weight w, elastic and shear moduli and strengths along the horizontal (Hor)
+    /// and vertical (Ver) directions, sliding cohesion and friction of the joints.
+    /// </summary>
+    public class MasonryMaterial : MaterialBase
+    {
+        public MasonryMaterial()
+        {
+            PurposeType = PurposeTypeEnum.Masonry;
+        }
+
+        [Serialize("Ehor")] public double Ehor { get; set; }
+        [Serialize("Ever")] public double Ever { get; set; }
+        [Serialize("Gc")] public double Gc { get; set; }
+        [Serialize("GcVer")] public double GcVer { get; set; }
+        [Serialize("Gd")] public double Gd { get; set; }
+        [Serialize("Gs")] public double Gs { get; set; }
+        [Serialize("GsVer")] public double GsVer { get; set; }
+        [Serialize("Gt")] public double Gt { get; set; }
+        [Serialize("GtVer")] public double GtVer { get; set; }
+        [Serialize("FmHor")] public double FmHor { get; set; }
+        [Serialize("FmVer")] public double FmVer { get; set; }
+        [Serialize("FtmHor")] public double FtmHor { get; set; }
+        [Serialize("FtmVer")] public double FtmVer { get; set; }
+        [Serialize("fvk0d")] public double fvk0d { get; set; }
+        [Serialize("CohesionSlidingHor")] public double CohesionSlidingHor { get; set; }
+        [Serialize("CohesionSlidingVert")] public double CohesionSlidingVert { get; set; }
+        [Serialize("FrictionRatioShear")] public double FrictionRatioShear { get; set; }
+        [Serialize("FrictionRatioSlidingHor")] public double FrictionRatioSlidingHor { get; set; }
+        [Serialize("FrictionRatioSlidingVert")] public double FrictionRatioSlidingVert { get; set; }
+    }
+
+    /// <summary>
+    /// Steel (tie rods, reinforcement): elastic modulus, yield and ultimate strength.
+    /// </summary>
+    public class SteelMaterial : MaterialBase
+    {
+        public SteelMaterial()
+        {
+            PurposeType = PurposeTypeEnum.Steel;
+        }
+
+        [Serialize("E")] public double E { get; set; }
+        [Serialize("Fy")] public double Fy { get; set; }
+        [Serialize("Fu")] public double Fu { get; set; }
+    }
+
+    /// <summary>
+    /// Soil: friction angle (degrees) and cohesion; earth pressure coefficients at rest (Jaky),
+    /// active and passive (Rankine).
+    /// </summary>
+    public class GeotecnicalMaterial : MaterialBase
+    {
+        public GeotecnicalMaterial()
+        {
+            PurposeType = PurposeTypeEnum.Material_Geotechnical;
+        }
+
+        [Serialize("Phi")] public double Phi { get; set; }
+        [Serialize("Cohesion")] public double Cohesion { get; set; }
+
+        double PhiRad => Phi * System.Math.PI / 180;
+
+        public double GetKo() { return 1 - System.Math.Sin(PhiRad); }
+        public double GetKa() { return System.Math.Pow(System.Math.Tan(System.Math.PI / 4 - PhiRad / 2), 2); }
+        public double GetKp() { return System.Math.Pow(System.Math.Tan(System.Math.PI / 4 + PhiRad / 2), 2); }
+    }
+
+    /// <summary>
+    /// Base of the frame section templates: the material of the section, its unconfined part and
+    /// its reinforcement.
+    /// </summary>
+    public class FrameSectionTemplateBase : TemplateBase
+    {
+        public FrameSectionTemplateBase()
+        {
+            PurposeType = PurposeTypeEnum.Section;
+        }
+
+        [Serialize("MaterialKey")] public int MaterialKey { get; set; } = -1;
+        [Serialize("UnconfinedMaterialKey")] public int UnconfinedMaterialKey { get; set; } = -1;
+        [Serialize("ReinforcementMaterialKey")] public int ReinforcementMaterialKey { get; set; } = -1;
+
+        public int GetMaterialKey() { return MaterialKey; }
+        public int GetUnconfinedMaterialKey() { return UnconfinedMaterialKey < 0 ? MaterialKey : UnconfinedMaterialKey; }
+        public int GetReinforcementMaterialKey() { return ReinforcementMaterialKey; }
+    }
+
+    /// <summary>
+    /// Rectangular section B × H, optionally reinforced.
+    /// </summary>
+    public class RectangularSectionTemplate : FrameSectionTemplateBase
+    {
+        [Serialize("B")] public float B { get; set; }
+        [Serialize("H")] public float H { get; set; }
+        [Serialize("IsReinforced")] public bool IsReinforced { get; set; }
+    }
+}

@@ -1,0 +1,115 @@
+using System.IO;
+using Objects.Object;
+using ModelLibrary.Wizard;
+using UtilityLibrary.Tipi;
+
+namespace ModelLibrary
+{
+    /// <summary>
+    /// A structural model: its data (Collections), the wizard it comes from, its files (the
+    /// user's model file, the session folder it is worked in, the results database beside the
+    /// model file) and its state (modified, locked by a run). The model in use is GetIstance().
+    /// </summary>
+    public partial class Model
+    {
+        static Model _istance;
+
+        /// <summary>
+        /// Data of the bridge wizard in use.
+        /// </summary>
+        public static WizardBridge wizardBridge = new WizardBridge();
+
+        public Collections Collections = new Collections();
+
+        public Model() : this(WizardEnum.WizardOpen, true)
+        {
+        }
+
+        /// <summary>
+        /// New empty model made by the given wizard, with a layer for each kind of element. When
+        /// setAsIstance is true it becomes the model in use.
+        /// </summary>
+        public Model(WizardEnum wizard, bool setAsIstance)
+        {
+            Wizard = wizard;
+            AddDefaultLayers();
+            if (setAsIstance)
+                _istance = this;
+        }
+
+        /// <summary>
+        /// The model in use; a new empty one when there is none yet.
+        /// </summary>
+        public static Model GetIstance()
+        {
+            if (_istance == null)
+                _istance = new Model();
+            return _istance;
+        }
+
+        /// <summary>
+        /// Makes this model the one in use.
+        /// </summary>
+        public void SetAsIstance()
+        {
+            _istance = this;
+        }
+
+        public WizardEnum Wizard { get; set; }
+        public WizardBase WizardData { get; set; }
+
+        public bool IsBridge => Wizard == WizardEnum.WizardRailBridges || Wizard == WizardEnum.WizardRoadBridges || Wizard == WizardEnum.Bridge || Collections.Bridges.Count > 0;
+
+        /// <summary>
+        /// Number of degrees of freedom of the computational model.
+        /// </summary>
+        public int GDL { get; set; }
+
+        public string PathSessionDir { get; set; } = "";
+        public string UserFilePathAndName { get; set; } = "";
+        public string UserFilePath => string.IsNullOrEmpty(UserFilePathAndName) ? "" : Path.GetDirectoryName(UserFilePathAndName);
+        public string UserFileNameWithoutExtension => string.IsNullOrEmpty(UserFilePathAndName) ? "" : Path.GetFileNameWithoutExtension(UserFilePathAndName);
+
+        /// <summary>
+        /// Results database of the model: beside the model file, or in the session folder while
+        /// the model has no file.
+        /// </summary>
+        public string DBresults
+        {
+            get
+            {
+                string file = string.IsNullOrEmpty(UserFilePathAndName) ? Path.Combine(PathSessionDir, "Model.hsr") : UserFilePathAndName;
+                return Path.Combine(Path.GetDirectoryName(Path.GetFullPath(file)), Path.GetFileNameWithoutExtension(file) + "_results.db");
+            }
+        }
+
+        public bool IsModified { get; set; }
+
+        /// <summary>
+        /// True while the model has results (or runs): its data are not to be edited.
+        /// </summary>
+        public bool IsLocked { get; set; }
+
+        public bool DisableGeoLinksOnLoadingLateralEarthPressure { get; set; }
+
+        /// <summary>
+        /// Folder of the images of the reports of the model in use (created when missing).
+        /// </summary>
+        public static string GetImagesReportDir()
+        {
+            string dir = Path.Combine(GetIstance().PathSessionDir ?? "", "ReportImages");
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        void AddDefaultLayers()
+        {
+            foreach (LayerSetting s in System.Enum.GetValues(typeof(LayerSetting)))
+            {
+                var layer = new Layer { Name = s.ToString(), Setting = s };
+                Collections.Layers.Insert(layer);
+            }
+            Collections.Layers.LayerCurrent = Collections.Layers.GetFirstKey();
+        }
+    }
+}
