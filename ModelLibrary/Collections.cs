@@ -87,11 +87,11 @@ namespace ModelLibrary
         }
 
         /// <summary>
-        /// Nonlinear static analyses (nonlinear and pushover).
+        /// Nonlinear static analyses (nonlinear, nonlinear static and pushover).
         /// </summary>
         public List<Analysis> GetNonLinearStaticAnalyses()
         {
-            return Analyses.Values.Where(a => a.AnalysisTypeEnum == TypeAnalysisEnum.Nonlinear || a.AnalysisTypeEnum == TypeAnalysisEnum.Pushover).ToList();
+            return Analyses.Values.Where(a => a.AnalysisTypeEnum == TypeAnalysisEnum.Nonlinear || a.AnalysisTypeEnum == TypeAnalysisEnum.NonLinearStatic || a.AnalysisTypeEnum == TypeAnalysisEnum.Pushover).ToList();
         }
 
         /// <summary>

@@ -74,14 +74,7 @@ namespace ModelLibrary
         /// Results database of the model: beside the model file, or in the session folder while
         /// the model has no file.
         /// </summary>
-        public string DBresults
-        {
-            get
-            {
-                string file = string.IsNullOrEmpty(UserFilePathAndName) ? Path.Combine(PathSessionDir, "Model.hsr") : UserFilePathAndName;
-                return Path.Combine(Path.GetDirectoryName(Path.GetFullPath(file)), Path.GetFileNameWithoutExtension(file) + "_results.db");
-            }
-        }
+        public string DBresults => UtilityLibrary.IO.MVCManager.GetDBresults(string.IsNullOrEmpty(UserFilePathAndName) ? Path.Combine(PathSessionDir ?? "", "Model.hsr") : UserFilePathAndName);
 
         public bool IsModified { get; set; }
 

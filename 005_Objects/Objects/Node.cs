@@ -26,6 +26,15 @@ namespace Objects
             _point = point;
         }
 
+        /// <summary>
+        /// Node without a key yet (it gets one when inserted in the model).
+        /// </summary>
+        public Node(string name, Vector3 point) : this()
+        {
+            Name = name;
+            _point = point;
+        }
+
         [Browsable(false)]
         [Serialize("Point")]
         public Vector3 Point { get => _point; set => _point = value; }

@@ -264,7 +264,23 @@ namespace UtilityLibrary.Tipi
         Vertex,
         NotDefined,
         FiberFrameSection,
-        bridge
+        bridge,
+        Node,
+        NodeC,
+        Interface,
+        InterfaceMF,
+        Truss,
+        Solid,
+        Fiber,
+        FrameSection,
+        GeometryFrame,
+        GeometryPanel,
+        GeometryLineRestraint,
+        SurfaceRestraint,
+        Arch,
+        Opening,
+        ModelPoint,
+        Layer
     }
 
     public enum FrameSectionTypeEnum

@@ -120,7 +120,7 @@ namespace ModelManagement
             {
                 ModelFile.Read(model, userFilePathAndName, v => ValueEvent?.Invoke(null, new dbModelManager.ValueEventArgs { value = v }));
             }
-            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+            catch (Exception ex) when (ex is IOException || ex is InvalidDataException || ex is UnauthorizedAccessException)
             {
                 Message(ex.Message);
                 Logger.Log(ex, "Error in OpenModelOperations>OpenModel: " + ex.Message, DebugLevel.Warning);
