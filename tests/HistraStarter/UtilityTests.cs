@@ -1,10 +1,11 @@
 using System;
-using HistraStarter;
 using Microsoft.Win32;
 using Xunit;
 
 namespace Tests.HistraStarter
 {
+    using Utility = global::HistraStarter.Utility;
+
     [Collection("HistraStarter registry")]
     public class UtilityTests
     {

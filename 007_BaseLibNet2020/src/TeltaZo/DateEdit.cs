@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
-using DaltaraCalcWizard;
 using System.ComponentModel;
 using BaseLibNet2020;
 
@@ -176,9 +175,9 @@ namespace TeltaZo
 			// context pass, and a missing definition leaves the editor settings unchanged.
 			if (!ToolboxList.SortBookmark(ConnectionContext.SortBookmark(this)))
 			{
-				if (MethodType.SortBookmark(Fields.a_, ConnectionContext.SortBookmark(this)))
+				if (MethodType.SortBookmark(Fields.Campi, ConnectionContext.SortBookmark(this)))
 				{
-					Fields.IDefinition def = BookmarkOptions.SortBookmark(Fields.a_, ConnectionContext.SortBookmark(this));
+					Fields.IDefinition def = BookmarkOptions.SortBookmark(Fields.Campi, ConnectionContext.SortBookmark(this));
 					if (def != null)
 					{
 						SymbolQueue.SortBookmark(this, ServerConverter.SortBookmark(def));
@@ -224,14 +223,14 @@ namespace TeltaZo
 		/// </summary>
 		public void SuspendChangedEvent()
 		{
-			this.suspendEnable = (ActivityResolver.SortBookmark(1008) != 0);
+			this.suspendEnable = (ActivityResolver.GetInt32(1008) != 0);
 		}
 		/// <summary>
 		/// Resume change event
 		/// </summary>
 		public void ResumeChangedEvent()
 		{
-			this.suspendEnable = (ActivityResolver.SortBookmark(1012) != 0);
+			this.suspendEnable = (ActivityResolver.GetInt32(1012) != 0);
 		}
 		public event EventHandler OnChange
 		{

@@ -66,15 +66,15 @@ namespace TeltaZo
             
             if (!string.IsNullOrEmpty(fieldDefinition))
             {
-                if (Fields.Definitions.ContainsKey(fieldDefinition))
+                if (Fields.Campi.ContainsKey(fieldDefinition))
                 {
-                    Fields.IDefinition definition = Fields.Definitions[fieldDefinition];
+                    Fields.IDefinition definition = Fields.Campi[fieldDefinition];
                     
                     if (definition != null)
                     {
                         // Only the tooltip comes from the definition; the text itself is left
                         // untouched.
-                        ToolTip = definition.Description;
+                        ToolTip = definition.tooltip;
                     }
                 }
             }
