@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Objects;
 using Objects.Analyses;
+using Objects.ComputationalElements;
 using Objects.Loads;
 using Objects.Object;
 using Objects.Section;
@@ -39,6 +40,9 @@ namespace ModelLibrary
         [Serialize("Openings")] public ElementCollection<Opening> Openings { get; set; } = new ElementCollection<Opening>();
         [Serialize("ModelPoints")] public ElementCollection<ModelPoint> ModelPoints { get; set; } = new ElementCollection<ModelPoint>();
         [Serialize("Layers")] public LayerCollection Layers { get; set; } = new LayerCollection();
+        [Serialize("GridCoordinates")] public GridCoordinateCollection GridCoordinates { get; set; } = new GridCoordinateCollection();
+        [Serialize("LoadElements")] public ElementCollection<LoadElement> LoadElements { get; set; } = new ElementCollection<LoadElement>();
+        [SerializeList("ActionTables", true, false, 0, "ActionTable")] public SortedList<int, ActionTable> ActionTables { get; set; } = new SortedList<int, ActionTable>();
 
         [SerializeList("Templates", true, false, 0, "Template")] public SortedList<int, TemplateBase> Templates { get; set; } = new SortedList<int, TemplateBase>();
         [SerializeList("LoadConditions", true, false, 0, "LoadCondition")] public SortedList<int, LoadCondition> LoadConditions { get; set; } = new SortedList<int, LoadCondition>();
@@ -117,9 +121,41 @@ namespace ModelLibrary
             return GetNonLinearStaticAnalyses().Where(a => a.States.Values.Any(s => s.IsExecuted())).ToList();
         }
 
-        public List<LoadCondition> GetLoadConditions()
+        /// <summary>
+        /// Copy of the load conditions, to edit and assign back.
+        /// </summary>
+        public SortedList<int, LoadCondition> GetLoadConditions()
         {
-            return LoadConditions.Values.ToList();
+            return Copy(LoadConditions);
+        }
+
+        /// <summary>
+        /// Copy of the load functions, to edit and assign back.
+        /// </summary>
+        public SortedList<int, LoadFunction> GetLoadFunctions()
+        {
+            return Copy(LoadFunctions);
+        }
+
+        /// <summary>
+        /// Copy of the points of the load functions, to edit and assign back.
+        /// </summary>
+        public SortedList<int, LoadFunctionItem> GetLoadFunctionItems()
+        {
+            return Copy(LoadFunctionItems);
+        }
+
+        static SortedList<int, T> Copy<T>(SortedList<int, T> list)
+        {
+            return (SortedList<int, T>)BaseObject.CopyFrom(list);
+        }
+
+        /// <summary>
+        /// States of the analyses waiting for the solver (to be executed), analysis by analysis.
+        /// </summary>
+        public List<AnalysisState> GetAnalysisStateForSolver()
+        {
+            return Analyses.Values.SelectMany(a => a.States.Values).Where(s => s.State == AnalysisStateEnum.NotExecutedToBeExecute).ToList();
         }
 
         public List<TemplateBase> GetTemplates(PurposeTypeEnum purpose)
@@ -128,11 +164,11 @@ namespace ModelLibrary
         }
 
         /// <summary>
-        /// Template with that key, or null.
+        /// First template with that name, or null.
         /// </summary>
-        public TemplateBase GetTemplate(int key)
+        public TemplateBase GetTemplate(string name)
         {
-            return Templates.TryGetValue(key, out TemplateBase t) ? t : null;
+            return Templates.Values.FirstOrDefault(t => t.Name == name);
         }
 
         /// <summary>

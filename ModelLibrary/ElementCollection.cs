@@ -83,3 +83,13 @@ namespace ModelLibrary
         }
     }
 }
+
+namespace Objects.Object
+{
+    /// <summary>
+    /// Grid lines of the model.
+    /// </summary>
+    public class GridCoordinateCollection : ModelLibrary.ElementCollection<GridCoordinate>
+    {
+    }
+}

@@ -26,13 +26,15 @@ namespace ModelLibrary
         }
 
         /// <summary>
-        /// New empty model made by the given wizard, with a layer for each kind of element. When
-        /// setAsIstance is true it becomes the model in use.
+        /// New empty model made by the given wizard, with a layer for each kind of element and the
+        /// action categories G1, G2, Q with their partial factors. When setAsIstance is true it
+        /// becomes the model in use.
         /// </summary>
         public Model(WizardEnum wizard, bool setAsIstance)
         {
             Wizard = wizard;
             AddDefaultLayers();
+            AddDefaultActionTables();
             if (setAsIstance)
                 _istance = this;
         }
@@ -93,6 +95,19 @@ namespace ModelLibrary
             string dir = Path.Combine(GetIstance().PathSessionDir ?? "", "ReportImages");
             Directory.CreateDirectory(dir);
             return dir;
+        }
+
+        // Partial factors of the actions (EQU, STR = A1, GEO = A2), favourable and unfavourable.
+        void AddDefaultActionTables()
+        {
+            var tables = new[]
+            {
+                new Objects.Loads.ActionTable { Key = 1, ShortName = "G1", Name = "Permanent structural loads", GammaFavEQU = 0.9, GammaUnfavEQU = 1.1, GammaFavSTR = 1.0, GammaUnfavSTR = 1.3, GammaFavGEO = 1.0, GammaUnfavGEO = 1.0 },
+                new Objects.Loads.ActionTable { Key = 2, ShortName = "G2", Name = "Permanent non-structural loads", GammaFavEQU = 0.8, GammaUnfavEQU = 1.5, GammaFavSTR = 0.8, GammaUnfavSTR = 1.5, GammaFavGEO = 0.8, GammaUnfavGEO = 1.3 },
+                new Objects.Loads.ActionTable { Key = 3, ShortName = "Q", Name = "Variable loads", GammaFavEQU = 0.0, GammaUnfavEQU = 1.5, GammaFavSTR = 0.0, GammaUnfavSTR = 1.5, GammaFavGEO = 0.0, GammaUnfavGEO = 1.3 },
+            };
+            foreach (var t in tables)
+                Collections.ActionTables.Add(t.Key, t);
         }
 
         void AddDefaultLayers()

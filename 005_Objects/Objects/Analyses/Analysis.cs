@@ -83,6 +83,21 @@ namespace Objects.Analyses
         [Serialize("DampingRatio1")] public float DampingRatio1 { get; set; } = 5;
         [Serialize("DampingRatio2")] public float DampingRatio2 { get; set; } = 5;
         [Serialize("Damping_ModalAnalysisKey")] public int Damping_ModalAnalysisKey { get; set; } = -1;
+        [Serialize("Damping_ModalAnalysis_Mode1")] public int Damping_ModalAnalysis_Mode1 { get; set; } = 1;
+        [Serialize("Damping_ModalAnalysis_Mode2")] public int Damping_ModalAnalysis_Mode2 { get; set; } = 2;
+        [Serialize("DampingCriterion")] public DampingCriterionEnum DampingCriterion { get; set; }
+        [Serialize("DampingMatrixClassic")] public bool DampingMatrixClassic { get; set; } = true;
+        [Serialize("DampingMatrixNonClassic")] public bool DampingMatrixNonClassic { get; set; }
+        [Serialize("FirstFrequency")] public float FirstFrequency { get; set; }
+        [Serialize("SecondFrequency")] public float SecondFrequency { get; set; }
+        [Serialize("DynamicAlfa")] public float DynamicAlfa { get; set; }
+        [Serialize("DynamicBeta")] public float DynamicBeta { get; set; } = 0.25f;
+        [Serialize("DynamicGamma")] public float DynamicGamma { get; set; } = 0.5f;
+        [Serialize("DynamicTheta")] public float DynamicTheta { get; set; } = 1.4f;
+        [Serialize("setInitialAccelerations")] public bool setInitialAccelerations { get; set; }
+        [Serialize("AdapticIntegrationScheme")] public AdapticIntegrationSchemeEnum AdapticIntegrationScheme { get; set; }
+        [Serialize("AdapticMassDampingParameter")] public float AdapticMassDampingParameter { get; set; }
+        [Serialize("AdapticStiffDampingParameter")] public float AdapticStiffDampingParameter { get; set; }
 
         // Modal pushover
         [Serialize("PushModal_ModalAnalysisKey")] public int PushModal_ModalAnalysisKey { get; set; } = -1;
@@ -232,6 +247,32 @@ namespace Objects.Analyses
             if (y) return DirectionEnum.Y;
             if (z) return DirectionEnum.Z;
             return DirectionEnum.None;
+        }
+
+        /// <summary>
+        /// Parameters of the time integration: Newmark with constant average acceleration
+        /// (γ = 1/2, β = 1/4), HHT from α (γ = (1 - 2α)/2, β = (1 - α)²/4), Wilson-θ with linear
+        /// acceleration (γ = 1/2, β = 1/6).
+        /// </summary>
+        public void SetDynamicParameters()
+        {
+            switch (IntegrationMethod)
+            {
+                case IntegratorEnum.HHT:
+                    DynamicGamma = (1.0f - 2.0f * DynamicAlfa) / 2.0f;
+                    DynamicBeta = (1.0f - DynamicAlfa) * (1.0f - DynamicAlfa) / 4.0f;
+                    break;
+                case IntegratorEnum.Wilson:
+                    DynamicAlfa = 0;
+                    DynamicGamma = 0.5f;
+                    DynamicBeta = 1.0f / 6.0f;
+                    break;
+                default:
+                    DynamicAlfa = 0;
+                    DynamicGamma = 0.5f;
+                    DynamicBeta = 0.25f;
+                    break;
+            }
         }
 
         /// <summary>

@@ -116,6 +116,34 @@ namespace Objects.Loads
     }
 
     /// <summary>
+    /// Category of actions (permanent structural G1, permanent non-structural G2, variable Q ...)
+    /// with the partial factors of its loads, favourable and unfavourable, for the EQU, STR and
+    /// GEO limit states.
+    /// </summary>
+    public class ActionTable
+    {
+        [Serialize("Key")] public int Key { get; set; }
+        [Serialize("Name")] public string Name { get; set; } = "";
+        [Serialize("ShortName")] public string ShortName { get; set; } = "";
+        [Serialize("GammaFavEQU")] public double GammaFavEQU { get; set; }
+        [Serialize("GammaUnfavEQU")] public double GammaUnfavEQU { get; set; }
+        [Serialize("GammaFavSTR")] public double GammaFavSTR { get; set; }
+        [Serialize("GammaUnfavSTR")] public double GammaUnfavSTR { get; set; }
+        [Serialize("GammaFavGEO")] public double GammaFavGEO { get; set; }
+        [Serialize("GammaUnfavGEO")] public double GammaUnfavGEO { get; set; }
+    }
+
+    /// <summary>
+    /// Load template applied to an element.
+    /// </summary>
+    public class LoadElement : Element
+    {
+        [Serialize("ElementKey")] public int ElementKey { get; set; }
+        [Serialize("ElementType")] public ElementTypeEnum ElementType { get; set; }
+        [Serialize("IdLoadTemplate")] public int IdLoadTemplate { get; set; }
+    }
+
+    /// <summary>
     /// Value of a load template for one load condition.
     /// </summary>
     public class LoadTemplateItem

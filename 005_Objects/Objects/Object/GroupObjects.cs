@@ -72,3 +72,19 @@ namespace Objects.Object
         [Serialize("TrussArea")] public float TrussArea { get; set; }
     }
 }
+
+namespace Objects.Object
+{
+    /// <summary>
+    /// Grid line of the drawing at Coordinate along Direction (a floor level when along Z and
+    /// seismic).
+    /// </summary>
+    public class GridCoordinate : Element
+    {
+        [Serialize("Coordinate")] public float Coordinate { get; set; }
+        [Serialize("Direction")] public DirectionEnum Direction { get; set; } = DirectionEnum.X;
+        [Serialize("Description")] public string Description { get; set; } = "";
+        [Serialize("Visible")] public bool Visible { get; set; } = true;
+        [Serialize("IsSeismic")] public bool IsSeismic { get; set; }
+    }
+}
