@@ -189,7 +189,7 @@ namespace Objects
     /// Support of a computational element: kind (point, line, support, friction), material of
     /// the soil or device and the restrained degrees of freedom.
     /// </summary>
-    public class Restraint : ComputationalElement
+    public partial class Restraint : ComputationalElement
     {
         public Restraint()
         {

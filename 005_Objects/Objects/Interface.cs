@@ -11,7 +11,7 @@ namespace Objects
     /// the transversal (normal) response on the two faces, the in-plane sliding and the
     /// out-of-plane sliding.
     /// </summary>
-    public class Interface : ComputationalElement
+    public partial class Interface : ComputationalElement
     {
         /// <summary>
         /// Whether the response maps show the sliding springs, and scaled by thickness.

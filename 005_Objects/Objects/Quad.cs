@@ -16,7 +16,7 @@ namespace Objects
     /// are the translations of G along X, Y, Z, the rotations about the global axes through G
     /// and the warping of the mid-surface along e3 (corners alternately +1, -1).
     /// </summary>
-    public class Quad : ComputationalElement
+    public partial class Quad : ComputationalElement
     {
         public const int Dofs = 7;
         private List<int>[] _interfaces = new List<int>[4];

@@ -91,6 +91,9 @@ namespace Tests.Objects
             Assert.Equal(new[] { 0.5, -0.5, 0 }, f1);
             q.ShapeFunction(6, -1, pts, q.G, ref f1, ref f2, ref f3, ref f4, ref n1, ref n2, ref n3, ref n4);
             Assert.Equal((1.0, -1.0), (f1[2], f2[2]));
+            q.Status.U[0] = 1;
+            q.Status.U[6] = 0.5;
+            Assert.Equal(new Vector3(1, 0, -0.5f), q.GetNodeDisplacement()[1]);
         }
 
         [Fact]
