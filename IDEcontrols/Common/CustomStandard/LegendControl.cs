@@ -120,8 +120,13 @@ namespace CommonIDEControls.CustomStandard
         /// <summary>Adds a row with a colour named as CustomConverter writes XNA colours.</summary>
         public void AddItem(string name, string colorName)
         {
-            XnaColor c = CustomConverter.ConvertStringToXNAColor(colorName);
-            _items.Children.Add(new LegendItemControl(name, Color.FromArgb(c.A, c.R, c.G, c.B), false));
+            AddItem(name, CustomConverter.ConvertStringToXNAColor(colorName));
+        }
+
+        /// <summary>Adds a row with the colour of a template.</summary>
+        public void AddItem(string name, XnaColor color)
+        {
+            _items.Children.Add(new LegendItemControl(name, Color.FromArgb(color.A, color.R, color.G, color.B), false));
         }
 
         /// <summary>Adds the row of a spring/fibre phase with its name and colour for the response type.</summary>
