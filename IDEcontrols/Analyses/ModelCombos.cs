@@ -185,3 +185,36 @@ namespace IDEcontrols
         }
     }
 }
+
+namespace IDEcontrols
+{
+    /// <summary>Load path (time function of the current model) a phase follows.</summary>
+    public class ComboAdapticPath : GridComboBase<ComboAdapticPath.ComboItem>
+    {
+        public class ComboItem
+        {
+            public int Path { get; set; }
+            public string Content { get; set; }
+            public override string ToString() { return Content; }
+        }
+        public class ComboBoxSelectionChangeEventArgs : EventArgs
+        {
+            public ComboItem NewValue;
+            public ComboBoxSelectionChangeEventArgs(ComboItem value) { NewValue = value; }
+        }
+        public delegate void ComboBoxSelectionChangeEventHandler(object sender, ComboBoxSelectionChangeEventArgs e);
+        public event ComboBoxSelectionChangeEventHandler ComboSelectionChange;
+
+        protected override IEnumerable<ComboItem> Items()
+        {
+            if (ModelCollections == null) yield break;
+            foreach (LoadFunction f in ModelCollections.LoadFunctions.Values)
+                yield return new ComboItem { Path = f.key, Content = f.Name };
+        }
+
+        protected override void Selected(ComboItem item)
+        {
+            ComboSelectionChange?.Invoke(this, new ComboBoxSelectionChangeEventArgs(item));
+        }
+    }
+}
