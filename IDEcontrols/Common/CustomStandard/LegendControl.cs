@@ -120,11 +120,12 @@ namespace CommonIDEControls.CustomStandard
         /// <summary>Adds a row with a colour named as CustomConverter writes XNA colours.</summary>
         public void AddItem(string name, string colorName)
         {
-            AddItem(name, CustomConverter.ConvertStringToXNAColor(colorName));
+            XnaColor c = CustomConverter.ConvertStringToXNAColor(colorName);
+            _items.Children.Add(new LegendItemControl(name, Color.FromArgb(c.A, c.R, c.G, c.B), false));
         }
 
         /// <summary>Adds a row with the colour of a template.</summary>
-        public void AddItem(string name, XnaColor color)
+        public void AddItem(string name, System.Drawing.Color color)
         {
             _items.Children.Add(new LegendItemControl(name, Color.FromArgb(color.A, color.R, color.G, color.B), false));
         }

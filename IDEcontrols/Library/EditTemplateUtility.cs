@@ -1,0 +1,102 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using ModelLibrary;
+using Objects.Loads;
+using Objects.Template;
+using UtilityLibrary.Tipi;
+
+namespace IDEcontrolsLibrary
+{
+    /// <summary>
+    /// Template work of the template editors and wizards: independent copies of a template list,
+    /// saving templates to the session folder, default bridge load schemas (no WPF here).
+    /// </summary>
+    public class EditTemplateUtility
+    {
+        /// <summary>Name of the file SaveTemplates writes in the session folder for purpose.</summary>
+        public static string TemplatesFileName(PurposeTypeEnum purpose)
+        {
+            return "Templates" + (purpose == PurposeTypeEnum.None ? "" : "_" + purpose) + ".xml";
+        }
+
+        /// <summary>A deep copy: editing the copy leaves the source templates as they are.</summary>
+        public SortedList<int, TemplateBase> CopyFrom(SortedList<int, TemplateBase> source)
+        {
+            SortedList<int, TemplateBase> copy = new SortedList<int, TemplateBase>();
+            foreach (KeyValuePair<int, TemplateBase> item in source)
+                copy.Add(item.Key, (TemplateBase)Copy(item.Value));
+            return copy;
+        }
+
+        /// <summary>
+        /// Writes the templates of purpose (all of them for None) to the session folder, in the
+        /// model file format, as TemplatesFileName(purpose).
+        /// </summary>
+        public void SaveTemplates(string pathSessionDir, SortedList<int, TemplateBase> templates, PurposeTypeEnum purpose)
+        {
+            Model holder = new Model(WizardEnum.WizardOpen, false);
+            foreach (KeyValuePair<int, TemplateBase> item in templates)
+                if (purpose == PurposeTypeEnum.None || PurposeTypeManager.SamePurposeTypeGroup(item.Value.PurposeType, purpose))
+                    holder.Collections.Templates.Add(item.Key, item.Value);
+            Directory.CreateDirectory(pathSessionDir);
+            ModelFile.Write(holder, Path.Combine(pathSessionDir, TemplatesFileName(purpose)));
+        }
+
+        /// <summary>
+        /// Adds the default bridge load schemas when templates has none: the five traffic
+        /// schemes, or a single scheme when withTraffic is false.
+        /// </summary>
+        public void SetDefaultSchemaTemplate(ref SortedList<int, TemplateBase> templates, bool withTraffic)
+        {
+            if (templates.Values.Any(t => t is Schema)) return;
+            int count = withTraffic ? 5 : 1;
+            for (int i = 1; i <= count; i++)
+            {
+                int key = templates.Count == 0 ? 1 : templates.Keys.Max() + 1;
+                templates.Add(key, new Schema { Key = key, Name = "Schema " + i });
+            }
+        }
+
+        /// <summary>Adds the default load schemas (with traffic) and saves them to the session folder.</summary>
+        public void SetDefaultSchemaTemplate(SortedList<int, TemplateBase> templates, string pathSessionDir)
+        {
+            SetDefaultSchemaTemplate(ref templates, true);
+            SaveTemplates(pathSessionDir, templates, PurposeTypeEnum.Schema);
+        }
+
+        private static object Copy(object value)
+        {
+            if (value == null) return null;
+            Type type = value.GetType();
+            if (type.IsValueType || value is string) return value;
+            if (value is DataTable table) return table.Copy();
+            if (value is Array array)
+            {
+                Array a = Array.CreateInstance(type.GetElementType(), array.Length);
+                for (int i = 0; i < array.Length; i++) a.SetValue(Copy(array.GetValue(i)), i);
+                return a;
+            }
+            object copy = Activator.CreateInstance(type, true);
+            if (value is IDictionary dictionary)
+            {
+                foreach (DictionaryEntry e in dictionary) ((IDictionary)copy).Add(Copy(e.Key), Copy(e.Value));
+                return copy;
+            }
+            if (value is IList list)
+            {
+                foreach (object e in list) ((IList)copy).Add(Copy(e));
+                return copy;
+            }
+            foreach (PropertyInfo p in type.GetProperties(BindingFlags.Public | BindingFlags.Instance))
+                if (p.CanRead && p.CanWrite && p.GetIndexParameters().Length == 0) p.SetValue(copy, Copy(p.GetValue(value)));
+            foreach (FieldInfo f in type.GetFields(BindingFlags.Public | BindingFlags.Instance))
+                if (!f.IsInitOnly) f.SetValue(copy, Copy(f.GetValue(value)));
+            return copy;
+        }
+    }
+}
