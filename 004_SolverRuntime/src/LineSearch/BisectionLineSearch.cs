@@ -96,7 +96,7 @@ namespace SolverRuntime.LineSearch
                 }
 
                 ResidJ = p.LS.GetB();
-                s_0 = dU ^ ResidJ;
+                s_0 = -(dU ^ ResidJ);
                 Sj_1 = Math.Abs(s_0 / s0);
                 if (Sj_1 < tolerance)
                 {
@@ -147,7 +147,7 @@ namespace SolverRuntime.LineSearch
                 }
                 theIntegrator.formUnbalance(p, collections, an);
                 ResidJ = p.LS.GetB();
-                Sj = dU ^ ResidJ;
+                Sj = -(dU ^ ResidJ);
                 Sj_1 = Math.Abs(Sj / s0);
                 eta_0s = eta;
                 // Keeps the bracket [eta_0, eta_bar] with opposite signs at its ends; an exact

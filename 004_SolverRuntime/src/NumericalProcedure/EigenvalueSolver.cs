@@ -178,7 +178,7 @@ namespace SolverRuntime.NumericalProcedure
             {
                 for (int i = 0; i < nDofs; i++)
                     x[i] = 1.0 + 0.001 * (2.0 * rnd.NextDouble() - 1.0);
-                EuclideanOrthogonalizeAndNormalize(x, modes, nDofs, modesFound);
+                MassOrthogonalizeAndNormalize(x, modes, modesFound, input.MultiplyMass, nDofs, input.OrthogonalityTolerance);
 
                 double lambda = 0.0;
                 double lambdaOld = 0.0;
@@ -196,9 +196,9 @@ namespace SolverRuntime.NumericalProcedure
                     if (z == null || z.Length < nDofs)
                         return BuildFailedResult(input, modesFound, AnalysisStateExitEnum.SingularMatrix);
 
-                    // Euclidean, not mass, deflation against the converged modes. The modes array
-                    // holds unit-Euclidean vectors until the mass normalization after the loop.
-                    EuclideanOrthogonalizeAndNormalize(z, modes, nDofs, modesFound);
+                    // Mass deflation against the converged modes, which the modes array holds
+                    // mass-normalized.
+                    MassOrthogonalizeAndNormalize(z, modes, modesFound, input.MultiplyMass, nDofs, input.OrthogonalityTolerance);
                     x = z;
 
                     double[] kX = MultiplySparseMatrixVector(input.K, x, nDofs, input.UseParallelLoops);
@@ -1253,10 +1253,9 @@ namespace SolverRuntime.NumericalProcedure
                         maxDiagonal = Math.Abs(Mbar[i, i]);
                 }
                 // The diagonal shift is relative to the largest reduced-mass diagonal so it scales
-                // with the units of M, with an absolute floor of 1e-14 so an all-zero diagonal
-                // still gets a positive shift. Example: a largest diagonal of 1e3 gives a shift of
-                // 1e-9.
-                double shift = Math.Max(1e-12 * maxDiagonal, 1e-14);
+                // with the units of M; only an all-zero diagonal gets the absolute shift 1e-14.
+                // Example: a largest diagonal of 1e3 gives a shift of 1e-9.
+                double shift = maxDiagonal > 0.0 ? 1e-12 * maxDiagonal : 1e-14;
 
                 // Kbar and Mbar are averaged with their transposes because rounding in the
                 // projections leaves them slightly asymmetric. The generalized eigen solve is

@@ -1,0 +1,90 @@
+using System;
+using System.Linq;
+using MatrixManager;
+using Microsoft.Xna.Framework;
+using ModelLibrary;
+using Objects;
+using Objects.Analyses;
+using Objects.Loads;
+using UtilityLibrary.Matematics;
+using UtilityLibrary.Tipi;
+
+namespace SolverRuntime.Solving
+{
+    /// <summary>Load vectors on the global DOFs, and displacements of points of the model.</summary>
+    internal static class Loads
+    {
+        /// <summary>Load condition 1: the self weight of the computational elements.</summary>
+        internal const int SelfWeightCondition = 1;
+
+        /// <summary>
+        /// Loads of sub-combination comb of the analysis' load combination: every load condition
+        /// times its coefficient; the self-weight condition gives the weights P of the elements
+        /// downwards, spread on their DOFs like their masses.
+        /// </summary>
+        internal static Vector Combination(Collections c, int n, Analysis an, int comb)
+        {
+            Vector f = new Vector(n);
+            LoadCombination combination;
+            if (!c.LoadCombinations.TryGetValue(an.LoadCombinationKey, out combination))
+                return f;
+            foreach (LoadCondition condition in c.LoadConditions.Values)
+            {
+                double coefficient = combination.GetCoefficient(comb, condition.Name);
+                if (coefficient == 0)
+                    continue;
+                if (condition.Id == SelfWeightCondition)
+                    foreach (ComputationalElement el in ModelManager.MassElements(c))
+                        Spread(f, el.Aff[2], -coefficient * el.P[2]);
+            }
+            return f;
+        }
+
+        /// <summary>
+        /// Pushover loads of a seismic analysis along its direction, for a load factor equal to
+        /// the base shear over the weight: proportional to the masses, or for the seismic
+        /// distribution to the masses times the inverse-triangular profile, scaled to the same
+        /// resultant. M must hold the mass matrix.
+        /// </summary>
+        internal static Vector Seismic(Program p, Collections c, Analysis an)
+        {
+            Vector M_ex, M_ey, M_ez, ex, ey, ez, masses;
+            Pseudovectors.ComputePseudovector(p, c, p.LS.N, out M_ex, out M_ey, out M_ez, out ex, out ey, out ez, out masses);
+            Vector me = M_ex * an.DirX + M_ey * an.DirY;
+            me = (me + M_ez * an.DirZ) * Operations.g;
+            if (an.TypeLoadDistribution != TypeOfLoadDistribution.Seismic)
+                return me;
+            Vector e = ex * an.DirX + ey * an.DirY;
+            e = e + ez * an.DirZ;
+            Vector phi;
+            Pseudovectors.ComputePhiTriangolareInversa(an, p.LS.M, out phi);
+            Vector mphi = p.LS.M.MultiplyVector(phi);
+            return mphi * ((me ^ e) / (mphi ^ e));
+        }
+
+        private static void Spread(Vector f, AfferenceMatrix aff, double force)
+        {
+            for (int i = 0; i < aff.N; i++)
+                f[aff.Read_Gdl(i) - 1] += aff.Read_Alfa(i) * force;
+        }
+
+        /// <summary>
+        /// Displacement of a model point: that of its node, or of the rigid element it lies on
+        /// (translation of G plus rotation times the arm from G).
+        /// </summary>
+        internal static Vector3 PointDisplacement(Collections c, ModelPoint mp, Vector U)
+        {
+            ComputationalElement el = c.TryGetElement(mp.ElementKey, mp.ElementType) as ComputationalElement;
+            if (mp.ElementType == ElementTypeEnum.Node)
+                el = c.NodeC.Get(mp.ElementKey);
+            if (el == null)
+                return Vector3.Zero;
+            double[] u = new double[6];
+            for (int j = 0; j < Math.Min(6, el.Aff.Count); j++)
+                for (int i = 0; i < el.Aff[j].N; i++)
+                    u[j] += el.Aff[j].Read_Alfa(i) * U[el.Aff[j].Read_Gdl(i) - 1];
+            Vector3 r = el is NodeC ? Vector3.Zero : mp.Point - el.G;
+            return new Vector3((float)(u[0] + u[4] * r.Z - u[5] * r.Y), (float)(u[1] + u[5] * r.X - u[3] * r.Z), (float)(u[2] + u[3] * r.Y - u[4] * r.X));
+        }
+    }
+}

@@ -1,0 +1,71 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using MatrixManager;
+using ModelLibrary;
+using Objects;
+using Objects.Material;
+using Objects.Template;
+
+namespace SolverRuntime.Solving
+{
+    /// <summary>
+    /// The structure the solver works on: the laws of the model's elements that carry stiffness
+    /// (frames, trusses) on its N global DOFs, and the loads of the running analysis: the
+    /// constant ones and the reference ones scaled by the load factor.
+    /// </summary>
+    internal class Structure
+    {
+        internal readonly int N;
+        internal readonly List<ElementLaw> Laws = new List<ElementLaw>();
+        internal Vector ConstantLoad;
+        internal Vector ReferenceLoad;
+
+        internal Structure(Collections collections, int n)
+        {
+            N = n;
+            ConstantLoad = new Vector(n);
+            ReferenceLoad = new Vector(n);
+            foreach (Frame frame in collections.Frames.Collection.Values)
+            {
+                double E, G, A, Iy, Iz, J;
+                if (!FrameProperties(collections, frame, out E, out G, out A, out Iy, out Iz, out J))
+                    continue;
+                Laws.Add(new FrameLaw(frame, ModelManager.DisplacementMap(collections, frame), frame.Length[0], E * A, G * J, E * Iy, E * Iz));
+            }
+            foreach (Truss truss in collections.Truss.Collection.Values)
+                Laws.Add(new TrussLaw(truss, ModelManager.DisplacementMap(collections, truss), truss.Spring));
+        }
+
+        /// <summary>Resisting forces R (when not null) and tangent K (when not null) at the displacements U.</summary>
+        internal void Assemble(Vector U, Vector R, SparseMatrix K)
+        {
+            foreach (ElementLaw law in Laws)
+                law.Assemble(U, R, K);
+        }
+
+        /// <summary>
+        /// Section and material of a frame: a rectangular section B × H (B along e2, H along e3)
+        /// of the frame's section template, E and G of its steel.
+        /// </summary>
+        internal static bool FrameProperties(Collections collections, Frame frame, out double E, out double G, out double A, out double Iy, out double Iz, out double J)
+        {
+            E = G = A = Iy = Iz = J = 0;
+            var section = collections.GetTemplate(frame.SectionTemplateKey) as RectangularSectionTemplate;
+            var material = section == null ? null : collections.GetTemplate(section.GetMaterialKey()) as SteelMaterial;
+            if (section == null || material == null)
+                return false;
+            E = material.E;
+            // Poisson's ratio of steel, 0.3.
+            G = E / (2 * (1 + 0.3));
+            double b = section.B, h = section.H;
+            A = b * h;
+            Iy = b * h * h * h / 12.0;
+            Iz = h * b * b * b / 12.0;
+            double l = Math.Max(b, h), s = Math.Min(b, h);
+            // Torsion constant of a rectangle (Saint-Venant, series truncated).
+            J = l * s * s * s * (1.0 / 3.0 - 0.21 * s / l * (1 - Math.Pow(s / l, 4) / 12.0));
+            return true;
+        }
+    }
+}

@@ -1,0 +1,168 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using DBManagement;
+using MatrixManager;
+using Microsoft.Xna.Framework;
+using ModelLibrary;
+using Objects;
+using Objects.Analyses;
+using Objects.ElementStates;
+using Objects.Loads;
+using Objects.Material;
+using SolverRuntime.NumericalProcedure;
+using UtilityLibrary.Tipi;
+using Xunit;
+using Program = SolverRuntime.Program;
+
+namespace Tests.SolverRuntime
+{
+    public class SolverTests
+    {
+        // Steel bar of n frames 1 m long (0.1 × 0.1, E = 2.1e8, w = 78.5) along axis from node 1,
+        // which is fixed; the other nodes move only along the axis: a chain of springs
+        // k = EA/L = 2.1e6 with masses m = W/g at the inner nodes and m/2 at the end.
+        // Load condition 1 (self weight) has coefficient 1 in combination 1.
+        private const double k = 2.1e6, W = 0.785;
+
+        private static Model Bar(int n, Vector3 axis)
+        {
+            DatabaseManager.Init(Path.Combine(Path.GetTempPath(), "solver_" + Guid.NewGuid() + ".db"));
+            var model = new Model();
+            Collections c = model.Collections;
+            c.Templates.Add(1, new SteelMaterial { Key = 1, E = 2.1e8, w = 78.5f });
+            c.Templates.Add(2, new RectangularSectionTemplate { Key = 2, B = 0.1f, H = 0.1f, MaterialKey = 1 });
+            int free = axis.X != 0 ? 0 : axis.Y != 0 ? 1 : 2;
+            for (int i = 0; i <= n; i++)
+            {
+                var node = new Node(i + 1, axis * i);
+                c.Nodes.Insert(node);
+                var nc = new NodeC(node);
+                for (int j = 0; j < 6; j++)
+                    nc.Restrained[j] = i == 0 || j != free;
+                c.NodeC.Insert(nc);
+            }
+            for (int i = 1; i <= n; i++)
+                c.Frames.Insert(new Frame { Key = i, NodeKeys = new[] { i, i + 1 }, SectionTemplateKey = 2 });
+            c.LoadConditions.Add(1, new LoadCondition { Id = 1, Name = "G1" });
+            var comb = new LoadCombination { Key = 1, Name = "C1" };
+            comb.Coefficient.Columns.Add("G1", typeof(CombinationCoefficientData));
+            comb.Coefficient.Rows.Add(new CombinationCoefficientData(TypeDataEnum.Number, 1, TypeDataEnum.Number));
+            c.LoadCombinations.Add(1, comb);
+            return model;
+        }
+
+        private static Analysis Add(Model model, TypeAnalysisEnum type)
+        {
+            var an = new Analysis { Key = 1, Name = type.ToString(), AnalysisTypeEnum = type, LoadCombinationKey = 1 };
+            an.States.Add(1, new AnalysisState(1, 1));
+            model.Collections.Analyses.Add(1, an);
+            return an;
+        }
+
+        private static double Displacement(Model model, int node)
+        {
+            return model.Collections.NodeC.Get(node).Status.U[2];
+        }
+
+        // Chain ground-k-m1-k-m2, k = 1000, m1 = 1, m2 = 2: det(K - λM) = 2λ² - 5000λ + 1e6,
+        // λ = 250 (5 ∓ √17).
+        [Theory]
+        [InlineData(EigenvalueSolver.EigenSolverMethod.InverseIterationLegacyLike)]
+        [InlineData(EigenvalueSolver.EigenSolverMethod.InverseIterationMassOrthogonal)]
+        [InlineData(EigenvalueSolver.EigenSolverMethod.SparseBlockInverseSubspace)]
+        [InlineData(EigenvalueSolver.EigenSolverMethod.SparseSubspaceIteration)]
+        public void EigenpairsOfSpringMassChain(EigenvalueSolver.EigenSolverMethod method)
+        {
+            var ls = new LinearSystem(2);
+            ls.K.Sum(0, 0, 2000); ls.K.Sum(0, 1, -1000); ls.K.Sum(1, 0, -1000); ls.K.Sum(1, 1, 1000);
+            ls.M.Sum(0, 0, 1); ls.M.Sum(1, 1, 2);
+            var input = new EigenvalueSolver.EigenSolverInput { LS = ls, K = ls.K, M = ls.M, NumberOfModes = 2, Method = method, MaxIterations = 500 };
+
+            EigenResult res = new EigenvalueSolver().SolveToLegacyArrays(new Program(), input, out AnalysisStateExitEnum state);
+
+            Assert.Equal(AnalysisStateExitEnum.Converged, state);
+            double[] hand = { 250 * (5 - Math.Sqrt(17)), 250 * (5 + Math.Sqrt(17)) };
+            for (int i = 0; i < 2; i++)
+            {
+                Assert.Equal(hand[i], res.EigenValues[i, i], 4);
+                double[] phi = { res.EigenVectors[0, i], res.EigenVectors[1, i] };
+                Assert.Equal(1.0, phi[0] * phi[0] + 2 * phi[1] * phi[1], 6);
+                Assert.Equal(0.0, (2000 * phi[0] - 1000 * phi[1] - hand[i] * phi[0]) / hand[i], 4);
+            }
+        }
+
+        // Bar of 4 frames along X: fixed-free chain with masses m, m, m, m/2, whose eigenvalues
+        // are λj = 4k/m sin²((2j-1)π/16); 2 modes are asked (modes are capped at DOFs - 2).
+        [Theory]
+        [InlineData(2, 2)]
+        [InlineData(10, 2)]
+        public void ModalAnalysisOfBar(int asked, int found)
+        {
+            Model model = Bar(4, Vector3.UnitX);
+            Analysis an = Add(model, TypeAnalysisEnum.Modal);
+            an.NumberOfEigenModes = asked;
+            an.ConvergenceTolerance = 1e-6;
+            var modes = new List<int>();
+            var p = new Program();
+            p.NewModeAnalysisEvent += (key, comb, mode) => modes.Add(mode);
+
+            p.RunAnalyses(ref model);
+
+            double m = W / UtilityLibrary.Matematics.Operations.g;
+            var values = DatabaseManager.database.Select<ModalValues>(DatabaseBase.Tables.ModalValues, 1, 1).OrderBy(v => v.Mode).ToList();
+            Assert.Equal(found, values.Count);
+            for (int j = 1; j <= found; j++)
+                Assert.Equal(Math.Sqrt(4 * k / m) * Math.Sin((2 * j - 1) * Math.PI / 16) / (2 * Math.PI), values[j - 1].Fn, 3);
+            Assert.Equal(AnalysisStateEnum.Executed, an.States[1].State);
+        }
+
+        // Vertical bar of 2 frames under its self weight: loads W at node 2 and W/2 at node 3,
+        // so u2 = -1.5 W/k and u3 = u2 - 0.5 W/k.
+        [Fact]
+        public void LinearStaticAnalysisOfBarUnderSelfWeight()
+        {
+            Model model = Bar(2, Vector3.UnitZ);
+            Analysis an = Add(model, TypeAnalysisEnum.Static);
+
+            new Program().RunAnalyses(ref model);
+
+            Assert.Equal(AnalysisStateExitEnum.Success, an.States[1].Exit);
+            Assert.Equal(-1.5 * W / k, Displacement(model, 2), 12);
+            Assert.Equal(-2.0 * W / k, Displacement(model, 3), 12);
+        }
+
+        // Vertical frame 1-2 (k) beside a truss with an elastic-plastic spring (K = k/2, Fy = 0.1):
+        // the self weight raised to load factor 1 puts P = W/2 on node 2 beyond yield (P = 0.3,
+        // in the fourth step), so u = -(P - Fy) / k. Full Newton, modified Newton with line search, and modified Newton
+        // without line search and too few iterations (not converged at the yield step).
+        [Theory]
+        [InlineData(AnalysisMethodEnum.LoadControlNewton, 20, AnalysisStateExitEnum.Success)]
+        [InlineData(AnalysisMethodEnum.AdaptiveControlNewton, 10, AnalysisStateExitEnum.Success)]
+        [InlineData(AnalysisMethodEnum.LoadControlNewtonPushover, 10, AnalysisStateExitEnum.MaxIterations)]
+        public void NonlinearStepsBeyondYield(AnalysisMethodEnum method, int iterations, AnalysisStateExitEnum exit)
+        {
+            Model model = Bar(1, Vector3.UnitZ);
+            var spring = new SpringHysteretic { K = k / 2, Fy = new[] { 0.1, 0.1 } };
+            model.Collections.Truss.Insert(new Truss { Key = 1, NodeKeys = new[] { 1, 2 }, Spring = spring });
+            Analysis an = Add(model, TypeAnalysisEnum.Pushover);
+            an.Method = method;
+            an.AdapticConvergenceCriteria = ConvegenceCriteriaEnum.Norm;
+            an.ConvergenceTolerance = 1e-9;
+            an.MaxIterations = iterations;
+            an.LineSearchTolerance = 0.1;
+            an.Mult = 1;
+            an.AnalysisStepSize = 0.25f;
+
+            new Program().RunAnalyses(ref model);
+
+            Assert.Equal(exit, an.States[1].Exit);
+            if (exit == AnalysisStateExitEnum.Success)
+                Assert.Equal(-(W / 2 - 0.1) / k, Displacement(model, 2), 12);
+            else
+                Assert.Equal((AnalysisStateEnum.ExecutedNotCompleted, 3), (an.States[1].State, an.States[1].Step));
+        }
+    }
+}
