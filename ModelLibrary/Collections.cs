@@ -117,6 +117,14 @@ namespace ModelLibrary
             return GetNonLinearStaticAnalyses().Where(a => a.States.Values.Any(s => s.IsExecuted())).ToList();
         }
 
+        /// <summary>
+        /// States (analysis, combination) flagged to be executed by the solver.
+        /// </summary>
+        public List<AnalysisState> GetAnalysisStateForSolver()
+        {
+            return Analyses.Values.SelectMany(a => a.States.Values).Where(s => s.State == AnalysisStateEnum.NotExecutedToBeExecute).ToList();
+        }
+
         public List<LoadCondition> GetLoadConditions()
         {
             return LoadConditions.Values.ToList();

@@ -82,9 +82,8 @@ namespace SolverRuntime
         }
 
         /// <summary>
-        /// Runs every analysis state of the model flagged to be executed, in the order of the
-        /// analyses (an analysis that starts from another one runs after it), then asks for
-        /// the model to be saved when at least one ran.
+        /// Runs every analysis state of the model flagged to be executed, then asks for the
+        /// model to be saved when at least one ran.
         /// </summary>
         public void RunAnalyses(ref Model model)
         {
@@ -98,19 +97,20 @@ namespace SolverRuntime
                 int n = ModelManager.Init(this, model);
                 LogAnalysisEvent_RaiseEvent("Degrees of freedom: " + n);
                 var context = new AnalysisContext();
-                foreach (AnalysisState state in OrderStates(collections))
+                foreach (var item in OrderStates(collections))
                 {
                     if (stop)
                         break;
                     stopAndContinue = false;
-                    Analysis an = collections.Analyses[state.AnalysisKey];
-                    NewAnalysisEvent_RaiseEvent(an.GetName(collections.LoadCombinations, state.Combination));
-                    LogAnalysisEvent_RaiseEvent("Analysis: " + an.GetName(collections.LoadCombinations, state.Combination));
+                    Analysis an = item.Key;
+                    AnalysisState state = an.States[item.Value];
+                    NewAnalysisEvent_RaiseEvent(an.GetName(collections.LoadCombinations, item.Value));
+                    LogAnalysisEvent_RaiseEvent("Analysis: " + an.GetName(collections.LoadCombinations, item.Value));
                     state.State = AnalysisStateEnum.ExecuteInProgress;
-                    DatabaseManager.database.Delete(state.AnalysisKey, state.Combination);
+                    DatabaseManager.database.Delete(an.Key, item.Value);
                     try
                     {
-                        if (context.Run(this, collections, an, state.Combination))
+                        if (context.Run(this, collections, an, item.Value))
                             executed++;
                     }
                     catch (Exception ex)
@@ -129,18 +129,11 @@ namespace SolverRuntime
             }
         }
 
-        /// <summary>The states to execute, each after the state of its initial analysis.</summary>
-        private static List<AnalysisState> OrderStates(Collections collections)
+        /// <summary>The states (analysis, combination) to execute.</summary>
+        private static List<KeyValuePair<Analysis, int>> OrderStates(Collections collections)
         {
-            var states = collections.GetAnalysisStateForSolver().ToList();
-            var ordered = new List<AnalysisState>();
-            while (states.Count > 0)
-            {
-                AnalysisState next = states.FirstOrDefault(s => !states.Any(o => o.AnalysisKey == collections.Analyses[s.AnalysisKey].InitialAnalysisKey && o != s)) ?? states[0];
-                ordered.Add(next);
-                states.Remove(next);
-            }
-            return ordered;
+            return collections.Analyses.Values.SelectMany(a => a.States.Where(s => s.Value.State == AnalysisStateEnum.NotExecutedToBeExecute)
+                .Select(s => new KeyValuePair<Analysis, int>(a, s.Key))).ToList();
         }
 
         /// <summary>Numbers the DOFs for the error graph and clears their errors.</summary>

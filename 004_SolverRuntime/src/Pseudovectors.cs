@@ -7,7 +7,6 @@ using SolverRuntime.Analyses;
 using Microsoft.Xna.Framework;
 using Objects.Analyses;
 using SolverRuntime.StrategyPattern.Context;
-using Objects.ComputationalElements;
 using UtilityLibrary.Matematics;
 using UtilityLibrary;
 using Materials = Objects.Material;

@@ -10,7 +10,6 @@ using Objects.ElementStates;
 using DBManagement;
 using Objects.NodeStates;
 using SolverRuntime.NumericalProcedure;
-using Geometry;
 using EventLoggerAndDebug;
 
 namespace SolverRuntime.AnalysisProcedure

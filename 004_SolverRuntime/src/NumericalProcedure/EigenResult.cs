@@ -1,16 +1,10 @@
 using MatrixManager;
 using ModelLibrary.MacroKernel.MacroMath;
-using ModelLibrary.MicroKernel.Configuraiton;
-using ModelLibrary.MicroKernel.Runtime;
-using ModelLibrary.MicroKernel.Data;
-using ModelLibrary.MicroKernel.Utilities;
-using Objects.ComputationalElements;
 using Objects;
 using Objects.Material;
 using SolverRuntime.Solving;
 using UtilityLibrary;
 using UtilityLibrary.Tipi;
-using static UtilityLibrary.Extensions.TypeExtension;
 using static UtilityLibrary.Matematics.Operations;
 
 namespace SolverRuntime.NumericalProcedure

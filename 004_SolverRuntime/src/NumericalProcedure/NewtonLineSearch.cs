@@ -1,11 +1,9 @@
 using System;
 using EventLoggerAndDebug;
-using Importers;
 using MatrixManager;
 using ModelLibrary;
 using Objects;
 using Objects.Analyses;
-using Objects.Logical;
 using SolverRuntime.ConvergenceTest;
 using SolverRuntime.Integrator;
 using SolverRuntime.LineSearch;

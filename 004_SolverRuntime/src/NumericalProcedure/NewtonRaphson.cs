@@ -1,11 +1,8 @@
 using EventLoggerAndDebug;
 using MatrixManager;
 using ModelLibrary;
-using ModelLibrary.Nodes;
 using Objects;
 using Objects.Analyses;
-using Objects.Logical;
-using Objects.NodalActions;
 using SolverRuntime.Integrator;
 
 using System;
