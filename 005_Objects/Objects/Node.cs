@@ -115,9 +115,12 @@ namespace Objects
         [Serialize("MasterKey")]
         public int MasterKey { get; set; } = -1;
 
+        /// <summary>
+        /// True when all six degrees of freedom are restrained: the node cannot move.
+        /// </summary>
         public bool IsRestrained()
         {
-            return Restrained.Any(r => r);
+            return Restrained.All(r => r);
         }
     }
 }

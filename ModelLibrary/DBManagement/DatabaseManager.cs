@@ -21,8 +21,7 @@ namespace DBManagement
             ElementStates,
             ModalValues,
             InverseTriangularValues,
-            PushOverValues,
-            SpringStates
+            PushOverValues
         }
 
         private static readonly JsonSerializerSettings settings = new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Objects };

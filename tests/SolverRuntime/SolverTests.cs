@@ -22,19 +22,20 @@ namespace Tests.SolverRuntime
     public class SolverTests
     {
         // Steel bar of n frames 1 m long (0.1 × 0.1, E = 2.1e8, w = 78.5) along axis from node 1,
-        // which is fixed; the other nodes move only along the axis: a chain of springs
+        // which is fixed; the other nodes move only along the axis (or DOF free): a chain of springs
         // k = EA/L = 2.1e6 with masses m = W/g at the inner nodes and m/2 at the end.
         // Load condition 1 (self weight) has coefficient 1 in combination 1.
         private const double k = 2.1e6, W = 0.785;
 
-        private static Model Bar(int n, Vector3 axis)
+        private static Model Bar(int n, Vector3 axis, int free = -1)
         {
             DatabaseManager.Init(Path.Combine(Path.GetTempPath(), "solver_" + Guid.NewGuid() + ".db"));
             var model = new Model();
             Collections c = model.Collections;
             c.Templates.Add(1, new SteelMaterial { Key = 1, E = 2.1e8, w = 78.5f });
             c.Templates.Add(2, new RectangularSectionTemplate { Key = 2, B = 0.1f, H = 0.1f, MaterialKey = 1 });
-            int free = axis.X != 0 ? 0 : axis.Y != 0 ? 1 : 2;
+            if (free < 0)
+                free = axis.X != 0 ? 0 : axis.Y != 0 ? 1 : 2;
             for (int i = 0; i <= n; i++)
             {
                 var node = new Node(i + 1, axis * i);
@@ -95,7 +96,8 @@ namespace Tests.SolverRuntime
         }
 
         // Bar of 4 frames along X: fixed-free chain with masses m, m, m, m/2, whose eigenvalues
-        // are λj = 4k/m sin²((2j-1)π/16); 2 modes are asked (modes are capped at DOFs - 2).
+        // are λj = 4k/m sin²((2j-1)π/16) with modes φ(i) = sin((2j-1)πi/8): the first moves
+        // (Σ mφ)² / Σ mφ² = 90.265 % of the mass along X. Modes are capped at DOFs - 2.
         [Theory]
         [InlineData(2, 2)]
         [InlineData(10, 2)]
@@ -116,6 +118,7 @@ namespace Tests.SolverRuntime
             Assert.Equal(found, values.Count);
             for (int j = 1; j <= found; j++)
                 Assert.Equal(Math.Sqrt(4 * k / m) * Math.Sin((2 * j - 1) * Math.PI / 16) / (2 * Math.PI), values[j - 1].Fn, 3);
+            Assert.Equal(90.265, values[0].Mx_pcent, 2);
             Assert.Equal(AnalysisStateEnum.Executed, an.States[1].State);
         }
 
@@ -136,12 +139,13 @@ namespace Tests.SolverRuntime
 
         // Vertical frame 1-2 (k) beside a truss with an elastic-plastic spring (K = k/2, Fy = 0.1):
         // the self weight raised to load factor 1 puts P = W/2 on node 2 beyond yield (P = 0.3,
-        // in the fourth step), so u = -(P - Fy) / k. Full Newton, modified Newton with line search, and modified Newton
-        // without line search and too few iterations (not converged at the yield step).
+        // in the fourth step), so u = -(P - Fy) / k. Newton-Raphson, modified Newton with line
+        // search (the tangent of the step's start: the search finds the step length 1.5), and
+        // Newton-Raphson allowed one iteration (not converged at the yield step).
         [Theory]
-        [InlineData(AnalysisMethodEnum.LoadControlNewton, 20, AnalysisStateExitEnum.Success)]
-        [InlineData(AnalysisMethodEnum.AdaptiveControlNewton, 10, AnalysisStateExitEnum.Success)]
-        [InlineData(AnalysisMethodEnum.LoadControlNewtonPushover, 10, AnalysisStateExitEnum.MaxIterations)]
+        [InlineData(AnalysisMethodEnum.LinearElasticLoadControlNewtonRaphson, 20, AnalysisStateExitEnum.Success)]
+        [InlineData(AnalysisMethodEnum.LinearElasticLoadControlModifiedNewtonRaphsonWithLineSearch, 10, AnalysisStateExitEnum.Success)]
+        [InlineData(AnalysisMethodEnum.LinearElasticLoadControlNewtonRaphson, 1, AnalysisStateExitEnum.MaxIterations)]
         public void NonlinearStepsBeyondYield(AnalysisMethodEnum method, int iterations, AnalysisStateExitEnum exit)
         {
             Model model = Bar(1, Vector3.UnitZ);
@@ -163,6 +167,35 @@ namespace Tests.SolverRuntime
                 Assert.Equal(-(W / 2 - 0.1) / k, Displacement(model, 2), 12);
             else
                 Assert.Equal((AnalysisStateEnum.ExecutedNotCompleted, 3), (an.States[1].State, an.States[1].Step));
+        }
+
+        // Two-storey shear frame: vertical bar of 2 frames whose nodes only sway along X, each
+        // storey k = 12EI/L³ = 21000, masses m at node 2, m/2 at node 3. The seismic pushover
+        // along X with the inverse-triangular distribution (φ ∝ z) loads both nodes with 0.75 W
+        // per unit load factor (same base shear as the uniform 1.5 W): at load factor 1,
+        // u2 = 1.5 W/k, u3 = 2.25 W/k, and the curve's last point has Fx = 1.5 W.
+        [Fact]
+        public void SeismicPushoverOfShearFrame()
+        {
+            Model model = Bar(2, Vector3.UnitZ, 0);
+            Analysis an = Add(model, TypeAnalysisEnum.Pushover);
+            an.IsSeismic = true;
+            an.TypeLoadDistribution = TypeOfLoadDistribution.Seismic;
+            an.Mult = 1;
+            an.AnalysisStepSize = 0.5f;
+            var curve = new List<double[]>();
+            var p = new Program();
+            p.ValueGraphStaticAnalysisEvent += (step, time, val, dir) => curve.Add(val);
+
+            p.RunAnalyses(ref model);
+
+            Assert.Equal(AnalysisStateExitEnum.Success, an.States[1].Exit);
+            Assert.Equal(1.5 * W / 21000, model.Collections.NodeC.Get(2).Status.U[0], 9);
+            Assert.Equal(2.25 * W / 21000, model.Collections.NodeC.Get(3).Status.U[0], 9);
+            PushOverValues last = DatabaseManager.database.Select<PushOverValues>(DatabaseBase.Tables.PushOverValues, 1, 1, 2).Single();
+            Assert.Equal(1.5 * W, last.Fx, 6);
+            Assert.Equal(2.25 * W / 21000, last.Ux, 9);
+            Assert.Equal(new[] { 0.5, 1.0 }, curve.Select(v => v[0]));
         }
     }
 }

@@ -50,6 +50,8 @@ namespace SolverRuntime.NumericalProcedure
                 
                 case AnalysisMethodEnum.LoadControlNewton:
                 case AnalysisMethodEnum.LoadControlNewtonPushover:
+                case AnalysisMethodEnum.LinearElasticLoadControlNewtonRaphson:
+                case AnalysisMethodEnum.NonLinearElasticLoadControlNewtonRaphson:
                     result = new NewtonRaphson();
                     break;
                     case AnalysisMethodEnum.LoadControlNewtonLarge:
@@ -59,6 +61,18 @@ namespace SolverRuntime.NumericalProcedure
                 case AnalysisMethodEnum.AdaptiveControlNewtonArcLen:
                 case AnalysisMethodEnum.AdaptiveControlNewton:
                 case AnalysisMethodEnum.AdaptiveControlNewtonPushoverTrilinear:
+                case AnalysisMethodEnum.Secant:
+                case AnalysisMethodEnum.RegulaFalsi:
+                case AnalysisMethodEnum.Bisection:
+                case AnalysisMethodEnum.InitialInterpolated:
+                case AnalysisMethodEnum.LinearElasticLoadControlNewtonRaphsonWithLineSearch:
+                case AnalysisMethodEnum.NonLinearElasticLoadControlNewtonRaphsonWithLineSearch:
+                case AnalysisMethodEnum.LinearElasticLoadControlModifiedNewtonRaphsonWithLineSearch:
+                case AnalysisMethodEnum.NonLinearElasticLoadControlModifiedNewtonRaphsonWithLineSearch:
+                case AnalysisMethodEnum.LinearElasticLoadControlPeriodicModifiedNewtonRaphsonWithLineSearch:
+                case AnalysisMethodEnum.NonLinearElasticLoadControlPeriodicModifiedNewtonRaphsonWithLineSearch:
+                case AnalysisMethodEnum.LinearElasticLoadControlBFGSWithLineSearch:
+                case AnalysisMethodEnum.NonLinearElasticLoadControlBFGSWithLineSearch:
                     result = new NewtonLineSearch();
                     result.theLineSearch = SolverRuntime.LineSearch.LineSearch.NewLineSearch(an);
                     break;
@@ -98,6 +112,8 @@ namespace SolverRuntime.NumericalProcedure
                
                 case AnalysisMethodEnum.LoadControlNewton:
                 case AnalysisMethodEnum.LoadControlNewtonPushover:
+                case AnalysisMethodEnum.LinearElasticLoadControlNewtonRaphson:
+                case AnalysisMethodEnum.NonLinearElasticLoadControlNewtonRaphson:
                     result = new NewtonRaphson();
                     break;
                 case AnalysisMethodEnum.AdaptiveControlNewton:
@@ -107,6 +123,18 @@ namespace SolverRuntime.NumericalProcedure
                 case AnalysisMethodEnum.LoadControlNewtonPushoverLarge:
                 case AnalysisMethodEnum.LoadControlNewtonArcLenLarge:
                 case AnalysisMethodEnum.AdaptiveControlNewtonPushoverTrilinear:
+                case AnalysisMethodEnum.Secant:
+                case AnalysisMethodEnum.RegulaFalsi:
+                case AnalysisMethodEnum.Bisection:
+                case AnalysisMethodEnum.InitialInterpolated:
+                case AnalysisMethodEnum.LinearElasticLoadControlNewtonRaphsonWithLineSearch:
+                case AnalysisMethodEnum.NonLinearElasticLoadControlNewtonRaphsonWithLineSearch:
+                case AnalysisMethodEnum.LinearElasticLoadControlModifiedNewtonRaphsonWithLineSearch:
+                case AnalysisMethodEnum.NonLinearElasticLoadControlModifiedNewtonRaphsonWithLineSearch:
+                case AnalysisMethodEnum.LinearElasticLoadControlPeriodicModifiedNewtonRaphsonWithLineSearch:
+                case AnalysisMethodEnum.NonLinearElasticLoadControlPeriodicModifiedNewtonRaphsonWithLineSearch:
+                case AnalysisMethodEnum.LinearElasticLoadControlBFGSWithLineSearch:
+                case AnalysisMethodEnum.NonLinearElasticLoadControlBFGSWithLineSearch:
                     result = new NewtonLineSearch();
                     result.theLineSearch = SolverRuntime.LineSearch.LineSearch.NewLineSearch(an);
                     break;

@@ -45,7 +45,11 @@ namespace SolverRuntime.NumericalProcedure
                 this.Resid0 = LS.GetB();
                 bool ramo = an.Method == AnalysisMethodEnum.LoadControlNewton || an.Method == AnalysisMethodEnum.LoadControlNewtonPushoverLarge
                                                                               || an.Method == AnalysisMethodEnum.LoadControlNewtonLarge ||
-                                                                              an.Method == AnalysisMethodEnum.LoadControlNewtonArcLenLarge;
+                                                                              an.Method == AnalysisMethodEnum.LoadControlNewtonArcLenLarge ||
+                                                                              an.Method == AnalysisMethodEnum.Secant || an.Method == AnalysisMethodEnum.RegulaFalsi ||
+                                                                              an.Method == AnalysisMethodEnum.Bisection || an.Method == AnalysisMethodEnum.InitialInterpolated ||
+                                                                              an.Method == AnalysisMethodEnum.LinearElasticLoadControlNewtonRaphsonWithLineSearch ||
+                                                                              an.Method == AnalysisMethodEnum.NonLinearElasticLoadControlNewtonRaphsonWithLineSearch;
 
                 if (ramo)
                 {

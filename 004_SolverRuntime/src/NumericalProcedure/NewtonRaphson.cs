@@ -37,7 +37,8 @@ namespace SolverRuntime.NumericalProcedure
                 numIteration += 1;
                 bool ramo = an.Method == AnalysisMethodEnum.LoadControlNewton || an.Method == AnalysisMethodEnum.LoadControlNewtonPushoverLarge
                     || an.Method == AnalysisMethodEnum.LoadControlNewtonLarge  ||
-                    an.Method == AnalysisMethodEnum.LoadControlNewtonArcLenLarge;
+                    an.Method == AnalysisMethodEnum.LoadControlNewtonArcLenLarge || an.Method == AnalysisMethodEnum.LinearElasticLoadControlNewtonRaphson ||
+                    an.Method == AnalysisMethodEnum.NonLinearElasticLoadControlNewtonRaphson;
 
 
                 if (ramo )
