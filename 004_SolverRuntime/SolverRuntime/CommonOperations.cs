@@ -3,6 +3,8 @@ using DBManagement;
 using MatrixManager;
 using ModelLibrary;
 using Objects;
+using Objects.ComputationalElements;
+using Objects.NodeStates;
 using Objects.ElementStates;
 
 namespace SolverRuntime
@@ -59,13 +61,25 @@ namespace SolverRuntime
             AddStateNonLinearAnalysis(collections, analysisKey, combination, mode);
         }
 
-        /// <summary>Stores the current states of the elements (nodes included) as step step.</summary>
+        /// <summary>
+        /// Stores the current states of the elements as step step: the nodes' displacements and
+        /// reactions, the other elements' generalized displacements and forces.
+        /// </summary>
         public static void AddStateNonLinearAnalysis(Collections collections, int analysisKey, int combination, int step)
         {
             foreach (ComputationalElement el in ModelManager.ComputationalElements(collections))
             {
                 if (el.Status == null)
                     continue;
+                if (el is NodeC node)
+                {
+                    var result = new NodeState { NodeKey = node.Key, U = (double[])node.Status.U.Clone() };
+                    for (int j = 0; j < 6; j++)
+                        result.Reactions[j] = node.Restrained[j] ? node.Status.F[j] : 0.0;
+                    result.Set(analysisKey, combination, step);
+                    DatabaseManager.database.Insert(DatabaseBase.Tables.NodeStates, result);
+                    continue;
+                }
                 var state = (ElementState)Activator.CreateInstance(el.Status.GetType());
                 state.ElementKey = el.Key;
                 state.U = (double[])el.Status.U.Clone();

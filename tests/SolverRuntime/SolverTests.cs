@@ -9,9 +9,11 @@ using Microsoft.Xna.Framework;
 using ModelLibrary;
 using Objects;
 using Objects.Analyses;
+using Objects.ComputationalElements;
 using Objects.ElementStates;
 using Objects.Loads;
 using Objects.Material;
+using Objects.NodeStates;
 using SolverRuntime.NumericalProcedure;
 using UtilityLibrary.Tipi;
 using Xunit;
@@ -123,7 +125,7 @@ namespace Tests.SolverRuntime
         }
 
         // Vertical bar of 2 frames under its self weight: loads W at node 2 and W/2 at node 3,
-        // so u2 = -1.5 W/k and u3 = u2 - 0.5 W/k.
+        // so u2 = -1.5 W/k, u3 = u2 - 0.5 W/k and the support takes 1.5 W.
         [Fact]
         public void LinearStaticAnalysisOfBarUnderSelfWeight()
         {
@@ -135,6 +137,8 @@ namespace Tests.SolverRuntime
             Assert.Equal(AnalysisStateExitEnum.Success, an.States[1].Exit);
             Assert.Equal(-1.5 * W / k, Displacement(model, 2), 12);
             Assert.Equal(-2.0 * W / k, Displacement(model, 3), 12);
+            var support = DatabaseManager.database.Select<NodeState>(DatabaseBase.Tables.NodeStates, 1, 1, 1).Single(o => o.NodeKey == 1);
+            Assert.Equal(1.5 * W, support.Reactions[2], 6);
         }
 
         // Vertical frame 1-2 (k) beside a truss with an elastic-plastic spring (K = k/2, Fy = 0.1):

@@ -7,6 +7,7 @@ using Microsoft.Xna.Framework;
 using ModelLibrary;
 using Objects;
 using Objects.Analyses;
+using Objects.ComputationalElements;
 using SolverRuntime.Integrator;
 using SolverRuntime.NumericalProcedure;
 using SolverRuntime.Solving;

@@ -5,6 +5,7 @@ using Microsoft.Xna.Framework;
 using ModelLibrary;
 using Objects;
 using Objects.Analyses;
+using Objects.ComputationalElements;
 using Objects.Loads;
 using UtilityLibrary.Matematics;
 using UtilityLibrary.Tipi;

@@ -1,5 +1,6 @@
 using MatrixManager;
 using ModelLibrary.MacroKernel.MacroMath;
+using Objects.ComputationalElements;
 using Objects;
 using Objects.Material;
 using SolverRuntime.Solving;

@@ -39,8 +39,9 @@ namespace SolverRuntime.NumericalProcedure
         }
 
         /// <summary>
-        /// Newton-Raphson for the two small-displacement load-control methods; line-search Newton
-        /// for the large-displacement and adaptive ones. Uses the static integrator.
+        /// Newton-Raphson for the small-displacement load-control methods and the plain Newton-Raphson
+        /// ones; line-search Newton for the large-displacement, adaptive and line-search ones.
+        /// Uses the static integrator.
         /// </summary>
         internal static EquiSolnAlgo NewEquiSolnAlgo(Analysis an, int Combination)
         {

@@ -3,6 +3,7 @@ using MatrixManager;
 using ModelLibrary;
 using Objects;
 using Objects.Analyses;
+using Objects.NodalActions;
 using SolverRuntime.Integrator;
 
 using System;

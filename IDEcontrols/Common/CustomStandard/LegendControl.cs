@@ -124,6 +124,12 @@ namespace CommonIDEControls.CustomStandard
             _items.Children.Add(new LegendItemControl(name, Color.FromArgb(c.A, c.R, c.G, c.B), false));
         }
 
+        /// <summary>Adds a row with the colour of a template.</summary>
+        public void AddItem(string name, System.Drawing.Color color)
+        {
+            _items.Children.Add(new LegendItemControl(name, Color.FromArgb(color.A, color.R, color.G, color.B), false));
+        }
+
         /// <summary>Adds the row of a spring/fibre phase with its name and colour for the response type.</summary>
         public void AddItem(PhaseEnum phase, ResponseTypeEnum responseType)
         {
