@@ -41,14 +41,13 @@ namespace DevExpress.XtraEditors.Controls
         public override string ToString() { return Description ?? (Value == null ? string.Empty : Value.ToString()); }
     }
 
-    /// <summary>The choices of a combo; every change is reported to the owning item.</summary>
-    public class ImageComboBoxItemCollection : CollectionBase
+    /// <summary>The choices of an image combo: ImageComboBoxItem, found by value.</summary>
+    public class ImageComboBoxItemCollection : ComboBoxItemCollection
     {
-        readonly RepositoryItem owner;
-        public ImageComboBoxItemCollection(RepositoryItem owner) { this.owner = owner; }
-        public ImageComboBoxItem this[int index] { get { return (ImageComboBoxItem)List[index]; } }
+        public ImageComboBoxItemCollection(RepositoryItem owner) : base(owner) { }
+        public new ImageComboBoxItem this[int index] { get { return (ImageComboBoxItem)List[index]; } }
         public int Add(ImageComboBoxItem item) { return List.Add(item); }
-        public void Add(object item) { List.Add(item as ImageComboBoxItem ?? new ImageComboBoxItem(Convert.ToString(item), item)); }
+        public override int Add(object item) { return List.Add(item as ImageComboBoxItem ?? new ImageComboBoxItem(Convert.ToString(item), item)); }
         public void Insert(int index, ImageComboBoxItem item) { List.Insert(index, item); }
         public void AddRange(ImageComboBoxItem[] items) { foreach (ImageComboBoxItem i in items) List.Add(i); }
         /// <summary>The first item holding value, or null.</summary>
@@ -58,20 +57,19 @@ namespace DevExpress.XtraEditors.Controls
                 if (Equals(i.Value, value) || (i.Value == null || i.Value == DBNull.Value) && (value == null || value == DBNull.Value)) return i;
             return null;
         }
-        protected override void OnClearComplete() { owner?.OnPropertiesChanged(); }
-        protected override void OnInsertComplete(int index, object value) { owner?.OnPropertiesChanged(); }
-        protected override void OnRemoveComplete(int index, object value) { owner?.OnPropertiesChanged(); }
     }
 
+    /// <summary>The choices of a combo; every change is reported to the owning item.</summary>
     public class ComboBoxItemCollection : CollectionBase
     {
         readonly RepositoryItem owner;
         public ComboBoxItemCollection(RepositoryItem owner) { this.owner = owner; }
         public object this[int index] { get { return List[index]; } }
-        public int Add(object item) { return List.Add(item); }
-        public void AddRange(object[] items) { foreach (object i in items) List.Add(i); }
+        public virtual int Add(object item) { return List.Add(item); }
+        public void AddRange(object[] items) { foreach (object i in items) Add(i); }
         protected override void OnClearComplete() { owner?.OnPropertiesChanged(); }
         protected override void OnInsertComplete(int index, object value) { owner?.OnPropertiesChanged(); }
+        protected override void OnRemoveComplete(int index, object value) { owner?.OnPropertiesChanged(); }
     }
 
     public class LookUpColumnInfo

@@ -480,7 +480,7 @@ namespace DevExpress.XtraEditors
     }
 
     /// <summary>A drop-down list of ImageComboBoxItem; EditValue is the chosen item's Value.</summary>
-    public class ImageComboBoxEdit : PopupBaseEdit
+    public class ImageComboBoxEdit : ComboBoxEdit
     {
         protected override Control CreateInnerControl()
         {
@@ -490,9 +490,7 @@ namespace DevExpress.XtraEditors
         }
         protected override RepositoryItem CreateRepositoryItem() { return new RepositoryItemImageComboBox(); }
         public new RepositoryItemImageComboBox Properties { get { return (RepositoryItemImageComboBox)base.Properties; } }
-        ComboBox Combo { get { return (ComboBox)InnerControl; } }
-        public int SelectedIndex { get { return Combo.SelectedIndex; } set { Combo.SelectedIndex = value; } }
-        public ImageComboBoxItem SelectedItem { get { return Combo.SelectedItem as ImageComboBoxItem; } }
+        public new ImageComboBoxItem SelectedItem { get { return Combo.SelectedItem as ImageComboBoxItem; } }
         protected override void ApplyProperties()
         {
             updatingInner = true;

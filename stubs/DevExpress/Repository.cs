@@ -169,7 +169,8 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemComboBox : RepositoryItemPopupBase
     {
-        public RepositoryItemComboBox() { Items = new ComboBoxItemCollection(this); }
+        public RepositoryItemComboBox() { Items = CreateItems(); }
+        protected virtual ComboBoxItemCollection CreateItems() { return new ComboBoxItemCollection(this); }
         public ComboBoxItemCollection Items { get; private set; }
         public override BaseEdit CreateEditor() { return new ComboBoxEdit(); }
     }
@@ -179,10 +180,10 @@ namespace DevExpress.XtraEditors.Repository
         public override BaseEdit CreateEditor() { return new FontEdit(); }
     }
 
-    public class RepositoryItemImageComboBox : RepositoryItemPopupBase
+    public class RepositoryItemImageComboBox : RepositoryItemComboBox
     {
-        public RepositoryItemImageComboBox() { Items = new ImageComboBoxItemCollection(this); }
-        public ImageComboBoxItemCollection Items { get; private set; }
+        protected override ComboBoxItemCollection CreateItems() { return new ImageComboBoxItemCollection(this); }
+        public new ImageComboBoxItemCollection Items { get { return (ImageComboBoxItemCollection)base.Items; } }
         public DefaultBoolean AllowNullInput { get; set; }
         public object SmallImages { get; set; }
         public override BaseEdit CreateEditor() { return new ImageComboBoxEdit(); }

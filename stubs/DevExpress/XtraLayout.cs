@@ -24,11 +24,13 @@ namespace DevExpress.XtraVerticalGrid
     public class PropertyGridControl : PropertyGrid
     {
         public event LayoutAllowEventHandler BeforeLoadLayout;
+        public string LayoutVersion { get; set; }
         public void SaveLayoutToStream(Stream stream)
         {
             using (XmlWriter w = XmlWriter.Create(stream, new XmlWriterSettings { CloseOutput = false }))
             {
                 w.WriteStartElement("PropertyGridLayout");
+                w.WriteAttributeString("version", LayoutVersion ?? string.Empty);
                 w.WriteAttributeString("sort", PropertySort.ToString());
                 w.WriteAttributeString("help", HelpVisible.ToString());
                 w.WriteAttributeString("toolbar", ToolbarVisible.ToString());
@@ -41,7 +43,7 @@ namespace DevExpress.XtraVerticalGrid
             doc.Load(stream);
             XmlElement root = doc.DocumentElement;
             if (root == null || root.Name != "PropertyGridLayout") throw new FormatException("not a property grid layout");
-            LayoutAllowEventArgs allow = new LayoutAllowEventArgs(string.Empty);
+            LayoutAllowEventArgs allow = new LayoutAllowEventArgs(root.GetAttribute("version"));
             BeforeLoadLayout?.Invoke(this, allow);
             if (!allow.Allow) return;
             PropertySort = (PropertySort)Enum.Parse(typeof(PropertySort), root.GetAttribute("sort"));

@@ -12,6 +12,7 @@ namespace TeltaZo
     public interface IRWDataField : IRDataField, IRWField
     {
         new object DataValue { get; set; }
+        int MaxLength { get; set; }
     }
 
     /// <summary>

@@ -15,6 +15,10 @@ namespace TeltaZo
     /// </summary>
     public class LocalizedStrings : DynamicObject
     {
+        // Language keys of StringItem: the two-letter codes its ToString looks up.
+        public const string LANG_FR = "fr";
+        public const string LANG_EN = "en";
+
         public class StringItem
         {
             public Dictionary<string, string> vLocalizedString;
@@ -27,6 +31,14 @@ namespace TeltaZo
             public StringItem(Dictionary<string, string> vLocalizedString)
             {
                 this.vLocalizedString = vLocalizedString;
+            }
+
+            /// <summary>
+            /// The text in the current language (ToString), read at each conversion.
+            /// </summary>
+            public static implicit operator string(StringItem item)
+            {
+                return item?.ToString();
             }
 
             /// <summary>

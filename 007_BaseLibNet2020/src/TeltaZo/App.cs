@@ -64,7 +64,7 @@ namespace TeltaZo
         {
             public override IDisposable Wait()
             {
-                return new WaitCursor();
+                return new CursorWait();
             }
             public override void Show(String message)
             {

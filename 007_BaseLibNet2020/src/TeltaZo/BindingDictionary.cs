@@ -72,7 +72,7 @@ namespace TeltaZo
         /// <param name="newType"></param>
         /// <param name="vScale"></param>
         public BindingDictionary(IDictionary<Key, T> dictionary, string keyName, Type newType = null, Dictionary<object, double> vScale = null)
-            : base(null, null, true)
+            : base(null, newType, vScale, true)
         {
             this.keyName = keyName;
             _list = new List<T>();

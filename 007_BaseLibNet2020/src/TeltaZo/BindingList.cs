@@ -58,16 +58,16 @@ namespace TeltaZo
 		/// </summary>
 		void CopyPage(AddinProvider Prm, Type Object, List<AddinProvider> toolbox, List<String> messageMap, int idHeader = int.MaxValue)
 		{
-			foreach (MemberInfo member in ReflectUti.GetMembers(Object, BindingFlags.Public | BindingFlags.Instance, true))
+			foreach (MemberInfo member in ReflectUti.EnumFields(Object, BindingFlags.Public | BindingFlags.Instance, true))
 			{
-				if (member.PropertyType().GetInterface("IBindingList") != null)
+				if (member.FieldType().GetInterface("IBindingList") != null)
 				{
 					// Only a top-level expandable member with records present is handled; reaching
 					// it ends the scan, so members declared after it get no columns.
 					if (ReflectUti.HasAttribute<BindingExpandableAttribute>(member) && Prm == null && _list != null)
 					{
 						int cnt = 0;
-						if (expandGrupsCount.IsAssigned())
+						if (!Defs.IsNull(expandGrupsCount))
 							cnt = expandGrupsCount;
 						else
 							foreach (T item in _list)
@@ -84,13 +84,13 @@ namespace TeltaZo
 							{
 								parent = Prm,
 								prop = member,
-								name = ReflectUti.GetPropertyDisplayName(member, null, true, true),
+								name = ReflectUti.GetCaption(member, null, true, true),
 								tag = group.autoAdd
 							};
 							messageMap.Add(n.GetFullPath());
 							n.stack = new QueueStack(this, n, n.GetFullPath(), true);
 							toolbox.Add(n);
-							Type subtype = ReflectUti.GetItemType(member.PropertyType().GetProperty("Item"));
+							Type subtype = member.FieldType().GetProperty("Item").PropertyType;
 
 							int rnColum = 0;
 							// One sub-tree is built per record, each with its own id from rnColum
@@ -107,9 +107,9 @@ namespace TeltaZo
 					}
 
 				}
-				else if (member.PropertyType().GetInterface("IBindingList") == null)
+				else if (member.FieldType().GetInterface("IBindingList") == null)
 				{
-					if (member.PropertyType().GetInterface("IBindingList") == null)
+					if (member.FieldType().GetInterface("IBindingList") == null)
 					{
 						AddinProvider tl = null;
 						bool visible = true;
@@ -170,11 +170,11 @@ namespace TeltaZo
 								// Class-typed members are expanded one level only: the nested call
 								// passes int.MaxValue - 1, while the default int.MaxValue also
 								// recurses.
-								if (tl.prop.PropertyType().IsClass)
+								if (tl.prop.FieldType().IsClass)
 								{
-									if (idHeader.IsAssigned())
+									if (!Defs.IsNull(idHeader))
 									{
-										CopyPage(tl, tl.prop.PropertyType(), tl.SubItems, messageMap, int.MaxValue - 1);
+										CopyPage(tl, tl.prop.FieldType(), tl.SubItems, messageMap, int.MaxValue - 1);
 									}
 								}
 							}
@@ -242,7 +242,7 @@ namespace TeltaZo
 
 		public string GetListName(System.ComponentModel.PropertyDescriptor[] listAccessors)
 		{
-			return ReflectUti.ClassPublicName((this as IList).GetType());
+			return ReflectUti.FriendlyName((this as IList).GetType());
 		}
 
 
@@ -278,7 +278,7 @@ namespace TeltaZo
 
 			public override Type ComponentType => provider.prop.ReflectedType;
 			public override bool IsReadOnly => provider.prop.IsReadOnly();
-			public override Type PropertyType => provider.prop.PropertyType();
+			public override Type PropertyType => provider.prop.FieldType();
 
 			public override bool CanResetValue(object component) => false;
 			public override bool IsBrowsable => tag;
@@ -345,7 +345,7 @@ namespace TeltaZo
 			{
 				// Example: a column "Qty" under group "Lines" of type int gives "Lines/Qty/"
 				// followed by the public class name of int.
-				return (String.Join("/", GetSubItems().Select(t => t.name)) + '/' + ReflectUti.ClassPublicName(prop.PropertyType()));
+				return (String.Join("/", GetSubItems().Select(t => t.name)) + '/' + ReflectUti.FriendlyName(prop.FieldType()));
 			}
 		}
 

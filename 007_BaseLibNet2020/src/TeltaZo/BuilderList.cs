@@ -102,7 +102,7 @@ namespace TeltaZo
         public PropertyDescriptorCollection GetItemProperties(PropertyDescriptor[] listAccessors)
         {
             List<PropertyDescriptor> pds = new List<PropertyDescriptor>();
-            foreach (MemberInfo pi in typeof(T).GetAllMemeber(BindingFlags.Public | BindingFlags.Instance, IncludeInherit: true))
+            foreach (MemberInfo pi in typeof(T).EnumFields(BindingFlags.Public | BindingFlags.Instance, recursive: true))
             {
                 if (pi.HasAttribute<VisibleAttribute>())
                 {
@@ -321,7 +321,7 @@ namespace TeltaZo
                 get
                 {
                     // The component type comes from the member, not from T.
-                    return mi.ReflectType();
+                    return mi.ReflectedType;
                 }
             }
 
@@ -353,7 +353,7 @@ namespace TeltaZo
                     return null;
                 // Values are shown in display units: the stored value goes through ChangeUnit with
                 // the member's ScaleAttribute and the shared vScale table.
-                return ReflectUti.GetValue(mi, component).ChangeUnit(mi.Attribute<ScaleAttribute>(), catalog.vScale);
+                return MathUti.ScaleValue(ReflectUti.GetValue(mi, component), mi.Attribute<ScaleAttribute>(), catalog.vScale, false);
             }
 
             public override void ResetValue(object component)
@@ -366,7 +366,7 @@ namespace TeltaZo
                     return;
                 // The edited value is converted back with Scale before storing, so a round trip
                 // through the grid leaves the stored units unchanged.
-                ReflectUti.SetValue(mi, component, value.Scale(mi.Attribute<ScaleAttribute>(), catalog.vScale));
+                ReflectUti.SetValue(mi, component, MathUti.ScaleValue(value, mi.Attribute<ScaleAttribute>(), catalog.vScale, true));
                 // Raising ItemChanged for row 0 makes bound controls re-read every column after
                 // one member is edited.
                 catalog.CopyPage(ListChangedType.ItemChanged);

@@ -95,7 +95,7 @@ namespace TeltaZo
             {
                 var key = field.FieldName + "." + field.ToString();
                 // Fields whose combined key is empty are never yielded.
-                if (!key.NotEmpty())
+                if (key.IsNull())
                     continue;
                 if (fieldsBenn.Contains(key))
                 {
@@ -169,14 +169,14 @@ namespace TeltaZo
             }
             var prefixOwner = component as ILocalizerPrefix;
             // A component's own ILocalizerPrefix overrides any prefix inherited from its parent.
-            prefix = prefixOwner != null ? prefixOwner.Prefix : prefix;
+            prefix = prefixOwner != null ? prefixOwner.MessagePrefix : prefix;
 
             Control c = component as Control;
             // A Tag starting with "@" supplies the prefix only when nothing else has set one. It
             // then passes down to children.
-            if (c != null && !prefix.NotEmpty() && c.Tag != null)
+            if (c != null && prefix.IsNull() && c.Tag != null)
             {
-                string tag = c.Tag.SafeString();
+                string tag = c.Tag.ToString();
                 if (tag != null && tag.StartsWith("@"))
                     prefix = tag;
             }
@@ -200,20 +200,20 @@ namespace TeltaZo
                                 // localization.
                                 if (pi.Name != "Name")
                                 {
-                                    string text = pi.GetValue(component, null).SafeString();
+                                    string text = pi.GetValue(component, null)?.ToString();
                                     if (text != null)
                                     {
-                                        if (TextLocalizer.IsLocalized(text, true))
+                                        if (StringUti.IsLocalized(text, true))
                                         {
                                             // The default prefix is swapped for the current prefix
                                             // before lookup. Without a prefix the text is used as
                                             // is.
                                             if (text.StartsWith(TextLocalizer.DefaultPrefix))
                                             {
-                                                if (prefix.NotEmpty())
+                                                if (!prefix.IsNull())
                                                     text = prefix + text.Substring(TextLocalizer.DefaultPrefix.Length);
                                             }
-                                            pi.SetValue(component, text.Localize(false, false, null), null);
+                                            pi.SetValue(component, text.Delocalize(false, false, null), null);
                                         }
                                     }
                                 }

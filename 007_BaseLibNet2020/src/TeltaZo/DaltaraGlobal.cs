@@ -5,7 +5,7 @@ using System.Management;
 
 namespace TeltaZo
 {
-    public class DaltaraGlobal
+    public partial class DaltaraGlobal
     {
         // Singleton with public field
 

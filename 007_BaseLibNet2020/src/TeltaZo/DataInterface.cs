@@ -46,7 +46,7 @@ namespace TeltaZo
 			// The Tag marks the control as disabled here so a later enable can restore it, and the
 			// value is cleared to DBNull.
 			control.Tag = PluginFactory.TxtDataType;
-			df.Value = DBNull.Value;
+			df.DataValue = DBNull.Value;
 		}
 
 
@@ -80,12 +80,12 @@ namespace TeltaZo
 		Dictionary<string, DataInterfaceBase<Control>.FieldInfo> CollectField(Control parent, object currentCategory = null)
 		{
 			// The schema is reloaded before matching so the columns reflect the given category.
-			ReloadTableSchema(currentCategory);
+			MakeSchema(currentCategory);
 			var dicField = new Dictionary<string, DataInterfaceBase<Control>.FieldInfo>();
 			if (parent == null)
 				return dicField;
 
-			foreach (var control in parent.GetAllControls(null, true))
+			foreach (var control in parent.GetControls(null, true))
 			{
 				var df = control as IRDataField;
 				if (df == null)
@@ -94,7 +94,7 @@ namespace TeltaZo
 					continue;
 				if (string.IsNullOrEmpty(df.FieldName))
 					continue;
-				if (df.TableName != TableName)
+				if (df.TableName != tableName)
 					continue;
 
 				// Controls whose field is not a column of the loaded schema fall through to the
@@ -150,16 +150,16 @@ namespace TeltaZo
 				// instead of populating.
 				if (o == null)
 				{
-					di.Clear();
+					di.ClearFields();
 					if (useEnable)
 					{
-						di.AutoEnable(false);
+						di.Enable(false);
 						return;
 					}
 					return;
 				}
 				if (useEnable)
-					di.AutoEnable(true);
+					di.Enable(true);
 				di.Populate((object)o, vScale, onBeforePopulate);
 			}
 			finally
@@ -174,7 +174,7 @@ namespace TeltaZo
 			var di = new DataInterface(tableName, c, typeof(T));
 			try
 			{
-				di.Clear();
+				di.ClearFields();
 			}
 			finally
 			{
@@ -194,7 +194,7 @@ namespace TeltaZo
 			{
 				// Every bound field is saved back into the object, with values taken through
 				// vScale when given.
-				di.GetRecord(vScale, true).Save(o, null, AllFields);
+				di.GetRecord(vScale, true).GetRecord(o, null, AllFields);
 			}
 			finally
 			{
@@ -212,7 +212,7 @@ namespace TeltaZo
 			var di = new DataInterface(tableName, c, o.GetType());
 			try
 			{
-				di.GetRecord(vScale, true).Save(o, null, fieldName);
+				di.GetRecord(vScale, true).GetRecord(o, null, fieldName);
 			}
 			finally
 			{
@@ -225,9 +225,9 @@ namespace TeltaZo
 			var di = new DataInterface(tableName, connection);
 			try
 			{
-				DataInterfaceBase<Control>.Record data = di.NewRecord(null, false);
-				data.SetValues((object)o, false);
-				return data.Write(id, true);
+				DataInterfaceBase<Control>.Record data = di.GetRecord((object)null, false);
+				data.SetRecord((object)o, false);
+				return data.Save(id, true);
 			}
 			finally
 			{

@@ -26,14 +26,14 @@ namespace TeltaZo
                 IRDataField attr = (c.Tag as IRDataField);
 
                 List<string> path = null;
-                string field = attr.Name;
+                string field = attr.FieldName;
                 // AttributeName names the object path only and the bound field stays attr.Name;
                 // otherwise Name holds the full path and its last segment is the field.
-                if (!string.IsNullOrEmpty(attr.AttributeName))
+                if (!string.IsNullOrEmpty(attr.TableName))
                 {
-                    path = attr.AttributeName.Split('.').ToList(); // ritaglia il path 
+                    path = attr.TableName.Split('.').ToList(); // ritaglia il path 
                 }
-                else if (!string.IsNullOrEmpty(attr.Name))
+                else if (!string.IsNullOrEmpty(attr.FieldName))
                 {
                     path = field.Split('.').ToList();
                     // A Name with no dot stays whole as the path, so the field equals internalName

@@ -55,7 +55,7 @@ namespace TeltaZo
         {
             DockManagerHolder holder = new DockManagerHolder();
             holder.dockManager = bv;
-            if (value.IsNullOrEmpty()) return;
+            if (value.IsNull()) return;
             try
             {
                 MemoryStream stream = new MemoryStream();
@@ -133,7 +133,7 @@ namespace TeltaZo
         {
             PropertyGridHolder holder = new PropertyGridHolder();
             holder.propertyGrid = bv;
-            if (value.IsNullOrEmpty()) return;
+            if (value.IsNull()) return;
             try
             {
                 MemoryStream stream = new MemoryStream();
@@ -194,8 +194,8 @@ namespace TeltaZo
                     {
                         // The link caption and the item caption are restored separately, because a
                         // link can carry a caption different from its item.
-                        eachItemLink.Caption = eachItemLink.Caption.RestoreCaption(false, true, string.Empty);
-                        eachItemLink.Item.Caption = eachItemLink.Item.Caption.RestoreCaption(false, true, string.Empty);
+                        eachItemLink.Caption = eachItemLink.Caption.Delocalize(false, true, string.Empty);
+                        eachItemLink.Item.Caption = eachItemLink.Item.Caption.Delocalize(false, true, string.Empty);
                     }
                 }
             }
@@ -453,7 +453,7 @@ namespace TeltaZo
                     e.Graphics.DrawImage(transp, bounds);
                 }
 
-                if (!text.IsNullOrEmpty())
+                if (!text.IsNull())
                 {
                     using (StringFormat sf = new StringFormat())
                     {

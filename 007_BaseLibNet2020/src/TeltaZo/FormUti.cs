@@ -45,7 +45,7 @@ namespace TeltaZo
             foreach (ImageCodecInfo oInfo in codecs)
             {
                 //'--------------Filter 만들기.
-                string[] sFilters = { fileFilters, Define, string.Format(strings.FormUti.ImageFiles, oInfo.FilenameExtension), "|", oInfo.FilenameExtension };
+                string[] sFilters = { fileFilters, Define, string.Format(strings.FormUti.ImageFileFormat, oInfo.FilenameExtension), "|", oInfo.FilenameExtension };
                 // Define is empty on the first pass, so the filter never starts with a separator.
                 fileFilters = string.Concat(sFilters);
 
@@ -59,12 +59,12 @@ namespace TeltaZo
             // With no encoders, no "all images" entry is added.
             if (sAllImageFile.Length > 0)
             {
-                string[] arrFilters = { string.Format(strings.FormUti.AllImageFiles, sAllImageFile), "|", sAllImageFile, Define, fileFilters };
+                string[] arrFilters = { string.Format(strings.FormUti.ImageFileAll, sAllImageFile), "|", sAllImageFile, Define, fileFilters };
                 fileFilters = string.Concat(arrFilters);
             }
             // Define is still empty when there were no codecs, so no stray separator appears
             // before the "all files" entry.
-            dialog.Filter = string.Concat(fileFilters, Define, strings.FormUti.AllFiles, "(*.*)|*.*");
+            dialog.Filter = string.Concat(fileFilters, Define, strings.FormUti.FileAll, "(*.*)|*.*");
         }
     }
 }

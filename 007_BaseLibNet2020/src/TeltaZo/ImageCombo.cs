@@ -30,7 +30,7 @@ namespace TeltaZo
                         // not enum values, so they are parsed back with the remembered type.
                         if (!(EditValue is Enum))
                         {
-                            return EnumHelper.Parse(type, EditValue.ToString(), true, false);
+                            return ReflectUti.EnumFromText(type, EditValue.ToString());
                         }
 
                         return (Enum)EditValue;
@@ -47,7 +47,7 @@ namespace TeltaZo
                     // Populate<T>(); its type is kept so the getter can parse it back.
                     if (value.GetType().IsEnum)
                     {
-                        EditValue = EnumHelper.BuildDisplayString((Enum)value, false);
+                        EditValue = ReflectUti.EnumToText((Enum)value);
                         type = value.GetType();
                         return;
                     }
@@ -181,7 +181,7 @@ namespace TeltaZo
             {
                 ImageComboBoxItem item = new ImageComboBoxItem();
                 item.Description = value.ToString();
-                item.Value = EnumHelper.BuildDisplayString(value, false);
+                item.Value = ReflectUti.EnumToText(value);
                 Properties.Items.Add(item);
             }
         }

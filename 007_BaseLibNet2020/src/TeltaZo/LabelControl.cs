@@ -60,8 +60,8 @@ namespace TeltaZo
                     
                     if (definition != null)
                     {
-                        Text = TextHelper.Translate(definition.label, false, false, string.Empty);
-                        ToolTip = TextHelper.Translate(definition.tooltip, false, false, string.Empty);
+                        Text = CultureUti.Delocalize(definition.label, false, false, string.Empty);
+                        ToolTip = CultureUti.Delocalize(definition.tooltip, false, false, string.Empty);
                     }
                 }
             }

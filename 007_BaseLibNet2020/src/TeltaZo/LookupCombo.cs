@@ -67,7 +67,7 @@ namespace TeltaZo
                     
                     if (select != null)
                     {
-                        ToolTip = select.Description;
+                        ToolTip = select.tooltip;
                         Type type = string.IsNullOrEmpty(editType) ? null : Type.GetType(editType);
                         
                         if (type != null)
@@ -75,7 +75,7 @@ namespace TeltaZo
                             if (type.IsEnum)
                             {
                                 List<Tuple<string, object>> list = new List<Tuple<string, object>>();
-                                IEnumerator<ValueTuple<string, object>> enumerator = select.Items.GetEnumerator();
+                                IEnumerator<ValueTuple<string, object>> enumerator = select.items.GetEnumerator();
                                 
                                 try
                                 {
@@ -84,7 +84,7 @@ namespace TeltaZo
                                         ValueTuple<string, object> current = enumerator.Current;
                                         // Each item's value is parsed into the enum, so EditValue
                                         // holds real enum values rather than strings.
-                                        list.Add(Tuple.Create(current.Item1, EnumHelper.Parse(type, current.Item2.ToString(), true, false)));
+                                        list.Add(Tuple.Create(current.Item1, ReflectUti.EnumFromText(type, current.Item2.ToString())));
                                     }
                                 }
                                 finally

@@ -43,7 +43,7 @@ namespace TeltaZo
             {
                 // The setter scales the fraction over Minimum to Maximum and clamps with
                 // MathUti.Range, so values outside 0 to 1 cannot push Value past either bound.
-                Value = MathUti.Range(Minimum + (int)(value * (Maximum - Minimum) + _SC.StaticInt6000()), Minimum, Maximum);
+                Value = MathUti.Range(Minimum + (int)(value * (Maximum - Minimum) + BaseLibNet2020.ActivityResolver.GetInt32(6000)), Minimum, Maximum);
             }
         }
 
@@ -52,23 +52,23 @@ namespace TeltaZo
             // The base control paints first; the caption is drawn afterwards so it sits on top of
             // the bar.
             base.WndProc(ref m);
-            if ((_SC.StaticInt6008() == m.Msg))
+            if ((BaseLibNet2020.ActivityResolver.GetInt32(6008) == m.Msg))
             {
                 // No caption means nothing is drawn over the bar, not even the percentage.
                 if (!string.IsNullOrEmpty(text))
                 {
-                    TextFormatFlags flags = (TextFormatFlags)_SC.StaticInt6012();
+                    TextFormatFlags flags = (TextFormatFlags)BaseLibNet2020.ActivityResolver.GetInt32(6012);
                     Graphics g = Graphics.FromHwnd(Handle);
                     try
                     {
-                        g.SmoothingMode = (SmoothingMode)_SC.StaticInt6016();
+                        g.SmoothingMode = (SmoothingMode)BaseLibNet2020.ActivityResolver.GetInt32(6016);
 
                         SolidBrush brush = new SolidBrush(ForeColor);
                         try
                         {
                             // The text is drawn in black; ForeColor only feeds the brush, which
                             // the draw call does not use.
-                            TextRenderer.DrawText(g, text + valuePerc * _SC.StaticInt6020(), new Font("Microsoft Sans Serif", _SC.StaticInt6028(), (FontStyle)_SC.StaticInt6036()), new Rectangle(_SC.StaticInt6040(), _SC.StaticInt6044(), Width, Height), Color.Black, flags);
+                            TextRenderer.DrawText(g, text + valuePerc * BaseLibNet2020.ActivityResolver.GetInt32(6020), new Font("Microsoft Sans Serif", BaseLibNet2020.ActivityResolver.GetInt32(6028), (FontStyle)BaseLibNet2020.ActivityResolver.GetInt32(6036)), new Rectangle(BaseLibNet2020.ActivityResolver.GetInt32(6040), BaseLibNet2020.ActivityResolver.GetInt32(6044), Width, Height), Color.Black, flags);
                         }
 
                         finally

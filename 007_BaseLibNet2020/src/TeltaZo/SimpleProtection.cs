@@ -70,7 +70,7 @@ namespace TeltaZo
 						string[] aPw = sKey.Split('-');
 						byte[] aKey = new byte[aPw.Length];
 						for (int i = 0; i < aPw.Length; i++) aKey[i] = Convert.ToByte(aPw[i], 16);
-						string sClearModules = CrjString.sFromCrypted(Encoding.UTF8.GetString(aKey), sPlain);
+						string sClearModules = new Crypto(sPlain).DecryptFromBase64(Encoding.UTF8.GetString(aKey));
 						string[] aCodes = sClearModules.Split('|');
 						foreach (string s in aCodes)
 						{
@@ -93,7 +93,7 @@ namespace TeltaZo
 		#endregion --- private & internal ---
 
 		#region --- public ---
-		public string name { set { nextColor = CrjString.sCleanFileName(value).GetHashCode(); } }
+		public string name { set { nextColor = value.ToFilename().GetHashCode(); } }
 
 		/// <summary>
 		/// Return true if unlockKey is valid for this machine
@@ -243,7 +243,7 @@ namespace TeltaZo
 			string sPlain;
 			int iOld = iModulesBase + (nextColor ^ machineId ^ iModulesMask);
 			sPlain = iOld.ToString();
-			return BitConverter.ToString(Encoding.UTF8.GetBytes(Crypto.Encrypt_String(sConcat, sPlain)));
+			return BitConverter.ToString(Encoding.UTF8.GetBytes(new Crypto(sPlain).CryptToBase64(sConcat)));
 		}
 
 		#endregion --- Modules ---
@@ -471,7 +471,7 @@ namespace TeltaZo
 
 		internal static string RemoveDrive()
 		{
-			uint uiVolumeSerialNo = bHdd(CrjString.sGetGPlus()[0]);
+			uint uiVolumeSerialNo = bHdd(Environment.SystemDirectory[0]);
 
 			string sBootSerial = bootDiskSerial();
 			string pw;

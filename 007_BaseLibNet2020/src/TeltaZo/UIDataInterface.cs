@@ -83,7 +83,7 @@ namespace TeltaZo
                         // An empty TableName on either side binds the control. Otherwise the name
                         // must match exactly or as a prefix followed by a dot: "Orders" matches
                         // "Orders.Lines" but not "OrdersX".
-                        if (string.IsNullOrEmpty(TableName) || string.IsNullOrEmpty(control.TableName()) || control.TableName() == TableName || control.TableName().StartsWith(TableName + "."))
+                        if (string.IsNullOrEmpty(TableName) || string.IsNullOrEmpty(control.TableName) || control.TableName == TableName || control.TableName.StartsWith(TableName + "."))
                         {
                             c.TextChanged += Control_TextChanged;
                             c.Enter += Control_Enter;
@@ -152,8 +152,8 @@ namespace TeltaZo
                     OnChangeArgs args = new OnChangeArgs();
 
                     args.control = field;
-                    args.fieldName = field.FieldName();
-                    args.tableName = field.TableName();
+                    args.fieldName = field.FieldName;
+                    args.tableName = field.TableName;
 
                     handler(this, args);
                 }
@@ -186,15 +186,15 @@ namespace TeltaZo
 
             foreach (SpinRange a in spinRanges)
             {
-                // Only spin edits with a non-empty OldValue() are rescaled. A result of zero
+                // Only spin edits with a non-empty unit are rescaled. A result of zero
                 // decimals leaves the edit unchanged.
-                if (!string.IsNullOrEmpty(a.Edit.OldValue()))
+                if (!string.IsNullOrEmpty(a.Edit.unit))
                 {
-                    int decimals = UnitsHelper.GuessDecimals(a.Edit.Value, a.Edit.OldValue(), unitFactors, false);
+                    int decimals = UnitsHelper.GuessDecimals(a.Edit.Value, a.Edit.unit, unitFactors, false);
                     if (decimals != 0)
                     {
-                        double scale = UnitsHelper.GetScale(a.Edit.OldValue(), unitFactors);
-                        a.Edit.Properties.DisplayFormat.FormatType = FormatType.Custom;
+                        double scale = MathUti.ScaleValue(a.Edit.unit, unitFactors);
+                        a.Edit.Properties.DisplayFormat.FormatType = DevExpress.Utils.FormatType.Custom;
                         // For 2 decimals the mask is "0.00".
                         a.Edit.Properties.Mask.EditMask = "0." + new string('0', decimals);
                         a.Edit.Properties.Mask.UseMaskAsDisplayFormat = true;

@@ -52,7 +52,7 @@ namespace TeltaZo.Forms
 		/// <param name="sender"> sender</param>
 		/// <param name="e"> event arguments</param>
 		private void OnDockingPaneEvent(object sender, System.EventArgs e) =>
-			TreeNodeConverter.SortBookmark(this);
+			BaseLibNet2020.TreeNodeConverter.SortBookmark(this);
 
 	#endregion
 	}

@@ -7,7 +7,7 @@ namespace TeltaZo.Resources
     /// Groups the texts by area, with one nested holder per area. Each holder builds all its items
     /// once, in its constructor, so creating a LanguageClass fills every dictionary up front.
     /// </summary>
-    public class LanguageClass
+    public partial class LanguageClass
     {
         #region General
 
