@@ -10,7 +10,11 @@ namespace TeltaZo
 	[Serialize(null, null, true, Int32.MaxValue, false, 0, false, false, false)]
 	public class Angle : ICopyable<Angle>, ISerializableAsValue, ICloneable<Angle>, IDeepCopy
 	{
-		public class DegType { }
+		public class DegType
+		{
+			// Angle.Deg * v: v degrees.
+			public static Angle operator *(DegType t, double v) { return new Angle(v, Deg); }
+		}
 		public class RadType { }
 		public enum NormalizationType { ZeroFull, AbsPGrec };
 

@@ -68,7 +68,7 @@ namespace BaseLibNet2020
             {
                 string[] array = FormFactory.SortBookmark(BookmarkSet.nextColor);
                 int i = 0;
-                while (i < TemplateQueue.SortBookmark(array))
+                while (i < (int)TemplateQueue.SortBookmark(array))
                 {
                     string b = array[i];
                     if (MenuItemProvider.SortBookmark(b, PathStream.SortBookmark(args)))

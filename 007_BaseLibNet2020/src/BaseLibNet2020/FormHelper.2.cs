@@ -60,6 +60,7 @@ namespace BaseLibNet2020
 {
     internal sealed class FormFactory
     {
+        internal static string[] SortBookmark(global::System.Reflection.Assembly assembly) => assembly.GetManifestResourceNames();
         protected internal static readonly FormFactory nextColor;
     }
 }

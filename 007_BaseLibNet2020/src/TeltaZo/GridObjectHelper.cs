@@ -417,11 +417,11 @@ namespace TeltaZo
             column.AppearanceHeader.TextOptions.HAlignment = HorzAlignment.Default;
             column.AppearanceHeader.TextOptions.VAlignment = VertAlignment.Top;
             column.AppearanceHeader.Options.UseTextOptions = true;
-            column.Caption = MyUti.Translate(fieldAttribute.label, false, true, string.Empty);
+            column.Caption = CultureUti.Delocalize(fieldAttribute.label, false, true, string.Empty);
             NumberDefinitionAttribute numberAttribute = fieldAttribute as NumberDefinitionAttribute;
             if (numberAttribute != null)
             {
-                if (!string.IsNullOrEmpty(numberAttribute.measureUnit) && numberAttribute.unitTarget == UnitTarget.Label)
+                if (!string.IsNullOrEmpty(numberAttribute.measureUnit) && numberAttribute.unitTarget == ShowUnitTarget.Label)
                 {
                     column.Caption = column.Caption + " " + numberAttribute.measureUnit;
                 }
@@ -467,7 +467,7 @@ namespace TeltaZo
                     // Expansion of dotted names happens only on the top-level call. A recursive
                     // call passes an explicit slot index, so a nested dotted name there is treated
                     // as an ordinary field.
-                    if (MyUti.IsNull(index))
+                    if (Defs.IsNull(index))
                     {
                         var idx = realName.IndexOf('.');
                         if (idx >= 0)
@@ -479,7 +479,7 @@ namespace TeltaZo
                                 continue;
                             expanded.Add(parentName);
 
-                            MemberInfo parentMember = ReflectUti.Member(type, parentName, BindingFlags.Public | BindingFlags.Instance);
+                            MemberInfo parentMember = ReflectUti.FindField(type, parentName, BindingFlags.Public | BindingFlags.Instance);
                             // A parent without BindingExpandableAttribute is skipped entirely, and
                             // so are all of its child keys.
                             if ((parentMember != null ? ReflectUti.Attribute<BindingExpandableAttribute>(parentMember) : null) == null)
@@ -488,7 +488,7 @@ namespace TeltaZo
                             // The child element type is read from the parent member's "Item"
                             // indexer. GetProperty returns null when there is no such property,
                             // and PropertyType would then throw.
-                            Type childType = ReflectUti.MemberType(parentMember).GetProperty("Item").PropertyType;
+                            Type childType = ReflectUti.FieldType(parentMember).GetProperty("Item").PropertyType;
 
                             // Push and Pop must stay balanced around the loop. The recursive calls
                             // read the parent name from the top of the stack to build their key
@@ -505,7 +505,7 @@ namespace TeltaZo
                 }
 
                 DataDefinitionAttribute currentDataAttribute = vFieldsAttributes[name];
-                MemberInfo memberFromAttribute = ReflectUti.Member(type, realName, BindingFlags.Public | BindingFlags.Instance);
+                MemberInfo memberFromAttribute = ReflectUti.FindField(type, realName, BindingFlags.Public | BindingFlags.Instance);
                 // Dummy attributes create a column even when the type has no matching member. In
                 // that case memberFromAttribute is null, so editor Tags and the select fill
                 // receive no member.
@@ -517,7 +517,7 @@ namespace TeltaZo
                     {
                         // The filter name is the attribute name if one is set, otherwise the
                         // member name. For a dummy attribute with no name it is an empty string.
-                        string colCaption = cda.name ?? (memberFromAttribute != null ? ReflectUti.MemberName(memberFromAttribute, null, false, false) : string.Empty);
+                        string colCaption = cda.name ?? (memberFromAttribute != null ? ReflectUti.Name(memberFromAttribute, null, false, false) : string.Empty);
 
                         // Imposta Nome colonna nel filtro visto che è dummy
                         if (prefixStack.Count > 0 && !cda.noPrefixName)
@@ -532,7 +532,7 @@ namespace TeltaZo
                             continue;
 
                         colCorrente.FieldName = realName;
-                        colCorrente.ToolTip = MyUti.Translate(cda.tooltip, false, true, string.Empty);
+                        colCorrente.ToolTip = CultureUti.Delocalize(cda.tooltip, false, true, string.Empty);
                         RepositoryItem g = null;
                         // Nuovo per avere tutti i repos definiti all'interno della griglia
                         if (repositoryItems.ContainsKey(colCorrente.FieldName))
@@ -567,7 +567,7 @@ namespace TeltaZo
                     NumberDefinitionAttribute numCda = currentDataAttribute as NumberDefinitionAttribute;
                     if (numCda != null && numCda.visible)
                     {
-                        string colCaption = numCda.name ?? (memberFromAttribute != null ? ReflectUti.MemberName(memberFromAttribute, null, false, false) : string.Empty);
+                        string colCaption = numCda.name ?? (memberFromAttribute != null ? ReflectUti.Name(memberFromAttribute, null, false, false) : string.Empty);
 
                         // Imposta Nome colonna nel filtro visto che è dummy
                         if (prefixStack.Count > 0 && !numCda.noPrefixName)
@@ -582,7 +582,7 @@ namespace TeltaZo
                             continue;
                         colCorrente.FieldName = realName;
 
-                        if (!MyUti.IsNull(index))
+                        if (!Defs.IsNull(index))
                         {
                             // For an expanded group the field name becomes parent name, then the
                             // 1-based slot, then the child field, so index 0 under parent "Rows"
@@ -592,7 +592,7 @@ namespace TeltaZo
                             colCorrente.Caption = colCorrente.Caption + (index + 1);
                         }
 
-                        colCorrente.ToolTip = MyUti.Translate(numCda.tooltip, false, true, string.Empty);
+                        colCorrente.ToolTip = CultureUti.Delocalize(numCda.tooltip, false, true, string.Empty);
 
                         // The marker column gets no editor. It is styled by RowCellStyle, and
                         // ShowingEditor blocks editing of it.
@@ -615,20 +615,20 @@ namespace TeltaZo
                                 // A ScaleKey takes the factor from vScale, otherwise the
                                 // attribute's own scale is used. The min and max limits are
                                 // multiplied by this factor.
-                                double scale = numCda.ScaleKey != null ? MyUti.Scale(numCda.ScaleKey, vScale) : numCda.scale;
+                                double scale = numCda.unitType != null ? MathUti.ScaleValue(numCda.unitType, vScale) : numCda.scale;
                                 // The decimals come out of the scaling rule, so both Increment and
                                 // the mask follow it. With 2 decimals, Increment is 0.01 and the
                                 // mask is "#,##0.00". With 0 decimals, Increment is 1, the value
                                 // is an integer, and the mask is "#,##0".
-                                int decimals = MyUti.ScaledDecimals(MyUti.IsNull(numCda.decimals) ? 0 : numCda.decimals, scale, false);
+                                int decimals = MathUti.ScaleDecimals(Defs.IsNull(numCda.decimals) ? 0 : numCda.decimals, scale, false);
                                 spinEdit.Increment = (decimal)Math.Pow(10.0, -decimals);
                                 spinEdit.IsFloatValue = decimals > 0;
-                                if (!MyUti.IsNull(numCda.min))
+                                if (!Defs.IsNull(numCda.min))
                                 {
                                     spinEdit.MinValue = (decimal)(numCda.min * scale);
                                 }
 
-                                if (!MyUti.IsNull(numCda.max))
+                                if (!Defs.IsNull(numCda.max))
                                 {
                                     spinEdit.MaxValue = (decimal)(numCda.max * scale);
                                 }
@@ -642,7 +642,7 @@ namespace TeltaZo
                                 // The unit goes into the mask only when its target is Mask. When
                                 // the target is Label, CreateColumn appends it to the caption
                                 // instead.
-                                if (!string.IsNullOrEmpty(numCda.measureUnit) && numCda.unitTarget == UnitTarget.Mask)
+                                if (!string.IsNullOrEmpty(numCda.measureUnit) && numCda.unitTarget == ShowUnitTarget.Field)
                                 {
                                     mask = mask + " " + MyUti.UnitMask(numCda);
                                 }
@@ -668,7 +668,7 @@ namespace TeltaZo
                     SelectDefinitionAttribute selCda = currentDataAttribute as SelectDefinitionAttribute;
                     if (selCda != null && selCda.visible)
                     {
-                        string colCaption = selCda.name ?? (memberFromAttribute != null ? ReflectUti.MemberName(memberFromAttribute, null, false, false) : string.Empty);
+                        string colCaption = selCda.name ?? (memberFromAttribute != null ? ReflectUti.Name(memberFromAttribute, null, false, false) : string.Empty);
 
                         // Imposta Nome colonna nel filtro visto che è dummy
                         if (prefixStack.Count > 0 && !selCda.noPrefixName)
@@ -681,7 +681,7 @@ namespace TeltaZo
                         if (colCorrente == null)
                             continue;
                         colCorrente.FieldName = realName;
-                        colCorrente.ToolTip = MyUti.Translate(selCda.tooltip, false, true, string.Empty);
+                        colCorrente.ToolTip = CultureUti.Delocalize(selCda.tooltip, false, true, string.Empty);
                         RepositoryItem h = null;
                         // Nuovo per avere tutti i repos definiti all'interno della griglia
                         if (repositoryItems.ContainsKey(colCorrente.FieldName))
@@ -699,7 +699,7 @@ namespace TeltaZo
                         // subscription.
                         i.EditValueChangedFiringMode = EditValueChangedFiringMode.Default;
                         RepositoryItemImageComboBox repoSelect = i as RepositoryItemImageComboBox;
-                        i.NullText = MyUti.Translate(selCda.emptyString, false, true, string.Empty);
+                        i.NullText = CultureUti.Delocalize(selCda.emptyString, false, true, string.Empty);
                         i.AllowFocused = selCda.enabled;
                         i.Tag = memberFromAttribute;
                         // Each value change is posted straight to the row, so a choice is
@@ -727,7 +727,7 @@ namespace TeltaZo
                     CheckDefinitionAttribute chkCda = currentDataAttribute as CheckDefinitionAttribute;
                     if (chkCda != null && chkCda.visible)
                     {
-                        string colCaption = chkCda.name ?? (memberFromAttribute != null ? ReflectUti.MemberName(memberFromAttribute, null, false, false) : string.Empty);
+                        string colCaption = chkCda.name ?? (memberFromAttribute != null ? ReflectUti.Name(memberFromAttribute, null, false, false) : string.Empty);
 
                         // Imposta Nome colonna nel filtro visto che è dummy
                         if (prefixStack.Count > 0 && !chkCda.noPrefixName)
@@ -741,7 +741,7 @@ namespace TeltaZo
                         if (colCorrente == null)
                             continue;
                         colCorrente.FieldName = realName;
-                        colCorrente.ToolTip = MyUti.Translate(chkCda.tooltip, false, true, string.Empty);
+                        colCorrente.ToolTip = CultureUti.Delocalize(chkCda.tooltip, false, true, string.Empty);
                         RepositoryItem k = null;
                         // Nuovo per avere tutti i repos definiti all'interno della griglia
                         if (repositoryItems.ContainsKey(colCorrente.FieldName))
@@ -781,7 +781,7 @@ namespace TeltaZo
                 return;
             SelectDefinitionAttribute selectAttribute = attributo ?? ReflectUti.Attribute<SelectDefinitionAttribute>(member);
             // A subscribed handler takes precedence over the shared default populator.
-            OnPopulateSelectEvent handler = populateSelect ?? AutoFieldsControl.AutoFieldsControl.DefaultPopulateSelect;
+            OnPopulateSelectEvent handler = populateSelect ?? AutoFieldsControl.defaultPopulateSelectHandler;
             if (handler != null)
             {
                 OnPopulateSelectArgs r = new OnPopulateSelectArgs();
@@ -794,17 +794,17 @@ namespace TeltaZo
             // shown by its description.
             if (selezione.Items.Count == 0)
             {
-                if (ReflectUti.MemberType(member).IsEnum)
+                if (ReflectUti.FieldType(member).IsEnum)
                 {
                     selezione.Items.Clear();
-                    string[] enumNames = Enum.GetNames(ReflectUti.MemberType(member));
+                    string[] enumNames = Enum.GetNames(ReflectUti.FieldType(member));
                     int i = 0;
                     while (i < enumNames.Length)
                     {
                         string enumName = enumNames[i];
-                        Enum curEnum = (Enum)Enum.Parse(ReflectUti.MemberType(member), enumName);
+                        Enum curEnum = (Enum)Enum.Parse(ReflectUti.FieldType(member), enumName);
                         ImageComboBoxItem ici = new ImageComboBoxItem();
-                        ici.Description = TypeUti.GetDescription(curEnum);
+                        ici.Description = ReflectUti.EnumToText(curEnum);
                         ici.Value = curEnum;
                         selezione.Items.Add(ici);
                         i += 1;
@@ -817,7 +817,7 @@ namespace TeltaZo
             if (!string.IsNullOrEmpty(selectAttribute.emptyString))
             {
                 ImageComboBoxItem emptyItem = new ImageComboBoxItem();
-                emptyItem.Description = MyUti.Translate(selectAttribute.emptyString, false, true, string.Empty);
+                emptyItem.Description = CultureUti.Delocalize(selectAttribute.emptyString, false, true, string.Empty);
                 emptyItem.Value = DBNull.Value;
                 selezione.Items.Insert(0, emptyItem);
             }

@@ -134,12 +134,12 @@ namespace TeltaZo
 			PlotGraphics gs = new PlotGraphics(e.Graphics, Width, Height);
 			try
 			{
-				gs.Style.Color = element.Color.GetBackColor();
+				gs.style.Color = element.Color.GetBackColor();
 				gs.FillRectangle(0.0, 0.0, Width, Height, true);
-				gs.Style.Color = element.Color.GetForeColor();
+				gs.style.Color = element.Color.GetForeColor();
 				gs.MoveTo(0.0, 0.0);
 				gs.LineTo(Width, Height);
-				gs.Style.Color = Color.Black;
+				gs.style.Color = Color.Black;
 				gs.MoveTo(0.0, Height);
 				gs.LineTo(Width, 0.0);
 			}
@@ -170,7 +170,7 @@ namespace TeltaZo
 			int x = 0;
 			int y = 0;
 			Size size = c.ClientSize;
-			DrawUti.DrawSkinElement(element, f, s, new Rectangle(x, y, size.Width, size.Height), alignment, padding, e);
+			DevExpressUti.FillGroup(element, f, s, new Rectangle(x, y, size.Width, size.Height), alignment, padding, e);
 		}
 	}
 }

@@ -145,7 +145,7 @@ namespace TeltaZo
 			size = control.ClientSize;
 			// The panel background is drawn with no font or text; only the caption call carries
 			// text.
-			DrawUti.DrawSkinElement(panel, null, null, new Rectangle(x, y, size.Width, height), alignment, padding, e);
+			DevExpressUti.FillGroup(panel, null, null, new Rectangle(x, y, size.Width, height), alignment, padding, e);
 			SkinElement caption = skin[RibbonSkins.SkinTabPanelGroupCaption];
 			Font captionFont = font;
 			string captionText = text;
@@ -155,7 +155,7 @@ namespace TeltaZo
 			// reserved in ResetParams.
 			int captionY = size.Height - 20;
 			size = control.ClientSize;
-			DrawUti.DrawSkinElement(caption, captionFont, captionText, new Rectangle(captionX, captionY, size.Width, 20), alignment, padding, e);
+			DevExpressUti.FillGroup(caption, captionFont, captionText, new Rectangle(captionX, captionY, size.Width, 20), alignment, padding, e);
 		}
 
 		/// <summary>
