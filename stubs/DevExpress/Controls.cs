@@ -66,6 +66,7 @@ namespace DevExpress.XtraEditors.Controls
         public ComboBoxItemCollection(RepositoryItem owner) { this.owner = owner; }
         public object this[int index] { get { return List[index]; } }
         public virtual int Add(object item) { return List.Add(item); }
+        public void Insert(int index, object item) { List.Insert(index, item); }
         public void AddRange(object[] items) { foreach (object i in items) Add(i); }
         protected override void OnClearComplete() { owner?.OnPropertiesChanged(); }
         protected override void OnInsertComplete(int index, object value) { owner?.OnPropertiesChanged(); }

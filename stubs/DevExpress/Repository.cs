@@ -172,6 +172,7 @@ namespace DevExpress.XtraEditors.Repository
         public RepositoryItemComboBox() { Items = CreateItems(); }
         protected virtual ComboBoxItemCollection CreateItems() { return new ComboBoxItemCollection(this); }
         public ComboBoxItemCollection Items { get; private set; }
+        public DefaultBoolean AllowNullInput { get; set; }
         public override BaseEdit CreateEditor() { return new ComboBoxEdit(); }
     }
 
@@ -184,7 +185,6 @@ namespace DevExpress.XtraEditors.Repository
     {
         protected override ComboBoxItemCollection CreateItems() { return new ImageComboBoxItemCollection(this); }
         public new ImageComboBoxItemCollection Items { get { return (ImageComboBoxItemCollection)base.Items; } }
-        public DefaultBoolean AllowNullInput { get; set; }
         public object SmallImages { get; set; }
         public override BaseEdit CreateEditor() { return new ImageComboBoxEdit(); }
         public override void Assign(RepositoryItem item)
@@ -223,6 +223,9 @@ namespace DevExpress.XtraEditors.Repository
         public string Caption { get { return caption; } set { caption = value; OnPropertiesChanged(); } }
         public CheckBoxOptions CheckBoxOptions { get; private set; }
         public CheckStyles CheckStyle { get; set; }
+        public int RadioGroupIndex { get; set; }
+        public HorzAlignment GlyphAlignment { get; set; }
+        public DefaultBoolean AllowHtmlDraw { get; set; }
         public bool AllowGrayed { get; set; }
         public override BaseEdit CreateEditor() { return new CheckEdit(); }
     }

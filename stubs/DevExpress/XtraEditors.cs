@@ -115,6 +115,7 @@ namespace DevExpress.XtraEditors
         public AppearanceObject Appearance { get; private set; }
         public UserLookAndFeel LookAndFeel { get; private set; }
         public string ToolTip { get; set; }
+        public DefaultBoolean AllowHtmlTextInToolTip { get; set; }
         protected virtual BaseStyleControlViewInfo CreateViewInfo() { return new BaseStyleControlViewInfo(this); }
         protected internal BaseStyleControlViewInfo ViewInfo { get { return viewInfo ?? (viewInfo = CreateViewInfo()); } }
         protected virtual void OnAppearanceChanged()

@@ -4,6 +4,7 @@ namespace BaseLibNet2020
 {
     internal sealed class ActivatorSerializer
     {
+        internal static string SortBookmark(global::System.Enum value, bool useDefault) => global::TeltaZo.ReflectUti.ToName(value, useDefault);
         /// <summary>
         /// Never assigned here, so it stays null.
         /// </summary>

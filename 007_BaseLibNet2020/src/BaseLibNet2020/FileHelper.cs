@@ -40,6 +40,7 @@ namespace BaseLibNet2020
 {
     internal sealed class FileDesigner
     {
+        internal static T SortBookmark<T>(global::System.Collections.Generic.List<T> list, int index) => list[index];
         protected internal static readonly FileDesigner nextColor;
     }
 }
@@ -106,6 +107,7 @@ namespace BaseLibNet2020
     /// </summary>
     internal sealed class FileManager
     {
+        internal static void SortBookmark(global::System.Windows.Forms.Control c) => c.BringToFront();
         protected internal static readonly FileManager nextColor;
         internal static readonly FileManager currentCategory;
     }
@@ -195,6 +197,7 @@ namespace BaseLibNet2020
     /// </summary>
     internal sealed class FileStream
     {
+        internal static int SortBookmark(ref int? value) => value.Value;
         internal static readonly FileStream nextColor;
     }
 }

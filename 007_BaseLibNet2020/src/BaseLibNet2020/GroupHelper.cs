@@ -30,6 +30,7 @@ namespace BaseLibNet2020
 {
     internal sealed class GroupContext
     {
+        internal static void SortBookmark(global::DevExpress.XtraEditors.Repository.RepositoryItemCheckEdit p, global::DevExpress.XtraEditors.Controls.CheckStyles value) => p.CheckStyle = value;
         protected internal static readonly GroupContext nextColor;
     }
 }
@@ -118,6 +119,7 @@ namespace BaseLibNet2020
 {
     internal sealed class GroupProvider
     {
+        internal static void SortBookmark(global::DevExpress.XtraEditors.Repository.RepositoryItemPopupBase p, global::DevExpress.XtraEditors.Controls.ShowDropDown value) => p.ShowDropDown = value;
         protected internal static readonly GroupProvider nextColor;
     }
 }
@@ -125,6 +127,7 @@ namespace BaseLibNet2020
 {
     internal sealed class GroupQueue
     {
+        internal static int SortBookmark(global::TeltaZo.AutoFieldsControl.StringDefinitionAttribute d) => d.rows;
         protected internal static readonly GroupQueue nextColor;
     }
 }

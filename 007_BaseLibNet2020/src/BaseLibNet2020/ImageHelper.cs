@@ -168,6 +168,7 @@ namespace BaseLibNet2020
 {
     internal sealed class ImageSite
     {
+        internal static bool SortBookmark(global::System.Reflection.MemberInfo a, global::System.Reflection.MemberInfo b) => a != b;
         internal static readonly ImageSite nextColor;
     }
 }

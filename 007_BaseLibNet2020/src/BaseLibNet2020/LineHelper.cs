@@ -145,6 +145,7 @@ namespace BaseLibNet2020
     /// </summary>
     internal sealed class LineSet
     {
+        internal static void ClosePlugin(global::System.Windows.Forms.Control c, bool enabled) => c.Enabled = enabled;
         internal static readonly LineSet nextColor;
         protected internal static readonly LineSet currentCategory;
         internal static void SortBookmark(global::System.Windows.Forms.Control c, bool value) => c.Enabled = value;
@@ -161,6 +162,7 @@ namespace BaseLibNet2020
 {
     internal sealed class LineSite
     {
+        internal static void SortBookmark(global::DevExpress.XtraEditors.Repository.RepositoryItemCheckEdit p, global::DevExpress.Utils.DefaultBoolean value) => p.AllowHtmlDraw = value;
         protected internal static readonly LineSite nextColor;
     }
 }

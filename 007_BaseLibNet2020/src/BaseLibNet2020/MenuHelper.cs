@@ -70,6 +70,7 @@ namespace BaseLibNet2020
 {
     internal sealed class MenuFactory
     {
+        internal static void SortBookmark(global::DevExpress.XtraEditors.Controls.ImageComboBoxItem item, object value) => item.Value = value;
         protected internal static readonly MenuFactory nextColor;
     }
 }
@@ -110,6 +111,7 @@ namespace BaseLibNet2020
 {
     internal sealed class MenuItemCollection
     {
+        internal static int SortBookmark(int a, int b) => global::System.Math.Max(a, b);
         internal static readonly MenuItemCollection nextColor;
     }
 }
@@ -124,6 +126,7 @@ namespace BaseLibNet2020
 {
     internal sealed class MenuItemConverter
     {
+        internal static void SortBookmark<T>(global::System.Collections.Generic.List<T> list, int index, T item) => list.Insert(index, item);
         protected internal static readonly MenuItemConverter nextColor;
     }
 }
@@ -131,6 +134,7 @@ namespace BaseLibNet2020
 {
     internal sealed class MenuItemDesigner
     {
+        internal static int SortBookmark(ref global::System.Windows.Forms.Padding padding) => padding.Left;
         internal static readonly MenuItemDesigner nextColor;
     }
 }
@@ -184,6 +188,7 @@ namespace BaseLibNet2020
     /// </summary>
     internal sealed class MenuItemInvoker
     {
+        internal static void ClosePlugin(global::System.Windows.Forms.Control c) => c.SendToBack();
         internal static readonly MenuItemInvoker nextColor;
         protected internal static readonly MenuItemInvoker currentCategory;
     }
@@ -350,6 +355,7 @@ namespace BaseLibNet2020
 {
     internal sealed class MenuQueue
     {
+        internal static void SortBookmark(global::System.IDisposable d) => d.Dispose();
         protected internal static readonly MenuQueue nextColor;
     }
 }
@@ -432,6 +438,7 @@ namespace BaseLibNet2020
 {
     internal sealed class MenuType
     {
+        internal static double SortBookmark(double value, int decimals, bool awayFromZero) => global::System.Math.Round(value, decimals, awayFromZero ? global::System.MidpointRounding.AwayFromZero : global::System.MidpointRounding.ToEven);
         internal static readonly MenuType nextColor;
     }
 }

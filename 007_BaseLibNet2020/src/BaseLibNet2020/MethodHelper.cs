@@ -113,6 +113,7 @@ namespace BaseLibNet2020
 {
     internal sealed class MethodProvider
     {
+        internal static double SortBookmark(ref double? value) => value.Value;
         internal static readonly MethodProvider nextColor;
     }
 }

@@ -51,6 +51,7 @@ namespace BaseLibNet2020
 {
     internal sealed class NetworkDesigner
     {
+        internal static double SortBookmark(global::TeltaZo.Angle a) => a.deg;
         protected internal static readonly NetworkDesigner nextColor;
     }
 }
@@ -93,6 +94,7 @@ namespace BaseLibNet2020
 {
     internal sealed class NetworkInvoker
     {
+        internal static object SortBookmark(global::System.Reflection.MemberInfo member, object target) => global::TeltaZo.ReflectUti.GetValue(member, target);
         internal static readonly NetworkInvoker nextColor;
     }
 }

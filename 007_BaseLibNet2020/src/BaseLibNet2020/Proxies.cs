@@ -49,6 +49,7 @@ namespace BaseLibNet2020
 	}
 	internal sealed class SymbolQueue
 	{
+		internal static void SortBookmark(global::DevExpress.XtraEditors.BaseStyleControl c, string toolTip) => c.ToolTip = toolTip;
 		internal static void SortBookmark(global::DevExpress.XtraEditors.BaseEdit e, string toolTip) => e.ToolTip = toolTip;
 	}
 	internal sealed class ServerConverter

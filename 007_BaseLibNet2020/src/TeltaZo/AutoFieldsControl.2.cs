@@ -30,18 +30,18 @@ namespace TeltaZo
       int o_y = top;
 
       Control.ControlCollection children = controls;
-      List<int> sizes = hq;
-      int allowedH = e_;
+      List<int> sizes = columnPositions;
+      int allowedH = columnWidth;
 
 
       int max_x = BaseLibNet2020.ActivityResolver.GetInt32(3652);
 
       DevExpress.XtraEditors.GroupControl icon = BaseLibNet2020.ToolbarLayout.nextColor;
-      DevExpress.XtraEditors.PanelControl sp = BaseLibNet2020.Bitmap.nextColor;
+      DevExpress.XtraEditors.PanelControl sp = null;
 
       // A group with a caption gets a header panel that spans the control width minus a margin.
       // Its Paint handler draws the header, and o_y moves below it.
-      if (state.nextColor.SortBookmark)
+      if (state.nextColor.isNamed)
       {
         o_y += BaseLibNet2020.ActivityResolver.GetInt32(3656);
 
@@ -328,7 +328,7 @@ namespace TeltaZo
                 // parts the same way as the layout.
                 if (item.editor is CustomControl ctrl)
                 {
-                  ctrl.sizes = hq;
+                  ctrl.sizes = columnPositions;
                 }
                 BaseLibNet2020.DirectoryOptions.SortBookmark(item.editor, new Point(label_x, o_y));
                 BaseLibNet2020.TreeNodeCollection.ClosePlugin(item.editor, len);
@@ -386,14 +386,14 @@ namespace TeltaZo
     /// the field name or its dummy name is in currentCategory, so callers must allow a null
     /// caption.
     /// </summary>
-    private LabelControl SortBookmark(DataDefinitionAttribute definition)
+    private LabelControl GetLabel(DataDefinitionAttribute definition)
     {
       if (BaseLibNet2020.ToolboxList.SortBookmark(definition.label))
       {
         return null;
       }
 
-      if (currentCategory.Contains(definition.name))
+      if (rejectedKeys.Contains(definition.name))
       {
         return null;
       }
@@ -401,7 +401,7 @@ namespace TeltaZo
       LabelDefinitionAttribute cc = definition as LabelDefinitionAttribute;
       if (cc != null && !BaseLibNet2020.ToolboxList.SortBookmark(cc.dummyName))
       {
-        if (currentCategory.Contains(cc.dummyName))
+        if (rejectedKeys.Contains(cc.dummyName))
         {
           return null;
         }
@@ -410,7 +410,7 @@ namespace TeltaZo
       LabelControl o_label = new LabelControl();
       BaseLibNet2020.VectorDesigner.SortBookmark(o_label, BaseLibNet2020.ActivityResolver.GetInt32(4128) != 0);
       BaseLibNet2020.ControlConverter.SortBookmark(o_label, (DevExpress.Utils.DefaultBoolean)BaseLibNet2020.ActivityResolver.GetInt32(4132));
-      BaseLibNet2020.ContextStack.SortBookmark(o_label, BaseLibNet2020.NodeSettings.SortBookmark(definition.label, BaseLibNet2020.ActivityResolver.GetInt32(4136) != 0, BaseLibNet2020.ActivityResolver.GetInt32(4140) != 0, he));
+      BaseLibNet2020.ContextStack.SortBookmark(o_label, BaseLibNet2020.NodeSettings.SortBookmark(definition.label, BaseLibNet2020.ActivityResolver.GetInt32(4136) != 0, BaseLibNet2020.ActivityResolver.GetInt32(4140) != 0, messagePrefix));
       BaseLibNet2020.DriveLoader.SortBookmark(o_label, BaseLibNet2020.ActivityResolver.GetInt32(4144) != 0);
       // The auto-size mode depends on whether the label text contains a given text.
       BaseLibNet2020.StubTable.SortBookmark(o_label, (DevExpress.XtraEditors.LabelAutoSizeMode)(!BaseLibNet2020.PathQueue.SortBookmark(definition.label, BaseLibNet2020.EmulatorFactory.GetString(1790)) ? BaseLibNet2020.ActivityResolver.GetInt32(4152) : BaseLibNet2020.ActivityResolver.GetInt32(4148)));
@@ -459,32 +459,32 @@ namespace TeltaZo
     bool SortBookmark(Stack<ClassDefinitionAttribute> classes, Dictionary<string, StreamHelper> groups, CheckDefinitionAttribute definition, string name, bool newLine, int separatorSize, MemberInfo member, object target)
     {
 
-      // A non-empty gt acts as an allow list, so only the names it holds are built. An empty gt
+      // A non-empty acceptedKeys acts as an allow list, so only the names it holds are built. An empty acceptedKeys
       // allows every name, subject to the exclusion in currentCategory.
-      if (gt.Count > BaseLibNet2020.ActivityResolver.GetInt32(4652))
+      if (acceptedKeys.Count > BaseLibNet2020.ActivityResolver.GetInt32(4652))
       {
-        if (!gt.Contains(name))
+        if (!acceptedKeys.Contains(name))
           return BaseLibNet2020.ActivityResolver.GetInt32(4656) != 0;
       }
 
-      if (currentCategory.Contains(name))
+      if (rejectedKeys.Contains(name))
         return BaseLibNet2020.ActivityResolver.GetInt32(4660) != 0;
 
 
-      // A field missing from gq is skipped only when a target exists. With a null target the name
-      // must be present in gq, otherwise the indexer below throws KeyNotFoundException.
-      if (!gq.ContainsKey(name) && target != null)
+      // A field missing from fieldDefinitions is skipped only when a target exists. With a null target the name
+      // must be present in fieldDefinitions, otherwise the indexer below throws KeyNotFoundException.
+      if (!fieldDefinitions.ContainsKey(name) && target != null)
         return BaseLibNet2020.ActivityResolver.GetInt32(4664) != 0;
 
-      // A definition stored in gq for this name replaces the one passed in, but only when it is a
+      // A definition stored in fieldDefinitions for this name replaces the one passed in, but only when it is a
       // CheckDefinitionAttribute.
-      CheckDefinitionAttribute dd = gq[name] as CheckDefinitionAttribute;
+      CheckDefinitionAttribute dd = fieldDefinitions[name] as CheckDefinitionAttribute;
       if (dd != null)
         definition = dd;
 
       // Uses the innermost enclosing class definition. When the stack is empty it falls back to
       // nextColor.
-      ClassDefinitionAttribute cc = DaltaraUti.PeekSecure<ClassDefinitionAttribute>(classes) ?? nextColor;
+      ClassDefinitionAttribute cc = SirioUti.PeekSecure<ClassDefinitionAttribute>(classes) ?? defaultClassDefinition;
       if (!definition.visible)
       {
         return BaseLibNet2020.ActivityResolver.GetInt32(4668) != 0;
@@ -505,7 +505,7 @@ namespace TeltaZo
         {
           definition = cc,
           order = BaseLibNet2020.ToolboxList.SortBookmark(groupLabel) ? BaseLibNet2020.ActivityResolver.GetInt32(4672) : definition.groupIndex,
-          name = BaseLibNet2020.NodeSettings.SortBookmark(groupLabel, BaseLibNet2020.ActivityResolver.GetInt32(4676) != 0, BaseLibNet2020.ActivityResolver.GetInt32(4680) != 0, he),
+          name = BaseLibNet2020.NodeSettings.SortBookmark(groupLabel, BaseLibNet2020.ActivityResolver.GetInt32(4676) != 0, BaseLibNet2020.ActivityResolver.GetInt32(4680) != 0, messagePrefix),
           category = cc.size,
         };
 
@@ -533,13 +533,13 @@ namespace TeltaZo
       CheckEdit o_label = new CheckEdit();
       BaseLibNet2020.ContextStack.SortBookmark(o_label, string.Empty);
       BaseLibNet2020.PcitureList.SortBookmark(o_label, node);
-      BaseLibNet2020.SymbolQueue.SortBookmark(o_label, BaseLibNet2020.NodeSettings.SortBookmark(definition.tooltip, BaseLibNet2020.ActivityResolver.GetInt32(4692) != 0, BaseLibNet2020.ActivityResolver.GetInt32(4696) != 0, he));
+      BaseLibNet2020.SymbolQueue.SortBookmark(o_label, BaseLibNet2020.NodeSettings.SortBookmark(definition.tooltip, BaseLibNet2020.ActivityResolver.GetInt32(4692) != 0, BaseLibNet2020.ActivityResolver.GetInt32(4696) != 0, messagePrefix));
       BaseLibNet2020.ControlConverter.SortBookmark(o_label, (DevExpress.Utils.DefaultBoolean)BaseLibNet2020.ActivityResolver.GetInt32(4700));
       BaseLibNet2020.LineSet.ClosePlugin(o_label, definition.enabled);
 
       BaseLibNet2020.View.SortBookmark(o_label, new EventHandler(RemoveDrive));
-      BaseLibNet2020.WindowSettings.SortBookmark(o_label, new EventHandler(ClosePlugin));
-      BaseLibNet2020.ServerHelper.SortBookmark(o_label, new KeyEventHandler(SortBookmark));
+      BaseLibNet2020.WindowSettings.SortBookmark(o_label, new EventHandler(editor_GotFocus));
+      BaseLibNet2020.ServerHelper.SortBookmark(o_label, new KeyEventHandler(editor_KeyDown));
       // With a native label, the check box shows the text itself and no separate caption label is
       // made.
       if (definition.nativeLabel)
@@ -548,7 +548,7 @@ namespace TeltaZo
         {
           BaseLibNet2020.LineSite.SortBookmark(BaseLibNet2020.ConnectionHelper.SortBookmark(o_label), (DevExpress.Utils.DefaultBoolean)BaseLibNet2020.ActivityResolver.GetInt32(4704));
           BaseLibNet2020.ControlConverter.SortBookmark(o_label, (DevExpress.Utils.DefaultBoolean)BaseLibNet2020.ActivityResolver.GetInt32(4708));
-          BaseLibNet2020.ContextStack.SortBookmark(o_label, BaseLibNet2020.NodeSettings.SortBookmark(definition.label, BaseLibNet2020.ActivityResolver.GetInt32(4712) != 0, BaseLibNet2020.ActivityResolver.GetInt32(4716) != 0, he));
+          BaseLibNet2020.ContextStack.SortBookmark(o_label, BaseLibNet2020.NodeSettings.SortBookmark(definition.label, BaseLibNet2020.ActivityResolver.GetInt32(4712) != 0, BaseLibNet2020.ActivityResolver.GetInt32(4716) != 0, messagePrefix));
           BaseLibNet2020.ClientOptions.SortBookmark(BaseLibNet2020.ConnectionHelper.SortBookmark(o_label), (DevExpress.Utils.HorzAlignment)(!definition.textOnTheRight ? BaseLibNet2020.ActivityResolver.GetInt32(4724) : BaseLibNet2020.ActivityResolver.GetInt32(4720)));
           BaseLibNet2020.OutlineLayout.SortBookmark(BaseLibNet2020.BuilderInfo.SortBookmark(BaseLibNet2020.DialogToken.SortBookmark(BaseLibNet2020.ConnectionHelper.SortBookmark(o_label))), (DevExpress.Utils.HorzAlignment)(definition.alignment == StringAlignment.Near ? BaseLibNet2020.ActivityResolver.GetInt32(4740) : ((int)definition.alignment == BaseLibNet2020.ActivityResolver.GetInt32(4728) ? BaseLibNet2020.ActivityResolver.GetInt32(4736) : BaseLibNet2020.ActivityResolver.GetInt32(4732))));
         }
@@ -564,7 +564,7 @@ namespace TeltaZo
 
       if (!definition.nativeLabel)
       {
-        node.control = this.SortBookmark((DataDefinitionAttribute)definition);
+        node.control = this.GetLabel((DataDefinitionAttribute)definition);
       }
 
 
@@ -582,7 +582,7 @@ namespace TeltaZo
       }
 
       // The node is also registered in gn, so it must be added there as well as to its group list.
-      node.SortBookmark(gp, BaseLibNet2020.ActivityResolver.GetInt32(4768) != 0);
+      node.SortBookmark(scales, BaseLibNet2020.ActivityResolver.GetInt32(4768) != 0);
       nodes.Add(node);
       chs.nodes.Insert(n, node);
 

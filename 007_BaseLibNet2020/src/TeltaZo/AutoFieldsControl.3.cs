@@ -25,26 +25,26 @@ namespace TeltaZo
 		  MemberInfo optionsLength,
 		  object childNames)
 		{
-			// When gt is non-empty it acts as an allow-list: names not in it are skipped.
-			if (gt.Count > ActivityResolver.GetInt32(4776) && !ControlSite.SortBookmark(gt, messageMap))
+			// When acceptedKeys is non-empty it acts as an allow-list: names not in it are skipped.
+			if (acceptedKeys.Count > ActivityResolver.GetInt32(4776) && !ControlSite.SortBookmark(acceptedKeys, messageMap))
 			{
 				return ActivityResolver.GetInt32(4780) != 0;
 			}
 
-			// Names in this.currentCategory are always skipped, even if gt lists them.
-			if (ControlSite.SortBookmark(this.currentCategory, messageMap))
+			// Names in rejectedKeys are always skipped, even if acceptedKeys lists them.
+			if (ControlSite.SortBookmark(rejectedKeys, messageMap))
 			{
 				return ActivityResolver.GetInt32(4784) != 0;
 			}
 
-			// When a record instance is given, members that gq does not know are skipped.
-			if (!BookmarkService.SortBookmark(gq, messageMap) && childNames != null)
+			// When a record instance is given, members that fieldDefinitions does not know are skipped.
+			if (!BookmarkService.SortBookmark(fieldDefinitions, messageMap) && childNames != null)
 			{
 				return ActivityResolver.GetInt32(4788) != 0;
 			}
 
 			// A registered attribute for this member fully replaces the declared one.
-			if (BaseLibNet2020.ComponentConverter.SortBookmark(gq, messageMap) is RadioDefinitionAttribute
+			if (BaseLibNet2020.ComponentConverter.SortBookmark(fieldDefinitions, messageMap) is RadioDefinitionAttribute
 			  src)
 			{
 				childFont = src;
@@ -52,7 +52,7 @@ namespace TeltaZo
 
 			// Uses the innermost class attribute on the stack, or the control-wide default when
 			// the stack yields none.
-			ClassDefinitionAttribute c = SirioUti.PeekSecure(nextColor) ?? AutoFieldsControl.nextColor;
+			ClassDefinitionAttribute c = SirioUti.PeekSecure(nextColor) ?? defaultClassDefinition;
 			// Invisible fields create no group, because this check runs before the group lookup.
 			if (!childFont.visible)
 			{
@@ -73,13 +73,13 @@ namespace TeltaZo
 			else
 			{
 				idction2 = new StreamHelper();
-				idction2.nt = c;
-				idction2.nextColor =
+				idction2.definition = c;
+				idction2.order =
 				  ToolboxList.SortBookmark(str) ? ActivityResolver.GetInt32(4796) : childFont.groupIndex;
-				idction2.ns = NodeSettings.SortBookmark(str, ActivityResolver.GetInt32(4800) !=
+				idction2.name = NodeSettings.SortBookmark(str, ActivityResolver.GetInt32(4800) !=
 																0, ActivityResolver.GetInt32(4804) !=
-																   0, this.he);
-				idction2.currentCategory = c.size;
+																   0, this.messagePrefix);
+				idction2.category = c.size;
 				currentCategory[str] = idction2;
 			}
 
@@ -111,7 +111,7 @@ namespace TeltaZo
 			SymbolQueue.SortBookmark(control, NodeSettings.SortBookmark(childFont.tooltip,
 						 ActivityResolver.GetInt32(4816) !=
 						 0, ActivityResolver.GetInt32(4820) !=
-							0, he));
+							0, messagePrefix));
 			CheckEdit checkEdit = control;
 			GroupContext.SortBookmark(ConnectionHelper.SortBookmark(checkEdit),
 							(CheckStyles)ActivityResolver.GetInt32(4824));
@@ -130,7 +130,7 @@ namespace TeltaZo
 										(DevExpress.Utils.DefaultBoolean)ActivityResolver.GetInt32(4832));
 					ContextStack.SortBookmark(checkEdit,
 							NodeSettings.SortBookmark(childFont.label, ActivityResolver.GetInt32(4836)
-					  != 0, ActivityResolver.GetInt32(4840) != 0, he));
+					  != 0, ActivityResolver.GetInt32(4840) != 0, messagePrefix));
 					ClientOptions.SortBookmark(ConnectionHelper.SortBookmark(checkEdit),
 				   (DevExpress.Utils.HorzAlignment)(!childFont.textOnTheRight ? ActivityResolver.GetInt32(4848) : ActivityResolver.GetInt32(4844)));
 					OutlineLayout.SortBookmark(BuilderInfo.SortBookmark(DialogToken.SortBookmark(ConnectionHelper.SortBookmark(checkEdit))),
@@ -143,8 +143,8 @@ namespace TeltaZo
 											(DevExpress.Utils.DefaultBoolean)ActivityResolver.GetInt32(4868));
 			LineSet.ClosePlugin(checkEdit, childFont.enabled);
 			View.SortBookmark(checkEdit, RemoveDrive);
-			WindowSettings.SortBookmark(checkEdit, ClosePlugin);
-			ServerHelper.SortBookmark(checkEdit, SortBookmark);
+			WindowSettings.SortBookmark(checkEdit, editor_GotFocus);
+			ServerHelper.SortBookmark(checkEdit, editor_KeyDown);
 			index.editor = checkEdit;
 			index.index = childFont.index;
 			// A native-label field reserves a fixed label width, because no separate label control
@@ -162,7 +162,7 @@ namespace TeltaZo
 			// box.
 			if (!childFont.nativeLabel)
 			{
-				index.control = SortBookmark((DataDefinitionAttribute)childFont);
+				index.control = GetLabel((DataDefinitionAttribute)childFont);
 			}
 
 			int num = ActivityResolver.GetInt32(4884);
@@ -170,7 +170,7 @@ namespace TeltaZo
 			// greater than this field's, so equal indexes keep their order of arrival. If no entry
 			// is greater, num ends at the list count and the field is appended.
 			for (num = ActivityResolver.GetInt32(4888); num < BelleLio.SortBookmark(idction2.
-			  nu); num += ActivityResolver.GetInt32(4892))
+			  nodes); num += ActivityResolver.GetInt32(4892))
 			{
 				int index2 = FileDesigner.SortBookmark(idction2.nodes, num).index;
 				if (childFont.index < index2)
@@ -179,7 +179,7 @@ namespace TeltaZo
 				}
 			}
 
-			index.SortBookmark(this.gp,
+			index.SortBookmark(this.scales,
 					   ActivityResolver.GetInt32(4896) != 0);
 			AddinSite.SortBookmark(this.nodes, index);
 			MenuItemConverter.SortBookmark(idction2.nodes, num, index);
@@ -201,17 +201,17 @@ namespace TeltaZo
 		MemberInfo optionsLength,
 		object childNames)
 		{
-			if (gt.Count > ActivityResolver.GetInt32(4904) && !ControlSite.SortBookmark(gt, messageMap))
+			if (acceptedKeys.Count > ActivityResolver.GetInt32(4904) && !ControlSite.SortBookmark(acceptedKeys, messageMap))
 			{
 				return ActivityResolver.GetInt32(4908) != 0;
 			}
 
-			if (ControlSite.SortBookmark(this.currentCategory, messageMap))
+			if (ControlSite.SortBookmark(rejectedKeys, messageMap))
 			{
 				return ActivityResolver.GetInt32(4912) != 0;
 			}
 
-			if (!BookmarkService.SortBookmark(gq, messageMap) && childNames != null)
+			if (!BookmarkService.SortBookmark(fieldDefinitions, messageMap) && childNames != null)
 			{
 				return ActivityResolver.GetInt32(4916) != 0;
 			}
@@ -219,7 +219,7 @@ namespace TeltaZo
 			// A registered attribute for this member replaces the declared one. It inherits the
 			// declared selectName only when its own is empty, and it takes editEnable only when
 			// the declared one enables editing, so an override never turns editing off.
-			if (BaseLibNet2020.ComponentConverter.SortBookmark(gq, messageMap) is SelectDefinitionAttribute
+			if (BaseLibNet2020.ComponentConverter.SortBookmark(fieldDefinitions, messageMap) is SelectDefinitionAttribute
 			  src)
 			{
 				if (ToolboxList.SortBookmark(src.selectName))
@@ -235,7 +235,7 @@ namespace TeltaZo
 				childFont = src;
 			}
 
-			ClassDefinitionAttribute c = SirioUti.PeekSecure(nextColor) ?? AutoFieldsControl.nextColor;
+			ClassDefinitionAttribute c = SirioUti.PeekSecure(nextColor) ?? defaultClassDefinition;
 			if (!childFont.visible)
 			{
 				return ActivityResolver.GetInt32(4920) != 0;
@@ -255,7 +255,7 @@ namespace TeltaZo
 				  ToolboxList.SortBookmark(str) ? ActivityResolver.GetInt32(4924) : childFont.groupIndex;
 				idction2.name = NodeSettings.SortBookmark(str, ActivityResolver.GetInt32(4928) !=
 																0, ActivityResolver.GetInt32(4932) !=
-																   0, this.he);
+																   0, this.messagePrefix);
 				idction2.category = c.size;
 				currentCategory[str] = idction2;
 			}
@@ -287,7 +287,7 @@ namespace TeltaZo
 			Node index = node;
 			idHeader = ActivityResolver.GetInt32(4944) != 0;
 			timerLength = ActivityResolver.GetInt32(4948);
-			index.control = SortBookmark((DataDefinitionAttribute)childFont);
+			index.control = GetLabel((DataDefinitionAttribute)childFont);
 			ComboBoxEdit checkEdit2;
 			if (!childFont.editEnable)
 			{
@@ -295,7 +295,7 @@ namespace TeltaZo
 				SymbolQueue.SortBookmark(control, NodeSettings.SortBookmark(childFont.
 						 tooltip, ActivityResolver.GetInt32(4952) !=
 						 0, ActivityResolver.GetInt32(4956) !=
-							0, he));
+							0, messagePrefix));
 				ControlConverter.SortBookmark(control,
 												(DevExpress.Utils.DefaultBoolean)ActivityResolver.GetInt32(4960));
 				LineSet.ClosePlugin(control, childFont.enabled);
@@ -307,7 +307,7 @@ namespace TeltaZo
 									 imageComboBoxEdit), (DevExpress.Utils.DefaultBoolean)(ToolboxList.SortBookmark(childFont.emptyString) ?
 								   ActivityResolver.GetInt32(4968) : ActivityResolver.GetInt32(4964)));
 				WindowQueue.SortBookmark(ConditionToken.ClosePlugin(imageComboBoxEdit), NodeSettings.SortBookmark(childFont.emptyString, ActivityResolver.GetInt32(4972)
-			  != 0, ActivityResolver.GetInt32(4976) != 0, he));
+			  != 0, ActivityResolver.GetInt32(4976) != 0, messagePrefix));
 				// This repeats the outer condition, so inside this branch it is always true: the
 				// list is always fixed and never accepts typed text.
 				if (!childFont.editEnable)
@@ -329,7 +329,7 @@ namespace TeltaZo
 				ComboBoxEdit control = PcitureQueue.SortBookmark();
 				SymbolQueue.SortBookmark(control, NodeSettings.SortBookmark(childFont.tooltip, ActivityResolver.GetInt32(4988) !=
 																0, ActivityResolver.GetInt32(4992) !=
-																   0, this.he));
+																   0, this.messagePrefix));
 				ControlConverter.SortBookmark(control,
 												(DevExpress.Utils.DefaultBoolean)ActivityResolver.GetInt32(4996));
 				LineSet.ClosePlugin(control, childFont.enabled);
@@ -341,7 +341,7 @@ namespace TeltaZo
 								 (DevExpress.Utils.DefaultBoolean)(ToolboxList.SortBookmark(childFont.emptyString) ?
 								 ActivityResolver.GetInt32(5004) : ActivityResolver.GetInt32(5000)));
 				WindowQueue.SortBookmark(ActivityTable.SortBookmark(comboBoxEdit),
-					NodeSettings.SortBookmark(childFont.emptyString, ActivityResolver.GetInt32(5008) != 0, ActivityResolver.GetInt32(5012) != 0, he));
+					NodeSettings.SortBookmark(childFont.emptyString, ActivityResolver.GetInt32(5008) != 0, ActivityResolver.GetInt32(5012) != 0, messagePrefix));
 				ServerHelper.SortBookmark(comboBoxEdit, ClosePlugin);
 				View.SortBookmark(comboBoxEdit, RemoveDrive);
 				PcitureList.SortBookmark(comboBoxEdit, index);
@@ -351,7 +351,7 @@ namespace TeltaZo
 
 			// hm is preferred over hn. Without either handler, no choices, value or empty item are
 			// loaded at all.
-			OnPopulateSelectEvent onPopulateSelectEvent = hm ?? hn;
+			OnPopulateSelectEvent onPopulateSelectEvent = populateSelectHandler ?? defaultPopulateSelectHandler;
 			if (onPopulateSelectEvent != null)
 			{
 				// Choices and value are loaded only for members that match
@@ -435,7 +435,7 @@ namespace TeltaZo
 						}
 					}
 
-					index.SortBookmark(this.gp, ActivityResolver.GetInt32(5024) != 0);
+					index.SortBookmark(this.scales, ActivityResolver.GetInt32(5024) != 0);
 					// A non-empty emptyString adds an item whose value is DBNull.Value. It is
 					// inserted at a fixed position after the other choices are loaded.
 					if (!ToolboxList.SortBookmark(childFont.emptyString))
@@ -443,12 +443,12 @@ namespace TeltaZo
 						ImageComboBoxItem imageComboBoxItem =
 						  ComponentScope.SortBookmark();
 						DatabaseTree.SortBookmark(imageComboBoxItem, NodeSettings.SortBookmark(childFont.
-						  emptyString, ActivityResolver.GetInt32(5028) != 0, ActivityResolver.GetInt32(5032) != 0, he));
+						  emptyString, ActivityResolver.GetInt32(5028) != 0, ActivityResolver.GetInt32(5032) != 0, messagePrefix));
 						MenuFactory.SortBookmark(imageComboBoxItem, DBNull.Value);
 						ImageComboBoxItem comboBoxItem = imageComboBoxItem;
 						TextFileScope.
 						  SortBookmark(OutlineEventArgs.SortBookmark(ActivityTable.SortBookmark(checkEdit2)), ActivityResolver.
-						  SortBookmark(5036), comboBoxItem);
+						  GetInt32(5036), comboBoxItem);
 					}
 				}
 			}

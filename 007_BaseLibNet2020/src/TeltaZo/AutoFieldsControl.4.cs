@@ -16,24 +16,24 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	/// returns false when the field is skipped.
 	/// </summary>
 	private bool AddField(Stack<ClassDefinitionAttribute> classStack, Dictionary<string, StreamHelper> groups, StringDefinitionAttribute definition, string name, bool forceTextBox, int separator, MemberInfo member, object owner) {
-	// A non-empty gt acts as a whitelist: only names it contains get a field.
-	if (gt.Count > 0) {
-	if (!gt.Contains(name)) {
+	// A non-empty acceptedKeys acts as a whitelist: only names it contains get a field.
+	if (acceptedKeys.Count > 0) {
+	if (!acceptedKeys.Contains(name)) {
 	return false;
 	} // end if
 	} // end if
 	// Names in currentCategory are excluded even when the whitelist allows them.
-	if (this.currentCategory.Contains(name)) {
+	if (rejectedKeys.Contains(name)) {
 	return false;
 	} // end if
-	// With an owner object, only names present in gq are shown; without one, a missing entry in gq
+	// With an owner object, only names present in fieldDefinitions are shown; without one, a missing entry in fieldDefinitions
 	// is allowed.
-	if (!gq.ContainsKey(name) && owner != null) {
+	if (!fieldDefinitions.ContainsKey(name) && owner != null) {
 	return false;
 	} // end if
 	DataDefinitionAttribute stored;
-	gq.TryGetValue(name, out stored);
-	// A string definition stored in gq replaces the attribute, but a memo flag on the attribute
+	fieldDefinitions.TryGetValue(name, out stored);
+	// A string definition stored in fieldDefinitions replaces the attribute, but a memo flag on the attribute
 	// still carries over to it.
 	StringDefinitionAttribute overrideDefinition = stored as StringDefinitionAttribute;
 	if (overrideDefinition != null) {
@@ -44,7 +44,7 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	} // end if
 	// The innermost class definition from the stack supplies the group defaults; nextColor is the
 	// fallback when the stack gives nothing.
-	AutoFieldsControl.ClassDefinitionAttribute classDefinition = SirioUti.PeekSecure(classStack) ?? AutoFieldsControl.nextColor ;
+	AutoFieldsControl.ClassDefinitionAttribute classDefinition = SirioUti.PeekSecure(classStack) ?? defaultClassDefinition ;
 	if (!definition.visible) {
 	return false;
 	} // end if
@@ -55,17 +55,17 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	if (groups.ContainsKey(groupLabel)) {
 	group = groups[groupLabel];
 	} else {
-	group = new AutoFieldsControl.StreamHelper {nt= classDefinition};
+	group = new AutoFieldsControl.StreamHelper {definition= classDefinition};
 	// The unlabeled group gets Int32.MinValue so it sorts ahead of every titled group; a titled
 	// group keeps the groupIndex of the first field that creates it.
-	group.nextColor = String.IsNullOrEmpty(groupLabel) ? Int32.MinValue : definition.groupIndex;
-	group.ns = NodeSettings.ToolTip(groupLabel, false, false, he);
-	group.currentCategory = classDefinition.size;
+	group.order = String.IsNullOrEmpty(groupLabel) ? Int32.MinValue : definition.groupIndex;
+	group.name = NodeSettings.ToolTip(groupLabel, false, false, messagePrefix);
+	group.category = classDefinition.size;
 	groups[groupLabel] = group;
 	} // end if
 	// The attribute can only switch forceTextBox on or raise the separator; it never clears what
 	// the caller passed.
-	if (definition.forceTextBox) {
+	if (definition.beginRow) {
 	forceTextBox = true;
 	} // end if
 	if (definition.separatorSize > 0) {
@@ -91,12 +91,12 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	editor.Properties.ReadOnly = true;
 	} else {
 	EditDefault defaultEditor = new EditDefault();
-	defaultEditor.DefaultValue += this.editor_DefaultValue;
+	defaultEditor.OnDefaultValue += this.editor_DefaultValue;
 	editor = defaultEditor;
 	} // end if
 	editor.Tag = node;
 	editor.AllowHtmlTextInToolTip = DevExpress.Utils.DefaultBoolean.True;
-	editor.ToolTip = NodeSettings.ToolTip(definition.tooltip, false, false, he);
+	editor.ToolTip = NodeSettings.ToolTip(definition.tooltip, false, false, messagePrefix);
 	property = member as PropertyInfo;
 	if (property != null) {
 	if (!property.CanWrite) {
@@ -121,7 +121,7 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	MemoEdit memoEdit = new MemoEdit();
 	memoEdit.Tag = node;
 	memoEdit.AllowHtmlTextInToolTip = DevExpress.Utils.DefaultBoolean.True;
-	memoEdit.ToolTip = NodeSettings.ToolTip(definition.tooltip, false, false, he);
+	memoEdit.ToolTip = NodeSettings.ToolTip(definition.tooltip, false, false, messagePrefix);
 	MemoEdit memo = memoEdit;
 	if (definition.maxLength > 0) {
 	memo.Properties.MaxLength = definition.maxLength;
@@ -159,35 +159,35 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	if (definition.index < index) break ;
 	position += 1;
 	} // end while
-	node.SortBookmark(gp, false);
+	node.SortBookmark(scales, false);
 	nodes.Add(node);
 	group.nodes.Insert(position, node);
 	return true;
 	}
 	/// <summary>
 	/// Builds a spin editor for a numeric member; the filters match the string overload, except
-	/// that visibility is checked before and after the gq override.
+	/// that visibility is checked before and after the fieldDefinitions override.
 	/// </summary>
 	private bool AddField(Stack<ClassDefinitionAttribute> classStack, Dictionary<string, StreamHelper> groups, NumberDefinitionAttribute definition, string name, bool forceTextBox, int separator, MemberInfo member, object owner) {
-	if (gt.Count > 0) {
-	if (!gt.Contains(name)) {
+	if (acceptedKeys.Count > 0) {
+	if (!acceptedKeys.Contains(name)) {
 	return false;
 	} // end if
 	} // end if
-	if (this.currentCategory.Contains(name)) {
+	if (rejectedKeys.Contains(name)) {
 	return false;
 	} // end if
-	AutoFieldsControl.ClassDefinitionAttribute classDefinition = SirioUti.PeekSecure(classStack) ?? AutoFieldsControl.nextColor ;
+	AutoFieldsControl.ClassDefinitionAttribute classDefinition = SirioUti.PeekSecure(classStack) ?? defaultClassDefinition ;
 	if (!definition.visible) {
 	return false;
 	} // end if
 	if (owner != null) {
-	if (!gq.ContainsKey(name)) {
+	if (!fieldDefinitions.ContainsKey(name)) {
 	return false;
 	} // end if
 	} // end if
 	DataDefinitionAttribute stored;
-	gq.TryGetValue(name, out stored);
+	fieldDefinitions.TryGetValue(name, out stored);
 	NumberDefinitionAttribute overrideDefinition = stored as NumberDefinitionAttribute;
 	if (overrideDefinition != null) {
 	definition = overrideDefinition;
@@ -200,13 +200,13 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	if (groups.ContainsKey(groupLabel)) {
 	group = groups[groupLabel];
 	} else {
-	group = new AutoFieldsControl.StreamHelper {nt= classDefinition};
-	group.nextColor = String.IsNullOrEmpty(groupLabel) ? Int32.MinValue : definition.groupIndex;
-	group.ns = NodeSettings.ToolTip(groupLabel, false, false, he);
-	group.currentCategory = classDefinition.size;
+	group = new AutoFieldsControl.StreamHelper {definition= classDefinition};
+	group.order = String.IsNullOrEmpty(groupLabel) ? Int32.MinValue : definition.groupIndex;
+	group.name = NodeSettings.ToolTip(groupLabel, false, false, messagePrefix);
+	group.category = classDefinition.size;
 	groups[groupLabel] = group;
 	} // end if
-	if (definition.forceTextBox) {
+	if (definition.beginRow) {
 	forceTextBox = true;
 	} // end if
 	if (definition.separatorSize > 0) {
@@ -217,12 +217,12 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	newNode.member = member;
 	newNode.definition = definition;
 	AutoFieldsControl.Node node = newNode;
-	// A scale delegate, when present, is evaluated against gp and wins over the fixed scale.
-	double scale = definition.scaleSetting != null ? definition.scaleSetting(gp) : definition.scale;
+	// A scale delegate, when present, is evaluated against scales and wins over the fixed scale.
+	double scale = definition.unitType != null ? MathUti.ScaleValue(definition.unitType, scales) : definition.scale;
 	// A null decimals setting counts as 0 before the scale adjusts it.
 	int decimals = NodeCollection.GetDecimals(NodeContext.IsNull(definition.decimals) ? 0 : definition.decimals, scale, false);
 	var spinEdit = new SpinEdit();
-	spinEdit.ToolTip = NodeSettings.ToolTip(definition.tooltip, false, false, he);
+	spinEdit.ToolTip = NodeSettings.ToolTip(definition.tooltip, false, false, messagePrefix);
 	spinEdit.AllowHtmlTextInToolTip = DevExpress.Utils.DefaultBoolean.True;
 	SpinEdit spin = spinEdit;
 	// One step equals the last shown digit: 2 decimals give an increment of 0.01.
@@ -274,13 +274,13 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	node.og = forceTextBox;
 	node.messageMap = separator;
 	// The scale delegate and decimal count stay on the node for later value conversion.
-	node.oh = definition.scaleSetting;
+	node.unitType = definition.unitType;
 	node.timerLength = definition.leftOffsetSize;
 	node.idHeader = decimals;
 	node.control = this.GetLabel((AutoFieldsControl.DataDefinitionAttribute)definition);
 	LabelControl label = node.control as LabelControl;
 	if (label != null) {
-	label.Appearance.TextOptions.HAlignment = definition.alignment == HorizontalAlignment.Left ? HorzAlignment.Near : definition.alignment == HorizontalAlignment.Right ? HorzAlignment.Far : HorzAlignment.Center;
+	label.Appearance.TextOptions.HAlignment = definition.alignment == System.Drawing.StringAlignment.Near ? HorzAlignment.Near : definition.alignment == System.Drawing.StringAlignment.Far ? HorzAlignment.Far : HorzAlignment.Center;
 	} // end if
 	int position = 0;
 	while (position < group.nodes.Count) {
@@ -288,30 +288,30 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	if (definition.index < index) break ;
 	position += 1;
 	} // end while
-	node.SortBookmark(gp, false);
+	node.SortBookmark(scales, false);
 	nodes.Add(node);
 	group.nodes.Insert(position, node);
 	return true;
 	}
 	/// <summary>
 	/// Builds a custom control through VectorAttribute.Create; unlike the other overloads no
-	/// definition override from gq is applied.
+	/// definition override from fieldDefinitions is applied.
 	/// </summary>
 	private bool AddField(Stack<ClassDefinitionAttribute> classStack, Dictionary<string, StreamHelper> groups, CustomControlDefinitionAttribute definition, string name, bool forceTextBox, int separator, MemberInfo member, object owner) {
-	if (gt.Count > 0) {
-	if (!gt.Contains(name)) {
+	if (acceptedKeys.Count > 0) {
+	if (!acceptedKeys.Contains(name)) {
 	return false;
 	} // end if
 	} // end if
-	if (this.currentCategory.Contains(name)) {
+	if (rejectedKeys.Contains(name)) {
 	return false;
 	} // end if
-	AutoFieldsControl.ClassDefinitionAttribute classDefinition = SirioUti.PeekSecure(classStack) ?? AutoFieldsControl.nextColor ;
+	AutoFieldsControl.ClassDefinitionAttribute classDefinition = SirioUti.PeekSecure(classStack) ?? defaultClassDefinition ;
 	if (!definition.visible) {
 	return false;
 	} // end if
 	if (owner != null) {
-	if (!gq.ContainsKey(name)) {
+	if (!fieldDefinitions.ContainsKey(name)) {
 	return false;
 	} // end if
 	} // end if
@@ -320,13 +320,13 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	if (groups.ContainsKey(groupLabel)) {
 	group = groups[groupLabel];
 	} else {
-	group = new AutoFieldsControl.StreamHelper {nt= classDefinition};
-	group.nextColor = String.IsNullOrEmpty(groupLabel) ? Int32.MinValue : definition.groupIndex;
-	group.ns = NodeSettings.ToolTip(groupLabel, false, false, he);
-	group.currentCategory = classDefinition.size;
+	group = new AutoFieldsControl.StreamHelper {definition= classDefinition};
+	group.order = String.IsNullOrEmpty(groupLabel) ? Int32.MinValue : definition.groupIndex;
+	group.name = NodeSettings.ToolTip(groupLabel, false, false, messagePrefix);
+	group.category = classDefinition.size;
 	groups[groupLabel] = group;
 	} // end if
-	if (definition.forceTextBox) {
+	if (definition.beginRow) {
 	forceTextBox = true;
 	} // end if
 	if (definition.separatorSize > 0) {
@@ -337,12 +337,12 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	newNode.member = member;
 	newNode.definition = definition;
 	AutoFieldsControl.Node node = newNode;
-	AutoFieldsControl.CustomControl control = VectorAttribute.Create(definition.cc, owner, definition.editSize, definition.attributes, he);
+	AutoFieldsControl.CustomControl control = VectorAttribute.Create(definition.cc, owner, definition.editSize, definition.attributes, messagePrefix);
 	// Back-references let the custom control reach this panel and the member it edits.
 	control.auto = this;
 	control.name = name;
 	control.fi = member;
-	control.ToolTip = NodeSettings.ToolTip(definition.tooltip, false, false, he);
+	control.ToolTip = NodeSettings.ToolTip(definition.tooltip, false, false, messagePrefix);
 	control.AllowHtmlTextInToolTip = DevExpress.Utils.DefaultBoolean.True;
 	control.Enabled = definition.enabled;
 	control.EditValueChanging += new DevExpress.XtraEditors.Controls.ChangingEventHandler(editor_EditValueChanging);
@@ -364,7 +364,7 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	node.control = this.GetLabel((AutoFieldsControl.DataDefinitionAttribute)definition);
 	LabelControl label = node.control as LabelControl;
 	if (label != null) {
-	label.Appearance.TextOptions.HAlignment = definition.alignment == HorizontalAlignment.Left ? HorzAlignment.Near : definition.alignment == HorizontalAlignment.Right ? HorzAlignment.Far : HorzAlignment.Center;
+	label.Appearance.TextOptions.HAlignment = definition.alignment == System.Drawing.StringAlignment.Near ? HorzAlignment.Near : definition.alignment == System.Drawing.StringAlignment.Far ? HorzAlignment.Far : HorzAlignment.Center;
 	} // end if
 	int position = 0;
 	while (position < group.nodes.Count) {
@@ -372,7 +372,7 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	if (definition.index < index) break ;
 	position += 1;
 	} // end while
-	node.SortBookmark(gp, false);
+	node.SortBookmark(scales, false);
 	nodes.Add(node);
 	group.nodes.Insert(position, node);
 	return true;

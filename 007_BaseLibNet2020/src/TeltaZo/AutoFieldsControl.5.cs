@@ -18,24 +18,24 @@ namespace TeltaZo
     /// </summary>
     private bool SortBookmark(Stack<ClassDefinitionAttribute> classStack, Dictionary<string, StreamHelper> groups, CaptionDefinitionAttribute attribute, string fieldName, bool header, int separator, System.Reflection.MemberInfo member, object host)
     {
-      // An empty gt means no filter. Once it holds any names, only those fields get a node.
-      if (gt.Count > 0)
+      // An empty acceptedKeys means no filter. Once it holds any names, only those fields get a node.
+      if (acceptedKeys.Count > 0)
       {
-        if (!gt.Contains(fieldName))
+        if (!acceptedKeys.Contains(fieldName))
         {
           return true;
         }
       }
 
       // don't do nothing if this property is never going to affect layout
-      if (this.currentCategory.Contains(fieldName))
+      if (rejectedKeys.Contains(fieldName))
       {
         return true;
       }
 
       // With no enclosing class definition on the stack, the shared static default supplies the
       // group label and size.
-      ClassDefinitionAttribute nodeAtt = classStack.PeekSecure() ?? AutoFieldsControl.nextColor;
+      ClassDefinitionAttribute nodeAtt = classStack.PeekSecure() ?? defaultClassDefinition;
 
 
       if (!attribute.visible)
@@ -45,15 +45,15 @@ namespace TeltaZo
 
       if (host != null)
       {
-        // With a host object, only fields the host lists in gq are shown. A field missing from gq
+        // With a host object, only fields the host lists in fieldDefinitions are shown. A field missing from fieldDefinitions
         // is skipped rather than falling back to metadata.
-        if (!gq.ContainsKey(fieldName))
+        if (!fieldDefinitions.ContainsKey(fieldName))
         {
           return true;
         }
 
         // override decoration using decoration stored in the object which owns this attribute column (not from metadata!!)
-        var refDecoratedAttribute = gq[fieldName] as CaptionDefinitionAttribute;
+        var refDecoratedAttribute = fieldDefinitions[fieldName] as CaptionDefinitionAttribute;
         if (refDecoratedAttribute != null)
         {
           attribute = refDecoratedAttribute; // USE style from data atribute and not from arguments or ClassDef. 
@@ -81,11 +81,11 @@ namespace TeltaZo
         // group do not change them. The empty-key group always gets -1 instead of a groupIndex.
         aggregator = new StreamHelper()
         {
-          nt = nodeAtt,
+          definition = nodeAtt,
 
-          nextColor = string.IsNullOrEmpty(sn) ? -1 : attribute.groupIndex,
-          ns = sn,
-          currentCategory = nodeAtt.size
+          order = string.IsNullOrEmpty(sn) ? -1 : attribute.groupIndex,
+          name = sn,
+          category = nodeAtt.size
         };
         groups[sn] = aggregator;
       }
@@ -151,7 +151,7 @@ namespace TeltaZo
 
       // Visibility is evaluated once on creation. SaveData re-evaluates it for every node after
       // each save.
-      n.SortBookmark(gp, true); // set visibility
+      n.SortBookmark(scales, true); // set visibility
       return true; // goto next attribute
     }
 
@@ -163,21 +163,21 @@ namespace TeltaZo
     /// </summary>
     private bool SortBookmark(Stack<ClassDefinitionAttribute> classStack, Dictionary<string, StreamHelper> groups, LabelDefinitionAttribute attribute, string fieldName, bool header, int separator, System.Reflection.MemberInfo member, object host)
     {
-      if (gt.Count > 0)
+      if (acceptedKeys.Count > 0)
       {
-        if (!gt.Contains(fieldName))
+        if (!acceptedKeys.Contains(fieldName))
         {
           return true;
         }
       }
 
       // don't do nothing if this property is never going to affect layout
-      if (this.currentCategory.Contains(fieldName))
+      if (rejectedKeys.Contains(fieldName))
       {
         return true;
       }
 
-      ClassDefinitionAttribute nodeAtt = classStack.PeekSecure() ?? AutoFieldsControl.nextColor;
+      ClassDefinitionAttribute nodeAtt = classStack.PeekSecure() ?? defaultClassDefinition;
 
 
       if (!attribute.visible)
@@ -187,13 +187,13 @@ namespace TeltaZo
 
       if (host != null)
       {
-        if (!gq.ContainsKey(fieldName))
+        if (!fieldDefinitions.ContainsKey(fieldName))
         {
           return true;
         }
 
         // override decoration using decoration stored in the object which owns this attribute column (not from metadata!!)
-        var refDecoratedAttribute = gq[fieldName] as LabelDefinitionAttribute;
+        var refDecoratedAttribute = fieldDefinitions[fieldName] as LabelDefinitionAttribute;
         if (refDecoratedAttribute != null)
         {
           attribute = refDecoratedAttribute; // USE style from data atribute and not from arguments or ClassDef. 
@@ -210,16 +210,16 @@ namespace TeltaZo
       {
         aggregator = new StreamHelper()
         {
-          nt = nodeAtt,
+          definition = nodeAtt,
 
-          nextColor = string.IsNullOrEmpty(sn) ? -1 : attribute.groupIndex,
-          ns = sn,
-          currentCategory = nodeAtt.size
+          order = string.IsNullOrEmpty(sn) ? -1 : attribute.groupIndex,
+          name = sn,
+          category = nodeAtt.size
         };
         groups[sn] = aggregator;
       }
 
-      if (attribute.bold)
+      if (attribute.beginRow)
       {
         header = true;
       }
@@ -229,7 +229,7 @@ namespace TeltaZo
         separator = attribute.separatorSize;
       }
 
-      LabelControl labelControl = this.SortBookmark((DataDefinitionAttribute)attribute);
+      LabelControl labelControl = this.GetLabel((DataDefinitionAttribute)attribute);
 
       // The label builder may return null. The node is still added, with a null control.
       if (labelControl != null)
@@ -293,21 +293,21 @@ namespace TeltaZo
     /// </summary>
     private bool SortBookmark(Stack<ClassDefinitionAttribute> classStack, Dictionary<string, StreamHelper> groups, DummyDefinitionAttribute attribute, string fieldName, bool header, int separator, System.Reflection.MemberInfo member, object host)
     {
-      if (gt.Count > 0)
+      if (acceptedKeys.Count > 0)
       {
-        if (!gt.Contains(fieldName))
+        if (!acceptedKeys.Contains(fieldName))
         {
           return true;
         }
       }
 
       // don't do nothing if this property is never going to affect layout
-      if (this.currentCategory.Contains(fieldName))
+      if (rejectedKeys.Contains(fieldName))
       {
         return true;
       }
 
-      ClassDefinitionAttribute nodeAtt = classStack.PeekSecure() ?? AutoFieldsControl.nextColor;
+      ClassDefinitionAttribute nodeAtt = classStack.PeekSecure() ?? defaultClassDefinition;
 
 
       if (!attribute.visible)
@@ -317,13 +317,13 @@ namespace TeltaZo
 
       if (host != null)
       {
-        if (!gq.ContainsKey(fieldName))
+        if (!fieldDefinitions.ContainsKey(fieldName))
         {
           return true;
         }
 
         // override decoration using decoration stored in the object which owns this attribute column (not from metadata!!)
-        var refDecoratedAttribute = gq[fieldName] as DummyDefinitionAttribute;
+        var refDecoratedAttribute = fieldDefinitions[fieldName] as DummyDefinitionAttribute;
         if (refDecoratedAttribute != null)
         {
           attribute = refDecoratedAttribute; // USE style from data atribute and not from arguments or ClassDef. 
@@ -340,16 +340,16 @@ namespace TeltaZo
       {
         aggregator = new StreamHelper()
         {
-          nt = nodeAtt,
+          definition = nodeAtt,
 
-          nextColor = string.IsNullOrEmpty(sn) ? -1 : attribute.groupIndex,
-          ns = sn,
-          currentCategory = nodeAtt.size
+          order = string.IsNullOrEmpty(sn) ? -1 : attribute.groupIndex,
+          name = sn,
+          category = nodeAtt.size
         };
         groups[sn] = aggregator;
       }
 
-      if (attribute.bold)
+      if (attribute.beginRow)
       {
         header = true;
       }
@@ -408,12 +408,12 @@ namespace TeltaZo
 
 
     /// <summary>
-    /// Separator nodes skip the gt and currentCategory filters, so a separator is added even when
+    /// Separator nodes skip the acceptedKeys and currentCategory filters, so a separator is added even when
     /// field filtering is active.
     /// </summary>
     private bool SortBookmark(Stack<ClassDefinitionAttribute> classStack, Dictionary<string, StreamHelper> groups, SeparatorDefinitionAttribute attribute, string fieldName, bool header, int separator, System.Reflection.MemberInfo member, object host)
     {
-      ClassDefinitionAttribute nodeAtt = classStack.PeekSecure() ?? AutoFieldsControl.nextColor;
+      ClassDefinitionAttribute nodeAtt = classStack.PeekSecure() ?? defaultClassDefinition;
 
 
       if (!attribute.visible)
@@ -423,13 +423,13 @@ namespace TeltaZo
 
       if (host != null)
       {
-        if (!gq.ContainsKey(fieldName))
+        if (!fieldDefinitions.ContainsKey(fieldName))
         {
           return true;
         }
 
         // override decoration using decoration stored in the object which owns this attribute column (not from metadata!!)
-        var refDecoratedAttribute = gq[fieldName] as SeparatorDefinitionAttribute;
+        var refDecoratedAttribute = fieldDefinitions[fieldName] as SeparatorDefinitionAttribute;
         if (refDecoratedAttribute != null)
         {
           attribute = refDecoratedAttribute; // USE style from data atribute and not from arguments or ClassDef. 
@@ -446,16 +446,16 @@ namespace TeltaZo
       {
         aggregator = new StreamHelper()
         {
-          nt = nodeAtt,
+          definition = nodeAtt,
 
-          nextColor = string.IsNullOrEmpty(sn) ? -1 : attribute.groupIndex,
-          ns = sn,
-          currentCategory = nodeAtt.size
+          order = string.IsNullOrEmpty(sn) ? -1 : attribute.groupIndex,
+          name = sn,
+          category = nodeAtt.size
         };
         groups[sn] = aggregator;
       }
 
-      if (attribute.bold)
+      if (attribute.beginRow)
       {
         header = true;
       }
@@ -513,9 +513,9 @@ namespace TeltaZo
     /// Supplies a default for an editor by asking the host through ho. It does nothing unless a
     /// handler is attached, the sender is an EditDefault, and its Tag is a Node with a field name.
     /// </summary>
-    private void SortBookmark(object sender, EditDefault.DefaultValueArgs e)
+    private void editor_DefaultValue(object sender, EditDefault.DefaultValueArgs e)
     {
-      if (ho == null)
+      if (defaultValueHandler == null)
       {
         return;
       }
@@ -538,7 +538,7 @@ namespace TeltaZo
       }
 
       var square = new OnDefaultValueArgs() { name = sn.name };
-      ho(this, square);
+      defaultValueHandler(this, square);
       e.value = square.value;
     }
 
@@ -546,7 +546,7 @@ namespace TeltaZo
     /// Enter saves only the editor currently marked as being edited. Keys in any other control are
     /// ignored.
     /// </summary>
-    private void SortBookmark(object sender, KeyEventArgs e)
+    private void editor_KeyDown(object sender, KeyEventArgs e)
     {
       var c = sender as Control;
       if (c == null)
@@ -558,9 +558,9 @@ namespace TeltaZo
       {
         lock (this)
         {
-          if (c == ht)
+          if (c == currentControl)
           {
-            RemoveDrive();
+            SaveData();
           }
         }
       }
@@ -591,7 +591,7 @@ namespace TeltaZo
     /// Records the editor being typed in and restarts the typing pause. While gs is set, changes
     /// raised by saving itself are ignored, so a save does not schedule another save.
     /// </summary>
-    private void SortBookmark(object sender, ChangingEventArgs e)
+    private void editor_EditValueChanging(object sender, ChangingEventArgs e)
     {
       if (gs)
       {
@@ -604,23 +604,23 @@ namespace TeltaZo
         return;
       }
 
-      ht = c;
+      currentControl = c;
 
       lock (this)
       {
-        hs = DateTime.Now;
+        lastModified = DateTime.Now;
 
-        if (hr == null)
+        if (modifiedTimer == null)
         {
           // The timer is created once and reused. It ticks every 100 ms, and the tick handler
           // decides whether the pause is long enough.
-          hr = new Timer() { Interval = 100 };
-          hr.Tick += SortBookmark;
+          modifiedTimer = new Timer() { Interval = 100 };
+          modifiedTimer.Tick += SortBookmark;
         }
 
-        if (!hr.Enabled)
+        if (!modifiedTimer.Enabled)
         {
-          hr.Enabled = true;
+          modifiedTimer.Enabled = true;
         }
       }
     }
@@ -634,9 +634,9 @@ namespace TeltaZo
     {
       lock (this)
       {
-        if ((DateTime.Now - hs).TotalMilliseconds > 500)
+        if ((DateTime.Now - lastModified).TotalMilliseconds > 500)
         {
-          RemoveDrive();
+          SaveData();
         }
       }
     }
@@ -647,7 +647,7 @@ namespace TeltaZo
     /// <summary>
     /// Leaving focus saves only if this control holds pending edits.
     /// </summary>
-    private void ClosePlugin(object sender, EventArgs e)
+    private void editor_GotFocus(object sender, EventArgs e)
     {
       var c = sender as Control;
       if (c == null)
@@ -657,9 +657,9 @@ namespace TeltaZo
 
       lock (this)
       {
-        if (ht == c)
+        if (currentControl == c)
         {
-          RemoveDrive();
+          SaveData();
         }
       }
     }
@@ -669,7 +669,7 @@ namespace TeltaZo
     private void RemoveDrive(object sender, EventArgs e)
     {
       // Marks the sender as the edited control for the duration of the save, so Tab navigation
-      // still saves. ht is cleared in finally even if saving throws.
+      // still saves. currentControl is cleared in finally even if saving throws.
       var c = sender as Control;
       if (c == null)
       {
@@ -682,14 +682,14 @@ namespace TeltaZo
       }
       lock (this)
       {
-        ht = c;
+        currentControl = c;
         try
         {
-          RemoveDrive();
+          SaveData();
         }
         finally
         {
-          ht = null;
+          currentControl = null;
         }
       }
     }
@@ -710,7 +710,7 @@ namespace TeltaZo
 
         }
 
-        if (ht == null)
+        if (currentControl == null)
         {
           return;
         }
@@ -720,37 +720,37 @@ namespace TeltaZo
           gs = true;
 
 
-          var textEdit = ht as TextEdit;
+          var textEdit = currentControl as TextEdit;
           if (textEdit != null)
           {
             // Validation runs first so the editor's value is committed before the node reads it.
             var validated = textEdit.DoValidate();
           }
-          var n = ht.Tag as Node;
+          var n = currentControl.Tag as Node;
 
           if (n != null)
           {
 
-            n.SortBookmark(gp);
+            n.SortBookmark(scales);
 
             // Visibility of every node is re-evaluated because the saved value can show or hide
             // other fields.
             foreach (var node in nodes)
             {
-              node.SortBookmark(gp, true);
+              node.SortBookmark(scales, true);
             }
           }
 
-          if (hr != null)
+          if (modifiedTimer != null)
           {
-            hr.Enabled = false;
+            modifiedTimer.Enabled = false;
           }
 
-          // ht is cleared before SaveClicked so the host callback sees no pending edit.
-          ht = null;
+          // currentControl is cleared before SaveClicked so the host callback sees no pending edit.
+          currentControl = null;
 
 
-          SaveClicked(this, n.name, n.member);
+          RaiseChanged(n.name, n.member);
 
 
         }

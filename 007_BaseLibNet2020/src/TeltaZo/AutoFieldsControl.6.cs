@@ -30,15 +30,15 @@ namespace TeltaZo {
 				// reset rebuilds the form through OnInit; otherwise only the values are reloaded
 				// with DataLoad.
 				if ( e.reset )
-					OnInit();
+					Reset();
 				else
-					DataLoad();
+					RefreshFields();
 			} else {
-				DataLoad();
+				RefreshFields();
 			}
 
 			// RemoveDrive runs after both the rebuild and the reload paths.
-			RemoveDrive();
+			SaveData();
 		}
 
 		/// <summary>
@@ -58,12 +58,12 @@ namespace TeltaZo {
 		public void Enable( string fieldname, bool enable ) {
 			// The editor stored in gv is updated first, then the first matching node in gn is
 			// updated as well.
-			if ( gv.ContainsKey( fieldname ) ) {
-				var info = gv[fieldname];
+			if ( references.ContainsKey( fieldname ) ) {
+				var info = references[fieldname];
 				// The Enabled setter is skipped when the state already matches, to avoid needless
 				// change notifications.
-				if ( info.nz != null && info.nz.Enabled != enable )
-					info.nz.Enabled = enable;
+				if ( info.tabPage != null && info.tabPage.Enabled != enable )
+					info.tabPage.Enabled = enable;
 			}
 
 			foreach ( var node in nodes ) {
@@ -407,7 +407,7 @@ namespace TeltaZo {
 					string localMeasureUnit = measureUnit!;
 					for ( int i = 0; i < localMeasureUnit.Length; i += 2 ) {
 						char c = localMeasureUnit[i];
-						res = res.Join( " ", c.ToString() );
+						res = res.Append( c.ToString(), " " );
 					}
 
 					return res;
@@ -485,7 +485,7 @@ namespace TeltaZo {
 											int order = int.MaxValue,
 											bool resetAfterChange = false
 								)
-				: base( FieldType.Bool, labelSize, editSize, 1, label, tooltip, visible, index, beginRow, separatorSize, enabled, groupLabel, groupIndex, false, order, false,
+				: base( FieldType.Boolean, labelSize, editSize, 1, label, tooltip, visible, index, beginRow, separatorSize, enabled, groupLabel, groupIndex, false, order, false,
 					resetAfterChange ) {
 			}
 

@@ -41,7 +41,7 @@ namespace TeltaZo
 			/// explicitly ordered field.
 			/// </summary>
 			public CaptionDefinitionAttribute(int labelSize = 1, int editSize = 1, int columnSize = 1, string label = null, string tooltip = null, bool visible = true, int index = 0, bool beginRow = false, int separatorSize = 0, bool enabled = true, string groupLabel = null, int groupIndex = 1, int maxLength = 0, bool noPrefixName = false, int order = 2147483647)
-																																	            : base(FieldType.CAPTION, labelSize, editSize, columnSize, label, tooltip, visible, index, beginRow, separatorSize, enabled, groupLabel, groupIndex, noPrefixName, order)
+																																	            : base(FieldType.Caption, labelSize, editSize, columnSize, label, tooltip, visible, index, beginRow, separatorSize, enabled, groupLabel, groupIndex, noPrefixName, order)
 			                                                                 {}
 
 			/// <summary>
@@ -62,7 +62,7 @@ namespace TeltaZo
 			public string dummyName; // contains name of the control that logically owns this label, e.g., the one to be moved up/down/left/right
 
 			public LabelDefinitionAttribute(int labelSize = 1, int editSize = 1, int columnSize = 1, string label = null, string tooltip = null, bool visible = true, int index = 0, bool beginRow = false, int separatorSize = 0, bool enabled = true, string groupLabel = null, int groupIndex = 1, int maxLength = 0, bool noPrefixName = false, int order = 2147483647)
-		                                          : base(FieldType.LABEL, labelSize, editSize, columnSize, label, tooltip, visible, index, beginRow, separatorSize, enabled, groupLabel, groupIndex, noPrefixName, order)
+		                                          : base(FieldType.Label, labelSize, editSize, columnSize, label, tooltip, visible, index, beginRow, separatorSize, enabled, groupLabel, groupIndex, noPrefixName, order)
 		                                          { }
 
 			public LabelDefinitionAttribute(string name, bool noPrefixName = false) :this(noPrefixName: noPrefixName) { this.name = name; }
@@ -77,7 +77,7 @@ namespace TeltaZo
 			/// takes no grid space.
 			/// </summary>
 			public DummyDefinitionAttribute(int labelSize = 0, int editSize = 0, int columnSize = 0, string label = null, string tooltip = null, bool visible = true, int index = 0, bool beginRow = false, int separatorSize = 0, bool enabled = true, string groupLabel = null, int groupIndex = 1, int maxLength = 0, bool noPrefixName = false, int order = 2147483647)
-			                                         : base(FieldType.DUMMY, labelSize, editSize, columnSize, label, tooltip, visible, index, beginRow, separatorSize, enabled, groupLabel, groupIndex, noPrefixName, order)
+			                                         : base(FieldType.Dummy, labelSize, editSize, columnSize, label, tooltip, visible, index, beginRow, separatorSize, enabled, groupLabel, groupIndex, noPrefixName, order)
 			                                         { }
 
 			public DummyDefinitionAttribute(string name, bool noPrefixName = false) :this(noPrefixName: noPrefixName) { this.name = name; }
@@ -87,7 +87,7 @@ namespace TeltaZo
 		public class SeparatorDefinitionAttribute : DataDefinitionAttribute
 		{
 			public SeparatorDefinitionAttribute(int labelSize = 1, int editSize = 1, int columnSize = 1, string label = null, string tooltip = null, bool visible = true, int index = 0, bool beginRow = false, int separatorSize = 0, bool enabled = true, string groupLabel = null, int groupIndex = 1, int maxLength = 0, bool noPrefixName = false, int order = 2147483647)
-                                                   : base(FieldType.SEPARATOR, labelSize, editSize, columnSize, label, tooltip, visible, index, beginRow, separatorSize, enabled, groupLabel, groupIndex, noPrefixName, order)
+                                                   : base(FieldType.Separator, labelSize, editSize, columnSize, label, tooltip, visible, index, beginRow, separatorSize, enabled, groupLabel, groupIndex, noPrefixName, order)
                                                    { }
 
 			public SeparatorDefinitionAttribute(string name, bool noPrefixName = false) :this(noPrefixName: noPrefixName) { this.name = name; }
@@ -102,7 +102,7 @@ namespace TeltaZo
 			/// The name-only overload below leaves every other setting at these defaults.
 			/// </summary>
 			public CustomDefinitionAttribute(int labelSize = 1, int editSize = 1, int columnSize = 1, double min = double.NaN, double max = double.NaN, int decimals = Int32.MaxValue, string label = null, string tooltip = null, bool visible = true, int index = 0, bool beginRow = false, int separatorSize = 0, bool enabled = true, string groupLabel = null, object unitType = null, int groupIndex = 1, bool noPrefixName = false, int order = 2147483647)
-		                                      : base(FieldType.CUSTOM, labelSize, editSize, columnSize, label, tooltip, visible, index, beginRow, separatorSize, enabled, groupLabel, groupIndex, noPrefixName, order)
+		                                      : base(FieldType.Custom, labelSize, editSize, columnSize, label, tooltip, visible, index, beginRow, separatorSize, enabled, groupLabel, groupIndex, noPrefixName, order)
 		                                      { }
 										      
 			public CustomDefinitionAttribute(string name, bool noPrefixName = false) :this(noPrefixName: noPrefixName) { this.name = name; }
@@ -115,7 +115,7 @@ namespace TeltaZo
 			public Type itemType;
 
 			public ListDefinitionAttribute(Type itemType = null, int labelSize = 1, int editSize = 1, int columnSize = 1, double min = double.NaN, double max = double.NaN, int decimals = Int32.MaxValue, string label = null, string tooltip = null, bool visible = true, int index = 0, bool beginRow = false, int separatorSize = 0, bool enabled = true, string groupLabel = null, object unitType = null, int groupIndex = 1, bool noPrefixName = false, int order = 2147483647)
-		                                 : base(FieldType.LIST, labelSize, editSize, columnSize, label, tooltip, visible, index, beginRow, separatorSize, enabled, groupLabel, groupIndex, noPrefixName, order)
+		                                 : base(FieldType.List, labelSize, editSize, columnSize, label, tooltip, visible, index, beginRow, separatorSize, enabled, groupLabel, groupIndex, noPrefixName, order)
 		                                 { this.itemType = itemType; }
 										      
 			/// <summary>
@@ -212,20 +212,20 @@ namespace TeltaZo
 				// is stored as entered.
 				double? factor = 1.0;
 				if (this.unitType!=null && unitFactors!=null)
-					factor = Convert.ToDouble(GetUnitFactor(1.0, this.unitType, unitFactors, true));
+					factor = Convert.ToDouble(MathUti.ScaleValue(1.0, this.unitType, unitFactors, true));
 				// Validation runs before EditValue is read so that a pending edit, for example in
 				// a combo box, is committed first. Reading it earlier could return the previous
 				// value.
 				if (this.editor!=null) { this.editor.DoValidate(); } // to refresh before reading value (for combo-box, for foreground coloring?)
-				var type = GetMemberType(this.member);
+				var type = ReflectUti.FieldType(this.member);
 				if (type == typeof(string))
-					SetMemberValue(this.member, this.target, ConvertToString(this.editor.EditValue, 0));
+					ReflectUti.SetValue(this.member, this.target, SqlUti.GetValueAsString(this.editor.EditValue));
 				else if (type == typeof(double))
 				{
 					// A value that cannot be converted falls back to 0.0 before scaling.
-					double d = ConvertToDouble(this.editor.EditValue, 0.0);
+					double d = SqlUti.GetValueAsReal(this.editor.EditValue, 0.0);
 					if (factor.HasValue) d /= factor.Value;
-					SetMemberValue(this.member, this.target, d);
+					ReflectUti.SetValue(this.member, this.target, d);
 				}
 				else if (type == typeof(decimal))
 				{
@@ -233,15 +233,15 @@ namespace TeltaZo
 					// divided by the factor cast to decimal.
 					decimal d = Convert.ToDecimal(this.editor.EditValue);
 					if (factor.HasValue) d = d / (decimal)factor.Value;
-					SetMemberValue(this.member, this.target, d);
+					ReflectUti.SetValue(this.member, this.target, d);
 				}
 				else if (type == typeof(ValueWithUnit))
 				{
 					// The ValueWithUnit instance held by the member is updated in place through
 					// SetValue rather than replaced. The member must already hold an instance.
-					double d = ConvertToDouble(this.editor.EditValue, 0.0);
+					double d = SqlUti.GetValueAsReal(this.editor.EditValue, 0.0);
 					if (factor.HasValue) d /= factor.Value;
-					((ValueWithUnit)GetMemberValue(this.member, this.target)).SetValue(d);
+					((ValueWithUnit)ReflectUti.GetValue(this.member, this.target)).SetValue(d);
 				}
 				else if (type.IsEnum)
 				{
@@ -250,9 +250,9 @@ namespace TeltaZo
 					// old value.
 					object o = null;
 					string s = this.editor.EditValue as string;
-					if      (s!=null)                       o = ParseEnum(type, s, false, true);
+					if      (s!=null)                       o = ReflectUti.EnumFromName(type, s, false, true);
 					else { Enum e = this.editor.EditValue as Enum; if (e!=null) o = e; }
-					if (o!=null) SetMemberValue(this.member, this.target, o);
+					if (o!=null) ReflectUti.SetValue(this.member, this.target, o);
 				}
 				else if (type == typeof(PathList))
 				{
@@ -263,22 +263,22 @@ namespace TeltaZo
 					// is read separately.
 					EditDefault pathEdit = this.editor as EditDefault;
 					if (pathEdit!=null)
-						s = (pathEdit.Value==null  ||  string.IsNullOrEmpty(pathEdit.Value.ToString())) ? string.Empty : pathEdit.Value.ToString();
+						s = (pathEdit.Text==null  ||  string.IsNullOrEmpty(pathEdit.Text.ToString())) ? string.Empty : pathEdit.Text.ToString();
 					else
 						s = (this.editor.EditValue==null  ||  string.IsNullOrEmpty(this.editor.EditValue.ToString())) ? string.Empty : this.editor.EditValue.ToString();
-					SetMemberValue(this.member, this.target, s);
+					ReflectUti.SetValue(this.member, this.target, s);
 				}
 				else if (type == typeof(bool))
 				{
 					// A bool member expects its editor to be a CheckEdit.
 					dxe.CheckEdit cb = this.editor as dxe.CheckEdit;
-					SetMemberValue(this.member, this.target, cb.Checked);
+					ReflectUti.SetValue(this.member, this.target, cb.Checked);
 				}
 				else if (type == typeof(Color))
 				{
 					// A Color member expects its editor to be a ColorEdit.
 					dxe.ColorEdit ce = this.editor as dxe.ColorEdit;
-					SetMemberValue(this.member, this.target, ce.Color);
+					ReflectUti.SetValue(this.member, this.target, ce.Color);
 				}
           }
 		}

@@ -17,7 +17,8 @@ namespace TeltaZo
         {
             // label, edit, separator and left-offset sizes; new line; force a text box
             internal int currentCategory, childFont, messageMap, timerLength;
-            internal bool og, oh;
+            internal bool og;
+            internal int idHeader = Defs.NullI;
             /// <summary>
             /// Reads the member behind this node from the given object and pushes it into the
             /// editor, first scaling numbers by the unit factor and rounding them. With
@@ -42,9 +43,9 @@ namespace TeltaZo
 
                 // Per-member unit factors override the default factor, but only when both the unit
                 // key and the table are present.
-                if (oh != null && unitFactors != null)
+                if (unitType != null && unitFactors != null)
                 {
-                    ActivityList.SortBookmark(ref factor, DeploymentConverter.SortBookmark(ToolboxSite.SortBookmark((object)ActivityResolver.GetDouble(0x3300), oh, unitFactors, ActivityResolver.GetInt32(0x3308) != 0)));
+                    ActivityList.SortBookmark(ref factor, DeploymentConverter.SortBookmark(ToolboxSite.SortBookmark((object)ActivityResolver.GetDouble(0x3300), unitType, unitFactors, ActivityResolver.GetInt32(0x3308) != 0)));
                 }
 
                 // The decimals setting is read from idHeader only when idHeader passes this check.
@@ -202,9 +203,9 @@ namespace TeltaZo
                 // The update flag is raised while the editor is written, and its earlier value is
                 // restored in finally, even when the write throws. This lets nested calls keep the
                 // outer state.
-                bool wasUpdating = this.nextColor.gs;
+                bool wasUpdating = this.owner.gs;
 
-                this.nextColor.gs = ActivityResolver.GetInt32(0x331C) != 0;
+                this.owner.gs = ActivityResolver.GetInt32(0x331C) != 0;
                 try
                 {
                     if (value != null)
@@ -224,7 +225,7 @@ namespace TeltaZo
                 }
                 finally
                 {
-                    this.nextColor.gs = wasUpdating;
+                    this.owner.gs = wasUpdating;
                 }
             }
 
@@ -260,6 +261,11 @@ namespace TeltaZo
             Label,
             [Text("Custom")]
             Custom,
+            Class,
+            Color,
+            CustomControl,
+            Radio,
+            List,
         }
 
         /// <summary>
@@ -289,7 +295,7 @@ namespace TeltaZo
         /// Base editor for Custom fields. It keeps the owning panel, the field name and its member,
         /// so the editor can reach the source object.
         /// </summary>
-        public class CustomControl : BaseEdit
+        public partial class CustomControl : BaseEdit
         {
             public AutoFieldsControl auto;
             public string name;

@@ -30,7 +30,7 @@ namespace TeltaZo
         /// <summary>
         /// Row height scaled for the display; a ScaleFactor of 1.5 gives 30.
         /// </summary>
-        public int hRow { get { return (int)Math.Round(20 * Helpers.ScaleFactor); } }
+        public int hRow { get { return (int)Math.Round(20 * ControlUti.windowsFontScale); } }
         #endregion
         #region Public static method
 
