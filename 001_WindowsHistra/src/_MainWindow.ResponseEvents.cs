@@ -779,7 +779,7 @@ namespace WindowsHistra
 
         void TheoryManualSubItem_Click(object sender, RoutedEventArgs e)
         {
-
+            Show(new WindowHelp.WindowHelp(HelpContentEnum.theoryManual));
         }
 
         void infoLicenseSubItem_Click(object sender, RoutedEventArgs e)
