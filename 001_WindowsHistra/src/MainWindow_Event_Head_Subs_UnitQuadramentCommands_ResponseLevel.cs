@@ -136,7 +136,7 @@ namespace WindowsHistra
 
                     // The solver gets the active control's model by reference, so its results land
                     // on the model the active window shows.
-                    var analysis = new WindowsHistra.WindowAnalyses.WindowSolver(ref _XNAcontrols.XNAcontrols[_ActiveWindowKey].model, DefaultValues.RunConsole);
+                    var analysis = new WindowsHistra.WindowAnalyses.WindowSolver(ref _XNAcontrols.XNAcontrols[_ActiveWindowKey].model, DefaultValues.RunConsole, false);
                     analysis.AnalysisIsRunning += new WindowsHistra.WindowAnalyses.WindowSolver.AnalysisIsRunEventHandler(WindowSolver_IsRunning);
                     // The active control is told when the solver window closes; the closing steps
                     // are handled there.

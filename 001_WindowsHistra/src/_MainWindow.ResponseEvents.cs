@@ -701,7 +701,7 @@ namespace WindowsHistra
                 this.ToolBarControl.SetLoadConditionView(0);
                 this.ToolBarControl.ExpanderLoadView.IsExpanded = false;
 
-                var fr = new ReportLibrary2.frmTab2(this.model, _ControlXNA, this.doGetIcon(), this.ToolBarControl.ResponseControl);
+                var fr = new ReportLibrary2.frmTab2(this.model, _ControlXNA, doGetIcon(), this.ToolBarControl.ResponseControl);
                 fr.ShowInTaskbar = false;
                 fr.ShowDialog();
                 // After the dialog closes, the view is restored: undeformed, zero response and

@@ -1077,6 +1077,27 @@ namespace WindowsHistra.WindowAnalyses
             DataGrid_Analyses.ItemsSource = _SourceItems;
             _suspendEvents = false;
         }
+        private void ComboBoxQuickSelector_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (_suspendEvents || ComboBoxQuickSelector.SelectedItem == null)
+                return;
+            // The quick selection replaces the rows ticked before it.
+            ComboBoxItem item = (ComboBoxItem)ComboBoxQuickSelector.SelectedItem;
+            Deselect(sender, null);
+            switch ((AnalysisQuickSelectorEnum)item.Tag)
+            {
+                case AnalysisQuickSelectorEnum.All: SelectAll(sender, null); break;
+                case AnalysisQuickSelectorEnum.Modal: SelectModal(sender, null); break;
+                case AnalysisQuickSelectorEnum.SLU_STR: SelectItems(sender, null, LimitStateEnum.SLU_ALL); break;
+                case AnalysisQuickSelectorEnum.SLU_GEO: SelectSluGeo(sender, null); break;
+                case AnalysisQuickSelectorEnum.SLE: SelectSle(sender, null); break;
+                case AnalysisQuickSelectorEnum.Seismic: SelectSeismic(sender, DirectionEnum.All); break;
+                case AnalysisQuickSelectorEnum.SeismicX: SelectSeismic(sender, DirectionEnum.X); break;
+                case AnalysisQuickSelectorEnum.SeismicY: SelectSeismic(sender, DirectionEnum.Y); break;
+                case AnalysisQuickSelectorEnum.Load: SelectSchema(item); break;
+            }
+        }
+
         private void checkBoxInsideGrid_Click(object sender, RoutedEventArgs e)
         {
             // Click is used rather than Checked and Unchecked, so the handlers run only on user

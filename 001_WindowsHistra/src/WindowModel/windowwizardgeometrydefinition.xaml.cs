@@ -8,6 +8,8 @@ using System.Windows.Input;
 using UtilityLibrary;
 using UtilityLibrary.Tipi;
 using WindowsHistra.Wizard;
+using WizardArch = WindowsHistra.Wizard.WizardArch;
+using WizardDome = WindowsHistra.Wizard.WizardDome;
 
 namespace WindowsHistra.WindowModel
 {

@@ -12,6 +12,7 @@ using ModelLibrary;
 using ModelLibrary.Wizard.Bridge;
 using Objects.Template;
 using UtilityLibrary.Units;
+using Span = ModelLibrary.Wizard.Bridge.Span;
 
 namespace WindowsHistra.Wizard
 {

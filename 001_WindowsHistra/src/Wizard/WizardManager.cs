@@ -1989,7 +1989,7 @@ namespace WindowsHistra.Wizard
 
         private void BridgeModeller(WizardEnum Wizard)
         {
-            Bridge br = new Bridge();
+            Objects.Bridge br = new Objects.Bridge();
 
             // The bridge takes all its data from InitFromWizard; the Wizard argument and _control
             // are not read here.

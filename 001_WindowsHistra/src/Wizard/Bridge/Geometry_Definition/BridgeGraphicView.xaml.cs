@@ -11,6 +11,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using UtilityLibrary;
 using Vector3 = Microsoft.Xna.Framework.Vector3;
+using Span = ModelLibrary.Wizard.Bridge.Span;
 
 namespace WindowsHistra.Wizard.Bridge.Geometry_Definition
 {

@@ -9,6 +9,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.ComponentModel;
+using Span = ModelLibrary.Wizard.Bridge.Span;
 
 using ModelLibrary;
 using ModelLibrary.Wizard.Bridge;
