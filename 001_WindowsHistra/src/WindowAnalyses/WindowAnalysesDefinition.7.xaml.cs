@@ -16,7 +16,6 @@ namespace WindowsHistra.WindowAnalyses
     {
         #region Event Section
 
-        public delegate void TextBoxInsideGridEvent(object sender, TextBoxInsideGridEventArgs e);
 
         /// <summary>
         /// Carries one cell edit. The two keys locate the row in each of the two grids, and
@@ -33,7 +32,6 @@ namespace WindowsHistra.WindowAnalyses
         }
 
 
-        public delegate void NotifyComboLoadCombinations(object sender, NotifyComboLoadCombinationsEventArgs e);
 
 
         public class NotifyComboLoadCombinationsEventArgs : EventArgs
@@ -48,7 +46,6 @@ namespace WindowsHistra.WindowAnalyses
 
 
 
-        public delegate void NotifyUpdateCombo(object sender, NotifyUpdateComboAnalysisEventArgs e);
 
 
         #endregion EventSection

@@ -19,7 +19,7 @@ using Objects.Loads;
 using Objects.ModelGeometry;
 using RibbonGM.WindowsFormats;
 using UtilityLibrary;
-using static UtilityLibrary.Tipi;
+using UtilityLibrary.Tipi;
 using webSupportLibrary;
 
 namespace WindowsHistra.WindowAnalyses
@@ -46,7 +46,6 @@ namespace WindowsHistra.WindowAnalyses
         private int _selectedTabIndex;
         private bool _SetIsLocked;
         private MainGridAnalysisElementItem _dataGridMainSelectedItem;
-        private bool IsDataGrid_LoadFunction_BeginnedEdit;
         public ObservableCollection<GridPushModalItem> GridPushModalItems;
 
         public event TextBoxInsideGridEvent TextBoxInsideGridEventHandler;
