@@ -122,9 +122,9 @@ namespace WindowsHistra.Wizard
                     // A left abutment (SX) and a right one get mirrored pictures. Any kind other
                     // than SX falls through to the right-hand picture.
                     if (this._myAbutment.AbutmentKind == kindOfAbutment.SX)
-                        bc.UriSource = new Uri("/WindowsHistra;component/Images/spallasinistraCENTER.PNG", UriKind.Relative);
+                        bc.UriSource = new Uri("/Histra;component/Images/spallasinistraCENTER.PNG", UriKind.Relative);
                     else
-                        bc.UriSource = new Uri("/WindowsHistra;component/Images/spalladestraCENTER.PNG", UriKind.Relative);
+                        bc.UriSource = new Uri("/Histra;component/Images/spalladestraCENTER.PNG", UriKind.Relative);
                     bc.EndInit();
                     image1.Stretch = Stretch.Uniform;
                     this.image1.Source = bc;
@@ -135,9 +135,9 @@ namespace WindowsHistra.Wizard
                     BitmapImage bt = new BitmapImage();
                     bt.BeginInit();
                     if (this._myAbutment.AbutmentKind == kindOfAbutment.SX)
-                        bt.UriSource = new Uri("/WindowsHistra;component/Images/spallasinistraTOP.PNG", UriKind.Relative);
+                        bt.UriSource = new Uri("/Histra;component/Images/spallasinistraTOP.PNG", UriKind.Relative);
                     else
-                        bt.UriSource = new Uri("/WindowsHistra;component/Images/spalladestraTOP.PNG", UriKind.Relative);
+                        bt.UriSource = new Uri("/Histra;component/Images/spalladestraTOP.PNG", UriKind.Relative);
                     bt.EndInit();
                     image1.Stretch = Stretch.Uniform;
                     this.image1.Source = bt;
@@ -148,9 +148,9 @@ namespace WindowsHistra.Wizard
                     BitmapImage bb = new BitmapImage();
                     bb.BeginInit();
                     if (this._myAbutment.AbutmentKind == kindOfAbutment.SX)
-                        bb.UriSource = new Uri("/WindowsHistra;component/Images/spallasinistraBOTTOM.PNG", UriKind.Relative);
+                        bb.UriSource = new Uri("/Histra;component/Images/spallasinistraBOTTOM.PNG", UriKind.Relative);
                     else
-                        bb.UriSource = new Uri("/WindowsHistra;component/Images/spalladestraBOTTOM.PNG", UriKind.Relative);
+                        bb.UriSource = new Uri("/Histra;component/Images/spalladestraBOTTOM.PNG", UriKind.Relative);
                     bb.EndInit();
                     image1.Stretch = Stretch.Uniform;
                     this.image1.Source = bb;
@@ -166,7 +166,7 @@ namespace WindowsHistra.Wizard
                     //caricamento immagine spalla
                     BitmapImage bri = new BitmapImage();
                     bri.BeginInit();
-                    bri.UriSource = new Uri("/WindowsHistra;component/Images/spallasinistrafondaz.PNG", UriKind.Relative);
+                    bri.UriSource = new Uri("/Histra;component/Images/spallasinistrafondaz.PNG", UriKind.Relative);
                     bri.EndInit();
                     image2.Stretch = Stretch.Uniform;
                     this.image2.Source = bri;
@@ -175,7 +175,7 @@ namespace WindowsHistra.Wizard
                     //caricamento immagine spalla
                     BitmapImage bri2 = new BitmapImage();
                     bri2.BeginInit();
-                    bri2.UriSource = new Uri("/WindowsHistra;component/Images/spalladestrafondaz.PNG", UriKind.Relative);
+                    bri2.UriSource = new Uri("/Histra;component/Images/spalladestrafondaz.PNG", UriKind.Relative);
                     bri2.EndInit();
                     image2.Stretch = Stretch.Uniform;
                     this.image2.Source = bri2;
@@ -770,9 +770,9 @@ namespace WindowsHistra.Wizard
                 this._myAbutment.VerticalAllignment = VerticalAlignmentEnum.center;
                 bc.BeginInit();
                 if (this._myAbutment.AbutmentKind == kindOfAbutment.SX)
-                    bc.UriSource = new Uri("/WindowsHistra;component/Images/spallasinistraCENTER.PNG", UriKind.Relative);
+                    bc.UriSource = new Uri("/Histra;component/Images/spallasinistraCENTER.PNG", UriKind.Relative);
                 else
-                    bc.UriSource = new Uri("/WindowsHistra;component/Images/spalladestraCENTER.PNG", UriKind.Relative);
+                    bc.UriSource = new Uri("/Histra;component/Images/spalladestraCENTER.PNG", UriKind.Relative);
                 bc.EndInit();
                         
             }
@@ -784,9 +784,9 @@ namespace WindowsHistra.Wizard
                 bc = new BitmapImage();
                 bc.BeginInit();
                 if (this._myAbutment.AbutmentKind == kindOfAbutment.SX)
-                    bc.UriSource = new Uri("/WindowsHistra;component/Images/spallasinistraTOP.PNG", UriKind.Relative);
+                    bc.UriSource = new Uri("/Histra;component/Images/spallasinistraTOP.PNG", UriKind.Relative);
                 else
-                    bc.UriSource = new Uri("/WindowsHistra;component/Images/spalladestraTOP.PNG", UriKind.Relative);
+                    bc.UriSource = new Uri("/Histra;component/Images/spalladestraTOP.PNG", UriKind.Relative);
                 bc.EndInit();                
             }
             else if (t.Tag.ToString().Equals("2"))
@@ -795,9 +795,9 @@ namespace WindowsHistra.Wizard
                 bc = new BitmapImage();
                 bc.BeginInit();
                 if (this._myAbutment.AbutmentKind == kindOfAbutment.SX)
-                    bc.UriSource = new Uri("/WindowsHistra;component/Images/spallasinistraBOTTOM.PNG", UriKind.Relative);
+                    bc.UriSource = new Uri("/Histra;component/Images/spallasinistraBOTTOM.PNG", UriKind.Relative);
                 else
-                    bc.UriSource = new Uri("/WindowsHistra;component/Images/spalladestraBOTTOM.PNG", UriKind.Relative);
+                    bc.UriSource = new Uri("/Histra;component/Images/spalladestraBOTTOM.PNG", UriKind.Relative);
                 bc.EndInit();
             }
 

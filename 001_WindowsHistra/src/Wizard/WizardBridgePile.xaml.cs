@@ -123,7 +123,7 @@ namespace WindowsHistra.Wizard
                 case VerticalAlignmentEnum.Center:
                     ComboBoxAlignment.SelectedIndex = 0;
                     bi.BeginInit();
-                    bi.UriSource = new Uri("/WindowsHistra;component/Images/PileCENTER.PNG", UriKind.Relative);
+                    bi.UriSource = new Uri("/Histra;component/Images/PileCENTER.PNG", UriKind.Relative);
                     bi.EndInit();
                     this.image1.Stretch = Stretch.Uniform;
                     this.image1.Source = bi;
@@ -131,7 +131,7 @@ namespace WindowsHistra.Wizard
                 case VerticalAlignmentEnum.Top:
                     ComboBoxAlignment.SelectedIndex = 1;
                     bi.BeginInit();
-                    bi.UriSource = new Uri("/WindowsHistra;component/Images/PileTOP.PNG", UriKind.Relative);
+                    bi.UriSource = new Uri("/Histra;component/Images/PileTOP.PNG", UriKind.Relative);
                     bi.EndInit();
                     this.image1.Stretch = Stretch.Uniform;
                     this.image1.Source = bi;
@@ -139,7 +139,7 @@ namespace WindowsHistra.Wizard
                 case VerticalAlignmentEnum.Bottom:
                     ComboBoxAlignment.SelectedIndex = 2;
                     bi.BeginInit();
-                    bi.UriSource = new Uri("/WindowsHistra;component/Images/PileBOTTOM.PNG", UriKind.Relative);
+                    bi.UriSource = new Uri("/Histra;component/Images/PileBOTTOM.PNG", UriKind.Relative);
                     bi.EndInit();
                     this.image1.Stretch = Stretch.Uniform;
                     this.image1.Source = bi;
@@ -148,7 +148,7 @@ namespace WindowsHistra.Wizard
             // The second picture is the same for every alignment.
             BitmapImage bi3 = new BitmapImage();
             bi3.BeginInit();
-            bi3.UriSource = new Uri("/WindowsHistra;component/Images/Pile.PNG", UriKind.Relative);
+            bi3.UriSource = new Uri("/Histra;component/Images/Pile.PNG", UriKind.Relative);
             bi3.EndInit();
             this.image2.Stretch = Stretch.Uniform;
             this.image2.Source = bi3;

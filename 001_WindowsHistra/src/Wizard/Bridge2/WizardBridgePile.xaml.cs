@@ -264,7 +264,7 @@ namespace WindowsHistra.Wizard.Bridge2
                     ComboBoxAlignment.SelectedIndex = 0;
 
                     bitmapalign.BeginInit();
-                    bitmapalign.UriSource = new Uri("/WindowsHistra;component/Images/PileCENTER.PNG", UriKind.RelativeOrAbsolute);
+                    bitmapalign.UriSource = new Uri("/Histra;component/Images/PileCENTER.PNG", UriKind.RelativeOrAbsolute);
                     bitmapalign.EndInit();
 
                     image1.Stretch = System.Windows.Media.Stretch.Uniform;
@@ -276,7 +276,7 @@ namespace WindowsHistra.Wizard.Bridge2
                     ComboBoxAlignment.SelectedIndex = 1;
 
                     bitmapalign.BeginInit();
-                    bitmapalign.UriSource = new Uri("/WindowsHistra;component/Images/PileTOP.PNG", UriKind.RelativeOrAbsolute);
+                    bitmapalign.UriSource = new Uri("/Histra;component/Images/PileTOP.PNG", UriKind.RelativeOrAbsolute);
                     bitmapalign.EndInit();
 
                     image1.Stretch = System.Windows.Media.Stretch.Uniform;
@@ -288,7 +288,7 @@ namespace WindowsHistra.Wizard.Bridge2
                     ComboBoxAlignment.SelectedIndex = 2;
 
                     bitmapalign.BeginInit();
-                    bitmapalign.UriSource = new Uri("/WindowsHistra;component/Images/PileBOTTOM.PNG", UriKind.RelativeOrAbsolute);
+                    bitmapalign.UriSource = new Uri("/Histra;component/Images/PileBOTTOM.PNG", UriKind.RelativeOrAbsolute);
                     bitmapalign.EndInit();
 
                     image1.Stretch = System.Windows.Media.Stretch.Uniform;
@@ -299,7 +299,7 @@ namespace WindowsHistra.Wizard.Bridge2
 
             BitmapImage bitmapinfo = new BitmapImage();
             bitmapinfo.BeginInit();
-            bitmapinfo.UriSource = new Uri("/WindowsHistra;component/Images/Pile.PNG", UriKind.RelativeOrAbsolute);
+            bitmapinfo.UriSource = new Uri("/Histra;component/Images/Pile.PNG", UriKind.RelativeOrAbsolute);
             bitmapinfo.EndInit();
             image2.Stretch = System.Windows.Media.Stretch.Uniform;
             image2.Source = bitmapinfo;

@@ -244,9 +244,9 @@ namespace WindowsLorvemex.Wizard.Bridge2
                     ComboBoxAlignment.SelectedIndex = 0;
                     src.BeginInit();
                     if (_myAbutment.AbutmentKind == kindOfAbutment.SX)
-                        src.UriSource = new Uri(@"/WindowsLorvemex;component/Images/spallasinistraCENTER.PNG", UriKind.Relative);
+                        src.UriSource = new Uri(@"/Histra;component/Images/spallasinistraCENTER.PNG", UriKind.Relative);
                     else
-                        src.UriSource = new Uri(@"/WindowsLorvemex;component/Images/spalladestraCENTER.PNG", UriKind.Relative);
+                        src.UriSource = new Uri(@"/Histra;component/Images/spalladestraCENTER.PNG", UriKind.Relative);
                     src.EndInit();
                     image1.Stretch = Stretch.Uniform;
 
@@ -257,9 +257,9 @@ namespace WindowsLorvemex.Wizard.Bridge2
                     ComboBoxAlignment.SelectedIndex = 1;
                     src.BeginInit();
                     if (_myAbutment.AbutmentKind == kindOfAbutment.SX)
-                        src.UriSource = new Uri(@"/WindowsLorvemex;component/Images/spallasinistraTOP.PNG", UriKind.Relative);
+                        src.UriSource = new Uri(@"/Histra;component/Images/spallasinistraTOP.PNG", UriKind.Relative);
                     else
-                        src.UriSource = new Uri(@"/WindowsLorvemex;component/Images/spalladestraTOP.PNG", UriKind.Relative);
+                        src.UriSource = new Uri(@"/Histra;component/Images/spalladestraTOP.PNG", UriKind.Relative);
                     src.EndInit();
                     image1.Stretch = Stretch.Uniform;
 
@@ -270,9 +270,9 @@ namespace WindowsLorvemex.Wizard.Bridge2
                     ComboBoxAlignment.SelectedIndex = 2;
                     src.BeginInit();
                     if (_myAbutment.AbutmentKind == kindOfAbutment.SX)
-                        src.UriSource = new Uri(@"/WindowsLorvemex;component/Images/spallasinistraBOTTOM.PNG", UriKind.Relative);
+                        src.UriSource = new Uri(@"/Histra;component/Images/spallasinistraBOTTOM.PNG", UriKind.Relative);
                     else
-                        src.UriSource = new Uri(@"/WindowsLorvemex;component/Images/spalladestraBOTTOM.PNG", UriKind.Relative);
+                        src.UriSource = new Uri(@"/Histra;component/Images/spalladestraBOTTOM.PNG", UriKind.Relative);
                     src.EndInit();
                     image1.Stretch = Stretch.Uniform;
 
@@ -286,7 +286,7 @@ namespace WindowsLorvemex.Wizard.Bridge2
                 case kindOfAbutment.SX:
                     BitmapImage src2 = new BitmapImage();
                     src2.BeginInit();
-                    src2.UriSource = new Uri(@"/WindowsLorvemex;component/Images/spallasinistrafondaz.PNG", UriKind.Relative);
+                    src2.UriSource = new Uri(@"/Histra;component/Images/spallasinistrafondaz.PNG", UriKind.Relative);
                     src2.EndInit();
                     image2.Stretch = Stretch.Uniform;
 
@@ -295,7 +295,7 @@ namespace WindowsLorvemex.Wizard.Bridge2
                 case kindOfAbutment.DX:
                     BitmapImage src3 = new BitmapImage();
                     src3.BeginInit();
-                    src3.UriSource = new Uri(@"/WindowsLorvemex;component/Images/spalladestrafondaz.PNG", UriKind.Relative);
+                    src3.UriSource = new Uri(@"/Histra;component/Images/spalladestrafondaz.PNG", UriKind.Relative);
                     src3.EndInit();
                     image2.Stretch = Stretch.Uniform;
 
@@ -738,9 +738,9 @@ namespace WindowsLorvemex.Wizard.Bridge2
                 _myAbutment.VerticalAllignment = VerticalAlignmentEnum.CENTER;
                 src.BeginInit();
                 if (_myAbutment.AbutmentKind == kindOfAbutment.SX)
-                    src.UriSource = new Uri(@"/WindowsLorvemex;component/Images/spallasinistraCENTER.PNG", UriKind.Relative);
+                    src.UriSource = new Uri(@"/Histra;component/Images/spallasinistraCENTER.PNG", UriKind.Relative);
                 else
-                    src.UriSource = new Uri(@"/WindowsLorvemex;component/Images/spalladestraCENTER.PNG", UriKind.Relative);
+                    src.UriSource = new Uri(@"/Histra;component/Images/spalladestraCENTER.PNG", UriKind.Relative);
                 src.EndInit();
             }
             if (((string)_comboBoxItem.Tag.ToString()) == "1")
@@ -748,9 +748,9 @@ namespace WindowsLorvemex.Wizard.Bridge2
                 _myAbutment.VerticalAllignment = VerticalAlignmentEnum.TOP;
                 src.BeginInit();
                 if (_myAbutment.AbutmentKind == kindOfAbutment.SX)
-                    src.UriSource = new Uri(@"/WindowsLorvemex;component/Images/spallasinistraTOP.PNG", UriKind.Relative);
+                    src.UriSource = new Uri(@"/Histra;component/Images/spallasinistraTOP.PNG", UriKind.Relative);
                 else
-                    src.UriSource = new Uri(@"/WindowsLorvemex;component/Images/spalladestraTOP.PNG", UriKind.Relative);
+                    src.UriSource = new Uri(@"/Histra;component/Images/spalladestraTOP.PNG", UriKind.Relative);
                 src.EndInit();
             }
             if (((string)_comboBoxItem.Tag.ToString()) == "2")
@@ -758,9 +758,9 @@ namespace WindowsLorvemex.Wizard.Bridge2
                 _myAbutment.VerticalAllignment = VerticalAlignmentEnum.BOTTOM;
                 src.BeginInit();
                 if (_myAbutment.AbutmentKind == kindOfAbutment.SX)
-                    src.UriSource = new Uri(@"/WindowsLorvemex;component/Images/spallasinistraBOTTOM.PNG", UriKind.Relative);
+                    src.UriSource = new Uri(@"/Histra;component/Images/spallasinistraBOTTOM.PNG", UriKind.Relative);
                 else
-                    src.UriSource = new Uri(@"/WindowsLorvemex;component/Images/spalladestraBOTTOM.PNG", UriKind.Relative);
+                    src.UriSource = new Uri(@"/Histra;component/Images/spalladestraBOTTOM.PNG", UriKind.Relative);
                 src.EndInit();
             }
             // Here the preview uses Fill, while Init uses Uniform for the same images.
