@@ -5,7 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using DevExpress.XtraTreeList.Nodes;
-using static TeltaZo.DaltaraUti;
+using static TeltaZo.SirioUti;
 using DevExpress.XtraEditors.Controls;
 
 namespace TeltaZo
@@ -103,10 +103,10 @@ namespace TeltaZo
 
       var n = new Node(this)
       {
-        oa = fieldName,  // field name
-        ob = host, // host object
-        oc = member,
-        oi = attribute
+        name = fieldName,  // field name
+        target = host, // host object
+        member = member,
+        definition = attribute
       };
 
       var caption = new BarCaption()
@@ -120,8 +120,8 @@ namespace TeltaZo
       caption.Font = new Font(Font.FontFamily, (float)(Font.Size * attribute.fontScale), attribute.bold ? FontStyle.Bold : FontStyle.Regular);
       caption.Padding = new System.Windows.Forms.Padding(10, 5, 10, 5);
 
-      n.oe = caption;
-      n.od = attribute.index; // sequential ordering in input validation mode
+      n.control = caption;
+      n.index = attribute.index; // sequential ordering in input validation mode
       n.currentCategory = attribute.labelSize; // % label size
       n.childFont = 0;
       n.og = header;
@@ -134,19 +134,19 @@ namespace TeltaZo
       // Finds the first node with a strictly greater index. Equal indexes keep arrival order: with
       // existing 1,3,3,5, a new 3 goes in at position 3, before the 5.
       var i = 0;
-      for (i = 0; i < aggregator.nu.Count; ++i)
+      for (i = 0; i < aggregator.nodes.Count; ++i)
       {
-        var item = aggregator.nu[i];
-        int deff = item.od;
+        var item = aggregator.nodes[i];
+        int deff = item.index;
         if (attribute.index < deff)
         {
           break;
         }
       }
 
-      gn.Add(n);
+      nodes.Add(n);
 
-      aggregator.nu.Insert(i, n);
+      aggregator.nodes.Insert(i, n);
 
 
       // Visibility is evaluated once on creation. SaveData re-evaluates it for every node after
@@ -249,12 +249,12 @@ namespace TeltaZo
       }
       var n = new Node(this)
       {
-        oa = fieldName,  // field name
-        ob = host, // host object
-        oc = member,
-        oi = attribute,
-        oe = labelControl,
-        od = attribute.index, // sequential ordering in input validation mode
+        name = fieldName,  // field name
+        target = host, // host object
+        member = member,
+        definition = attribute,
+        control = labelControl,
+        index = attribute.index, // sequential ordering in input validation mode
         currentCategory = attribute.labelSize, // % label size
         childFont = 0,
         og = header,
@@ -269,19 +269,19 @@ namespace TeltaZo
 
 
       var i = 0;
-      for (i = 0; i < aggregator.nu.Count; ++i)
+      for (i = 0; i < aggregator.nodes.Count; ++i)
       {
-        var item = aggregator.nu[i];
-        int deff = item.od;
+        var item = aggregator.nodes[i];
+        int deff = item.index;
         if (attribute.index < deff)
         {
           break;
         }
       }
 
-      gn.Add(n);
+      nodes.Add(n);
 
-      aggregator.nu.Insert(i, n);
+      aggregator.nodes.Insert(i, n);
 
       return true; // goto next attribute
     }
@@ -362,10 +362,10 @@ namespace TeltaZo
 
       var n = new Node(this)
       {
-        oa = fieldName,  // field name
-        ob = host, // host object
-        oc = member,
-        oi = attribute
+        name = fieldName,  // field name
+        target = host, // host object
+        member = member,
+        definition = attribute
       };
 
       var panel = new PanelControl()
@@ -375,8 +375,8 @@ namespace TeltaZo
         Text = attribute.label
       };
 
-      n.oe = panel;
-      n.od = attribute.index; // sequential ordering in input validation mode
+      n.control = panel;
+      n.index = attribute.index; // sequential ordering in input validation mode
       n.currentCategory = attribute.labelSize; // % label size
       n.childFont = 0;
       n.og = header;
@@ -387,19 +387,19 @@ namespace TeltaZo
       separator = 0;
 
       var i = 0;
-      for (i = 0; i < aggregator.nu.Count; ++i)
+      for (i = 0; i < aggregator.nodes.Count; ++i)
       {
-        var item = aggregator.nu[i];
-        int deff = item.od;
+        var item = aggregator.nodes[i];
+        int deff = item.index;
         if (attribute.index < deff)
         {
           break;
         }
       }
 
-      gn.Add(n);
+      nodes.Add(n);
 
-      aggregator.nu.Insert(i, n);
+      aggregator.nodes.Insert(i, n);
       return true; // goto next attribute
     }
 
@@ -463,10 +463,10 @@ namespace TeltaZo
 
       var n = new Node(this)
       {
-        oa = fieldName,  // field name
-        ob = host, // host object
-        oc = member,
-        oi = attribute,
+        name = fieldName,  // field name
+        target = host, // host object
+        member = member,
+        definition = attribute,
         og = false
       };
 
@@ -482,8 +482,8 @@ namespace TeltaZo
         LineVisible = true
       };
 
-      n.oe = label;
-      n.od = attribute.index; // sequential ordering in input validation mode
+      n.control = label;
+      n.index = attribute.index; // sequential ordering in input validation mode
       n.currentCategory = attribute.labelSize; // % label size
       n.childFont = 0;
       n.og = header;
@@ -493,19 +493,19 @@ namespace TeltaZo
       separator = 0;
 
       var i = 0;
-      for (i = 0; i < aggregator.nu.Count; ++i)
+      for (i = 0; i < aggregator.nodes.Count; ++i)
       {
-        var item = aggregator.nu[i];
-        int deff = item.od;
+        var item = aggregator.nodes[i];
+        int deff = item.index;
         if (attribute.index < deff)
         {
           break;
         }
       }
 
-      gn.Add(n);
+      nodes.Add(n);
 
-      aggregator.nu.Insert(i, n);
+      aggregator.nodes.Insert(i, n);
       return true; // goto next attribute
     }
 
@@ -532,12 +532,12 @@ namespace TeltaZo
         return;
       }
 
-      if (string.IsNullOrEmpty(sn.oa))
+      if (string.IsNullOrEmpty(sn.name))
       {
         return;
       }
 
-      var square = new OnDefaultValueArgs() { name = sn.oa };
+      var square = new OnDefaultValueArgs() { name = sn.name };
       ho(this, square);
       e.value = square.value;
     }
@@ -735,7 +735,7 @@ namespace TeltaZo
 
             // Visibility of every node is re-evaluated because the saved value can show or hide
             // other fields.
-            foreach (var node in gn)
+            foreach (var node in nodes)
             {
               node.SortBookmark(gp, true);
             }
@@ -750,7 +750,7 @@ namespace TeltaZo
           ht = null;
 
 
-          SaveClicked(this, n.oa, n.oc);
+          SaveClicked(this, n.name, n.member);
 
 
         }

@@ -6,7 +6,6 @@ using System.Web.Helpers;
 using System.Windows.Forms;
 using DevExpress.Utils;
 using DevExpress.XtraEditors;
-using DevExpress.XtraEditors.DXErrorProvider;
 using DevExpress.XtraEditors.Repository;
 using BaseLibNet2020;
 
@@ -16,6 +15,9 @@ namespace TeltaZo
     {
         internal partial class Node
         {
+            // label, edit, separator and left-offset sizes; new line; force a text box
+            internal int currentCategory, childFont, messageMap, timerLength;
+            internal bool og, oh;
             /// <summary>
             /// Reads the member behind this node from the given object and pushes it into the
             /// editor, first scaling numbers by the unit factor and rounding them. With
@@ -26,7 +28,7 @@ namespace TeltaZo
             {
                 // Leaves at once when the member is unset, so nothing below has to deal with a
                 // missing member.
-                if (ClientSettings.SortBookmark(oc, AssemblyManager.nextColor))
+                if (ClientSettings.SortBookmark(member, AssemblyManager.nextColor))
                 {
                     return;
                 }
@@ -34,7 +36,7 @@ namespace TeltaZo
                 // Factor and decimals stay null until something supplies them. A null factor
                 // leaves numbers unscaled, and null decimals leave them unrounded.
                 double? factor = null;
-                ActivityList.SortBookmark(ref factor, ActivityResolver.uc(0x32F8));
+                ActivityList.SortBookmark(ref factor, ActivityResolver.GetDouble(0x32F8));
                 int? decimals = null;
                 AssistantLoader.SortBookmark(ref decimals);
 
@@ -42,7 +44,7 @@ namespace TeltaZo
                 // key and the table are present.
                 if (oh != null && unitFactors != null)
                 {
-                    ActivityList.SortBookmark(ref factor, DeploymentConverter.SortBookmark(ToolboxSite.SortBookmark((object)ActivityResolver.uc(0x3300), oh, unitFactors, ActivityResolver.SortBookmark(0x3308) != 0)));
+                    ActivityList.SortBookmark(ref factor, DeploymentConverter.SortBookmark(ToolboxSite.SortBookmark((object)ActivityResolver.GetDouble(0x3300), oh, unitFactors, ActivityResolver.GetInt32(0x3308) != 0)));
                 }
 
                 // The decimals setting is read from idHeader only when idHeader passes this check.
@@ -54,15 +56,15 @@ namespace TeltaZo
                 // Starts from the shared default. Each type branch below may replace it, and the
                 // code after the branches treats null as "nothing to write".
                 object value = ResourceSet.nextColor;
-                Type type = PackageSet.SortBookmark(oc);
+                Type type = PackageSet.SortBookmark(member);
 
                 if (SelectionContext.SortBookmark(type, Activity.SortBookmark(TemplateContext.SortBookmark())))
                 {
-                    value = DatabaseHelper.SortBookmark(NetworkInvoker.SortBookmark(oc, ob));
+                    value = DatabaseHelper.SortBookmark(NetworkInvoker.SortBookmark(member, target));
                 }
                 else if (SelectionContext.SortBookmark(type, Activity.SortBookmark(DockingPaneList.SortBookmark())))
                 {
-                    double number = DeploymentConverter.SortBookmark(NetworkInvoker.SortBookmark(oc, ob));
+                    double number = DeploymentConverter.SortBookmark(NetworkInvoker.SortBookmark(member, target));
 
                     // Scaling happens before rounding, so the rounding applies to the displayed
                     // unit. For example, 1234.567 with a factor of 0.001 gives 1.234567, which
@@ -79,12 +81,12 @@ namespace TeltaZo
                     }
                     else
                     {
-                        value = MenuType.SortBookmark(number, FileStream.SortBookmark(ref decimals), ActivityResolver.SortBookmark(0x330C) != 0);
+                        value = MenuType.SortBookmark(number, FileStream.SortBookmark(ref decimals), ActivityResolver.GetInt32(0x330C) != 0);
                     }
                 }
                 else if (SelectionContext.SortBookmark(type, Activity.SortBookmark(PathLoader.SortBookmark())))
                 {
-                    double number = (double)TextFileSite.SortBookmark(ActionStream.SortBookmark(NetworkInvoker.SortBookmark(oc, ob)));
+                    double number = (double)TextFileSite.SortBookmark(ActionStream.SortBookmark(NetworkInvoker.SortBookmark(member, target)));
 
                     if (ProcessInfo.SortBookmark(ref factor))
                     {
@@ -97,12 +99,12 @@ namespace TeltaZo
                     }
                     else
                     {
-                        value = MenuType.SortBookmark(number, FileStream.SortBookmark(ref decimals), ActivityResolver.SortBookmark(0x3310) != 0);
+                        value = MenuType.SortBookmark(number, FileStream.SortBookmark(ref decimals), ActivityResolver.GetInt32(0x3310) != 0);
                     }
                 }
                 else if (SelectionContext.SortBookmark(type, Activity.SortBookmark(PathLoader.SortBookmark())))
                 {
-                    double number = (double)TextFileSite.SortBookmark(ActionStream.SortBookmark(NetworkInvoker.SortBookmark(oc, ob)));
+                    double number = (double)TextFileSite.SortBookmark(ActionStream.SortBookmark(NetworkInvoker.SortBookmark(member, target)));
 
                     if (ProcessInfo.SortBookmark(ref factor))
                     {
@@ -115,12 +117,12 @@ namespace TeltaZo
                     }
                     else
                     {
-                        value = MenuType.SortBookmark(number, FileStream.SortBookmark(ref decimals), ActivityResolver.SortBookmark(0x3314) != 0);
+                        value = MenuType.SortBookmark(number, FileStream.SortBookmark(ref decimals), ActivityResolver.GetInt32(0x3314) != 0);
                     }
                 }
                 else if (SelectionContext.SortBookmark(type, Activity.SortBookmark(ConditionScope.SortBookmark())))
                 {
-                    double number = NetworkDesigner.SortBookmark(Function.SortBookmark(NetworkInvoker.SortBookmark(oc, ob)));
+                    double number = NetworkDesigner.SortBookmark(Function.SortBookmark(NetworkInvoker.SortBookmark(member, target)));
 
                     if (ProcessInfo.SortBookmark(ref factor))
                     {
@@ -133,21 +135,21 @@ namespace TeltaZo
                     }
                     else
                     {
-                        value = MenuType.SortBookmark(number, FileStream.SortBookmark(ref decimals), ActivityResolver.SortBookmark(0x3318) != 0);
+                        value = MenuType.SortBookmark(number, FileStream.SortBookmark(ref decimals), ActivityResolver.GetInt32(0x3318) != 0);
                     }
                 }
                 else if (SelectionContext.SortBookmark(type, Activity.SortBookmark(AspectScope.SortBookmark())))
                 {
-                    value = ActivatorOptions.SortBookmark(NetworkInvoker.SortBookmark(oc, ob));
+                    value = ActivatorOptions.SortBookmark(NetworkInvoker.SortBookmark(member, target));
 
                     // A null reference-type value clears the editor when it currently holds
                     // something, so a stale value does not stay on screen.
                     if (value == null)
                     {
-                        if (EmulatorHelper.SortBookmark(of) != null)
+                        if (EmulatorHelper.SortBookmark(editor) != null)
                         {
-                            PaneInfo.SortBookmark(of, ResourceSet.nextColor);
-                            ProjectDesigner.SortBookmark(of);
+                            PaneInfo.SortBookmark(editor, ResourceSet.nextColor);
+                            ProjectDesigner.SortBookmark(editor);
                         }
                     }
                 }
@@ -155,41 +157,41 @@ namespace TeltaZo
                 {
                     // Flags and colors are written straight to the editor, so value stays at its
                     // default and the common write step below does not write them again.
-                    bool flag = EmulatorDictionary.SortBookmark(NetworkInvoker.SortBookmark(oc, ob));
+                    bool flag = EmulatorDictionary.SortBookmark(NetworkInvoker.SortBookmark(member, target));
 
-                    PaneInfo.SortBookmark(of, (object)flag);
+                    PaneInfo.SortBookmark(editor, (object)flag);
                 }
                 else if (SelectionContext.SortBookmark(type, Activity.SortBookmark(VectorStream.SortBookmark())))
                 {
-                    System.Drawing.Color color = LineResolver.SortBookmark(NetworkInvoker.SortBookmark(oc, ob));
+                    System.Drawing.Color color = LineResolver.SortBookmark(NetworkInvoker.SortBookmark(member, target));
 
-                    PaneInfo.SortBookmark(of, (object)color);
+                    PaneInfo.SortBookmark(editor, (object)color);
                 }
                 else if (AssistantEditor.SortBookmark(type))
                 {
                     // Only editors that pass this check receive text values. Other editors are
                     // left as they are.
-                    if (BitmapStack.SortBookmark(of) != null)
+                    if (BitmapStack.SortBookmark(editor) != null)
                     {
-                        string text = SolutionTable.SortBookmark(StoreScope.SortBookmark(NetworkInvoker.SortBookmark(oc, ob)));
+                        string text = SolutionTable.SortBookmark(StoreScope.SortBookmark(NetworkInvoker.SortBookmark(member, target)));
 
                         value = text;
                         if (value == null)
                         {
-                            if (EmulatorHelper.SortBookmark(of) != null)
+                            if (EmulatorHelper.SortBookmark(editor) != null)
                             {
-                                PaneInfo.SortBookmark(of, ResourceSet.nextColor);
-                                ProjectDesigner.SortBookmark(of);
+                                PaneInfo.SortBookmark(editor, ResourceSet.nextColor);
+                                ProjectDesigner.SortBookmark(editor);
                             }
                         }
 
-                        PaneInfo.SortBookmark(of, text);
+                        PaneInfo.SortBookmark(editor, text);
                     }
                 }
 
                 // A caption node shows the value as text, or the fallback text when it is null,
                 // and then returns without the update guard below.
-                BarCaption caption = SymbolLayout.SortBookmark(oe);
+                BarCaption caption = SymbolLayout.SortBookmark(control);
 
                 if (caption != null)
                 {
@@ -202,22 +204,22 @@ namespace TeltaZo
                 // outer state.
                 bool wasUpdating = this.nextColor.gs;
 
-                this.nextColor.gs = ActivityResolver.SortBookmark(0x331C) != 0;
+                this.nextColor.gs = ActivityResolver.GetInt32(0x331C) != 0;
                 try
                 {
                     if (value != null)
                     {
                         // Values are compared by their text form, so two values that print the
                         // same count as unchanged and are not written again.
-                        if (!onlyIfChanged || (EmulatorHelper.SortBookmark(of) == null || EmulatorToken.SortBookmark(ActionType.SortBookmark(value), ActionType.SortBookmark(EmulatorHelper.SortBookmark(of)))))
+                        if (!onlyIfChanged || (EmulatorHelper.SortBookmark(editor) == null || EmulatorToken.SortBookmark(ActionType.SortBookmark(value), ActionType.SortBookmark(EmulatorHelper.SortBookmark(editor)))))
                         {
-                            PaneInfo.SortBookmark(of, value);
-                            ProjectDesigner.SortBookmark(of);
+                            PaneInfo.SortBookmark(editor, value);
+                            ProjectDesigner.SortBookmark(editor);
                         }
                     }
-                    else if (ImageSite.SortBookmark(oc, AssemblyManager.nextColor) && ob != null)
+                    else if (ImageSite.SortBookmark(member, AssemblyManager.nextColor) && target != null)
                     {
-                        PaneInfo.SortBookmark(of, NetworkInvoker.SortBookmark(oc, ob));
+                        PaneInfo.SortBookmark(editor, NetworkInvoker.SortBookmark(member, target));
                     }
                 }
                 finally
@@ -231,7 +233,7 @@ namespace TeltaZo
             /// </summary>
             public override string ToString()
             {
-                return oa;
+                return name;
             }
         }
 
@@ -278,7 +280,7 @@ namespace TeltaZo
             {
                 get
                 {
-                    return BaseLibNet2020.ActivityResolver.SortBookmark(0x3324) != 0;
+                    return BaseLibNet2020.ActivityResolver.GetInt32(0x3324) != 0;
                 }
             }
         }
@@ -301,7 +303,7 @@ namespace TeltaZo
             {
                 get
                 {
-                    return ActivityResolver.SortBookmark(0x3328);
+                    return ActivityResolver.GetInt32(0x3328);
                 }
             }
 
@@ -309,7 +311,7 @@ namespace TeltaZo
             {
                 get
                 {
-                    return ActivityResolver.SortBookmark(0x332C) != 0;
+                    return ActivityResolver.GetInt32(0x332C) != 0;
                 }
             }
         }
