@@ -16,10 +16,8 @@ using DBManagement;
 
 using UtilityLibrary.IO;
 using WindowsHistra.MVC;
-using WindowsHistra.UI.Model;
 using WindowsHistra.Wizard;
 using ModelManagement;
-using WindowsHistra.Licensing;
 using WindowsHistra.WindowTask;
 using System.Text;
 using UtilityLibrary;

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using ModelLibrary;
-using MonoGame.Samples.NuclexUserInterface;
 using UtilityLibrary;
 using WindowsHistra;
 using Microsoft.Xna.Framework.Input;

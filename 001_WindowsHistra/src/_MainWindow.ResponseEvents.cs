@@ -1,6 +1,5 @@
 using ExcelLibrary.BusinessLogic;
 using IDEcontrols;
-using MCsection.Interface;
 using ModelLibrary;
 using ModelManagement;
 using ModelManagement.ComputationalElementsOperations;
@@ -9,24 +8,16 @@ using Objects.Analyses;
 using Objects.Interfaces;
 using Objects.Loads;
 using Objects.Object;
-using Reports.Model;
-using Response;
-using SectionsLibrary.Rectangular;
 using SeismicVulnerabiltyLibrary;
 using BelleLio;
-using StaticItemLibrary;
 using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using UtilityLibrary;
 using UtilityLibrary.Tipi;
-using WindowsHistra.Dialog;
-using WindowsHistra.Excel;
 using WindowsHistra.Reports;
-using WindowsHistra.Reports.Histra;
 using WindowsHistra.Response;
-using WindowsHistra.ProjectBrowser.Items.Groups;
 using WindowsHistra.WindowHelp;
 
 namespace WindowsHistra

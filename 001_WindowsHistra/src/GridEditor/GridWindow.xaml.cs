@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using CommonIDEControls.CustomStandard;
-using CommonObjectCollection;
 using CommonObjectManagement;
 using EventLoggerAndDebug;
 using Objects.Object;

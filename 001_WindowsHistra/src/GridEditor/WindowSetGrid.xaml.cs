@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using CommonObjectCollection;
 using Objects.Object;
 using UtilityLibrary;
 using UtilityLibrary.Tipi;

@@ -10,12 +10,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
-using ConvergenceCriteria;
 using EventLoggerAndDebug;
 using IDEcontrols.CustomStandard;
 using IDEcontrols.DevExpress;
 using LanguageManager;
-using MathematicsalOperations;
 using ModelLibrary;
 using ModelManagement;
 using Objects;
@@ -69,15 +67,12 @@ using SolverRuntime;
 using Frame = Objects.Frame;
 using SymbolType = ZedGraph.SymbolType;
 using Vector2 = Microsoft.Xna.Framework.Vector2;
-using Windows.Generic;
 using UtilityLibrary;
 using UtilityLibrary.DataBase;
 using UtilityLibrary.Tipi;
 using UtilityLibrary.Units.Units;
 using UtilityLibrary.Units.Units.BaseUnits;
 using UnitsManagement = UtilityLibrary.Units.UnitsManagement;
-using Windows.Controls;
-using Windows.ControlWindowBase;
 
 namespace WindowsHistra.Response
 {

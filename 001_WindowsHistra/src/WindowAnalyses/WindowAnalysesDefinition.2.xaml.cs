@@ -29,7 +29,6 @@ using UtilityLibrary.Carichi;
 using Objects.Loads;
 using IDEcontrols.RealProvider;
 using IDEcontrols;
-using ObjectAccess.CollectionsExtensions;
 using System.Windows.Input;
 using IDEcontrols.EditBoxIntDec.HSL_Panel;
 using HorizontalAlignment = System.Windows.HorizontalAlignment;

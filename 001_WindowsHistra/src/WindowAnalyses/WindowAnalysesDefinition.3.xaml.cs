@@ -9,7 +9,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Shapes;
-using WindowsHistra.Actions;
 using IDEcontrols;
 using EventLoggerAndDebug;
 using ModelLibrary.File;
@@ -30,9 +29,7 @@ using Objects;
 using CommonIDEControls.CustomStandard;
 using System.Windows.Controls.Ribbon;
 using UtilityLibrary.Geometry;
-using WindowsHistra.WindowFindAndReplace;
 using ModelLibrary.ResourceAccess;
-using markers;
 using MatrixManager;
 
 namespace WindowsHistra.WindowAnalyses

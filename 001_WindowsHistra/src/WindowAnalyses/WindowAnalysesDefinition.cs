@@ -1,8 +1,6 @@
 using CommonIDEControls.CustomStandard;
 using EventLoggerAndDebug;
 using IDEcontrols;
-using ModelEditorCommon;
-using ModelEditorCommon.file;
 using Objects;
 using Objects.Analyses;
 using Objects.Loads;
@@ -16,7 +14,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using UtilityLibrary;
 using UtilityLibrary.Tipi;
-using WindowsHistra.Localization;
 using ValueChangedEventArgs = CommonIDEControls.CustomStandard.UnitsControl.ValueChangedEventArgs;
 
 namespace WindowsHistra.WindowAnalyses

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
-using Modal.Model;
 using CommonIDEControls.CustomStandard;
 using EventLoggerAndDebug;
 using IDEcontrols;
@@ -17,10 +16,8 @@ using ModelManagement.ComputationalElementsOperations;
 using Objects.Analyses;
 using Objects.Loads;
 using Objects.ModelGeometry;
-using RibbonGM.WindowsFormats;
 using UtilityLibrary;
 using UtilityLibrary.Tipi;
-using webSupportLibrary;
 
 namespace WindowsHistra.WindowAnalyses
 {

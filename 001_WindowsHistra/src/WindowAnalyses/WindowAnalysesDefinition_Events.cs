@@ -1,4 +1,3 @@
-using Analysis.AdapticSolver.Utilities;
 using CommonIDEControls.CustomStandard;
 using CommonObjectManagement;
 using EventLoggerAndDebug;

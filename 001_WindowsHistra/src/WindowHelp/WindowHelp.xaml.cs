@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using ResourcesManager;
-using WindowsHistra.Utilities;
 using EventLoggerAndDebug;
 using UtilityLibrary.Tipi;
 

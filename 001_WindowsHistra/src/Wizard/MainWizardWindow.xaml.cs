@@ -17,17 +17,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using UtilityLibrary;
 using UtilityLibrary.Tipi;
-using WindowsHistra.Calculate.Barrel;
-using WindowsHistra.Calculate.Bridge;
-using WindowsHistra.Calculate.Bridge2;
-using WindowsHistra.Calculate.CloisterVault;
-using WindowsHistra.Calculate.CrossVault;
-using WindowsHistra.Calculate.Dome;
-using WindowsHistra.Calculate.Domical;
-using WindowsHistra.Calculate.Frame;
-using WindowsHistra.Calculate.RoofedCloister;
-using WindowsHistra.Calculate.Switchboard;
-using WindowsHistra.GeneraPdf;
 using WindowsHistra.Wizard.Frame;
 
 namespace WindowsHistra.Wizard

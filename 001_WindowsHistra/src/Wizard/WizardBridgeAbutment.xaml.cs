@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using Microsoft.Win32;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using HistraLibrary.MathFunctions;
 using System.Collections;
 using ModelLibrary;
 using UtilityLibrary.Units;
@@ -14,8 +13,6 @@ using ModelLibrary.Wizard.Bridge;
 using Objects;
 using Objects.Template;
 using UtilityLibrary.Tipi;
-using HistraLibrary.ErrorHandling;
-using HistraLibrary.Foundations;
 using ModelLibrary.Environment;
 
 namespace WindowsHistra.Wizard

@@ -1,27 +1,14 @@
 using System.Windows;
 using System.Windows.Controls;
-using Microsoft.WindowsAPICodePack.Dialogs;
 using ModelLibrary;
 using UtilityLibrary;
-using WindowsHistraResourcesManager.Properties;
-using H3DU = Histra3DUtility;
-using Histra3DUtility;
-using ExpSetup;
 using IDEcontrols;
 using XNALibrary;
-using CND = CND_utility;
-using CND_utility;
-using Utility;
 using System.Xml.Serialization;
-using DirectionsManager;
 using ResourcesManager;
 using CommonIDEControls.CustomStandard;
 using CommonIDEControls.CustomStandard.ColorLegend;
 using CommonIDEControls;
-using Histra3DUtility.StandardClasses.DirectionsAndQuad;
-using Histra3DUtility.GuiLocal;
-using CharInColorLib;
-using TransformTypeLib;
 using LanguageManager;
 
 namespace WindowsHistra.Wizard

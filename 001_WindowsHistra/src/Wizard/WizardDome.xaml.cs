@@ -4,7 +4,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using UtilityLibrary;
-using XnaGraphic;
 using ModelManagement;
 using ModelLibrary.Wizard;
 using ModelLibrary.Packet20;

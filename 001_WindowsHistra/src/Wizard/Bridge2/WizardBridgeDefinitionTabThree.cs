@@ -11,13 +11,9 @@ using ModelManagement.Mesher;
 using UtilityLibrary;
 using UtilityLibrary.Tipi;
 using ModelLibrary;
-using Microsoft.SolverFoundation.Solvers;
-using Microsoft.SolverFoundation.Services;
 using System.Windows.Threading;
 using EventLoggerAndDebug;
-using ObjectBuilderInterface;
 using Objects.Constant;
-using ObjectBuilderFactory;
 using Objects.Template;
 using Objects.Deck.Material;
 

@@ -4,7 +4,6 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using Objects.Template;
 using CommonIDEControls;
-using Shape;
 using System.Collections.Generic;
 using UtilityLibrary;
 using CommonIDEControls.CustomStandard;

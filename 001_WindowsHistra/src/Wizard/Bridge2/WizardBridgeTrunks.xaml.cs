@@ -12,8 +12,6 @@ using ModelLibrary;
 using ModelLibrary.Tipi;
 using ModelLibrary.Wizard.Bridge;
 using UtilityLibrary.Tipi;
-using WindowsHistra.Code;
-using WindowsHistra.Code.Manager.UndoRedo;
 using static UtilityLibrary.Ordering.VersioningMethods;
 using Logger = EventLoggerAndDebug.Logger;
 #endregion

@@ -5,8 +5,6 @@ using Objects;
 using System.Windows.Media;
 using System.Windows;
 using System.Windows.Controls;
-using makeTraffic;
-using WindowsLorvemex.previewBridge;
 using ModelLibrary.Wizard.Bridge;
 using Model = ModelLibrary.Model;
 using UtilityLibrary.Tipi;

@@ -8,8 +8,6 @@ using System.Windows.Media.Media3D;
 using ModelLibrary;
 using CommonIDEControls.CustomStandard;
 using Model;
-using WindowsHistra.Settings;
-using DigitalAbutment;
 using ModelLibrary.Wizard.Bridge;
 using EventLoggerAndDebug;
 using ModelLibrary.Model;
