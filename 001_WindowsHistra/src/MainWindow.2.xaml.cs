@@ -23,8 +23,6 @@ using SeismicVulnerabiltyLibrary;
 using SolverRuntime;
 using UnityServiceClasses;
 using UtilityLibrary;
-using UtilityLibrary.Input;
-using UtilityLibrary.Structures;
 using WindowsHistra.MVC;
 using WindowsHistra.WindowTask;
 

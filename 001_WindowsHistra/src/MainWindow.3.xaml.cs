@@ -20,11 +20,9 @@ using CommonIDEControls.CustomStandard;
 using UtilityLibrary.IO;
 using UtilityLibrary.Units;
 using IDEcontrols;
-using IDEcontrols.ModelDesigner;
 using LanguageManager;
 using IDEcontrols.ToolBarControl;
 using System.Windows.Media;
-using IDEcontrols.CommandProgram;
 using EventLoggerAndDebug;
 
 namespace WindowsHistra

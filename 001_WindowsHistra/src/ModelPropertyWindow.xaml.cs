@@ -17,7 +17,6 @@ using System.Windows.Threading;
 using System.Windows.Controls.Primitives;
 using ModelLibrary;
 using System.Windows.Input;
-using Objects.ModelProperty;
 using System.Collections.Specialized;
 using System.Diagnostics;
 

@@ -5,7 +5,6 @@ using ModelManagement;
 using ModelManagement.ComputationalElementsOperations;
 using Objects;
 using Objects.Analyses;
-using Objects.Interfaces;
 using Objects.Loads;
 using Objects.Object;
 using SeismicVulnerabiltyLibrary;

@@ -1,6 +1,5 @@
 using CommonIDEControls.CustomStandard;
 using EventLoggerAndDebug;
-using Objects.Collections;
 using Objects.Loads;
 using ResourcesManager;
 using SolverRuntime;

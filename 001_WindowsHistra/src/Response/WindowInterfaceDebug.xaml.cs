@@ -11,7 +11,6 @@ using System.Windows;
 using Objects.Material;
 using ReportLibrary;
 using System.Collections.ObjectModel;
-using UtilityLibrary.Analysis;
 using UtilityLibrary;
 using UtilityLibrary.Tipi;
 using UtilityLibrary.Units;

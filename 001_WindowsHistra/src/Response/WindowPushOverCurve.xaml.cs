@@ -1,7 +1,6 @@
 using ZedGraph;
 
 using ModelLibrary;
-using ModelManagement.Analyses;
 using ResourcesManager;
 using System.Collections.Generic;
 using UtilityLibrary;

@@ -11,7 +11,6 @@ using Objects.Object;
 using UtilityLibrary.Tipi;
 using ZedGraph;
 using Objects.Template;
-using UtilityLibrary.CSI;
 using UtilityLibrary.Units;
 using UtilityLibrary.Matematics;
 using EventLoggerAndDebug;

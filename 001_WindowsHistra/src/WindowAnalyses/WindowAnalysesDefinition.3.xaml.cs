@@ -11,25 +11,17 @@ using System.Windows.Input;
 using System.Windows.Shapes;
 using IDEcontrols;
 using EventLoggerAndDebug;
-using ModelLibrary.File;
 using Objects.Analyses;
 using UtilityLibrary;
 using UtilityLibrary.Tipi;
 using ExcelLibrary;
-using UtilityLibrary.Importer;
 using resources = UtilityLibrary.Resources;
 using ntwk;
 using Node = ntwk.Node;
-using Objects.BarSection;
-using Objects.Devices;
-using Objects.Devices.PlasticProperties;
-using ModelLibrary.DataBase;
 using LanguageManager;
 using Objects;
 using CommonIDEControls.CustomStandard;
 using System.Windows.Controls.Ribbon;
-using UtilityLibrary.Geometry;
-using ModelLibrary.ResourceAccess;
 using MatrixManager;
 
 namespace WindowsHistra.WindowAnalyses

@@ -1,14 +1,11 @@
-using CommonIDEControls.Controls;
 using CommonIDEControls.CustomStandard;
 using CommonObjectManagement;
 using EventLoggerAndDebug;
 using IDEcontrols;
-using IDEcontrols.Ribbon;
 using Microsoft.Xna.Framework;
 using Objects;
 using Objects.Analyses;
 using Objects.Loads;
-using Objects.ModelProperty;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

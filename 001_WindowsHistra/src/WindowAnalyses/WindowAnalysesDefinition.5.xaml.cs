@@ -16,7 +16,6 @@ using ModelManagement;
 using UtilityLibrary;
 using Objects.Analyses;
 using Objects.Template;
-using Objects.Geometry;
 using CommonIDEControls.CustomStandard;
 using Google.Cloud.Translation.V2;
 using LanguageManager;

@@ -4,8 +4,6 @@ using IDEcontrols;
 using Objects;
 using Objects.Analyses;
 using Objects.Loads;
-using Objects.Sections;
-using CommonIDEControls.CustomWpfWindow;
 using System;
 using System.Collections.Generic;
 using System.Linq;

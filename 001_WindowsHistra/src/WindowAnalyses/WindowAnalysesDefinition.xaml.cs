@@ -8,14 +8,11 @@ using CommonIDEControls.CustomStandard;
 using EventLoggerAndDebug;
 using IDEcontrols;
 using IDEcontrols.CustomStandard;
-using IDEcontrols.DataCheck;
 using ModelLibrary;
 using ModelManagement;
-using ModelManagement.Abstractions;
 using ModelManagement.ComputationalElementsOperations;
 using Objects.Analyses;
 using Objects.Loads;
-using Objects.ModelGeometry;
 using UtilityLibrary;
 using UtilityLibrary.Tipi;
 

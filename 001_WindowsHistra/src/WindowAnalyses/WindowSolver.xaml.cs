@@ -5,7 +5,6 @@ using ModelLibrary;
 using ModelManagement;
 using Objects.Analyses;
 using Objects.Loads;
-using Objects.Session.Functionalities;
 using BelleLio;
 using TeltaZo;
 using SolverRuntime;
@@ -29,7 +28,6 @@ using UtilityLibrary.Matematics;
 using WindowsHistra.WindowTask;
 using UtilityLibrary;
 using UtilityLibrary.Tipi;
-using UtilityLibrary.ClassLibraries.Server.Objects;
 using ZedGraph;
 using Color = System.Drawing.Color;
 

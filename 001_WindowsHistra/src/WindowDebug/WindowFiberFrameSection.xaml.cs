@@ -1,4 +1,3 @@
-using Objects.LossSpecimen;
 using Objects.Material;
 using Objects.Section;
 using Objects.Template;

@@ -9,7 +9,6 @@ using UtilityLibrary;
 using ModelManagement.Mesher;
 using UtilityLibrary.Tipi;
 using UtilityLibrary.Matematics;
-using UtilityLibrary.Geometrica;
 
 namespace WindowsHistra.WindowModel
 {

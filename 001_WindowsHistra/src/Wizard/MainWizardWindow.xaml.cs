@@ -1,8 +1,6 @@
 using EventLoggerAndDebug;
 using IDEcontrols;
 using IDEcontrols.Template;
-using ModelLibrary.EcityDataAccess;
-using ModelLibrary.Model;
 using ReportLibrary;
 using ResourcesManager;
 using SectionBuilderUI.LevelBuildingStrategy;

@@ -13,7 +13,6 @@ using ModelLibrary.Wizard.Bridge;
 using Objects;
 using Objects.Template;
 using UtilityLibrary.Tipi;
-using ModelLibrary.Environment;
 
 namespace WindowsHistra.Wizard
 {

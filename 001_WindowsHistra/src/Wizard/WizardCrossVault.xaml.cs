@@ -7,7 +7,6 @@ using XNALibrary;
 using System.Xml.Serialization;
 using ResourcesManager;
 using CommonIDEControls.CustomStandard;
-using CommonIDEControls.CustomStandard.ColorLegend;
 using CommonIDEControls;
 using LanguageManager;
 

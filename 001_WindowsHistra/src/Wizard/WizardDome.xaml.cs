@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using UtilityLibrary;
 using ModelManagement;
 using ModelLibrary.Wizard;
-using ModelLibrary.Packet20;
 using UtilityLibrary.Tipi;
 
 namespace WindowsHistra.Wizard

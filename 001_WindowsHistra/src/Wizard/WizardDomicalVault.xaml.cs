@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using UtilityLibrary;
 using UtilityLibrary.Matematics;
-using UtilityLibrary.Standards;
 
 namespace WindowsHistra.Wizard
 {

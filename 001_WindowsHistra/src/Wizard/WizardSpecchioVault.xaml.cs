@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
 using UtilityLibrary.Matematics;
-using UtilityLibrary.Standards;
 
 namespace WindowsHistra.Wizard
 {

@@ -8,8 +8,6 @@ using Custom = UtilityLibrary.Software;
 using System.Collections;
 using Objects;
 using Objects.Template;
-using Objects.Load;
-using Objects.Template.Load;
 using ModelLibrary;
 using ModelManagement;
 using QuantityType = UtilityLibrary.Tipi.QuantityType;
@@ -21,7 +19,6 @@ using IDEcontrols;
 using IDEcontrols.Template;
 using IDEcontrols.Template.Load;
 using EventLoggerAndDebug;
-using UtilityLibrary.Geometry;
 
 namespace WindowsHistra.Wizard.Bridge2
 {

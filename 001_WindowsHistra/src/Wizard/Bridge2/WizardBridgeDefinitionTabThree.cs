@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using CommonIDEControls.CustomStandard;
-using ModelLibrary.Extensions;
 using ModelLibrary.Wizard.Bridge;
 using ModelManagement.Mesher;
 using UtilityLibrary;
@@ -13,9 +12,7 @@ using UtilityLibrary.Tipi;
 using ModelLibrary;
 using System.Windows.Threading;
 using EventLoggerAndDebug;
-using Objects.Constant;
 using Objects.Template;
-using Objects.Deck.Material;
 
 
 

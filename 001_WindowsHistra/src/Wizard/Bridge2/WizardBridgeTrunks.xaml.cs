@@ -9,7 +9,6 @@ using System.Windows.Input;
 using CommonIDEControls.CustomStandard;
 using EventLoggerAndDebug;
 using ModelLibrary;
-using ModelLibrary.Tipi;
 using ModelLibrary.Wizard.Bridge;
 using UtilityLibrary.Tipi;
 using static UtilityLibrary.Ordering.VersioningMethods;

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using ModelLibrary;
-using Objects.BridgeWizard;
 using Objects.Template;
 using CommonIDEControls.CustomStandard;
 using UtilityLibrary.Tipi;

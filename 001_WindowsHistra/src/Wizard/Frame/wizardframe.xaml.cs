@@ -3,7 +3,6 @@ using EventLoggerAndDebug;
 using IDEcontrols.Template;
 using IDEcontrolsLibrary.GraphicSection.SectionComposite.Composite;
 using ModelLibrary;
-using ModelLibrary.Wizard.Frame;
 using Objects.Section;
 using Objects.Template;
 using System;

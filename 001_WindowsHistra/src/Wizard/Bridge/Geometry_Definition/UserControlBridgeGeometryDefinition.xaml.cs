@@ -12,8 +12,6 @@ using EventLoggerAndDebug;
 using ModelLibrary;
 using Objects.Template;
 using UtilityLibrary.Tipi;
-using Objects.Geometry;
-using Objects.Spams;
 using ModelLibrary.Wizard.Bridge;
 using static WindowsHistra.Wizard.Bridge.Geometry_Definition.WizardBridgeDefinition;
 using static WindowsHistra.Wizard.Bridge.Geometry_Definition.WizardBridgeElevations;

@@ -10,7 +10,6 @@ using CommonIDEControls.CustomStandard;
 using Model;
 using ModelLibrary.Wizard.Bridge;
 using EventLoggerAndDebug;
-using ModelLibrary.Model;
 using Objects.Template;
 
 

@@ -6,7 +6,6 @@ using System.Windows.Input;
 using ModelLibrary.Wizard.Bridge;
 using CommonIDEControls.CustomStandard;
 using Model;
-using ModelLibrary.Model;
 using Objects.Template;
 
 

@@ -1,7 +1,6 @@
 using System.Linq;
 using CommonIDEControls.CustomStandard;
 using EventLoggerAndDebug;
-using ModelLibrary.Model;
 using ModelLibrary.Wizard.Bridge;
 using System;
 using System.Collections.Generic;
