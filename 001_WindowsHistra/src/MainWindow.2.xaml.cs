@@ -25,6 +25,7 @@ using UnityServiceClasses;
 using UtilityLibrary;
 using WindowsHistra.MVC;
 using WindowsHistra.WindowTask;
+using Tipi = UtilityLibrary.Tipi;
 
 namespace WindowsHistra 
 {

@@ -24,6 +24,7 @@ using LanguageManager;
 using IDEcontrols.ToolBarControl;
 using System.Windows.Media;
 using EventLoggerAndDebug;
+using Tipi = UtilityLibrary.Tipi;
 
 namespace WindowsHistra
 {

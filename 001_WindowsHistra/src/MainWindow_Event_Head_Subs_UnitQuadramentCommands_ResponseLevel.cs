@@ -9,6 +9,7 @@ using UtilityLibrary;
 using WindowsHistra;
 using Microsoft.Xna.Framework.Input;
 using EventLoggerAndDebug;
+using Tipi = UtilityLibrary.Tipi;
 
 
 #endregion

@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using UtilityLibrary;
+using Tipi = UtilityLibrary.Tipi;
 
 namespace WindowsHistra
 {

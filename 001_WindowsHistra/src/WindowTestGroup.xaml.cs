@@ -25,6 +25,7 @@ using DataTable = System.Data.DataTable;
 using Label = System.Windows.Controls.Label;
 using ListBox = System.Windows.Controls.ListBox;
 using Point = System.Windows.Point;
+using Tipi = UtilityLibrary.Tipi;
 
 namespace WindowsHistra
 {

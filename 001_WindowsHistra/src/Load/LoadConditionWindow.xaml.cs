@@ -12,6 +12,7 @@ using System.Windows;
 using System.Windows.Controls;
 using UtilityLibrary;
 using static CommonIDEControls.CustomStandard.UnitsControl;
+using Tipi = UtilityLibrary.Tipi;
 
 namespace WindowsHistra.Load
 {

@@ -15,7 +15,7 @@ using ResourcesManager;
 using UtilityLibrary;
 using UtilityLibrary.Tipi;
 using Xceed.Wpf.Toolkit;
-using UtilityLibrary.Units.UnitsManagement;
+using static UtilityLibrary.Units.UnitsManagement;
 using ZedGraph;
 
 using System.Windows.Controls;

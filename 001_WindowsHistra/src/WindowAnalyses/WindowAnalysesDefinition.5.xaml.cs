@@ -7,6 +7,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
+using Tipi = UtilityLibrary.Tipi;
 
 using CommonIDEControls;
 using CommonObjectManagement;

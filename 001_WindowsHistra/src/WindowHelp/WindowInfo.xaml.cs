@@ -5,7 +5,7 @@ using System.Collections.ObjectModel;
 using System.IO;
 using System.Windows;
 using UtilityLibrary;
-using UtilityLibrary.Ordering;
+using static UtilityLibrary.Ordering;
 
 namespace WindowsHistra.WindowHelp
 {

@@ -20,6 +20,7 @@ using UtilityLibrary.Tipi;
 using ModelManagement.ComputationalElementsOperations;
 using DBModelManager;
 using DebugLevel = EventLoggerAndDebug.DebugLevel;
+using Tipi = UtilityLibrary.Tipi;
 
 
 namespace WindowsHistraLibrary.Report

@@ -12,6 +12,7 @@ using System.Windows.Media;
 using UtilityLibrary;
 using Vector3 = Microsoft.Xna.Framework.Vector3;
 using Span = ModelLibrary.Wizard.Bridge.Span;
+using Tipi = UtilityLibrary.Tipi;
 
 namespace WindowsHistra.Wizard.Bridge.Geometry_Definition
 {
