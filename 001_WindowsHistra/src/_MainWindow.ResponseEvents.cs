@@ -1,32 +1,22 @@
 using ExcelLibrary.BusinessLogic;
 using IDEcontrols;
-using MCsection.Interface;
 using ModelLibrary;
 using ModelManagement;
 using ModelManagement.ComputationalElementsOperations;
 using Objects;
 using Objects.Analyses;
-using Objects.Interfaces;
 using Objects.Loads;
 using Objects.Object;
-using Reports.Model;
-using Response;
-using SectionsLibrary.Rectangular;
 using SeismicVulnerabiltyLibrary;
 using BelleLio;
-using StaticItemLibrary;
 using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using UtilityLibrary;
 using UtilityLibrary.Tipi;
-using WindowsHistra.Dialog;
-using WindowsHistra.Excel;
 using WindowsHistra.Reports;
-using WindowsHistra.Reports.Histra;
 using WindowsHistra.Response;
-using WindowsHistra.ProjectBrowser.Items.Groups;
 using WindowsHistra.WindowHelp;
 
 namespace WindowsHistra
@@ -701,7 +691,7 @@ namespace WindowsHistra
                 this.ToolBarControl.SetLoadConditionView(0);
                 this.ToolBarControl.ExpanderLoadView.IsExpanded = false;
 
-                var fr = new ReportLibrary2.frmTab2(this.model, _ControlXNA, this.doGetIcon(), this.ToolBarControl.ResponseControl);
+                var fr = new ReportLibrary2.frmTab2(this.model, _ControlXNA, doGetIcon(), this.ToolBarControl.ResponseControl);
                 fr.ShowInTaskbar = false;
                 fr.ShowDialog();
                 // After the dialog closes, the view is restored: undeformed, zero response and
@@ -779,7 +769,7 @@ namespace WindowsHistra
 
         void TheoryManualSubItem_Click(object sender, RoutedEventArgs e)
         {
-
+            Show(new WindowHelp.WindowHelp(HelpContentEnum.theoryManual));
         }
 
         void infoLicenseSubItem_Click(object sender, RoutedEventArgs e)

@@ -4,10 +4,8 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using UtilityLibrary;
-using XnaGraphic;
 using ModelManagement;
 using ModelLibrary.Wizard;
-using ModelLibrary.Packet20;
 using UtilityLibrary.Tipi;
 
 namespace WindowsHistra.Wizard

@@ -12,18 +12,15 @@ using Objects;
 using Objects.Analyses;
 using Objects.ElementStates;
 using Objects.Loads;
-using Objects.Materials;
 using Objects.Others;
 using Objects.Template;
 using ExcelLibrary.Excel;
-using ModelManagement.Material;
-using ModelManagement.Analyses;
-using ModelManagement.Load;
 using UtilityLibrary;
 using UtilityLibrary.Tipi;
 using ModelManagement.ComputationalElementsOperations;
 using DBModelManager;
 using DebugLevel = EventLoggerAndDebug.DebugLevel;
+using Tipi = UtilityLibrary.Tipi;
 
 
 namespace WindowsHistraLibrary.Report

@@ -11,6 +11,8 @@ using System.Windows.Input;
 using System.Windows.Media;
 using UtilityLibrary;
 using Vector3 = Microsoft.Xna.Framework.Vector3;
+using Span = ModelLibrary.Wizard.Bridge.Span;
+using Tipi = UtilityLibrary.Tipi;
 
 namespace WindowsHistra.Wizard.Bridge.Geometry_Definition
 {
