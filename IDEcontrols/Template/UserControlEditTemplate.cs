@@ -26,7 +26,7 @@ namespace IDEcontrols.Template
         private readonly Button _add = new Button { Content = "Duplicate", Margin = new Thickness(2) };
         private readonly Button _remove = new Button { Content = "Delete", Margin = new Thickness(2) };
 
-        public UserControlEditTemplate(ref Model model, ref SortedList<int, TemplateBase> templates, PurposeTypeEnum purpose, bool canAddRemove)
+        public UserControlEditTemplate(ref Model model, ref SortedList<int, TemplateBase> templates, PurposeTypeEnum purpose, bool canAddRemove = false)
         {
             _model = model;
             _templates = templates;
