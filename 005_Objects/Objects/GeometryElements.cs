@@ -117,6 +117,8 @@ namespace Objects
         [Serialize("LimitChordRotation1Z")] public double LimitChordRotation1Z { get; set; }
         [Serialize("LimitChordRotation2Y")] public double LimitChordRotation2Y { get; set; }
         [Serialize("LimitChordRotation2Z")] public double LimitChordRotation2Z { get; set; }
+        [Serialize("SectionTemplateKey")] public int SectionTemplateKey { get; set; } = -1;
+        [Serialize("Alignment")] public FrameSectionAlignmentEnum Alignment { get; set; }
     }
 
     /// <summary>

@@ -1,0 +1,283 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.Xna.Framework;
+using ModelLibrary;
+using Objects;
+using Objects.ComputationalElements;
+using Objects.Material;
+using UtilityLibrary;
+using UtilityLibrary.Tipi;
+using Matematics = UtilityLibrary.Matematics;
+
+namespace ModelManagement
+{
+    /// <summary>
+    /// Generation of the computational model from the geometric one: quads of the panels and
+    /// arches, frames of the geometric frames, then the interfaces between adjacent quads, the
+    /// restraints of the line restraints and the computational nodes of the frames.
+    /// </summary>
+    public static class ModelMesher
+    {
+        public delegate void EndTaskEventHandler();
+
+        /// <summary>
+        /// Raised when a generation ends (completed or stopped).
+        /// </summary>
+        public static event EndTaskEventHandler EndTaskEvent;
+
+        static volatile bool _stop;
+
+        /// <summary>
+        /// Stops the generation in progress.
+        /// </summary>
+        public static void Dispose()
+        {
+            _stop = true;
+        }
+
+        public static IEnumerable<Element> GetGeometryElements(Collections c)
+        {
+            return c.GeometryPanels.Collection.Values.Cast<Element>().Concat(c.Archs.Collection.Values).Concat(c.GeometryFrames.Collection.Values);
+        }
+
+        /// <summary>
+        /// Meshes again the geometric elements that changed (or have no mesh yet), then rebuilds
+        /// interfaces, restraints and computational nodes.
+        /// </summary>
+        public static void UpdateComputationalModel(Collections c)
+        {
+            _stop = false;
+            try
+            {
+                var nodes = new NodeFinder(c);
+                foreach (Element e in GetGeometryElements(c).ToList())
+                {
+                    if (_stop)
+                        return;
+                    if (!e.IsGeometryModified && Children(c, e).Any())
+                        continue;
+                    RemoveChildren(c, e);
+                    if (e is GeometryPanel p)
+                        Mesher.WallMesher.Mesh(c, nodes, p);
+                    else if (e is Arch a)
+                        ArcoMesher.Mesh(c, nodes, a);
+                    else if (e is GeometryFrame f)
+                        MeshFrame(c, f);
+                    e.IsGeometryModified = false;
+                }
+                RemoveUnusedNodes(c);
+                UpdateInterfaces(c);
+                UpdateRestraints(c);
+                UpdateNodeC(c);
+            }
+            finally
+            {
+                EndTaskEvent?.Invoke();
+            }
+        }
+
+        static IEnumerable<ComputationalElement> Children(Collections c, Element e)
+        {
+            return c.Quads.Collection.Values.Cast<ComputationalElement>().Concat(c.Frames.Collection.Values).Concat(c.Truss.Collection.Values).Concat(c.Restraints.Collection.Values)
+                .Where(x => x.ParentKey == e.Key && x.ParentTypeElement == e.TypeElem);
+        }
+
+        static void RemoveChildren(Collections c, Element e)
+        {
+            foreach (ComputationalElement x in Children(c, e).ToList())
+            {
+                if (x is Quad) c.Quads.Remove(x.Key);
+                else if (x is Frame) c.Frames.Remove(x.Key);
+                else if (x is Truss) c.Truss.Remove(x.Key);
+                else c.Restraints.Remove(x.Key);
+            }
+            e.GetQuadKeysList().Clear();
+            if (e is GeometryFrame f)
+                f.FrameKeys.Clear();
+        }
+
+        /// <summary>
+        /// Adds a quad of parent on four nodes with their thickness and normal.
+        /// </summary>
+        internal static Quad AddQuad(Collections c, Element parent, int materialKey, Node[] n, float[] t, Vector3[] normal)
+        {
+            var q = new Quad(parent, materialKey, n.Select(x => x.Key).ToArray(), normal, t);
+            q.LayerKey = parent.LayerKey;
+            q.KeyGroupObjects = parent.KeyGroupObjects;
+            c.Quads.Insert(q);
+            parent.GetQuadKeysList().Add(q.Key);
+            return q;
+        }
+
+        static void MeshFrame(Collections c, GeometryFrame f)
+        {
+            var frame = new Frame { NodeKeys = new[] { f.Node1, f.Node2 }, SectionTemplateKey = f.SectionTemplateKey, MaterialKey = f.MaterialKey,
+                ParentKey = f.Key, ParentTypeElement = f.TypeElem, LayerKey = f.LayerKey, KeyGroupObjects = f.KeyGroupObjects };
+            f.FrameKeys.Add(c.Frames.Insert(frame));
+        }
+
+        static void RemoveUnusedNodes(Collections c)
+        {
+            var used = new HashSet<int>(ModelSelector.AllElements(c).SelectMany(e => e is ComputationalElement x ? x.NodeKeys : e is GeometryElement g ? g.NodeKeys : new int[0]));
+            foreach (Node n in c.Nodes.Collection.Values.Where(n => !n.IsGeometric && !used.Contains(n.Key)).ToList())
+                c.Nodes.Remove(n.Key);
+        }
+
+        /// <summary>
+        /// An interface on every edge two quads share: rows of springs (DefaultValues.InterfaceNrow)
+        /// for the normal response of the two faces and the in-plane sliding, one spring for the
+        /// out-of-plane sliding, with the stiffness of the first quad's masonry over the distance
+        /// between the centroids.
+        /// </summary>
+        static void UpdateInterfaces(Collections c)
+        {
+            c.Interfaces.Clear();
+            var edges = new Dictionary<Tuple<int, int>, List<Tuple<Quad, int>>>();
+            foreach (Quad q in c.Quads.Collection.Values)
+            {
+                for (int i = 0; i < 4; i++)
+                {
+                    q.Interfaces[i].Clear();
+                    int a = q.NodeKeys[i], b = q.NodeKeys[(i + 1) % 4];
+                    var key = Tuple.Create(Math.Min(a, b), Math.Max(a, b));
+                    if (!edges.TryGetValue(key, out var list))
+                        edges[key] = list = new List<Tuple<Quad, int>>();
+                    list.Add(Tuple.Create(q, i));
+                }
+            }
+            int rows = Math.Max(1, DefaultValues.InterfaceNrow);
+            foreach (var pair in edges.Where(p => p.Value.Count == 2))
+            {
+                Quad q1 = pair.Value[0].Item1, q2 = pair.Value[1].Item1;
+                int e1 = pair.Value[0].Item2, e2 = pair.Value[1].Item2;
+                Vector3 p1 = c.Nodes.Get(pair.Key.Item1).Point, p2 = c.Nodes.Get(pair.Key.Item2).Point;
+                float t = (q1.Thickness[e1] + q1.Thickness[(e1 + 1) % 4] + q2.Thickness[e2] + q2.Thickness[(e2 + 1) % 4]) / 4;
+                double area = Vector3.Distance(p1, p2) * t;
+                double d = Math.Max(Vector3.Distance(Centre(c, q1), Centre(c, q2)), Matematics.Operations.ToleranceNode);
+                var m = c.Templates.TryGetValue(q1.MaterialKey, out var tm) ? tm as MasonryMaterial : null;
+                double e = m?.Ever ?? 0, g = m != null && m.GsVer > 0 ? m.GsVer : e / 2.5;
+                var i = new Interface { NodeKeys = new[] { pair.Key.Item1, pair.Key.Item2 }, MaterialKey = q1.MaterialKey,
+                    ParentElementKey1 = q1.Key, ParentTypeElement1 = ElementTypeEnum.Quad, ParentElementKey2 = q2.Key, ParentTypeElement2 = ElementTypeEnum.Quad };
+                for (int r = 0; r < rows; r++)
+                {
+                    double a = area / (2 * rows);
+                    i.Trasv_1.Add(Transversal(m, e * a / d, a, d));
+                    i.Trasv_2.Add(Transversal(m, e * a / d, a, d));
+                    i.Slid.Add(new SpringCoulomb02 { SpringPurpose = SpringPurposeEnum.SlidStress, K = g * 2 * a / d, Area = 2 * a, Length = d, Cohesion = m?.CohesionSlidingVert ?? 0, Friction = m?.FrictionRatioSlidingVert ?? 0 });
+                }
+                i.SlidOutPlan.Add(new SpringCoulomb02 { SpringPurpose = SpringPurposeEnum.SlidOutOfPlanStress, K = g * area / d, Area = area, Length = d, Cohesion = m?.CohesionSlidingHor ?? 0, Friction = m?.FrictionRatioSlidingHor ?? 0 });
+                int key = c.Interfaces.Insert(i);
+                q1.Interfaces[e1].Add(key);
+                q2.Interfaces[e2].Add(key);
+            }
+        }
+
+        // Normal spring of area a: elastic up to the tensile and compressive strength of the masonry.
+        static Spring Transversal(MasonryMaterial m, double k, double a, double d)
+        {
+            return new SpringHysteretic { SpringPurpose = SpringPurposeEnum.TrasvForceStress, K = k, Area = a, Length = d, Fy = new[] { (m?.FtmVer ?? 0) * a, (m?.FmVer ?? 0) * a } };
+        }
+
+        static Vector3 Centre(Collections c, Quad q)
+        {
+            return Matematics.Operations.ComputeG(q.NodeKeys.Select(k => c.Nodes.Get(k).Point).ToArray());
+        }
+
+        /// <summary>
+        /// A line restraint on every quad edge lying on a geometric line restraint.
+        /// </summary>
+        static void UpdateRestraints(Collections c)
+        {
+            foreach (Restraint r in c.Restraints.Collection.Values.Where(r => r.ParentTypeElement == ElementTypeEnum.GeometryLineRestraint).ToList())
+                c.Restraints.Remove(r.Key);
+            foreach (GeometryLineRestraint glr in c.GeometryLineRestraints.Collection.Values)
+            {
+                Vector3 a = c.Nodes.Get(glr.NodeKeys[0]).Point, b = c.Nodes.Get(glr.NodeKeys[1]).Point;
+                var done = new HashSet<Tuple<int, int>>();
+                foreach (Quad q in c.Quads.Collection.Values)
+                {
+                    for (int i = 0; i < 4; i++)
+                    {
+                        int k1 = q.NodeKeys[i], k2 = q.NodeKeys[(i + 1) % 4];
+                        if (OnSegment(c.Nodes.Get(k1).Point, a, b) && OnSegment(c.Nodes.Get(k2).Point, a, b) && done.Add(Tuple.Create(Math.Min(k1, k2), Math.Max(k1, k2))))
+                            AddRestraint(c, glr, new[] { k1, k2 }, glr.MaterialKey);
+                    }
+                }
+            }
+        }
+
+        internal static Restraint AddRestraint(Collections c, Element parent, int[] nodeKeys, int materialKey)
+        {
+            var r = new Restraint { Type = TypeRestraintEnum.line, NodeKeys = nodeKeys, MaterialKey = materialKey, ParentKey = parent.Key, ParentTypeElement = parent.TypeElem,
+                KeyGroupObjects = parent.KeyGroupObjects, LayerKey = parent.LayerKey, Restrained = Enumerable.Repeat(true, 6).ToArray() };
+            c.Restraints.Insert(r);
+            return r;
+        }
+
+        static bool OnSegment(Vector3 p, Vector3 a, Vector3 b)
+        {
+            float tol = Matematics.Operations.ToleranceNode;
+            Vector3 ab = b - a;
+            float t = Vector3.Dot(p - a, ab) / ab.LengthSquared();
+            return t >= -tol && t <= 1 + tol && Vector3.Distance(a + ab * t, p) <= tol;
+        }
+
+        /// <summary>
+        /// A computational node on every node of a frame, fibre or truss; those already there keep
+        /// their restraints.
+        /// </summary>
+        static void UpdateNodeC(Collections c)
+        {
+            var used = new HashSet<int>(c.Frames.Collection.Values.Cast<ComputationalElement>().Concat(c.Fibers.Collection.Values).Concat(c.Truss.Collection.Values).SelectMany(e => e.NodeKeys));
+            foreach (NodeC n in c.NodeC.Collection.Values.Where(n => !used.Contains(n.Key)).ToList())
+                c.NodeC.Remove(n.Key);
+            foreach (int k in used.Where(k => !c.NodeC.ContainsKey(k) && c.Nodes.ContainsKey(k)))
+                c.NodeC.Insert(new NodeC(c.Nodes.Get(k)));
+        }
+    }
+
+    /// <summary>
+    /// Nodes of a model found by position: the node within the node tolerance of a point, or a
+    /// new mesh node there.
+    /// </summary>
+    internal class NodeFinder
+    {
+        readonly Collections _c;
+        readonly Dictionary<Tuple<long, long, long>, List<Node>> _cells = new Dictionary<Tuple<long, long, long>, List<Node>>();
+        readonly float _size;
+
+        internal NodeFinder(Collections c)
+        {
+            _c = c;
+            _size = Math.Max(Matematics.Operations.ToleranceNode, 1e-6f) * 2;
+            foreach (Node n in c.Nodes.Collection.Values)
+                Cell(n.Point).Add(n);
+        }
+
+        List<Node> Cell(Vector3 p)
+        {
+            var key = Tuple.Create((long)Math.Floor(p.X / _size), (long)Math.Floor(p.Y / _size), (long)Math.Floor(p.Z / _size));
+            if (!_cells.TryGetValue(key, out var list))
+                _cells[key] = list = new List<Node>();
+            return list;
+        }
+
+        internal Node Get(Vector3 p, int layerKey)
+        {
+            float tol = Matematics.Operations.ToleranceNode;
+            for (int dx = -1; dx <= 1; dx++)
+                for (int dy = -1; dy <= 1; dy++)
+                    for (int dz = -1; dz <= 1; dz++)
+                    {
+                        Node found = Cell(p + new Vector3(dx, dy, dz) * _size).FirstOrDefault(n => Vector3.Distance(n.Point, p) <= tol);
+                        if (found != null)
+                            return found;
+                    }
+            var node = new Node("", p) { LayerKey = layerKey };
+            _c.Nodes.Insert(node);
+            Cell(p).Add(node);
+            return node;
+        }
+    }
+}

@@ -1,0 +1,51 @@
+using System;
+using Microsoft.Xna.Framework;
+using UtilityLibrary.Tipi;
+
+namespace XNALibrary
+{
+    /// <summary>
+    /// Camera of the 3D view: it looks at Target from Position (the view direction reversed,
+    /// times Distance) with field of view FieldOfView (radians).
+    /// </summary>
+    public class Camera
+    {
+        public Vector3 Target { get; set; }
+        public float Distance { get; set; } = 1000;
+        public float FieldOfView { get; set; } = (float)(Math.PI / 4);
+        public ViewDirectionEnum ViewDirection { get; set; } = ViewDirectionEnum.XY;
+
+        /// <summary>
+        /// Unit vector from the camera to the target: down the Z axis for the XY view, along Y
+        /// for the XZ view.
+        /// </summary>
+        public Vector3 Direction => ViewDirection == ViewDirectionEnum.XY ? -Vector3.UnitZ : Vector3.UnitY;
+
+        /// <summary>
+        /// Axis shown upwards: Y for the XY view, Z for the XZ view.
+        /// </summary>
+        public Vector3 Up => ViewDirection == ViewDirectionEnum.XY ? Vector3.UnitY : Vector3.UnitZ;
+
+        public Vector3 Position => Target - Direction * Distance;
+
+        /// <summary>
+        /// Looks along direction at target, keeping the distance.
+        /// </summary>
+        public void SetView(ViewDirectionEnum direction, Vector3 target)
+        {
+            ViewDirection = direction;
+            Target = target;
+        }
+
+        /// <summary>
+        /// Targets the centre of the box min-max and moves back until the sphere around the box
+        /// fills the field of view.
+        /// </summary>
+        public void Fit(Vector3 min, Vector3 max)
+        {
+            Target = (min + max) / 2;
+            float radius = Math.Max((max - min).Length() / 2, 1);
+            Distance = radius / (float)Math.Sin(FieldOfView / 2);
+        }
+    }
+}

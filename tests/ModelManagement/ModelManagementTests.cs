@@ -1,0 +1,250 @@
+using System;
+using System.IO;
+using System.Linq;
+using CommonObjectManagement;
+using Microsoft.Xna.Framework;
+using ModelLibrary;
+using ModelManagement;
+using ModelManagement.ComputationalElementsOperations;
+using Objects;
+using Objects.Analyses;
+using Objects.Loads;
+using Objects.Object;
+using UtilityLibrary.Tipi;
+using Xunit;
+
+namespace Tests.ModelManagement
+{
+    [Collection("Model")]
+    public class ModelManagementTests : IDisposable
+    {
+        readonly string dir = Path.Combine(Path.GetTempPath(), "HistraMM_" + Guid.NewGuid().ToString("N"));
+
+        public void Dispose()
+        {
+            if (Directory.Exists(dir))
+                Directory.Delete(dir, true);
+        }
+
+        // A model set up as a new model of the program: default materials, session folder.
+        Model NewModel()
+        {
+            var model = new Model(WizardEnum.WizardOpen, true);
+            Directory.CreateDirectory(dir);
+            ModelOperations.Init(model, dir, "", true, true);
+            return model;
+        }
+
+        // A 2 x 3 masonry panel in the XZ plane, meshed 1 x 1, with a line restraint at its base.
+        Model MeshedWall()
+        {
+            Model model = NewModel();
+            var c = model.Collections;
+            int[] keys = new[] { new Vector3(0, 0, 0), new Vector3(2, 0, 0), new Vector3(2, 0, 3), new Vector3(0, 0, 3) }
+                .Select(p => ModelDesigner.GetOrAddNode(c, p).Key).ToArray();
+            var panel = new GeometryPanel { NodeKeys = keys, QuadLengthMax = 1 };
+            panel.SetProperties(ModelDesigner.MasonryMaterialKey, c.Nodes.Get(keys[0]).Point, c.Nodes.Get(keys[1]).Point, HorizzontalAlignmentEnum.Center, HorizzontalAlignmentEnum.Center, 0.4f, 0.4f);
+            c.GeometryPanels.Insert(panel);
+            c.GeometryLineRestraints.Insert(new GeometryLineRestraint(panel.Key, panel.TypeElem, 0, Vector3.Zero, new Vector3(2, 0, 0), keys[0], keys[1], 0.5f, 0.3f, HorizzontalAlignmentEnum.Center));
+            ModelMesher.UpdateComputationalModel(c);
+            return model;
+        }
+
+        [Fact]
+        public void LoadCombinationsAreGeneratedFromConditionsAndSchemas()
+        {
+            var c = NewModel().Collections;
+            c.LoadConditions.Add(1, new LoadCondition { Id = 1, Name = "G1", GammaUnfavSTR = 1.3, GammaFavSTR = 1 });
+            c.LoadConditions.Add(2, new LoadCondition { Id = 2, Name = "Traffic", TypeData = TypeDataEnum.Vehicle, GammaUnfavSTR = 1.35 });
+            c.Templates.Add(10, new Schema { Key = 10, Name = "S1", VehicleCoeff = 0.75f, NumPositionsDefined = 2 });
+            c.Templates.Add(11, new Schema { Key = 11, Name = "S2", VehicleCoeff = 1, NumPositionsDefined = 1 });
+            c.LoadCombinations.Add(1, new LoadCombination { Key = 1, Name = "ULS", LimitState = LimitStateEnum.SLU_ALL });
+            c.LoadCombinations.Add(2, new LoadCombination { Key = 2, Name = "User", LimitState = LimitStateEnum.U });
+            var an = new Analysis { Key = 1, Name = "Static", LoadCombinationKey = 1 };
+            c.Analyses.Add(1, an);
+
+            LoadTemplateManager.UpdateLoadCombinations(c);
+
+            var uls = c.LoadCombinations[1].Coefficient;
+            Assert.Equal(3, uls.Rows.Count);
+            Assert.Equal(new object[] { "S1", "S1", "S2" }, uls.Rows.Cast<System.Data.DataRow>().Select(r => r["Schema"]).ToArray());
+            Assert.Equal(1.3f, ((CombinationCoefficientData)uls.Rows[0]["G1"]).Value);
+            var traffic = (CombinationCoefficientData)uls.Rows[1]["Traffic"];
+            Assert.Equal("Vehicle*" + (1.35f * 0.75f).ToString(System.Globalization.CultureInfo.InvariantCulture), LoadTemplateManager.GetCoefficient(c.LoadConditions[2], traffic));
+            Assert.Equal(1f, ((CombinationCoefficientData)c.LoadCombinations[2].Coefficient.Rows[0]["G1"]).Value);
+            Assert.Equal(new[] { 1, 2, 3 }, an.States.Keys);
+        }
+
+        [Fact]
+        public void UserCombinationKeepsItsCoefficientsAndStatesFollowTheSubCombinations()
+        {
+            var c = NewModel().Collections;
+            c.LoadConditions.Add(1, new LoadCondition { Id = 1, Name = "G1" });
+            var user = new LoadCombination { Key = 1, Name = "User", LimitState = LimitStateEnum.U };
+            c.LoadCombinations.Add(1, user);
+            LoadTemplateManager.UpdateLoadCombination(c, user);
+            ((CombinationCoefficientData)user.Coefficient.Rows[0]["G1"]).Value = 0.8f;
+            c.LoadConditions.Add(2, new LoadCondition { Id = 2, Name = "Q" });
+            var an = new Analysis { Key = 1, LoadCombinationKey = 1 };
+            an.States.Add(1, new AnalysisState(1, 1));
+            an.States.Add(2, new AnalysisState(1, 2));
+            c.Analyses.Add(1, an);
+
+            LoadTemplateManager.UpdateLoadCombinations(c);
+
+            Assert.Equal(0.8f, ((CombinationCoefficientData)user.Coefficient.Rows[0]["G1"]).Value);
+            Assert.Equal(1f, ((CombinationCoefficientData)user.Coefficient.Rows[0]["Q"]).Value);
+            Assert.Equal(new[] { 1 }, an.States.Keys);
+        }
+
+        [Fact]
+        public void WallIsMeshedWithInterfacesAndRestraints()
+        {
+            bool ended = false;
+            ModelMesher.EndTaskEventHandler onEnd = () => ended = true;
+            ModelMesher.EndTaskEvent += onEnd;
+            var c = MeshedWall().Collections;
+            ModelMesher.EndTaskEvent -= onEnd;
+
+            Assert.True(ended);
+            Assert.Equal(6, c.Quads.Count);
+            Assert.Equal(12, c.Nodes.Count);
+            Assert.Equal(7, c.Interfaces.Count);
+            Assert.Equal(2, c.Restraints.Count);
+            Assert.All(c.Quads.Collection.Values, q => Assert.True(q.SetGeometry()));
+            Assert.Equal(6.0 * 0.4, c.Quads.Collection.Values.Sum(q => q.GetVolume()), 5);
+            Assert.Equal(c.GeometryPanels.Collection.Values.First().QuadKeys, c.Quads.Collection.Keys);
+        }
+
+        [Fact]
+        public void ArchIsMeshedOnItsCircle()
+        {
+            var c = NewModel().Collections;
+            var arch = new Arch { NodeKeys = new[] { ModelDesigner.GetOrAddNode(c, Vector3.Zero).Key, ModelDesigner.GetOrAddNode(c, new Vector3(4, 0, 0)).Key }, QuadLengthMax = 0.5f, QuadNumMin = 10, IsRestrainedAtNode1 = true };
+            arch.SetProperties(ModelDesigner.MasonryMaterialKey, Vector3.Zero, new Vector3(4, 0, 0), FrameSectionAlignmentEnum.Center, FrameSectionAlignmentEnum.Center, default(ShapeArchEnum), 2, 1, ThicknessLawEnum.Constant, 0.3f, 0.3f);
+            c.Archs.Insert(arch);
+
+            ModelMesher.UpdateComputationalModel(c);
+
+            Assert.Equal(13 * 2, c.Quads.Count);
+            Assert.All(c.Nodes.Collection.Values, n => Assert.Equal(2, Math.Sqrt((n.X - 2) * (n.X - 2) + n.Z * n.Z), 4));
+            Assert.Equal(2, c.Restraints.Count);
+            Assert.Equal(13 + 12 * 2, c.Interfaces.Count);
+        }
+
+        [Fact]
+        public void ElementsAreSelectedByGroupMaterialWindowAndName()
+        {
+            Model model = MeshedWall();
+            var c = model.Collections;
+            var group = new GroupObjects { Name = "Wall" };
+            GroupObjectOperations.AddInCollection(model.PathSessionDir, ref c, group, 0, true);
+            group.ElementKeys.Add(new KeyElementTypePair(c.GeometryPanels.GetFirstKey(), ElementTypeEnum.GeometryPanel));
+
+            ModelSelector.SelectObjectsByGroup(model, group);
+            Assert.Equal(7, ModelSelector.CollectionsDirectSelected.Quads.Count + ModelSelector.CollectionsDirectSelected.GeometryPanels.Count);
+            Assert.True(File.Exists(Path.Combine(model.PathSessionDir, GroupObjectOperations.GroupsFileName)));
+
+            ModelSelector.Deselect(c);
+            ModelSelector.SelectByWindow(c, new Vector3(-0.1f, -1, -0.1f), new Vector3(2.1f, 1, 1.1f), false);
+            Assert.Equal(2, ModelSelector.CollectionsDirectSelected.Quads.Count);
+            Assert.Equal(2, ModelDesigner.ElementsSelected.OfType<Restraint>().Count());
+
+            ModelSelector.Deselect(c);
+            ModelSelector.SelectObjectsByMaterial(c, ModelDesigner.MasonryMaterialKey);
+            Assert.Equal(6, ModelSelector.CollectionsDirectSelected.Quads.Count);
+            c.Quads.Get(3).Name = "Key stone";
+            Assert.Same(c.Quads.Get(3), ModelSelector.SelectByName(ref c, "stone").Single());
+        }
+
+        [Fact]
+        public void FramesAreDrawnMeshedAndUnlocked()
+        {
+            Model model = NewModel();
+            var c = model.Collections;
+            int k1 = ModelDesigner.TryAddGeometryFrameBy2Point(ref c, Vector3.Zero, new Vector3(0, 0, 3), 5, FrameSectionAlignmentEnum.Center);
+            int k2 = ModelDesigner.TryAddGeometryFrameBy2Point(ref c, new Vector3(0, 0, 3), new Vector3(4, 0, 3), 5, FrameSectionAlignmentEnum.Center);
+            Assert.Equal(0, ModelDesigner.TryAddGeometryFrameBy2Point(ref c, new Vector3(4, 0, 3), new Vector3(0, 0, 3), 5, FrameSectionAlignmentEnum.Center));
+            Assert.Equal(3, c.Nodes.Count);
+            int calls = 0;
+            ModelOperations.UpdateComputationalModelEventHandler remesh = () => { calls++; ModelMesher.UpdateComputationalModel(model.Collections); };
+            ModelOperations.UpdateComputationalModelEvent += remesh;
+            ModelOperations.UpdateComputationalModel(model, true);
+            ModelOperations.UpdateComputationalModelEvent -= remesh;
+
+            Assert.Equal(1, calls);
+            Assert.Equal(2, c.Frames.Count);
+            Assert.Equal(3, c.NodeC.Count);
+            var column = new GroupObjects();
+            column.ElementKeys.Add(new KeyElementTypePair(k1, ElementTypeEnum.GeometryFrame));
+            var beam = new GroupObjects();
+            beam.ElementKeys.Add(new KeyElementTypePair(k2, ElementTypeEnum.GeometryFrame));
+            Assert.Equal(new[] { c.GeometryFrames.Get(k1).Node2 }, ModelOperations.FindListNodeBetweenTwoGroups(ref c, column, beam));
+
+            File.WriteAllText(model.DBresults, "results");
+            model.IsLocked = true;
+            var an = new Analysis { Key = 1 };
+            an.States.Add(1, new AnalysisState(1, 1) { State = AnalysisStateEnum.Executed });
+            c.Analyses.Add(1, an);
+            ModelOperations.UnlockModel(model);
+            Assert.False(model.IsLocked || File.Exists(model.DBresults));
+            Assert.Equal(AnalysisStateEnum.NotExecutedToBeExecute, an.States[1].State);
+        }
+
+        [Fact]
+        public void DrawerSettingsCameraAndColourMap()
+        {
+            var c = MeshedWall().Collections;
+            bool asked = false;
+            ModelDrawer.UpdateColorMapEventHandler onMap = (map, limits) => asked = map && limits;
+            ModelDrawer.UpdateColorMapEvent += onMap;
+            ModelDrawer.SetResponseType(ResponseTypeEnum.DisplacementsZ, true);
+            ModelDrawer.UpdateColorMapEvent -= onMap;
+            ModelDrawer.SetViewExtruded(Extruded: true);
+            ModelDrawer.ZoomAll(c, ViewDirectionEnum.ViewXZ);
+
+            Assert.True(asked);
+            Assert.True(ModelDrawer.QuadSettings.IsExtruded && !ModelDrawer.AreaLoadSettings.IsExtruded);
+            Assert.Equal(new Vector3(1, 0, 1.5f), ModelDrawer.Camera.Target);
+            Assert.Equal(Math.Sqrt(13) / 2 / Math.Sin(Math.PI / 8), ModelDrawer.Camera.Distance, 3);
+            Assert.Equal(new Vector3(1, 0, 1.5f) - Vector3.UnitY * ModelDrawer.Camera.Distance, ModelDrawer.Camera.Position);
+
+            XNALibrary.Geometry.Patch.ClearMapValues();
+            int i = 0;
+            foreach (Quad q in c.Quads.Collection.Values)
+                q.Status.U[2] = i++;
+            var values = ModelDrawer.GetResponseValues(c);
+            Assert.Equal(5f, values[c.Quads.Collection.Values.Last()]);
+            Assert.Equal(UtilityLibrary.DefaultValues.ColorMap.Last().Color, ModelDrawer.GetColor(5));
+            Assert.Equal(UtilityLibrary.DefaultValues.ColorMap.First().Color, ModelDrawer.GetColor(0));
+            ModelDrawer.SetResponseType(ResponseTypeEnum.NONE, false);
+        }
+
+        [Fact]
+        public void EmptyModelHasNothingToRunOrToFrame()
+        {
+            Model model = NewModel();
+            var c = model.Collections;
+            Assert.False(ModelOperations.PrepareSolverWindowOpen(ref c, model.PathSessionDir, model.DBresults, false));
+            c.Analyses.Add(1, new Analysis { Key = 1 });
+            Assert.False(ModelOperations.PrepareSolverWindowOpen(ref c, model.PathSessionDir, model.DBresults, false));
+            Assert.False(ModelDrawer.GetBoundingBox(c, out _, out _));
+            ModelMesher.UpdateComputationalModel(c);
+            Assert.Equal(0, c.Quads.Count);
+        }
+
+        [Fact]
+        public void MissingElementsAreSkipped()
+        {
+            var c = MeshedWall().Collections;
+            c.LoadElements.Insert(new LoadElement { ElementKey = 99, ElementType = ElementTypeEnum.Quad, IdLoadTemplate = 7 });
+            c.LoadElements.Insert(new LoadElement { ElementKey = 2, ElementType = ElementTypeEnum.Quad, IdLoadTemplate = 7 });
+            ModelSelector.Deselect(c);
+
+            ModelSelector.SelectObjectsByLoads(c, 7);
+
+            Assert.Same(c.Quads.Get(2), ModelSelector.FirstElementSelected());
+            Assert.Single(ModelDesigner.ElementsSelected);
+        }
+    }
+}
