@@ -13,11 +13,11 @@ using ModelLibrary;
 using Objects.Template;
 using UtilityLibrary.Tipi;
 using ModelLibrary.Wizard.Bridge;
-using static WindowsHistra.Wizard.Bridge.Geometry_Definition.WizardBridgeDefinition;
+using static WindowsHistra.Wizard.Bridge.WizardBridgeDefinition;
 using static WindowsHistra.Wizard.Bridge.Geometry_Definition.WizardBridgeElevations;
-using static WindowsHistra.Wizard.Bridge.Geometry_Definition.WizardBridgeAbutment;
-using static WindowsHistra.Wizard.Bridge.Geometry_Definition.WizardBridgePile;
-using static WindowsHistra.Wizard.Bridge.Geometry_Definition.WizardBridgeSpan;
+using static WindowsHistra.Wizard.WizardBridgeAbutment;
+using static WindowsHistra.Wizard.WizardBridgePile;
+using static WindowsHistra.Wizard.WizardBridgeSpan;
 
 namespace WindowsHistra.Wizard.Bridge.Geometry_Definition
 {
