@@ -16,8 +16,6 @@ using UtilityLibrary;
 using UtilityLibrary.Tipi;
 using ExcelLibrary;
 using resources = UtilityLibrary.Resources;
-using ntwk;
-using Node = ntwk.Node;
 using LanguageManager;
 using Objects;
 using CommonIDEControls.CustomStandard;

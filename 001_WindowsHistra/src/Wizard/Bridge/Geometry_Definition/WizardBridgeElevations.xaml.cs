@@ -7,7 +7,6 @@ using System.Windows.Input;
 using System.Windows.Media.Media3D;
 using ModelLibrary;
 using CommonIDEControls.CustomStandard;
-using Model;
 using ModelLibrary.Wizard.Bridge;
 using EventLoggerAndDebug;
 using Objects.Template;

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using ModelLibrary.Wizard.Bridge;
 using CommonIDEControls.CustomStandard;
-using Model;
 using Objects.Template;
 
 
