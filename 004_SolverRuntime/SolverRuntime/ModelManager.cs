@@ -83,6 +83,8 @@ namespace SolverRuntime
             p.V = new Vector(n);
             p.InitErrorDof();
             p.Structure = new Solving.Structure(c, n);
+            foreach (Frame frame in p.Structure.LeftOut)
+                p.LogAnalysisEvent_RaiseEvent("Frame " + frame.Key + ": no rectangular section of steel or masonry, left out of the stiffness");
             return n;
         }
 

@@ -20,6 +20,9 @@ namespace SolverRuntime.Solving
         internal readonly int N;
         internal readonly List<ElementLaw> Laws = new List<ElementLaw>();
         private readonly List<NodeC> nodes;
+
+        /// <summary>Frames without a section and material the laws know, left out of the stiffness.</summary>
+        internal readonly List<Frame> LeftOut = new List<Frame>();
         internal Vector ConstantLoad;
         internal Vector ReferenceLoad;
 
@@ -33,7 +36,10 @@ namespace SolverRuntime.Solving
             {
                 double E, G, A, Iy, Iz, J;
                 if (!FrameProperties(collections, frame, out E, out G, out A, out Iy, out Iz, out J))
+                {
+                    LeftOut.Add(frame);
                     continue;
+                }
                 Laws.Add(new FrameLaw(frame, ModelManager.DisplacementMap(collections, frame), Nodes(collections, frame), frame.Length[0], E * A, G * J, E * Iy, E * Iz));
             }
             foreach (Truss truss in collections.Truss.Collection.Values)
@@ -61,18 +67,26 @@ namespace SolverRuntime.Solving
 
         /// <summary>
         /// Section and material of a frame: a rectangular section B × H (B along e2, H along e3)
-        /// of the frame's section template, E and G of its steel.
+        /// of the frame's section template; E and G of its steel (Poisson's ratio 0.3) or masonry
+        /// (vertical modulus Ever, shear modulus Gd).
         /// </summary>
         internal static bool FrameProperties(Collections collections, Frame frame, out double E, out double G, out double A, out double Iy, out double Iz, out double J)
         {
             E = G = A = Iy = Iz = J = 0;
             var section = ModelManager.Template(collections, frame.SectionTemplateKey) as RectangularSectionTemplate;
-            var material = section == null ? null : ModelManager.Template(collections, section.GetMaterialKey()) as SteelMaterial;
-            if (section == null || material == null)
+            var material = section == null ? null : ModelManager.Template(collections, section.GetMaterialKey());
+            if (material is SteelMaterial steel)
+            {
+                E = steel.E;
+                G = E / (2 * (1 + 0.3));
+            }
+            else if (material is MasonryMaterial masonry)
+            {
+                E = masonry.Ever;
+                G = masonry.Gd;
+            }
+            else
                 return false;
-            E = material.E;
-            // Poisson's ratio of steel, 0.3.
-            G = E / (2 * (1 + 0.3));
             double b = section.B, h = section.H;
             A = b * h;
             Iy = b * h * h * h / 12.0;
