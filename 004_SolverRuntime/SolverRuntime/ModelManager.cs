@@ -24,8 +24,9 @@ namespace SolverRuntime
 
         /// <summary>
         /// Numbers the DOFs of the model: six per free node (its unrestrained translations and
-        /// rotations; a node tied to a master moves with it rigidly), six or seven per rigid
-        /// element (quad, vertex, solid). Frames and fibers spread their weights half on each
+        /// rotations; a node tied to a master moves with it rigidly), six per rigid element
+        /// (quad, vertex, solid) less those its restraints fix, and the seventh of a quad whose
+        /// own spring governs it. Frames and fibers spread their weights half on each
         /// node. Sets up the program's system, displacements and structure; returns the count.
         /// </summary>
         internal static int Init(Program p, Model model)
@@ -46,10 +47,12 @@ namespace SolverRuntime
             foreach (ComputationalElement el in RigidElements(c))
             {
                 el.SetGeometry(Nodes(c, el), false, true);
+                bool[] fixedDofs = FixedDofs(c, el);
                 for (int j = 0; j < el.Aff.Count; j++)
                 {
                     el.Aff[j] = new AfferenceMatrix();
-                    el.Aff[j].Add(++n, 1.0);
+                    if (!(j < 6 ? fixedDofs[j] : fixedDofs.All(f => f) || !(el is Quad q && q.Spring != null)))
+                        el.Aff[j].Add(++n, 1.0);
                 }
             }
             foreach (ComputationalElement el in c.Frames.Collection.Values.Cast<ComputationalElement>().Concat(c.Fibers.Collection.Values))
@@ -83,8 +86,8 @@ namespace SolverRuntime
             p.V = new Vector(n);
             p.InitErrorDof();
             p.Structure = new Solving.Structure(c, n);
-            foreach (Frame frame in p.Structure.LeftOut)
-                p.LogAnalysisEvent_RaiseEvent("Frame " + frame.Key + ": no rectangular section of steel or masonry, left out of the stiffness");
+            foreach (ComputationalElement el in p.Structure.LeftOut)
+                p.LogAnalysisEvent_RaiseEvent(el.TypeElem + " " + el.Key + ": left out of the stiffness (no section and material known, or no elements to join)");
             return n;
         }
 
@@ -107,6 +110,21 @@ namespace SolverRuntime
                 Add(node.Aff[j], master.Aff[3 + (j + 1) % 3], d[(j + 2) % 3]);
                 Add(node.Aff[j], master.Aff[3 + (j + 2) % 3], -d[(j + 1) % 3]);
             }
+        }
+
+        /// <summary>
+        /// Translations and rotations of a rigid element fixed by the restraints on it (on the
+        /// element, or on some of its nodes: an edge on a line restraint); with all six fixed,
+        /// a quad's seventh DOF is fixed too.
+        /// </summary>
+        private static bool[] FixedDofs(Collections c, ComputationalElement el)
+        {
+            bool[] fixedDofs = new bool[6];
+            foreach (Restraint r in c.Restraints.Collection.Values)
+                if ((r.ParentKey == el.Key && r.ParentTypeElement == el.TypeElem) || (r.NodeKeys.Length > 0 && r.NodeKeys.All(k => el.NodeKeys.Contains(k))))
+                    for (int j = 0; j < 6; j++)
+                        fixedDofs[j] |= r.Restrained[j];
+            return fixedDofs;
         }
 
         private static List<Node> Nodes(Collections c, ComputationalElement el)

@@ -173,6 +173,43 @@ namespace Tests.SolverRuntime
                 Assert.Equal((AnalysisStateEnum.ExecutedNotCompleted, 3), (an.States[1].State, an.States[1].Step));
         }
 
+        // Wall of two masonry quads 1 × 1 × 0.5 (w = 18) in the XZ plane, the lower one on a line
+        // restraint, joined by an interface of 2 rows of normal springs on each face
+        // (K = E a / d = 1e6 · 0.125 / 1) and elastic sliding springs: the upper quad's weight
+        // 9 rests on the 4 normal springs, u = -9 / 500000.
+        [Fact]
+        public void LinearStaticAnalysisOfMasonryWall()
+        {
+            Model model = Bar(0, Vector3.UnitZ);
+            Collections c = model.Collections;
+            c.Nodes.Clear();
+            c.NodeC.Clear();
+            c.Templates.Add(3, new MasonryMaterial { Key = 3, Ever = 1e6, Gd = 4e5, w = 18 });
+            float[,] xz = { { 0, 0 }, { 1, 0 }, { 1, 1 }, { 0, 1 }, { 1, 2 }, { 0, 2 } };
+            for (int i = 0; i < 6; i++)
+                c.Nodes.Insert(new Node(i + 1, new Vector3(xz[i, 0], 0, xz[i, 1])));
+            foreach (int[] keys in new[] { new[] { 1, 2, 3, 4 }, new[] { 4, 3, 5, 6 } })
+                c.Quads.Insert(new Quad { NodeKeys = keys, Thickness = new[] { 0.5f, 0.5f, 0.5f, 0.5f }, MaterialKey = 3 });
+            c.Restraints.Insert(new Restraint { NodeKeys = new[] { 1, 2 }, Restrained = Enumerable.Repeat(true, 6).ToArray() });
+            var joint = new Interface { NodeKeys = new[] { 4, 3 }, ParentElementKey1 = 1, ParentTypeElement1 = ElementTypeEnum.Quad, ParentElementKey2 = 2, ParentTypeElement2 = ElementTypeEnum.Quad };
+            for (int r = 0; r < 2; r++)
+            {
+                joint.Trasv_1.Add(new SpringHysteretic { K = 125000 });
+                joint.Trasv_2.Add(new SpringHysteretic { K = 125000 });
+                joint.Slid.Add(new SpringCoulomb02 { K = 100000 });
+            }
+            joint.SlidOutPlan.Add(new SpringCoulomb02 { K = 200000 });
+            c.Interfaces.Insert(joint);
+            Analysis an = Add(model, TypeAnalysisEnum.Static);
+
+            new Program().RunAnalyses(ref model);
+
+            Assert.Equal(AnalysisStateExitEnum.Success, an.States[1].Exit);
+            double[] u = c.Quads.Get(2).Status.U;
+            Assert.Equal(-9.0 / 500000, u[2], 10);
+            Assert.Equal(0.0, u[0], 12);
+        }
+
         // Two-storey shear frame: vertical bar of 2 frames whose nodes only sway along X, each
         // storey k = 12EI/L³ = 21000, masses m at node 2, m/2 at node 3. The seismic pushover
         // along X with the inverse-triangular distribution (φ ∝ z) loads both nodes with 0.75 W

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using MatrixManager;
 using Microsoft.Xna.Framework;
 using Objects;
@@ -17,7 +19,10 @@ namespace SolverRuntime.Solving
         private readonly AfferenceMatrix[] map;
         private readonly NodeC[] nodes;
 
-        /// <summary>The generalized displacements are those of the nodes, map.Length / nodes.Length each.</summary>
+        /// <summary>
+        /// The generalized displacements are those of the nodes, map.Length / nodes.Length each
+        /// (nodes null: the element does not stand on nodes).
+        /// </summary>
         protected ElementLaw(ComputationalElement element, AfferenceMatrix[] map, NodeC[] nodes)
         {
             Element = element;
@@ -51,7 +56,7 @@ namespace SolverRuntime.Solving
                                 if (k[a, b] != 0.0)
                                     K.Sum(ga, map[b].Read_Gdl(j) - 1, alfa * map[b].Read_Alfa(j) * k[a, b]);
                 }
-            if (R != null)
+            if (R != null && nodes != null)
                 for (int a = 0; a < n; a++)
                     nodes[a / (n / nodes.Length)].Status.F[a % (n / nodes.Length)] += f[a];
             if (Element.Status != null && Element.Status.U.Length == n)
@@ -59,6 +64,13 @@ namespace SolverRuntime.Solving
                 Array.Copy(q, Element.Status.U, n);
                 Array.Copy(f, Element.Status.F, n);
             }
+        }
+
+        /// <summary>Slope of a spring's backbone law at u (central difference).</summary>
+        protected static double Slope(Spring spring, double u)
+        {
+            double h = 1e-7 * Math.Max(Math.Abs(u), 1e-6);
+            return (spring.BackBone(u + h) - spring.BackBone(u - h)) / (2 * h);
         }
 
         /// <summary>Rows of the rotation to the local frame e1, e2, e3.</summary>
@@ -156,8 +168,7 @@ namespace SolverRuntime.Solving
             }
             if (k == null)
                 return;
-            double h = 1e-7 * Math.Max(Math.Abs(u), 1e-6);
-            double kt = (spring.BackBone(u + h) - spring.BackBone(u - h)) / (2 * h);
+            double kt = Slope(spring, u);
             for (int i = 0; i < 3; i++)
                 for (int j = 0; j < 3; j++)
                 {
@@ -165,6 +176,138 @@ namespace SolverRuntime.Solving
                     k[i, j] = k[3 + i, 3 + j] = kij;
                     k[i, 3 + j] = k[3 + i, j] = -kij;
                 }
+        }
+    }
+
+    /// <summary>The seventh generalized displacement of a quad, governed by the quad's own spring.</summary>
+    internal class PanelLaw : ElementLaw
+    {
+        private readonly Spring spring;
+
+        internal PanelLaw(Quad quad)
+            : base(quad, new[] { quad.Aff[6] }, null)
+        {
+            spring = quad.Spring;
+        }
+
+        protected override void Compute(double[] q, double[] f, double[,] k)
+        {
+            f[0] = spring.BackBone(q[0]);
+            spring.U = q[0];
+            spring.F = f[0];
+            if (k == null)
+                return;
+            k[0, 0] = Slope(spring, q[0]);
+        }
+    }
+
+    /// <summary>
+    /// Interface between two rigid elements (quads, vertices, solids) along their common edge
+    /// p1-p2 (the interface's nodes), its springs spread along the edge: a list of n springs
+    /// stands at the centres of n equal parts of it, a single spring for the whole edge at its
+    /// two Gauss points with half its stiffness each. The normal springs Trasv_1 and Trasv_2 act
+    /// across the edge in the plane of the first element, a quarter of the thickness above and
+    /// below the mid-surface; the sliding springs Slid act along the edge and SlidOutPlan
+    /// across the plane, on the mid-surface. Each spring takes the relative displacement of the
+    /// two elements at its point along its direction: the normal ones by their backbone law,
+    /// the sliding ones elastically (the friction limit is not applied).
+    /// </summary>
+    internal class InterfaceLaw : ElementLaw
+    {
+        private readonly List<Spring> springs = new List<Spring>();
+        private readonly List<double> factors = new List<double>();
+        private readonly List<double[]> rows = new List<double[]>();
+
+        /// <summary>c1, c2: the corners of the elements.</summary>
+        internal InterfaceLaw(Interface i, ComputationalElement e1, Vector3[] c1, ComputationalElement e2, Vector3[] c2, Vector3 p1, Vector3 p2)
+            : base(i, e1.Aff.Concat(e2.Aff).ToArray(), null)
+        {
+            Vector3 s = Vector3.Normalize(p2 - p1);
+            Vector3 n = e1.ReferenceSystem.e3;
+            Vector3 d = e2.G - e1.G;
+            Vector3 m = Vector3.Normalize(d - s * Vector3.Dot(d, s));
+            double t = (Thickness(e1, i.NodeKeys) + Thickness(e2, i.NodeKeys)) / 2;
+            Vector3[][] c = { c1, c2 };
+            ComputationalElement[] e = { e1, e2 };
+            Add(i.Trasv_1, e, c, p1, p2, m, n * (float)(t / 4));
+            Add(i.Trasv_2, e, c, p1, p2, m, n * (float)(-t / 4));
+            Add(i.Slid, e, c, p1, p2, s, Vector3.Zero);
+            Add(i.SlidOutPlan, e, c, p1, p2, n, Vector3.Zero);
+        }
+
+        private void Add(List<Spring> list, ComputationalElement[] e, Vector3[][] c, Vector3 p1, Vector3 p2, Vector3 dir, Vector3 offset)
+        {
+            double[] at = list.Count == 1 ? new[] { 0.5 - 0.5 / Math.Sqrt(3), 0.5 + 0.5 / Math.Sqrt(3) } : Enumerable.Range(0, list.Count).Select(r => (r + 0.5) / list.Count).ToArray();
+            for (int r = 0; r < at.Length; r++)
+            {
+                Vector3 x = p1 + (p2 - p1) * (float)at[r] + offset;
+                springs.Add(list[list.Count == 1 ? 0 : r]);
+                factors.Add(list.Count == 1 ? 0.5 : 1.0);
+                rows.Add(Shape(e[0], c[0], x, dir, -1).Concat(Shape(e[1], c[1], x, dir, 1)).ToArray());
+            }
+        }
+
+        /// <summary>
+        /// Displacement along dir at x for a unit value of each generalized displacement of el
+        /// (translations, rotations about G and, for a quad, the motion along e3 of its corners,
+        /// alternately +1 and -1, linear along its edges), times sign.
+        /// </summary>
+        private static double[] Shape(ComputationalElement el, Vector3[] c, Vector3 x, Vector3 dir, int sign)
+        {
+            double[] b = new double[el.Aff.Count];
+            Vector3 r = x - el.G;
+            Vector3 rd = Vector3.Cross(r, dir);
+            double[] v = { dir.X, dir.Y, dir.Z, rd.X, rd.Y, rd.Z };
+            for (int j = 0; j < Math.Min(6, b.Length); j++)
+                b[j] = sign * v[j];
+            if (el is Quad quad && b.Length > 6)
+            {
+                int k = Enumerable.Range(0, 4).OrderBy(j => DistanceToEdge(x, c[j], c[(j + 1) % 4])).First();
+                Vector3 edge = c[(k + 1) % 4] - c[k];
+                double u = Vector3.Dot(x - c[k], edge) / edge.LengthSquared();
+                double w = (1 - u) * (k % 2 == 0 ? 1 : -1) + u * ((k + 1) % 2 == 0 ? 1 : -1);
+                b[6] = sign * w * Vector3.Dot(quad.ReferenceSystem.e3, dir);
+            }
+            return b;
+        }
+
+        private static double DistanceToEdge(Vector3 x, Vector3 a, Vector3 b)
+        {
+            double u = Math.Max(0, Math.Min(1, Vector3.Dot(x - a, b - a) / (b - a).LengthSquared()));
+            return (x - (a + (b - a) * (float)u)).Length();
+        }
+
+        /// <summary>Mean thickness of an element at the nodes keys (of its own nodes).</summary>
+        private static double Thickness(ComputationalElement el, int[] keys)
+        {
+            var t = keys.Select(k => Array.IndexOf(el.NodeKeys, k)).Where(j => j >= 0 && j < el.Thickness.Length).Select(j => (double)el.Thickness[j]).ToList();
+            return t.Count > 0 ? t.Average() : 0;
+        }
+
+        protected override void Compute(double[] q, double[] f, double[,] k)
+        {
+            foreach (Spring spring in springs)
+                spring.U = spring.F = 0;
+            for (int sp = 0; sp < springs.Count; sp++)
+            {
+                double[] b = rows[sp];
+                Spring spring = springs[sp];
+                double u = 0;
+                for (int a = 0; a < b.Length; a++)
+                    u += b[a] * q[a];
+                bool elastic = spring is SpringCoulomb02;
+                double force = factors[sp] * (elastic ? spring.K * u : spring.BackBone(u));
+                double kt = factors[sp] * (elastic ? spring.K : Slope(spring, u));
+                spring.U += factors[sp] * u;
+                spring.F += force;
+                for (int a = 0; a < b.Length; a++)
+                {
+                    f[a] += force * b[a];
+                    if (k != null)
+                        for (int c = 0; c < b.Length; c++)
+                            k[a, c] += kt * b[a] * b[c];
+                }
+            }
         }
     }
 }

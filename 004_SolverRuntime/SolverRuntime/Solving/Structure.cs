@@ -12,7 +12,7 @@ namespace SolverRuntime.Solving
 {
     /// <summary>
     /// The structure the solver works on: the laws of the model's elements that carry stiffness
-    /// (frames, trusses) on its N global DOFs, and the loads of the running analysis: the
+    /// (frames, trusses, quads' own springs, interfaces) on its N global DOFs, and the loads of the running analysis: the
     /// constant ones and the reference ones scaled by the load factor.
     /// </summary>
     internal class Structure
@@ -21,8 +21,11 @@ namespace SolverRuntime.Solving
         internal readonly List<ElementLaw> Laws = new List<ElementLaw>();
         private readonly List<NodeC> nodes;
 
-        /// <summary>Frames without a section and material the laws know, left out of the stiffness.</summary>
-        internal readonly List<Frame> LeftOut = new List<Frame>();
+        /// <summary>
+        /// Elements left out of the stiffness: frames without a section and material the laws
+        /// know, interfaces without their two elements.
+        /// </summary>
+        internal readonly List<ComputationalElement> LeftOut = new List<ComputationalElement>();
         internal Vector ConstantLoad;
         internal Vector ReferenceLoad;
 
@@ -44,6 +47,25 @@ namespace SolverRuntime.Solving
             }
             foreach (Truss truss in collections.Truss.Collection.Values)
                 Laws.Add(new TrussLaw(truss, ModelManager.DisplacementMap(collections, truss), Nodes(collections, truss), truss.Spring));
+            foreach (Quad quad in collections.Quads.Collection.Values.Where(o => o.Spring != null))
+                Laws.Add(new PanelLaw(quad));
+            foreach (Interface i in collections.Interfaces.Collection.Values)
+            {
+                var e1 = collections.TryGetElement(i.ParentElementKey1, i.ParentTypeElement1) as ComputationalElement;
+                var e2 = collections.TryGetElement(i.ParentElementKey2, i.ParentTypeElement2) as ComputationalElement;
+                if (e1 == null || e2 == null || i.NodeKeys.Length < 2)
+                {
+                    LeftOut.Add(i);
+                    continue;
+                }
+                Laws.Add(new InterfaceLaw(i, e1, Corners(collections, e1), e2, Corners(collections, e2),
+                    collections.Nodes.Get(i.NodeKeys[0]).Point, collections.Nodes.Get(i.NodeKeys[1]).Point));
+            }
+        }
+
+        private static Microsoft.Xna.Framework.Vector3[] Corners(Collections collections, ComputationalElement el)
+        {
+            return el.NodeKeys.Select(k => collections.Nodes.Get(k).Point).ToArray();
         }
 
         private static NodeC[] Nodes(Collections collections, ComputationalElement el)
