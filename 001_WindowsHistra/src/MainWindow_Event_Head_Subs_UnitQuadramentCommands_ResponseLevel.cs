@@ -5,11 +5,11 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using ModelLibrary;
-using MonoGame.Samples.NuclexUserInterface;
 using UtilityLibrary;
 using WindowsHistra;
 using Microsoft.Xna.Framework.Input;
 using EventLoggerAndDebug;
+using Tipi = UtilityLibrary.Tipi;
 
 
 #endregion
@@ -136,7 +136,7 @@ namespace WindowsHistra
 
                     // The solver gets the active control's model by reference, so its results land
                     // on the model the active window shows.
-                    var analysis = new WindowsHistra.WindowAnalyses.WindowSolver(ref _XNAcontrols.XNAcontrols[_ActiveWindowKey].model, DefaultValues.RunConsole);
+                    var analysis = new WindowsHistra.WindowAnalyses.WindowSolver(ref _XNAcontrols.XNAcontrols[_ActiveWindowKey].model, DefaultValues.RunConsole, false);
                     analysis.AnalysisIsRunning += new WindowsHistra.WindowAnalyses.WindowSolver.AnalysisIsRunEventHandler(WindowSolver_IsRunning);
                     // The active control is told when the solver window closes; the closing steps
                     // are handled there.

@@ -169,8 +169,10 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemComboBox : RepositoryItemPopupBase
     {
-        public RepositoryItemComboBox() { Items = new ComboBoxItemCollection(this); }
+        public RepositoryItemComboBox() { Items = CreateItems(); }
+        protected virtual ComboBoxItemCollection CreateItems() { return new ComboBoxItemCollection(this); }
         public ComboBoxItemCollection Items { get; private set; }
+        public DefaultBoolean AllowNullInput { get; set; }
         public override BaseEdit CreateEditor() { return new ComboBoxEdit(); }
     }
 
@@ -179,11 +181,10 @@ namespace DevExpress.XtraEditors.Repository
         public override BaseEdit CreateEditor() { return new FontEdit(); }
     }
 
-    public class RepositoryItemImageComboBox : RepositoryItemPopupBase
+    public class RepositoryItemImageComboBox : RepositoryItemComboBox
     {
-        public RepositoryItemImageComboBox() { Items = new ImageComboBoxItemCollection(this); }
-        public ImageComboBoxItemCollection Items { get; private set; }
-        public DefaultBoolean AllowNullInput { get; set; }
+        protected override ComboBoxItemCollection CreateItems() { return new ImageComboBoxItemCollection(this); }
+        public new ImageComboBoxItemCollection Items { get { return (ImageComboBoxItemCollection)base.Items; } }
         public object SmallImages { get; set; }
         public override BaseEdit CreateEditor() { return new ImageComboBoxEdit(); }
         public override void Assign(RepositoryItem item)
@@ -222,6 +223,9 @@ namespace DevExpress.XtraEditors.Repository
         public string Caption { get { return caption; } set { caption = value; OnPropertiesChanged(); } }
         public CheckBoxOptions CheckBoxOptions { get; private set; }
         public CheckStyles CheckStyle { get; set; }
+        public int RadioGroupIndex { get; set; }
+        public HorzAlignment GlyphAlignment { get; set; }
+        public DefaultBoolean AllowHtmlDraw { get; set; }
         public bool AllowGrayed { get; set; }
         public override BaseEdit CreateEditor() { return new CheckEdit(); }
     }

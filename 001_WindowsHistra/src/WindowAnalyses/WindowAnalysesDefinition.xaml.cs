@@ -4,23 +4,17 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
-using Modal.Model;
 using CommonIDEControls.CustomStandard;
 using EventLoggerAndDebug;
 using IDEcontrols;
 using IDEcontrols.CustomStandard;
-using IDEcontrols.DataCheck;
 using ModelLibrary;
 using ModelManagement;
-using ModelManagement.Abstractions;
 using ModelManagement.ComputationalElementsOperations;
 using Objects.Analyses;
 using Objects.Loads;
-using Objects.ModelGeometry;
-using RibbonGM.WindowsFormats;
 using UtilityLibrary;
-using static UtilityLibrary.Tipi;
-using webSupportLibrary;
+using UtilityLibrary.Tipi;
 
 namespace WindowsHistra.WindowAnalyses
 {
@@ -46,7 +40,6 @@ namespace WindowsHistra.WindowAnalyses
         private int _selectedTabIndex;
         private bool _SetIsLocked;
         private MainGridAnalysisElementItem _dataGridMainSelectedItem;
-        private bool IsDataGrid_LoadFunction_BeginnedEdit;
         public ObservableCollection<GridPushModalItem> GridPushModalItems;
 
         public event TextBoxInsideGridEvent TextBoxInsideGridEventHandler;
