@@ -33,8 +33,12 @@ namespace SolverRuntime
         {
             Collections c = model.Collections;
             int n = 0;
-            foreach (NodeC node in c.NodeC.Collection.Values.Where(o => o.Status == null))
-                node.Status = new ElementState(node.Key, 6);
+            foreach (NodeC node in c.NodeC.Collection.Values)
+            {
+                node.node = c.Nodes.Get(node.Key);
+                if (node.Status == null)
+                    node.Status = new ElementState(node.Key, 6);
+            }
             foreach (NodeC node in c.NodeC.Collection.Values.Where(o => o.IsIndipendent))
                 for (int j = 0; j < 6; j++)
                 {
@@ -114,14 +118,14 @@ namespace SolverRuntime
 
         /// <summary>
         /// Translations and rotations of a rigid element fixed by the restraints on it (on the
-        /// element, or on some of its nodes: an edge on a line restraint); with all six fixed,
+        /// element, or on two or more of its nodes: an edge on a line restraint); with all six fixed,
         /// a quad's seventh DOF is fixed too.
         /// </summary>
         private static bool[] FixedDofs(Collections c, ComputationalElement el)
         {
             bool[] fixedDofs = new bool[6];
             foreach (Restraint r in c.Restraints.Collection.Values)
-                if ((r.ParentKey == el.Key && r.ParentTypeElement == el.TypeElem) || (r.NodeKeys.Length > 0 && r.NodeKeys.All(k => el.NodeKeys.Contains(k))))
+                if ((r.ParentKey == el.Key && r.ParentTypeElement == el.TypeElem) || (r.NodeKeys.Length > 1 && r.NodeKeys.All(k => el.NodeKeys.Contains(k))))
                     for (int j = 0; j < 6; j++)
                         fixedDofs[j] |= r.Restrained[j];
             return fixedDofs;

@@ -97,7 +97,7 @@ namespace SolverRuntime
                 int n = ModelManager.Init(this, model);
                 LogAnalysisEvent_RaiseEvent("Degrees of freedom: " + n);
                 var context = new AnalysisContext();
-                foreach (var item in OrderStates(collections))
+                foreach (var item in StatesToExecute(collections))
                 {
                     if (stop)
                         break;
@@ -130,7 +130,7 @@ namespace SolverRuntime
         }
 
         /// <summary>The states (analysis, combination) to execute.</summary>
-        private static List<KeyValuePair<Analysis, int>> OrderStates(Collections collections)
+        private static List<KeyValuePair<Analysis, int>> StatesToExecute(Collections collections)
         {
             return collections.Analyses.Values.SelectMany(a => a.States.Where(s => s.Value.State == AnalysisStateEnum.NotExecutedToBeExecute)
                 .Select(s => new KeyValuePair<Analysis, int>(a, s.Key))).ToList();
