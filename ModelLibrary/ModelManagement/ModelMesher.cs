@@ -63,7 +63,7 @@ namespace ModelManagement
                     else if (e is Arch a)
                         ArcoMesher.Mesh(c, nodes, a);
                     else if (e is GeometryFrame f)
-                        MeshFrame(c, f);
+                        GeometryElementsOperations.GeometryFrameOperations.SetFrameSegments(c, f);
                     e.IsGeometryModified = false;
                 }
                 RemoveUnusedNodes(c);
@@ -110,16 +110,9 @@ namespace ModelManagement
             return q;
         }
 
-        static void MeshFrame(Collections c, GeometryFrame f)
-        {
-            var frame = new Frame { NodeKeys = new[] { f.Node1, f.Node2 }, SectionTemplateKey = f.SectionTemplateKey, MaterialKey = f.MaterialKey,
-                ParentKey = f.Key, ParentTypeElement = f.TypeElem, LayerKey = f.LayerKey, KeyGroupObjects = f.KeyGroupObjects };
-            f.FrameKeys.Add(c.Frames.Insert(frame));
-        }
-
         static void RemoveUnusedNodes(Collections c)
         {
-            var used = new HashSet<int>(ModelSelector.AllElements(c).SelectMany(e => e is ComputationalElement x ? x.NodeKeys : e is GeometryElement g ? g.NodeKeys : new int[0]));
+            var used = new HashSet<int>(ModelSelector.AllElements(c).Where(e => !(e is NodeC)).SelectMany(e => e is ComputationalElement x ? x.NodeKeys : e is GeometryElement g ? g.NodeKeys : new int[0]));
             foreach (Node n in c.Nodes.Collection.Values.Where(n => !n.IsGeometric && !used.Contains(n.Key)).ToList())
                 c.Nodes.Remove(n.Key);
         }

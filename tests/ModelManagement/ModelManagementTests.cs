@@ -5,9 +5,14 @@ using CommonObjectManagement;
 using Microsoft.Xna.Framework;
 using ModelLibrary;
 using ModelManagement;
+using ModelManagement.Analyses;
 using ModelManagement.ComputationalElementsOperations;
+using ModelManagement.GeometryElementsOperations;
+using ModelManagement.Load;
 using Objects;
 using Objects.Analyses;
+using Objects.ElementStates;
+using Objects.ComputationalElements;
 using Objects.Loads;
 using Objects.Object;
 using UtilityLibrary.Tipi;
@@ -73,6 +78,10 @@ namespace Tests.ModelManagement
             Assert.Equal("Vehicle*" + (1.35f * 0.75f).ToString(System.Globalization.CultureInfo.InvariantCulture), LoadTemplateManager.GetCoefficient(c.LoadConditions[2], traffic));
             Assert.Equal(1f, ((CombinationCoefficientData)c.LoadCombinations[2].Coefficient.Rows[0]["G1"]).Value);
             Assert.Equal(new[] { 1, 2, 3 }, an.States.Keys);
+            int schema = -1, position = -1;
+            BridgeOperations.GetPositionVehicleLoad(c, c.LoadCombinations[1], 2, ref schema, ref position);
+            Assert.Equal((10, 2), (schema, position));
+            Assert.Equal(new object[] { "ULS", "SLU_ALL", "3", "1.3", "Vehicle*1.35" }, LoadCombinationOperations.GetExcelInputValues(c, c.LoadCombinations[1], c.LoadConditions, 2));
         }
 
         [Fact]
@@ -245,6 +254,73 @@ namespace Tests.ModelManagement
 
             Assert.Same(c.Quads.Get(2), ModelSelector.FirstElementSelected());
             Assert.Single(ModelDesigner.ElementsSelected);
+        }
+    
+        [Fact]
+        public void ReportRowsComeFromTheModelAndItsStates()
+        {
+            var c = MeshedWall().Collections;
+            var state = new AnalysisState(1, 1);
+            double w = AnalysesDefinitionOperations.GetW_OldWay(c, state, "");
+            Quad q = c.Quads.Get(1);
+            q.Status.U = new double[] { 0.01, 0, 0, 0, 0.002, 0, 0 };
+            Node corner = c.Nodes.Get(q.NodeKey1);
+
+            Assert.Equal(6 * 0.4 * 18000, w, 0);
+            Assert.Equal(w, state.Fo);
+            object[] row = NodeOperations.GetExcelValuesDispl(c, "Step 1", corner);
+            Vector3 expected = new Vector3(0.01f, 0, 0) + Vector3.Cross(new Vector3(0, 0.002f, 0), corner.Point - new Vector3(0.5f, 0, 0.5f));
+            Assert.Equal(new object[] { "Step 1", corner.Key }, row.Take(2));
+            Assert.Equal(new[] { expected.X, expected.Y, expected.Z, 0, 0.002, 0 }, row.Skip(2).Select(Convert.ToDouble), new Close());
+        }
+
+        [Fact]
+        public void GeometricFramesAreSplitAtNodesDeletedAndGiveChordRotations()
+        {
+            var c = NewModel().Collections;
+            int k = ModelDesigner.TryAddGeometryFrameBy2Point(ref c, Vector3.Zero, new Vector3(4, 0, 0), 5, FrameSectionAlignmentEnum.Center);
+            GeometryFrame f = c.GeometryFrames.Get(k);
+            ModelDesigner.GetOrAddNode(c, new Vector3(1, 0, 0));
+            GeometryFrameOperations.SetFrameSegments(c, f);
+            Assert.Equal(2, f.FrameKeys.Count);
+
+            NodeCOperations.CheckNodeCDefinition(c);
+            c.NodeC.Get(f.Node2).Status = new ElementState(f.Node2, 6) { U = new double[] { 0, 0, 0.04, 0, 0, 0 } };
+            c.NodeC.Get(f.Node1).Status = new ElementState(f.Node1, 6);
+            GeometryFrameOperations.SetChordRotations(c);
+            Assert.Equal(0.01, f.ChordRotation1Y, 6);
+            Assert.Equal(0.01, f.ChordRotation2Y, 6);
+
+            GeometryFrameOperations.Delete(c, f);
+            Assert.Equal((0, 0, 1), (c.GeometryFrames.Count, c.Frames.Count, c.Nodes.Count));
+        }
+
+        [Fact]
+        public void AnalysesFollowTheModelPointsAndTheGridGivesTheLevels()
+        {
+            var c = NewModel().Collections;
+            c.ModelPoints.Insert(new ModelPoint());
+            c.ModelPoints.Insert(new ModelPoint());
+            var an = new Analysis { MasterPoint = 7 };
+            an.ActiveModelPoints.Add(7, true);
+            ModelPointOperations.UpdateAnalysis(c, an);
+            ModelPointOperations.UpdateMasterPointAnalysis(c, an);
+            Assert.Equal(new[] { 1, 2 }, an.ActiveModelPoints.Keys);
+            Assert.Equal(1, an.MasterPoint);
+
+            foreach (float z in new[] { 3f, 0f, 6f })
+                c.GridCoordinates.Insert(new GridCoordinate { Coordinate = z, Direction = DirectionEnum.Z });
+            ModelGridOperations.Init(c);
+            ModelGridOperations.SetCurrentLevel(ViewDirectionEnum.XY);
+            Assert.Equal(new[] { 0f, 3, 6 }, ModelGridOperations.GetLevels(DirectionEnum.Z));
+            Assert.Equal(0f, ModelGridOperations.CurrentLevel);
+            Assert.Equal(new Vector2(0.5f, 1.5f), IntrinsicOperations.GetNaturalCoordinate(Vector2.Zero, new[] { Vector2.Zero, new Vector2(1, 0), new Vector2(1, 3), new Vector2(0, 3) }));
+        }
+
+        class Close : System.Collections.Generic.IEqualityComparer<double>
+        {
+            public bool Equals(double a, double b) => Math.Abs(a - b) < 1e-6;
+            public int GetHashCode(double a) => 0;
         }
     }
 }
