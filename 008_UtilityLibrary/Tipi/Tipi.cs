@@ -727,6 +727,9 @@ namespace UtilityLibrary.Tipi
 
     public enum SaveQuadDxfEnum
     {
+        Lines,
+        Face3D,
+        PolyfaceMesh
     }
 
     public enum Schema1Lane1VehicleType
@@ -1391,6 +1394,8 @@ namespace UtilityLibrary.Tipi
 
     public enum DxfNormalEnum
     {
+        AsDrawn,
+        Reversed
     }
 
     public enum MassMatrixTypeEnum

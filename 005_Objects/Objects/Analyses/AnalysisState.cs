@@ -26,7 +26,7 @@ namespace Objects.Analyses
         {
             AnalysisKey = analysisKey;
             Combination = combination;
-            Key = combination;
+            Key = analysisKey;
         }
 
         public void CopyFrom(AnalysisState other)

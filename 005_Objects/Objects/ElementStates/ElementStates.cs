@@ -111,11 +111,14 @@ namespace Objects.ElementStates
 
     /// <summary>
     /// Stored state of a spring: force F and displacement U, initial force F0, yield force Fy,
-    /// tangent stiffness, plastic displacement Up, axial force N and phase.
+    /// tangent stiffness, plastic displacement Up, axial force N and phase; the spring is the
+    /// SpringIndex-th of purpose SpringPurpose of the element ElementKey of type ElementType.
     /// </summary>
     public class SpringStateDBclass : StateBase
     {
         public int ElementKey { get; set; }
+        public ElementTypeEnum ElementType { get; set; }
+        public SpringPurposeEnum SpringPurpose { get; set; }
         public int SpringIndex { get; set; }
         public double F { get; set; }
         public double F0 { get; set; }
