@@ -19,6 +19,7 @@ namespace DBManagement
         public enum Tables
         {
             ElementStates,
+            NodeStates,
             ModalValues,
             InverseTriangularValues,
             PushOverValues,

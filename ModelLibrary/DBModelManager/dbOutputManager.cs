@@ -6,7 +6,9 @@ using EventLoggerAndDebug;
 using Microsoft.Xna.Framework;
 using ModelLibrary;
 using Objects;
+using Objects.ComputationalElements;
 using Objects.ElementStates;
+using Objects.NodeStates;
 using Objects.Section;
 using UtilityLibrary;
 using UtilityLibrary.Tipi;
@@ -16,7 +18,8 @@ namespace DBModelManager
     /// <summary>
     /// Reads the results the solver stored in the results database (DBManagement.DatabaseManager)
     /// of the model in use: element states of a step (loaded back into the elements), modal
-    /// values, pushover curves, the histories of springs and frame sections.
+    /// values, pushover curves, the histories of springs and frame sections (records of the
+    /// element states table).
     /// </summary>
     public static class dbOutputManager
     {
@@ -52,7 +55,7 @@ namespace DBModelManager
         public static void GetObjectStatusRequest(int analysisKey, int combination, int step, ResponseTypeEnum responseType, bool showWaitBar, bool envelope)
         {
             if (Software.Solver == SolverEnum.Adaptic && LoadResultsAdapticAnalysisRequestEvent != null
-                && Database.Select<ElementState>(DatabaseBase.Tables.ElementStates, analysisKey, combination, step).Count == 0)
+                && Database.Select<NodeState>(DatabaseBase.Tables.NodeStates, analysisKey, combination, step).Count == 0)
                 LoadResultsAdapticAnalysisRequestEvent(analysisKey, combination, step);
             else if (GetObjectStatusRequestEvent != null)
                 GetObjectStatusRequestEvent(analysisKey, combination, step, responseType, showWaitBar, envelope);
@@ -68,13 +71,17 @@ namespace DBModelManager
         public static void GetObjectStatus(int analysisKey, int combination, int step, ResponseTypeEnum responseType, bool showWaitBar, bool intStresses, bool envelope)
         {
             Collections c = Model.GetIstance().Collections;
-            List<ElementState> states = Database.Select<ElementState>(DatabaseBase.Tables.ElementStates, analysisKey, combination, step);
+            var states = Database.Select<ElementState>(DatabaseBase.Tables.ElementStates, analysisKey, combination, step)
+                .Select(s => new KeyValuePair<ComputationalElement, ElementState>(Owner(c, s), s))
+                .Concat(Database.Select<NodeState>(DatabaseBase.Tables.NodeStates, analysisKey, combination, step)
+                .Select(n => new KeyValuePair<ComputationalElement, ElementState>(c.NodeC.Get(n.NodeKey), new ElementState(n.NodeKey, 6) { U = n.U, F = n.Reactions })))
+                .Where(p => p.Key != null).ToList();
             LogAnalysisEvent?.Invoke("Loading " + responseType + ": " + states.Count + " states of analysis " + analysisKey + ", combination " + combination + ", step " + step);
             for (int i = 0; i < states.Count; i++)
             {
-                ComputationalElement el = Owner(c, states[i]);
-                if (el != null)
-                    el.Status = envelope && el.Status != null && el.Status.GetType() == states[i].GetType() ? Envelope(el.Status, states[i]) : Copy(states[i]);
+                ComputationalElement el = states[i].Key;
+                ElementState state = states[i].Value;
+                el.Status = envelope && el.Status != null && el.Status.GetType() == state.GetType() ? Envelope(el.Status, state) : Copy(state);
                 if (showWaitBar && i % 100 == 0)
                     ProgressAnalysisEvent?.Invoke(100.0 * i / states.Count);
             }
