@@ -7,7 +7,7 @@ using ModelLibrary;
 using Objects;
 using Objects.ElementStates;
 using Objects.Material;
-using Objects.NodeStates;
+using Objects.ComputationalElements;
 using SolverRuntime.SparseEigen;
 
 namespace SolverRuntime
@@ -33,7 +33,7 @@ namespace SolverRuntime
             Collections c = model.Collections;
             int n = 0;
             foreach (NodeC node in c.NodeC.Collection.Values.Where(o => o.Status == null))
-                node.Status = new NodeState(node.Key);
+                node.Status = new ElementState(node.Key, 6);
             foreach (NodeC node in c.NodeC.Collection.Values.Where(o => o.IsIndipendent))
                 for (int j = 0; j < 6; j++)
                 {
@@ -154,17 +154,24 @@ namespace SolverRuntime
             return el.Aff.ToArray();
         }
 
+        /// <summary>The template with that key, or null.</summary>
+        internal static Objects.Template.TemplateBase Template(Collections c, int key)
+        {
+            Objects.Template.TemplateBase t;
+            return c.Templates.TryGetValue(key, out t) ? t : null;
+        }
+
         /// <summary>Weights P of the elements from the unit weight of their material.</summary>
         private static void ComputeWeights(Collections c)
         {
             foreach (ComputationalElement el in RigidElements(c))
-                if (c.GetTemplate(el.MaterialKey) is MaterialBase m)
+                if (Template(c, el.MaterialKey) is MaterialBase m)
                     el.ComputeWeights(m.w, Nodes(c, el));
             foreach (Frame frame in c.Frames.Collection.Values)
             {
                 double E, G, A, Iy, Iz, J;
-                var section = c.GetTemplate(frame.SectionTemplateKey) as FrameSectionTemplateBase;
-                if (section != null && c.GetTemplate(section.GetMaterialKey()) is MaterialBase m
+                var section = Template(c, frame.SectionTemplateKey) as FrameSectionTemplateBase;
+                if (section != null && Template(c, section.GetMaterialKey()) is MaterialBase m
                     && Solving.Structure.FrameProperties(c, frame, out E, out G, out A, out Iy, out Iz, out J))
                 {
                     double w = A * frame.Length[0] * m.w;

@@ -22,8 +22,7 @@ namespace DBManagement
             NodeStates,
             ModalValues,
             InverseTriangularValues,
-            PushOverValues,
-            SpringStates
+            PushOverValues
         }
 
         private static readonly JsonSerializerSettings settings = new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Objects };

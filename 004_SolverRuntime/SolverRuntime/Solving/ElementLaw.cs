@@ -2,6 +2,7 @@ using System;
 using MatrixManager;
 using Microsoft.Xna.Framework;
 using Objects;
+using Objects.ComputationalElements;
 
 namespace SolverRuntime.Solving
 {
@@ -14,11 +15,14 @@ namespace SolverRuntime.Solving
     {
         internal readonly ComputationalElement Element;
         private readonly AfferenceMatrix[] map;
+        private readonly NodeC[] nodes;
 
-        protected ElementLaw(ComputationalElement element, AfferenceMatrix[] map)
+        /// <summary>The generalized displacements are those of the nodes, map.Length / nodes.Length each.</summary>
+        protected ElementLaw(ComputationalElement element, AfferenceMatrix[] map, NodeC[] nodes)
         {
             Element = element;
             this.map = map;
+            this.nodes = nodes;
         }
 
         /// <summary>Forces f and, when k is not null, tangent k at the generalized displacements q.</summary>
@@ -47,6 +51,9 @@ namespace SolverRuntime.Solving
                                 if (k[a, b] != 0.0)
                                     K.Sum(ga, map[b].Read_Gdl(j) - 1, alfa * map[b].Read_Alfa(j) * k[a, b]);
                 }
+            if (R != null)
+                for (int a = 0; a < n; a++)
+                    nodes[a / (n / nodes.Length)].Status.F[a % (n / nodes.Length)] += f[a];
             if (Element.Status != null && Element.Status.U.Length == n)
             {
                 Array.Copy(q, Element.Status.U, n);
@@ -77,8 +84,8 @@ namespace SolverRuntime.Solving
     {
         private readonly double[,] kGlobal = new double[12, 12];
 
-        internal FrameLaw(ComputationalElement frame, AfferenceMatrix[] map, double L, double EA, double GJ, double EIy, double EIz)
-            : base(frame, map)
+        internal FrameLaw(ComputationalElement frame, AfferenceMatrix[] map, NodeC[] nodes, double L, double EA, double GJ, double EIy, double EIz)
+            : base(frame, map, nodes)
         {
             double[,] kl = new double[12, 12];
             kl[0, 0] = kl[6, 6] = EA / L; kl[0, 6] = -EA / L;
@@ -126,8 +133,8 @@ namespace SolverRuntime.Solving
         private readonly Spring spring;
         private readonly double[] e = new double[3];
 
-        internal TrussLaw(ComputationalElement truss, AfferenceMatrix[] map, Spring spring)
-            : base(truss, map)
+        internal TrussLaw(ComputationalElement truss, AfferenceMatrix[] map, NodeC[] nodes, Spring spring)
+            : base(truss, map, nodes)
         {
             this.spring = spring;
             Vector3 e1 = truss.ReferenceSystem.e1;

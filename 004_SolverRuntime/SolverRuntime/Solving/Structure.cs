@@ -4,6 +4,7 @@ using System.Linq;
 using MatrixManager;
 using ModelLibrary;
 using Objects;
+using Objects.ComputationalElements;
 using Objects.Material;
 using Objects.Template;
 
@@ -18,6 +19,7 @@ namespace SolverRuntime.Solving
     {
         internal readonly int N;
         internal readonly List<ElementLaw> Laws = new List<ElementLaw>();
+        private readonly List<NodeC> nodes;
         internal Vector ConstantLoad;
         internal Vector ReferenceLoad;
 
@@ -26,20 +28,33 @@ namespace SolverRuntime.Solving
             N = n;
             ConstantLoad = new Vector(n);
             ReferenceLoad = new Vector(n);
+            nodes = collections.NodeC.Collection.Values.ToList();
             foreach (Frame frame in collections.Frames.Collection.Values)
             {
                 double E, G, A, Iy, Iz, J;
                 if (!FrameProperties(collections, frame, out E, out G, out A, out Iy, out Iz, out J))
                     continue;
-                Laws.Add(new FrameLaw(frame, ModelManager.DisplacementMap(collections, frame), frame.Length[0], E * A, G * J, E * Iy, E * Iz));
+                Laws.Add(new FrameLaw(frame, ModelManager.DisplacementMap(collections, frame), Nodes(collections, frame), frame.Length[0], E * A, G * J, E * Iy, E * Iz));
             }
             foreach (Truss truss in collections.Truss.Collection.Values)
-                Laws.Add(new TrussLaw(truss, ModelManager.DisplacementMap(collections, truss), truss.Spring));
+                Laws.Add(new TrussLaw(truss, ModelManager.DisplacementMap(collections, truss), Nodes(collections, truss), truss.Spring));
         }
 
-        /// <summary>Resisting forces R (when not null) and tangent K (when not null) at the displacements U.</summary>
+        private static NodeC[] Nodes(Collections collections, ComputationalElement el)
+        {
+            return el.NodeKeys.Select(k => collections.NodeC.Get(k)).ToArray();
+        }
+
+        /// <summary>
+        /// Resisting forces R (when not null) and tangent K (when not null) at the displacements
+        /// U. With R, the forces of the elements on each node are summed in the node's state F
+        /// (the reactions on its restrained DOFs).
+        /// </summary>
         internal void Assemble(Vector U, Vector R, SparseMatrix K)
         {
+            if (R != null)
+                foreach (NodeC node in nodes)
+                    Array.Clear(node.Status.F, 0, node.Status.F.Length);
             foreach (ElementLaw law in Laws)
                 law.Assemble(U, R, K);
         }
@@ -51,8 +66,8 @@ namespace SolverRuntime.Solving
         internal static bool FrameProperties(Collections collections, Frame frame, out double E, out double G, out double A, out double Iy, out double Iz, out double J)
         {
             E = G = A = Iy = Iz = J = 0;
-            var section = collections.GetTemplate(frame.SectionTemplateKey) as RectangularSectionTemplate;
-            var material = section == null ? null : collections.GetTemplate(section.GetMaterialKey()) as SteelMaterial;
+            var section = ModelManager.Template(collections, frame.SectionTemplateKey) as RectangularSectionTemplate;
+            var material = section == null ? null : ModelManager.Template(collections, section.GetMaterialKey()) as SteelMaterial;
             if (section == null || material == null)
                 return false;
             E = material.E;

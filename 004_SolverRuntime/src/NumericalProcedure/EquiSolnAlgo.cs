@@ -39,8 +39,9 @@ namespace SolverRuntime.NumericalProcedure
         }
 
         /// <summary>
-        /// Newton-Raphson for the two small-displacement load-control methods; line-search Newton
-        /// for the large-displacement and adaptive ones. Uses the static integrator.
+        /// Newton-Raphson for the small-displacement load-control methods and the plain Newton-Raphson
+        /// ones; line-search Newton for the large-displacement, adaptive and line-search ones.
+        /// Uses the static integrator.
         /// </summary>
         internal static EquiSolnAlgo NewEquiSolnAlgo(Analysis an, int Combination)
         {
@@ -50,6 +51,8 @@ namespace SolverRuntime.NumericalProcedure
                 
                 case AnalysisMethodEnum.LoadControlNewton:
                 case AnalysisMethodEnum.LoadControlNewtonPushover:
+                case AnalysisMethodEnum.LinearElasticLoadControlNewtonRaphson:
+                case AnalysisMethodEnum.NonLinearElasticLoadControlNewtonRaphson:
                     result = new NewtonRaphson();
                     break;
                     case AnalysisMethodEnum.LoadControlNewtonLarge:
@@ -59,6 +62,18 @@ namespace SolverRuntime.NumericalProcedure
                 case AnalysisMethodEnum.AdaptiveControlNewtonArcLen:
                 case AnalysisMethodEnum.AdaptiveControlNewton:
                 case AnalysisMethodEnum.AdaptiveControlNewtonPushoverTrilinear:
+                case AnalysisMethodEnum.Secant:
+                case AnalysisMethodEnum.RegulaFalsi:
+                case AnalysisMethodEnum.Bisection:
+                case AnalysisMethodEnum.InitialInterpolated:
+                case AnalysisMethodEnum.LinearElasticLoadControlNewtonRaphsonWithLineSearch:
+                case AnalysisMethodEnum.NonLinearElasticLoadControlNewtonRaphsonWithLineSearch:
+                case AnalysisMethodEnum.LinearElasticLoadControlModifiedNewtonRaphsonWithLineSearch:
+                case AnalysisMethodEnum.NonLinearElasticLoadControlModifiedNewtonRaphsonWithLineSearch:
+                case AnalysisMethodEnum.LinearElasticLoadControlPeriodicModifiedNewtonRaphsonWithLineSearch:
+                case AnalysisMethodEnum.NonLinearElasticLoadControlPeriodicModifiedNewtonRaphsonWithLineSearch:
+                case AnalysisMethodEnum.LinearElasticLoadControlBFGSWithLineSearch:
+                case AnalysisMethodEnum.NonLinearElasticLoadControlBFGSWithLineSearch:
                     result = new NewtonLineSearch();
                     result.theLineSearch = SolverRuntime.LineSearch.LineSearch.NewLineSearch(an);
                     break;
@@ -98,6 +113,8 @@ namespace SolverRuntime.NumericalProcedure
                
                 case AnalysisMethodEnum.LoadControlNewton:
                 case AnalysisMethodEnum.LoadControlNewtonPushover:
+                case AnalysisMethodEnum.LinearElasticLoadControlNewtonRaphson:
+                case AnalysisMethodEnum.NonLinearElasticLoadControlNewtonRaphson:
                     result = new NewtonRaphson();
                     break;
                 case AnalysisMethodEnum.AdaptiveControlNewton:
@@ -107,6 +124,18 @@ namespace SolverRuntime.NumericalProcedure
                 case AnalysisMethodEnum.LoadControlNewtonPushoverLarge:
                 case AnalysisMethodEnum.LoadControlNewtonArcLenLarge:
                 case AnalysisMethodEnum.AdaptiveControlNewtonPushoverTrilinear:
+                case AnalysisMethodEnum.Secant:
+                case AnalysisMethodEnum.RegulaFalsi:
+                case AnalysisMethodEnum.Bisection:
+                case AnalysisMethodEnum.InitialInterpolated:
+                case AnalysisMethodEnum.LinearElasticLoadControlNewtonRaphsonWithLineSearch:
+                case AnalysisMethodEnum.NonLinearElasticLoadControlNewtonRaphsonWithLineSearch:
+                case AnalysisMethodEnum.LinearElasticLoadControlModifiedNewtonRaphsonWithLineSearch:
+                case AnalysisMethodEnum.NonLinearElasticLoadControlModifiedNewtonRaphsonWithLineSearch:
+                case AnalysisMethodEnum.LinearElasticLoadControlPeriodicModifiedNewtonRaphsonWithLineSearch:
+                case AnalysisMethodEnum.NonLinearElasticLoadControlPeriodicModifiedNewtonRaphsonWithLineSearch:
+                case AnalysisMethodEnum.LinearElasticLoadControlBFGSWithLineSearch:
+                case AnalysisMethodEnum.NonLinearElasticLoadControlBFGSWithLineSearch:
                     result = new NewtonLineSearch();
                     result.theLineSearch = SolverRuntime.LineSearch.LineSearch.NewLineSearch(an);
                     break;

@@ -3,6 +3,7 @@ using MatrixManager;
 using ModelLibrary;
 using Objects;
 using Objects.Analyses;
+using Objects.NodalActions;
 using SolverRuntime.Integrator;
 
 using System;
@@ -37,7 +38,8 @@ namespace SolverRuntime.NumericalProcedure
                 numIteration += 1;
                 bool ramo = an.Method == AnalysisMethodEnum.LoadControlNewton || an.Method == AnalysisMethodEnum.LoadControlNewtonPushoverLarge
                     || an.Method == AnalysisMethodEnum.LoadControlNewtonLarge  ||
-                    an.Method == AnalysisMethodEnum.LoadControlNewtonArcLenLarge;
+                    an.Method == AnalysisMethodEnum.LoadControlNewtonArcLenLarge || an.Method == AnalysisMethodEnum.LinearElasticLoadControlNewtonRaphson ||
+                    an.Method == AnalysisMethodEnum.NonLinearElasticLoadControlNewtonRaphson;
 
 
                 if (ramo )
