@@ -9,6 +9,8 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using ModelLibrary;
 using ModelManagement;
+using XNALibrary;
+using XNALibrary.Geometry;
 using Objects;
 using Objects.Object;
 using UtilityLibrary.Tipi;
@@ -84,7 +86,7 @@ namespace IDEcontrols
         private ViewColorElementEnum _viewColorElement = ViewColorElementEnum.None;
         private List<float> _gridX = new List<float>();
         private List<float> _gridY = new List<float>();
-        private bool _texturesToUpdate = true;
+        private Dictionary<ComputationalElement, float> _responseValues = new Dictionary<ComputationalElement, float>();
         private bool _multipleSelection;
 
         public userControlModel(WizardEnum wizard, bool isModelOpened)
@@ -100,7 +102,7 @@ namespace IDEcontrols
             // A double click on the view asks for the detail window of the response shown.
             _surface.DoubleClick += (s, e) =>
             {
-                if (!SuspendEvents && ModelDrawer.ResponseType != ResponseTypeEnum.NONE && ModelDrawer.ResponseType != ResponseTypeEnum.Undeformed)
+                if (!SuspendEvents && IsResponseShown)
                     ResponseEvent?.Invoke(this, ModelDrawer.ResponseType);
             };
         }
@@ -143,14 +145,22 @@ namespace IDEcontrols
             SetCurrentLevel();
         }
 
-        /// <summary>Has the drawer draw the model with this view's camera, level and hidden elements.</summary>
+        /// <summary>
+        /// Brings the drawing state up to date for this view: view type and camera of the drawer
+        /// and, when a response is shown, the value of each element on the colour map. The XNA
+        /// stand-in device renders nothing, so this is where a frame ends.
+        /// </summary>
         public void Redraw()
         {
             if (StopRendering || _device == null || model == null) return;
             ModelDrawer.ViewType = ViewTypeCurrent;
             ModelDrawer.Camera.SetView(_viewDirection, _target);
-            if (_texturesToUpdate) { ModelDrawer.UpdateTextures(_device, model.Collections, SessionDirPathAbsolute); _texturesToUpdate = false; }
-            ModelDrawer.Draw(_device, model, _view3D, _numberOfViews, _level, _hidden, _viewColorElement, _gridX, _gridY);
+            _responseValues = IsResponseShown ? ModelDrawer.GetResponseValues(model.Collections) : new Dictionary<ComputationalElement, float>();
+        }
+
+        private static bool IsResponseShown
+        {
+            get { return ModelDrawer.ResponseType != ResponseTypeEnum.NONE && ModelDrawer.ResponseType != ResponseTypeEnum.Undeformed; }
         }
 
         public void Dispose()
@@ -175,7 +185,8 @@ namespace IDEcontrols
         /// <summary>Looks along direction at the whole model.</summary>
         public void AutoZoom(ViewDirectionEnum direction)
         {
-            SetCenterModelAsViewTarget(this, null);
+            if (model != null) ModelDrawer.ZoomAll(model.Collections, direction);
+            _target = ModelDrawer.Camera.Target;
             SetView(direction, _view3D);
         }
 
@@ -189,9 +200,8 @@ namespace IDEcontrols
         /// <summary>Aims the camera at the centre of the model's nodes.</summary>
         public void SetCenterModelAsViewTarget(object sender, RoutedEventArgs e)
         {
-            List<Vector3> points = model == null ? new List<Vector3>() : model.Collections.Nodes.Collection.Values.Select(n => n.Point).ToList();
-            if (points.Count > 0)
-                _target = new Vector3((points.Min(p => p.X) + points.Max(p => p.X)) / 2, (points.Min(p => p.Y) + points.Max(p => p.Y)) / 2, (points.Min(p => p.Z) + points.Max(p => p.Z)) / 2);
+            Vector3 min, max;
+            if (model != null && ModelDrawer.GetBoundingBox(model.Collections, out min, out max)) _target = (min + max) / 2;
             Redraw();
         }
 
@@ -248,9 +258,9 @@ namespace IDEcontrols
             Redraw();
         }
 
+        /// <summary>Draws again after the textures of the model's materials changed.</summary>
         public void UpdateTexture()
         {
-            _texturesToUpdate = true;
             Redraw();
         }
         #endregion
@@ -294,11 +304,15 @@ namespace IDEcontrols
             Redraw();
         }
 
-        /// <summary>Recomputes the colour map (and, with updLimits, its limits) for the response shown.</summary>
+        /// <summary>
+        /// Recomputes the element values on the colour map; with updLimits the map limits are
+        /// taken anew from them.
+        /// </summary>
         public void UpdateColorMap(bool updColorMap, bool updLimits)
         {
             if (model == null) return;
-            ModelDrawer.UpdateColorMap(model.Collections, LastResponseAnalysisKey, LastResponseCombinationKey, LastResponseStep, updColorMap, updLimits);
+            if (updLimits) Patch.ClearMapValues();
+            if (updColorMap || updLimits) _responseValues = ModelDrawer.GetResponseValues(model.Collections);
         }
 
         /// <summary>Handler of the solver window's Closed: the analyses have run.</summary>
@@ -441,9 +455,25 @@ namespace IDEcontrols
         private void MouseOnSurface(int x, int y, bool click)
         {
             if (SuspendEvents || model == null) return;
-            Vector3 point = ModelDrawer.Camera.ScreenToWorld(new Vector2(x, y), _surface.Width, _surface.Height, _level);
+            Vector3 point = ScreenToWorld(x, y);
             if (click) Pick(point);
             else updateMousePosition?.Invoke(this, new MousePositionEventArgs { Position = point });
+        }
+
+        /// <summary>
+        /// The point of the working level under pixel (x, y) of the view: the camera's view plane
+        /// spans the field of view at its distance; the coordinate along the view direction is the
+        /// working level in plan view.
+        /// </summary>
+        private Vector3 ScreenToWorld(int x, int y)
+        {
+            Camera camera = ModelDrawer.Camera;
+            float height = Math.Max(_surface.Height, 1);
+            float perPixel = 2 * camera.Distance * (float)Math.Tan(camera.FieldOfView / 2) / height;
+            Vector3 right = Vector3.Cross(camera.Direction, camera.Up);
+            Vector3 p = camera.Target + right * ((x - _surface.Width / 2f) * perPixel) + camera.Up * ((height / 2f - y) * perPixel);
+            if (camera.ViewDirection == ViewDirectionEnum.XY) p.Z = _level;
+            return p;
         }
 
         private void Log(string text)

@@ -199,7 +199,7 @@ namespace IDEcontrols.ToolBarControl
             _filling = true;
             _conditions.Items.Clear();
             _conditions.Items.Add(new ComboBoxItem { Content = "(none)" });
-            foreach (LoadCondition lc in collections.GetLoadConditions()) _conditions.Items.Add(new ComboBoxItem { Content = lc.Name, Tag = lc });
+            foreach (LoadCondition lc in collections.LoadConditions.Values) _conditions.Items.Add(new ComboBoxItem { Content = lc.Name, Tag = lc });
             _scale.Value = ModelDrawer.ScaleFactorLoad;
             _filling = false;
             SetLoadCondition(0);

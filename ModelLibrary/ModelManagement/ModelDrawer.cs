@@ -103,6 +103,8 @@ namespace ModelManagement
         public static ResponseTypeEnum ResponseType = ResponseTypeEnum.NONE;
         public static float ScaleFactorResponse = 1;
         public static float ScaleFactorLoad = 1;
+        /// <summary>Id of the load condition whose loads are drawn (-1: none), picked in the toolbar's load panel.</summary>
+        public static int LoadConditionKey = -1;
         public static Camera Camera = new Camera();
         public static CursorPointer CursorPointer;
 
