@@ -1481,14 +1481,6 @@ namespace UtilityLibrary.Tipi
         FE_GDM
     }
 
-    public enum HelpContentEnum
-    {
-        productInfo,
-        userManual,
-        theoryManual,
-        webSite
-    }
-
     public enum FrameSectionAlignmentEnum
     {
         Center,
