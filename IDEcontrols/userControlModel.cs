@@ -13,6 +13,7 @@ using XNALibrary;
 using XNALibrary.Geometry;
 using Objects;
 using Objects.Object;
+using Objects.Template;
 using UtilityLibrary.Tipi;
 using UtilityLibrary.Units;
 
@@ -129,6 +130,23 @@ namespace IDEcontrols
                 _viewTypeCurrent = value;
                 if (toComputational && model != null && model.IsModified && !SuspendEvents) UpdateComputationalModelEvent?.Invoke();
                 Redraw();
+            }
+        }
+
+        /// <summary>
+        /// What a pick in the view does: Select selects, DesignNode and DRAW_GEOMETRY_1_POINT place
+        /// a node, DRAW_GEOMETRY_BY_TWO_POINTS2 draws a frame between two picks; the other drawing
+        /// modes place their picks as nodes.
+        /// </summary>
+        public ModeOfUseEnum ModeOfUse
+        {
+            get { return _modeOfUse; }
+            set
+            {
+                _modeOfUse = value;
+                _tool = ViewTool.None;
+                _picked.Clear();
+                ModelDesigner.Nodes.Clear();
             }
         }
 
@@ -325,10 +343,8 @@ namespace IDEcontrols
         #region Selection, visibility and tools
         public void Deselect()
         {
-            foreach (Element el in AllElements()) el.Selected = false;
-            _picked.Clear();
-            _tool = ViewTool.None;
-            _modeOfUse = ModeOfUseEnum.Select;
+            if (model != null) ModelSelector.Deselect(model.Collections);
+            ModeOfUse = ModeOfUseEnum.Select;
             updateModeOfUseEvent?.Invoke(this, new ModeOfUseEventArgs { ModeOfUse = _modeOfUse, ResponseType = ModelDrawer.ResponseType });
             updateProperty?.Invoke(this, EventArgs.Empty);
             Redraw();
@@ -343,7 +359,8 @@ namespace IDEcontrols
 
         public void SetSelectedAsInVisibleItem_Click(object sender, RoutedEventArgs e)
         {
-            foreach (Element el in AllElements()) if (el.Selected) { _hidden.Add(el); el.Selected = false; }
+            foreach (Element el in AllElements()) if (el.Selected) _hidden.Add(el);
+            if (model != null) ModelSelector.Deselect(model.Collections);
             Redraw();
         }
 
@@ -402,10 +419,13 @@ namespace IDEcontrols
 
         private void Pick(Vector3 point)
         {
+            if (model == null) return;
+            ModelSnapOperations.Snap(model.Collections, ref point);
             updateMousePosition?.Invoke(this, new MousePositionEventArgs { Position = point });
             if (_tool == ViewTool.None)
             {
-                SelectNodeAt(point);
+                if (_modeOfUse == ModeOfUseEnum.Select) SelectNodeAt(point);
+                else Design(point);
                 return;
             }
             _picked.Add(point);
@@ -418,7 +438,7 @@ namespace IDEcontrols
                     break;
                 case ViewTool.Copying:
                     foreach (Node n in model.Collections.Nodes.Collection.Values.Where(n => n.Selected).ToList())
-                        model.Collections.Nodes.Insert(new Node { Point = n.Point + delta });
+                        ModelDesigner.GetOrAddNode(model.Collections, n.Point + delta);
                     model.IsModified = true;
                     break;
                 case ViewTool.Stretching:
@@ -445,10 +465,28 @@ namespace IDEcontrols
 
         private void SelectNodeAt(Vector3 point)
         {
-            if (!_multipleSelection) foreach (Element el in AllElements()) el.Selected = false;
+            if (!_multipleSelection) ModelSelector.Deselect(model.Collections);
             Node nearest = model.Collections.Nodes.Collection.Values.OrderBy(n => (n.Point - point).Length()).FirstOrDefault();
-            if (nearest != null) nearest.Selected = true;
+            if (nearest != null) ModelSelector.Select(model.Collections, new Element[] { nearest });
             updateProperty?.Invoke(this, EventArgs.Empty);
+            Redraw();
+        }
+
+        /// <summary>A pick in a drawing mode: the point becomes a node of the design; two of them a frame in the frame mode.</summary>
+        private void Design(Vector3 point)
+        {
+            Collections c = model.Collections;
+            Node node = ModelDesigner.GetOrAddNode(c, point);
+            ModelDesigner.Nodes.Collection[ModelDesigner.Nodes.Count + 1] = node;
+            if (_modeOfUse == ModeOfUseEnum.DRAW_GEOMETRY_BY_TWO_POINTS2 && ModelDesigner.Nodes.Count >= 2)
+            {
+                Node first = ModelDesigner.Nodes.Collection.Values[ModelDesigner.Nodes.Count - 2];
+                TemplateBase section = c.Templates.Values.FirstOrDefault(t => PurposeTypeManager.SamePurposeTypeGroup(t.PurposeType, PurposeTypeEnum.Section));
+                if (ModelDesigner.TryAddGeometryFrameBy2Point(ref c, first.Point, node.Point, section == null ? -1 : section.Key, FrameSectionAlignmentEnum.Center) == 0)
+                    Log("No frame: the two points coincide or the frame is already there");
+            }
+            model.IsModified = true;
+            updateModeOfUseEvent?.Invoke(this, new ModeOfUseEventArgs { ModeOfUse = _modeOfUse, ResponseType = ModelDrawer.ResponseType });
             Redraw();
         }
 
@@ -483,19 +521,7 @@ namespace IDEcontrols
 
         private IEnumerable<Element> AllElements()
         {
-            if (model == null) yield break;
-            Collections c = model.Collections;
-            foreach (Element el in c.Nodes.Collection.Values) yield return el;
-            foreach (Element el in c.Quads.Collection.Values) yield return el;
-            foreach (Element el in c.Frames.Collection.Values) yield return el;
-            foreach (Element el in c.Truss.Collection.Values) yield return el;
-            foreach (Element el in c.Interfaces.Collection.Values) yield return el;
-            foreach (Element el in c.Restraints.Collection.Values) yield return el;
-            foreach (Element el in c.GeometryFrames.Collection.Values) yield return el;
-            foreach (Element el in c.GeometryPanels.Collection.Values) yield return el;
-            foreach (Element el in c.GeometryLineRestraints.Collection.Values) yield return el;
-            foreach (Element el in c.Archs.Collection.Values) yield return el;
-            foreach (Element el in c.Openings.Collection.Values) yield return el;
+            return model == null ? Enumerable.Empty<Element>() : ModelSelector.AllElements(model.Collections);
         }
         #endregion
     }
