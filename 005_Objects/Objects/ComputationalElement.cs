@@ -17,7 +17,7 @@ namespace Objects
     /// degrees of freedom (afference lists Aff, one per generalized displacement) and the weights
     /// P that go with them.
     /// </summary>
-    public class ComputationalElement : Element
+    public partial class ComputationalElement : Element
     {
         protected int[] _nodeKeys = new int[0];
         protected float[] _thickness = new float[0];

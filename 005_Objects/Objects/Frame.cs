@@ -14,7 +14,7 @@ namespace Objects
     /// as fractions of L, intensities Tbeta*). Its six afference lists are the translations and
     /// rotations shared by the two end nodes.
     /// </summary>
-    public class Frame : ComputationalElement
+    public partial class Frame : ComputationalElement
     {
         public Frame()
         {

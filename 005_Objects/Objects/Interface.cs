@@ -37,6 +37,35 @@ namespace Objects
         public override Spring[] GetTrasv() { return Trasv_1.Concat(Trasv_2).ToArray(); }
         public override Spring[] GetSlid() { return Slid.ToArray(); }
         public override Spring[] GetSlidOutPlan() { return SlidOutPlan.ToArray(); }
+
+        /// <summary>
+        /// Length, centre and frame of the interface: e1 along the edge from node 1 to node 2,
+        /// e3 the normal of the first parent element made normal to e1 (the frame of the edge
+        /// alone without a parent), e2 = e3 × e1, origin at node 1.
+        /// </summary>
+        public override bool SetGeometry(List<Node> nodes = null, bool ShowAlert = true, bool SolverCall = false)
+        {
+            if (nodes == null)
+                nodes = getNodes();
+            double l = UtilityLibrary.Matematics.Operations.DistanceBetween(nodes[0].Point, nodes[1].Point);
+            if (l < UtilityLibrary.Matematics.Operations.ToleranceNode)
+                return false;
+            _length = new[] { l };
+            ComputeG(nodes);
+            Microsoft.Xna.Framework.Vector3 e1 = Microsoft.Xna.Framework.Vector3.Normalize(nodes[1].Point - nodes[0].Point);
+            ReferenceSystem.SetFromAxis(e1, nodes[0].Point);
+            var parent = ModelLibrary.Model.GetIstance().Collections.TryGetElement(ParentElementKey1, ParentTypeElement1);
+            if (parent != null)
+            {
+                Microsoft.Xna.Framework.Vector3 n = parent.ReferenceSystem.e3 - e1 * Microsoft.Xna.Framework.Vector3.Dot(parent.ReferenceSystem.e3, e1);
+                if (n.LengthSquared() > 1e-12f)
+                {
+                    n.Normalize();
+                    ReferenceSystem.Set(e1, Microsoft.Xna.Framework.Vector3.Cross(n, e1), n, nodes[0].Point);
+                }
+            }
+            return true;
+        }
     }
 
     /// <summary>

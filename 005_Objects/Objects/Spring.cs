@@ -42,6 +42,26 @@ namespace Objects
         }
 
         /// <summary>
+        /// Stiffness: 0 the elastic one, any other branch the tangent of the backbone law at the
+        /// current displacement.
+        /// </summary>
+        public double GetK(int branch)
+        {
+            if (branch == 0)
+                return K;
+            double h = 1e-7 * Math.Max(Math.Abs(U), 1e-6);
+            return (BackBone(U + h) - BackBone(U - h)) / (2 * h);
+        }
+
+        /// <summary>
+        /// Current stress: force over area (0 without an area).
+        /// </summary>
+        public double GetStress()
+        {
+            return Area != 0 ? F / Area : 0;
+        }
+
+        /// <summary>
         /// Backbone law sampled on BackBonePoints abscissae from min to max.
         /// </summary>
         public void BackBoneCurve(out double[] x, out double[] y, double min, double max)

@@ -376,9 +376,9 @@ namespace UtilityLibrary.Tipi
     {
     }
 
-    public enum PurposeTemplateEnum
+    public static class PurposeTemplateEnum
     {
-        GROUP_OBJECT
+        public const PurposeTypeEnum GROUP_OBJECT = PurposeTypeEnum.Group;
     }
 
     public enum PurposeTypeEnum
@@ -451,7 +451,8 @@ namespace UtilityLibrary.Tipi
         LoadTamplate,
         TemplateStageItems,
         MasonryMaterial,
-        Adaptic_Dynamic_Load_Function
+        Adaptic_Dynamic_Load_Function,
+        TemplateObject
     }
 
     public enum PushModalTypeEnum
@@ -1290,9 +1291,9 @@ namespace UtilityLibrary.Tipi
         Faust
     }
 
-    public enum TemplatePurposeEnum
+    public static class TemplatePurposeEnum
     {
-        Schema
+        public const PurposeTypeEnum Schema = PurposeTypeEnum.Schema;
     }
 
     public enum TypeRestraintEnum
@@ -1462,10 +1463,12 @@ namespace UtilityLibrary.Tipi
         Criterion3
     }
 
-    public enum TemplatePurposeTypeEnum
+    // TemplateBase.PurposeType is one enum, PurposeTypeEnum; the callers that name a purpose
+    // under another type name read these constants of it.
+    public static class TemplatePurposeTypeEnum
     {
-        Group,
-        TemplateObject
+        public const PurposeTypeEnum Group = PurposeTypeEnum.Group;
+        public const PurposeTypeEnum TemplateObject = PurposeTypeEnum.TemplateObject;
     }
 
     public enum TypeBeamEnum

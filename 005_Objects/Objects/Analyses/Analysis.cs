@@ -60,6 +60,7 @@ namespace Objects.Analyses
         [Serialize("LineSearchMaxIterations")] public int LineSearchMaxIterations { get; set; } = 10;
         [Serialize("LineSearchMinEta")] public double LineSearchMinEta { get; set; } = 0.1;
         [Serialize("LineSearchMaxEta")] public double LineSearchMaxEta { get; set; } = 10;
+        [Serialize("PdeltaEffect")] public PdeltaEffectEnum PdeltaEffect { get; set; }
 
         // Modal
         [Serialize("NumberOfEigenModes")] public int NumberOfEigenModes { get; set; } = 10;

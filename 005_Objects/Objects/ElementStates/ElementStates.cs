@@ -125,5 +125,20 @@ namespace Objects.ElementStates
         public double U { get; set; }
         public double Up { get; set; }
         public PhaseEnum Phase { get; set; }
+
+        /// <summary>
+        /// Puts this stored state into the spring: force, displacement, phase and, for an elastic-
+        /// plastic spring, its initial force; with the tangent, the stiffness becomes K_tang.
+        /// </summary>
+        public void SetSpring(ref Objects.Spring spring, bool withTangent)
+        {
+            spring.F = F;
+            spring.U = U;
+            spring.Phase = Phase;
+            if (spring is Objects.SpringHysteretic h)
+                h.F0 = F0;
+            if (withTangent)
+                spring.K = K_tang;
+        }
     }
 }

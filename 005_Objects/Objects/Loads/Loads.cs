@@ -141,6 +141,17 @@ namespace Objects.Loads
         [Serialize("ElementKey")] public int ElementKey { get; set; }
         [Serialize("ElementType")] public ElementTypeEnum ElementType { get; set; }
         [Serialize("IdLoadTemplate")] public int IdLoadTemplate { get; set; }
+
+        public static string[] GetExcelHeaders() => new[] { "Load", "Element type", "Element", "Load template" };
+        public static string[] GetExcelHeadersDimension() => new[] { "", "", "", "" };
+
+        /// <summary>
+        /// Row of the load: its key, the element it is applied to and the name of its template.
+        /// </summary>
+        public object[] GetExcelValues(string loadTemplateName)
+        {
+            return new object[] { Key, ElementType.ToString(), ElementKey, loadTemplateName };
+        }
     }
 
     /// <summary>

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using Objects.Material;
 using System.ComponentModel;
 using TeltaZo;
 using UtilityLibrary.Tipi;
@@ -39,10 +41,23 @@ namespace Objects.Section
         public double BetaY { get; set; }
         public double BetaZ { get; set; }
         public double BetaT { get; set; }
+
+        /// <summary>
+        /// Copy of the state (its arrays copied too).
+        /// </summary>
+        public object Clone()
+        {
+            var copy = (FrameSectionState)MemberwiseClone();
+            copy.Deformations = (double[])Deformations.Clone();
+            copy.Forces = (double[])Forces.Clone();
+            copy.DisplacementsSx = (double[])DisplacementsSx.Clone();
+            return copy;
+        }
     }
 
     /// <summary>
-    /// Section made of fibres: coordinates FiberX (y, z of each fibre), areas and materials.
+    /// Section made of fibres: each fibre (FiberX) is a spring of its material over the fibre's
+    /// area and the section's integration length, at the coordinates (y, z) of FiberCoordinates.
     /// </summary>
     public class FiberFrameSection : FrameSection
     {
@@ -52,9 +67,17 @@ namespace Objects.Section
             FrameSectionType = FrameSectionTypeEnum.FiberFrameSection;
         }
 
-        [SerializeList("FiberX", true, false, 0, "Fiber")] public List<double[]> FiberX { get; set; } = new List<double[]>();
-        [SerializeList("FiberArea", true, false, 0, "A")] public List<double> FiberArea { get; set; } = new List<double>();
+        [SerializeList("FiberX", true, false, 0, "Fiber")] public List<Spring> FiberX { get; set; } = new List<Spring>();
+        [SerializeList("FiberCoordinates", true, false, 0, "YZ")] public List<double[]> FiberCoordinates { get; set; } = new List<double[]>();
         [SerializeList("FiberMaterialKey", true, false, 0, "M")] public List<int> FiberMaterialKey { get; set; } = new List<int>();
+
+        /// <summary>
+        /// Coordinate (0 = y, 1 = z) of the centroid of the fibre.
+        /// </summary>
+        public double BaricentricFiber(int fiber, int coordinate)
+        {
+            return FiberCoordinates[fiber][coordinate];
+        }
 
         /// <summary>
         /// Area-weighted centroid (y, z) of the fibres.
@@ -64,12 +87,70 @@ namespace Objects.Section
             double a = 0, y = 0, z = 0;
             for (int i = 0; i < FiberX.Count; i++)
             {
-                double ai = i < FiberArea.Count ? FiberArea[i] : 0;
-                a += ai;
-                y += ai * FiberX[i][0];
-                z += ai * FiberX[i][1];
+                a += FiberX[i].Area;
+                y += FiberX[i].Area * FiberCoordinates[i][0];
+                z += FiberX[i].Area * FiberCoordinates[i][1];
             }
             return a > 0 ? new[] { y / a, z / a } : new double[2];
+        }
+
+        /// <summary>
+        /// Divides the section of a rectangular template B × H into fibersPerSide × fibersPerSide
+        /// fibres (10 when not given), centred on the section's centroid. The fibres of a
+        /// reinforced section's outer ring are its cover (coverMaterial), the others its core
+        /// (material); each bar {y, z, area} adds a fibre of steelMaterial.
+        /// </summary>
+        public void discretize(MaterialBase material, MaterialBase coverMaterial, MaterialBase steelMaterial, int fibersPerSide, FrameSectionTemplateBase template, List<double[]> bars)
+        {
+            var rect = template as RectangularSectionTemplate;
+            if (rect == null)
+                throw new ArgumentException("Only rectangular sections are divided in fibres.", nameof(template));
+            int n = fibersPerSide > 0 ? fibersPerSide : 10;
+            FiberX.Clear();
+            FiberCoordinates.Clear();
+            FiberMaterialKey.Clear();
+            double dy = rect.B / (double)n, dz = rect.H / (double)n;
+            for (int i = 0; i < n; i++)
+            {
+                for (int j = 0; j < n; j++)
+                {
+                    bool cover = rect.IsReinforced && (i == 0 || j == 0 || i == n - 1 || j == n - 1);
+                    AddFiber(cover && coverMaterial != null ? coverMaterial : material, -rect.B / 2.0 + (i + 0.5) * dy, -rect.H / 2.0 + (j + 0.5) * dz, dy * dz);
+                }
+            }
+            if (bars != null)
+            {
+                foreach (double[] bar in bars)
+                    AddFiber(steelMaterial, bar[0], bar[1], bar[2]);
+            }
+            TemplateKey = rect.Key;
+            if (this is FiberRectangularFrameSection r)
+            {
+                r.Ny = n;
+                r.Nz = n;
+            }
+        }
+
+        // Fibre of the material: elastic stiffness E·A/Length, yielding at its tensile and
+        // compressive strengths times the area.
+        void AddFiber(MaterialBase material, double y, double z, double area)
+        {
+            double l = Length > 0 ? Length : 1;
+            double e = 0, ft = 0, fc = 0;
+            if (material is MasonryMaterial m)
+            {
+                e = m.Ever;
+                ft = m.FtmVer;
+                fc = m.FmVer;
+            }
+            else if (material is SteelMaterial s)
+            {
+                e = s.E;
+                ft = fc = s.Fy;
+            }
+            FiberX.Add(new SpringHysteretic { SpringPurpose = SpringPurposeEnum.AxialForceStress, K = e * area / l, Area = area, Length = l, Fy = new[] { ft * area, fc * area } });
+            FiberCoordinates.Add(new[] { y, z });
+            FiberMaterialKey.Add(material.Key);
         }
     }
 

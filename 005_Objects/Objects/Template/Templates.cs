@@ -18,6 +18,12 @@ namespace Objects.Template
         [Browsable(false)] [Serialize("PurposeType")] public PurposeTypeEnum PurposeType { get; set; }
         [Category("General")] [Serialize("Color")] public Color Color { get; set; } = Color.LightGray;
 
+        /// <summary>Height of the section a template describes (0 for templates that are not sections).</summary>
+        public virtual float GetH() { return 0; }
+
+        /// <summary>Area of the section a template describes (0 for templates that are not sections).</summary>
+        public virtual double GetA() { return 0; }
+
         public override string ToString()
         {
             return Name;
@@ -139,5 +145,8 @@ namespace Objects.Material
         [Serialize("B")] public float B { get; set; }
         [Serialize("H")] public float H { get; set; }
         [Serialize("IsReinforced")] public bool IsReinforced { get; set; }
+
+        public override float GetH() { return H; }
+        public override double GetA() { return (double)B * H; }
     }
 }
