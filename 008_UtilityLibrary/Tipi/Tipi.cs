@@ -728,6 +728,9 @@ namespace UtilityLibrary.Tipi
 
     public enum SaveQuadDxfEnum
     {
+        Lines,
+        Face3D,
+        PolyfaceMesh
     }
 
     public enum Schema1Lane1VehicleType
@@ -1392,6 +1395,8 @@ namespace UtilityLibrary.Tipi
 
     public enum DxfNormalEnum
     {
+        AsDrawn,
+        Reversed
     }
 
     public enum MassMatrixTypeEnum
@@ -1477,14 +1482,6 @@ namespace UtilityLibrary.Tipi
         Timoshenko,
         EulerBernoulli,
         FE_GDM
-    }
-
-    public enum HelpContentEnum
-    {
-        productInfo,
-        userManual,
-        theoryManual,
-        webSite
     }
 
     public enum FrameSectionAlignmentEnum

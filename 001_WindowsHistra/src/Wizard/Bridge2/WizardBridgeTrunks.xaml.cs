@@ -9,11 +9,8 @@ using System.Windows.Input;
 using CommonIDEControls.CustomStandard;
 using EventLoggerAndDebug;
 using ModelLibrary;
-using ModelLibrary.Tipi;
 using ModelLibrary.Wizard.Bridge;
 using UtilityLibrary.Tipi;
-using WindowsHistra.Code;
-using WindowsHistra.Code.Manager.UndoRedo;
 using static UtilityLibrary.Ordering.VersioningMethods;
 using Logger = EventLoggerAndDebug.Logger;
 #endregion

@@ -7,12 +7,8 @@ using System.Windows.Input;
 using System.Windows.Media.Media3D;
 using ModelLibrary;
 using CommonIDEControls.CustomStandard;
-using Model;
-using WindowsHistra.Settings;
-using DigitalAbutment;
 using ModelLibrary.Wizard.Bridge;
 using EventLoggerAndDebug;
-using ModelLibrary.Model;
 using Objects.Template;
 
 
