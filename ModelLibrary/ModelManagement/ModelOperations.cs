@@ -166,8 +166,8 @@ namespace ModelManagement
 
         /// <summary>
         /// Divides the fibre sections of the frames into their fibres from their rectangular
-        /// section templates: Ny × Nz fibres (10 × 10 when not given) of the template's material,
-        /// with the coordinates (y, z) of their centres from the centre of the section.
+        /// section templates: Ny × Nz fibres (10 × 10 when not given) of the template's material
+        /// (its cover of the unconfined one when reinforced), centred on the section.
         /// </summary>
         public static void SetFiberProperty(Collections collections)
         {
@@ -175,21 +175,9 @@ namespace ModelManagement
             {
                 if (!collections.Templates.TryGetValue(fs.TemplateKey, out TemplateBase t) || !(t is RectangularSectionTemplate r))
                     continue;
-                var rect = fs as FiberRectangularFrameSection;
-                int ny = rect != null && rect.Ny > 0 ? rect.Ny : 10, nz = rect != null && rect.Nz > 0 ? rect.Nz : 10;
-                double dy = r.B / ny, dz = r.H / nz;
-                fs.FiberX.Clear();
-                fs.FiberArea.Clear();
-                fs.FiberMaterialKey.Clear();
-                for (int i = 0; i < ny; i++)
-                {
-                    for (int j = 0; j < nz; j++)
-                    {
-                        fs.FiberX.Add(new[] { -r.B / 2 + (i + 0.5) * dy, -r.H / 2 + (j + 0.5) * dz });
-                        fs.FiberArea.Add(dy * dz);
-                        fs.FiberMaterialKey.Add(r.MaterialKey);
-                    }
-                }
+                var material = collections.Templates.TryGetValue(r.GetMaterialKey(), out TemplateBase m) ? m as MaterialBase : null;
+                var cover = collections.Templates.TryGetValue(r.GetUnconfinedMaterialKey(), out TemplateBase u) ? u as MaterialBase : null;
+                fs.discretize(material, cover, null, 0, r, null);
             }
         }
 

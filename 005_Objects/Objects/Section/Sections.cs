@@ -96,7 +96,8 @@ namespace Objects.Section
 
         /// <summary>
         /// Divides the section of a rectangular template B × H into fibersPerSide × fibersPerSide
-        /// fibres (10 when not given), centred on the section's centroid. The fibres of a
+        /// fibres (when not given, the section's own Ny × Nz or 10 × 10), centred on the section's
+        /// centroid. The fibres of a
         /// reinforced section's outer ring are its cover (coverMaterial), the others its core
         /// (material); each bar {y, z, area} adds a fibre of steelMaterial.
         /// </summary>
@@ -105,16 +106,18 @@ namespace Objects.Section
             var rect = template as RectangularSectionTemplate;
             if (rect == null)
                 throw new ArgumentException("Only rectangular sections are divided in fibres.", nameof(template));
-            int n = fibersPerSide > 0 ? fibersPerSide : 10;
+            var own = this as FiberRectangularFrameSection;
+            int ny = fibersPerSide > 0 ? fibersPerSide : own != null && own.Ny > 0 ? own.Ny : 10;
+            int nz = fibersPerSide > 0 ? fibersPerSide : own != null && own.Nz > 0 ? own.Nz : 10;
             FiberX.Clear();
             FiberCoordinates.Clear();
             FiberMaterialKey.Clear();
-            double dy = rect.B / (double)n, dz = rect.H / (double)n;
-            for (int i = 0; i < n; i++)
+            double dy = rect.B / (double)ny, dz = rect.H / (double)nz;
+            for (int i = 0; i < ny; i++)
             {
-                for (int j = 0; j < n; j++)
+                for (int j = 0; j < nz; j++)
                 {
-                    bool cover = rect.IsReinforced && (i == 0 || j == 0 || i == n - 1 || j == n - 1);
+                    bool cover = rect.IsReinforced && (i == 0 || j == 0 || i == ny - 1 || j == nz - 1);
                     AddFiber(cover && coverMaterial != null ? coverMaterial : material, -rect.B / 2.0 + (i + 0.5) * dy, -rect.H / 2.0 + (j + 0.5) * dz, dy * dz);
                 }
             }
@@ -124,10 +127,10 @@ namespace Objects.Section
                     AddFiber(steelMaterial, bar[0], bar[1], bar[2]);
             }
             TemplateKey = rect.Key;
-            if (this is FiberRectangularFrameSection r)
+            if (own != null)
             {
-                r.Ny = n;
-                r.Nz = n;
+                own.Ny = ny;
+                own.Nz = nz;
             }
         }
 
@@ -150,7 +153,7 @@ namespace Objects.Section
             }
             FiberX.Add(new SpringHysteretic { SpringPurpose = SpringPurposeEnum.AxialForceStress, K = e * area / l, Area = area, Length = l, Fy = new[] { ft * area, fc * area } });
             FiberCoordinates.Add(new[] { y, z });
-            FiberMaterialKey.Add(material.Key);
+            FiberMaterialKey.Add(material?.Key ?? -1);
         }
     }
 
