@@ -20,21 +20,15 @@ namespace ResourcesManager
     /// <summary>
     /// Images of the program, kept as WPF resources of an assembly (WpfStyle's Images/...): as
     /// WPF image sources for the windows, as System.Drawing icons and images for the Windows
-    /// Forms dialogs (read from the assembly's resources without WPF).
+    /// Forms dialogs (read from the assembly's resources without WPF, so that these run where
+    /// WPF does not: the class keeps no WPF-typed field).
     /// </summary>
     public static class ImageHelper
     {
-        static ImageSource icon;
-
         /// <summary>Icon of the program's windows.</summary>
         public static ImageSource Icon
         {
-            get
-            {
-                if (icon == null)
-                    icon = doGetImageSourceFromResource("WpfStyle", "Images/histra.ico");
-                return icon;
-            }
+            get { return doGetImageSourceFromResource("WpfStyle", "Images/histra.ico"); }
         }
 
         public static ImageSource doGetImageSourceFromResource(string assemblyName, string path)
