@@ -128,11 +128,19 @@ namespace UtilityLibrary.Tipi
 
     public enum CatSuoloIta18Enum
     {
+        CatA,
+        CatB,
+        CatC,
+        CatD,
+        CatE
     }
 
     public enum CatTopoIta18Enum
     {
-        CatT1
+        CatT1,
+        CatT2,
+        CatT3,
+        CatT4
     }
 
     public enum ClasseDiUsoEnum
