@@ -1489,14 +1489,6 @@ namespace UtilityLibrary.Tipi
         FE_GDM
     }
 
-    public enum HelpContentEnum
-    {
-        productInfo,
-        userManual,
-        theoryManual,
-        webSite
-    }
-
     public enum FrameSectionAlignmentEnum
     {
         Center,
