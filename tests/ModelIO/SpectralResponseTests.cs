@@ -34,3 +34,20 @@ namespace Tests.ModelIO
         }
     }
 }
+
+namespace Tests.ModelIO
+{
+    public class SectionBuilderTests
+    {
+        [Fact]
+        public void RectangleProperties()
+        {
+            var s = SectionBuilderUI.MainSectionBuilder.Compute(new[] { new System.Drawing.PointF(0, 0), new System.Drawing.PointF(30, 0), new System.Drawing.PointF(30, 50), new System.Drawing.PointF(0, 50) });
+
+            Assert.Equal((1500.0, 15.0, 25.0), (s.Area, s.Yg, s.Zg));
+            Assert.Equal(30 * 50.0 * 50 * 50 / 12, s.Iy, 6);
+            Assert.Equal(50 * 30.0 * 30 * 30 / 12, s.Iz, 6);
+            Assert.Equal(0, s.Iyz, 6);
+        }
+    }
+}
