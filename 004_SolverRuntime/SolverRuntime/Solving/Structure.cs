@@ -12,7 +12,7 @@ namespace SolverRuntime.Solving
 {
     /// <summary>
     /// The structure the solver works on: the laws of the model's elements that carry stiffness
-    /// (frames, trusses) on its N global DOFs, and the loads of the running analysis: the
+    /// (frames, trusses, quads' own springs, interfaces) on its N global DOFs, and the loads of the running analysis: the
     /// constant ones and the reference ones scaled by the load factor.
     /// </summary>
     internal class Structure
@@ -20,6 +20,12 @@ namespace SolverRuntime.Solving
         internal readonly int N;
         internal readonly List<ElementLaw> Laws = new List<ElementLaw>();
         private readonly List<NodeC> nodes;
+
+        /// <summary>
+        /// Elements left out of the stiffness: frames without a section and material the laws
+        /// know, interfaces without their two elements.
+        /// </summary>
+        internal readonly List<ComputationalElement> LeftOut = new List<ComputationalElement>();
         internal Vector ConstantLoad;
         internal Vector ReferenceLoad;
 
@@ -33,11 +39,33 @@ namespace SolverRuntime.Solving
             {
                 double E, G, A, Iy, Iz, J;
                 if (!FrameProperties(collections, frame, out E, out G, out A, out Iy, out Iz, out J))
+                {
+                    LeftOut.Add(frame);
                     continue;
+                }
                 Laws.Add(new FrameLaw(frame, ModelManager.DisplacementMap(collections, frame), Nodes(collections, frame), frame.Length[0], E * A, G * J, E * Iy, E * Iz));
             }
             foreach (Truss truss in collections.Truss.Collection.Values)
                 Laws.Add(new TrussLaw(truss, ModelManager.DisplacementMap(collections, truss), Nodes(collections, truss), truss.Spring));
+            foreach (Quad quad in collections.Quads.Collection.Values.Where(o => o.Spring != null))
+                Laws.Add(new PanelLaw(quad));
+            foreach (Interface i in collections.Interfaces.Collection.Values)
+            {
+                var e1 = collections.TryGetElement(i.ParentElementKey1, i.ParentTypeElement1) as ComputationalElement;
+                var e2 = collections.TryGetElement(i.ParentElementKey2, i.ParentTypeElement2) as ComputationalElement;
+                if (e1 == null || e2 == null || i.NodeKeys.Length < 2)
+                {
+                    LeftOut.Add(i);
+                    continue;
+                }
+                Laws.Add(new InterfaceLaw(i, e1, Corners(collections, e1), e2, Corners(collections, e2),
+                    collections.Nodes.Get(i.NodeKeys[0]).Point, collections.Nodes.Get(i.NodeKeys[1]).Point));
+            }
+        }
+
+        private static Microsoft.Xna.Framework.Vector3[] Corners(Collections collections, ComputationalElement el)
+        {
+            return el.NodeKeys.Select(k => collections.Nodes.Get(k).Point).ToArray();
         }
 
         private static NodeC[] Nodes(Collections collections, ComputationalElement el)
@@ -61,18 +89,26 @@ namespace SolverRuntime.Solving
 
         /// <summary>
         /// Section and material of a frame: a rectangular section B × H (B along e2, H along e3)
-        /// of the frame's section template, E and G of its steel.
+        /// of the frame's section template; E and G of its steel (Poisson's ratio 0.3) or masonry
+        /// (vertical modulus Ever, shear modulus Gd).
         /// </summary>
         internal static bool FrameProperties(Collections collections, Frame frame, out double E, out double G, out double A, out double Iy, out double Iz, out double J)
         {
             E = G = A = Iy = Iz = J = 0;
             var section = ModelManager.Template(collections, frame.SectionTemplateKey) as RectangularSectionTemplate;
-            var material = section == null ? null : ModelManager.Template(collections, section.GetMaterialKey()) as SteelMaterial;
-            if (section == null || material == null)
+            var material = section == null ? null : ModelManager.Template(collections, section.GetMaterialKey());
+            if (material is SteelMaterial steel)
+            {
+                E = steel.E;
+                G = E / (2 * (1 + 0.3));
+            }
+            else if (material is MasonryMaterial masonry)
+            {
+                E = masonry.Ever;
+                G = masonry.Gd;
+            }
+            else
                 return false;
-            E = material.E;
-            // Poisson's ratio of steel, 0.3.
-            G = E / (2 * (1 + 0.3));
             double b = section.B, h = section.H;
             A = b * h;
             Iy = b * h * h * h / 12.0;
