@@ -317,6 +317,44 @@ namespace Tests.ModelManagement
             Assert.Equal(new Vector2(0.5f, 1.5f), IntrinsicOperations.GetNaturalCoordinate(Vector2.Zero, new[] { Vector2.Zero, new Vector2(1, 0), new Vector2(1, 3), new Vector2(0, 3) }));
         }
 
+        [Fact]
+        public void ResponseCurvesAreReadFromTheResults()
+        {
+            Model model = MeshedWall();
+            var c = model.Collections;
+            var an = new Analysis { Key = 1, Name = "Push" };
+            var state = new AnalysisState(1, 1) { Step = 2, Fo = 100 };
+            var db = new DBManagement.DatabaseBase(model.DBresults);
+            for (int s = 0; s <= 2; s++)
+            {
+                var p = new DBManagement.PushOverValues { ModelPointKey = -1, Ux = 0.01 * s, Fx = 20 * s };
+                p.Set(1, 1, s);
+                db.Insert(DBManagement.DatabaseBase.Tables.PushOverValues, p);
+                foreach (int k in new[] { 1, 2 })
+                {
+                    var e = new QuadState(k) { F = new double[] { 5 * s, 0, 1, 0, 0, 0, 0 } };
+                    e.Set(1, 1, s);
+                    db.Insert(DBManagement.DatabaseBase.Tables.ElementStates, e);
+                }
+            }
+            db.FlushAndWait();
+            var group = new GroupObjects { Name = "Base" };
+            group.ElementKeys.Add(new KeyElementTypePair(1, ElementTypeEnum.Quad));
+            group.ElementKeys.Add(new KeyElementTypePair(2, ElementTypeEnum.Quad));
+
+            double[] d = ResponseOperations.GetValues(c, an, state, DirectionEnum.X, model.DBresults, group, WindowResponseTypeEnum.Displacement, ElementTypeEnum.All, null, out _, out _);
+            double[] lf = ResponseOperations.GetValues(c, an, state, DirectionEnum.X, model.DBresults, group, WindowResponseTypeEnum.LoadFactor, ElementTypeEnum.All, null, out _, out _);
+            double[] f = ResponseOperations.GetValues(c, an, state, DirectionEnum.X, model.DBresults, group, WindowResponseTypeEnum.Force, ElementTypeEnum.Quad, null, out Vector3? g, out _);
+            double[] none = ResponseOperations.GetValues(c, an, state, DirectionEnum.X, model.DBresults, group, WindowResponseTypeEnum.Force, ElementTypeEnum.Frame, null, out _, out string error);
+
+            Assert.Equal(new[] { 0, 0.01, 0.02 }, d, new Close());
+            Assert.Equal(new[] { 0, 0.2, 0.4 }, lf, new Close());
+            Assert.Equal(new[] { 0, 10.0, 20 }, f, new Close());
+            Assert.Equal(new Vector3(0.5f, 0, 1), g);
+            Assert.Null(none);
+            Assert.Contains("Frame", error);
+        }
+
         class Close : System.Collections.Generic.IEqualityComparer<double>
         {
             public bool Equals(double a, double b) => Math.Abs(a - b) < 1e-6;
