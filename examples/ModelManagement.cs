@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using CommonObjectManagement;
+using ModelManagement.ComputationalElementsOperations;
 using Microsoft.Xna.Framework;
 using ModelLibrary;
 using ModelManagement;
@@ -14,7 +15,7 @@ namespace Examples
 {
     /// <summary>
     /// Draws a wall panel and an arch on it, meshes the model, generates a load combination and
-    /// the analysis states, selects the elements of the masonry and frames the camera on the model.
+    /// the analysis states, selects the elements of the masonry, frames the camera on the model and runs a hysteretic spring.
     /// Examples.exe ModelManagement
     /// </summary>
     public static class ModelManagementExample
@@ -51,6 +52,10 @@ namespace Examples
             Console.WriteLine($"Selected: {ModelSelector.CollectionsDirectSelected.Quads.Count} quads, first {ModelSelector.FirstElementSelected()}");
             ModelDrawer.ZoomAll(c, ViewDirectionEnum.ViewXZ);
             Console.WriteLine($"Camera at {ModelDrawer.Camera.Position} looking at {ModelDrawer.Camera.Target}");
+
+            var spring = SpringOperations.GetSpring(SpringTypeEnum.HystereticType, 50, 0.5, 80, 2, 90, 6, -50, -0.5, -80, -2, -90, -6, 0.5, 0.3, 0.5, 0.3, 0, 0, 0, 0, 0, 0, 0, 0);
+            var history = new[] { 0, 1, 2, 3, 1.5, 0, -1, -3, -1.5, 0, 1.5, 3.5 };
+            Console.WriteLine("Hysteretic spring: " + string.Join(" ", SpringOperations.Run(SpringTypeEnum.HystereticType, history, null, spring).Select(st => $"({st.U:0.#};{st.F:0.#})")));
         }
     }
 }

@@ -355,6 +355,21 @@ namespace Tests.ModelManagement
             Assert.Contains("Frame", error);
         }
 
+        [Fact]
+        public void SpringLawsRunUnderALoadHistory()
+        {
+            Spring ep = SpringOperations.GetSpring(SpringTypeEnum.ElastoPlasticType, Cyclic_AnyLoad.IstresiType.Kinematic, 100, 0, 0, 1, 1, 1, 1, 0, 1, 1, 1, 1);
+            var states = SpringOperations.Run(SpringTypeEnum.ElastoPlasticType, new[] { 0.005, 0.02, 0.01, -0.02, 0.02 }, null, ep);
+            Assert.Equal(new[] { 0.5, 1, 0, -1, 1 }, states.Select(x => x.F), new Close());
+            Assert.Equal((PhaseEnum.ELASTIC, PhaseEnum.ELASTIC_PLASTIC), (states[0].Phase, states[1].Phase));
+            Assert.Equal(0.01, states[1].Up[0], 9);
+
+            Spring friction = SpringOperations.GetSpring(SpringTypeEnum.CoulumbType02, 100, 0, 0.5, 0, 0, -1, 4, Coulumb_AnyLoad.ParameterToUpdate.None, Coulumb_AnyLoad.IstresiType.Kinematic);
+            states = SpringOperations.Run(SpringTypeEnum.CoulumbType02, new[] { 0.01, 0.1, 0.05 }, new[] { -10.0, -10, -10 }, friction);
+            Assert.Equal(new[] { 4, 5, -3.75 }, states.Select(x => x.F), new Close());
+            Assert.Equal(-10, states[2].N);
+        }
+
         class Close : System.Collections.Generic.IEqualityComparer<double>
         {
             public bool Equals(double a, double b) => Math.Abs(a - b) < 1e-6;

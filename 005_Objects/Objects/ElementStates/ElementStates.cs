@@ -122,11 +122,13 @@ namespace Objects.ElementStates
         public int SpringIndex { get; set; }
         public double F { get; set; }
         public double F0 { get; set; }
-        public double Fy { get; set; }
+        /// <summary>Yield forces on the tension and compression side.</summary>
+        public double[] Fy { get; set; } = new double[2];
         public double K_tang { get; set; }
         public double N { get; set; }
         public double U { get; set; }
-        public double Up { get; set; }
+        /// <summary>Plastic displacements on the tension and compression side.</summary>
+        public double[] Up { get; set; } = new double[2];
         public PhaseEnum Phase { get; set; }
     }
 }
