@@ -33,6 +33,7 @@ namespace ModelLibrary
         public Model(WizardEnum wizard, bool setAsIstance)
         {
             Wizard = wizard;
+            WizardData = WizardBase.Create(wizard);
             AddDefaultLayers();
             AddDefaultActionTables();
             if (setAsIstance)

@@ -280,7 +280,14 @@ namespace UtilityLibrary.Tipi
         Arch,
         Opening,
         ModelPoint,
-        Layer
+        Layer,
+        BarrelVault,
+        CrossVault,
+        CloisterVault,
+        SpecchioVault,
+        DomicalVault,
+        Dome,
+        Drum
     }
 
     public enum FrameSectionTypeEnum
@@ -297,14 +304,19 @@ namespace UtilityLibrary.Tipi
         Wilson
     }
 
+    /// <summary>
+    /// End of the bridge an abutment stands at. The first one (left, SX) carries the span on
+    /// its right side (Right), the last one (DX) on its left side (Left): the wizard pages name
+    /// the same two ends in these ways.
+    /// </summary>
     public enum kindOfAbutment
     {
         SX,
         DX,
-        Left,
-        Right,
-        AB1,
-        AbutmentIn,
+        Left = DX,
+        Right = SX,
+        AB1 = SX,
+        AbutmentIn = SX,
         left = Left,
         right = Right
     }
@@ -747,6 +759,9 @@ namespace UtilityLibrary.Tipi
 
     public enum ShapeArchEnum
     {
+        Parabolic = 1,
+        Elliptical = 2,
+        Circular = 3
     }
 
     public enum SnapOptionEnum
