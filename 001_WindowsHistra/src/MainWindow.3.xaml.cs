@@ -15,19 +15,16 @@ using MatrixManager;
 using ModelLibrary;
 using ModelManagement;
 using UtilityLibrary;
-using HistorySaverManager;
 using CommonIDEControls;
 using CommonIDEControls.CustomStandard;
 using UtilityLibrary.IO;
 using UtilityLibrary.Units;
 using IDEcontrols;
-using DockPanelSplitter;
-using IDEcontrols.ModelDesigner;
 using LanguageManager;
 using IDEcontrols.ToolBarControl;
 using System.Windows.Media;
-using IDEcontrols.CommandProgram;
 using EventLoggerAndDebug;
+using Tipi = UtilityLibrary.Tipi;
 
 namespace WindowsHistra
 {

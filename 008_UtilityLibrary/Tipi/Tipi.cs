@@ -739,6 +739,9 @@ namespace UtilityLibrary.Tipi
 
     public enum SaveQuadDxfEnum
     {
+        Lines,
+        Face3D,
+        PolyfaceMesh
     }
 
     public enum Schema1Lane1VehicleType
@@ -1406,6 +1409,8 @@ namespace UtilityLibrary.Tipi
 
     public enum DxfNormalEnum
     {
+        AsDrawn,
+        Reversed
     }
 
     public enum MassMatrixTypeEnum

@@ -1,6 +1,5 @@
 using CommonIDEControls.CustomStandard;
 using EventLoggerAndDebug;
-using Objects.Collections;
 using Objects.Loads;
 using ResourcesManager;
 using SolverRuntime;
@@ -13,6 +12,7 @@ using System.Windows;
 using System.Windows.Controls;
 using UtilityLibrary;
 using static CommonIDEControls.CustomStandard.UnitsControl;
+using Tipi = UtilityLibrary.Tipi;
 
 namespace WindowsHistra.Load
 {

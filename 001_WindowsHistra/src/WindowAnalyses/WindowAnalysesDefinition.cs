@@ -1,13 +1,9 @@
 using CommonIDEControls.CustomStandard;
 using EventLoggerAndDebug;
 using IDEcontrols;
-using ModelEditorCommon;
-using ModelEditorCommon.file;
 using Objects;
 using Objects.Analyses;
 using Objects.Loads;
-using Objects.Sections;
-using CommonIDEControls.CustomWpfWindow;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,7 +12,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using UtilityLibrary;
 using UtilityLibrary.Tipi;
-using WindowsHistra.Localization;
 using ValueChangedEventArgs = CommonIDEControls.CustomStandard.UnitsControl.ValueChangedEventArgs;
 
 namespace WindowsHistra.WindowAnalyses

@@ -10,7 +10,6 @@ using Objects.ElementStates;
 using DBManagement;
 using Objects.NodeStates;
 using SolverRuntime.NumericalProcedure;
-using Geometry;
 using EventLoggerAndDebug;
 
 namespace SolverRuntime.AnalysisProcedure
@@ -160,7 +159,7 @@ namespace SolverRuntime.AnalysisProcedure
 
                         s = "Modal Partecipation Coefficents : " +
                                    "Gx = " + Math.Round(modVal.Gammax, 4) + " " +
-                                   "Gy = " + Math.Round(modVal.Gammay, 4) + " " + "Gz = " + Math.Round(modVal.Gammay, 4);
+                                   "Gy = " + Math.Round(modVal.Gammay, 4) + " " + "Gz = " + Math.Round(modVal.Gammaz, 4);
                         LogAnalysisEvent_RaiseEvent(s);
                         Logger.Log("Analysis: " + an.Name + ", " + s);
 

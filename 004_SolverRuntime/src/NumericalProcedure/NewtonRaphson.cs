@@ -1,10 +1,8 @@
 using EventLoggerAndDebug;
 using MatrixManager;
 using ModelLibrary;
-using ModelLibrary.Nodes;
 using Objects;
 using Objects.Analyses;
-using Objects.Logical;
 using Objects.NodalActions;
 using SolverRuntime.Integrator;
 
@@ -40,7 +38,8 @@ namespace SolverRuntime.NumericalProcedure
                 numIteration += 1;
                 bool ramo = an.Method == AnalysisMethodEnum.LoadControlNewton || an.Method == AnalysisMethodEnum.LoadControlNewtonPushoverLarge
                     || an.Method == AnalysisMethodEnum.LoadControlNewtonLarge  ||
-                    an.Method == AnalysisMethodEnum.LoadControlNewtonArcLenLarge;
+                    an.Method == AnalysisMethodEnum.LoadControlNewtonArcLenLarge || an.Method == AnalysisMethodEnum.LinearElasticLoadControlNewtonRaphson ||
+                    an.Method == AnalysisMethodEnum.NonLinearElasticLoadControlNewtonRaphson;
 
 
                 if (ramo )

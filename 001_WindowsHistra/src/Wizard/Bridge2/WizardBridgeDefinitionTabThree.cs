@@ -5,21 +5,14 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using CommonIDEControls.CustomStandard;
-using ModelLibrary.Extensions;
 using ModelLibrary.Wizard.Bridge;
 using ModelManagement.Mesher;
 using UtilityLibrary;
 using UtilityLibrary.Tipi;
 using ModelLibrary;
-using Microsoft.SolverFoundation.Solvers;
-using Microsoft.SolverFoundation.Services;
 using System.Windows.Threading;
 using EventLoggerAndDebug;
-using ObjectBuilderInterface;
-using Objects.Constant;
-using ObjectBuilderFactory;
 using Objects.Template;
-using Objects.Deck.Material;
 
 
 
