@@ -20,8 +20,7 @@ namespace Examples
         public static void Run(string[] args)
         {
             var model = new Model(WizardEnum.HISTRAWizard, true);
-            Model.wizardBridge.Definition.Width = 8;
-            Model.wizardBridge.DataList.AddRange(new BridgeElement[] {
+            Model.wizardBridge.DataList.AddRange(new object[] { new ModelLibrary.Wizard.Bridge.BridgeDefinition { Width = 8 },
                 new ModelLibrary.Wizard.Bridge.Abutment { b2 = 3, H = 5 }, new ModelLibrary.Wizard.Bridge.Span { L = 12, f = 3, Tb = 0.8f },
                 new ModelLibrary.Wizard.Bridge.Abutment { b2 = 3, H = 5 } });
             var bridge = new Bridge();

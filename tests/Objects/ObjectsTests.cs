@@ -33,8 +33,7 @@ namespace Tests.Objects
         public void BridgeTakesItsGeometryFromTheWizard()
         {
             Model.wizardBridge = new global::ModelLibrary.Wizard.WizardBridge();
-            Model.wizardBridge.Definition.Width = 8;
-            Model.wizardBridge.DataList.AddRange(new BridgeElement[] {
+            Model.wizardBridge.DataList.AddRange(new object[] { new BridgeDefinition { Width = 8 },
                 new Abutment { b2 = 3, H = 5 }, new Span { L = 10, f = 2, Tb = 0.8f }, new Pier { b2 = 2, H = 6.5f },
                 new Span { L = 12, f = 3, Tb = 0.8f }, new Abutment { b2 = 3, H = 5 } });
             var bridge = new Bridge();
