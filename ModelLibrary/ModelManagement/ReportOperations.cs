@@ -52,6 +52,66 @@ namespace ModelManagement.Material
 
 namespace ModelManagement.Load
 {
+    /// <summary>
+    /// Rows of the load templates: a row per load condition of a template, with its value and
+    /// direction and how the condition enters the combinations.
+    /// </summary>
+    static class LoadRows
+    {
+        internal static string[] Headers() => new[] { "Load", "Load condition", "Value", "Direction", "Combination coefficient" };
+
+        internal static object[] Values(LoadTemplate load, LoadTemplateItem item, SortedList<int, CombinationCoefficientData> coefficients, SortedList<int, LoadCondition> loadConditions)
+        {
+            LoadCondition lc = loadConditions.Values.FirstOrDefault(c => c.Id == item.IdLoadCondition);
+            string coefficient = lc != null && coefficients.TryGetValue(lc.Id, out CombinationCoefficientData c) ? LoadTemplateManager.GetCoefficient(lc, c) : "";
+            return new object[] { load.Name, lc?.Name ?? "", item.Value, item.Direction.ToString(), coefficient };
+        }
+    }
+
+    public static class AreaLoadOperations
+    {
+        public static string[] GetExcelHeadersInput() => LoadRows.Headers();
+        public static string[] GetExcelHeadersDimensionInput() => new[] { "", "", "[F/L2]", "", "" };
+
+        public static object[] GetExcelInputValues(Collections collections, LoadTemplate load, LoadTemplateItem item, SortedList<int, CombinationCoefficientData> coefficients, SortedList<int, LoadCondition> loadConditions)
+        {
+            return LoadRows.Values(load, item, coefficients, loadConditions);
+        }
+    }
+
+    public static class VaultLoadOperations
+    {
+        public static string[] GetExcelHeadersInput() => LoadRows.Headers();
+        public static string[] GetExcelHeadersDimensionInput() => new[] { "", "", "[F/L2]", "", "" };
+
+        public static object[] GetExcelInputValues(Collections collections, LoadTemplate load, LoadTemplateItem item, SortedList<int, CombinationCoefficientData> coefficients, SortedList<int, LoadCondition> loadConditions)
+        {
+            return LoadRows.Values(load, item, coefficients, loadConditions);
+        }
+    }
+
+    public static class LineLoadOperations
+    {
+        public static string[] GetExcelHeadersInput() => LoadRows.Headers();
+        public static string[] GetExcelHeadersDimensionInput() => new[] { "", "", "[F/L]", "", "" };
+
+        public static object[] GetExcelInputValues(Collections collections, LoadTemplate load, LoadTemplateItem item, SortedList<int, CombinationCoefficientData> coefficients, SortedList<int, LoadCondition> loadConditions)
+        {
+            return LoadRows.Values(load, item, coefficients, loadConditions);
+        }
+    }
+
+    public static class PointLoadOperations
+    {
+        public static string[] GetExcelHeadersInput() => LoadRows.Headers();
+        public static string[] GetExcelHeadersDimensionInput() => new[] { "", "", "[F]", "", "" };
+
+        public static object[] GetExcelInputValues(Collections collections, LoadTemplate load, LoadTemplateItem item, SortedList<int, CombinationCoefficientData> coefficients, SortedList<int, LoadCondition> loadConditions)
+        {
+            return LoadRows.Values(load, item, coefficients, loadConditions);
+        }
+    }
+
     public static class LoadConditionOperations
     {
         public static string[] GetExcelHeadersInput() => new[] { "Load condition", "Name", "Description", "Action", "γ fav EQU", "γ unfav EQU", "γ fav STR", "γ unfav STR", "γ fav GEO", "γ unfav GEO", "Main", "Mass X", "Mass Y", "Mass Z" };
@@ -131,6 +191,27 @@ namespace ModelManagement.Analyses
         {
             int points = loadFunctionItems.Values.Count(i => i.loadFunctionKey == an.LoadFunctionKey);
             return new object[] { an.Name, an.Method.ToString(), an.ConvergenceCriteria.ToString(), an.ConvergenceTolerance, an.MaxIterations, an.AnalysisStepSize, an.StepSave, an.maxU, points };
+        }
+    }
+
+    public static class ModalAnalysisOperations
+    {
+        public static string[] GetExcelHeadersResponse() => new[] { "Analysis", "Mode", "T", "f", "ω", "Γx", "Γy", "Γz", "Mx", "My", "Mz", "ΣMx", "ΣMy", "ΣMz" };
+        public static string[] GetExcelHeadersDimensionResponse() => new[] { "", "", "[s]", "[Hz]", "[rad/s]", "", "", "", "[%]", "[%]", "[%]", "[%]", "[%]", "[%]" };
+
+        /// <summary>
+        /// Row of a mode: period, frequencies, participation factors, the shares of mass of the
+        /// mode and, summed over the modes written so far (sum, started when null), the
+        /// cumulative shares.
+        /// </summary>
+        public static object[] GetExcelValuesResponse(Objects.Others.TableItem item, Objects.ElementStates.ModalValues mode, ref double[] sum)
+        {
+            if (sum == null)
+                sum = new double[3];
+            sum[0] += mode.Mx_pcent;
+            sum[1] += mode.My_pcent;
+            sum[2] += mode.Mz_pcent;
+            return new object[] { item.Analysis.Name, mode.Mode, mode.Tn, mode.Fn, mode.Wn, mode.Gammax, mode.Gammay, mode.Gammaz, mode.Mx_pcent, mode.My_pcent, mode.Mz_pcent, sum[0], sum[1], sum[2] };
         }
     }
 

@@ -15,6 +15,7 @@ using Objects.ElementStates;
 using Objects.ComputationalElements;
 using Objects.Loads;
 using Objects.Object;
+using Objects.Others;
 using UtilityLibrary.Tipi;
 using Xunit;
 
@@ -272,6 +273,15 @@ namespace Tests.ModelManagement
             Vector3 expected = new Vector3(0.01f, 0, 0) + Vector3.Cross(new Vector3(0, 0.002f, 0), corner.Point - new Vector3(0.5f, 0, 0.5f));
             Assert.Equal(new object[] { "Step 1", corner.Key }, row.Take(2));
             Assert.Equal(new[] { expected.X, expected.Y, expected.Z, 0, 0.002, 0 }, row.Skip(2).Select(Convert.ToDouble), new Close());
+
+            c.LoadConditions.Add(4, new LoadCondition { Id = 4, Name = "Traffic", TypeData = TypeDataEnum.Vehicle });
+            var load = new LoadTemplate { Name = "Lane" };
+            load.LoadtemplateItemList.Add(1, new LoadTemplateItem { IdLoadCondition = 4, Value = 9 });
+            Assert.Equal(new object[] { "Lane", "Traffic", 9.0, "Z", "Vehicle*1" }, AreaLoadOperations.GetExcelInputValues(c, load, load.LoadtemplateItemList[1], c.CombinationCoefficients, c.LoadConditions));
+            double[] sum = null;
+            var item = new TableItem { Analysis = new Analysis { Name = "Modal" } };
+            ModalAnalysisOperations.GetExcelValuesResponse(item, new ModalValues { Mx_pcent = 60 }, ref sum);
+            Assert.Equal(90.0, ModalAnalysisOperations.GetExcelValuesResponse(item, new ModalValues { Mode = 2, Mx_pcent = 30 }, ref sum)[11]);
         }
 
         [Fact]
