@@ -38,7 +38,9 @@ namespace ModelManagement
 
         public static IEnumerable<Element> GetGeometryElements(Collections c)
         {
-            return c.GeometryPanels.Collection.Values.Cast<Element>().Concat(c.Archs.Collection.Values).Concat(c.GeometryFrames.Collection.Values);
+            return c.GeometryPanels.Collection.Values.Cast<Element>().Concat(c.Archs.Collection.Values).Concat(c.GeometryFrames.Collection.Values)
+                .Concat(c.BarrelVaults.Collection.Values).Concat(c.CrossVaults.Collection.Values).Concat(c.CloisterVaults.Collection.Values)
+                .Concat(c.SpecchioVaults.Collection.Values).Concat(c.DomicalVaults.Collection.Values).Concat(c.Domes.Collection.Values).Concat(c.Drums.Collection.Values);
         }
 
         /// <summary>
@@ -64,6 +66,12 @@ namespace ModelManagement
                         ArcoMesher.Mesh(c, nodes, a);
                     else if (e is GeometryFrame f)
                         GeometryElementsOperations.GeometryFrameOperations.SetFrameSegments(c, f);
+                    else if (e is Dome d)
+                        Mesher.DomeMesher.Mesh(c, nodes, d);
+                    else if (e is Drum dr)
+                        Mesher.DrumMesher.Mesh(c, nodes, dr);
+                    else
+                        Mesher.VaultMesher.Mesh(c, nodes, (GeometryElement)e);
                     e.IsGeometryModified = false;
                 }
                 RemoveUnusedNodes(c);
@@ -79,7 +87,7 @@ namespace ModelManagement
 
         static IEnumerable<ComputationalElement> Children(Collections c, Element e)
         {
-            return c.Quads.Collection.Values.Cast<ComputationalElement>().Concat(c.Frames.Collection.Values).Concat(c.Truss.Collection.Values).Concat(c.Restraints.Collection.Values)
+            return c.Quads.Collection.Values.Cast<ComputationalElement>().Concat(c.Vertices.Collection.Values).Concat(c.Frames.Collection.Values).Concat(c.Truss.Collection.Values).Concat(c.Restraints.Collection.Values)
                 .Where(x => x.ParentKey == e.Key && x.ParentTypeElement == e.TypeElem);
         }
 
@@ -88,6 +96,7 @@ namespace ModelManagement
             foreach (ComputationalElement x in Children(c, e).ToList())
             {
                 if (x is Quad) c.Quads.Remove(x.Key);
+                else if (x is Vertex) c.Vertices.Remove(x.Key);
                 else if (x is Frame) c.Frames.Remove(x.Key);
                 else if (x is Truss) c.Truss.Remove(x.Key);
                 else c.Restraints.Remove(x.Key);
@@ -110,6 +119,57 @@ namespace ModelManagement
             return q;
         }
 
+        /// <summary>
+        /// Meshes the surface point(u, v), u and v in [0, 1], of parent with nu × nv quads (u
+        /// closed round when closedU): nodal normals from the derivatives of the surface,
+        /// thickness(u, v); a quad with two corners on one node becomes a vertex, one whose centre
+        /// is in a hole is left out. Returns the grid of nodes.
+        /// </summary>
+        internal static Node[,] MeshSurface(Collections c, NodeFinder nodes, GeometryElement parent, int layer, int nu, int nv, bool closedU,
+            Func<float, float, Vector3> point, Func<float, float, float> thickness, Func<float, float, bool> hole = null)
+        {
+            int cols = closedU ? nu : nu + 1;
+            var grid = new Node[cols, nv + 1];
+            var normal = new Vector3[cols, nv + 1];
+            const float e = 1e-3f;
+            for (int i = 0; i < cols; i++)
+            {
+                for (int j = 0; j <= nv; j++)
+                {
+                    float u = (float)i / nu, v = (float)j / nv;
+                    grid[i, j] = nodes.Get(point(u, v), layer);
+                    Vector3 n = Vector3.Cross(point(Math.Min(u + e, closedU ? u + e : 1), v) - point(Math.Max(u - e, closedU ? u - e : 0), v),
+                        point(u, Math.Min(v + e, 1)) - point(u, Math.Max(v - e, 0)));
+                    normal[i, j] = n.LengthSquared() > 0 ? Vector3.Normalize(n) : parent.ReferenceSystem.e3;
+                }
+            }
+            for (int i = 0; i < nu; i++)
+            {
+                int i1 = (i + 1) % cols;
+                for (int j = 0; j < nv; j++)
+                {
+                    float uc = (i + 0.5f) / nu, vc = (j + 0.5f) / nv;
+                    if (hole != null && hole(uc, vc))
+                        continue;
+                    var corners = new[] { Tuple.Create(i, j), Tuple.Create(i1, j), Tuple.Create(i1, j + 1), Tuple.Create(i, j + 1) }
+                        .GroupBy(t => grid[t.Item1, t.Item2].Key).Select(g => g.First()).ToArray();
+                    if (corners.Length < 3)
+                        continue;
+                    Node[] n = corners.Select(t => grid[t.Item1, t.Item2]).ToArray();
+                    float[] t = corners.Select(x => thickness((float)x.Item1 / nu, (float)x.Item2 / nv)).ToArray();
+                    Vector3[] nn = corners.Select(x => normal[x.Item1, x.Item2]).ToArray();
+                    if (n.Length == 4)
+                        AddQuad(c, parent, parent.MaterialKey, n, t, nn);
+                    else
+                    {
+                        var vx = new Vertex(parent, parent.MaterialKey, n.Select(x => x.Key).ToArray(), nn, t) { LayerKey = parent.LayerKey, KeyGroupObjects = parent.KeyGroupObjects };
+                        c.Vertices.Insert(vx);
+                    }
+                }
+            }
+            return grid;
+        }
+
         static void RemoveUnusedNodes(Collections c)
         {
             var used = new HashSet<int>(ModelSelector.AllElements(c).Where(e => !(e is NodeC)).SelectMany(e => e is ComputationalElement x ? x.NodeKeys : e is GeometryElement g ? g.NodeKeys : new int[0]));
@@ -118,7 +178,7 @@ namespace ModelManagement
         }
 
         /// <summary>
-        /// An interface on every edge two quads share: rows of springs (DefaultValues.InterfaceNrow)
+        /// An interface on every edge two shells (quads, vertices) share: rows of springs (DefaultValues.InterfaceNrow)
         /// for the normal response of the two faces and the in-plane sliding, one spring for the
         /// out-of-plane sliding, with the stiffness of the first quad's masonry over the distance
         /// between the centroids.
@@ -126,32 +186,33 @@ namespace ModelManagement
         static void UpdateInterfaces(Collections c)
         {
             c.Interfaces.Clear();
-            var edges = new Dictionary<Tuple<int, int>, List<Tuple<Quad, int>>>();
-            foreach (Quad q in c.Quads.Collection.Values)
+            var edges = new Dictionary<Tuple<int, int>, List<Tuple<ComputationalElement, int>>>();
+            foreach (ComputationalElement q in c.Quads.Collection.Values.Cast<ComputationalElement>().Concat(c.Vertices.Collection.Values))
             {
-                for (int i = 0; i < 4; i++)
+                int count = q.NodeKeys.Length;
+                for (int i = 0; i < count; i++)
                 {
-                    q.Interfaces[i].Clear();
-                    int a = q.NodeKeys[i], b = q.NodeKeys[(i + 1) % 4];
+                    EdgeInterfaces(q, i).Clear();
+                    int a = q.NodeKeys[i], b = q.NodeKeys[(i + 1) % count];
                     var key = Tuple.Create(Math.Min(a, b), Math.Max(a, b));
                     if (!edges.TryGetValue(key, out var list))
-                        edges[key] = list = new List<Tuple<Quad, int>>();
+                        edges[key] = list = new List<Tuple<ComputationalElement, int>>();
                     list.Add(Tuple.Create(q, i));
                 }
             }
             int rows = Math.Max(1, DefaultValues.InterfaceNrow);
             foreach (var pair in edges.Where(p => p.Value.Count == 2))
             {
-                Quad q1 = pair.Value[0].Item1, q2 = pair.Value[1].Item1;
+                ComputationalElement q1 = pair.Value[0].Item1, q2 = pair.Value[1].Item1;
                 int e1 = pair.Value[0].Item2, e2 = pair.Value[1].Item2;
                 Vector3 p1 = c.Nodes.Get(pair.Key.Item1).Point, p2 = c.Nodes.Get(pair.Key.Item2).Point;
-                float t = (q1.Thickness[e1] + q1.Thickness[(e1 + 1) % 4] + q2.Thickness[e2] + q2.Thickness[(e2 + 1) % 4]) / 4;
+                float t = (q1.Thickness[e1] + q1.Thickness[(e1 + 1) % q1.NodeKeys.Length] + q2.Thickness[e2] + q2.Thickness[(e2 + 1) % q2.NodeKeys.Length]) / 4;
                 double area = Vector3.Distance(p1, p2) * t;
                 double d = Math.Max(Vector3.Distance(Centre(c, q1), Centre(c, q2)), Matematics.Operations.ToleranceNode);
                 var m = c.Templates.TryGetValue(q1.MaterialKey, out var tm) ? tm as MasonryMaterial : null;
                 double e = m?.Ever ?? 0, g = m != null && m.GsVer > 0 ? m.GsVer : e / 2.5;
                 var i = new Interface { NodeKeys = new[] { pair.Key.Item1, pair.Key.Item2 }, MaterialKey = q1.MaterialKey,
-                    ParentElementKey1 = q1.Key, ParentTypeElement1 = ElementTypeEnum.Quad, ParentElementKey2 = q2.Key, ParentTypeElement2 = ElementTypeEnum.Quad };
+                    ParentElementKey1 = q1.Key, ParentTypeElement1 = q1.TypeElem, ParentElementKey2 = q2.Key, ParentTypeElement2 = q2.TypeElem };
                 for (int r = 0; r < rows; r++)
                 {
                     double a = area / (2 * rows);
@@ -161,9 +222,14 @@ namespace ModelManagement
                 }
                 i.SlidOutPlan.Add(new SpringCoulomb02 { SpringPurpose = SpringPurposeEnum.SlidOutOfPlanStress, K = g * area / d, Area = area, Length = d, Cohesion = m?.CohesionSlidingHor ?? 0, Friction = m?.FrictionRatioSlidingHor ?? 0 });
                 int key = c.Interfaces.Insert(i);
-                q1.Interfaces[e1].Add(key);
-                q2.Interfaces[e2].Add(key);
+                EdgeInterfaces(q1, e1).Add(key);
+                EdgeInterfaces(q2, e2).Add(key);
             }
+        }
+
+        static List<int> EdgeInterfaces(ComputationalElement e, int edge)
+        {
+            return e is Quad q ? q.Interfaces[edge] : ((Vertex)e).Interfaces[edge];
         }
 
         // Normal spring of area a: elastic up to the tensile and compressive strength of the masonry.
@@ -172,7 +238,7 @@ namespace ModelManagement
             return new SpringHysteretic { SpringPurpose = SpringPurposeEnum.TrasvForceStress, K = k, Area = a, Length = d, Fy = new[] { (m?.FtmVer ?? 0) * a, (m?.FmVer ?? 0) * a } };
         }
 
-        static Vector3 Centre(Collections c, Quad q)
+        static Vector3 Centre(Collections c, ComputationalElement q)
         {
             return Matematics.Operations.ComputeG(q.NodeKeys.Select(k => c.Nodes.Get(k).Point).ToArray());
         }
@@ -188,11 +254,11 @@ namespace ModelManagement
             {
                 Vector3 a = c.Nodes.Get(glr.NodeKeys[0]).Point, b = c.Nodes.Get(glr.NodeKeys[1]).Point;
                 var done = new HashSet<Tuple<int, int>>();
-                foreach (Quad q in c.Quads.Collection.Values)
+                foreach (ComputationalElement q in c.Quads.Collection.Values.Cast<ComputationalElement>().Concat(c.Vertices.Collection.Values))
                 {
-                    for (int i = 0; i < 4; i++)
+                    for (int i = 0; i < q.NodeKeys.Length; i++)
                     {
-                        int k1 = q.NodeKeys[i], k2 = q.NodeKeys[(i + 1) % 4];
+                        int k1 = q.NodeKeys[i], k2 = q.NodeKeys[(i + 1) % q.NodeKeys.Length];
                         if (OnSegment(c.Nodes.Get(k1).Point, a, b) && OnSegment(c.Nodes.Get(k2).Point, a, b) && done.Add(Tuple.Create(Math.Min(k1, k2), Math.Max(k1, k2))))
                             AddRestraint(c, glr, new[] { k1, k2 }, glr.MaterialKey);
                     }
@@ -245,12 +311,16 @@ namespace ModelManagement
             _c = c;
             _size = Math.Max(Matematics.Operations.ToleranceNode, 1e-6f) * 2;
             foreach (Node n in c.Nodes.Collection.Values)
-                Cell(n.Point).Add(n);
+                Cell(Key(n.Point)).Add(n);
         }
 
-        List<Node> Cell(Vector3 p)
+        Tuple<long, long, long> Key(Vector3 p, int dx = 0, int dy = 0, int dz = 0)
         {
-            var key = Tuple.Create((long)Math.Floor(p.X / _size), (long)Math.Floor(p.Y / _size), (long)Math.Floor(p.Z / _size));
+            return Tuple.Create((long)Math.Floor(p.X / _size) + dx, (long)Math.Floor(p.Y / _size) + dy, (long)Math.Floor(p.Z / _size) + dz);
+        }
+
+        List<Node> Cell(Tuple<long, long, long> key)
+        {
             if (!_cells.TryGetValue(key, out var list))
                 _cells[key] = list = new List<Node>();
             return list;
@@ -263,13 +333,13 @@ namespace ModelManagement
                 for (int dy = -1; dy <= 1; dy++)
                     for (int dz = -1; dz <= 1; dz++)
                     {
-                        Node found = Cell(p + new Vector3(dx, dy, dz) * _size).FirstOrDefault(n => Vector3.Distance(n.Point, p) <= tol);
+                        Node found = Cell(Key(p, dx, dy, dz)).FirstOrDefault(n => Vector3.Distance(n.Point, p) <= tol);
                         if (found != null)
                             return found;
                     }
             var node = new Node("", p) { LayerKey = layerKey };
             _c.Nodes.Insert(node);
-            Cell(p).Add(node);
+            Cell(Key(p)).Add(node);
             return node;
         }
     }

@@ -9,6 +9,7 @@ using ModelManagement.Analyses;
 using ModelManagement.ComputationalElementsOperations;
 using ModelManagement.GeometryElementsOperations;
 using ModelManagement.Load;
+using ModelManagement.Mesher;
 using Objects;
 using Objects.Analyses;
 using Objects.ElementStates;
@@ -140,6 +141,28 @@ namespace Tests.ModelManagement
             Assert.All(c.Nodes.Collection.Values, n => Assert.Equal(2, Math.Sqrt((n.X - 2) * (n.X - 2) + n.Z * n.Z), 4));
             Assert.Equal(2, c.Restraints.Count);
             Assert.Equal(13 + 12 * 2, c.Interfaces.Count);
+        }
+
+        [Fact]
+        public void VaultsAndDomesAreMeshedOnTheirSurfaces()
+        {
+            var c = NewModel().Collections;
+            int[] keys = new[] { Vector3.Zero, new Vector3(4, 0, 0), new Vector3(4, 6, 0), new Vector3(0, 6, 0) }.Select(p => ModelDesigner.GetOrAddNode(c, p).Key).ToArray();
+            var barrel = new BarrelVault { NodeKeys = keys, QuadNumMin1 = 1, QuadNumMin2 = 2, IsRestrainedLeft = true };
+            barrel.SetVaultProperties(ModelDesigner.MasonryMaterialKey, 2, 2, 90, 90, ThicknessLawEnum.Constant, 0.3f, 0.3f);
+            VaultMesher.QuadLengthMax = 0.5f;
+            BarrelVaultOperations.AddInCollection(ref c, barrel);
+            var dome = new Dome { NodeKeys = new[] { ModelDesigner.GetOrAddNode(c, new Vector3(20, 0, 0)).Key, 0 }, Ray1 = 3, Ray2 = 3, Ray3 = 3, Zsup = 3.3f, QuadLengthMax = 1, QuadNumMinHorizontal = 8, ThicknessBottom = 0.5f, ThicknessTop = 0.3f, MaterialKey = ModelDesigner.MasonryMaterialKey };
+            c.Domes.Insert(dome);
+
+            ModelMesher.UpdateComputationalModel(c);
+
+            var barrelQuads = c.Quads.Collection.Values.Where(q => q.ParentTypeElement == ElementTypeEnum.BarrelVault).ToList();
+            Assert.Equal(13 * 12, barrelQuads.Count);
+            Assert.All(barrelQuads.SelectMany(q => q.NodeKeys).Select(k => c.Nodes.Get(k)), n => Assert.Equal(2, Math.Sqrt((n.X - 2) * (n.X - 2) + n.Z * n.Z), 4));
+            Assert.Equal(12, c.Restraints.Count);
+            Assert.Equal(19, c.Vertices.Count);
+            Assert.All(c.Vertices.Collection.Values, v => Assert.Single(v.NodeKeys, k => Vector3.Distance(c.Nodes.Get(k).Point, new Vector3(20, 0, 3)) < 1e-3));
         }
 
         [Fact]

@@ -132,8 +132,65 @@ namespace ModelManagement.GeometryElementsOperations
         }
     }
 
+    /// <summary>
+    /// Barrel vaults added to the model: they keep their own numbers of quads and take the vault
+    /// mesh size.
+    /// </summary>
+    public static class BarrelVaultOperations
+    {
+        public static void AddInCollection(ref Collections collections, BarrelVault vault)
+        {
+            vault.QuadLengthMax = VaultMesher.QuadLengthMax;
+            GeometryOperations.Add(collections.BarrelVaults, collections, vault, LayerSetting.Vault);
+        }
+    }
+
+    /// <summary>
+    /// Cross, cloister, "a specchio" and domical vaults added to the model, to be meshed with the
+    /// vault mesh sizes.
+    /// </summary>
+    public static class CrossVaultOperations
+    {
+        public static void AddInCollection(ref Collections collections, CrossVault vault)
+        {
+            GeometryOperations.Add(collections.CrossVaults, collections, GeometryOperations.Sized(vault), LayerSetting.Vault);
+        }
+    }
+
+    public static class CloisterVaultOperations
+    {
+        public static void AddInCollection(ref Collections collections, CloisterVault vault)
+        {
+            GeometryOperations.Add(collections.CloisterVaults, collections, GeometryOperations.Sized(vault), LayerSetting.Vault);
+        }
+    }
+
+    public static class SpecchioVaultOperations
+    {
+        public static void AddInCollection(ref Collections collections, SpecchioVault vault)
+        {
+            GeometryOperations.Add(collections.SpecchioVaults, collections, GeometryOperations.Sized(vault), LayerSetting.Vault);
+        }
+    }
+
+    public static class DomicalVaultOperations
+    {
+        public static void AddInCollection(ref Collections collections, DomicalVault vault)
+        {
+            GeometryOperations.Add(collections.DomicalVaults, collections, GeometryOperations.Sized(vault), LayerSetting.Vault);
+        }
+    }
+
     static class GeometryOperations
     {
+        internal static T Sized<T>(T vault) where T : VaultBase
+        {
+            vault.QuadLengthMax = VaultMesher.QuadLengthMax;
+            vault.QuadNumMin1 = VaultMesher.QuadNumMin1;
+            vault.QuadNumMin2 = VaultMesher.QuadNumMin2;
+            return vault;
+        }
+
         // Inserts a new geometric element (in its layer when it has none), to be meshed.
         internal static void Add<T>(ElementCollection<T> list, Collections collections, T element, LayerSetting layer) where T : Element
         {
