@@ -251,6 +251,14 @@ namespace Tests.ModelManagement
             Assert.Equal(UtilityLibrary.DefaultValues.ColorMap.Last().Color, ModelDrawer.GetColor(5));
             Assert.Equal(UtilityLibrary.DefaultValues.ColorMap.First().Color, ModelDrawer.GetColor(0));
             ModelDrawer.SetResponseType(ResponseTypeEnum.NONE, false);
+
+            var v = new Vertex(c.GeometryPanels.Get(1), ModelDesigner.MasonryMaterialKey, new[] { 1, 2, 3 }, new Vector3[3], new float[3]);
+            c.Vertices.Insert(v);
+            Directory.CreateDirectory(Path.Combine(dir, "Textures"));
+            using (var bitmap = new System.Drawing.Bitmap(4, 2))
+                bitmap.Save(Path.Combine(dir, "Textures", ModelDesigner.MasonryMaterialKey + ".png"));
+            OpenModelOperations.InitTexture(dir, c, new Microsoft.Xna.Framework.Graphics.GraphicsDevice());
+            Assert.All(v.Textures, t => Assert.Equal((4, 2), (t.Width, t.Height)));
         }
 
         [Fact]
