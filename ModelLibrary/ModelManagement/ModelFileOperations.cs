@@ -144,31 +144,5 @@ namespace ModelManagement
         {
             MessageEvent?.Invoke(null, new dbModelManager.MessageEventArgs { Message = message });
         }
-
-        /// <summary>
-        /// Gives each shell element (vertex) of the model, on its faces, the texture of its
-        /// material for the 3D view on device: the image named after the material key in the
-        /// Textures folder of the session, a plain one-pixel texture when there is none.
-        /// </summary>
-        public static void InitTexture(string sessionDirPathAbsolute, Collections collections, Microsoft.Xna.Framework.Graphics.GraphicsDevice device)
-        {
-            string dir = Path.Combine(sessionDirPathAbsolute ?? "", "Textures");
-            var textures = new System.Collections.Generic.Dictionary<int, Microsoft.Xna.Framework.Graphics.Texture2D>();
-            foreach (Objects.Vertex v in collections.Vertices.Collection.Values)
-            {
-                if (!textures.TryGetValue(v.MaterialKey, out var texture))
-                {
-                    string file = Directory.Exists(dir) ? Directory.GetFiles(dir, v.MaterialKey + ".*").FirstOrDefault() : null;
-                    if (file == null)
-                        texture = new Microsoft.Xna.Framework.Graphics.Texture2D(device, 1, 1);
-                    else
-                        using (var image = System.Drawing.Image.FromFile(file))
-                            texture = new Microsoft.Xna.Framework.Graphics.Texture2D(device, image.Width, image.Height);
-                    textures[v.MaterialKey] = texture;
-                }
-                for (int i = 0; i < v.Textures.Length; i++)
-                    v.Textures[i] = texture;
-            }
-        }
     }
 }

@@ -52,66 +52,6 @@ namespace ModelManagement.Material
 
 namespace ModelManagement.Load
 {
-    /// <summary>
-    /// Rows of the load templates: a row per load condition of a template, with its value and
-    /// direction and how the condition enters the combinations.
-    /// </summary>
-    static class LoadRows
-    {
-        internal static string[] Headers() => new[] { "Load", "Load condition", "Value", "Direction", "Combination coefficient" };
-
-        internal static object[] Values(LoadTemplate load, LoadTemplateItem item, SortedList<int, CombinationCoefficientData> coefficients, SortedList<int, LoadCondition> loadConditions)
-        {
-            LoadCondition lc = loadConditions.Values.FirstOrDefault(c => c.Id == item.IdLoadCondition);
-            string coefficient = lc != null && coefficients.TryGetValue(lc.Id, out CombinationCoefficientData c) ? LoadTemplateManager.GetCoefficient(lc, c) : "";
-            return new object[] { load.Name, lc?.Name ?? "", item.Value, item.Direction.ToString(), coefficient };
-        }
-    }
-
-    public static class AreaLoadOperations
-    {
-        public static string[] GetExcelHeadersInput() => LoadRows.Headers();
-        public static string[] GetExcelHeadersDimensionInput() => new[] { "", "", "[F/L2]", "", "" };
-
-        public static object[] GetExcelInputValues(Collections collections, LoadTemplate load, LoadTemplateItem item, SortedList<int, CombinationCoefficientData> coefficients, SortedList<int, LoadCondition> loadConditions)
-        {
-            return LoadRows.Values(load, item, coefficients, loadConditions);
-        }
-    }
-
-    public static class VaultLoadOperations
-    {
-        public static string[] GetExcelHeadersInput() => LoadRows.Headers();
-        public static string[] GetExcelHeadersDimensionInput() => new[] { "", "", "[F/L2]", "", "" };
-
-        public static object[] GetExcelInputValues(Collections collections, LoadTemplate load, LoadTemplateItem item, SortedList<int, CombinationCoefficientData> coefficients, SortedList<int, LoadCondition> loadConditions)
-        {
-            return LoadRows.Values(load, item, coefficients, loadConditions);
-        }
-    }
-
-    public static class LineLoadOperations
-    {
-        public static string[] GetExcelHeadersInput() => LoadRows.Headers();
-        public static string[] GetExcelHeadersDimensionInput() => new[] { "", "", "[F/L]", "", "" };
-
-        public static object[] GetExcelInputValues(Collections collections, LoadTemplate load, LoadTemplateItem item, SortedList<int, CombinationCoefficientData> coefficients, SortedList<int, LoadCondition> loadConditions)
-        {
-            return LoadRows.Values(load, item, coefficients, loadConditions);
-        }
-    }
-
-    public static class PointLoadOperations
-    {
-        public static string[] GetExcelHeadersInput() => LoadRows.Headers();
-        public static string[] GetExcelHeadersDimensionInput() => new[] { "", "", "[F]", "", "" };
-
-        public static object[] GetExcelInputValues(Collections collections, LoadTemplate load, LoadTemplateItem item, SortedList<int, CombinationCoefficientData> coefficients, SortedList<int, LoadCondition> loadConditions)
-        {
-            return LoadRows.Values(load, item, coefficients, loadConditions);
-        }
-    }
-
     public static class LoadConditionOperations
     {
         public static string[] GetExcelHeadersInput() => new[] { "Load condition", "Name", "Description", "Action", "γ fav EQU", "γ unfav EQU", "γ fav STR", "γ unfav STR", "γ fav GEO", "γ unfav GEO", "Main", "Mass X", "Mass Y", "Mass Z" };

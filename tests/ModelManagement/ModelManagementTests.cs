@@ -252,13 +252,6 @@ namespace Tests.ModelManagement
             Assert.Equal(UtilityLibrary.DefaultValues.ColorMap.First().Color, ModelDrawer.GetColor(0));
             ModelDrawer.SetResponseType(ResponseTypeEnum.NONE, false);
 
-            var v = new Vertex(c.GeometryPanels.Get(1), ModelDesigner.MasonryMaterialKey, new[] { 1, 2, 3 }, new Vector3[3], new float[3]);
-            c.Vertices.Insert(v);
-            Directory.CreateDirectory(Path.Combine(dir, "Textures"));
-            using (var bitmap = new System.Drawing.Bitmap(4, 2))
-                bitmap.Save(Path.Combine(dir, "Textures", ModelDesigner.MasonryMaterialKey + ".png"));
-            OpenModelOperations.InitTexture(dir, c, new Microsoft.Xna.Framework.Graphics.GraphicsDevice());
-            Assert.All(v.Textures, t => Assert.Equal((4, 2), (t.Width, t.Height)));
         }
 
         [Fact]
@@ -305,10 +298,6 @@ namespace Tests.ModelManagement
             Assert.Equal(new object[] { "Step 1", corner.Key }, row.Take(2));
             Assert.Equal(new[] { expected.X, expected.Y, expected.Z, 0, 0.002, 0 }, row.Skip(2).Select(Convert.ToDouble), new Close());
 
-            c.LoadConditions.Add(4, new LoadCondition { Id = 4, Name = "Traffic", TypeData = TypeDataEnum.Vehicle });
-            var load = new LoadTemplate { Name = "Lane" };
-            load.LoadtemplateItemList.Add(1, new LoadTemplateItem { IdLoadCondition = 4, Value = 9 });
-            Assert.Equal(new object[] { "Lane", "Traffic", 9.0, "Z", "Vehicle*1" }, AreaLoadOperations.GetExcelInputValues(c, load, load.LoadtemplateItemList[1], c.CombinationCoefficients, c.LoadConditions));
             double[] sum = null;
             var item = new TableItem { Analysis = new Analysis { Name = "Modal" } };
             ModalAnalysisOperations.GetExcelValuesResponse(item, new ModalValues { Mx_pcent = 60 }, ref sum);
