@@ -1323,7 +1323,8 @@ namespace UtilityLibrary.Tipi
 
     public enum VelocityAssessmentEnum
     {
-        PatItin
+        PatItin,
+        Simplified
     }
 
     public enum WindowResponseTypeEnum

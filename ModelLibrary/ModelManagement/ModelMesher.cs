@@ -38,7 +38,10 @@ namespace ModelManagement
 
         public static IEnumerable<Element> GetGeometryElements(Collections c)
         {
-            return c.GeometryPanels.Collection.Values.Cast<Element>().Concat(c.Archs.Collection.Values).Concat(c.GeometryFrames.Collection.Values);
+            return c.GeometryPanels.Collection.Values.Cast<Element>().Concat(c.Archs.Collection.Values).Concat(c.GeometryFrames.Collection.Values)
+                .Concat(c.BarrelVaults.Collection.Values).Concat(c.CrossVaults.Collection.Values).Concat(c.CloisterVaults.Collection.Values)
+                .Concat(c.SpecchioVaults.Collection.Values).Concat(c.DomicalVaults.Collection.Values).Concat(c.Drums.Collection.Values)
+                .Concat(c.Domes.Collection.Values).Concat(c.Bridges.Collection.Values);
         }
 
         /// <summary>
@@ -64,6 +67,16 @@ namespace ModelManagement
                         ArcoMesher.Mesh(c, nodes, a);
                     else if (e is GeometryFrame f)
                         GeometryElementsOperations.GeometryFrameOperations.SetFrameSegments(c, f);
+                    else if (e is BarrelVault bv)
+                        Mesher.BarrelVaultMesher.Mesh(c, nodes, bv);
+                    else if (e is VaultBase v)
+                        Mesher.PolygonVaultMesher.Mesh(c, nodes, v);
+                    else if (e is Drum drum)
+                        Mesher.RevolutionMesher.Mesh(c, nodes, drum);
+                    else if (e is Dome dome)
+                        Mesher.RevolutionMesher.Mesh(c, nodes, dome);
+                    else if (e is Bridge bridge)
+                        Mesher.BridgeMesher.Mesh(c, nodes, bridge);
                     e.IsGeometryModified = false;
                 }
                 RemoveUnusedNodes(c);
@@ -80,6 +93,7 @@ namespace ModelManagement
         static IEnumerable<ComputationalElement> Children(Collections c, Element e)
         {
             return c.Quads.Collection.Values.Cast<ComputationalElement>().Concat(c.Frames.Collection.Values).Concat(c.Truss.Collection.Values).Concat(c.Restraints.Collection.Values)
+                .Concat(c.Vertices.Collection.Values).Concat(c.Solids.Collection.Values)
                 .Where(x => x.ParentKey == e.Key && x.ParentTypeElement == e.TypeElem);
         }
 
@@ -90,6 +104,8 @@ namespace ModelManagement
                 if (x is Quad) c.Quads.Remove(x.Key);
                 else if (x is Frame) c.Frames.Remove(x.Key);
                 else if (x is Truss) c.Truss.Remove(x.Key);
+                else if (x is Vertex) c.Vertices.Remove(x.Key);
+                else if (x is Solid) c.Solids.Remove(x.Key);
                 else c.Restraints.Remove(x.Key);
             }
             e.GetQuadKeysList().Clear();
@@ -250,7 +266,12 @@ namespace ModelManagement
 
         List<Node> Cell(Vector3 p)
         {
-            var key = Tuple.Create((long)Math.Floor(p.X / _size), (long)Math.Floor(p.Y / _size), (long)Math.Floor(p.Z / _size));
+            return Cell((long)Math.Floor(p.X / _size), (long)Math.Floor(p.Y / _size), (long)Math.Floor(p.Z / _size));
+        }
+
+        List<Node> Cell(long x, long y, long z)
+        {
+            var key = Tuple.Create(x, y, z);
             if (!_cells.TryGetValue(key, out var list))
                 _cells[key] = list = new List<Node>();
             return list;
@@ -259,11 +280,12 @@ namespace ModelManagement
         internal Node Get(Vector3 p, int layerKey)
         {
             float tol = Matematics.Operations.ToleranceNode;
+            long cx = (long)Math.Floor(p.X / _size), cy = (long)Math.Floor(p.Y / _size), cz = (long)Math.Floor(p.Z / _size);
             for (int dx = -1; dx <= 1; dx++)
                 for (int dy = -1; dy <= 1; dy++)
                     for (int dz = -1; dz <= 1; dz++)
                     {
-                        Node found = Cell(p + new Vector3(dx, dy, dz) * _size).FirstOrDefault(n => Vector3.Distance(n.Point, p) <= tol);
+                        Node found = Cell(cx + dx, cy + dy, cz + dz).FirstOrDefault(n => Vector3.Distance(n.Point, p) <= tol);
                         if (found != null)
                             return found;
                     }

@@ -401,7 +401,7 @@ namespace ModelLibrary.Wizard.Bridge
             n0max = GetMaxFreq(lm);
             if (FitNoAndLphiToLimitValues)
                 n0 = (float)Math.Max(n0min, Math.Min(n0max, n0));
-            bool inside = lm >= 4 && lm <= 100 && n0 >= n0min && n0 <= n0max;
+            bool inside = lm >= 4 && lm <= 100 && n0 >= (float)n0min && n0 <= (float)n0max;
             veriFuso = inside ? "n0 within the limits" : "n0 out of the limits";
             if (!inside)
             {

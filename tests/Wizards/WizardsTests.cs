@@ -1,0 +1,178 @@
+using System.Linq;
+using CommonObjectManagement;
+using Microsoft.Xna.Framework;
+using ModelLibrary;
+using ModelLibrary.Wizard;
+using ModelLibrary.Wizard.Bridge;
+using ModelManagement;
+using ModelManagement.ComputationalElementsOperations;
+using ModelManagement.GeometryElementsOperations;
+using Objects;
+using Objects.Object;
+using UtilityLibrary.Tipi;
+using Xunit;
+
+namespace Tests.Wizards
+{
+    /// <summary>
+    /// The wizards' models, built as WizardManager builds them and meshed as the program does
+    /// when it updates the computational model.
+    /// </summary>
+    [Collection("Model")]
+    public class WizardsTests
+    {
+        static Model NewModel(WizardEnum wizard)
+        {
+            var model = new Model(wizard, true);
+            ModelOperations.Init(model, System.IO.Path.GetTempPath(), "", true, true);
+            return model;
+        }
+
+        // The bridge wizard's default bridge (one span of 10 m between abutments 3 m wide, 6 m
+        // high on foundations 1 m deep, rise 3 m, ring 0.6 m, fill 6 m over the supports), with
+        // mesh sizes larger than the bridge: one quad across, four per half arch.
+        static Model BridgeModel(bool withSpan = true, float rise = 3)
+        {
+            Model model = NewModel(WizardEnum.Bridge);
+            Model.wizardBridge = new WizardBridge();
+            Model.wizardBridge.Init(model.Collections.Templates, WizardEnum.Bridge);
+            BridgeDefinition def = Model.wizardBridge.GetBridgeDefinition();
+            def.Nl = def.Nt = 100;
+            Model.wizardBridge.GetBridgeFirstSpan().f = rise;
+            if (!withSpan)
+                Model.wizardBridge.DataList.Remove(Model.wizardBridge.GetBridgeFirstSpan());
+            // WizardManager.BridgeModeller
+            var br = new Bridge();
+            br.InitFromWizard();
+            model.Collections.Bridges.Insert(br);
+            LoadTemplateManager.UpdateLoadCombinations(model.Collections);
+            ModelMesher.UpdateComputationalModel(model.Collections);
+            return model;
+        }
+
+        [Fact]
+        public void BridgeWizardBuildsArchesSupportsFoundationsAndFill()
+        {
+            var c = BridgeModel().Collections;
+            Bridge br = c.Bridges.Collection.Values.Single();
+
+            // 16 m long: abutment 3 + span 10 + abutment 3.
+            Assert.Equal(16, br.L);
+            // Quads: a wall per abutment, 4 + 4 on the arch, a springing strip at each end.
+            Assert.Equal(12, c.Quads.Count);
+            Assert.Equal(8, br.QuadSpanKeys.Count);
+            // Solids: 8 of fill on the arch and 2 on the strips; per foundation 2 along (split at
+            // the wall) by 3 across (0.5 beyond each side of the 8 m deck).
+            Assert.Equal(10 + 2 * 6, c.Solids.Count);
+            Assert.Equal(2, c.SurfaceRestraints.Count);
+            // Foundation bases restrained on 3 lines along the bridge by 3 segments across.
+            Assert.Equal(18, c.Restraints.Count);
+            // Interfaces on the shared edges: 7 along the arch, arch-strip and strip-wall twice.
+            Assert.Equal(11, c.Interfaces.Count);
+            // Crown of the mid-surface: 3 + 5 along, the rise plus half the ring up.
+            Assert.Contains(c.Nodes.Collection.Values, n => Vector3.Distance(n.Point, new Vector3(8, 0, 3.3f)) < 1e-3f);
+            // Walls at the middle of the abutments' tops, down to their foundations.
+            Assert.Contains(c.Nodes.Collection.Values, n => Vector3.Distance(n.Point, new Vector3(14.5f, 8, -6)) < 1e-3f);
+        }
+
+        [Theory]
+        [InlineData(false, 3, 0)]
+        [InlineData(true, 0, 0)]
+        public void BridgeWithoutSpansOrRiseHasNoArch(bool withSpan, float rise, int archQuads)
+        {
+            var c = BridgeModel(withSpan, rise).Collections;
+
+            Assert.Equal(archQuads, c.Bridges.Collection.Values.Single().QuadSpanKeys.Count);
+            Assert.Equal(0, c.Quads.Collection.Values.Count(q => q.Normal[0] != Vector3.UnitX));
+        }
+
+        // WizardManager.BarrelVaultModellerRectangular: a 4 m span with walls 0.4 m thick (the
+        // nodes on their mid-thickness, 4.4 m apart), 3 m long, rise 1.5 m and key 0.4 m (1.7 m to
+        // the mid-surface), Lmax 0.8 m, no piers: line restraints under both springings.
+        [Fact]
+        public void BarrelVaultWizardMeshesTheVault()
+        {
+            Model model = NewModel(WizardEnum.WizardBarrelVault);
+            var c = model.Collections;
+            var p = new[] { new Vector3(0, 0, 0), new Vector3(4.4f, 0, 0), new Vector3(4.4f, 3, 0), new Vector3(0, 3, 0) };
+            for (int i = 0; i < 4; i++)
+            {
+                var n = new Node(i + 1, p[i]);
+                n.SetAsGeometric(true);
+                c.Nodes.Insert(n);
+            }
+            var v = new BarrelVault { NodeKeys = new[] { 1, 2, 3, 4 } };
+            v.SetVaultProperties(ModelDesigner.MasonryMaterialKey, 1.7f, 1.7f, 90, 90, ThicknessLawEnum.Constant, 0.4f, 0.4f);
+            v.IsGeometryCustomized = true;
+            v.QuadLengthMax = 0.8f;
+            v.QuadNumMin1 = 1;
+            v.QuadNumMin2 = 2;
+            BarrelVaultOperations.AddInCollection(ref c, v);
+            for (int side = 0; side < 2; side++)
+            {
+                var g = new GroupObjects { Name = "thrust " + side };
+                GroupObjectOperations.AddInCollection(model.PathSessionDir, ref c, g, side, false);
+                v.GroupObjectsKeys[side] = g.Key;
+                var glr = new GeometryLineRestraint { NodeKeys = side == 0 ? new[] { 1, 4 } : new[] { 2, 3 }, KeyGroupObjects = g.Key };
+                GeometryLineRestraintOperations.AddInCollection(ref c, glr);
+            }
+
+            ModelMesher.UpdateComputationalModel(c);
+
+            // Half ellipse 2.2 × 1.7 about 6.15 m long: 8 quads across, 4 along the 3 m.
+            Assert.Equal(32, c.Quads.Count);
+            Assert.Equal(7 * 4 + 8 * 3, c.Interfaces.Count);
+            Assert.Equal(8, c.Restraints.Count);
+            Assert.Contains(c.Nodes.Collection.Values, n => Vector3.Distance(n.Point, new Vector3(2.2f, 1.5f, 1.7f)) < 1e-3f);
+        }
+
+        // WizardManager.ArchModeller on the arch wizard's data: a 6 m arch rising 2 m, 0.5 m
+        // thick, 1 m wide, Lmax 0.5 m, no piers (restrained at both springings).
+        [Fact]
+        public void ArchWizardMeshesTheArch()
+        {
+            Model model = NewModel(WizardEnum.Arch);
+            var wiz = (WizardArch)model.WizardData;
+            wiz.L = 6; wiz.f = 2; wiz.t0 = wiz.t1 = 0.5f; wiz.w = 1; wiz.Lmax = 0.5f;
+            var c = model.Collections;
+            ArcoMesher.QuadLengthMax = wiz.Lmax;
+            var n1 = new Node(1, new Vector3(0, 0, 0));
+            var n2 = new Node(2, new Vector3(wiz.L, 0, 0));
+            c.Nodes.Insert(n1);
+            c.Nodes.Insert(n2);
+            var arch = new Arch { NodeKeys = new[] { 1, 2 } };
+            arch.SetProperties(ModelDesigner.MasonryMaterialKey, n1.Point, n2.Point, FrameSectionAlignmentEnum.Bottom, FrameSectionAlignmentEnum.Bottom,
+                wiz.shape, wiz.f, wiz.w, ThicknessLawEnum.Constant, wiz.t0, wiz.t1);
+            arch.IsRestrainedAtNode1 = !wiz.PiedrittoDx;
+            arch.IsRestrainedAtNode2 = !wiz.PiedrittoSx;
+            ArchOperations.AddInCollection(ref c, arch);
+
+            ModelMesher.UpdateComputationalModel(c);
+
+            // Arc of radius 3.25 m, 7.64 m long: 16 quads along, 2 across the width.
+            Assert.Equal(32, c.Quads.Count);
+            Assert.Equal(4, c.Restraints.Count);
+            Assert.Contains(c.Nodes.Collection.Values, n => Vector3.Distance(n.Point, new Vector3(3, 0, 2.25f)) < 1e-3f);
+        }
+
+        // EN 1991-2: for a 20 m span Lphi is 10 m, n0 must lie within 8 and 16.9 Hz; Phi2 =
+        // 1.44 / (sqrt(10) - 0.2) + 0.82. Out of the limits the factor is 0, unless n0 is fitted.
+        [Theory]
+        [InlineData(10f, false, 1.306f)]
+        [InlineData(30f, false, 0f)]
+        [InlineData(30f, true, 1.306f)]
+        public void DynamicFactorOfRailwayBridges(float n0, bool fit, float phi)
+        {
+            var def = new BridgeDefinition { SpanLengthCheckVelocity = 20, HeightCheckVelocity = 0.5f, FitNoAndLphiToLimitValues = fit, DynamicCoefficientProcedure = VelocityAssessmentEnum.Simplified };
+            string err = "", fuso = "";
+            double min = 0, max = 0;
+            float lphi = 0, phi1 = 0, phi2 = 0, k = 0, alpha = 0;
+
+            float result = def.GetDynamicCoefficient(ref n0, ref err, ref fuso, ref min, ref max, ref lphi, ref phi1, ref phi2, ref k, ref alpha);
+
+            Assert.Equal(phi, result, 3);
+            Assert.Equal(10, lphi);
+            Assert.Equal(phi == 0, err != "");
+        }
+    }
+}
