@@ -128,11 +128,19 @@ namespace UtilityLibrary.Tipi
 
     public enum CatSuoloIta18Enum
     {
+        CatA,
+        CatB,
+        CatC,
+        CatD,
+        CatE
     }
 
     public enum CatTopoIta18Enum
     {
-        CatT1
+        CatT1,
+        CatT2,
+        CatT3,
+        CatT4
     }
 
     public enum ClasseDiUsoEnum
@@ -388,9 +396,9 @@ namespace UtilityLibrary.Tipi
     {
     }
 
-    public enum PurposeTemplateEnum
+    public static class PurposeTemplateEnum
     {
-        GROUP_OBJECT
+        public const PurposeTypeEnum GROUP_OBJECT = PurposeTypeEnum.Group;
     }
 
     public enum PurposeTypeEnum
@@ -463,7 +471,8 @@ namespace UtilityLibrary.Tipi
         LoadTamplate,
         TemplateStageItems,
         MasonryMaterial,
-        Adaptic_Dynamic_Load_Function
+        Adaptic_Dynamic_Load_Function,
+        TemplateObject
     }
 
     public enum PushModalTypeEnum
@@ -1308,9 +1317,9 @@ namespace UtilityLibrary.Tipi
         Faust
     }
 
-    public enum TemplatePurposeEnum
+    public static class TemplatePurposeEnum
     {
-        Schema
+        public const PurposeTypeEnum Schema = PurposeTypeEnum.Schema;
     }
 
     public enum TypeRestraintEnum
@@ -1483,10 +1492,12 @@ namespace UtilityLibrary.Tipi
         Criterion3
     }
 
-    public enum TemplatePurposeTypeEnum
+    // TemplateBase.PurposeType is one enum, PurposeTypeEnum; the callers that name a purpose
+    // under another type name read these constants of it.
+    public static class TemplatePurposeTypeEnum
     {
-        Group,
-        TemplateObject
+        public const PurposeTypeEnum Group = PurposeTypeEnum.Group;
+        public const PurposeTypeEnum TemplateObject = PurposeTypeEnum.TemplateObject;
     }
 
     public enum TypeBeamEnum
@@ -1495,14 +1506,6 @@ namespace UtilityLibrary.Tipi
         Timoshenko,
         EulerBernoulli,
         FE_GDM
-    }
-
-    public enum HelpContentEnum
-    {
-        productInfo,
-        userManual,
-        theoryManual,
-        webSite
     }
 
     public enum FrameSectionAlignmentEnum
