@@ -1332,7 +1332,8 @@ namespace UtilityLibrary.Tipi
 
     public enum VelocityAssessmentEnum
     {
-        PatItin
+        PatItin,
+        Simplified
     }
 
     public enum WindowResponseTypeEnum
