@@ -105,6 +105,8 @@ namespace IDEcontrols
                 if (!SuspendEvents && IsResponseShown)
                     ResponseEvent?.Invoke(this, ModelDrawer.ResponseType);
             };
+            // Collections.Draw asks the views of those collections to draw again.
+            Collections.DrawEvent += (s, e) => { if (model != null && s == model.Collections) Redraw(); };
         }
 
         private void UserControlModel_Loaded(object sender, RoutedEventArgs e)

@@ -81,6 +81,10 @@ namespace ModelLibrary
                 case ElementTypeEnum.Opening: return Openings.Get(key);
                 case ElementTypeEnum.ModelPoint: return ModelPoints.Get(key);
                 case ElementTypeEnum.Layer: return Layers.Get(key);
+                case ElementTypeEnum.GeometrySlab: return GeometrySlabs.Get(key);
+                case ElementTypeEnum.GeometryPointRestraint: return GeometryPointRestraints.Get(key);
+                case ElementTypeEnum.Slab: return Slabs.Get(key);
+                case ElementTypeEnum.LineReference: return LineReferences.Get(key);
                 default: return null;
             }
         }
@@ -99,26 +103,42 @@ namespace ModelLibrary
         }
 
         /// <summary>
-        /// Analyses with at least one executed state.
+        /// Analyses with at least one executed state, by key.
         /// </summary>
-        public List<Analysis> GetAnalysesExecuted()
+        public SortedList<int, Analysis> GetAnalysesExecuted()
         {
-            return Analyses.Values.Where(a => a.States.Values.Any(s => s.IsExecuted())).ToList();
+            return ByKey(Analyses.Values.Where(a => a.States.Values.Any(s => s.IsExecuted())));
         }
 
-        public List<Analysis> GetModalAnalysesExecuted()
+        public SortedList<int, Analysis> GetModalAnalysesExecuted()
         {
-            return GetAnalysesExecuted().Where(a => a.AnalysisTypeEnum == TypeAnalysisEnum.Modal || a.AnalysisTypeEnum == TypeAnalysisEnum.MODAL).ToList();
+            return ByKey(GetAnalysesExecuted().Values.Where(a => a.AnalysisTypeEnum == TypeAnalysisEnum.Modal || a.AnalysisTypeEnum == TypeAnalysisEnum.MODAL));
         }
 
-        public List<Analysis> GetNonLinearAnalysesExecuted()
+        public SortedList<int, Analysis> GetNonLinearAnalysesExecuted()
         {
-            return GetAnalysesExecuted().Where(a => a.AnalysisTypeEnum != TypeAnalysisEnum.Modal && a.AnalysisTypeEnum != TypeAnalysisEnum.MODAL).ToList();
+            return ByKey(GetAnalysesExecuted().Values.Where(a => a.AnalysisTypeEnum != TypeAnalysisEnum.Modal && a.AnalysisTypeEnum != TypeAnalysisEnum.MODAL));
         }
 
-        public List<Analysis> GetNonLinearStaticAnalysesExecuted()
+        public SortedList<int, Analysis> GetNonLinearStaticAnalysesExecuted()
         {
-            return GetNonLinearStaticAnalyses().Where(a => a.States.Values.Any(s => s.IsExecuted())).ToList();
+            return ByKey(GetNonLinearStaticAnalyses().Where(a => a.States.Values.Any(s => s.IsExecuted())));
+        }
+
+        static SortedList<int, Analysis> ByKey(IEnumerable<Analysis> analyses)
+        {
+            var list = new SortedList<int, Analysis>();
+            foreach (Analysis a in analyses)
+                list.Add(a.Key, a);
+            return list;
+        }
+
+        /// <summary>
+        /// Copy of the analyses, to edit and assign back.
+        /// </summary>
+        public SortedList<int, Analysis> GetAnalyses()
+        {
+            return Copy(Analyses);
         }
 
         /// <summary>

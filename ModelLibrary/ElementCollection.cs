@@ -65,10 +65,21 @@ namespace ModelLibrary
         }
     }
 
+}
+
+namespace Objects.Object
+{
+    /// <summary>
+    /// Grid lines of the model.
+    /// </summary>
+    public class GridCoordinateCollection : ModelLibrary.ElementCollection<GridCoordinate>
+    {
+    }
+
     /// <summary>
     /// Layers of the model and the current one (new elements go to the current layer).
     /// </summary>
-    public class LayerCollection : ElementCollection<Layer>
+    public class LayerCollection : ModelLibrary.ElementCollection<Layer>
     {
         [Serialize("LayerCurrent")]
         public int LayerCurrent { get; set; } = -1;
@@ -82,14 +93,11 @@ namespace ModelLibrary
             return layer?.Key;
         }
     }
-}
 
-namespace Objects.Object
-{
     /// <summary>
-    /// Grid lines of the model.
+    /// Reference lines of the model.
     /// </summary>
-    public class GridCoordinateCollection : ModelLibrary.ElementCollection<GridCoordinate>
+    public class LineReferenceCollection : ModelLibrary.ElementCollection<LineReference>
     {
     }
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.IO;
 using Objects.Object;
 using ModelLibrary.Wizard;
@@ -35,6 +36,7 @@ namespace ModelLibrary
             Wizard = wizard;
             AddDefaultLayers();
             AddDefaultActionTables();
+            AddDefaultCombinationCoefficients();
             if (setAsIstance)
                 _istance = this;
         }
@@ -88,6 +90,30 @@ namespace ModelLibrary
         public bool DisableGeoLinksOnLoadingLateralEarthPressure { get; set; }
 
         /// <summary>
+        /// Version of the program that saved the model.
+        /// </summary>
+        public string version { get; set; } = "";
+
+        /// <summary>
+        /// Parameters the solver was started with from the command line (the response file and
+        /// its control points), or null.
+        /// </summary>
+        public ExternalParameters externalParameters { get; set; }
+
+        /// <summary>
+        /// Centre of the box that holds the model's nodes (the origin for a model without nodes).
+        /// </summary>
+        public Microsoft.Xna.Framework.Vector3 GetCenterModel()
+        {
+            var points = Collections.Nodes.Collection.Values.Select(n => n.Point).ToList();
+            if (points.Count == 0)
+                return Microsoft.Xna.Framework.Vector3.Zero;
+            var min = new Microsoft.Xna.Framework.Vector3(points.Min(p => p.X), points.Min(p => p.Y), points.Min(p => p.Z));
+            var max = new Microsoft.Xna.Framework.Vector3(points.Max(p => p.X), points.Max(p => p.Y), points.Max(p => p.Z));
+            return (min + max) / 2;
+        }
+
+        /// <summary>
         /// Folder of the images of the reports of the model in use (created when missing).
         /// </summary>
         public static string GetImagesReportDir()
@@ -110,6 +136,20 @@ namespace ModelLibrary
                 Collections.ActionTables.Add(t.Key, t);
         }
 
+        // Combination coefficients ψ0, ψ1, ψ2 of the categories of variable actions (EN 1990).
+        void AddDefaultCombinationCoefficients()
+        {
+            var rows = new (string, double, double, double)[]
+            {
+                ("A - Residential", 0.7, 0.5, 0.3), ("B - Offices", 0.7, 0.5, 0.3), ("C - Congregation areas", 0.7, 0.7, 0.6),
+                ("D - Shopping areas", 0.7, 0.7, 0.6), ("E - Storage areas", 1.0, 0.9, 0.8), ("F - Traffic, vehicle weight <= 30 kN", 0.7, 0.7, 0.6),
+                ("G - Traffic, 30 kN < vehicle weight <= 160 kN", 0.7, 0.5, 0.3), ("H - Roofs", 0.0, 0.0, 0.0), ("Snow (altitude <= 1000 m)", 0.5, 0.2, 0.0),
+                ("Snow (altitude > 1000 m)", 0.7, 0.5, 0.2), ("Wind", 0.6, 0.2, 0.0), ("Temperature", 0.6, 0.5, 0.0),
+            };
+            for (int i = 0; i < rows.Length; i++)
+                Collections.CombinationCoefficients.Add(i + 1, new Objects.Loads.CombinationCoefficient { Key = i + 1, Name = rows[i].Item1, Psi0 = rows[i].Item2, Psi1 = rows[i].Item3, Psi2 = rows[i].Item4 });
+        }
+
         void AddDefaultLayers()
         {
             foreach (LayerSetting s in System.Enum.GetValues(typeof(LayerSetting)))
@@ -119,5 +159,34 @@ namespace ModelLibrary
             }
             Collections.Layers.LayerCurrent = Collections.Layers.GetFirstKey();
         }
+    }
+}
+
+namespace ModelLibrary
+{
+    /// <summary>
+    /// Parameters given to the solver on its command line: the file the displacement-time
+    /// response is printed to and the control points printed.
+    /// </summary>
+    public class ExternalParameters
+    {
+        public string fileResponseDisplTime;
+        public System.Collections.Generic.List<ControlPointData> controlPoints;
+    }
+
+    /// <summary>
+    /// Control point of the printed response: node key and direction (0 to 5: UX, UY, UZ, RX,
+    /// RY, RZ), read from the command line's fields.
+    /// </summary>
+    public class ControlPointData
+    {
+        public ControlPointData(string[] fields)
+        {
+            NodeKey = int.Parse(fields[0].Trim(), System.Globalization.CultureInfo.InvariantCulture);
+            Direction = fields.Length > 1 ? int.Parse(fields[1].Trim(), System.Globalization.CultureInfo.InvariantCulture) : 0;
+        }
+
+        public int NodeKey { get; set; }
+        public int Direction { get; set; }
     }
 }

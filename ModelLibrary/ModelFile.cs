@@ -34,7 +34,8 @@ namespace ModelLibrary
         {
             var root = new XElement(RootName, new XAttribute("version", FormatVersion),
                 new XAttribute("Wizard", model.Wizard), new XAttribute("GDL", model.GDL), new XAttribute("IsLocked", model.IsLocked),
-                new XAttribute("DisableGeoLinksOnLoadingLateralEarthPressure", model.DisableGeoLinksOnLoadingLateralEarthPressure));
+                new XAttribute("DisableGeoLinksOnLoadingLateralEarthPressure", model.DisableGeoLinksOnLoadingLateralEarthPressure),
+                new XAttribute("ProgramVersion", model.version ?? ""));
             var members = Members(typeof(Collections)).ToList();
             var coll = new XElement("Collections");
             for (int i = 0; i < members.Count; i++)
@@ -81,6 +82,7 @@ namespace ModelLibrary
             model.GDL = (int)root.Attribute("GDL");
             model.IsLocked = (bool)root.Attribute("IsLocked");
             model.DisableGeoLinksOnLoadingLateralEarthPressure = (bool)root.Attribute("DisableGeoLinksOnLoadingLateralEarthPressure");
+            model.version = (string)root.Attribute("ProgramVersion") ?? "";
             var collections = new Collections();
             var members = Members(typeof(Collections)).ToList();
             XElement coll = root.Element("Collections");

@@ -78,11 +78,12 @@ namespace Objects
 
         /// <summary>
         /// Row of the interface's resultant forces: normal (transversal springs), in-plane and
-        /// out-of-plane sliding.
+        /// out-of-plane sliding; the element column names the element it borders (by default
+        /// its first parent).
         /// </summary>
-        public object[] GetExcelValuesStressEdges(string step, string element)
+        public object[] GetExcelValuesStressEdges(string step, string element = null)
         {
-            return new object[] { step, element, Key, GetTrasv().Sum(s => s.F), GetSlid().Sum(s => s.F), GetSlidOutPlan().Sum(s => s.F) };
+            return new object[] { step, element ?? ParentTypeElement1 + " " + ParentElementKey1, Key, GetTrasv().Sum(s => s.F), GetSlid().Sum(s => s.F), GetSlidOutPlan().Sum(s => s.F) };
         }
     }
 

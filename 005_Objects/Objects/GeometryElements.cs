@@ -213,3 +213,86 @@ namespace Objects
         }
     }
 }
+
+namespace Objects
+{
+    /// <summary>
+    /// Floor slab on its perimeter nodes, of the slab section template SectionTemplateKey,
+    /// meshed into the computational slabs SlabKeys.
+    /// </summary>
+    public class GeometrySlab : GeometryElement
+    {
+        public GeometrySlab()
+        {
+            TypeElem = ElementTypeEnum.GeometrySlab;
+        }
+
+        [Serialize("SectionTemplateKey")] public int SectionTemplateKey { get; set; } = -1;
+        [Browsable(false)] [SerializeList("SlabKeys", true, false, 0, "SlabKey")] public List<int> SlabKeys { get; set; } = new List<int>();
+    }
+
+    /// <summary>
+    /// Support of a single node with its restrained degrees of freedom (all six by default).
+    /// </summary>
+    public class GeometryPointRestraint : GeometryElement
+    {
+        public GeometryPointRestraint()
+        {
+            TypeElem = ElementTypeEnum.GeometryPointRestraint;
+            NodeKeys = new int[1];
+        }
+
+        [SerializeList("Restrained", true, false, 0, "r")] public bool[] Restrained { get; set; } = { true, true, true, true, true, true };
+    }
+
+    /// <summary>
+    /// Computational slab: a plate on its nodes (floor diaphragm) of the slab section template
+    /// SectionTemplateKey, generated from the geometric slab ParentKey.
+    /// </summary>
+    public class Slab : ComputationalElement
+    {
+        public Slab()
+        {
+            TypeElem = ElementTypeEnum.Slab;
+        }
+
+        [Serialize("SectionTemplateKey")] public int SectionTemplateKey { get; set; } = -1;
+
+        public override bool SetGeometry(List<Node> nodes = null, bool ShowAlert = true, bool SolverCall = false)
+        {
+            if (nodes == null)
+                nodes = getNodes();
+            if (nodes.Count < 3)
+                return false;
+            ComputeG(nodes);
+            Vector3 n = Vector3.Zero;
+            for (int i = 0; i < nodes.Count; i++)
+                n += Vector3.Cross(nodes[i].Point - G, nodes[(i + 1) % nodes.Count].Point - G);
+            if (n.LengthSquared() == 0)
+                return false;
+            n.Normalize();
+            Vector3 e1 = Vector3.Normalize(nodes[1].Point - nodes[0].Point);
+            ReferenceSystem.Set(e1, Vector3.Cross(n, e1), n, nodes[0].Point);
+            return true;
+        }
+    }
+}
+
+namespace Objects.Object
+{
+    /// <summary>
+    /// Reference line of the drawing (a grid line of the model), from Point1 to Point2;
+    /// IsGeneratedByGrid when it comes from the grid coordinates.
+    /// </summary>
+    public class LineReference : Element
+    {
+        public LineReference()
+        {
+            TypeElem = ElementTypeEnum.LineReference;
+        }
+
+        [Serialize("Point1")] public Vector3 Point1 { get; set; }
+        [Serialize("Point2")] public Vector3 Point2 { get; set; }
+        [Serialize("IsGeneratedByGrid")] public bool IsGeneratedByGrid { get; set; }
+    }
+}

@@ -17,7 +17,7 @@ namespace Objects
         /// Whether the response maps show the sliding springs, and scaled by thickness.
         /// </summary>
         public static bool ShowSlidResponse { get; set; }
-        public static bool ShowSlidResponseThickness { get; set; }
+        public static float ShowSlidResponseThickness { get; set; }
 
         public Interface()
         {

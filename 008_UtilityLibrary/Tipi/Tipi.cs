@@ -280,7 +280,9 @@ namespace UtilityLibrary.Tipi
         Arch,
         Opening,
         ModelPoint,
-        Layer
+        Layer,
+        Slab,
+        LineReference
     }
 
     public enum FrameSectionTypeEnum
@@ -1514,6 +1516,11 @@ namespace UtilityLibrary.Tipi
         Histra
     }
 
+}
+
+namespace UtilityLibrary
+{
+    // In UtilityLibrary (not Tipi): the analysis windows name it with only that namespace imported.
     public enum TypeOfLoadDistribution
     {
         None,

@@ -15,6 +15,7 @@ using Objects.Loads;
 using Objects.Material;
 using Objects.NodeStates;
 using SolverRuntime.NumericalProcedure;
+using UtilityLibrary;
 using UtilityLibrary.Tipi;
 using Xunit;
 using Program = SolverRuntime.Program;

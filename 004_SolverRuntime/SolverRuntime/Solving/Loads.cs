@@ -8,6 +8,7 @@ using Objects.Analyses;
 using Objects.ComputationalElements;
 using Objects.Loads;
 using UtilityLibrary.Matematics;
+using UtilityLibrary;
 using UtilityLibrary.Tipi;
 
 namespace SolverRuntime.Solving

@@ -5,6 +5,7 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Objects.Loads;
 using TeltaZo;
+using UtilityLibrary;
 using UtilityLibrary.Tipi;
 
 namespace Objects.Analyses
@@ -116,8 +117,8 @@ namespace Objects.Analyses
         [Serialize("ConvergenceToleranceRotation")] public double ConvergenceToleranceRotation { get; set; }
         [Serialize("DivergenceIteration")] public int DivergenceIteration { get; set; }
         [Serialize("InitialReformations")] public int InitialReformations { get; set; }
-        [Serialize("MaximumConvergence")] public double MaximumConvergence { get; set; }
-        [Serialize("MaximumTolerance")] public double MaximumTolerance { get; set; }
+        [Serialize("MaximumConvergence")] public float MaximumConvergence { get; set; }
+        [Serialize("MaximumTolerance")] public float MaximumTolerance { get; set; }
         [Serialize("ScaledIterations")] public int ScaledIterations { get; set; }
         [Serialize("StepReduction")] public int StepReduction { get; set; }
         [Serialize("TotalRelaxLevel")] public int TotalRelaxLevel { get; set; }

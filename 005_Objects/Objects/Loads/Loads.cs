@@ -204,7 +204,7 @@ namespace Objects.Loads
         [Serialize("Key")] public int Key { get; set; }
         [Serialize("ParentKey")] public int ParentKey { get; set; }
         [Serialize("Steps")] public int Steps { get; set; } = 10;
-        [Serialize("EndOfStages")] public bool EndOfStages { get; set; }
+        [Serialize("EndOfStages")] public float EndOfStages { get; set; }
     }
 
     /// <summary>
@@ -225,5 +225,21 @@ namespace Objects.Loads
         [Serialize("loadFunctionKey")] public int loadFunctionKey { get; set; }
         [Serialize("pseudoTime")] public double pseudoTime { get; set; }
         [Serialize("multiplier")] public double multiplier { get; set; }
+    }
+}
+
+namespace Objects.Loads
+{
+    /// <summary>
+    /// Combination coefficients ψ0 (rare), ψ1 (frequent) and ψ2 (quasi-permanent) of a category
+    /// of variable actions.
+    /// </summary>
+    public class CombinationCoefficient
+    {
+        [Serialize("Key")] public int Key { get; set; }
+        [Serialize("Name")] public string Name { get; set; } = "";
+        [Serialize("Psi0")] public double Psi0 { get; set; }
+        [Serialize("Psi1")] public double Psi1 { get; set; }
+        [Serialize("Psi2")] public double Psi2 { get; set; }
     }
 }

@@ -112,9 +112,9 @@ namespace Objects.Material
 
         double PhiRad => Phi * System.Math.PI / 180;
 
-        public double GetKo() { return 1 - System.Math.Sin(PhiRad); }
-        public double GetKa() { return System.Math.Pow(System.Math.Tan(System.Math.PI / 4 - PhiRad / 2), 2); }
-        public double GetKp() { return System.Math.Pow(System.Math.Tan(System.Math.PI / 4 + PhiRad / 2), 2); }
+        public float GetKo() { return (float)(1 - System.Math.Sin(PhiRad)); }
+        public float GetKa() { return (float)System.Math.Pow(System.Math.Tan(System.Math.PI / 4 - PhiRad / 2), 2); }
+        public float GetKp() { return (float)System.Math.Pow(System.Math.Tan(System.Math.PI / 4 + PhiRad / 2), 2); }
     }
 
     /// <summary>
@@ -148,5 +148,53 @@ namespace Objects.Material
 
         public override float GetH() { return H; }
         public override double GetA() { return (double)B * H; }
+    }
+
+    /// <summary>
+    /// Fibre-reinforced composite for strengthening strips: elastic modulus, tensile strength and
+    /// thickness of the strip.
+    /// </summary>
+    public class FiberMaterial : MaterialBase
+    {
+        public FiberMaterial()
+        {
+            PurposeType = PurposeTypeEnum.Fiber;
+        }
+
+        [Serialize("E")] public double E { get; set; }
+        [Serialize("Ft")] public double Ft { get; set; }
+        [Serialize("Thickness")] public float Thickness { get; set; }
+    }
+}
+
+namespace Objects.Template
+{
+    using Objects.Material;
+
+    /// <summary>
+    /// Rectangular section of the beams and columns of a frame structure.
+    /// </summary>
+    public class BeamColumnTemplate : RectangularSectionTemplate
+    {
+        public BeamColumnTemplate()
+        {
+            PurposeType = PurposeTypeEnum.Section_Beam_Column_rectangular;
+        }
+    }
+
+    /// <summary>
+    /// Section of a floor slab: total thickness H of its material (per unit width).
+    /// </summary>
+    public class SlabCompositeSectionTemplate : FrameSectionTemplateBase
+    {
+        public SlabCompositeSectionTemplate()
+        {
+            PurposeType = PurposeTypeEnum.Section_Slab;
+        }
+
+        [Serialize("H")] public float H { get; set; }
+
+        public override float GetH() { return H; }
+        public override double GetA() { return H; }
     }
 }
