@@ -5,7 +5,6 @@ using Objects;
 using Objects.ComputationalElements;
 using Objects.ElementStates;
 using Objects.Loads;
-using Objects.Material;
 using Objects.Object;
 using TeltaZo;
 
@@ -30,18 +29,6 @@ namespace ModelLibrary
         public void Draw()
         {
             DrawEvent?.Invoke(this, EventArgs.Empty);
-        }
-
-        /// <summary>Key of the first masonry material, -1 when there is none.</summary>
-        public int MasonryMaterialKey()
-        {
-            return Templates.Values.OfType<MasonryMaterial>().Select(t => t.Key).DefaultIfEmpty(-1).First();
-        }
-
-        /// <summary>Key of the first steel material, -1 when there is none.</summary>
-        public int SteelMaterialKey()
-        {
-            return Templates.Values.OfType<SteelMaterial>().Select(t => t.Key).DefaultIfEmpty(-1).First();
         }
 
         /// <summary>

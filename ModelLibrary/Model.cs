@@ -34,6 +34,7 @@ namespace ModelLibrary
         public Model(WizardEnum wizard, bool setAsIstance)
         {
             Wizard = wizard;
+            WizardData = WizardBase.Create(wizard);
             AddDefaultLayers();
             AddDefaultActionTables();
             AddDefaultCombinationCoefficients();

@@ -128,11 +128,19 @@ namespace UtilityLibrary.Tipi
 
     public enum CatSuoloIta18Enum
     {
+        CatA,
+        CatB,
+        CatC,
+        CatD,
+        CatE
     }
 
     public enum CatTopoIta18Enum
     {
-        CatT1
+        CatT1,
+        CatT2,
+        CatT3,
+        CatT4
     }
 
     public enum ClasseDiUsoEnum
@@ -282,7 +290,14 @@ namespace UtilityLibrary.Tipi
         ModelPoint,
         Layer,
         Slab,
-        LineReference
+        LineReference,
+        BarrelVault,
+        CrossVault,
+        CloisterVault,
+        SpecchioVault,
+        DomicalVault,
+        Dome,
+        Drum
     }
 
     public enum FrameSectionTypeEnum
@@ -299,14 +314,19 @@ namespace UtilityLibrary.Tipi
         Wilson
     }
 
+    /// <summary>
+    /// End of the bridge an abutment stands at. The first one (left, SX) carries the span on
+    /// its right side (Right), the last one (DX) on its left side (Left): the wizard pages name
+    /// the same two ends in these ways.
+    /// </summary>
     public enum kindOfAbutment
     {
         SX,
         DX,
-        Left,
-        Right,
-        AB1,
-        AbutmentIn,
+        Left = DX,
+        Right = SX,
+        AB1 = SX,
+        AbutmentIn = SX,
         left = Left,
         right = Right
     }
@@ -753,6 +773,9 @@ namespace UtilityLibrary.Tipi
 
     public enum ShapeArchEnum
     {
+        Parabolic = 1,
+        Elliptical = 2,
+        Circular = 3
     }
 
     public enum SnapOptionEnum
