@@ -289,6 +289,8 @@ namespace UtilityLibrary.Tipi
         Opening,
         ModelPoint,
         Layer,
+        Slab,
+        LineReference,
         BarrelVault,
         CrossVault,
         CloisterVault,
@@ -1538,6 +1540,11 @@ namespace UtilityLibrary.Tipi
         Histra
     }
 
+}
+
+namespace UtilityLibrary
+{
+    // In UtilityLibrary (not Tipi): the analysis windows name it with only that namespace imported.
     public enum TypeOfLoadDistribution
     {
         None,
