@@ -76,6 +76,24 @@ namespace Tests.ModelIO
         }
 
         [Fact]
+        public void SpringHistoryIsReadAndSetOnTheInterface()
+        {
+            var joint = new Interface { Key = 1 };
+            joint.Slid.Add(new Spring());
+            joint.Trasv_1.Add(new Spring());
+            for (int step = 0; step <= 2; step++)
+                foreach (SpringPurposeEnum purpose in new[] { SpringPurposeEnum.SlidStress, SpringPurposeEnum.AxialForceStress })
+                    Store(DatabaseBase.Tables.ElementStates, new SpringStateDBclass { ElementKey = 1, ElementType = ElementTypeEnum.Interface, SpringPurpose = purpose, F = step * (purpose == SpringPurposeEnum.SlidStress ? 10 : 1), U = step }, step);
+            ComputationalElement el = joint;
+
+            var history = dbOutputManager.GetSpringStates(1, 1, 1, 1, ElementTypeEnum.Interface, SpringPurposeEnum.SlidStress, 0);
+            dbOutputManager.UpdateSpringStates(1, 1, 2, 2, ref el, SpringPurposeEnum.SlidStress);
+
+            Assert.Equal(new[] { 0.0, 10 }, history.ConvertAll(s => s.F));
+            Assert.Equal((20.0, 0.0), (joint.Slid[0].F, joint.Trasv_1[0].F));
+        }
+
+        [Fact]
         public void NothingStoredReadsEmpty()
         {
             dbOutputManager.GetPushOverDataFromDB(1, 1, 4, Vector3.UnitX, out double[] u, out double[] f);
