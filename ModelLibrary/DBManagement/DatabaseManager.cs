@@ -131,10 +131,13 @@ namespace DBManagement
     {
         public static DatabaseBase database;
 
-        /// <summary>Opens the results database at path (its records are read when the file exists).</summary>
+        /// <summary>
+        /// Opens the results database in the results folder path (MVCManager.GetDBresults), its
+        /// file Results.db; its records are read when the file exists.
+        /// </summary>
         public static void Init(string path)
         {
-            database = new DatabaseBase(path);
+            database = new DatabaseBase(System.IO.Path.Combine(path, "Results.db"));
             database.Open();
         }
 

@@ -94,6 +94,19 @@ namespace Tests.ModelIO
         }
 
         [Fact]
+        public void DeletedResultsAreGone()
+        {
+            Store(DatabaseBase.Tables.ModalValues, new ModalValues { Mode = 1, Fn = 2 }, 1);
+            DatabaseManager.Close();
+
+            UtilityLibrary.IO.MVCManager.DeleteResultAnalysisInUserDirectory(model.UserFilePathAndName);
+            DatabaseManager.Init(model.DBresults);
+            dbOutputManager.GetModalValues(1, 1, out ModalValues modal);
+
+            Assert.Null(modal);
+        }
+
+        [Fact]
         public void NothingStoredReadsEmpty()
         {
             dbOutputManager.GetPushOverDataFromDB(1, 1, 4, Vector3.UnitX, out double[] u, out double[] f);
