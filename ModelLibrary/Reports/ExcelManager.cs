@@ -21,7 +21,7 @@ namespace ExcelLibrary.Excel
 
         /// <summary>
         /// Starts a new workbook to be written to fileName (kind: the format asked for; both are
-        /// written as an OOXML workbook).
+        /// written as an OOXML workbook, whatever the file's extension).
         /// </summary>
         public void OpenConnection(string fileName, ExtensionFilesEnum kind)
         {
@@ -102,7 +102,8 @@ namespace ExcelLibrary.Excel
         {
             foreach (IXLWorksheet ws in workbook.Worksheets)
                 ws.Columns().AdjustToContents();
-            workbook.SaveAs(fileName);
+            using (FileStream file = File.Create(fileName))
+                workbook.SaveAs(file);
             workbook.Dispose();
             workbook = null;
             try
