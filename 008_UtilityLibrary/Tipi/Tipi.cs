@@ -288,7 +288,14 @@ namespace UtilityLibrary.Tipi
         Arch,
         Opening,
         ModelPoint,
-        Layer
+        Layer,
+        BarrelVault,
+        CrossVault,
+        CloisterVault,
+        SpecchioVault,
+        DomicalVault,
+        Dome,
+        Drum
     }
 
     public enum FrameSectionTypeEnum
@@ -305,14 +312,19 @@ namespace UtilityLibrary.Tipi
         Wilson
     }
 
+    /// <summary>
+    /// End of the bridge an abutment stands at. The first one (left, SX) carries the span on
+    /// its right side (Right), the last one (DX) on its left side (Left): the wizard pages name
+    /// the same two ends in these ways.
+    /// </summary>
     public enum kindOfAbutment
     {
         SX,
         DX,
-        Left,
-        Right,
-        AB1,
-        AbutmentIn,
+        Left = DX,
+        Right = SX,
+        AB1 = SX,
+        AbutmentIn = SX,
         left = Left,
         right = Right
     }
@@ -384,9 +396,9 @@ namespace UtilityLibrary.Tipi
     {
     }
 
-    public enum PurposeTemplateEnum
+    public static class PurposeTemplateEnum
     {
-        GROUP_OBJECT
+        public const PurposeTypeEnum GROUP_OBJECT = PurposeTypeEnum.Group;
     }
 
     public enum PurposeTypeEnum
@@ -459,7 +471,8 @@ namespace UtilityLibrary.Tipi
         LoadTamplate,
         TemplateStageItems,
         MasonryMaterial,
-        Adaptic_Dynamic_Load_Function
+        Adaptic_Dynamic_Load_Function,
+        TemplateObject
     }
 
     public enum PushModalTypeEnum
@@ -758,6 +771,9 @@ namespace UtilityLibrary.Tipi
 
     public enum ShapeArchEnum
     {
+        Parabolic = 1,
+        Elliptical = 2,
+        Circular = 3
     }
 
     public enum SnapOptionEnum
@@ -1301,9 +1317,9 @@ namespace UtilityLibrary.Tipi
         Faust
     }
 
-    public enum TemplatePurposeEnum
+    public static class TemplatePurposeEnum
     {
-        Schema
+        public const PurposeTypeEnum Schema = PurposeTypeEnum.Schema;
     }
 
     public enum TypeRestraintEnum
@@ -1475,10 +1491,12 @@ namespace UtilityLibrary.Tipi
         Criterion3
     }
 
-    public enum TemplatePurposeTypeEnum
+    // TemplateBase.PurposeType is one enum, PurposeTypeEnum; the callers that name a purpose
+    // under another type name read these constants of it.
+    public static class TemplatePurposeTypeEnum
     {
-        Group,
-        TemplateObject
+        public const PurposeTypeEnum Group = PurposeTypeEnum.Group;
+        public const PurposeTypeEnum TemplateObject = PurposeTypeEnum.TemplateObject;
     }
 
     public enum TypeBeamEnum
