@@ -185,6 +185,8 @@ namespace DevExpress.XtraEditors
         public UserLookAndFeel LookAndFeel { get; private set; }
         public Image Image { get { return base.Image; } set { base.Image = value; } }
         public bool AllowFocus { get { return GetStyle(ControlStyles.Selectable); } set { SetStyle(ControlStyles.Selectable, value); } }
+        /// <summary>Clicks a visible, enabled button, one that takes no focus as well.</summary>
+        public new void PerformClick() { if (Visible && Enabled) OnClick(EventArgs.Empty); }
         public PaintStyles PaintStyle { get { return FlatStyle == FlatStyle.Flat ? PaintStyles.Light : PaintStyles.Default; } set { FlatStyle = value == PaintStyles.Light ? FlatStyle.Flat : FlatStyle.Standard; if (value == PaintStyles.Light) FlatAppearance.BorderSize = 0; } }
         public DefaultBoolean ShowFocusRectangle { get; set; }
         protected override bool ShowFocusCues { get { return ShowFocusRectangle != DefaultBoolean.False && base.ShowFocusCues; } }
