@@ -41,7 +41,7 @@ namespace TeltaZo
 			if (init) Init();
 		}
 		public BindingList(List<T> list = null, Type newType = null, Dictionary<object, double> vScale = null)
-			: this(list, newType, vScale, false)
+			: this(list, newType, vScale, true)
 		{
 		}
 		protected void Init()

@@ -41,7 +41,7 @@ namespace TeltaZo
 
         public HashSet<string> vAccept = new HashSet<string>();
         public HashSet<string> vReject = new HashSet<string>();
-        public int expandGrupsCount = Convert.ToInt32(Defs.Null);
+        public int expandGrupsCount = (int)Defs.Null;
         private Dictionary<string, RepositoryItem> repositoryItems = new Dictionary<string, RepositoryItem>();
         private Type objectType;
         private GridControl gridControl;

@@ -227,7 +227,7 @@ namespace TeltaZo
                 // Without a unit there is no decimal count, and Defs.Null is returned as an int. A
                 // definition that exists but is not numeric gives the same result further down.
                 if (string.IsNullOrEmpty(unit))
-                    return Convert.ToInt32(Defs.Null);
+                    return (int)Defs.Null;
 
                 // A Decimals value set on the control wins over the definition. A missing
                 // definition gives 0.
@@ -240,7 +240,7 @@ namespace TeltaZo
                 // Recupera campo
                 Fields.INumeric field = Fields.Campi[fieldDefinition] as Fields.INumeric;
                 if (field == null)
-                    return Convert.ToInt32(Defs.Null);
+                    return (int)Defs.Null;
                 return field.decimals;
             }
             set { Decimals = value; }

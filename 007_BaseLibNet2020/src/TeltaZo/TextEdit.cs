@@ -150,7 +150,7 @@ namespace TeltaZo
                 // At design time the definition store is not consulted. A missing definition gives
                 // 0, while a non-numeric one gives Defs.Null as an int.
                 if (DesignMode)
-                    return Convert.ToInt32(Defs.Null);
+                    return (int)Defs.Null;
 
                 if (string.IsNullOrEmpty(fieldDefinition) ||
                     !Fields.Campi.ContainsKey(fieldDefinition))
@@ -159,7 +159,7 @@ namespace TeltaZo
                 // Recupera campo
                 Fields.INumeric field = Fields.Campi[fieldDefinition] as Fields.INumeric;
                 if (field == null)
-                    return Convert.ToInt32(Defs.Null);
+                    return (int)Defs.Null;
                 return field.decimals;
             }
         }

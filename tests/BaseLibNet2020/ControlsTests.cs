@@ -1,0 +1,127 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using TeltaZo;
+using Xunit;
+
+namespace Tests.BaseLibNet2020
+{
+    public class Beam
+    {
+        [Serialize("Name")] [AutoFieldsControl.StringDefinition(label = "Name")] public string name;
+        [Serialize("Span")] [AutoFieldsControl.NumberDefinition(label = "Span", decimals = 2)] public double span;
+        [Serialize("Loaded")] [AutoFieldsControl.CheckDefinition(label = "Loaded")] public bool loaded;
+    }
+
+    public class ControlsTests
+    {
+        // Numbers only: for a string or bool member ReflectUti.IsNull looks a method name up in the
+        // hidden string table.
+        [Fact]
+        public void DataAwareEditorsArePopulatedFromAnObjectAndSavedBack()
+        {
+            Ui.Run(() =>
+            {
+                var panel = new Panel();
+                var span = new global::TeltaZo.SpinEdit { TableName = "Beam", FieldName = "Span" };
+                panel.Controls.Add(span);
+                var beam = new Beam { span = 4.5 };
+
+                DataInterface.Populate("Beam", panel, beam);
+                Assert.Equal(4.5m, Convert.ToDecimal(span.EditValue));
+
+                span.EditValue = 6m;
+                DataInterface.Save("Beam", panel, beam);
+                Assert.Equal(6.0, beam.span);
+            });
+        }
+
+        [Fact]
+        public void GridObjectHelperBuildsColumnsOfTheDecoratedMembersOverABindingList()
+        {
+            Ui.Run(() =>
+            {
+                var fields = new Dictionary<string, AutoFieldsControl.DataDefinitionAttribute>
+                {
+                    ["Beam.Name"] = new AutoFieldsControl.StringDefinitionAttribute(label: "Name", columnSize: 80),
+                    ["Beam.Span"] = new AutoFieldsControl.NumberDefinitionAttribute(label: "Span", decimals: 2),
+                };
+                var helper = new GridObjectHelper(typeof(Beam)) { prefix = "Beam", vFieldsAttributes = fields };
+                var grid = new DevExpress.XtraGrid.GridControl();
+                var form = new Form();
+                form.Controls.Add(grid);
+                helper.Init(grid);
+                grid.DataSource = new global::TeltaZo.BindingList<Beam>(new List<Beam> { new Beam { name = "B1", span = 4.5 }, new Beam { name = "B2", span = 3 } });
+                form.Show();
+
+                var view = (DevExpress.XtraGrid.Views.Grid.GridView)grid.MainView;
+                Assert.Equal(new[] { "Name", "Span" }, view.Columns.Cast<DevExpress.XtraGrid.Columns.GridColumn>().Select(c => c.FieldName));
+                Assert.Equal(2, view.RowCount);
+                Assert.Equal("B2", view.GetRowCellValue(1, view.Columns[0]));
+                form.Dispose();
+            });
+        }
+
+        [Fact]
+        public void AutoFieldsControlBuildsUpToTheHiddenLayoutConstants()
+        {
+            Ui.Run(() =>
+            {
+                var control = new AutoFieldsControl();
+                var args = new AutoFieldsControl.OnInitArgs { obj = new Beam { name = "B1" }, vFields = new Dictionary<string, AutoFieldsControl.DataDefinitionAttribute>() };
+
+                // The first editor is built and registered; filling it reads the absent constant table.
+                var e = Assert.Throws<TypeInitializationException>(() => control.Reset(args));
+                Assert.Equal("BaseLibNet2020.ActivityResolver", e.TypeName);
+                Assert.Contains("name", args.vFields.Keys);
+            });
+        }
+
+        [Fact]
+        public void DrawPanelDrawsTheShapesOfItsDrawHandlerToABitmap()
+        {
+            Ui.Run(() =>
+            {
+                var form = new Form { ClientSize = new Size(200, 150) };
+                var panel = new DrawPanel { Dock = DockStyle.Fill };
+                form.Controls.Add(panel);
+                panel.Draw += (s, e) =>
+                {
+                    e.plot.style.Set(Color.Red, 1);
+                    e.plot.Rectangle(new Point2d(20, 20), new Point2d(80, 60), true);
+                };
+                form.Show();
+                Control area = panel.Controls[0];
+                var bitmap = new Bitmap(area.Width, area.Height);
+
+                area.DrawToBitmap(bitmap, new Rectangle(0, 0, area.Width, area.Height));
+
+                // Plot Y grows upward: the rectangle sits at the bottom left of the area.
+                Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(50, area.Height - 40).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(150, 20).ToArgb());
+                form.Dispose();
+            });
+        }
+
+        // Expander is not here: its caption bar (BarCaption) reads hidden constants when built.
+        [Fact]
+        public void NotebookDropsItsBordersAndMultiTrackBarKeepsMinWithinMax()
+        {
+            Ui.Run(() =>
+            {
+                var form = new Form();
+                var notebook = new NotebookControl { Dock = DockStyle.Fill };
+                notebook.TabPages.Add("Loads");
+                form.Controls.Add(notebook);
+                form.Show();
+                Assert.Equal(DevExpress.XtraEditors.Controls.BorderStyles.NoBorder, notebook.BorderStylePage);
+                form.Dispose();
+
+                var bar = new MultiTrackBar { Max = 10, Min = 15 };
+                Assert.Equal(10.0, bar.Min);
+            });
+        }
+    }
+}
