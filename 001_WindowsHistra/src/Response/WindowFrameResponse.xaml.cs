@@ -21,7 +21,6 @@ using Objects.ElementStates;
 using Objects.Loads;
 using Objects.Section;
 using OpenSourceControls;
-using ReportLibrary;
 using ResourcesManager;
 using SolverRuntime;
 using Frame = Objects.Frame;

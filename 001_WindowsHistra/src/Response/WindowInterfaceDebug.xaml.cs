@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using Objects.Material;
-using ReportLibrary;
 using System.Collections.ObjectModel;
 using UtilityLibrary;
 using UtilityLibrary.Tipi;

@@ -15,7 +15,6 @@ using System.Drawing;
 using System.Windows.Input;
 using ZedGraph;
 using System.Diagnostics;
-using Xceed.Wpf.Toolkit.PropertyGrid.Editors;
 using System.Linq.Expressions;
 using Objects;
 using UtilityLibrary;

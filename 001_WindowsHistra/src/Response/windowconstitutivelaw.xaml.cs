@@ -10,7 +10,6 @@ using IDEcontrols.CustomStandard;
 using ModelManagement.ComputationalElementsOperations;
 using Objects;
 using Objects.ElementStates;
-using ReportLibrary;
 using ResourcesManager;
 using UtilityLibrary;
 using UtilityLibrary.Tipi;

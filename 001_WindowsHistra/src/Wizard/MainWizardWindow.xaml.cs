@@ -1,9 +1,7 @@
 using EventLoggerAndDebug;
 using IDEcontrols;
 using IDEcontrols.Template;
-using ReportLibrary;
 using ResourcesManager;
-using SectionBuilderUI.LevelBuildingStrategy;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,7 +1,6 @@
 using CommonIDEControls.CustomStandard;
 using EventLoggerAndDebug;
 using IDEcontrols.Template;
-using IDEcontrolsLibrary.GraphicSection.SectionComposite.Composite;
 using ModelLibrary;
 using Objects.Section;
 using Objects.Template;
