@@ -22,6 +22,7 @@ using ModelLibrary;
 
 using ModelManagement;
 using ResourcesManager;
+using Units = UtilityLibrary.Units;
 
 namespace WindowsHistra.Response
 {

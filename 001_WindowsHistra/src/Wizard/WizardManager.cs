@@ -13,6 +13,7 @@ using Objects.Object;
 using UtilityLibrary;
 using UtilityLibrary.Matematics;
 using UtilityLibrary.Tipi;
+using Mesher = ModelManagement.Mesher;
 
 namespace WindowsHistra.Wizard
 {

@@ -10,6 +10,7 @@ using EventLoggerAndDebug;
 
 namespace WindowsHistra.Wizard.Bridge2
 {
+    using WizardBridgeAbutment = WindowsLorvemex.Wizard.Bridge2.WizardBridgeAbutment;
     /// <summary>
     ///     Interaction logic for UserControlBridgeGeometryDefinition.xaml
     /// </summary>

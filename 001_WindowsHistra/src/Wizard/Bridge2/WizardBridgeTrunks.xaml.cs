@@ -82,7 +82,7 @@ namespace WindowsHistra.Wizard.Bridge2
         void Init()
         {
             // Outside v2018 the page stays visible but cannot be edited.
-            if (Version != VersionCodeEnum.v2018) IsEnabled = false;           
+            if (UtilityLibrary.Ordering.VersioningMethods.Version != VersionCodeEnum.v2018) IsEnabled = false;           
             RefreshBinding();
 
         }

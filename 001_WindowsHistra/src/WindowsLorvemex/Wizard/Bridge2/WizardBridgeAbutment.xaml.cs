@@ -12,6 +12,7 @@ using System.Windows.Media.Imaging;
 using UtilityLibrary.Units;
 using Objects.Template;
 using UtilityLibrary;
+using WindowsHistra.Wizard.Bridge2;
 
 namespace WindowsLorvemex.Wizard.Bridge2
 {

@@ -8,6 +8,7 @@ using System.Windows.Media.Media3D;
 using ModelLibrary;
 using CommonIDEControls.CustomStandard;
 using ModelLibrary.Wizard.Bridge;
+using static ModelLibrary.Model;
 using EventLoggerAndDebug;
 using Objects.Template;
 

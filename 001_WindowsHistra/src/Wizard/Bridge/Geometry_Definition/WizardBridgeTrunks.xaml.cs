@@ -2,6 +2,7 @@ using System.Linq;
 using CommonIDEControls.CustomStandard;
 using EventLoggerAndDebug;
 using ModelLibrary.Wizard.Bridge;
+using static ModelLibrary.Model;
 using System;
 using System.Collections.Generic;
 using System.Windows;
