@@ -52,6 +52,7 @@ namespace IDEcontrols.Template
             _properties.PropertyValueChanged += (s, e) => _list.Items.Refresh();
             _add.Click += (s, e) => Duplicate();
             _remove.Click += (s, e) => Delete();
+            ElementDetailUImanager.Add(this);
         }
 
         /// <summary>Fills the list with the templates of the purpose and selects the first.</summary>

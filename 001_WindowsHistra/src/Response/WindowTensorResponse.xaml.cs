@@ -19,6 +19,7 @@ using UtilityLibrary.Matematics;
 using UtilityLibrary.Tipi;
 using UtilityLibrary.Units;
 using XNALibrary.Geometry;
+using ComputationalElementsOperations = ModelManagement.ComputationalElementsOperations;
 using ZedGraph;
 
 namespace WindowsHistra.Response
