@@ -93,7 +93,7 @@ namespace IDEcontrols
         public userControlModel(WizardEnum wizard, bool isModelOpened)
         {
             _isModelOpened = isModelOpened;
-            model = isModelOpened ? new Model(wizard, true) : Model.GetIstance();
+            model = new Model(wizard, true);
             _host.Child = _surface;
             Content = _host;
             Loaded += UserControlModel_Loaded;

@@ -20,10 +20,8 @@ namespace ModelLibrary.Wizard
             switch (wizard)
             {
                 case WizardEnum.Arch:
-                case WizardEnum.WizardArch:
                     return new WizardArch { Wizard = wizard };
                 case WizardEnum.Dome:
-                case WizardEnum.WizardDome:
                     return new WizardDome { Wizard = wizard };
                 default:
                     return null;
