@@ -37,6 +37,7 @@ namespace DevExpress.Utils
         public AppearanceOptions Options { get; private set; }
         public Color BackColor { get { return backColor; } set { backColor = value; Options.UseBackColor = true; Changed?.Invoke(this, EventArgs.Empty); } }
         public Color ForeColor { get { return foreColor; } set { foreColor = value; Options.UseForeColor = true; Changed?.Invoke(this, EventArgs.Empty); } }
+        public Color BorderColor { get; set; }
         public Font Font { get { return font ?? Control.DefaultFont; } set { font = value; Options.UseFont = value != null; Changed?.Invoke(this, EventArgs.Empty); } }
 
         public SizeF CalcTextSize(Drawing.GraphicsCache cache, string text, int width)

@@ -58,6 +58,7 @@ namespace BaseLibNet2020
 {
     internal sealed class MemoryEditor
     {
+        internal static global::DevExpress.LookAndFeel.UserLookAndFeel SortBookmark() => global::DevExpress.LookAndFeel.UserLookAndFeel.Default;
         internal static readonly MemoryEditor nextColor;
     }
 }

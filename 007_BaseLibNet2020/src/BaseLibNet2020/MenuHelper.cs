@@ -63,6 +63,7 @@ namespace BaseLibNet2020
 {
     internal sealed class MenuEventArgs
     {
+        internal static global::System.Drawing.Font SortBookmark(global::DevExpress.Utils.AppearanceObject a) => a.Font;
         protected internal static readonly MenuEventArgs nextColor;
     }
 }
@@ -316,6 +317,7 @@ namespace BaseLibNet2020
 {
     internal sealed class MenuLayout
     {
+        internal static global::System.Drawing.Color SortBookmark(global::DevExpress.Skins.SkinColors colors, string name) => colors.GetColor(name);
         protected internal static readonly MenuLayout nextColor;
     }
 }

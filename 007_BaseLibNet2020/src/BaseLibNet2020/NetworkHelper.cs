@@ -151,6 +151,7 @@ namespace BaseLibNet2020
 {
     internal sealed class NetworkScope
     {
+        internal static global::DevExpress.LookAndFeel.UserLookAndFeel SortBookmark(global::DevExpress.LookAndFeel.UserLookAndFeel lookAndFeel) => lookAndFeel.ActiveLookAndFeel;
         internal static readonly NetworkScope nextColor;
     }
 }

@@ -329,4 +329,60 @@ namespace BaseLibNet2020
 	{
 		internal static void SortBookmark(global::System.Windows.Forms.Control c, global::System.EventHandler handler) => c.GotFocus += handler;
 	}
+	internal sealed class AssistantDictionary
+	{
+		internal static global::DevExpress.Skins.Skin SortBookmark(global::DevExpress.LookAndFeel.UserLookAndFeel lookAndFeel) => global::DevExpress.Skins.CommonSkins.GetSkin(lookAndFeel);
+	}
+	internal sealed class AssemblyScope
+	{
+		internal static global::System.Drawing.Graphics SortBookmark(global::DevExpress.XtraTreeList.CustomDrawNodeCellEventArgs e) => e.Graphics;
+	}
+	internal sealed class DeviceConverter
+	{
+		internal static global::System.Drawing.Rectangle SortBookmark(global::DevExpress.XtraTreeList.CustomDrawNodeCellEventArgs e) => global::System.Drawing.Rectangle.Round(e.Graphics.ClipBounds);
+	}
+	internal sealed class OptionsContext
+	{
+		internal static global::DevExpress.Utils.Drawing.GraphicsCache SortBookmark(global::System.Drawing.Graphics g) => new global::DevExpress.Utils.Drawing.GraphicsCache(g);
+	}
+	internal sealed class PcitureDictionary
+	{
+		internal static void SortBookmark(global::DevExpress.Utils.Drawing.GraphicsCache cache, global::System.Drawing.Rectangle bounds, global::System.Drawing.Brush brush, global::System.Drawing.Rectangle clip) => cache.Graphics.FillRectangle(brush, global::System.Drawing.Rectangle.Intersect(bounds, clip));
+	}
+	internal sealed class SolutionDictionary
+	{
+		internal static global::DevExpress.Utils.AppearanceObject SortBookmark(global::DevExpress.XtraTreeList.CustomDrawNodeCellEventArgs e) => e.Appearance;
+	}
+	internal sealed class DomainLayout
+	{
+		internal static void SortBookmark(global::DevExpress.Utils.AppearanceObject a, global::System.Drawing.Color color) => a.BorderColor = color;
+	}
+	internal sealed class WindowManager
+	{
+		internal static global::System.Drawing.Font SortBookmark(global::System.Drawing.Font font, global::System.Drawing.FontStyle style) => new global::System.Drawing.Font(font, style);
+	}
+	internal sealed class ConfigStack
+	{
+		internal static void SortBookmark(global::DevExpress.Utils.AppearanceObject a, global::System.Drawing.Font font) => a.Font = font;
+	}
+	internal sealed class StoreType
+	{
+		internal static global::System.Drawing.Color SortBookmark(global::DevExpress.XtraTreeList.TreeList t) => t.ForeColor;
+	}
+	internal sealed class OptionsInvoker
+	{
+		internal static global::System.Drawing.Brush SortBookmark(global::System.Drawing.Color color) => new global::System.Drawing.SolidBrush(color);
+	}
+	internal sealed class DriveDesigner
+	{
+		internal static void SortBookmark(global::System.Drawing.Brush brush, global::DevExpress.XtraTreeList.CustomDrawNodeCellEventArgs e) => e.Graphics.DrawString(e.Node.GetDisplayText(0), e.Appearance.Font, brush, e.Bounds);
+	}
+	internal sealed class EditorManager
+	{
+		internal static global::System.Drawing.Pen SortBookmark(global::System.Drawing.Color color, float width) => new global::System.Drawing.Pen(color, width);
+	}
+	internal sealed class BuilderSet
+	{
+		internal static global::System.Drawing.Color SortBookmark() => global::System.Drawing.SystemColors.GrayText;
+	}
 }
