@@ -144,7 +144,7 @@ namespace SolverRuntime
                 to.Add(from.Read_Gdl(i), factor * from.Read_Alfa(i));
         }
 
-        private static IEnumerable<ComputationalElement> RigidElements(Collections c)
+        internal static IEnumerable<ComputationalElement> RigidElements(Collections c)
         {
             return c.Quads.Collection.Values.Cast<ComputationalElement>()
                 .Concat(c.Vertices.Collection.Values)
@@ -206,12 +206,15 @@ namespace SolverRuntime
 
         /// <summary>
         /// Builds the lumped mass matrix of the model into p.LS.M (a new one when reset) from the
-        /// weights of the elements.
+        /// weights of the elements and the masses of the loads of the running analysis.
         /// </summary>
         internal static void ComputeM(Program p, Collections collections, bool reset)
         {
             if (reset)
                 p.LS.M = new SparseMatrix(p.LS.N);
+            for (int i = 0; i < p.LS.N; i++)
+                if (p.Structure.LoadMasses[i] != 0)
+                    p.LS.M.Sum(i, i, p.Structure.LoadMasses[i]);
             MassesMatrixOperation.ComputeMassMatrix(collections, p, p.LS.N);
         }
 

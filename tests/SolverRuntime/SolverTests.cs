@@ -178,8 +178,7 @@ namespace Tests.SolverRuntime
         // restraint, joined by an interface of 2 rows of normal springs on each face
         // (K = E a / d = 1e6 · 0.125 / 1) and elastic sliding springs: the upper quad's weight
         // 9 rests on the 4 normal springs, u = -9 / 500000.
-        [Fact]
-        public void LinearStaticAnalysisOfMasonryWall()
+        private static Model Wall()
         {
             Model model = Bar(0, Vector3.UnitZ);
             Collections c = model.Collections;
@@ -201,12 +200,19 @@ namespace Tests.SolverRuntime
             }
             joint.SlidOutPlan.Add(new SpringCoulomb02 { K = 200000 });
             c.Interfaces.Insert(joint);
+            return model;
+        }
+
+        [Fact]
+        public void LinearStaticAnalysisOfMasonryWall()
+        {
+            Model model = Wall();
             Analysis an = Add(model, TypeAnalysisEnum.Static);
 
             new Program().RunAnalyses(ref model);
 
             Assert.Equal(AnalysisStateExitEnum.Success, an.States[1].Exit);
-            double[] u = c.Quads.Get(2).Status.U;
+            double[] u = model.Collections.Quads.Get(2).Status.U;
             Assert.Equal(-9.0 / 500000, u[2], 10);
             Assert.Equal(0.0, u[0], 12);
         }
@@ -238,6 +244,109 @@ namespace Tests.SolverRuntime
             Assert.Equal(1.5 * W, last.Fx, 6);
             Assert.Equal(2.25 * W / 21000, last.Ux, 9);
             Assert.Equal(new[] { 0.5, 1.0 }, curve.Select(v => v[0]));
+        }
+
+        // Load conditions 2, 3 ... after the self weight, with the coefficients of combination 1
+        // (the first for the self weight).
+        private static void Combination(Collections c, params double[] coefficients)
+        {
+            var comb = new LoadCombination { Key = 1, Name = "C1" };
+            for (int i = 0; i < coefficients.Length; i++)
+            {
+                if (i > 0)
+                    c.LoadConditions[i + 1] = new LoadCondition { Id = i + 1, Name = "Q" + (i + 1), MassInDirX = 1 };
+                comb.Coefficient.Columns.Add(c.LoadConditions[i + 1].Name, typeof(CombinationCoefficientData));
+            }
+            comb.Coefficient.Rows.Add(coefficients.Select(v => (object)new CombinationCoefficientData(TypeDataEnum.Number, (float)v, TypeDataEnum.Number)).ToArray());
+            c.LoadCombinations[1] = comb;
+        }
+
+        private static void Load(Collections c, PurposeTypeEnum purpose, ElementTypeEnum type, int element, int condition, double value)
+        {
+            var t = new LoadTemplate { Key = 100 + c.Templates.Count, Name = purpose.ToString(), PurposeType = purpose };
+            t.LoadtemplateItemList.Add(1, new LoadTemplateItem { Key = 1, IdLoadCondition = condition, Value = value, Direction = DirectionEnum.Z });
+            c.Templates.Add(t.Key, t);
+            c.LoadElements.Insert(new LoadElement { ElementKey = element, ElementType = type, IdLoadTemplate = t.Key });
+        }
+
+        // Cantilever frame along X (L = 1, EI = 2.1e8 · 0.1⁴ / 12 = 1750), its tip free along Z and
+        // about Y, self weight out of the combination: point load P = 1 on the tip times 1.5 and
+        // line load q = 2 times 0.8, w = 1.5 P L³ / 3EI + 0.8 q L⁴ / 8EI.
+        [Fact]
+        public void LinearStaticAnalysisOfCantileverUnderPointAndLineLoads()
+        {
+            Model model = Bar(1, Vector3.UnitX, 2);
+            Collections c = model.Collections;
+            c.NodeC.Get(2).Restrained[4] = false;
+            Combination(c, 0, 1.5, 0.8);
+            Load(c, PurposeTypeEnum.PointLoad, ElementTypeEnum.Node, 2, 2, 1);
+            Load(c, PurposeTypeEnum.LineLoad, ElementTypeEnum.Frame, 1, 3, 2);
+            Analysis an = Add(model, TypeAnalysisEnum.Static);
+
+            new Program().RunAnalyses(ref model);
+
+            Assert.Equal(AnalysisStateExitEnum.Success, an.States[1].Exit);
+            Assert.Equal(1.5 / 5250 + 1.6 / 14000, Displacement(model, 2), 10);
+        }
+
+        // Vertical bar of 2 frames: condition 2 has no loads, the point load of condition 3 is out
+        // of the combination (coefficient 0), so only the self weight (coefficient g) moves it.
+        [Theory]
+        [InlineData(0)]
+        [InlineData(1.3)]
+        public void ConditionWithoutLoadsLeavesTheSelfWeight(double g)
+        {
+            Model model = Bar(2, Vector3.UnitZ);
+            Combination(model.Collections, g, 1.5, 0);
+            Load(model.Collections, PurposeTypeEnum.PointLoad, ElementTypeEnum.Node, 3, 3, -5);
+            Add(model, TypeAnalysisEnum.Static);
+
+            new Program().RunAnalyses(ref model);
+
+            Assert.Equal(-2.0 * g * W / k, Displacement(model, 3), 12);
+            Assert.Equal(-1.5 * g * W / k, Displacement(model, 2), 12);
+        }
+
+        // Area load -4 (times 1.5) on the panel the upper quad of the wall is meshed from: on its
+        // unit area it adds 6 to the weight 9 on the springs; as a vault load it acts on the
+        // projection of the vertical quad on the XY plane, which is nil.
+        [Theory]
+        [InlineData(PurposeTypeEnum.AreaLoad, -15.0 / 500000)]
+        [InlineData(PurposeTypeEnum.VaultLoad, -9.0 / 500000)]
+        public void AreaLoadOnWall(PurposeTypeEnum purpose, double u)
+        {
+            Model model = Wall();
+            Collections c = model.Collections;
+            c.Quads.Get(2).ParentKey = 7;
+            c.Quads.Get(2).ParentTypeElement = ElementTypeEnum.GeometryPanel;
+            Combination(c, 1, 1.5);
+            Load(c, purpose, ElementTypeEnum.GeometryPanel, 7, 2, -4);
+            Add(model, TypeAnalysisEnum.Static);
+
+            new Program().RunAnalyses(ref model);
+
+            Assert.Equal(u, c.Quads.Get(2).Status.U[2], 10);
+        }
+
+        // Bar of 4 frames along X: the point load -P (times 1.5) of condition 2 on its end, taken
+        // as mass along X in the share 1 (none in the share 0), adds 1.5 P / g to the mass m 3.5 of
+        // the modal analysis whose mass source is the combination.
+        [Theory]
+        [InlineData(0)]
+        [InlineData(1)]
+        public void LoadMassesInModalAnalysis(double share)
+        {
+            Model model = Bar(4, Vector3.UnitX);
+            Combination(model.Collections, 1, 1.5);
+            model.Collections.LoadConditions[2].MassInDirX = share;
+            Load(model.Collections, PurposeTypeEnum.PointLoad, ElementTypeEnum.NodeC, 5, 2, -2);
+            Add(model, TypeAnalysisEnum.Modal).NumberOfEigenModes = 2;
+
+            new Program().RunAnalyses(ref model);
+
+            double g = UtilityLibrary.Matematics.Operations.g;
+            ModalValues mode = DatabaseManager.database.Select<ModalValues>(DatabaseBase.Tables.ModalValues, 1, 1).First();
+            Assert.Equal((3.5 * W + share * 1.5 * 2) / g, mode.Mtot, 6);
         }
     }
 }

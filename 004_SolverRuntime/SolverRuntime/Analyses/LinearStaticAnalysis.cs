@@ -19,7 +19,7 @@ namespace SolverRuntime.Analyses
             AnalysisState state = an.States[combination];
             CommonOperations.SetInitial(collections, p.LS, p.U, p.V);
             CommonOperations.AddStateNonLinearAnalysis(collections, an.Key, combination, 0);
-            Vector f = Loads.Combination(collections, p.LS.N, an, combination);
+            Vector f = Loads.Combination(p, collections, p.LS.N, an, combination);
             p.LS.K = new SparseMatrix(p.LS.N);
             p.Structure.Assemble(p.U, null, p.LS.K);
             p.IndexFactK = p.LS.numericFactorization();

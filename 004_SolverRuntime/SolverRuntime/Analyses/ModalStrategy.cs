@@ -2,6 +2,7 @@ using MatrixManager;
 using ModelLibrary;
 using Objects.Analyses;
 using SolverRuntime.AnalysisProcedure;
+using SolverRuntime.Solving;
 using SolverRuntime.StrategyPattern;
 
 namespace SolverRuntime.Analyses
@@ -13,6 +14,7 @@ namespace SolverRuntime.Analyses
         {
             p.LS.K = new SparseMatrix(p.LS.N);
             p.Structure.Assemble(new Vector(p.LS.N), null, p.LS.K);
+            p.Structure.LoadMasses = Loads.Masses(collections, p.LS.N, an, combination);
             var modal = new ModalAnalysis();
             modal.LogAnalysisEvent += p.LogAnalysisEvent_RaiseEvent;
             modal.ProgressAnalysisEvent += p.ProgressAnalysisEvent_RaiseEvent;

@@ -36,8 +36,9 @@ namespace SolverRuntime.Analyses
             int n = p.LS.N;
             CommonOperations.SetInitial(collections, p.LS, p.U, p.V);
             CommonOperations.AddStateNonLinearAnalysis(collections, an.Key, combination, 0);
+            p.Structure.LoadMasses = Loads.Masses(collections, n, an, combination);
             ModelManager.ComputeM(p, collections, true);
-            Vector loads = Loads.Combination(collections, n, an, combination);
+            Vector loads = Loads.Combination(p, collections, n, an, combination);
             p.Structure.ConstantLoad = an.IsSeismic ? loads : new Vector(n);
             p.Structure.ReferenceLoad = an.IsSeismic ? Loads.Seismic(p, collections, an) : loads;
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using MatrixManager;
 using Microsoft.Xna.Framework;
@@ -22,14 +23,16 @@ namespace SolverRuntime.Solving
         /// <summary>
         /// Loads of sub-combination comb of the analysis' load combination: every load condition
         /// times its coefficient; the self-weight condition gives the weights P of the elements
-        /// downwards, spread on their DOFs like their masses.
+        /// downwards, spread on their DOFs like their masses, and every condition the loads of the
+        /// templates assigned to elements (ElementLoads). Loads that reach no element are logged.
         /// </summary>
-        internal static Vector Combination(Collections c, int n, Analysis an, int comb)
+        internal static Vector Combination(Program p, Collections c, int n, Analysis an, int comb)
         {
             Vector f = new Vector(n);
             LoadCombination combination;
             if (!c.LoadCombinations.TryGetValue(an.LoadCombinationKey, out combination))
                 return f;
+            var leftOut = new List<string>();
             foreach (LoadCondition condition in c.LoadConditions.Values)
             {
                 double coefficient = combination.GetCoefficient(comb, condition.Name);
@@ -38,8 +41,46 @@ namespace SolverRuntime.Solving
                 if (condition.Id == SelfWeightCondition)
                     foreach (ComputationalElement el in ModelManager.MassElements(c))
                         Spread(f, el.Aff[2], -coefficient * el.P[2]);
+                foreach (ElementLoads.PointForce pf in ElementLoads.Forces(c, condition, coefficient, leftOut))
+                {
+                    double[] b;
+                    AfferenceMatrix[] map = ElementLoads.Rows(c, pf, out b);
+                    for (int a = 0; a < map.Length; a++)
+                        Spread(f, map[a], b[a]);
+                }
             }
+            foreach (string s in leftOut)
+                p.LogAnalysisEvent_RaiseEvent(s);
             return f;
+        }
+
+        /// <summary>
+        /// Lumped masses (diagonal) of the template loads of sub-combination comb, the analysis'
+        /// mass source: each load of a condition times its coefficient weighs |F|, taken as mass
+        /// |F| / g along X, Y, Z in the shares MassInDirX, Y, Z of its condition.
+        /// </summary>
+        internal static Vector Masses(Collections c, int n, Analysis an, int comb)
+        {
+            Vector m = new Vector(n);
+            LoadCombination combination;
+            if (!c.LoadCombinations.TryGetValue(an.LoadCombinationKey, out combination))
+                return m;
+            foreach (LoadCondition condition in c.LoadConditions.Values)
+            {
+                double coefficient = combination.GetCoefficient(comb, condition.Name);
+                if (coefficient == 0)
+                    continue;
+                foreach (ElementLoads.PointForce pf in ElementLoads.Forces(c, condition, coefficient, new List<string>()))
+                {
+                    double w = pf.F.Length() / Operations.g;
+                    double[] diag;
+                    AfferenceMatrix[] map = ElementLoads.MassRows(c, pf, new[] { condition.MassInDirX * w, condition.MassInDirY * w, condition.MassInDirZ * w }, out diag);
+                    for (int a = 0; a < map.Length; a++)
+                        for (int i = 0; i < map[a].N; i++)
+                            m[map[a].Read_Gdl(i) - 1] += Math.Abs(map[a].Read_Alfa(i) * diag[a]);
+                }
+            }
+            return m;
         }
 
         /// <summary>

@@ -29,11 +29,15 @@ namespace SolverRuntime.Solving
         internal Vector ConstantLoad;
         internal Vector ReferenceLoad;
 
+        /// <summary>Lumped masses of the loads of the running analysis' mass source, added to M.</summary>
+        internal Vector LoadMasses;
+
         internal Structure(Collections collections, int n)
         {
             N = n;
             ConstantLoad = new Vector(n);
             ReferenceLoad = new Vector(n);
+            LoadMasses = new Vector(n);
             nodes = collections.NodeC.Collection.Values.ToList();
             foreach (Frame frame in collections.Frames.Collection.Values)
             {
