@@ -42,6 +42,8 @@ namespace UtilityLibrary.Tipi
 
     public enum AreaContextEnum
     {
+        Urban,
+        Rural
     }
 
     public enum BridgeElementQuote
@@ -145,10 +147,16 @@ namespace UtilityLibrary.Tipi
 
     public enum ClasseDiUsoEnum
     {
+        ClassI,
+        ClassII,
+        ClassIII,
+        ClassIV
     }
 
     public enum DatumEnum
     {
+        WGS84,
+        ED50
     }
 
     public enum DimensionalFigureEnum
@@ -817,10 +825,17 @@ namespace UtilityLibrary.Tipi
 
     public enum StructureTypologyEnum
     {
+        Masonry,
+        ReinforcedConcrete,
+        Steel,
+        Timber
     }
 
     public enum TipoDiCostruzioneEnum
     {
+        TemporaryStructures,
+        OrdinaryBuildings,
+        StrategicStructures
     }
 
     public enum TrunkEnum

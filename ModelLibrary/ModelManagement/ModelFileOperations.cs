@@ -11,7 +11,7 @@ namespace DBModelManager
     /// <summary>
     /// Progress and message events of the model file operations.
     /// </summary>
-    public class dbModelManager
+    public partial class dbModelManager
     {
         public delegate void ValueEventHandler(object sender, ValueEventArgs e);
         public delegate void MessageEventHandler(object sender, MessageEventArgs e);
@@ -102,7 +102,7 @@ namespace ModelManagement
     /// <summary>
     /// Reads a model from its file.
     /// </summary>
-    public static class OpenModelOperations
+    public static partial class OpenModelOperations
     {
         public static event dbModelManager.ValueEventHandler ValueEvent;
         public static event dbModelManager.MessageEventHandler MessageEvent;

@@ -15,8 +15,11 @@ namespace CommonIDEControls.CustomStandard
     /// </summary>
     public abstract class SpectralResponse
     {
-        /// <summary>Raised when a value of the spectrum is changed.</summary>
-        public event EventHandler IsModifiedEvent;
+        /// <summary>
+        /// Raised when a value of the spectrum is changed; the flag (false) tells the listeners
+        /// the spectra need not be recomputed from the model's data.
+        /// </summary>
+        public event EventHandler<bool> IsModifiedEvent;
 
         [Serialize("Key")] public int Key { get; set; }
         [Serialize("Name")] public string Name { get; set; } = "";
@@ -70,7 +73,7 @@ namespace CommonIDEControls.CustomStandard
                 return;
             field = value;
             Update();
-            IsModifiedEvent?.Invoke(this, EventArgs.Empty);
+            IsModifiedEvent?.Invoke(this, false);
         }
 
         /// <summary>Recomputes the values that follow from the others.</summary>

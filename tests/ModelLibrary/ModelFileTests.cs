@@ -79,6 +79,29 @@ namespace Tests.ModelLibrary
             Assert.Equal(5, opened.Collections.Layers.Count);
         }
 
+        // A material's texture image in the session's Textures folder is loaded for the device
+        // and given to the shells of that material.
+        [Fact]
+        public void OpenedModelLoadsItsTextures()
+        {
+            Directory.CreateDirectory(Path.Combine(dir, OpenModelOperations.TexturesDir));
+            using (var bmp = new System.Drawing.Bitmap(4, 2))
+                bmp.Save(Path.Combine(dir, OpenModelOperations.TexturesDir, "brick.png"), System.Drawing.Imaging.ImageFormat.Png);
+            var c = new Model(WizardEnum.HISTRAWizard, true).Collections;
+            c.Templates.Add(1, new MasonryMaterial { Key = 1, TextureFileName = "brick.png" });
+            c.Templates.Add(2, new MasonryMaterial { Key = 2, TextureFileName = "missing.png" });
+            var v = new Vertex(0, ElementTypeEnum.NotDefined, 1, new[] { 1, 2, 3 }, new Vector3[3], new float[3]);
+            c.Vertices.Insert(v);
+            var device = new Microsoft.Xna.Framework.Graphics.GraphicsDevice();
+
+            new DBModelManager.dbModelManager().UpdateTextureCollection(dir, c, device);
+
+            var texture = ((MasonryMaterial)c.Templates[1]).Texture;
+            Assert.Equal((4, 2, device), (texture.Width, texture.Height, texture.GraphicsDevice));
+            Assert.Null(((MasonryMaterial)c.Templates[2]).Texture);
+            Assert.All(v.Textures, t => Assert.Same(texture, t));
+        }
+
         [Theory]
         [InlineData(null)]
         [InlineData("not a model")]

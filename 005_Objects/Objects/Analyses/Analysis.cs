@@ -17,6 +17,14 @@ namespace Objects.Analyses
     /// </summary>
     public class Analysis
     {
+        /// <summary>
+        /// Number of the analysis' states that were executed.
+        /// </summary>
+        public int GetNumExecuteStates()
+        {
+            return States.Values.Count(s => s.IsExecuted());
+        }
+
         public Analysis()
         {
             init();

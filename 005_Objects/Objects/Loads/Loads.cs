@@ -163,6 +163,9 @@ namespace Objects.Loads
         [Serialize("IdLoadCondition")] public int IdLoadCondition { get; set; }
         [Serialize("Value")] public double Value { get; set; }
         [Serialize("Direction")] public DirectionEnum Direction { get; set; } = DirectionEnum.Z;
+
+        /// <summary>Key of the load template the item belongs to (set by the template's list).</summary>
+        public int IdLoadTemplate { get; set; } = -1;
     }
 
     /// <summary>
@@ -175,7 +178,23 @@ namespace Objects.Loads
             PurposeType = PurposeTypeEnum.Load;
         }
 
-        [SerializeList("LoadtemplateItemList", true, false, 0, "Item")] public SortedList<int, LoadTemplateItem> LoadtemplateItemList { get; set; } = new SortedList<int, LoadTemplateItem>();
+        SortedList<int, LoadTemplateItem> _items = new SortedList<int, LoadTemplateItem>();
+
+        /// <summary>
+        /// Values of the template per load condition; each item read through the list knows this
+        /// template (IdLoadTemplate).
+        /// </summary>
+        [SerializeList("LoadtemplateItemList", true, false, 0, "Item")]
+        public SortedList<int, LoadTemplateItem> LoadtemplateItemList
+        {
+            get
+            {
+                foreach (LoadTemplateItem item in _items.Values)
+                    item.IdLoadTemplate = Key;
+                return _items;
+            }
+            set { _items = value; }
+        }
     }
 
     /// <summary>
@@ -194,6 +213,17 @@ namespace Objects.Loads
         [Serialize("FrenaturaCoeff")] public float FrenaturaCoeff { get; set; } = 1;
         [Serialize("SerpeggioCoeff")] public float SerpeggioCoeff { get; set; } = 1;
         [Serialize("NumPositionsDefined")] public int NumPositionsDefined { get; set; }
+
+        /// <summary>
+        /// Abscissa along the bridge of the vehicles on the first lane at load position position
+        /// (1 to NumPositionsDefined): the positions are spread evenly from the start to the end of
+        /// the bridge of the bridge wizard.
+        /// </summary>
+        public double GetAbscissaFirstCorsia(int position)
+        {
+            double length = ModelLibrary.Model.wizardBridge.getLenghtBridge();
+            return NumPositionsDefined > 1 ? length * (position - 1) / (NumPositionsDefined - 1) : 0;
+        }
     }
 
     /// <summary>

@@ -10,7 +10,7 @@ namespace Objects.Template
     /// Base of the model's templates (materials, sections, groups, load templates, schemas ...),
     /// kept in Collections.Templates by Key; PurposeType tells what a template is for.
     /// </summary>
-    public class TemplateBase
+    public partial class TemplateBase
     {
         [Browsable(false)] [Serialize("Key")] public int Key { get; set; }
         [Category("General")] [Serialize("Name")] public string Name { get; set; } = "";
@@ -42,6 +42,12 @@ namespace Objects.Material
     {
         /// <summary>Unit weight.</summary>
         [Serialize("w")] public float w { get; set; }
+
+        /// <summary>Image of the material's texture, in the Textures folder of the session.</summary>
+        [Serialize("TextureFileName")] public string TextureFileName { get; set; } = "";
+
+        /// <summary>Texture loaded from TextureFileName for the drawing device (null without one).</summary>
+        [Browsable(false)] public Microsoft.Xna.Framework.Graphics.Texture2D Texture { get; set; }
 
         public int GetKey()
         {
