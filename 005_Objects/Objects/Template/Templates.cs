@@ -18,9 +18,6 @@ namespace Objects.Template
         [Browsable(false)] [Serialize("PurposeType")] public PurposeTypeEnum PurposeType { get; set; }
         [Category("General")] [Serialize("Color")] public Color Color { get; set; } = Color.LightGray;
 
-        /// <summary>The colour as a brush, to paint what the template is used by in the wizards' drawings.</summary>
-        [Browsable(false)] public System.Windows.Media.Brush Brush => new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromArgb(Color.A, Color.R, Color.G, Color.B));
-
         /// <summary>Height of the section a template describes (0 for templates that are not sections).</summary>
         public virtual float GetH() { return 0; }
 
