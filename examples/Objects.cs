@@ -40,6 +40,11 @@ namespace Examples
             v.ComputeWeights(((MasonryMaterial)c.Templates[1]).w);
             Console.WriteLine($"Vertex {v.Key}: edges {v.Length[0]:F3} {v.Length[1]:F3} {v.Length[2]:F3}, G {v.G}, volume {v.GetVolume():F4}, weight {v.P[0]:F3}");
 
+            var frame = new Frame { L = 4, Qy1 = 3, Qy2 = 3 };
+            var mid = new Objects.Section.ElasticFrameSection { Abscissa = 2 };
+            frame.ComputeShapeFunctions(mid);
+            Console.WriteLine($"Frame L = 4: N(v1) at mid-span {mid.ReadN(1, 0):F3}, fixed-end deflection under q = 3 (EI = 2000) {frame.ComputeNq(1, mid, 2000):E3}");
+
             var an = new Analysis { Key = 1, Name = "Modal", AnalysisTypeEnum = TypeAnalysisEnum.Modal, NumberOfEigenModes = 3 };
             an.States.Add(1, new AnalysisState(an.Key, 1));
             c.Analyses.Add(an.Key, an);

@@ -290,15 +290,15 @@ namespace Objects
         }
 
         /// <summary>
-        /// Motion of the interface's two sides at its centre, in its frame: displacement and
-        /// rotation of the side of the first parent element (spos, rot) and of the second
-        /// (pos_min, rot_min), and their out-of-plane slidings (along e3).
+        /// Motion of the interface's two sides in its frame: displacement of the frame's origin
+        /// (node 1) and rotation of the side of the first parent element (spos, rot) and of the
+        /// second (pos_min, rot_min), so that a point P of the frame moves by spos + rot × P; and
+        /// their out-of-plane slidings (along e3).
         /// </summary>
         public void GetDisplacementVectors(ref Vector3 spos, ref Vector3 pos_min, ref Vector3 rot, ref Vector3 rot_min, ref Vector3 sliop, ref Vector3 sliop_min)
         {
             var collections = ModelLibrary.Model.GetIstance().Collections;
-            List<Node> nodes = getNodes();
-            Vector3 c = (nodes[0].Point + nodes[1].Point) / 2;
+            Vector3 c = ReferenceSystem.Origin;
             Side(collections.TryGetElement(ParentElementKey1, ParentTypeElement1) as ComputationalElement, c, out spos, out rot);
             Side(collections.TryGetElement(ParentElementKey2, ParentTypeElement2) as ComputationalElement, c, out pos_min, out rot_min);
             sliop = new Vector3(0, 0, spos.Z);

@@ -40,8 +40,8 @@ namespace Tests.Objects
         }
 
         // The top row of transversal springs stands for the upper half of the thickness along
-        // the whole edge; a unit rotation about Z of the quad moves the edge's centre (1, 0.5)
-        // by (-0, 0.5) about G: along the interface's e1 (+Y) by 0.5.
+        // the whole edge; a unit rotation about Z of the quad moves the interface's origin
+        // (node 2 at (1, 0)) by (0.5, 0.5) about G: along the interface's e1 (+Y) by 0.5.
         [Fact]
         public void InterfaceShowsItsSpringsAndTheMotionOfItsSides()
         {

@@ -64,7 +64,7 @@ namespace Objects.Analyses
         [Serialize("StepSave")] public int StepSave { get; set; } = 1;
         [Serialize("OutputFrequency")] public int OutputFrequency { get; set; } = 1;
         [Serialize("LoadReductionRatioToStop")] public bool LoadReductionRatioToStop { get; set; }
-        [Serialize("LoadReductionRatioToStopValue")] public double LoadReductionRatioToStopValue { get; set; }
+        [Serialize("LoadReductionRatioToStopValue")] public float LoadReductionRatioToStopValue { get; set; }
         [Serialize("LineSearchTolerance")] public double LineSearchTolerance { get; set; } = 0.8;
         [Serialize("LineSearchMaxIterations")] public int LineSearchMaxIterations { get; set; } = 10;
         [Serialize("LineSearchMinEta")] public double LineSearchMinEta { get; set; } = 0.1;
