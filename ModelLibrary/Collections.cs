@@ -85,6 +85,14 @@ namespace ModelLibrary
             }
         }
 
+        /// <summary>
+        /// Copy of the analyses, to edit and assign back.
+        /// </summary>
+        public SortedList<int, Analysis> GetAnalyses()
+        {
+            return Copy(Analyses);
+        }
+
         public List<Analysis> GetAnalyses(TypeAnalysisEnum type)
         {
             return Analyses.Values.Where(a => a.AnalysisTypeEnum == type).ToList();
@@ -101,19 +109,19 @@ namespace ModelLibrary
         /// <summary>
         /// Analyses with at least one executed state.
         /// </summary>
-        public List<Analysis> GetAnalysesExecuted()
+        public SortedList<int, Analysis> GetAnalysesExecuted()
         {
-            return Analyses.Values.Where(a => a.States.Values.Any(s => s.IsExecuted())).ToList();
+            return new SortedList<int, Analysis>(Analyses.Where(a => a.Value.States.Values.Any(s => s.IsExecuted())).ToDictionary(a => a.Key, a => a.Value));
         }
 
         public List<Analysis> GetModalAnalysesExecuted()
         {
-            return GetAnalysesExecuted().Where(a => a.AnalysisTypeEnum == TypeAnalysisEnum.Modal || a.AnalysisTypeEnum == TypeAnalysisEnum.MODAL).ToList();
+            return GetAnalysesExecuted().Values.Where(a => a.AnalysisTypeEnum == TypeAnalysisEnum.Modal || a.AnalysisTypeEnum == TypeAnalysisEnum.MODAL).ToList();
         }
 
         public List<Analysis> GetNonLinearAnalysesExecuted()
         {
-            return GetAnalysesExecuted().Where(a => a.AnalysisTypeEnum != TypeAnalysisEnum.Modal && a.AnalysisTypeEnum != TypeAnalysisEnum.MODAL).ToList();
+            return GetAnalysesExecuted().Values.Where(a => a.AnalysisTypeEnum != TypeAnalysisEnum.Modal && a.AnalysisTypeEnum != TypeAnalysisEnum.MODAL).ToList();
         }
 
         public List<Analysis> GetNonLinearStaticAnalysesExecuted()

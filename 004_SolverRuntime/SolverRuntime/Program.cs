@@ -76,6 +76,9 @@ namespace SolverRuntime
         /// <summary>The element laws of the model on its DOFs and the loads of the running analysis.</summary>
         internal Solving.Structure Structure;
 
+        /// <summary>The solver's command-line parameters of the model run (control points' displacements file); null without.</summary>
+        internal ExternalParameters ExternalParameters;
+
         public bool toStop
         {
             get { return stop || stopAndContinue; }
@@ -90,6 +93,7 @@ namespace SolverRuntime
             Collections collections = model.Collections;
             int executed = 0;
             stop = false;
+            ExternalParameters = model.externalParameters;
             if (DatabaseManager.database == null)
                 DatabaseManager.Init(model.DBresults);
             try

@@ -75,7 +75,7 @@ namespace IDEcontrols.ToolBarControl
             _filling = true;
             _analyses.Items.Clear();
             if (hasResponse)
-                foreach (Analysis a in collections.GetAnalysesExecuted()) _analyses.Items.Add(a);
+                foreach (Analysis a in collections.GetAnalysesExecuted().Values) _analyses.Items.Add(a);
             _scale.Value = ModelDrawer.ScaleFactorResponse;
             Analysis last = _analyses.Items.Cast<Analysis>().FirstOrDefault(a => view != null && a.Key == view.LastResponseAnalysisKey);
             _analyses.SelectedItem = last ?? (_analyses.Items.Count > 0 ? _analyses.Items[0] : null);

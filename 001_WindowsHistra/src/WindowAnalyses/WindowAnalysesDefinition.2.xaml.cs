@@ -11,7 +11,6 @@ using UtilityLibrary;
 using Objects.ElementStates;
 using DBModelManager;
 using Objects.Analyses;
-using ReportLibrary.Dati;
 using IDEcontrols.ComboTypeObjects;
 using Objects.Template;
 using System.Windows.Controls.Primitives;

@@ -15,7 +15,6 @@ using Objects.Analyses;
 using UtilityLibrary;
 using UtilityLibrary.Tipi;
 using ExcelLibrary;
-using resources = UtilityLibrary.Resources;
 using LanguageManager;
 using Objects;
 using CommonIDEControls.CustomStandard;

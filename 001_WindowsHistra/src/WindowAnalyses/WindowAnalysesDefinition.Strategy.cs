@@ -7,6 +7,7 @@ using CommonIDEControls.CustomStandard;
 using EventLoggerAndDebug;
 using IDEcontrols;
 using ModelLibrary;
+using ModelManagement.ComputationalElementsOperations;
 using Objects.Analyses;
 using UtilityLibrary.Tipi;
 

@@ -9,6 +9,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using UtilityLibrary;
+using UtilityLibrary.Tipi;
 
 namespace WindowsHistra.WindowAnalyses
 {

@@ -55,7 +55,7 @@ namespace Objects.Analyses
         [Serialize("StepSave")] public int StepSave { get; set; } = 1;
         [Serialize("OutputFrequency")] public int OutputFrequency { get; set; } = 1;
         [Serialize("LoadReductionRatioToStop")] public bool LoadReductionRatioToStop { get; set; }
-        [Serialize("LoadReductionRatioToStopValue")] public double LoadReductionRatioToStopValue { get; set; }
+        [Serialize("LoadReductionRatioToStopValue")] public float LoadReductionRatioToStopValue { get; set; }
         [Serialize("LineSearchTolerance")] public double LineSearchTolerance { get; set; } = 0.8;
         [Serialize("LineSearchMaxIterations")] public int LineSearchMaxIterations { get; set; } = 10;
         [Serialize("LineSearchMinEta")] public double LineSearchMinEta { get; set; } = 0.1;
@@ -115,8 +115,8 @@ namespace Objects.Analyses
         [Serialize("ConvergenceToleranceRotation")] public double ConvergenceToleranceRotation { get; set; }
         [Serialize("DivergenceIteration")] public int DivergenceIteration { get; set; }
         [Serialize("InitialReformations")] public int InitialReformations { get; set; }
-        [Serialize("MaximumConvergence")] public double MaximumConvergence { get; set; }
-        [Serialize("MaximumTolerance")] public double MaximumTolerance { get; set; }
+        [Serialize("MaximumConvergence")] public float MaximumConvergence { get; set; }
+        [Serialize("MaximumTolerance")] public float MaximumTolerance { get; set; }
         [Serialize("ScaledIterations")] public int ScaledIterations { get; set; }
         [Serialize("StepReduction")] public int StepReduction { get; set; }
         [Serialize("TotalRelaxLevel")] public int TotalRelaxLevel { get; set; }

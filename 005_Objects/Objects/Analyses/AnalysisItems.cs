@@ -94,7 +94,7 @@ namespace Objects.Analyses
         [Serialize("ModelPointKey")] public int ModelPointKey { get; set; } = -1;
         [Serialize("ModelPointName")] public string ModelPointName { get; set; } = "";
         [Serialize("Increment")] public double Increment { get; set; }
-        [Serialize("Steps")] public int Steps { get; set; }
+        [Serialize("Steps")] public float Steps { get; set; }
     }
 
     /// <summary>

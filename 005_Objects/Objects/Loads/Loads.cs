@@ -193,7 +193,7 @@ namespace Objects.Loads
         [Serialize("Key")] public int Key { get; set; }
         [Serialize("ParentKey")] public int ParentKey { get; set; }
         [Serialize("Steps")] public int Steps { get; set; } = 10;
-        [Serialize("EndOfStages")] public bool EndOfStages { get; set; }
+        [Serialize("EndOfStages")] public float EndOfStages { get; set; }
     }
 
     /// <summary>

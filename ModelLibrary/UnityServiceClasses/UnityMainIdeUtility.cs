@@ -1,0 +1,38 @@
+using UtilityLibrary;
+
+// Stands in for the client of the vendor's update service (last published version, download and
+// start of the installer). That service is not here: the installed version is the last one, so no
+// update is offered or started. The internet check is the real one.
+namespace UnityServiceClasses
+{
+    public static class UnityMainIdeUtility
+    {
+        public static bool CheckForInternetConnection(ref string errorMessage)
+        {
+            return Software.CheckForInternetConnection(ref errorMessage);
+        }
+
+        /// <summary>
+        /// True when a newer version is published; lastVersion is the last published version,
+        /// isUpdated whether it is installed. updateNotAllowed stays null (the service did not
+        /// answer about the licence's update period).
+        /// </summary>
+        public static bool CheckUpdate(ref string lastVersion, bool notify, ref bool isUpdated, string updateAllow, ref bool? updateNotAllowed)
+        {
+            lastVersion = Software.ReadInstalledVersion();
+            isUpdated = true;
+            return false;
+        }
+
+        /// <summary>
+        /// True when the installer of a newer version was started.
+        /// </summary>
+        public static bool Update(bool silent, out string lastVersion, out bool isUpdated)
+        {
+            lastVersion = null;
+            isUpdated = false;
+            bool? updateNotAllowed = null;
+            return CheckUpdate(ref lastVersion, !silent, ref isUpdated, null, ref updateNotAllowed);
+        }
+    }
+}
