@@ -1334,7 +1334,8 @@ namespace UtilityLibrary.Tipi
 
     public enum VelocityAssessmentEnum
     {
-        PatItin
+        PatItin,
+        Simplified
     }
 
     public enum WindowResponseTypeEnum
