@@ -289,6 +289,8 @@ namespace UtilityLibrary.Tipi
         Opening,
         ModelPoint,
         Layer,
+        Slab,
+        LineReference,
         BarrelVault,
         CrossVault,
         CloisterVault,
@@ -1540,6 +1542,11 @@ namespace UtilityLibrary.Tipi
         Histra
     }
 
+}
+
+namespace UtilityLibrary
+{
+    // In UtilityLibrary (not Tipi): the analysis windows name it with only that namespace imported.
     public enum TypeOfLoadDistribution
     {
         None,
