@@ -71,6 +71,44 @@ namespace ModelManagement
             frame.ReferenceSystem.SetFromAxis(p2 - p1, p1);
             return collections.GeometryFrames.Insert(frame);
         }
+
+        /// <summary>
+        /// Adds a geometric slab on the perimeter points with the slab section template
+        /// sectionTemplateKey. False when two points coincide or a slab on the same nodes is there.
+        /// </summary>
+        public static bool TryAddGeometrySlab(ref Collections collections, Vector3[] perimeter, int sectionTemplateKey)
+        {
+            for (int i = 0; i < perimeter.Length; i++)
+                if (Vector3.Distance(perimeter[i], perimeter[(i + 1) % perimeter.Length]) <= Matematics.Operations.ToleranceNode)
+                    return false;
+            Collections c = collections;
+            int[] keys = perimeter.Select(p => GetOrAddNode(c, p).Key).ToArray();
+            if (collections.GeometrySlabs.Collection.Values.Any(s => s.NodeKeys.OrderBy(k => k).SequenceEqual(keys.OrderBy(k => k))))
+                return false;
+            var slab = new GeometrySlab { NodeKeys = keys, SectionTemplateKey = sectionTemplateKey, IsGeometryModified = true };
+            slab.LayerKey = collections.Layers.getLayerKey(LayerSetting.Panel) ?? collections.Layers.LayerCurrent;
+            Vector3 e1 = Vector3.Normalize(perimeter[1] - perimeter[0]);
+            Vector3 e3 = Vector3.Normalize(Vector3.Cross(perimeter[1] - perimeter[0], perimeter[perimeter.Length - 1] - perimeter[0]));
+            slab.ReferenceSystem.Set(e1, Vector3.Cross(e3, e1), e3, perimeter[0]);
+            collections.GeometrySlabs.Insert(slab);
+            return true;
+        }
+
+        /// <summary>
+        /// Adds a support fixing all the degrees of freedom of the node at point. False when the
+        /// node has one already.
+        /// </summary>
+        public static bool TryAddGeometryPointRestraintBy1Point(ref Collections collections, Vector3 point)
+        {
+            int key = GetOrAddNode(collections, point).Key;
+            if (collections.GeometryPointRestraints.Collection.Values.Any(r => r.NodeKeys[0] == key))
+                return false;
+            var restraint = new GeometryPointRestraint { IsGeometryModified = true };
+            restraint.NodeKeys[0] = key;
+            restraint.LayerKey = collections.Layers.getLayerKey(LayerSetting.Node) ?? collections.Layers.LayerCurrent;
+            collections.GeometryPointRestraints.Insert(restraint);
+            return true;
+        }
     }
 
     /// <summary>

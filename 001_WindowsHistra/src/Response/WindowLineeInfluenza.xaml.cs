@@ -19,7 +19,7 @@ using Objects.Template;
 using ResourcesManager;
 using UtilityLibrary;
 using UtilityLibrary.Tipi;
-using static UtilityLibrary.Units.UnitsManagement;
+using UnitsManagement = UtilityLibrary.Units.UnitsManagement;
 using Vector2 = Microsoft.Xna.Framework.Vector2;
 using Vector3 = Microsoft.Xna.Framework.Vector3;
 using ZedGraph;

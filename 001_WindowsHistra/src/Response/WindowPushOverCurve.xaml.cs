@@ -1,6 +1,7 @@
 using ZedGraph;
 
 using ModelLibrary;
+using ModelManagement.Analyses;
 using ResourcesManager;
 using System.Collections.Generic;
 using UtilityLibrary;

@@ -14,7 +14,7 @@ using ResourcesManager;
 using UtilityLibrary;
 using UtilityLibrary.Tipi;
 using Xceed.Wpf.Toolkit;
-using static UtilityLibrary.Units.UnitsManagement;
+using UnitsManagement = UtilityLibrary.Units.UnitsManagement;
 using ZedGraph;
 
 using System.Windows.Controls;

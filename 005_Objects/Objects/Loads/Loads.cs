@@ -194,6 +194,18 @@ namespace Objects.Loads
         [Serialize("FrenaturaCoeff")] public float FrenaturaCoeff { get; set; } = 1;
         [Serialize("SerpeggioCoeff")] public float SerpeggioCoeff { get; set; } = 1;
         [Serialize("NumPositionsDefined")] public int NumPositionsDefined { get; set; }
+
+        /// <summary>
+        /// Abscissa along the bridge of load position p (1 to NumPositionsDefined) of the
+        /// vehicles on the first lane: the positions are spread evenly from the start of the
+        /// bridge to its end, e.g. 5 positions on a 40 m bridge are at 0, 10, 20, 30, 40.
+        /// </summary>
+        public double GetAbscissaFirstCorsia(int position)
+        {
+            if (NumPositionsDefined < 2)
+                return 0;
+            return ModelLibrary.Model.wizardBridge.getLenghtBridge() * (position - 1) / (double)(NumPositionsDefined - 1);
+        }
     }
 
     /// <summary>
