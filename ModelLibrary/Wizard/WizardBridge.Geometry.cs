@@ -188,7 +188,7 @@ namespace ModelLibrary.Wizard
 
         public float getElementHeigth(object e)
         {
-            return e is Span s ? s.Dz + s.Tt : e is BridgeElement b ? b.H + b.Hf : 0;
+            return e is Span s ? s.Crown + s.Tt : e is BridgeElement b ? b.H + b.Hf : 0;
         }
 
         public float getLenghtBridge()
@@ -357,7 +357,7 @@ namespace ModelLibrary.Wizard
         /// <summary>Lowest admissible track level: the highest crown extrados.</summary>
         public float minParameterZlevel()
         {
-            return DataList.OfType<Span>().Select(s => s.Dz + s.Tt).DefaultIfEmpty(0).Max();
+            return DataList.OfType<Span>().Select(s => s.Crown + s.Tt).DefaultIfEmpty(0).Max();
         }
 
         /// <summary>Highest fill over a crown (extrados to fill top).</summary>
@@ -366,7 +366,7 @@ namespace ModelLibrary.Wizard
             float h = 0;
             for (int i = 0; i < DataList.Count; i++)
                 if (DataList[i] is Span s)
-                    h = Math.Max(h, GetFillTop(getCenterXSpanSX(s)) - (s.Dz + s.Tt));
+                    h = Math.Max(h, GetFillTop(getCenterXSpanSX(s)) - (s.Crown + s.Tt));
             return h;
         }
 
@@ -507,14 +507,14 @@ namespace ModelLibrary.Wizard
             if (At(i - 1) is Span left)
             {
                 float xc = getCenterXSpanDX(left);
-                Vector3 p = CalcolaPuntoDiTangenzaSemiarcoConRettaInclinata(xc, left.Dz, left.Dz + left.Tt, element.beta1, left.RxEstradossoDX, left.RzEstradossoDX, false);
+                Vector3 p = CalcolaPuntoDiTangenzaSemiarcoConRettaInclinata(xc, left.Crown, left.Crown + left.Tt, element.beta1, left.RxEstradossoDX, left.RzEstradossoDX, false);
                 points.Add(p);
                 points.Add(new Vector3(x0, p.Y + (x0 - p.X) * (float)Math.Tan(element.beta1 * Math.PI / 180), 0));
             }
             if (At(i + 1) is Span right)
             {
                 float xc = getCenterXSpanSX(right);
-                Vector3 p = CalcolaPuntoDiTangenzaSemiarcoConRettaInclinata(xc, right.Dz, right.Dz + right.Tt, element.beta2, right.RxEstradossoSX, right.RzEstradossoSX, true);
+                Vector3 p = CalcolaPuntoDiTangenzaSemiarcoConRettaInclinata(xc, right.Crown, right.Crown + right.Tt, element.beta2, right.RxEstradossoSX, right.RzEstradossoSX, true);
                 if (points.Count == 0)
                     points.Add(new Vector3(x0, p.Y + (p.X - x0) * (float)Math.Tan(element.beta2 * Math.PI / 180), 0));
                 points.Add(p);

@@ -293,18 +293,24 @@ namespace ModelLibrary.Wizard.Bridge
         /// Level of the crown over the higher springing; the springings lie Dz1() and Dz2() below
         /// the crown-level datum of the two halves (0 for a symmetric arch).
         /// </summary>
-        public float Dz => Math.Max(f1i, f2i);
+        public float Crown => Math.Max(f1i, f2i);
+
+        /// <summary>
+        /// Level difference of the springings as the span page of the second bridge wizard keeps
+        /// it (its read-only field shows Dz1()).
+        /// </summary>
+        [Serialize("Dz")] public float Dz { get; set; }
 
         /// <summary>Drop of the left springing below the higher one.</summary>
         public float Dz1()
         {
-            return Dz - f1i;
+            return Crown - f1i;
         }
 
         /// <summary>Drop of the right springing below the higher one.</summary>
         public float Dz2()
         {
-            return Dz - f2i;
+            return Crown - f2i;
         }
     }
 }
