@@ -15,11 +15,16 @@ namespace IDEcontrols.Template
             _editors.Add(editor);
         }
 
+        // False when the editor was released already.
+        internal static bool Remove(UserControlEditTemplate editor)
+        {
+            return _editors.Remove(editor);
+        }
+
         public static void Dispose()
         {
-            foreach (UserControlEditTemplate editor in _editors)
+            foreach (UserControlEditTemplate editor in _editors.ToArray())
                 editor.Dispose();
-            _editors.Clear();
         }
     }
 }

@@ -89,6 +89,7 @@ namespace IDEcontrols.Template
 
         public void Dispose()
         {
+            if (!ElementDetailUImanager.Remove(this)) return;
             _properties.SelectedObject = null;
             _host.Child = null;
             _properties.Dispose();
