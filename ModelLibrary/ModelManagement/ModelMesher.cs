@@ -243,6 +243,11 @@ namespace ModelManagement
                 c.NodeC.Remove(n.Key);
             foreach (int k in used.Where(k => !c.NodeC.ContainsKey(k) && c.Nodes.ContainsKey(k)))
                 c.NodeC.Insert(new NodeC(c.Nodes.Get(k)));
+            // A support drawn on a node restrains the computational node there.
+            foreach (GeometryPointRestraint r in c.GeometryPointRestraints.Collection.Values)
+                if (c.NodeC.Get(r.NodeKeys[0]) is NodeC node)
+                    for (int j = 0; j < 6; j++)
+                        node.Restrained[j] |= r.Restrained[j];
         }
     }
 

@@ -30,6 +30,11 @@ namespace Tests.Histra
             Assert.False(ModelDesigner.TryAddGeometrySlab(ref c, top.Reverse().ToArray(), 1));
             Assert.Equal(4, c.GeometryPointRestraints.Count);
             Assert.Equal(1, c.GeometrySlabs.Count);
+            // A column on a support: its computational base node is fixed, its top is free.
+            ModelDesigner.TryAddGeometryFrameBy2Point(ref c, baseCorners[0], top[0], 1, FrameSectionAlignmentEnum.Center);
+            ModelMesher.UpdateComputationalModel(c);
+            Assert.True(c.NodeC.Get(ModelDesigner.GetOrAddNode(c, baseCorners[0]).Key).IsRestrained());
+            Assert.False(c.NodeC.Get(ModelDesigner.GetOrAddNode(c, top[0]).Key).Restrained.Any(r => r));
 
             foreach (var (v, d) in new[] { (0f, DirectionEnum.X), (5f, DirectionEnum.X), (0f, DirectionEnum.Y), (4f, DirectionEnum.Y), (0f, DirectionEnum.Z), (3f, DirectionEnum.Z) })
                 c.GridCoordinates.Insert(new GridCoordinate { Coordinate = v, Direction = d });
