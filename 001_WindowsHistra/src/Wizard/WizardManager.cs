@@ -367,10 +367,10 @@ namespace WindowsHistra.Wizard
             arch.HasTruss = wiz.HasTruss;
             arch.TrussZLevel = wiz.Zlevel;
             arch.MaterialSteelKey = wiz.SteelMaterialKey;
-            // Each support flag is set from the pier on the other side: node 2 is restrained when
-            // PiedrittoSx is off, node 1 when PiedrittoDx is off.
-            arch.IsRestrainedAtNode2 = !wiz.PiedrittoSx;
-            arch.IsRestrainedAtNode1 = !wiz.PiedrittoDx;
+            // A springing without a pier under it is restrained: node 1 (left) when PiedrittoSx is
+            // off, node 2 (right) when PiedrittoDx is off.
+            arch.IsRestrainedAtNode2 = !wiz.PiedrittoDx;
+            arch.IsRestrainedAtNode1 = !wiz.PiedrittoSx;
             ArchOperations.AddInCollection(ref _model.Collections, arch);
 
             GroupObjects thrustgroup = new GroupObjects();
