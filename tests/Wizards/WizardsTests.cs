@@ -143,8 +143,8 @@ namespace Tests.Wizards
             var arch = new Arch { NodeKeys = new[] { 1, 2 } };
             arch.SetProperties(ModelDesigner.MasonryMaterialKey, n1.Point, n2.Point, FrameSectionAlignmentEnum.Bottom, FrameSectionAlignmentEnum.Bottom,
                 wiz.shape, wiz.f, wiz.w, ThicknessLawEnum.Constant, wiz.t0, wiz.t1);
-            arch.IsRestrainedAtNode1 = !wiz.PiedrittoDx;
-            arch.IsRestrainedAtNode2 = !wiz.PiedrittoSx;
+            arch.IsRestrainedAtNode1 = !wiz.PiedrittoSx;
+            arch.IsRestrainedAtNode2 = !wiz.PiedrittoDx;
             ArchOperations.AddInCollection(ref c, arch);
 
             ModelMesher.UpdateComputationalModel(c);
