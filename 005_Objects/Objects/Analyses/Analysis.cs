@@ -17,6 +17,14 @@ namespace Objects.Analyses
     /// </summary>
     public class Analysis
     {
+        /// <summary>
+        /// Number of the analysis' states that were executed.
+        /// </summary>
+        public int GetNumExecuteStates()
+        {
+            return States.Values.Count(s => s.IsExecuted());
+        }
+
         public Analysis()
         {
             init();
@@ -56,7 +64,7 @@ namespace Objects.Analyses
         [Serialize("StepSave")] public int StepSave { get; set; } = 1;
         [Serialize("OutputFrequency")] public int OutputFrequency { get; set; } = 1;
         [Serialize("LoadReductionRatioToStop")] public bool LoadReductionRatioToStop { get; set; }
-        [Serialize("LoadReductionRatioToStopValue")] public double LoadReductionRatioToStopValue { get; set; }
+        [Serialize("LoadReductionRatioToStopValue")] public float LoadReductionRatioToStopValue { get; set; }
         [Serialize("LineSearchTolerance")] public double LineSearchTolerance { get; set; } = 0.8;
         [Serialize("LineSearchMaxIterations")] public int LineSearchMaxIterations { get; set; } = 10;
         [Serialize("LineSearchMinEta")] public double LineSearchMinEta { get; set; } = 0.1;
