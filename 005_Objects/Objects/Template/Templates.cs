@@ -10,16 +10,13 @@ namespace Objects.Template
     /// Base of the model's templates (materials, sections, groups, load templates, schemas ...),
     /// kept in Collections.Templates by Key; PurposeType tells what a template is for.
     /// </summary>
-    public class TemplateBase
+    public partial class TemplateBase
     {
         [Browsable(false)] [Serialize("Key")] public int Key { get; set; }
         [Category("General")] [Serialize("Name")] public string Name { get; set; } = "";
         [Category("General")] [Serialize("Description")] public string Description { get; set; } = "";
         [Browsable(false)] [Serialize("PurposeType")] public PurposeTypeEnum PurposeType { get; set; }
         [Category("General")] [Serialize("Color")] public Color Color { get; set; } = Color.LightGray;
-
-        /// <summary>The colour as a brush, to paint what the template is used by in the wizards' drawings.</summary>
-        [Browsable(false)] public System.Windows.Media.Brush Brush => new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromArgb(Color.A, Color.R, Color.G, Color.B));
 
         /// <summary>Height of the section a template describes (0 for templates that are not sections).</summary>
         public virtual float GetH() { return 0; }
@@ -45,6 +42,12 @@ namespace Objects.Material
     {
         /// <summary>Unit weight.</summary>
         [Serialize("w")] public float w { get; set; }
+
+        /// <summary>Image of the material's texture, in the Textures folder of the session.</summary>
+        [Serialize("TextureFileName")] public string TextureFileName { get; set; } = "";
+
+        /// <summary>Texture loaded from TextureFileName for the drawing device (null without one).</summary>
+        [Browsable(false)] public Microsoft.Xna.Framework.Graphics.Texture2D Texture { get; set; }
 
         public int GetKey()
         {
