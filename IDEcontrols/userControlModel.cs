@@ -93,7 +93,7 @@ namespace IDEcontrols
         public userControlModel(WizardEnum wizard, bool isModelOpened)
         {
             _isModelOpened = isModelOpened;
-            model = isModelOpened ? new Model(wizard, true) : Model.GetIstance();
+            model = new Model(wizard, true);
             _host.Child = _surface;
             Content = _host;
             Loaded += UserControlModel_Loaded;
@@ -106,6 +106,8 @@ namespace IDEcontrols
                 if (!SuspendEvents && IsResponseShown)
                     ResponseEvent?.Invoke(this, ModelDrawer.ResponseType);
             };
+            // Collections.Draw asks the views of those collections to draw again.
+            Collections.DrawEvent += (s, e) => { if (model != null && s == model.Collections) Redraw(); };
         }
 
         private void UserControlModel_Loaded(object sender, RoutedEventArgs e)

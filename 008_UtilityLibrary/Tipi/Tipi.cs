@@ -42,6 +42,8 @@ namespace UtilityLibrary.Tipi
 
     public enum AreaContextEnum
     {
+        Urban,
+        Rural
     }
 
     public enum BridgeElementQuote
@@ -145,10 +147,16 @@ namespace UtilityLibrary.Tipi
 
     public enum ClasseDiUsoEnum
     {
+        ClassI,
+        ClassII,
+        ClassIII,
+        ClassIV
     }
 
     public enum DatumEnum
     {
+        WGS84,
+        ED50
     }
 
     public enum DimensionalFigureEnum
@@ -289,6 +297,8 @@ namespace UtilityLibrary.Tipi
         Opening,
         ModelPoint,
         Layer,
+        Slab,
+        LineReference,
         BarrelVault,
         CrossVault,
         CloisterVault,
@@ -815,10 +825,17 @@ namespace UtilityLibrary.Tipi
 
     public enum StructureTypologyEnum
     {
+        Masonry,
+        ReinforcedConcrete,
+        Steel,
+        Timber
     }
 
     public enum TipoDiCostruzioneEnum
     {
+        TemporaryStructures,
+        OrdinaryBuildings,
+        StrategicStructures
     }
 
     public enum TrunkEnum
@@ -1149,8 +1166,10 @@ namespace UtilityLibrary.Tipi
         WizardArchesVaultsCustomPath,
         WizardArchesVaultsNaturalLine,
         HISTRAWizard,
-        Arch,
-        SectionCut,
+        // The wizard window, the builders (WizardManager) and the geometry redefinition name the
+        // same kind of model differently: those names are one value.
+        Arch = WizardArch,
+        SectionCut = HISTRAWizard + 1,
         WizardDome,
         WizardArch,
         WizardBarrelVault,
@@ -1163,19 +1182,19 @@ namespace UtilityLibrary.Tipi
         WizardBridge3,
         WizardFramedStructure,
         WizardSailVault,
-        Frame,
-        Bridge,
-        BarrelVault,
-        CrossVault,
-        DomicalVault,
-        CloisterVault,
-        SpecchioVault,
-        Dome,
-        DXF,
-        Bridge2,
-        NewModel,
-        Bridge3,
-        Load,
+        Frame = WizardFramedStructure,
+        Bridge = WizardBridge1,
+        BarrelVault = WizardBarrelVault,
+        CrossVault = WizardCrossVault,
+        DomicalVault = WizardDomicalVault,
+        CloisterVault = WizardCloisterashlar,
+        SpecchioVault = WizardSpecchioashlar,
+        Dome = WizardDome,
+        DXF = WizardArchesVaultsImportDXF,
+        Bridge2 = WizardBridge2,
+        NewModel = WizardSailVault + 1,
+        Bridge3 = WizardBridge3,
+        Load = NewModel + 1,
         LoadRecentFile,
         ModelUpdate,
         VERIFY_BRIDGE_GIRDERS,
@@ -1186,12 +1205,12 @@ namespace UtilityLibrary.Tipi
         Wizard_Tank_Geometry,
         Wizard_Tank_Acceptance_Tests,
         QuickBeamEnum,
-        BarrelVaults,
-        CrossVaults,
-        DomicalVaults,
-        CloisterVaults,
-        SpecchioVaults,
-        IndependentVaults,
+        BarrelVaults = WizardBarrelVault,
+        CrossVaults = WizardCrossVault,
+        DomicalVaults = WizardDomicalVault,
+        CloisterVaults = WizardCloisterashlar,
+        SpecchioVaults = WizardSpecchioashlar,
+        IndependentVaults = QuickBeamEnum + 1,
         PlainFaceWallShape,
         PlainFaceGeometryOvertons,
         PlainFaceMesh,
@@ -1332,7 +1351,8 @@ namespace UtilityLibrary.Tipi
 
     public enum VelocityAssessmentEnum
     {
-        PatItin
+        PatItin,
+        Simplified
     }
 
     public enum WindowResponseTypeEnum
@@ -1537,6 +1557,11 @@ namespace UtilityLibrary.Tipi
         Histra
     }
 
+}
+
+namespace UtilityLibrary
+{
+    // In UtilityLibrary (not Tipi): the analysis windows name it with only that namespace imported.
     public enum TypeOfLoadDistribution
     {
         None,

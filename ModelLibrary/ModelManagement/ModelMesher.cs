@@ -14,7 +14,7 @@ namespace ModelManagement
 {
     /// <summary>
     /// Generation of the computational model from the geometric one: quads of the panels and
-    /// arches, frames of the geometric frames, then the interfaces between adjacent quads, the
+    /// arches, frames of the geometric frames, then the interfaces between adjacent shells, the
     /// restraints of the line restraints and the computational nodes of the frames.
     /// </summary>
     public static class ModelMesher
@@ -40,7 +40,8 @@ namespace ModelManagement
         {
             return c.GeometryPanels.Collection.Values.Cast<Element>().Concat(c.Archs.Collection.Values).Concat(c.GeometryFrames.Collection.Values)
                 .Concat(c.BarrelVaults.Collection.Values).Concat(c.CrossVaults.Collection.Values).Concat(c.CloisterVaults.Collection.Values)
-                .Concat(c.SpecchioVaults.Collection.Values).Concat(c.DomicalVaults.Collection.Values).Concat(c.Domes.Collection.Values).Concat(c.Drums.Collection.Values);
+                .Concat(c.SpecchioVaults.Collection.Values).Concat(c.DomicalVaults.Collection.Values).Concat(c.Drums.Collection.Values)
+                .Concat(c.Domes.Collection.Values).Concat(c.Bridges.Collection.Values);
         }
 
         /// <summary>
@@ -66,12 +67,16 @@ namespace ModelManagement
                         ArcoMesher.Mesh(c, nodes, a);
                     else if (e is GeometryFrame f)
                         GeometryElementsOperations.GeometryFrameOperations.SetFrameSegments(c, f);
-                    else if (e is Dome d)
-                        Mesher.DomeMesher.Mesh(c, nodes, d);
-                    else if (e is Drum dr)
-                        Mesher.DrumMesher.Mesh(c, nodes, dr);
-                    else
-                        Mesher.VaultMesher.Mesh(c, nodes, (GeometryElement)e);
+                    else if (e is BarrelVault bv)
+                        Mesher.BarrelVaultMesher.Mesh(c, nodes, bv);
+                    else if (e is VaultBase v)
+                        Mesher.PolygonVaultMesher.Mesh(c, nodes, v);
+                    else if (e is Drum drum)
+                        Mesher.RevolutionMesher.Mesh(c, nodes, drum);
+                    else if (e is Dome dome)
+                        Mesher.RevolutionMesher.Mesh(c, nodes, dome);
+                    else if (e is Bridge bridge)
+                        Mesher.BridgeMesher.Mesh(c, nodes, bridge);
                     e.IsGeometryModified = false;
                 }
                 RemoveUnusedNodes(c);
@@ -87,7 +92,8 @@ namespace ModelManagement
 
         static IEnumerable<ComputationalElement> Children(Collections c, Element e)
         {
-            return c.Quads.Collection.Values.Cast<ComputationalElement>().Concat(c.Vertices.Collection.Values).Concat(c.Frames.Collection.Values).Concat(c.Truss.Collection.Values).Concat(c.Restraints.Collection.Values)
+            return c.Quads.Collection.Values.Cast<ComputationalElement>().Concat(c.Frames.Collection.Values).Concat(c.Truss.Collection.Values).Concat(c.Restraints.Collection.Values)
+                .Concat(c.Vertices.Collection.Values).Concat(c.Solids.Collection.Values)
                 .Where(x => x.ParentKey == e.Key && x.ParentTypeElement == e.TypeElem);
         }
 
@@ -96,9 +102,10 @@ namespace ModelManagement
             foreach (ComputationalElement x in Children(c, e).ToList())
             {
                 if (x is Quad) c.Quads.Remove(x.Key);
-                else if (x is Vertex) c.Vertices.Remove(x.Key);
                 else if (x is Frame) c.Frames.Remove(x.Key);
                 else if (x is Truss) c.Truss.Remove(x.Key);
+                else if (x is Vertex) c.Vertices.Remove(x.Key);
+                else if (x is Solid) c.Solids.Remove(x.Key);
                 else c.Restraints.Remove(x.Key);
             }
             e.GetQuadKeysList().Clear();
@@ -119,57 +126,6 @@ namespace ModelManagement
             return q;
         }
 
-        /// <summary>
-        /// Meshes the surface point(u, v), u and v in [0, 1], of parent with nu × nv quads (u
-        /// closed round when closedU): nodal normals from the derivatives of the surface,
-        /// thickness(u, v); a quad with two corners on one node becomes a vertex, one whose centre
-        /// is in a hole is left out. Returns the grid of nodes.
-        /// </summary>
-        internal static Node[,] MeshSurface(Collections c, NodeFinder nodes, GeometryElement parent, int layer, int nu, int nv, bool closedU,
-            Func<float, float, Vector3> point, Func<float, float, float> thickness, Func<float, float, bool> hole = null)
-        {
-            int cols = closedU ? nu : nu + 1;
-            var grid = new Node[cols, nv + 1];
-            var normal = new Vector3[cols, nv + 1];
-            const float e = 1e-3f;
-            for (int i = 0; i < cols; i++)
-            {
-                for (int j = 0; j <= nv; j++)
-                {
-                    float u = (float)i / nu, v = (float)j / nv;
-                    grid[i, j] = nodes.Get(point(u, v), layer);
-                    Vector3 n = Vector3.Cross(point(Math.Min(u + e, closedU ? u + e : 1), v) - point(Math.Max(u - e, closedU ? u - e : 0), v),
-                        point(u, Math.Min(v + e, 1)) - point(u, Math.Max(v - e, 0)));
-                    normal[i, j] = n.LengthSquared() > 0 ? Vector3.Normalize(n) : parent.ReferenceSystem.e3;
-                }
-            }
-            for (int i = 0; i < nu; i++)
-            {
-                int i1 = (i + 1) % cols;
-                for (int j = 0; j < nv; j++)
-                {
-                    float uc = (i + 0.5f) / nu, vc = (j + 0.5f) / nv;
-                    if (hole != null && hole(uc, vc))
-                        continue;
-                    var corners = new[] { Tuple.Create(i, j), Tuple.Create(i1, j), Tuple.Create(i1, j + 1), Tuple.Create(i, j + 1) }
-                        .GroupBy(t => grid[t.Item1, t.Item2].Key).Select(g => g.First()).ToArray();
-                    if (corners.Length < 3)
-                        continue;
-                    Node[] n = corners.Select(t => grid[t.Item1, t.Item2]).ToArray();
-                    float[] t = corners.Select(x => thickness((float)x.Item1 / nu, (float)x.Item2 / nv)).ToArray();
-                    Vector3[] nn = corners.Select(x => normal[x.Item1, x.Item2]).ToArray();
-                    if (n.Length == 4)
-                        AddQuad(c, parent, parent.MaterialKey, n, t, nn);
-                    else
-                    {
-                        var vx = new Vertex(parent, parent.MaterialKey, n.Select(x => x.Key).ToArray(), nn, t) { LayerKey = parent.LayerKey, KeyGroupObjects = parent.KeyGroupObjects };
-                        c.Vertices.Insert(vx);
-                    }
-                }
-            }
-            return grid;
-        }
-
         static void RemoveUnusedNodes(Collections c)
         {
             var used = new HashSet<int>(ModelSelector.AllElements(c).Where(e => !(e is NodeC)).SelectMany(e => e is ComputationalElement x ? x.NodeKeys : e is GeometryElement g ? g.NodeKeys : new int[0]));
@@ -178,10 +134,10 @@ namespace ModelManagement
         }
 
         /// <summary>
-        /// An interface on every edge two shells (quads, vertices) share: rows of springs (DefaultValues.InterfaceNrow)
-        /// for the normal response of the two faces and the in-plane sliding, one spring for the
-        /// out-of-plane sliding, with the stiffness of the first quad's masonry over the distance
-        /// between the centroids.
+        /// An interface on every edge two shells (quads, vertices) share: rows of springs
+        /// (DefaultValues.InterfaceNrow) for the normal response of the two faces and the in-plane
+        /// sliding, one spring for the out-of-plane sliding, with the stiffness of the first
+        /// shell's masonry over the distance between the centroids.
         /// </summary>
         static void UpdateInterfaces(Collections c)
         {
@@ -293,6 +249,11 @@ namespace ModelManagement
                 c.NodeC.Remove(n.Key);
             foreach (int k in used.Where(k => !c.NodeC.ContainsKey(k) && c.Nodes.ContainsKey(k)))
                 c.NodeC.Insert(new NodeC(c.Nodes.Get(k)));
+            // A support drawn on a node restrains the computational node there.
+            foreach (GeometryPointRestraint r in c.GeometryPointRestraints.Collection.Values)
+                if (c.NodeC.Get(r.NodeKeys[0]) is NodeC node)
+                    for (int j = 0; j < 6; j++)
+                        node.Restrained[j] |= r.Restrained[j];
         }
     }
 
@@ -311,16 +272,17 @@ namespace ModelManagement
             _c = c;
             _size = Math.Max(Matematics.Operations.ToleranceNode, 1e-6f) * 2;
             foreach (Node n in c.Nodes.Collection.Values)
-                Cell(Key(n.Point)).Add(n);
+                Cell(n.Point).Add(n);
         }
 
-        Tuple<long, long, long> Key(Vector3 p, int dx = 0, int dy = 0, int dz = 0)
+        List<Node> Cell(Vector3 p)
         {
-            return Tuple.Create((long)Math.Floor(p.X / _size) + dx, (long)Math.Floor(p.Y / _size) + dy, (long)Math.Floor(p.Z / _size) + dz);
+            return Cell((long)Math.Floor(p.X / _size), (long)Math.Floor(p.Y / _size), (long)Math.Floor(p.Z / _size));
         }
 
-        List<Node> Cell(Tuple<long, long, long> key)
+        List<Node> Cell(long x, long y, long z)
         {
+            var key = Tuple.Create(x, y, z);
             if (!_cells.TryGetValue(key, out var list))
                 _cells[key] = list = new List<Node>();
             return list;
@@ -329,17 +291,18 @@ namespace ModelManagement
         internal Node Get(Vector3 p, int layerKey)
         {
             float tol = Matematics.Operations.ToleranceNode;
+            long cx = (long)Math.Floor(p.X / _size), cy = (long)Math.Floor(p.Y / _size), cz = (long)Math.Floor(p.Z / _size);
             for (int dx = -1; dx <= 1; dx++)
                 for (int dy = -1; dy <= 1; dy++)
                     for (int dz = -1; dz <= 1; dz++)
                     {
-                        Node found = Cell(Key(p, dx, dy, dz)).FirstOrDefault(n => Vector3.Distance(n.Point, p) <= tol);
+                        Node found = Cell(cx + dx, cy + dy, cz + dz).FirstOrDefault(n => Vector3.Distance(n.Point, p) <= tol);
                         if (found != null)
                             return found;
                     }
             var node = new Node("", p) { LayerKey = layerKey };
             _c.Nodes.Insert(node);
-            Cell(Key(p)).Add(node);
+            Cell(p).Add(node);
             return node;
         }
     }

@@ -10,12 +10,11 @@ using IDEcontrols.CustomStandard;
 using ModelManagement.ComputationalElementsOperations;
 using Objects;
 using Objects.ElementStates;
-using ReportLibrary;
 using ResourcesManager;
 using UtilityLibrary;
 using UtilityLibrary.Tipi;
 using Xceed.Wpf.Toolkit;
-using static UtilityLibrary.Units.UnitsManagement;
+using UnitsManagement = UtilityLibrary.Units.UnitsManagement;
 using ZedGraph;
 
 using System.Windows.Controls;

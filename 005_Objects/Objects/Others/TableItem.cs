@@ -3,18 +3,21 @@ using Objects.Analyses;
 namespace Objects.Others
 {
     /// <summary>
-    /// Analysis state offered to the report, with the step to export: -1 the first step, -2 the
-    /// last one, -3 every step, otherwise that step (the mode of a modal analysis).
+    /// Row of the report's list of results: an analysis state and the step to export
+    /// (StepValue: a step, or -1 the first, -2 the last, -3 all of them).
     /// </summary>
     public class TableItem
     {
         public int Key { get; set; }
-        public string Name { get; set; } = "";
         public bool isSelected { get; set; }
+        public string Name { get; set; } = "";
         public int StepValue { get; set; }
         public Analysis Analysis { get; set; }
         public AnalysisState State { get; set; }
 
+        /// <summary>
+        /// Text of a step value: the step number, or the first, last or every step.
+        /// </summary>
         public static string GetStepString(int step)
         {
             switch (step)
@@ -25,5 +28,14 @@ namespace Objects.Others
                 default: return "Step " + step;
             }
         }
+    }
+
+    /// <summary>
+    /// Image captured for a report: its file and caption.
+    /// </summary>
+    public class ImageInfo
+    {
+        public string filePath { get; set; } = "";
+        public string Caption { get; set; } = "";
     }
 }

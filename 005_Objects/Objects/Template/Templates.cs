@@ -10,7 +10,7 @@ namespace Objects.Template
     /// Base of the model's templates (materials, sections, groups, load templates, schemas ...),
     /// kept in Collections.Templates by Key; PurposeType tells what a template is for.
     /// </summary>
-    public class TemplateBase
+    public partial class TemplateBase
     {
         [Browsable(false)] [Serialize("Key")] public int Key { get; set; }
         [Category("General")] [Serialize("Name")] public string Name { get; set; } = "";
@@ -42,6 +42,12 @@ namespace Objects.Material
     {
         /// <summary>Unit weight.</summary>
         [Serialize("w")] public float w { get; set; }
+
+        /// <summary>Image of the material's texture, in the Textures folder of the session.</summary>
+        [Serialize("TextureFileName")] public string TextureFileName { get; set; } = "";
+
+        /// <summary>Texture loaded from TextureFileName for the drawing device (null without one).</summary>
+        [Browsable(false)] public Microsoft.Xna.Framework.Graphics.Texture2D Texture { get; set; }
 
         public int GetKey()
         {
@@ -112,9 +118,9 @@ namespace Objects.Material
 
         double PhiRad => Phi * System.Math.PI / 180;
 
-        public double GetKo() { return 1 - System.Math.Sin(PhiRad); }
-        public double GetKa() { return System.Math.Pow(System.Math.Tan(System.Math.PI / 4 - PhiRad / 2), 2); }
-        public double GetKp() { return System.Math.Pow(System.Math.Tan(System.Math.PI / 4 + PhiRad / 2), 2); }
+        public float GetKo() { return (float)(1 - System.Math.Sin(PhiRad)); }
+        public float GetKa() { return (float)System.Math.Pow(System.Math.Tan(System.Math.PI / 4 - PhiRad / 2), 2); }
+        public float GetKp() { return (float)System.Math.Pow(System.Math.Tan(System.Math.PI / 4 + PhiRad / 2), 2); }
     }
 
     /// <summary>
@@ -148,5 +154,53 @@ namespace Objects.Material
 
         public override float GetH() { return H; }
         public override double GetA() { return (double)B * H; }
+    }
+
+    /// <summary>
+    /// Fibre-reinforced composite for strengthening strips: elastic modulus, tensile strength and
+    /// thickness of the strip.
+    /// </summary>
+    public class FiberMaterial : MaterialBase
+    {
+        public FiberMaterial()
+        {
+            PurposeType = PurposeTypeEnum.Fiber;
+        }
+
+        [Serialize("E")] public double E { get; set; }
+        [Serialize("Ft")] public double Ft { get; set; }
+        [Serialize("Thickness")] public float Thickness { get; set; }
+    }
+}
+
+namespace Objects.Template
+{
+    using Objects.Material;
+
+    /// <summary>
+    /// Rectangular section of the beams and columns of a frame structure.
+    /// </summary>
+    public class BeamColumnTemplate : RectangularSectionTemplate
+    {
+        public BeamColumnTemplate()
+        {
+            PurposeType = PurposeTypeEnum.Section_Beam_Column_rectangular;
+        }
+    }
+
+    /// <summary>
+    /// Section of a floor slab: total thickness H of its material (per unit width).
+    /// </summary>
+    public class SlabCompositeSectionTemplate : FrameSectionTemplateBase
+    {
+        public SlabCompositeSectionTemplate()
+        {
+            PurposeType = PurposeTypeEnum.Section_Slab;
+        }
+
+        [Serialize("H")] public float H { get; set; }
+
+        public override float GetH() { return H; }
+        public override double GetA() { return H; }
     }
 }
