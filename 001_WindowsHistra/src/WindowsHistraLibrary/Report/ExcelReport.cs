@@ -437,7 +437,7 @@ namespace WindowsHistraLibrary.Report
                             {
                                 // When a fiber sheet is reused, it is reopened with the masonry
                                 // headers, whereas a new one is created with the fiber headers.
-                                xls.SetCurrentSheet(CustomConverter.GetReportSheetName(tabella), MasonryMaterialOperations.GetExcelHeadersInput());
+                                xls.SetCurrentSheet(CustomConverter.GetReportSheetName(tabella), FiberMaterialOperations.GetExcelHeadersInput());
                             }
 
                             OnProgressMax(allFibMaterialsList.Count());
