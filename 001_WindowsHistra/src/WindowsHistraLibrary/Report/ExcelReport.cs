@@ -435,8 +435,6 @@ namespace WindowsHistraLibrary.Report
                             }
                             else
                             {
-                                // When a fiber sheet is reused, it is reopened with the masonry
-                                // headers, whereas a new one is created with the fiber headers.
                                 xls.SetCurrentSheet(CustomConverter.GetReportSheetName(tabella), FiberMaterialOperations.GetExcelHeadersInput());
                             }
 
