@@ -40,13 +40,16 @@ namespace ModelManagement
         public static event dbModelManager.ValueEventHandler ValueEvent;
 
         /// <summary>
-        /// Creates the session folder sessionDir (under pathSessionRoaming when relative), empty;
+        /// Creates the session folder sessionDir (under pathSessionRoaming when relative), holding
+        /// only the templates a wizard saved in pathSessionRoaming (the new model reads them);
         /// attempts is how many times a folder still in use is tried again.
         /// </summary>
         public static void InitSessionDir(string pathSessionRoaming, string sessionDir, int attempts = 1)
         {
             string dir = Path.Combine(pathSessionRoaming, sessionDir);
             CreateEmpty(dir, attempts);
+            foreach (string file in Directory.Exists(pathSessionRoaming) ? Directory.GetFiles(pathSessionRoaming, "Templates*.xml") : new string[0])
+                File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
             ValueEvent?.Invoke(null, new dbModelManager.ValueEventArgs { value = 100 });
         }
 

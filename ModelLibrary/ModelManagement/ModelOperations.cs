@@ -29,7 +29,9 @@ namespace ModelManagement
         /// <summary>
         /// Prepares a new model worked in the session folder pathSessionDir, saved as
         /// userFilePathAndName: with defaultTemplates it gets a masonry and a steel material (the
-        /// materials new elements take), with setAsIstance it becomes the model in use.
+        /// materials new elements take), the sections the frame wizard starts from (beam 26, column
+        /// 30, slab 31) and the templates saved in the session folder (a wizard's, replacing those
+        /// of the same key); with setAsIstance it becomes the model in use.
         /// </summary>
         public static void Init(Model model, string pathSessionDir, string userFilePathAndName, bool defaultTemplates, bool setAsIstance)
         {
@@ -45,6 +47,21 @@ namespace ModelManagement
             {
                 int key = templates.Keys.Max() + 1;
                 templates.Add(key, new SteelMaterial { Key = key, Name = "Steel", w = 78500, E = 2.1e11, Fy = 2.75e8, Fu = 4.3e8 });
+            }
+            if (defaultTemplates)
+            {
+                int steel = templates.Values.OfType<SteelMaterial>().First().Key;
+                foreach (FrameSectionTemplateBase s in new FrameSectionTemplateBase[] { new BeamColumnTemplate { Key = 26, Name = "Beam 30x50", B = 0.3f, H = 0.5f, MaterialKey = steel },
+                    new BeamColumnTemplate { Key = 30, Name = "Column 30x30", B = 0.3f, H = 0.3f, MaterialKey = steel }, new SlabCompositeSectionTemplate { Key = 31, Name = "Slab 20", H = 0.2f, MaterialKey = steel } })
+                    if (!templates.ContainsKey(s.Key))
+                        templates.Add(s.Key, s);
+                foreach (string file in Directory.Exists(pathSessionDir) ? Directory.GetFiles(pathSessionDir, "Templates*.xml") : new string[0])
+                {
+                    var saved = new Model(WizardEnum.WizardOpen, false);
+                    ModelFile.Read(saved, file);
+                    foreach (TemplateBase t in saved.Collections.Templates.Values)
+                        templates[t.Key] = t;
+                }
             }
             ModelDesigner.MasonryMaterialKey = ModelDesigner.MasonryMaterialVaultKey = templates.Values.OfType<MasonryMaterial>().Select(t => t.Key).DefaultIfEmpty(-1).First();
             ModelDesigner.SteelMaterialKey = templates.Values.OfType<SteelMaterial>().Select(t => t.Key).DefaultIfEmpty(-1).First();

@@ -20,7 +20,7 @@ namespace WindowsHistra.Wizard
 
         #region Properties
 
-        private ModelLibrary.Wizard.WizardDome wiz { get { return _model.WizardData as ModelLibrary.Wizard.WizardDome; } }
+        internal ModelLibrary.Wizard.WizardDome wiz { get { return _model.WizardData as ModelLibrary.Wizard.WizardDome; } }
 
         #endregion //Properties
 

@@ -319,6 +319,7 @@ namespace WindowsHistra.Wizard
         private void ArchModeller()
         {
             WizardArch wiz = _control as WizardArch;
+            _model.WizardData = wiz.wiz;
             ArcoMesher.QuadLengthMax = wiz.Lmax;
             Mesher.WallMesher.QuadLengthMax = wiz.Lmax;
             int keyLayerNode = _model.Collections.Layers.getLayerKey(LayerSetting.Node).Value;
@@ -1473,6 +1474,7 @@ namespace WindowsHistra.Wizard
         private void DomeModeller()
         {
             WizardDome wiz = _control as WizardDome;
+            _model.WizardData = wiz.wiz;
             int keyLayerNode = _model.Collections.Layers.getLayerKey(LayerSetting.Node).Value;
             int keyLayerPanel = _model.Collections.Layers.getLayerKey(LayerSetting.Panel).Value;
             int keyLayerVault = _model.Collections.Layers.getLayerKey(LayerSetting.Vault).Value;

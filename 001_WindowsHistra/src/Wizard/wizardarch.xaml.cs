@@ -56,7 +56,7 @@ namespace WindowsHistra.Wizard
 		/// Every property below reads and writes straight through to the model's WizardData, so the
 		/// control keeps no copy of its own and edits land in the model at once.
 		/// </summary>
-		private ModelLibrary.Wizard.WizardArch wiz { get { return _model.WizardData as ModelLibrary.Wizard.WizardArch; } }
+		internal ModelLibrary.Wizard.WizardArch wiz { get { return _model.WizardData as ModelLibrary.Wizard.WizardArch; } }
 
 		public float L1 { get { return wiz.L1; } set { wiz.L1 = value; } }
 
