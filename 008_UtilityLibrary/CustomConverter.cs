@@ -28,6 +28,12 @@ namespace UtilityLibrary
             return value.StringToEnum<LimitStateEnum>();
         }
 
+        /// <summary>Text of the limit state in the combination grid, read back by LimitStateStringToLimitStateEnum.</summary>
+        public static string LimitStateEnumToLimitStateString(this LimitStateEnum value)
+        {
+            return value.ToString();
+        }
+
         /// <summary>"SEZ_PURPOSE" becomes "Sez purpose"; "SigmaGlobalResponseX" becomes "Sigma Global Response X".</summary>
         public static string ConvertViewColorElementToString(ViewColorElementEnum viewColorElement)
         {

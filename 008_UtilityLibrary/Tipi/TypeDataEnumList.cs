@@ -16,4 +16,15 @@ namespace UtilityLibrary.Tipi
                     Add(name);
         }
     }
+
+    /// <summary>
+    /// The names of LimitStateEnum, as the items of the limit-state combo box column.
+    /// </summary>
+    public class ComboBoxLimitStateList : List<string>
+    {
+        public ComboBoxLimitStateList()
+        {
+            AddRange(Enum.GetNames(typeof(LimitStateEnum)));
+        }
+    }
 }

@@ -91,6 +91,17 @@ namespace Objects.Material
     }
 
     /// <summary>
+    /// Fibre reinforcement of the membranes (its sheets and strips are fibre templates).
+    /// </summary>
+    public class FiberMaterial : MaterialBase
+    {
+        public FiberMaterial()
+        {
+            PurposeType = PurposeTypeEnum.Fiber;
+        }
+    }
+
+    /// <summary>
     /// Soil: friction angle (degrees) and cohesion; earth pressure coefficients at rest (Jaky),
     /// active and passive (Rankine).
     /// </summary>

@@ -96,7 +96,7 @@ namespace WindowsHistraLibrary.Report
                 // These collections are fetched once and shared across the input tables so that
                 // each table can resolve cross references, such as condition names inside
                 // combinations.
-                SortedList<int, CombinationCoefficient> CombCoeffList = _model.Collections.CombinationCoefficients; //it is necessary to export load conditions and load elements
+                SortedList<int, CombinationCoefficientData> CombCoeffList = _model.Collections.CombinationCoefficients; //it is necessary to export load conditions and load elements
                 SortedList<int, LoadCondition> LoadConditions = _model.Collections.LoadConditions; //it is necessary to export load combinations and load elements
                 SortedList<int, LoadCombination> LoadCombinations = _model.Collections.LoadCombinations; //it is necessary to export analysis
                 SortedList<int, Analysis> Analyses = _model.Collections.Analyses; //it is necessary to export analysis
@@ -175,7 +175,7 @@ namespace WindowsHistraLibrary.Report
         private TableItem last;
 
 
-        private void ExportInputTables(ExcelManager xls, List<ReportTableEnum> tabsSelected, Model _model, string _pathSessionDir, SortedList<int, CombinationCoefficient> CombCoeffList, SortedList<int, LoadCondition> LoadConditions, SortedList<int, LoadCombination> LoadCombinations, SortedList<int, Analysis> Analyses, SortedList<int, LoadFunctionItem> LoadFunctionItems, bool OnlySelectedElements)
+        private void ExportInputTables(ExcelManager xls, List<ReportTableEnum> tabsSelected, Model _model, string _pathSessionDir, SortedList<int, CombinationCoefficientData> CombCoeffList, SortedList<int, LoadCondition> LoadConditions, SortedList<int, LoadCombination> LoadCombinations, SortedList<int, Analysis> Analyses, SortedList<int, LoadFunctionItem> LoadFunctionItems, bool OnlySelectedElements)
         {
             // The progress counter restarts at zero for each table. OnProgressMax then sets the
             // maximum for that table's loop.
