@@ -80,6 +80,11 @@ namespace Objects
         /// Row of the interface's resultant forces: normal (transversal springs), in-plane and
         /// out-of-plane sliding.
         /// </summary>
+        public object[] GetExcelValuesStressEdges(string step)
+        {
+            return GetExcelValuesStressEdges(step, Name);
+        }
+
         public object[] GetExcelValuesStressEdges(string step, string element)
         {
             return new object[] { step, element, Key, GetTrasv().Sum(s => s.F), GetSlid().Sum(s => s.F), GetSlidOutPlan().Sum(s => s.F) };
