@@ -81,16 +81,12 @@ namespace ModelLibrary
                 case ElementTypeEnum.Opening: return Openings.Get(key);
                 case ElementTypeEnum.ModelPoint: return ModelPoints.Get(key);
                 case ElementTypeEnum.Layer: return Layers.Get(key);
+                case ElementTypeEnum.GeometrySlab: return GeometrySlabs.Get(key);
+                case ElementTypeEnum.GeometryPointRestraint: return GeometryPointRestraints.Get(key);
+                case ElementTypeEnum.Slab: return Slabs.Get(key);
+                case ElementTypeEnum.LineReference: return LineReferences.Get(key);
                 default: return null;
             }
-        }
-
-        /// <summary>
-        /// Copy of the analyses, to edit and assign back.
-        /// </summary>
-        public SortedList<int, Analysis> GetAnalyses()
-        {
-            return Copy(Analyses);
         }
 
         public List<Analysis> GetAnalyses(TypeAnalysisEnum type)
@@ -107,26 +103,42 @@ namespace ModelLibrary
         }
 
         /// <summary>
-        /// Analyses with at least one executed state.
+        /// Analyses with at least one executed state, by key.
         /// </summary>
         public SortedList<int, Analysis> GetAnalysesExecuted()
         {
-            return new SortedList<int, Analysis>(Analyses.Where(a => a.Value.States.Values.Any(s => s.IsExecuted())).ToDictionary(a => a.Key, a => a.Value));
+            return ByKey(Analyses.Values.Where(a => a.States.Values.Any(s => s.IsExecuted())));
         }
 
-        public List<Analysis> GetModalAnalysesExecuted()
+        public SortedList<int, Analysis> GetModalAnalysesExecuted()
         {
-            return GetAnalysesExecuted().Values.Where(a => a.AnalysisTypeEnum == TypeAnalysisEnum.Modal || a.AnalysisTypeEnum == TypeAnalysisEnum.MODAL).ToList();
+            return ByKey(GetAnalysesExecuted().Values.Where(a => a.AnalysisTypeEnum == TypeAnalysisEnum.Modal || a.AnalysisTypeEnum == TypeAnalysisEnum.MODAL));
         }
 
-        public List<Analysis> GetNonLinearAnalysesExecuted()
+        public SortedList<int, Analysis> GetNonLinearAnalysesExecuted()
         {
-            return GetAnalysesExecuted().Values.Where(a => a.AnalysisTypeEnum != TypeAnalysisEnum.Modal && a.AnalysisTypeEnum != TypeAnalysisEnum.MODAL).ToList();
+            return ByKey(GetAnalysesExecuted().Values.Where(a => a.AnalysisTypeEnum != TypeAnalysisEnum.Modal && a.AnalysisTypeEnum != TypeAnalysisEnum.MODAL));
         }
 
-        public List<Analysis> GetNonLinearStaticAnalysesExecuted()
+        public SortedList<int, Analysis> GetNonLinearStaticAnalysesExecuted()
         {
-            return GetNonLinearStaticAnalyses().Where(a => a.States.Values.Any(s => s.IsExecuted())).ToList();
+            return ByKey(GetNonLinearStaticAnalyses().Where(a => a.States.Values.Any(s => s.IsExecuted())));
+        }
+
+        static SortedList<int, Analysis> ByKey(IEnumerable<Analysis> analyses)
+        {
+            var list = new SortedList<int, Analysis>();
+            foreach (Analysis a in analyses)
+                list.Add(a.Key, a);
+            return list;
+        }
+
+        /// <summary>
+        /// Copy of the analyses, to edit and assign back.
+        /// </summary>
+        public SortedList<int, Analysis> GetAnalyses()
+        {
+            return Copy(Analyses);
         }
 
         /// <summary>

@@ -128,11 +128,19 @@ namespace UtilityLibrary.Tipi
 
     public enum CatSuoloIta18Enum
     {
+        CatA,
+        CatB,
+        CatC,
+        CatD,
+        CatE
     }
 
     public enum CatTopoIta18Enum
     {
-        CatT1
+        CatT1,
+        CatT2,
+        CatT3,
+        CatT4
     }
 
     public enum ClasseDiUsoEnum
@@ -280,7 +288,16 @@ namespace UtilityLibrary.Tipi
         Arch,
         Opening,
         ModelPoint,
-        Layer
+        Layer,
+        Slab,
+        LineReference,
+        BarrelVault,
+        CrossVault,
+        CloisterVault,
+        SpecchioVault,
+        DomicalVault,
+        Dome,
+        Drum
     }
 
     public enum FrameSectionTypeEnum
@@ -297,14 +314,19 @@ namespace UtilityLibrary.Tipi
         Wilson
     }
 
+    /// <summary>
+    /// End of the bridge an abutment stands at. The first one (left, SX) carries the span on
+    /// its right side (Right), the last one (DX) on its left side (Left): the wizard pages name
+    /// the same two ends in these ways.
+    /// </summary>
     public enum kindOfAbutment
     {
         SX,
         DX,
-        Left,
-        Right,
-        AB1,
-        AbutmentIn,
+        Left = DX,
+        Right = SX,
+        AB1 = SX,
+        AbutmentIn = SX,
         left = Left,
         right = Right
     }
@@ -376,9 +398,9 @@ namespace UtilityLibrary.Tipi
     {
     }
 
-    public enum PurposeTemplateEnum
+    public static class PurposeTemplateEnum
     {
-        GROUP_OBJECT
+        public const PurposeTypeEnum GROUP_OBJECT = PurposeTypeEnum.Group;
     }
 
     public enum PurposeTypeEnum
@@ -451,7 +473,8 @@ namespace UtilityLibrary.Tipi
         LoadTamplate,
         TemplateStageItems,
         MasonryMaterial,
-        Adaptic_Dynamic_Load_Function
+        Adaptic_Dynamic_Load_Function,
+        TemplateObject
     }
 
     public enum PushModalTypeEnum
@@ -750,6 +773,9 @@ namespace UtilityLibrary.Tipi
 
     public enum ShapeArchEnum
     {
+        Parabolic = 1,
+        Elliptical = 2,
+        Circular = 3
     }
 
     public enum SnapOptionEnum
@@ -1125,8 +1151,10 @@ namespace UtilityLibrary.Tipi
         WizardArchesVaultsCustomPath,
         WizardArchesVaultsNaturalLine,
         HISTRAWizard,
-        Arch,
-        SectionCut,
+        // The wizard window, the builders (WizardManager) and the geometry redefinition name the
+        // same kind of model differently: those names are one value.
+        Arch = WizardArch,
+        SectionCut = HISTRAWizard + 1,
         WizardDome,
         WizardArch,
         WizardBarrelVault,
@@ -1139,19 +1167,19 @@ namespace UtilityLibrary.Tipi
         WizardBridge3,
         WizardFramedStructure,
         WizardSailVault,
-        Frame,
-        Bridge,
-        BarrelVault,
-        CrossVault,
-        DomicalVault,
-        CloisterVault,
-        SpecchioVault,
-        Dome,
-        DXF,
-        Bridge2,
-        NewModel,
-        Bridge3,
-        Load,
+        Frame = WizardFramedStructure,
+        Bridge = WizardBridge1,
+        BarrelVault = WizardBarrelVault,
+        CrossVault = WizardCrossVault,
+        DomicalVault = WizardDomicalVault,
+        CloisterVault = WizardCloisterashlar,
+        SpecchioVault = WizardSpecchioashlar,
+        Dome = WizardDome,
+        DXF = WizardArchesVaultsImportDXF,
+        Bridge2 = WizardBridge2,
+        NewModel = WizardSailVault + 1,
+        Bridge3 = WizardBridge3,
+        Load = NewModel + 1,
         LoadRecentFile,
         ModelUpdate,
         VERIFY_BRIDGE_GIRDERS,
@@ -1162,12 +1190,12 @@ namespace UtilityLibrary.Tipi
         Wizard_Tank_Geometry,
         Wizard_Tank_Acceptance_Tests,
         QuickBeamEnum,
-        BarrelVaults,
-        CrossVaults,
-        DomicalVaults,
-        CloisterVaults,
-        SpecchioVaults,
-        IndependentVaults,
+        BarrelVaults = WizardBarrelVault,
+        CrossVaults = WizardCrossVault,
+        DomicalVaults = WizardDomicalVault,
+        CloisterVaults = WizardCloisterashlar,
+        SpecchioVaults = WizardSpecchioashlar,
+        IndependentVaults = QuickBeamEnum + 1,
         PlainFaceWallShape,
         PlainFaceGeometryOvertons,
         PlainFaceMesh,
@@ -1293,9 +1321,9 @@ namespace UtilityLibrary.Tipi
         Faust
     }
 
-    public enum TemplatePurposeEnum
+    public static class TemplatePurposeEnum
     {
-        Schema
+        public const PurposeTypeEnum Schema = PurposeTypeEnum.Schema;
     }
 
     public enum TypeRestraintEnum
@@ -1308,7 +1336,8 @@ namespace UtilityLibrary.Tipi
 
     public enum VelocityAssessmentEnum
     {
-        PatItin
+        PatItin,
+        Simplified
     }
 
     public enum WindowResponseTypeEnum
@@ -1467,10 +1496,12 @@ namespace UtilityLibrary.Tipi
         Criterion3
     }
 
-    public enum TemplatePurposeTypeEnum
+    // TemplateBase.PurposeType is one enum, PurposeTypeEnum; the callers that name a purpose
+    // under another type name read these constants of it.
+    public static class TemplatePurposeTypeEnum
     {
-        Group,
-        TemplateObject
+        public const PurposeTypeEnum Group = PurposeTypeEnum.Group;
+        public const PurposeTypeEnum TemplateObject = PurposeTypeEnum.TemplateObject;
     }
 
     public enum TypeBeamEnum
@@ -1511,6 +1542,11 @@ namespace UtilityLibrary.Tipi
         Histra
     }
 
+}
+
+namespace UtilityLibrary
+{
+    // In UtilityLibrary (not Tipi): the analysis windows name it with only that namespace imported.
     public enum TypeOfLoadDistribution
     {
         None,

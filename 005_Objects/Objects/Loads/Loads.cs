@@ -141,6 +141,17 @@ namespace Objects.Loads
         [Serialize("ElementKey")] public int ElementKey { get; set; }
         [Serialize("ElementType")] public ElementTypeEnum ElementType { get; set; }
         [Serialize("IdLoadTemplate")] public int IdLoadTemplate { get; set; }
+
+        public static string[] GetExcelHeaders() => new[] { "Load", "Element type", "Element", "Load template" };
+        public static string[] GetExcelHeadersDimension() => new[] { "", "", "", "" };
+
+        /// <summary>
+        /// Row of the load: its key, the element it is applied to and the name of its template.
+        /// </summary>
+        public object[] GetExcelValues(string loadTemplateName)
+        {
+            return new object[] { Key, ElementType.ToString(), ElementKey, loadTemplateName };
+        }
     }
 
     /// <summary>
@@ -215,5 +226,21 @@ namespace Objects.Loads
         [Serialize("loadFunctionKey")] public int loadFunctionKey { get; set; }
         [Serialize("pseudoTime")] public double pseudoTime { get; set; }
         [Serialize("multiplier")] public double multiplier { get; set; }
+    }
+}
+
+namespace Objects.Loads
+{
+    /// <summary>
+    /// Combination coefficients ψ0 (rare), ψ1 (frequent) and ψ2 (quasi-permanent) of a category
+    /// of variable actions.
+    /// </summary>
+    public class CombinationCoefficient
+    {
+        [Serialize("Key")] public int Key { get; set; }
+        [Serialize("Name")] public string Name { get; set; } = "";
+        [Serialize("Psi0")] public double Psi0 { get; set; }
+        [Serialize("Psi1")] public double Psi1 { get; set; }
+        [Serialize("Psi2")] public double Psi2 { get; set; }
     }
 }

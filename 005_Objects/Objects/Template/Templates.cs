@@ -18,6 +18,15 @@ namespace Objects.Template
         [Browsable(false)] [Serialize("PurposeType")] public PurposeTypeEnum PurposeType { get; set; }
         [Category("General")] [Serialize("Color")] public Color Color { get; set; } = Color.LightGray;
 
+        /// <summary>The colour as a brush, to paint what the template is used by in the wizards' drawings.</summary>
+        [Browsable(false)] public System.Windows.Media.Brush Brush => new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromArgb(Color.A, Color.R, Color.G, Color.B));
+
+        /// <summary>Height of the section a template describes (0 for templates that are not sections).</summary>
+        public virtual float GetH() { return 0; }
+
+        /// <summary>Area of the section a template describes (0 for templates that are not sections).</summary>
+        public virtual double GetA() { return 0; }
+
         public override string ToString()
         {
             return Name;
@@ -91,17 +100,6 @@ namespace Objects.Material
     }
 
     /// <summary>
-    /// Fibre reinforcement of the membranes (its sheets and strips are fibre templates).
-    /// </summary>
-    public class FiberMaterial : MaterialBase
-    {
-        public FiberMaterial()
-        {
-            PurposeType = PurposeTypeEnum.Fiber;
-        }
-    }
-
-    /// <summary>
     /// Soil: friction angle (degrees) and cohesion; earth pressure coefficients at rest (Jaky),
     /// active and passive (Rankine).
     /// </summary>
@@ -117,9 +115,9 @@ namespace Objects.Material
 
         double PhiRad => Phi * System.Math.PI / 180;
 
-        public double GetKo() { return 1 - System.Math.Sin(PhiRad); }
-        public double GetKa() { return System.Math.Pow(System.Math.Tan(System.Math.PI / 4 - PhiRad / 2), 2); }
-        public double GetKp() { return System.Math.Pow(System.Math.Tan(System.Math.PI / 4 + PhiRad / 2), 2); }
+        public float GetKo() { return (float)(1 - System.Math.Sin(PhiRad)); }
+        public float GetKa() { return (float)System.Math.Pow(System.Math.Tan(System.Math.PI / 4 - PhiRad / 2), 2); }
+        public float GetKp() { return (float)System.Math.Pow(System.Math.Tan(System.Math.PI / 4 + PhiRad / 2), 2); }
     }
 
     /// <summary>
@@ -150,5 +148,56 @@ namespace Objects.Material
         [Serialize("B")] public float B { get; set; }
         [Serialize("H")] public float H { get; set; }
         [Serialize("IsReinforced")] public bool IsReinforced { get; set; }
+
+        public override float GetH() { return H; }
+        public override double GetA() { return (double)B * H; }
+    }
+
+    /// <summary>
+    /// Fibre-reinforced composite for strengthening strips: elastic modulus, tensile strength and
+    /// thickness of the strip.
+    /// </summary>
+    public class FiberMaterial : MaterialBase
+    {
+        public FiberMaterial()
+        {
+            PurposeType = PurposeTypeEnum.Fiber;
+        }
+
+        [Serialize("E")] public double E { get; set; }
+        [Serialize("Ft")] public double Ft { get; set; }
+        [Serialize("Thickness")] public float Thickness { get; set; }
+    }
+}
+
+namespace Objects.Template
+{
+    using Objects.Material;
+
+    /// <summary>
+    /// Rectangular section of the beams and columns of a frame structure.
+    /// </summary>
+    public class BeamColumnTemplate : RectangularSectionTemplate
+    {
+        public BeamColumnTemplate()
+        {
+            PurposeType = PurposeTypeEnum.Section_Beam_Column_rectangular;
+        }
+    }
+
+    /// <summary>
+    /// Section of a floor slab: total thickness H of its material (per unit width).
+    /// </summary>
+    public class SlabCompositeSectionTemplate : FrameSectionTemplateBase
+    {
+        public SlabCompositeSectionTemplate()
+        {
+            PurposeType = PurposeTypeEnum.Section_Slab;
+        }
+
+        [Serialize("H")] public float H { get; set; }
+
+        public override float GetH() { return H; }
+        public override double GetA() { return H; }
     }
 }

@@ -9,10 +9,10 @@ using ModelLibrary.Wizard.Bridge;
 using Model = ModelLibrary.Model;
 using UtilityLibrary.Tipi;
 using System.Windows.Media.Imaging;
-using SectionBuilderUI;
 using UtilityLibrary.Units;
 using Objects.Template;
 using UtilityLibrary;
+using WindowsHistra.Wizard.Bridge2;
 
 namespace WindowsLorvemex.Wizard.Bridge2
 {
