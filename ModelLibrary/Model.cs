@@ -96,12 +96,6 @@ namespace ModelLibrary
         public string version { get; set; } = "";
 
         /// <summary>
-        /// Parameters the solver was started with from the command line (the response file and
-        /// its control points), or null.
-        /// </summary>
-        public ExternalParameters externalParameters { get; set; }
-
-        /// <summary>
         /// Centre of the box that holds the model's nodes (the origin for a model without nodes).
         /// </summary>
         public Microsoft.Xna.Framework.Vector3 GetCenterModel()
@@ -163,31 +157,3 @@ namespace ModelLibrary
     }
 }
 
-namespace ModelLibrary
-{
-    /// <summary>
-    /// Parameters given to the solver on its command line: the file the displacement-time
-    /// response is printed to and the control points printed.
-    /// </summary>
-    public class ExternalParameters
-    {
-        public string fileResponseDisplTime;
-        public System.Collections.Generic.List<ControlPointData> controlPoints;
-    }
-
-    /// <summary>
-    /// Control point of the printed response: node key and direction (0 to 5: UX, UY, UZ, RX,
-    /// RY, RZ), read from the command line's fields.
-    /// </summary>
-    public class ControlPointData
-    {
-        public ControlPointData(string[] fields)
-        {
-            NodeKey = int.Parse(fields[0].Trim(), System.Globalization.CultureInfo.InvariantCulture);
-            Direction = fields.Length > 1 ? int.Parse(fields[1].Trim(), System.Globalization.CultureInfo.InvariantCulture) : 0;
-        }
-
-        public int NodeKey { get; set; }
-        public int Direction { get; set; }
-    }
-}
