@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
-using System.IO;
 using System.Linq;
 using DBManagement;
 using EventLoggerAndDebug;
@@ -140,20 +138,6 @@ namespace SolverRuntime
         {
             return collections.Analyses.Values.SelectMany(a => a.States.Where(s => s.Value.State == AnalysisStateEnum.NotExecutedToBeExecute)
                 .Select(s => new KeyValuePair<Analysis, int>(a, s.Key))).ToList();
-        }
-
-        /// <summary>
-        /// Appends to the response file of the command line the line of a step: analysis,
-        /// combination, step, time (load factor) and the displacement of each control point.
-        /// </summary>
-        internal void WriteResponseDisplTime(Collections collections, int analysisKey, int combination, int step, double time)
-        {
-            if (ExternalParameters == null)
-                return;
-            var values = new List<string> { analysisKey.ToString(), combination.ToString(), step.ToString(), time.ToString(CultureInfo.InvariantCulture) };
-            foreach (ControlPointData cp in ExternalParameters.controlPoints)
-                values.Add(Solving.Loads.Displacement(collections.NodeC.Get(cp.NodeKey), U)[cp.Direction].ToString(CultureInfo.InvariantCulture));
-            File.AppendAllText(ExternalParameters.fileResponseDisplTime, string.Join(";", values) + Environment.NewLine);
         }
 
         /// <summary>Numbers the DOFs for the error graph and clears their errors.</summary>

@@ -88,7 +88,8 @@ namespace SolverRuntime.Analyses
                 double control = master != null ? Vector3.Dot(Loads.PointDisplacement(collections, master, p.U), dir) : MaxDisplacement(collections, p.U, dir);
                 double[] val = new[] { lambda }.Concat(points.Count > 0 ? points.Select(o => (double)Vector3.Dot(Loads.PointDisplacement(collections, o, p.U), dir)) : new[] { control }).ToArray();
                 p.ValueGraphStaticAnalysisEvent_RaiseEvent(step, lambda, val, an.GetDirectionEnum());
-                p.WriteResponseDisplTime(collections, an.Key, combination, step, lambda);
+                if (p.ExternalParameters != null)
+                    p.ExternalParameters.WriteStep(an.Key, combination, step, lambda, cp => Loads.PointDisplacement(collections, collections.ModelPoints.Get(cp.ModelPointKey) ?? new ModelPoint(), p.U));
                 foreach (ModelPoint mp in points.DefaultIfEmpty(master))
                 {
                     Vector3 u = mp == null ? dir * (float)control : Loads.PointDisplacement(collections, mp, p.U);

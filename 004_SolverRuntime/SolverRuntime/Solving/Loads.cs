@@ -81,23 +81,12 @@ namespace SolverRuntime.Solving
                 el = c.NodeC.Get(mp.ElementKey);
             if (el == null)
                 return Vector3.Zero;
-            double[] u = Displacement(el, U);
-            Vector3 r = el is NodeC ? Vector3.Zero : mp.Point - el.G;
-            return new Vector3((float)(u[0] + u[4] * r.Z - u[5] * r.Y), (float)(u[1] + u[5] * r.X - u[3] * r.Z), (float)(u[2] + u[3] * r.Y - u[4] * r.X));
-        }
-
-        /// <summary>
-        /// The six generalized displacements (UX, UY, UZ, RX, RY, RZ) of an element or node.
-        /// </summary>
-        internal static double[] Displacement(ComputationalElement el, Vector U)
-        {
             double[] u = new double[6];
-            if (el == null)
-                return u;
             for (int j = 0; j < Math.Min(6, el.Aff.Count); j++)
                 for (int i = 0; i < el.Aff[j].N; i++)
                     u[j] += el.Aff[j].Read_Alfa(i) * U[el.Aff[j].Read_Gdl(i) - 1];
-            return u;
+            Vector3 r = el is NodeC ? Vector3.Zero : mp.Point - el.G;
+            return new Vector3((float)(u[0] + u[4] * r.Z - u[5] * r.Y), (float)(u[1] + u[5] * r.X - u[3] * r.Z), (float)(u[2] + u[3] * r.Y - u[4] * r.X));
         }
     }
 }
