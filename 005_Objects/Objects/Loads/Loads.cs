@@ -160,7 +160,6 @@ namespace Objects.Loads
     public class LoadTemplateItem
     {
         [Serialize("Key")] public int Key { get; set; }
-        [Serialize("IdLoadTemplate")] public int IdLoadTemplate { get; set; }
         [Serialize("IdLoadCondition")] public int IdLoadCondition { get; set; }
         [Serialize("Value")] public double Value { get; set; }
         [Serialize("Direction")] public DirectionEnum Direction { get; set; } = DirectionEnum.Z;
