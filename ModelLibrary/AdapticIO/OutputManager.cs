@@ -71,7 +71,7 @@ namespace AdapticIO
                     Analysis an = model.Collections.Analyses[state.AnalysisKey];
                     if (ReadFileNum(model, an, state, Path.Combine(dir, InputManager3.FileName(an.Key, state.Combination) + ".num")))
                         executed++;
-                    ProgressAnalysisEvent?.Invoke(100.0 * (i + 1) / states.Count);
+                    ProgressAnalysisEvent?.Invoke((i + 1.0) / states.Count);
                 }
             }
             finally
@@ -149,7 +149,7 @@ namespace AdapticIO
                         node.Status = new ElementState(node.Key, 6);
                     Array.Copy(u.Value, node.Status.U, Math.Min(6, node.Status.U.Length));
                 }
-            ProgressAnalysisEvent?.Invoke(100);
+            ProgressAnalysisEvent?.Invoke(1);
             EndTaskEvent?.Invoke();
         }
 

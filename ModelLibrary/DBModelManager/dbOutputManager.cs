@@ -83,7 +83,7 @@ namespace DBModelManager
                 ElementState state = states[i].Value;
                 el.Status = envelope && el.Status != null && el.Status.GetType() == state.GetType() ? Envelope(el.Status, state) : Copy(state);
                 if (showWaitBar && i % 100 == 0)
-                    ProgressAnalysisEvent?.Invoke(100.0 * i / states.Count);
+                    ProgressAnalysisEvent?.Invoke((double)i / states.Count);
             }
             if (intStresses)
                 foreach (FrameSectionState s in Database.Select<FrameSectionState>(DatabaseBase.Tables.ElementStates, analysisKey, combination, step))
@@ -93,7 +93,7 @@ namespace DBModelManager
                         fs.Status = s;
                 }
             if (showWaitBar)
-                ProgressAnalysisEvent?.Invoke(100);
+                ProgressAnalysisEvent?.Invoke(1);
             EndTaskEvent?.Invoke();
         }
 

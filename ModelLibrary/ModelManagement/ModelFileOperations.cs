@@ -18,7 +18,7 @@ namespace DBModelManager
 
         public class ValueEventArgs : EventArgs
         {
-            /// <summary>Share of the operation done (0-100).</summary>
+            /// <summary>Share of the operation done (0 to 1).</summary>
             public double value;
         }
 
@@ -47,7 +47,7 @@ namespace ModelManagement
         {
             string dir = Path.Combine(pathSessionRoaming, sessionDir);
             CreateEmpty(dir, attempts);
-            ValueEvent?.Invoke(null, new dbModelManager.ValueEventArgs { value = 100 });
+            ValueEvent?.Invoke(null, new dbModelManager.ValueEventArgs { value = 1 });
         }
 
         /// <summary>
@@ -56,7 +56,7 @@ namespace ModelManagement
         public static void InitWizardSessionDir(WizardEnum wizard, string pathSessionRoaming, int attempts = 1)
         {
             CreateEmpty(Path.Combine(pathSessionRoaming, wizard.ToString()), attempts);
-            ValueEvent?.Invoke(null, new dbModelManager.ValueEventArgs { value = 100 });
+            ValueEvent?.Invoke(null, new dbModelManager.ValueEventArgs { value = 1 });
         }
 
         static void CreateEmpty(string dir, int attempts)
@@ -91,7 +91,7 @@ namespace ModelManagement
         /// </summary>
         public static void SaveModel(Model model, string sessionDirPathAbsolute, string userFilePathAndName)
         {
-            ModelFile.Write(model, userFilePathAndName, v => ValueEvent?.Invoke(null, new dbModelManager.ValueEventArgs { value = v }));
+            ModelFile.Write(model, userFilePathAndName, v => ValueEvent?.Invoke(null, new dbModelManager.ValueEventArgs { value = v / 100 }));
             model.UserFilePathAndName = userFilePathAndName;
             if (!string.IsNullOrEmpty(sessionDirPathAbsolute))
                 model.PathSessionDir = sessionDirPathAbsolute;
@@ -118,7 +118,7 @@ namespace ModelManagement
             Message("Opening model " + userFilePathAndName);
             try
             {
-                ModelFile.Read(model, userFilePathAndName, v => ValueEvent?.Invoke(null, new dbModelManager.ValueEventArgs { value = v }));
+                ModelFile.Read(model, userFilePathAndName, v => ValueEvent?.Invoke(null, new dbModelManager.ValueEventArgs { value = v / 100 }));
             }
             catch (Exception ex) when (ex is IOException || ex is InvalidDataException || ex is UnauthorizedAccessException)
             {

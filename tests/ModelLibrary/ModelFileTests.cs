@@ -53,7 +53,7 @@ namespace Tests.ModelLibrary
             bool ok = OpenModelOperations.OpenModel(ref opened, file, dir, false, false);
 
             Assert.True(ok);
-            Assert.Equal(100, progress);
+            Assert.Equal(1, progress);
             Assert.Same(opened, Model.GetIstance());
             Assert.Equal((WizardEnum.WizardArch, "Arch"), (opened.Wizard, opened.UserFileNameWithoutExtension));
             var oc = opened.Collections;
