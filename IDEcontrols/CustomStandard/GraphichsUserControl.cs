@@ -298,7 +298,7 @@ namespace IDEcontrols.CustomStandard
             Draw();
         }
 
-        public void AddCurve(double[] x, double[] y, Color color, string label, SymbolType symbol, object tag = null,
+        public void AddCurve(double[] x, double[] y, Color color, string label, SymbolType symbol = SymbolType.None, object tag = null,
             bool isVisible = true, float lineWidth = 2f, float symbolSize = 7f, bool isSmooth = false, bool isSymbolFilled = false,
             double fo = 1, DashStyle dashStyle = DashStyle.Solid)
         {
