@@ -18,7 +18,7 @@ namespace DBModelManager
 
         public class ValueEventArgs : EventArgs
         {
-            /// <summary>Share of the operation done (0-100).</summary>
+            /// <summary>Share of the operation done (0 to 1).</summary>
             public double value;
         }
 
@@ -50,7 +50,7 @@ namespace ModelManagement
             CreateEmpty(dir, attempts);
             foreach (string file in Directory.Exists(pathSessionRoaming) ? Directory.GetFiles(pathSessionRoaming, "Templates*.xml") : new string[0])
                 File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
-            ValueEvent?.Invoke(null, new dbModelManager.ValueEventArgs { value = 100 });
+            ValueEvent?.Invoke(null, new dbModelManager.ValueEventArgs { value = 1 });
         }
 
         /// <summary>
@@ -59,7 +59,7 @@ namespace ModelManagement
         public static void InitWizardSessionDir(WizardEnum wizard, string pathSessionRoaming, int attempts = 1)
         {
             CreateEmpty(Path.Combine(pathSessionRoaming, wizard.ToString()), attempts);
-            ValueEvent?.Invoke(null, new dbModelManager.ValueEventArgs { value = 100 });
+            ValueEvent?.Invoke(null, new dbModelManager.ValueEventArgs { value = 1 });
         }
 
         static void CreateEmpty(string dir, int attempts)
@@ -94,7 +94,7 @@ namespace ModelManagement
         /// </summary>
         public static void SaveModel(Model model, string sessionDirPathAbsolute, string userFilePathAndName)
         {
-            ModelFile.Write(model, userFilePathAndName, v => ValueEvent?.Invoke(null, new dbModelManager.ValueEventArgs { value = v }));
+            ModelFile.Write(model, userFilePathAndName, v => ValueEvent?.Invoke(null, new dbModelManager.ValueEventArgs { value = v / 100 }));
             model.UserFilePathAndName = userFilePathAndName;
             if (!string.IsNullOrEmpty(sessionDirPathAbsolute))
                 model.PathSessionDir = sessionDirPathAbsolute;
@@ -121,7 +121,7 @@ namespace ModelManagement
             Message("Opening model " + userFilePathAndName);
             try
             {
-                ModelFile.Read(model, userFilePathAndName, v => ValueEvent?.Invoke(null, new dbModelManager.ValueEventArgs { value = v }));
+                ModelFile.Read(model, userFilePathAndName, v => ValueEvent?.Invoke(null, new dbModelManager.ValueEventArgs { value = v / 100 }));
             }
             catch (Exception ex) when (ex is IOException || ex is InvalidDataException || ex is UnauthorizedAccessException)
             {
