@@ -385,8 +385,6 @@ namespace DevExpress.XtraEditors
     public class PopupBaseEdit : ButtonEdit
     {
         protected override bool HasButtons { get { return false; } }
-        public void ShowPopup() { ComboBox c = InnerControl as ComboBox; if (c != null) c.DroppedDown = true; }
-        public void ClosePopup() { ComboBox c = InnerControl as ComboBox; if (c != null) c.DroppedDown = false; }
     }
 
     /// <summary>A date editor on a DateTimePicker; EditValue is a DateTime, or null when unchecked.</summary>

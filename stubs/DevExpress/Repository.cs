@@ -32,8 +32,6 @@ namespace DevExpress.XtraEditors.Repository
 
         public virtual void BeginInit() { lockCount++; }
         public virtual void EndInit() { if (--lockCount <= 0) { lockCount = 0; OnPropertiesChanged(); } }
-        public void BeginUpdate() { BeginInit(); }
-        public void EndUpdate() { EndInit(); }
 
         /// <summary>Copies the settings of another item of the same kind.</summary>
         public virtual void Assign(RepositoryItem item)
@@ -185,7 +183,6 @@ namespace DevExpress.XtraEditors.Repository
     {
         protected override ComboBoxItemCollection CreateItems() { return new ImageComboBoxItemCollection(this); }
         public new ImageComboBoxItemCollection Items { get { return (ImageComboBoxItemCollection)base.Items; } }
-        public object SmallImages { get; set; }
         public override BaseEdit CreateEditor() { return new ImageComboBoxEdit(); }
         public override void Assign(RepositoryItem item)
         {
@@ -226,7 +223,6 @@ namespace DevExpress.XtraEditors.Repository
         public int RadioGroupIndex { get; set; }
         public HorzAlignment GlyphAlignment { get; set; }
         public DefaultBoolean AllowHtmlDraw { get; set; }
-        public bool AllowGrayed { get; set; }
         public override BaseEdit CreateEditor() { return new CheckEdit(); }
     }
 }

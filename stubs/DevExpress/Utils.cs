@@ -65,8 +65,6 @@ namespace DevExpress.Utils
         }
     }
 
-    public class SuperToolTip { }
-
     public delegate void LayoutAllowEventHandler(object sender, LayoutAllowEventArgs e);
     public class LayoutAllowEventArgs : EventArgs
     {

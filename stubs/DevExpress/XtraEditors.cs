@@ -132,7 +132,6 @@ namespace DevExpress.XtraEditors
         public LineLocation LineLocation { get; set; }
         public LabelLineOrientation LineOrientation { get; set; }
         public bool LineVisible { get; set; }
-        public bool ShowLineShadow { get; set; }
         public bool AllowHtmlString { get; set; }
         /// <summary>Default and Horizontal size to the text; Vertical keeps the width and grows in height; None keeps the size.</summary>
         public LabelAutoSizeMode AutoSizeMode
@@ -192,13 +191,6 @@ namespace DevExpress.XtraEditors
         protected override bool ShowFocusCues { get { return ShowFocusRectangle != DefaultBoolean.False && base.ShowFocusCues; } }
         protected virtual BaseStyleControlViewInfo CreateViewInfo() { return new SimpleButtonViewInfo(this); }
         protected internal BaseStyleControlViewInfo ViewInfo { get { return viewInfo ?? (viewInfo = CreateViewInfo()); } }
-    }
-
-    public static class XtraMessageBox
-    {
-        public static DialogResult Show(string text) { return MessageBox.Show(text); }
-        public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon) { return MessageBox.Show(text, caption, buttons, icon); }
-        public static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon) { return MessageBox.Show(owner, text, caption, buttons, icon); }
     }
 }
 

@@ -444,8 +444,6 @@ namespace DevExpress.XtraGrid.Views.Grid
 
 namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
 {
-    public enum GridHitInfoType { None, Column, RowCell, Row }
-
     public class GridElementsPainter
     {
         public GridElementsPainter() { Column = new HeaderPainter(); FilterButton = new FilterButtonPainter(); }

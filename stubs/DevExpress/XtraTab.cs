@@ -32,7 +32,6 @@ namespace DevExpress.XtraTab
         public new XtraTabPageCollection TabPages { get; private set; }
         public UserLookAndFeel LookAndFeel { get; private set; }
         public int SelectedTabPageIndex { get { return SelectedIndex; } set { SelectedIndex = value; } }
-        public XtraTabPage SelectedTabPage { get { return SelectedTab as XtraTabPage; } set { SelectedTab = value; } }
         public BorderStyles BorderStyle { get; set; }
         public BorderStyles BorderStylePage { get; set; }
         public DefaultBoolean ShowHeaderFocus { get; set; }

@@ -127,7 +127,6 @@ namespace DevExpress.XtraTreeList
             TreeListNode n;
             return keyID != null && byId.TryGetValue(keyID, out n) ? n : null;
         }
-        public TreeListNode FindNodeByID(int id) { return FindNodeByKeyID(id); }
 
         public TreeListHitInfo CalcHitInfo(Point pt)
         {
@@ -182,7 +181,6 @@ namespace DevExpress.XtraTreeList
             using (SolidBrush b = new SolidBrush(back)) e.Graphics.FillRectangle(b, e.Bounds);
             TextRenderer.DrawText(e.Graphics, e.Node.Text, Font, e.Bounds, fore, TextFormatFlags.VerticalCenter);
         }
-        internal object NewId() { return nextId++; }
     }
 }
 

@@ -7,7 +7,7 @@ namespace WindowsInstaller
     {
         public Database OpenDatabase(string databasePath, int openMode)
         {
-            return new Database(databasePath, openMode);
+            return new Database();
         }
 
         public Record CreateRecord(int count)
@@ -18,36 +18,17 @@ namespace WindowsInstaller
 
     public class Database
     {
-        public Database(string databasePath, int openMode)
-        {
-            DatabasePath = databasePath;
-            OpenMode = openMode;
-        }
-
-        public string DatabasePath { get; }
-        public int OpenMode { get; }
-
         public View OpenView(string sql)
         {
-            return new View(this, sql);
+            return new View();
         }
     }
 
     public class View
     {
-        public View(Database database, string sql)
-        {
-            Database = database;
-            Sql = sql;
-        }
-
-        public Database Database { get; }
-        public string Sql { get; }
-        public Record Parameters { get; private set; }
-
+        /// <summary>Runs the query: without the engine there is nothing to run it on.</summary>
         public void Execute(Record parameters)
         {
-            Parameters = parameters;
         }
 
         /// <summary>The next record of the result; null when there is none (always, without the engine).</summary>

@@ -29,7 +29,6 @@ namespace Microsoft.Xna.Framework
         }
 
         public Vector3 ToVector3() { return new Vector3(R / 255f, G / 255f, B / 255f); }
-        public Vector4 ToVector4() { return new Vector4(R / 255f, G / 255f, B / 255f, A / 255f); }
 
         public static Color Transparent { get { return new Color(0, 0, 0, 0); } }
         public static Color Black { get { return new Color(0, 0, 0); } }

@@ -22,29 +22,10 @@ namespace Microsoft.Xna.Framework
             M41 = m41; M42 = m42; M43 = m43; M44 = m44;
         }
 
-        public static Matrix Identity { get { return new Matrix(1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1); } }
-
-        public static Matrix CreateRotationX(float radians)
-        {
-            float c = (float)Math.Cos(radians), s = (float)Math.Sin(radians);
-            return new Matrix(1, 0, 0, 0, 0, c, s, 0, 0, -s, c, 0, 0, 0, 0, 1);
-        }
-
-        public static Matrix CreateRotationY(float radians)
-        {
-            float c = (float)Math.Cos(radians), s = (float)Math.Sin(radians);
-            return new Matrix(c, 0, -s, 0, 0, 1, 0, 0, s, 0, c, 0, 0, 0, 0, 1);
-        }
-
         public static Matrix CreateRotationZ(float radians)
         {
             float c = (float)Math.Cos(radians), s = (float)Math.Sin(radians);
             return new Matrix(c, s, 0, 0, -s, c, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1);
-        }
-
-        public static Matrix CreateTranslation(Vector3 position)
-        {
-            return new Matrix(1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0, position.X, position.Y, position.Z, 1);
         }
 
         public static Matrix operator *(Matrix a, Matrix b)

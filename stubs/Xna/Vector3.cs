@@ -30,11 +30,8 @@ namespace Microsoft.Xna.Framework
         public static Vector3 Cross(Vector3 a, Vector3 b) { return new Vector3(a.Y * b.Z - a.Z * b.Y, a.Z * b.X - a.X * b.Z, a.X * b.Y - a.Y * b.X); }
         public static float Distance(Vector3 a, Vector3 b) { return (a - b).Length(); }
         public static float DistanceSquared(Vector3 a, Vector3 b) { return (a - b).LengthSquared(); }
-        public static Vector3 Add(Vector3 a, Vector3 b) { return a + b; }
-        public static Vector3 Subtract(Vector3 a, Vector3 b) { return a - b; }
         public static Vector3 Multiply(Vector3 a, float s) { return a * s; }
         public static Vector3 Multiply(Vector3 a, Vector3 b) { return new Vector3(a.X * b.X, a.Y * b.Y, a.Z * b.Z); }
-        public static Vector3 Negate(Vector3 a) { return -a; }
         public static Vector3 Min(Vector3 a, Vector3 b) { return new Vector3(Math.Min(a.X, b.X), Math.Min(a.Y, b.Y), Math.Min(a.Z, b.Z)); }
         public static Vector3 Max(Vector3 a, Vector3 b) { return new Vector3(Math.Max(a.X, b.X), Math.Max(a.Y, b.Y), Math.Max(a.Z, b.Z)); }
 
@@ -44,14 +41,6 @@ namespace Microsoft.Xna.Framework
             return new Vector3(p.X * m.M11 + p.Y * m.M21 + p.Z * m.M31 + m.M41,
                                p.X * m.M12 + p.Y * m.M22 + p.Z * m.M32 + m.M42,
                                p.X * m.M13 + p.Y * m.M23 + p.Z * m.M33 + m.M43);
-        }
-
-        /// <summary>Transforms a direction by a matrix (translation ignored).</summary>
-        public static Vector3 TransformNormal(Vector3 n, Matrix m)
-        {
-            return new Vector3(n.X * m.M11 + n.Y * m.M21 + n.Z * m.M31,
-                               n.X * m.M12 + n.Y * m.M22 + n.Z * m.M32,
-                               n.X * m.M13 + n.Y * m.M23 + n.Z * m.M33);
         }
 
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.X + b.X, a.Y + b.Y, a.Z + b.Z); }

@@ -1,6 +1,5 @@
 // Stands in for the parts of Microsoft.Xna.Framework.Graphics (XNA Framework) that the parts name:
 // no renderer is rebuilt, so these types only hold their values.
-using Microsoft.Xna.Framework;
 
 namespace Microsoft.Xna.Framework.Graphics
 {
@@ -9,27 +8,8 @@ namespace Microsoft.Xna.Framework.Graphics
     {
     }
 
-    /// <summary>A 2D texture: its device and size.</summary>
+    /// <summary>A 2D texture (005's vertices keep slots for them).</summary>
     public class Texture2D
     {
-        public Texture2D(GraphicsDevice graphicsDevice, int width, int height)
-        {
-            GraphicsDevice = graphicsDevice;
-            Width = width;
-            Height = height;
-        }
-
-        public GraphicsDevice GraphicsDevice { get; private set; }
-        public int Width { get; private set; }
-        public int Height { get; private set; }
-    }
-
-    /// <summary>A directional light of the lit effects: direction, colours, on/off.</summary>
-    public class DirectionalLight
-    {
-        public Vector3 Direction { get; set; }
-        public Vector3 DiffuseColor { get; set; }
-        public Vector3 SpecularColor { get; set; }
-        public bool Enabled { get; set; }
     }
 }
