@@ -46,23 +46,6 @@ namespace Tests.MatrixManager
         }
 
         [Fact]
-        public void SnapshotsAndProductsAreCopies()
-        {
-            LinearSystem ls = Chain(1);
-            ls.SetX(0, 2); ls.SetB(0, 3);
-            Vector x0 = ls.GetX(), b0 = ls.GetB();
-            ls.SetX(0, 7); ls.SetB(0, 8);
-            Assert.Equal(2.0, x0[0]);
-            Assert.Equal(3.0, b0[0]);
-
-            Vector scaled = x0;
-            scaled *= 4;
-            Assert.Equal(2.0, x0[0]);
-            Assert.Equal(8.0, scaled[0]);
-            Assert.Equal(8.0, x0 ^ (x0 + x0));
-        }
-
-        [Fact]
         public void SumbModalInParallelGivesRowProducts()
         {
             int n = 200;

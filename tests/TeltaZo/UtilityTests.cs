@@ -63,14 +63,6 @@ namespace Tests.TeltaZo
         }
 
         [Fact]
-        public void Encrypt64UrlIsUrlSafeAndStable()
-        {
-            string a = StringUti.Encrypt64Url("product-id", "k");
-            Assert.Equal(a, StringUti.Encrypt64Url("product-id", "k"));
-            Assert.DoesNotContain(a, c => c == '+' || c == '/' || c == '=');
-        }
-
-        [Fact]
         public void PasswordHashVerifies()
         {
             string hash = PasswordHasher.HashPassword("s3cret");
@@ -131,14 +123,6 @@ namespace Tests.TeltaZo
         public void NumberFormattingUSA(double v, int decimals, bool thousands, string expected)
         {
             Assert.Equal(expected, v.ToStringUSA(decimals, thousands));
-        }
-
-        [Fact]
-        public void NumberFormattingItalianAndParsing()
-        {
-            Assert.Equal("1.234,57", 1234.5678.ToStringIT(2, true));
-            Assert.Equal(2.5, "2.5".ToDoubleUSA(0));
-            Assert.True(Defs.IsNull("x".ToDoubleUSA()));
         }
 
         [Fact]

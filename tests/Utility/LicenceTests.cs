@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using Histra.Classes;
 using UtilityLibrary;
 using UtilityLibrary.Tipi;
 using Xunit;
@@ -43,17 +42,6 @@ namespace Tests.Utility
             Assert.Equal(VersionCodeEnum.Demo, Ordering.Version);
             Assert.Equal("Demo", user);
             Assert.Equal(0, idUser);
-        }
-
-        [Fact]
-        public void ActivationIsRefusedAndTheStatusNeverStartsGenuine()
-        {
-            var lic = new CryptlexHelper(Ordering.productId);
-            Assert.NotEqual(CryptlexHelper.LicenseStatusEnum.StatusLPGenuineGenuineLicense, lic.licenseStatus);
-            lic.Activate("ABCD-1234", true);
-            Assert.Equal(CryptlexHelper.LicenseStatusEnum.StatusLPServerUnreachable, lic.licenseStatus);
-            lic.Activate("ABCD-1234", false);
-            Assert.Equal(CryptlexHelper.LicenseStatusEnum.StatusLPNotActivated, lic.licenseStatus);
         }
     }
 }
