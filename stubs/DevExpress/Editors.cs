@@ -489,18 +489,6 @@ namespace DevExpress.XtraEditors
         protected override RepositoryItem CreateRepositoryItem() { return new RepositoryItemImageComboBox(); }
         public new RepositoryItemImageComboBox Properties { get { return (RepositoryItemImageComboBox)base.Properties; } }
         public new ImageComboBoxItem SelectedItem { get { return Combo.SelectedItem as ImageComboBoxItem; } }
-        protected override void ApplyProperties()
-        {
-            updatingInner = true;
-            try
-            {
-                Combo.Items.Clear();
-                foreach (ImageComboBoxItem i in Properties.Items) Combo.Items.Add(i);
-                Combo.Enabled = !Properties.ReadOnly;
-            }
-            finally { updatingInner = false; }
-            ShowValue(EditValue);
-        }
         protected override void ShowValue(object value)
         {
             updatingInner = true;
