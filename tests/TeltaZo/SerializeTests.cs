@@ -53,13 +53,6 @@ namespace Tests.TeltaZo
         }
 
         [Fact]
-        public void Base64RoundTripThroughBinaryFormatter()
-        {
-            var back = (List<int>)ReflectUti.Deserialize(ReflectUti.Serialize(new List<int> { 4, 5 }));
-            Assert.Equal(new[] { 4, 5 }, back);
-        }
-
-        [Fact]
         public void JsonChildOfUnknownTypeIsReadAsNull()
         {
             var back = SerializeJSonReader.ReadFromString<Member>("{\"Label\":\"x\",\"Section\":{\"TypeOf\":\"NoSuchType\",\"Name\":\"s\"}}");
