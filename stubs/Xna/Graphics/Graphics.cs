@@ -8,8 +8,18 @@ namespace Microsoft.Xna.Framework.Graphics
     {
     }
 
-    /// <summary>A 2D texture (005's vertices keep slots for them).</summary>
+    /// <summary>A 2D texture: its device and size (005's vertices keep slots for them).</summary>
     public class Texture2D
     {
+        public Texture2D(GraphicsDevice graphicsDevice, int width, int height)
+        {
+            GraphicsDevice = graphicsDevice;
+            Width = width;
+            Height = height;
+        }
+
+        public GraphicsDevice GraphicsDevice { get; private set; }
+        public int Width { get; private set; }
+        public int Height { get; private set; }
     }
 }
