@@ -2,6 +2,7 @@ using CommonIDEControls.CustomStandard;
 using EventLoggerAndDebug;
 using IDEcontrols.Template;
 using ModelLibrary;
+using ModelLibrary.Wizard.Frame;
 using Objects.Section;
 using Objects.Template;
 using System;

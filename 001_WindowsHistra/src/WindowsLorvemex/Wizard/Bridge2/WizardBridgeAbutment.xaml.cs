@@ -9,6 +9,7 @@ using ModelLibrary.Wizard.Bridge;
 using Model = ModelLibrary.Model;
 using UtilityLibrary.Tipi;
 using System.Windows.Media.Imaging;
+using SectionBuilderUI;
 using UtilityLibrary.Units;
 using Objects.Template;
 using UtilityLibrary;
