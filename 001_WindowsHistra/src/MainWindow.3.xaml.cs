@@ -1,4 +1,3 @@
-using ExcelLibrary.SpreadSheet;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -17,6 +16,7 @@ using ModelManagement;
 using UtilityLibrary;
 using CommonIDEControls;
 using CommonIDEControls.CustomStandard;
+using CommonIDEControls.CoordinatePoint;
 using UtilityLibrary.IO;
 using UtilityLibrary.Units;
 using IDEcontrols;

@@ -24,6 +24,7 @@ using Objects.Template;
 using CommonObjectManagement;
 using UtilityLibrary;
 using UtilityLibrary.Tipi;
+using ComputationalElementsOperations = ModelManagement.ComputationalElementsOperations;
 using ReportLibrary2;
 using EventLoggerAndDebug;
 using Hardcodet.Wpf.TaskbarNotification;

@@ -3,6 +3,7 @@ using System.Windows.Controls;
 using CommonObjectManagement;
 using EventLoggerAndDebug;
 using ModelLibrary;
+using ModelManagement.ComputationalElementsOperations;
 using UtilityLibrary;
 using UtilityLibrary.Tipi;
 using WindowsHistra.Load;

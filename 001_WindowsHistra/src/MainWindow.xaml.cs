@@ -194,7 +194,7 @@ namespace WindowsHistra
         public MainWindow()
         {
             // Inizializza il sistema di caricamento DLL dinamico
-            TeltaZo.DaltaraUti.InitDynamicDllLoad();
+            TeltaZo.SirioUti.InitDynamicDllLoad();
 
             try
             {

@@ -204,7 +204,7 @@ namespace WindowsHistra
 
             // The colour map is rebuilt at once so the new resolution shows without waiting for
             // another redraw.
-            UpdatingColorMap(init_ColorElement: true);
+            UpdatingColorMap(true, true);
         }
 
 

@@ -1,8 +1,8 @@
-using ExcelLibrary.BusinessLogic;
 using IDEcontrols;
 using ModelLibrary;
 using ModelManagement;
 using ModelManagement.ComputationalElementsOperations;
+using ResourcesManager;
 using Objects;
 using Objects.Analyses;
 using Objects.Loads;
