@@ -14,7 +14,7 @@ namespace ModelManagement
 {
     /// <summary>
     /// Generation of the computational model from the geometric one: quads of the panels and
-    /// arches, frames of the geometric frames, then the interfaces between adjacent quads, the
+    /// arches, frames of the geometric frames, then the interfaces between adjacent shells, the
     /// restraints of the line restraints and the computational nodes of the frames.
     /// </summary>
     public static class ModelMesher
@@ -134,40 +134,41 @@ namespace ModelManagement
         }
 
         /// <summary>
-        /// An interface on every edge two quads share: rows of springs (DefaultValues.InterfaceNrow)
-        /// for the normal response of the two faces and the in-plane sliding, one spring for the
-        /// out-of-plane sliding, with the stiffness of the first quad's masonry over the distance
-        /// between the centroids.
+        /// An interface on every edge two shells (quads, vertices) share: rows of springs
+        /// (DefaultValues.InterfaceNrow) for the normal response of the two faces and the in-plane
+        /// sliding, one spring for the out-of-plane sliding, with the stiffness of the first
+        /// shell's masonry over the distance between the centroids.
         /// </summary>
         static void UpdateInterfaces(Collections c)
         {
             c.Interfaces.Clear();
-            var edges = new Dictionary<Tuple<int, int>, List<Tuple<Quad, int>>>();
-            foreach (Quad q in c.Quads.Collection.Values)
+            var edges = new Dictionary<Tuple<int, int>, List<Tuple<ComputationalElement, int>>>();
+            foreach (ComputationalElement q in c.Quads.Collection.Values.Cast<ComputationalElement>().Concat(c.Vertices.Collection.Values))
             {
-                for (int i = 0; i < 4; i++)
+                int count = q.NodeKeys.Length;
+                for (int i = 0; i < count; i++)
                 {
-                    q.Interfaces[i].Clear();
-                    int a = q.NodeKeys[i], b = q.NodeKeys[(i + 1) % 4];
+                    EdgeInterfaces(q, i).Clear();
+                    int a = q.NodeKeys[i], b = q.NodeKeys[(i + 1) % count];
                     var key = Tuple.Create(Math.Min(a, b), Math.Max(a, b));
                     if (!edges.TryGetValue(key, out var list))
-                        edges[key] = list = new List<Tuple<Quad, int>>();
+                        edges[key] = list = new List<Tuple<ComputationalElement, int>>();
                     list.Add(Tuple.Create(q, i));
                 }
             }
             int rows = Math.Max(1, DefaultValues.InterfaceNrow);
             foreach (var pair in edges.Where(p => p.Value.Count == 2))
             {
-                Quad q1 = pair.Value[0].Item1, q2 = pair.Value[1].Item1;
+                ComputationalElement q1 = pair.Value[0].Item1, q2 = pair.Value[1].Item1;
                 int e1 = pair.Value[0].Item2, e2 = pair.Value[1].Item2;
                 Vector3 p1 = c.Nodes.Get(pair.Key.Item1).Point, p2 = c.Nodes.Get(pair.Key.Item2).Point;
-                float t = (q1.Thickness[e1] + q1.Thickness[(e1 + 1) % 4] + q2.Thickness[e2] + q2.Thickness[(e2 + 1) % 4]) / 4;
+                float t = (q1.Thickness[e1] + q1.Thickness[(e1 + 1) % q1.NodeKeys.Length] + q2.Thickness[e2] + q2.Thickness[(e2 + 1) % q2.NodeKeys.Length]) / 4;
                 double area = Vector3.Distance(p1, p2) * t;
                 double d = Math.Max(Vector3.Distance(Centre(c, q1), Centre(c, q2)), Matematics.Operations.ToleranceNode);
                 var m = c.Templates.TryGetValue(q1.MaterialKey, out var tm) ? tm as MasonryMaterial : null;
                 double e = m?.Ever ?? 0, g = m != null && m.GsVer > 0 ? m.GsVer : e / 2.5;
                 var i = new Interface { NodeKeys = new[] { pair.Key.Item1, pair.Key.Item2 }, MaterialKey = q1.MaterialKey,
-                    ParentElementKey1 = q1.Key, ParentTypeElement1 = ElementTypeEnum.Quad, ParentElementKey2 = q2.Key, ParentTypeElement2 = ElementTypeEnum.Quad };
+                    ParentElementKey1 = q1.Key, ParentTypeElement1 = q1.TypeElem, ParentElementKey2 = q2.Key, ParentTypeElement2 = q2.TypeElem };
                 for (int r = 0; r < rows; r++)
                 {
                     double a = area / (2 * rows);
@@ -177,9 +178,14 @@ namespace ModelManagement
                 }
                 i.SlidOutPlan.Add(new SpringCoulomb02 { SpringPurpose = SpringPurposeEnum.SlidOutOfPlanStress, K = g * area / d, Area = area, Length = d, Cohesion = m?.CohesionSlidingHor ?? 0, Friction = m?.FrictionRatioSlidingHor ?? 0 });
                 int key = c.Interfaces.Insert(i);
-                q1.Interfaces[e1].Add(key);
-                q2.Interfaces[e2].Add(key);
+                EdgeInterfaces(q1, e1).Add(key);
+                EdgeInterfaces(q2, e2).Add(key);
             }
+        }
+
+        static List<int> EdgeInterfaces(ComputationalElement e, int edge)
+        {
+            return e is Quad q ? q.Interfaces[edge] : ((Vertex)e).Interfaces[edge];
         }
 
         // Normal spring of area a: elastic up to the tensile and compressive strength of the masonry.
@@ -188,7 +194,7 @@ namespace ModelManagement
             return new SpringHysteretic { SpringPurpose = SpringPurposeEnum.TrasvForceStress, K = k, Area = a, Length = d, Fy = new[] { (m?.FtmVer ?? 0) * a, (m?.FmVer ?? 0) * a } };
         }
 
-        static Vector3 Centre(Collections c, Quad q)
+        static Vector3 Centre(Collections c, ComputationalElement q)
         {
             return Matematics.Operations.ComputeG(q.NodeKeys.Select(k => c.Nodes.Get(k).Point).ToArray());
         }
@@ -204,11 +210,11 @@ namespace ModelManagement
             {
                 Vector3 a = c.Nodes.Get(glr.NodeKeys[0]).Point, b = c.Nodes.Get(glr.NodeKeys[1]).Point;
                 var done = new HashSet<Tuple<int, int>>();
-                foreach (Quad q in c.Quads.Collection.Values)
+                foreach (ComputationalElement q in c.Quads.Collection.Values.Cast<ComputationalElement>().Concat(c.Vertices.Collection.Values))
                 {
-                    for (int i = 0; i < 4; i++)
+                    for (int i = 0; i < q.NodeKeys.Length; i++)
                     {
-                        int k1 = q.NodeKeys[i], k2 = q.NodeKeys[(i + 1) % 4];
+                        int k1 = q.NodeKeys[i], k2 = q.NodeKeys[(i + 1) % q.NodeKeys.Length];
                         if (OnSegment(c.Nodes.Get(k1).Point, a, b) && OnSegment(c.Nodes.Get(k2).Point, a, b) && done.Add(Tuple.Create(Math.Min(k1, k2), Math.Max(k1, k2))))
                             AddRestraint(c, glr, new[] { k1, k2 }, glr.MaterialKey);
                     }
