@@ -71,7 +71,7 @@ namespace AdapticIO
                     Analysis an = model.Collections.Analyses[state.AnalysisKey];
                     if (ReadFileNum(model, an, state, Path.Combine(dir, InputManager3.FileName(an.Key, state.Combination) + ".num")))
                         executed++;
-                    ProgressAnalysisEvent?.Invoke((i + 1.0) / states.Count);
+                    ProgressAnalysisEvent?.Invoke(100.0 * (i + 1) / states.Count);
                 }
             }
             finally
