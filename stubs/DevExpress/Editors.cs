@@ -385,8 +385,6 @@ namespace DevExpress.XtraEditors
     public class PopupBaseEdit : ButtonEdit
     {
         protected override bool HasButtons { get { return false; } }
-        public void ShowPopup() { ComboBox c = InnerControl as ComboBox; if (c != null) c.DroppedDown = true; }
-        public void ClosePopup() { ComboBox c = InnerControl as ComboBox; if (c != null) c.DroppedDown = false; }
     }
 
     /// <summary>A date editor on a DateTimePicker; EditValue is a DateTime, or null when unchecked.</summary>
@@ -491,18 +489,6 @@ namespace DevExpress.XtraEditors
         protected override RepositoryItem CreateRepositoryItem() { return new RepositoryItemImageComboBox(); }
         public new RepositoryItemImageComboBox Properties { get { return (RepositoryItemImageComboBox)base.Properties; } }
         public new ImageComboBoxItem SelectedItem { get { return Combo.SelectedItem as ImageComboBoxItem; } }
-        protected override void ApplyProperties()
-        {
-            updatingInner = true;
-            try
-            {
-                Combo.Items.Clear();
-                foreach (ImageComboBoxItem i in Properties.Items) Combo.Items.Add(i);
-                Combo.Enabled = !Properties.ReadOnly;
-            }
-            finally { updatingInner = false; }
-            ShowValue(EditValue);
-        }
         protected override void ShowValue(object value)
         {
             updatingInner = true;

@@ -1,6 +1,5 @@
 // Stands in for the parts of Microsoft.Xna.Framework.Graphics (XNA Framework) that the parts name:
 // no renderer is rebuilt, so these types only hold their values.
-using Microsoft.Xna.Framework;
 
 namespace Microsoft.Xna.Framework.Graphics
 {
@@ -9,7 +8,7 @@ namespace Microsoft.Xna.Framework.Graphics
     {
     }
 
-    /// <summary>A 2D texture: its device and size.</summary>
+    /// <summary>A 2D texture: its device and size (005's vertices keep slots for them).</summary>
     public class Texture2D
     {
         public Texture2D(GraphicsDevice graphicsDevice, int width, int height)
@@ -22,14 +21,5 @@ namespace Microsoft.Xna.Framework.Graphics
         public GraphicsDevice GraphicsDevice { get; private set; }
         public int Width { get; private set; }
         public int Height { get; private set; }
-    }
-
-    /// <summary>A directional light of the lit effects: direction, colours, on/off.</summary>
-    public class DirectionalLight
-    {
-        public Vector3 Direction { get; set; }
-        public Vector3 DiffuseColor { get; set; }
-        public Vector3 SpecularColor { get; set; }
-        public bool Enabled { get; set; }
     }
 }
