@@ -1,8 +1,9 @@
 using UtilityLibrary;
 
 // Stands in for the client of the vendor's update service (last published version, download and
-// start of the installer). That service is not here: the installed version is the last one, so no
-// update is offered or started. The internet check is the real one.
+// start of the installer, whether the licence allows this version). That service is not here: the
+// installed version is the last one, so no update is offered or started, and like every licence
+// server's stand-in it refuses the licence's update period. The internet check is the real one.
 namespace UnityServiceClasses
 {
     public static class UnityMainIdeUtility
@@ -14,13 +15,14 @@ namespace UnityServiceClasses
 
         /// <summary>
         /// True when a newer version is published; lastVersion is the last published version,
-        /// isUpdated whether it is installed. updateNotAllowed stays null (the service did not
-        /// answer about the licence's update period).
+        /// isUpdated whether it is installed; updateNotAllowed whether the licence's update period
+        /// (updateAllow) excludes this version.
         /// </summary>
         public static bool CheckUpdate(ref string lastVersion, bool notify, ref bool isUpdated, string updateAllow, ref bool? updateNotAllowed)
         {
             lastVersion = Software.ReadInstalledVersion();
             isUpdated = true;
+            updateNotAllowed = true;
             return false;
         }
 
