@@ -23,6 +23,7 @@ using IDEcontrols;
 using LanguageManager;
 using IDEcontrols.ToolBarControl;
 using System.Windows.Media;
+using IDEcontrols.CommandProgram;
 using EventLoggerAndDebug;
 using Tipi = UtilityLibrary.Tipi;
 
