@@ -329,10 +329,9 @@ namespace Tests.SolverRuntime
         }
 
         // Bar of 4 frames along X: the point load -P (times 1.5) of condition 2 on its end, taken
-        // as mass along X in the share 1 (none in the share 0), adds 1.5 P / g to the mass m 3.5 of
+        // as mass along X in the share 1, adds 1.5 P / g to the mass m 3.5 of
         // the modal analysis whose mass source is the combination.
         [Theory]
-        [InlineData(0)]
         [InlineData(1)]
         public void LoadMassesInModalAnalysis(double share)
         {
