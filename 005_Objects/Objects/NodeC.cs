@@ -72,16 +72,3 @@ namespace Objects.NodeStates
         public double[] Reactions { get; set; } = new double[6];
     }
 }
-
-namespace Objects.NodalActions
-{
-    /// <summary>
-    /// Force and moment (FX, FY, FZ, MX, MY, MZ) applied to a node in a load condition.
-    /// </summary>
-    public class NodalForce
-    {
-        [Serialize("NodeKey")] public int NodeKey { get; set; }
-        [Serialize("LoadConditionKey")] public int LoadConditionKey { get; set; }
-        [SerializeList("F", true, false, 0, "f")] public double[] F { get; set; } = new double[6];
-    }
-}

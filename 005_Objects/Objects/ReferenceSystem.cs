@@ -45,14 +45,5 @@ namespace Objects
         {
             return Origin + e1 * v.X + e2 * v.Y + e3 * v.Z;
         }
-
-        /// <summary>
-        /// Local coordinates of the global point p.
-        /// </summary>
-        public Vector3 GetVector3InLocalReferenceSystem(Vector3 p)
-        {
-            Vector3 d = p - Origin;
-            return new Vector3(Vector3.Dot(d, e1), Vector3.Dot(d, e2), Vector3.Dot(d, e3));
-        }
     }
 }

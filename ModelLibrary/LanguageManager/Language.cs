@@ -109,13 +109,4 @@ namespace LanguageManager
                 }
         }
     }
-
-    /// <summary>Message texts of the current language.</summary>
-    public static class Stringhe
-    {
-        public static string Get(string classType, string key)
-        {
-            return Language.GetMsg(classType, key, "Text", "Messages");
-        }
-    }
 }

@@ -137,34 +137,5 @@ namespace ModelManagement
             Select(collections, collections.LoadElements.Collection.Values.Where(l => l.IdLoadTemplate == loadKey)
                 .Select(l => collections.TryGetElement(l.ElementKey, l.ElementType)).Where(e => e != null));
         }
-
-        /// <summary>
-        /// Selects the elements of a kind.
-        /// </summary>
-        public static void SelectByType(Collections collections, ElementTypeEnum type)
-        {
-            Select(collections, AllElements(collections).Where(e => e.TypeElem == type));
-        }
-
-        /// <summary>
-        /// Selects the nodes inside the box min-max and the elements with all their nodes in it
-        /// (with crossing, with at least one).
-        /// </summary>
-        public static void SelectByWindow(Collections collections, Vector3 min, Vector3 max, bool crossing)
-        {
-            Func<int, bool> inside = k =>
-            {
-                Node n = collections.Nodes.Get(k);
-                return n != null && n.X >= min.X && n.X <= max.X && n.Y >= min.Y && n.Y <= max.Y && n.Z >= min.Z && n.Z <= max.Z;
-            };
-            var found = new List<Element>();
-            foreach (Element e in AllElements(collections))
-            {
-                int[] keys = e is Node ? new[] { e.Key } : e is ComputationalElement c ? c.NodeKeys : e is GeometryElement g ? g.NodeKeys : new int[0];
-                if (keys.Length > 0 && (crossing ? keys.Any(inside) : keys.All(inside)))
-                    found.Add(e);
-            }
-            Select(collections, found);
-        }
     }
 }

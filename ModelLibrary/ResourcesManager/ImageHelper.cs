@@ -69,13 +69,4 @@ namespace ResourcesManager
             throw new FileNotFoundException("No resource " + path + " in " + assemblyName, path);
         }
     }
-
-    /// <summary>Texts of the program's messages in the current language.</summary>
-    public static class ResourceManagerHistra
-    {
-        public static string GetString(string classType, string key)
-        {
-            return LanguageManager.Language.GetMsg(classType, key, "Text", "Messages");
-        }
-    }
 }

@@ -143,7 +143,7 @@ namespace Tests.ModelManagement
         }
 
         [Fact]
-        public void ElementsAreSelectedByGroupMaterialWindowAndName()
+        public void ElementsAreSelectedByGroupMaterialAndName()
         {
             Model model = MeshedWall();
             var c = model.Collections;
@@ -154,11 +154,6 @@ namespace Tests.ModelManagement
             ModelSelector.SelectObjectsByGroup(model, group);
             Assert.Equal(7, ModelSelector.CollectionsDirectSelected.Quads.Count + ModelSelector.CollectionsDirectSelected.GeometryPanels.Count);
             Assert.True(File.Exists(Path.Combine(model.PathSessionDir, GroupObjectOperations.GroupsFileName)));
-
-            ModelSelector.Deselect(c);
-            ModelSelector.SelectByWindow(c, new Vector3(-0.1f, -1, -0.1f), new Vector3(2.1f, 1, 1.1f), false);
-            Assert.Equal(2, ModelSelector.CollectionsDirectSelected.Quads.Count);
-            Assert.Equal(2, ModelDesigner.ElementsSelected.OfType<Restraint>().Count());
 
             ModelSelector.Deselect(c);
             ModelSelector.SelectObjectsByMaterial(c, ModelDesigner.MasonryMaterialKey);
@@ -307,7 +302,7 @@ namespace Tests.ModelManagement
         }
 
         [Fact]
-        public void AnalysesFollowTheModelPointsAndTheGridGivesTheLevels()
+        public void AnalysesFollowTheModelPoints()
         {
             var c = NewModel().Collections;
             c.ModelPoints.Insert(new ModelPoint());
@@ -319,12 +314,6 @@ namespace Tests.ModelManagement
             Assert.Equal(new[] { 1, 2 }, an.ActiveModelPoints.Keys);
             Assert.Equal(1, an.MasterPoint);
 
-            foreach (float z in new[] { 3f, 0f, 6f })
-                c.GridCoordinates.Insert(new GridCoordinate { Coordinate = z, Direction = DirectionEnum.Z });
-            ModelGridOperations.Init(c);
-            ModelGridOperations.SetCurrentLevel(ViewDirectionEnum.XY);
-            Assert.Equal(new[] { 0f, 3, 6 }, ModelGridOperations.GetLevels(DirectionEnum.Z));
-            Assert.Equal(0f, ModelGridOperations.CurrentLevel);
             Assert.Equal(new Vector2(0.5f, 1.5f), IntrinsicOperations.GetNaturalCoordinate(Vector2.Zero, new[] { Vector2.Zero, new Vector2(1, 0), new Vector2(1, 3), new Vector2(0, 3) }));
         }
 

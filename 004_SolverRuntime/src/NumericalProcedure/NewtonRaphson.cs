@@ -3,7 +3,6 @@ using MatrixManager;
 using ModelLibrary;
 using Objects;
 using Objects.Analyses;
-using Objects.NodalActions;
 using SolverRuntime.Integrator;
 
 using System;

@@ -120,8 +120,6 @@ namespace ModelLibrary.Wizard.Bridge
     /// </summary>
     public class BridgeDefinition
     {
-        public const float TrackGauge = 1.435f;
-
         [Serialize("Wizard")] public WizardEnum Wizard { get; set; } = WizardEnum.Bridge;
 
         [Serialize("LineaName")] public string LineaName { get; set; } = "";

@@ -86,9 +86,6 @@ namespace ModelLibrary
         /// <summary>Length of the foundation along the bridge.</summary>
         public float Bf => B1f + B + B3f;
 
-        /// <summary>Width of the foundation across the bridge.</summary>
-        public float Wf => W1f + W + W3f;
-
         protected void CopyFrom(BridgeElement o)
         {
             if (o == null)

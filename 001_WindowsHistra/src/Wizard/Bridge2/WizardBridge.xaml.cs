@@ -13,7 +13,6 @@ using ModelLibrary;
 using ModelManagement;
 using QuantityType = UtilityLibrary.Tipi.QuantityType;
 using PurposeTypeEnum = UtilityLibrary.Tipi.PurposeTypeEnum;
-using stringhe = LanguageManager.Stringhe;
 using UtilityLibrary;
 using IDEcontrolsLibrary;
 using IDEcontrols;
