@@ -158,6 +158,21 @@ namespace Objects
         }
 
         /// <summary>
+        /// Length, centroid and local frame (e1 from node 1 to node 2) of a two-node element;
+        /// false when the nodes coincide.
+        /// </summary>
+        protected bool SetLineGeometry(List<Node> nodes)
+        {
+            double l = Matematics.Operations.DistanceBetween(nodes[0].Point, nodes[1].Point);
+            if (l < Matematics.Operations.ToleranceNode)
+                return false;
+            _length = new[] { l };
+            ComputeG(nodes);
+            ReferenceSystem.SetFromAxis(nodes[1].Point - nodes[0].Point, nodes[0].Point);
+            return true;
+        }
+
+        /// <summary>
         /// Volume of the element (zero for elements without one).
         /// </summary>
         protected virtual double ElementVolume()

@@ -45,19 +45,13 @@ namespace Objects
         /// </summary>
         public override bool SetGeometry(List<Node> nodes = null, bool ShowAlert = true, bool SolverCall = false)
         {
-            if (nodes == null)
-                nodes = getNodes();
-            double l = UtilityLibrary.Matematics.Operations.DistanceBetween(nodes[0].Point, nodes[1].Point);
-            if (l < UtilityLibrary.Matematics.Operations.ToleranceNode)
+            if (!SetLineGeometry(nodes ?? getNodes()))
                 return false;
-            L = (float)l;
-            _length = new[] { l };
-            ComputeG(nodes);
-            ReferenceSystem.SetFromAxis(nodes[1].Point - nodes[0].Point, nodes[0].Point);
+            L = (float)_length[0];
             if (SolverCall)
             {
                 Status = new FrameState(Key);
-                R = l / 2;
+                R = _length[0] / 2;
             }
             return true;
         }
@@ -137,15 +131,7 @@ namespace Objects
 
         public override bool SetGeometry(List<Node> nodes = null, bool ShowAlert = true, bool SolverCall = false)
         {
-            if (nodes == null)
-                nodes = getNodes();
-            double l = UtilityLibrary.Matematics.Operations.DistanceBetween(nodes[0].Point, nodes[1].Point);
-            if (l < UtilityLibrary.Matematics.Operations.ToleranceNode)
-                return false;
-            _length = new[] { l };
-            ComputeG(nodes);
-            ReferenceSystem.SetFromAxis(nodes[1].Point - nodes[0].Point, nodes[0].Point);
-            return true;
+            return SetLineGeometry(nodes ?? getNodes());
         }
 
         protected override double ElementVolume()

@@ -47,13 +47,9 @@ namespace Objects
         {
             if (nodes == null)
                 nodes = getNodes();
-            double l = UtilityLibrary.Matematics.Operations.DistanceBetween(nodes[0].Point, nodes[1].Point);
-            if (l < UtilityLibrary.Matematics.Operations.ToleranceNode)
+            if (!SetLineGeometry(nodes))
                 return false;
-            _length = new[] { l };
-            ComputeG(nodes);
-            Microsoft.Xna.Framework.Vector3 e1 = Microsoft.Xna.Framework.Vector3.Normalize(nodes[1].Point - nodes[0].Point);
-            ReferenceSystem.SetFromAxis(e1, nodes[0].Point);
+            Microsoft.Xna.Framework.Vector3 e1 = ReferenceSystem.e1;
             var parent = ModelLibrary.Model.GetIstance().Collections.TryGetElement(ParentElementKey1, ParentTypeElement1);
             if (parent != null)
             {
@@ -103,15 +99,9 @@ namespace Objects
 
         public override bool SetGeometry(List<Node> nodes = null, bool ShowAlert = true, bool SolverCall = false)
         {
-            if (nodes == null)
-                nodes = getNodes();
-            double l = UtilityLibrary.Matematics.Operations.DistanceBetween(nodes[0].Point, nodes[1].Point);
-            if (l < UtilityLibrary.Matematics.Operations.ToleranceNode)
+            if (!SetLineGeometry(nodes ?? getNodes()))
                 return false;
-            _length = new[] { l };
-            ComputeG(nodes);
-            Spring.Length = l;
-            ReferenceSystem.SetFromAxis(nodes[1].Point - nodes[0].Point, nodes[0].Point);
+            Spring.Length = _length[0];
             return true;
         }
 

@@ -47,45 +47,14 @@ namespace CommonIDEControls.CustomStandard
             return layer;
         }
 
-        // Nodes by cell of a grid of the node tolerance, to find coincident points.
-        Dictionary<(long, long, long), List<Node>> cells;
-
-        (long, long, long) Cell(Vector3 p, float tol)
-        {
-            return ((long)Math.Floor(p.X / tol), (long)Math.Floor(p.Y / tol), (long)Math.Floor(p.Z / tol));
-        }
+        ModelManagement.NodeFinder nodes;
 
         /// <summary>Key of the node at the drawing point p (scaled and placed), added when no node is within the tolerance.</summary>
         public int Node(Vector3 p)
         {
-            Vector3 g = rs.GetVector3InGlobalReferenceSystem(p * (float)dimension);
-            float tol = Math.Max(UtilityLibrary.Matematics.Operations.ToleranceNode, 1e-6f);
-            if (cells == null)
-            {
-                cells = new Dictionary<(long, long, long), List<Node>>();
-                foreach (Node o in c.Nodes.Collection.Values)
-                    Add(o, tol);
-            }
-            var (x, y, z) = Cell(g, tol);
-            for (long i = x - 1; i <= x + 1; i++)
-                for (long j = y - 1; j <= y + 1; j++)
-                    for (long k = z - 1; k <= z + 1; k++)
-                        if (cells.TryGetValue((i, j, k), out List<Node> list))
-                            foreach (Node o in list)
-                                if (Vector3.Distance(o.Point, g) <= tol)
-                                    return o.Key;
-            var n = new Node("", g);
-            c.Nodes.Insert(n);
-            Add(n, tol);
-            return n.Key;
-        }
-
-        void Add(Node n, float tol)
-        {
-            var cell = Cell(n.Point, tol);
-            if (!cells.TryGetValue(cell, out List<Node> list))
-                cells[cell] = list = new List<Node>();
-            list.Add(n);
+            if (nodes == null)
+                nodes = new ModelManagement.NodeFinder(c);
+            return nodes.Get(rs.GetVector3InGlobalReferenceSystem(p * (float)dimension), 0).Key;
         }
 
         public void AddLine(Layer layer, Vector3 a, Vector3 b)

@@ -202,7 +202,7 @@ namespace ModelManagement.Mesher
             static int Divisions(Span s, float rx, float f, float size)
             {
                 double r = (rx * rx + f * f) / (2.0 * f);
-                double arc = s.circolare ? r * (Math.Atan2(r - f, -rx) - Math.PI / 2) : Math.PI / 4 * (3 * (rx + f) - Math.Sqrt((3 * rx + f) * (rx + 3 * f)));
+                double arc = s.circolare ? r * (Math.Atan2(r - f, -rx) - Math.PI / 2) : UtilityLibrary.Matematics.Operations.LArcoEllisse(0, (float)Math.PI / 2, rx, f);
                 return WallMesher.Divisions((float)arc, size, MinArchDivisions);
             }
 

@@ -37,24 +37,18 @@ namespace ModelManagement.Mesher
             normal = normal.LengthSquared() > 0 ? Vector3.Normalize(normal) : p.ReferenceSystem.e3;
             int layer = c.Layers.getLayerKey(LayerSetting.Panel) ?? p.LayerKey;
             var grid = new Node[nx + 1, ny + 1];
+            var t = new float[nx + 1, ny + 1];
+            var n = new Vector3[nx + 1, ny + 1];
             for (int i = 0; i <= nx; i++)
             {
                 for (int j = 0; j <= ny; j++)
                 {
-                    float u = (float)i / nx, w = (float)j / ny;
-                    Vector3 point = v[0] * ((1 - u) * (1 - w)) + v[1] * (u * (1 - w)) + v[2] * (u * w) + v[3] * ((1 - u) * w);
-                    grid[i, j] = nodes.Get(point, layer);
+                    grid[i, j] = nodes.Get(MeshTools.Bilinear(v, (float)i / nx, (float)j / ny), layer);
+                    t[i, j] = p.Thickness1 + (p.Thickness2 - p.Thickness1) * i / nx;
+                    n[i, j] = normal;
                 }
             }
-            for (int i = 0; i < nx; i++)
-            {
-                float t1 = p.Thickness1 + (p.Thickness2 - p.Thickness1) * i / nx, t2 = p.Thickness1 + (p.Thickness2 - p.Thickness1) * (i + 1) / nx;
-                for (int j = 0; j < ny; j++)
-                {
-                    ModelMesher.AddQuad(c, p, p.MaterialKey, new[] { grid[i, j], grid[i + 1, j], grid[i + 1, j + 1], grid[i, j + 1] },
-                        new[] { t1, t2, t2, t1 }, Enumerable.Repeat(normal, 4).ToArray());
-                }
-            }
+            MeshTools.Quads(c, p, p.MaterialKey, grid, t, n);
         }
 
         /// <summary>
@@ -164,33 +158,27 @@ namespace ModelManagement
             int m = Mesher.WallMesher.Divisions(arch.W, size, 1);
             int layer = c.Layers.getLayerKey(LayerSetting.Arch) ?? arch.LayerKey;
             var grid = new Node[n + 1, m + 1];
-            var thickness = new float[n + 1];
-            var radial = new Vector3[n + 1];
+            var thickness = new float[n + 1, m + 1];
+            var radial = new Vector3[n + 1, m + 1];
             for (int i = 0; i <= n; i++)
             {
                 double phi = phi1 + (phi2 - phi1) * i / n;
                 float s = (float)i / n;
-                thickness[i] = arch.ThicknessLaw == ThicknessLawEnum.Constant ? arch.T0 : arch.T0 + (arch.T1 - arch.T0) * (1 - Math.Abs(2 * s - 1));
-                radial[i] = u * (float)Math.Cos(phi) + up * (float)Math.Sin(phi);
-                float offset = (i == 0 ? arch.Alignment1 : i == n ? arch.Alignment2 : arch.Alignment1) == FrameSectionAlignmentEnum.Bottom ? thickness[i] / 2 : 0;
+                float t = arch.ThicknessLaw == ThicknessLawEnum.Constant ? arch.T0 : arch.T0 + (arch.T1 - arch.T0) * (1 - Math.Abs(2 * s - 1));
+                Vector3 radius = u * (float)Math.Cos(phi) + up * (float)Math.Sin(phi);
+                float offset = (i == 0 ? arch.Alignment1 : i == n ? arch.Alignment2 : arch.Alignment1) == FrameSectionAlignmentEnum.Bottom ? t / 2 : 0;
                 for (int j = 0; j <= m; j++)
-                    grid[i, j] = nodes.Get(centre + radial[i] * (r + offset) + across * (arch.W * ((float)j / m - 0.5f)), layer);
-            }
-            for (int i = 0; i < n; i++)
-            {
-                for (int j = 0; j < m; j++)
                 {
-                    ModelMesher.AddQuad(c, arch, arch.MaterialKey, new[] { grid[i, j], grid[i + 1, j], grid[i + 1, j + 1], grid[i, j + 1] },
-                        new[] { thickness[i], thickness[i + 1], thickness[i + 1], thickness[i] }, new[] { radial[i], radial[i + 1], radial[i + 1], radial[i] });
+                    grid[i, j] = nodes.Get(centre + radius * (r + offset) + across * (arch.W * ((float)j / m - 0.5f)), layer);
+                    thickness[i, j] = t;
+                    radial[i, j] = radius;
                 }
             }
-            for (int j = 0; j < m; j++)
-            {
-                if (arch.IsRestrainedAtNode1)
-                    ModelMesher.AddRestraint(c, arch, new[] { grid[0, j].Key, grid[0, j + 1].Key }, arch.MaterialKey).KeyGroupObjects = arch.GroupObjectsKeys[0];
-                if (arch.IsRestrainedAtNode2)
-                    ModelMesher.AddRestraint(c, arch, new[] { grid[n, j].Key, grid[n, j + 1].Key }, arch.MaterialKey).KeyGroupObjects = arch.GroupObjectsKeys[1];
-            }
+            Mesher.MeshTools.Quads(c, arch, arch.MaterialKey, grid, thickness, radial);
+            if (arch.IsRestrainedAtNode1)
+                Mesher.MeshTools.Restrain(c, arch, Enumerable.Range(0, m + 1).Select(j => grid[0, j]).ToList(), arch.MaterialKey, arch.GroupObjectsKeys[0]);
+            if (arch.IsRestrainedAtNode2)
+                Mesher.MeshTools.Restrain(c, arch, Enumerable.Range(0, m + 1).Select(j => grid[n, j]).ToList(), arch.MaterialKey, arch.GroupObjectsKeys[1]);
         }
     }
 }

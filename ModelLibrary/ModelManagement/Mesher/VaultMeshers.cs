@@ -84,6 +84,14 @@ namespace ModelManagement.Mesher
             return n.Z < 0 ? -n : n;
         }
 
+        /// <summary>
+        /// Point (u, w) of the quadrilateral p: u from side 0-3 to side 1-2, w from side 0-1 to 3-2.
+        /// </summary>
+        internal static Vector3 Bilinear(Vector3[] p, float u, float w)
+        {
+            return p[0] * ((1 - u) * (1 - w)) + p[1] * (u * (1 - w)) + p[2] * (u * w) + p[3] * ((1 - u) * w);
+        }
+
         internal static float Shape(float t)
         {
             float s = 2 * t - 1;
@@ -104,7 +112,7 @@ namespace ModelManagement.Mesher
         internal static void Mesh(Collections c, NodeFinder nodes, BarrelVault v)
         {
             Vector3[] p = v.NodeKeys.Select(k => c.Nodes.Get(k).Point).ToArray();
-            Func<float, float, Vector3> plan = (u, w) => p[0] * ((1 - u) * (1 - w)) + p[1] * (u * (1 - w)) + p[2] * (u * w) + p[3] * ((1 - u) * w);
+            Func<float, float, Vector3> plan = (u, w) => MeshTools.Bilinear(p, u, w);
             Func<float, float, float> rise = (u, w) =>
             {
                 float f = v.Freccia1 + (v.Freccia2 - v.Freccia1) * w;
@@ -119,7 +127,7 @@ namespace ModelManagement.Mesher
             Func<float, float, Vector3> point = (u, w) => plan(u, w) + Vector3.UnitZ * rise(u, w);
             float f0 = Math.Max(v.Freccia1, v.Freccia2);
             float span = Math.Max(Vector3.Distance(p[0], p[1]), Vector3.Distance(p[3], p[2]));
-            float arc = (float)(Math.PI / 2 * (3 * (span / 2 + f0) - Math.Sqrt((3 * span / 2 + f0) * (span / 2 + 3 * f0))));
+            float arc = UtilityLibrary.Matematics.Operations.LArcoEllisse(0, (float)Math.PI, span / 2, f0);
             float size = v.QuadLengthMax > 0 ? v.QuadLengthMax : VaultMesher.QuadLengthMax;
             int nu = WallMesher.Divisions(arc, size, Math.Max(2, v.QuadNumMin2));
             int nv = WallMesher.Divisions(Math.Max(Vector3.Distance(p[0], p[3]), Vector3.Distance(p[1], p[2])), size, Math.Max(1, v.QuadNumMin1));
@@ -188,7 +196,7 @@ namespace ModelManagement.Mesher
                 var springing = new List<Node>();
                 foreach (Vector3[] q in parts)
                 {
-                    Func<float, float, Vector3> plan = (u, w) => q[0] * ((1 - u) * (1 - w)) + q[1] * (u * (1 - w)) + q[2] * (u * w) + q[3] * ((1 - u) * w);
+                    Func<float, float, Vector3> plan = (u, w) => MeshTools.Bilinear(q, u, w);
                     Func<float, float, Vector3> point = (u, w) => { Vector3 x = plan(u, w); return x + Vector3.UnitZ * (lift + height(x)); };
                     var grid = new Node[m + 1, m + 1];
                     var t = new float[m + 1, m + 1];
@@ -261,9 +269,7 @@ namespace ModelManagement.Mesher
             if (angles != null && angles.Count >= 2)
                 return angles.Select(a => a * (float)Math.PI / 180).OrderBy(a => a).Distinct().ToList();
             float t1 = first * (float)Math.PI / 180, t2 = last * (float)Math.PI / 180;
-            float[] csi = { 0.9324695f, 0.6612094f, 0.2386192f, -0.2386192f, -0.6612094f, -0.9324695f };
-            float[] w = { 0.17132449f, 0.36076158f, 0.46791393f, 0.46791393f, 0.36076158f, 0.17132449f };
-            int n = WallMesher.Divisions(DrumMesher.LArco(t1, t2, ray1, ray2, w, csi), size, Math.Max(3, min));
+            int n = WallMesher.Divisions(UtilityLibrary.Matematics.Operations.LArcoEllisse(t1, t2, ray1, ray2), size, Math.Max(3, min));
             return Enumerable.Range(0, n + 1).Select(i => t1 + (t2 - t1) * i / n).ToList();
         }
 
