@@ -1,4 +1,3 @@
-using System.Linq;
 using System.IO;
 using Objects.Object;
 using ModelLibrary.Wizard;
@@ -100,12 +99,7 @@ namespace ModelLibrary
         /// </summary>
         public Microsoft.Xna.Framework.Vector3 GetCenterModel()
         {
-            var points = Collections.Nodes.Collection.Values.Select(n => n.Point).ToList();
-            if (points.Count == 0)
-                return Microsoft.Xna.Framework.Vector3.Zero;
-            var min = new Microsoft.Xna.Framework.Vector3(points.Min(p => p.X), points.Min(p => p.Y), points.Min(p => p.Z));
-            var max = new Microsoft.Xna.Framework.Vector3(points.Max(p => p.X), points.Max(p => p.Y), points.Max(p => p.Z));
-            return (min + max) / 2;
+            return ModelManagement.ModelDrawer.GetBoundingBox(Collections, out var min, out var max) ? (min + max) / 2 : Microsoft.Xna.Framework.Vector3.Zero;
         }
 
         /// <summary>

@@ -126,9 +126,15 @@ namespace ModelManagement
             return q;
         }
 
+        // Keys of the nodes an element stands on.
+        internal static HashSet<int> UsedNodeKeys(Collections c)
+        {
+            return new HashSet<int>(ModelSelector.AllElements(c).Where(e => !(e is NodeC)).SelectMany(e => e is ComputationalElement x ? x.NodeKeys : e is GeometryElement g ? g.NodeKeys : new int[0]));
+        }
+
         static void RemoveUnusedNodes(Collections c)
         {
-            var used = new HashSet<int>(ModelSelector.AllElements(c).Where(e => !(e is NodeC)).SelectMany(e => e is ComputationalElement x ? x.NodeKeys : e is GeometryElement g ? g.NodeKeys : new int[0]));
+            var used = UsedNodeKeys(c);
             foreach (Node n in c.Nodes.Collection.Values.Where(n => !n.IsGeometric && !used.Contains(n.Key)).ToList())
                 c.Nodes.Remove(n.Key);
         }
@@ -164,7 +170,7 @@ namespace ModelManagement
                 Vector3 p1 = c.Nodes.Get(pair.Key.Item1).Point, p2 = c.Nodes.Get(pair.Key.Item2).Point;
                 float t = (q1.Thickness[e1] + q1.Thickness[(e1 + 1) % q1.NodeKeys.Length] + q2.Thickness[e2] + q2.Thickness[(e2 + 1) % q2.NodeKeys.Length]) / 4;
                 double area = Vector3.Distance(p1, p2) * t;
-                double d = Math.Max(Vector3.Distance(Centre(c, q1), Centre(c, q2)), Matematics.Operations.ToleranceNode);
+                double d = Math.Max(Vector3.Distance(ComputationalElementsOperations.ElementTools.Centroid(c, q1), ComputationalElementsOperations.ElementTools.Centroid(c, q2)), Matematics.Operations.ToleranceNode);
                 var m = c.Templates.TryGetValue(q1.MaterialKey, out var tm) ? tm as MasonryMaterial : null;
                 double e = m?.Ever ?? 0, g = m != null && m.GsVer > 0 ? m.GsVer : e / 2.5;
                 var i = new Interface { NodeKeys = new[] { pair.Key.Item1, pair.Key.Item2 }, MaterialKey = q1.MaterialKey,
@@ -192,11 +198,6 @@ namespace ModelManagement
         static Spring Transversal(MasonryMaterial m, double k, double a, double d)
         {
             return new SpringHysteretic { SpringPurpose = SpringPurposeEnum.TrasvForceStress, K = k, Area = a, Length = d, Fy = new[] { (m?.FtmVer ?? 0) * a, (m?.FmVer ?? 0) * a } };
-        }
-
-        static Vector3 Centre(Collections c, ComputationalElement q)
-        {
-            return Matematics.Operations.ComputeG(q.NodeKeys.Select(k => c.Nodes.Get(k).Point).ToArray());
         }
 
         /// <summary>
@@ -230,7 +231,7 @@ namespace ModelManagement
             return r;
         }
 
-        static bool OnSegment(Vector3 p, Vector3 a, Vector3 b)
+        internal static bool OnSegment(Vector3 p, Vector3 a, Vector3 b)
         {
             float tol = Matematics.Operations.ToleranceNode;
             Vector3 ab = b - a;
@@ -244,11 +245,7 @@ namespace ModelManagement
         /// </summary>
         static void UpdateNodeC(Collections c)
         {
-            var used = new HashSet<int>(c.Frames.Collection.Values.Cast<ComputationalElement>().Concat(c.Fibers.Collection.Values).Concat(c.Truss.Collection.Values).SelectMany(e => e.NodeKeys));
-            foreach (NodeC n in c.NodeC.Collection.Values.Where(n => !used.Contains(n.Key)).ToList())
-                c.NodeC.Remove(n.Key);
-            foreach (int k in used.Where(k => !c.NodeC.ContainsKey(k) && c.Nodes.ContainsKey(k)))
-                c.NodeC.Insert(new NodeC(c.Nodes.Get(k)));
+            ComputationalElementsOperations.NodeCOperations.CheckNodeCDefinition(c);
             // A support drawn on a node restrains the computational node there.
             foreach (GeometryPointRestraint r in c.GeometryPointRestraints.Collection.Values)
                 if (c.NodeC.Get(r.NodeKeys[0]) is NodeC node)

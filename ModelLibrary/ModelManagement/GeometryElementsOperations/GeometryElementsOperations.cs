@@ -6,11 +6,9 @@ using Microsoft.Xna.Framework;
 using ModelLibrary;
 using ModelManagement.Mesher;
 using Objects;
-using Objects.ComputationalElements;
 using Objects.Loads;
 using Objects.Object;
 using UtilityLibrary.Tipi;
-using Matematics = UtilityLibrary.Matematics;
 
 namespace ModelManagement.GeometryElementsOperations
 {
@@ -30,12 +28,8 @@ namespace ModelManagement.GeometryElementsOperations
                 collections.Frames.Remove(k);
             f.FrameKeys.Clear();
             Vector3 a = collections.Nodes.Get(f.Node1).Point, b = collections.Nodes.Get(f.Node2).Point;
-            Vector3 ab = b - a;
-            float tol = Matematics.Operations.ToleranceNode;
-            List<Node> onFrame = collections.Nodes.Collection.Values
-                .Select(n => new { n, t = Vector3.Dot(n.Point - a, ab) / ab.LengthSquared() })
-                .Where(x => x.t > -tol && x.t < 1 + tol && Vector3.Distance(a + ab * x.t, x.n.Point) <= tol)
-                .OrderBy(x => x.t).Select(x => x.n).ToList();
+            List<Node> onFrame = collections.Nodes.Collection.Values.Where(n => ModelMesher.OnSegment(n.Point, a, b))
+                .OrderBy(n => Vector3.Dot(n.Point - a, b - a)).ToList();
             for (int i = 0; i + 1 < onFrame.Count; i++)
             {
                 var frame = new Frame { NodeKeys = new[] { onFrame[i].Key, onFrame[i + 1].Key }, SectionTemplateKey = f.SectionTemplateKey, MaterialKey = f.MaterialKey,
@@ -55,7 +49,7 @@ namespace ModelManagement.GeometryElementsOperations
             collections.GeometryFrames.Remove(f.Key);
             foreach (GroupObjects g in collections.Templates.Values.OfType<GroupObjects>())
                 g.ElementKeys.RemoveAll(p => p.Key == f.Key && (p.Type == ElementTypeEnum.GeometryFrame || p.Type == ElementTypeEnum.Bar));
-            var used = new HashSet<int>(ModelSelector.AllElements(collections).Where(e => !(e is NodeC)).SelectMany(e => e is ComputationalElement c ? c.NodeKeys : e is GeometryElement g ? g.NodeKeys : new int[0]));
+            var used = ModelMesher.UsedNodeKeys(collections);
             foreach (int k in f.NodeKeys.Where(k => !used.Contains(k)).ToList())
             {
                 collections.Nodes.Remove(k);
