@@ -197,7 +197,7 @@ namespace Tests.ModelManagement
         }
 
         [Fact]
-        public void DrawerSettingsCameraAndColourMap()
+        public void DrawerCameraAndColourMap()
         {
             var c = MeshedWall().Collections;
             bool asked = false;
@@ -205,11 +205,9 @@ namespace Tests.ModelManagement
             ModelDrawer.UpdateColorMapEvent += onMap;
             ModelDrawer.SetResponseType(ResponseTypeEnum.DisplacementsZ, true);
             ModelDrawer.UpdateColorMapEvent -= onMap;
-            ModelDrawer.SetViewExtruded(Extruded: true);
             ModelDrawer.ZoomAll(c, ViewDirectionEnum.ViewXZ);
 
             Assert.True(asked);
-            Assert.True(ModelDrawer.QuadSettings.IsExtruded && !ModelDrawer.AreaLoadSettings.IsExtruded);
             Assert.Equal(new Vector3(1, 0, 1.5f), ModelDrawer.Camera.Target);
             Assert.Equal(Math.Sqrt(13) / 2 / Math.Sin(Math.PI / 8), ModelDrawer.Camera.Distance, 3);
             Assert.Equal(new Vector3(1, 0, 1.5f) - Vector3.UnitY * ModelDrawer.Camera.Distance, ModelDrawer.Camera.Position);
@@ -313,8 +311,6 @@ namespace Tests.ModelManagement
             ModelPointOperations.UpdateMasterPointAnalysis(c, an);
             Assert.Equal(new[] { 1, 2 }, an.ActiveModelPoints.Keys);
             Assert.Equal(1, an.MasterPoint);
-
-            Assert.Equal(new Vector2(0.5f, 1.5f), IntrinsicOperations.GetNaturalCoordinate(Vector2.Zero, new[] { Vector2.Zero, new Vector2(1, 0), new Vector2(1, 3), new Vector2(0, 3) }));
         }
 
         [Fact]

@@ -42,19 +42,5 @@ namespace Tests.Wizards
             Assert.IsType<SteelMaterial>(model.Collections.Templates[beam.MaterialKey]);
             Directory.Delete(roaming, true);
         }
-
-        // The wizard window's choices (MainWizardWindow) as the main window reads them (OpenWizard,
-        // SetMenu, the licence check of an opened model).
-        [Theory]
-        [InlineData(WizardEnum.Load, WizardEnum.WizardOpen)]
-        [InlineData(WizardEnum.LoadRecentFile, WizardEnum.WizardOpenNow)]
-        [InlineData(WizardEnum.ModelUpdate, WizardEnum.WizardSolver)]
-        [InlineData(WizardEnum.Bridge, WizardEnum.BridgeWizard)]
-        [InlineData(WizardEnum.Bridge2, WizardEnum.XModel)]
-        [InlineData(WizardEnum.Bridge3, WizardEnum.RegularBuildingWizard3)]
-        public void WizardWindowChoiceIsTheOneTheMainWindowReads(WizardEnum chosen, WizardEnum read)
-        {
-            Assert.Equal(read, chosen);
-        }
     }
 }

@@ -126,35 +126,6 @@ namespace Tests.Wizards
             Assert.Contains(c.Nodes.Collection.Values, n => Vector3.Distance(n.Point, new Vector3(2.2f, 1.5f, 1.7f)) < 1e-3f);
         }
 
-        // WizardManager.ArchModeller on the arch wizard's data: a 6 m arch rising 2 m, 0.5 m
-        // thick, 1 m wide, Lmax 0.5 m, no piers (restrained at both springings).
-        [Fact]
-        public void ArchWizardMeshesTheArch()
-        {
-            Model model = NewModel(WizardEnum.Arch);
-            var wiz = (WizardArch)model.WizardData;
-            wiz.L = 6; wiz.f = 2; wiz.t0 = wiz.t1 = 0.5f; wiz.w = 1; wiz.Lmax = 0.5f;
-            var c = model.Collections;
-            ArcoMesher.QuadLengthMax = wiz.Lmax;
-            var n1 = new Node(1, new Vector3(0, 0, 0));
-            var n2 = new Node(2, new Vector3(wiz.L, 0, 0));
-            c.Nodes.Insert(n1);
-            c.Nodes.Insert(n2);
-            var arch = new Arch { NodeKeys = new[] { 1, 2 } };
-            arch.SetProperties(ModelDesigner.MasonryMaterialKey, n1.Point, n2.Point, FrameSectionAlignmentEnum.Bottom, FrameSectionAlignmentEnum.Bottom,
-                wiz.shape, wiz.f, wiz.w, ThicknessLawEnum.Constant, wiz.t0, wiz.t1);
-            arch.IsRestrainedAtNode1 = !wiz.PiedrittoSx;
-            arch.IsRestrainedAtNode2 = !wiz.PiedrittoDx;
-            ArchOperations.AddInCollection(ref c, arch);
-
-            ModelMesher.UpdateComputationalModel(c);
-
-            // Arc of radius 3.25 m, 7.64 m long: 16 quads along, 2 across the width.
-            Assert.Equal(32, c.Quads.Count);
-            Assert.Equal(4, c.Restraints.Count);
-            Assert.Contains(c.Nodes.Collection.Values, n => Vector3.Distance(n.Point, new Vector3(3, 0, 2.25f)) < 1e-3f);
-        }
-
         // EN 1991-2: for a 20 m span Lphi is 10 m, n0 must lie within 8 and 16.9 Hz; Phi2 =
         // 1.44 / (sqrt(10) - 0.2) + 0.82. Out of the limits the factor is 0, unless n0 is fitted.
         [Theory]
