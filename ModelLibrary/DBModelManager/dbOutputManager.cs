@@ -111,12 +111,7 @@ namespace DBModelManager
 
         static ElementState Copy(ElementState s)
         {
-            var copy = (ElementState)Activator.CreateInstance(s.GetType());
-            copy.ElementKey = s.ElementKey;
-            copy.U = (double[])s.U.Clone();
-            copy.F = (double[])s.F.Clone();
-            copy.Set(s.AnalysisKey, s.Combination, s.Step);
-            return copy;
+            return (ElementState)BaseObject.CopyFrom(s);
         }
 
         static ElementState Envelope(ElementState current, ElementState s)
