@@ -14,7 +14,6 @@ using MenuItem = System.Windows.Controls.MenuItem;
 using RibbonButton = System.Windows.Controls.Ribbon.RibbonButton;
 using RibbonGallery = System.Windows.Controls.Ribbon.RibbonGallery;
 using Separator = System.Windows.Controls.Separator;
-using HistraMessages = ResourcesManager.ResourceManagerHistra;
 using SeismicVulnerabiltyLibrary;
 using Image = System.Windows.Controls.Image;
 using TeltaZo;
