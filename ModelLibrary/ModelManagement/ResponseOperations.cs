@@ -23,19 +23,21 @@ namespace ModelManagement
     {
         /// <summary>
         /// Values of a response at the steps 0 to state.Step of the state, from the results
-        /// database at dbResults (the open one when it is that): the step or time; the load
-        /// factor (base shear along dir over the reference force); the displacement along dir of
-        /// the model point (of the control point when point is null); the force or the reaction
-        /// along dir of the group's elements of kind type (all kinds for All or NotDefined), with
-        /// G their centroid. Null, with errorMessage, when the group has no such element or the
-        /// response is not in the database.
+        /// database of the results folder dbResults (the open one when it is that): the step or
+        /// time; the load factor (base shear along dir over the reference force); the
+        /// displacement along dir of the model point (of the control point when point is null);
+        /// the force, its moment about G or the reaction along dir of the group's elements of
+        /// kind type (all kinds for All or NotDefined), with G their centroid (an element's forces
+        /// act at its first node, as a frame's end forces). Null, with errorMessage, when the
+        /// group has no such element or the response is not in the database.
         /// </summary>
         public static double[] GetValues(Collections collections, Analysis analysis, AnalysisState state, DirectionEnum dir, string dbResults, GroupObjects group,
             WindowResponseTypeEnum response, ElementTypeEnum type, ModelPoint point, out Vector3? G, out string errorMessage)
         {
             G = null;
             errorMessage = "";
-            DatabaseBase db = DatabaseManager.database != null && DatabaseManager.database.Path == dbResults ? DatabaseManager.database : Open(dbResults);
+            string file = System.IO.Path.Combine(dbResults, "Results.db");
+            DatabaseBase db = DatabaseManager.database != null && DatabaseManager.database.Path == file ? DatabaseManager.database : Open(file);
             Vector3 d = Direction(dir);
             int steps = state.Step + 1;
             var values = new double[steps];
@@ -59,26 +61,40 @@ namespace ModelManagement
                             : Vector3.Dot(new Vector3((float)p.Ux, (float)p.Uy, (float)p.Uz), d);
                     return values;
                 case WindowResponseTypeEnum.Force:
+                case WindowResponseTypeEnum.Moment:
                 case WindowResponseTypeEnum.Reazione:
                     List<ComputationalElement> elements = GroupObjectOperations.GetElements(collections, group).OfType<ComputationalElement>()
                         .Where(e => type == ElementTypeEnum.All || type == ElementTypeEnum.NotDefined || e.TypeElem == type)
-                        .Where(e => response == WindowResponseTypeEnum.Force || e is NodeC).ToList();
+                        .Where(e => response != WindowResponseTypeEnum.Reazione || e is NodeC).ToList();
                     if (elements.Count == 0)
                     {
                         errorMessage = "there aren't " + type + " elements in " + group?.Name + " group";
                         return null;
                     }
                     G = UtilityLibrary.Matematics.Operations.ComputeG(elements.SelectMany(e => e.NodeKeys).Select(k => collections.Nodes.Get(k)).Where(n => n != null).Select(n => n.Point).ToArray());
-                    var keys = new HashSet<int>(elements.Where(e => !(e is NodeC)).Select(e => e.Key));
-                    var nodes = new HashSet<int>(elements.OfType<NodeC>().Select(e => e.Key));
-                    foreach (ElementState s in db.Select<ElementState>(DatabaseBase.Tables.ElementStates, analysis.Key, state.Combination).Where(s => s.Step < steps && keys.Contains(s.ElementKey) && s.F.Length >= 3))
-                        values[s.Step] += s.F[0] * d.X + s.F[1] * d.Y + s.F[2] * d.Z;
-                    foreach (NodeState s in db.Select<NodeState>(DatabaseBase.Tables.NodeStates, analysis.Key, state.Combination).Where(s => s.Step < steps && nodes.Contains(s.NodeKey)))
-                        values[s.Step] += s.Reactions[0] * d.X + s.Reactions[1] * d.Y + s.Reactions[2] * d.Z;
+                    bool moment = response == WindowResponseTypeEnum.Moment;
+                    Vector3 g0 = G.Value;
+                    Func<IEnumerable<ComputationalElement>, Dictionary<int, Vector3>> arms = list => list.GroupBy(e => e.Key).ToDictionary(k => k.Key, k => collections.Nodes.Get(k.First().NodeKeys[0]).Point - g0);
+                    Dictionary<int, Vector3> keys = arms(elements.Where(e => !(e is NodeC))), nodes = arms(elements.OfType<NodeC>());
+                    foreach (ElementState s in db.Select<ElementState>(DatabaseBase.Tables.ElementStates, analysis.Key, state.Combination).Where(s => s.Step < steps && keys.ContainsKey(s.ElementKey) && s.F.Length >= (moment ? 6 : 3)))
+                        values[s.Step] += Along(s.F, keys[s.ElementKey], d, moment);
+                    foreach (NodeState s in db.Select<NodeState>(DatabaseBase.Tables.NodeStates, analysis.Key, state.Combination).Where(s => s.Step < steps && nodes.ContainsKey(s.NodeKey)))
+                        values[s.Step] += Along(s.Reactions, nodes[s.NodeKey], d, moment);
                     return values;
             }
             errorMessage = response + " of " + analysis.Name + " is not in the results";
             return null;
+        }
+
+        /// <summary>
+        /// Component along d of the force f[0..2] or, with moment, of the moment f[3..5] plus
+        /// that of the force at r (from the centre).
+        /// </summary>
+        static double Along(double[] f, Vector3 r, Vector3 d, bool moment)
+        {
+            if (!moment)
+                return f[0] * d.X + f[1] * d.Y + f[2] * d.Z;
+            return (f[3] + r.Y * f[2] - r.Z * f[1]) * d.X + (f[4] + r.Z * f[0] - r.X * f[2]) * d.Y + (f[5] + r.X * f[1] - r.Y * f[0]) * d.Z;
         }
 
         static DatabaseBase Open(string path)
