@@ -1,11 +1,16 @@
 using System;
+using System.Linq;
 using DBManagement;
 using MatrixManager;
+using Microsoft.Xna.Framework;
 using ModelLibrary;
 using Objects;
 using Objects.ComputationalElements;
 using Objects.NodeStates;
 using Objects.ElementStates;
+using Objects.Section;
+using SolverRuntime.Solving;
+using UtilityLibrary.Tipi;
 
 namespace SolverRuntime
 {
@@ -63,7 +68,10 @@ namespace SolverRuntime
 
         /// <summary>
         /// Stores the current states of the elements as step step: the nodes' displacements and
-        /// reactions, the other elements' generalized displacements and forces.
+        /// reactions, the other elements' generalized displacements and forces, the springs of
+        /// the trusses and interfaces (the i-th of each kind, as dbOutputManager reads them) and
+        /// the frame sections (internal forces, the elastic section's deformations, the
+        /// displacement of the axis).
         /// </summary>
         public static void AddStateNonLinearAnalysis(Collections collections, int analysisKey, int combination, int step)
         {
@@ -86,6 +94,30 @@ namespace SolverRuntime
                 state.F = (double[])el.Status.F.Clone();
                 state.Set(analysisKey, combination, step);
                 DatabaseManager.database.Insert(DatabaseBase.Tables.ElementStates, state);
+            }
+            foreach (ComputationalElement el in collections.Truss.Collection.Values.Cast<ComputationalElement>().Concat(collections.Interfaces.Collection.Values))
+                foreach (var (purpose, springs) in el is Truss truss ? new[] { (SpringPurposeEnum.Truss, new[] { truss.Spring }) }
+                    : new[] { (SpringPurposeEnum.AxialForceStress, el.GetTrasv()), (SpringPurposeEnum.SlidStress, el.GetSlid()), (SpringPurposeEnum.SlidOutOfPlanStress, el.GetSlidOutPlan()) })
+                    for (int i = 0; i < springs.Length; i++)
+                    {
+                        var h = springs[i] as SpringHysteretic;
+                        var record = new SpringStateDBclass { ElementKey = el.Key, ElementType = el.TypeElem, SpringPurpose = purpose, SpringIndex = i, F = springs[i].F, U = springs[i].U,
+                            Phase = springs[i].Phase, F0 = h?.F0 ?? 0, Fy = h?.Fy ?? new double[2] };
+                        record.Set(analysisKey, combination, step);
+                        DatabaseManager.database.Insert(DatabaseBase.Tables.ElementStates, record);
+                    }
+            foreach (FrameSection section in collections.FrameSections.Collection.Values)
+            {
+                if (!(collections.Frames.Get(section.ParentKey) is Frame frame) || !Structure.FrameProperties(collections, frame, out double E, out double G, out double A, out double Iy, out double Iz, out double J))
+                    continue;
+                var record = new FrameSectionState { ParentKey = section.Key, Forces = frame.SectionForces(section.Abscissa) };
+                double[] stiffness = { E * A, E * Iy, E * Iz, G * J };
+                for (int i = 0; i < stiffness.Length; i++)
+                    record.Deformations[i] = record.Forces[i] / stiffness[i];
+                Vector3 u = frame.SectionDisplacement(section.Abscissa);
+                record.DisplacementsSx = new double[] { u.X, u.Y, u.Z, 0, 0, 0 };
+                record.Set(analysisKey, combination, step);
+                DatabaseManager.database.Insert(DatabaseBase.Tables.ElementStates, record);
             }
         }
     }

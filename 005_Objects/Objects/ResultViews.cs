@@ -25,6 +25,38 @@ namespace Objects
         }
     }
 
+    public partial class Frame
+    {
+        /// <summary>
+        /// Internal forces N, My, Mz, Mt, Vy, Vz (local frame e1, e2, e3) of the section at the
+        /// distance x from node 1: those on its face towards node 2, from the equilibrium of the
+        /// part between node 1 and x under the end forces of node 1 (Status.F[0..5], global).
+        /// </summary>
+        public double[] SectionForces(double x)
+        {
+            double[] f = Local(Status.F, 0), m = Local(Status.F, 3);
+            return new[] { -f[0], -m[1] - x * f[2], -m[2] + x * f[1], -m[0], -f[1], -f[2] };
+        }
+
+        /// <summary>
+        /// Displacement (global) of the axis at the distance x from node 1, from the end
+        /// translations and rotations (Status.U): linear along e1, cubic (Hermite) across it.
+        /// </summary>
+        public Vector3 SectionDisplacement(double x)
+        {
+            double[] u1 = Local(Status.U, 0), r1 = Local(Status.U, 3), u2 = Local(Status.U, 6), r2 = Local(Status.U, 9);
+            double s = x / L, h1 = 1 - 3 * s * s + 2 * s * s * s, h2 = x * (1 - s) * (1 - s), h3 = 1 - h1, h4 = x * (s * s - s);
+            double u = (1 - s) * u1[0] + s * u2[0], v = h1 * u1[1] + h2 * r1[2] + h3 * u2[1] + h4 * r2[2], w = h1 * u1[2] - h2 * r1[1] + h3 * u2[2] - h4 * r2[1];
+            return ReferenceSystem.e1 * (float)u + ReferenceSystem.e2 * (float)v + ReferenceSystem.e3 * (float)w;
+        }
+
+        // Components along e1, e2, e3 of the global vector g[i..i+2].
+        double[] Local(double[] g, int i)
+        {
+            return new[] { ReferenceSystem.e1, ReferenceSystem.e2, ReferenceSystem.e3 }.Select(e => e.X * g[i] + e.Y * g[i + 1] + e.Z * g[i + 2]).ToArray();
+        }
+    }
+
     public partial class Quad
     {
         /// <summary>

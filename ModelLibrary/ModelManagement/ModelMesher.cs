@@ -197,7 +197,7 @@ namespace ModelManagement
         // Normal spring of area a: elastic up to the tensile and compressive strength of the masonry.
         static Spring Transversal(MasonryMaterial m, double k, double a, double d)
         {
-            return new SpringHysteretic { SpringPurpose = SpringPurposeEnum.TrasvForceStress, K = k, Area = a, Length = d, Fy = new[] { (m?.FtmVer ?? 0) * a, (m?.FmVer ?? 0) * a } };
+            return new SpringHysteretic { SpringPurpose = SpringPurposeEnum.AxialForceStress, K = k, Area = a, Length = d, Fy = new[] { (m?.FtmVer ?? 0) * a, (m?.FmVer ?? 0) * a } };
         }
 
         /// <summary>

@@ -27,8 +27,9 @@ namespace Objects.Section
     }
 
     /// <summary>
-    /// State of a frame section: generalized deformations and forces (N, Vy, Vz, T, My, Mz),
-    /// displacements at the section and the damage factors of the discontinuities.
+    /// State of a frame section: generalized forces (N, My, Mz, Mt, Vy, Vz) and the deformations
+    /// that go with them, displacements at the section and the damage factors of the
+    /// discontinuities.
     /// </summary>
     public class FrameSectionState : Objects.ElementStates.StateBase
     {

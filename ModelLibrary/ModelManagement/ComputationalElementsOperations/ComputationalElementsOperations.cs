@@ -199,24 +199,24 @@ namespace ModelManagement.ComputationalElementsOperations
         }
 
         /// <summary>
-        /// Value of a response of a section state: forces N, Vy, Vz, T, My, Mz, the deformations
+        /// Value of a response of a section state: forces N, My, Mz, Mt, Vy, Vz, the deformations
         /// that go with them, the damage factors.
         /// </summary>
-        static double SectionValue(FrameSectionState s, ResponseTypeEnum responseType)
+        internal static double SectionValue(FrameSectionState s, ResponseTypeEnum responseType)
         {
             switch (responseType)
             {
                 case ResponseTypeEnum.FrameN: case ResponseTypeEnum.N: return s.Forces[0];
-                case ResponseTypeEnum.FrameVY: case ResponseTypeEnum.ShearForceY: return s.Forces[1];
-                case ResponseTypeEnum.FrameVZ: case ResponseTypeEnum.ShearForceZ: return s.Forces[2];
+                case ResponseTypeEnum.FrameMy: case ResponseTypeEnum.My: return s.Forces[1];
+                case ResponseTypeEnum.FrameMz: case ResponseTypeEnum.Mz: return s.Forces[2];
                 case ResponseTypeEnum.FrameMt: case ResponseTypeEnum.Mt: return s.Forces[3];
-                case ResponseTypeEnum.FrameMy: case ResponseTypeEnum.My: return s.Forces[4];
-                case ResponseTypeEnum.FrameMz: case ResponseTypeEnum.Mz: return s.Forces[5];
-                case ResponseTypeEnum.FrameM: return Math.Sqrt(s.Forces[4] * s.Forces[4] + s.Forces[5] * s.Forces[5]);
+                case ResponseTypeEnum.FrameVY: case ResponseTypeEnum.ShearForceY: return s.Forces[4];
+                case ResponseTypeEnum.FrameVZ: case ResponseTypeEnum.ShearForceZ: return s.Forces[5];
+                case ResponseTypeEnum.FrameM: return Math.Sqrt(s.Forces[1] * s.Forces[1] + s.Forces[2] * s.Forces[2]);
+                case ResponseTypeEnum.FrameCurvaY: return s.Deformations[1];
+                case ResponseTypeEnum.FrameCurvaZ: return s.Deformations[2];
                 case ResponseTypeEnum.FrameCurvaT: return s.Deformations[3];
-                case ResponseTypeEnum.FrameCurvaY: return s.Deformations[4];
-                case ResponseTypeEnum.FrameCurvaZ: return s.Deformations[5];
-                case ResponseTypeEnum.FrameCurva: return Math.Sqrt(s.Deformations[4] * s.Deformations[4] + s.Deformations[5] * s.Deformations[5]);
+                case ResponseTypeEnum.FrameCurva: return Math.Sqrt(s.Deformations[1] * s.Deformations[1] + s.Deformations[2] * s.Deformations[2]);
                 case ResponseTypeEnum.FrameBetaX: return s.BetaX;
                 case ResponseTypeEnum.FrameBetaY: return s.BetaY;
                 case ResponseTypeEnum.FrameBetaZ: return s.BetaZ;
