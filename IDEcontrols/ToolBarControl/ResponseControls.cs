@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using DBModelManager;
 using ModelLibrary;
 using ModelManagement;
 using Objects.Analyses;
@@ -11,8 +12,9 @@ using UtilityLibrary.Tipi;
 namespace IDEcontrols.ToolBarControl
 {
     /// <summary>
-    /// Results panel of the toolbar: the executed analysis, its sub-combination and step to show,
-    /// and the scale of the deformed shape.
+    /// Results panel of the toolbar: the executed analysis, its sub-combination and step to show
+    /// (its stored states are loaded before the change is raised), and the scale of the deformed
+    /// shape.
     /// </summary>
     public class ResponseControl : UserControl
     {
@@ -58,7 +60,9 @@ namespace IDEcontrols.ToolBarControl
             _step.ValueChanged += (s, e) =>
             {
                 _stepLabel.Content = "Step " + (int)_step.Value;
-                if (!_filling) StepChangedEvent?.Invoke(this, new StepChangedEventArgs { Step = (int)_step.Value });
+                if (_filling) return;
+                Load((int)_step.Value);
+                StepChangedEvent?.Invoke(this, new StepChangedEventArgs { Step = (int)_step.Value });
             };
             _scale.ValueChanged += (s, e) =>
             {
@@ -119,7 +123,16 @@ namespace IDEcontrols.ToolBarControl
             _step.Value = state.Step;
             _stepLabel.Content = "Step " + state.Step;
             _filling = false;
-            if (raise) AnalysisChanged?.Invoke(this, new AnalysisChangedEventArgs { AnalysisKey = analysis.Key, CombinationKey = state.Combination, Step = state.Step });
+            if (!raise) return;
+            Load(state.Step);
+            AnalysisChanged?.Invoke(this, new AnalysisChangedEventArgs { AnalysisKey = analysis.Key, CombinationKey = state.Combination, Step = state.Step });
+        }
+
+        /// <summary>Loads the stored states of step of the chosen analysis and combination into the model.</summary>
+        private void Load(int step)
+        {
+            if (_analyses.SelectedItem is Analysis analysis && _combinations.SelectedItem is ComboBoxItem item && item.Tag is AnalysisState state)
+                dbOutputManager.GetObjectStatusRequest(analysis.Key, state.Combination, step, ModelDrawer.ResponseType, true, false);
         }
     }
 

@@ -64,9 +64,10 @@ namespace DBModelManager
         }
 
         /// <summary>
-        /// Loads the stored states of a step into the elements of the model in use (and, with
-        /// intStresses, the states of the frame sections). With envelope each component keeps the
-        /// larger in absolute value of the element's current state and the stored one.
+        /// Loads the stored states of a step into the elements and the springs of the trusses and
+        /// interfaces of the model in use (and, with intStresses, the states of the frame
+        /// sections). With envelope each component of an element keeps the larger in absolute
+        /// value of its current state and the stored one.
         /// </summary>
         public static void GetObjectStatus(int analysisKey, int combination, int step, ResponseTypeEnum responseType, bool showWaitBar, bool intStresses, bool envelope)
         {
@@ -85,6 +86,9 @@ namespace DBModelManager
                 if (showWaitBar && i % 100 == 0)
                     ProgressAnalysisEvent?.Invoke((double)i / states.Count);
             }
+            foreach (SpringStateDBclass s in Database.Select<SpringStateDBclass>(DatabaseBase.Tables.ElementStates, analysisKey, combination, step))
+                if (c.TryGetElement(s.ElementKey, s.ElementType) is ComputationalElement el && Springs(el, s.SpringPurpose) is Spring[] springs && s.SpringIndex < springs.Length)
+                    s.SetSpring(ref springs[s.SpringIndex], false);
             if (intStresses)
                 foreach (FrameSectionState s in Database.Select<FrameSectionState>(DatabaseBase.Tables.ElementStates, analysisKey, combination, step))
                 {
