@@ -187,8 +187,9 @@ namespace ModelManagement
 
         /// <summary>
         /// Value of the current response for each computational element of the model that has
-        /// one (from its current state), keyed by element; the limits of the colour map grow to
-        /// hold them.
+        /// one (from its current state: displacements, spring forces, a frame's internal forces
+        /// from its end forces, a quad's stresses from its interfaces), keyed by element; the
+        /// limits of the colour map grow to hold them.
         /// </summary>
         public static Dictionary<ComputationalElement, float> GetResponseValues(Collections collections)
         {
@@ -236,6 +237,32 @@ namespace ModelManagement
                 case ResponseTypeEnum.SlidingOutOfPlane:
                 case ResponseTypeEnum.Force_SlidOutPlan:
                     return e.GetSlidOutPlan().Length == 0 ? (float?)null : (float)e.GetSlidOutPlan().Sum(s => s.F);
+                case ResponseTypeEnum.FrameN:
+                case ResponseTypeEnum.FrameVY:
+                case ResponseTypeEnum.FrameVZ:
+                case ResponseTypeEnum.FrameMt:
+                case ResponseTypeEnum.FrameMy:
+                case ResponseTypeEnum.FrameMz:
+                case ResponseTypeEnum.FrameM:
+                    if (!(e is Frame f))
+                        return null;
+                    // Of the values at the two ends, the larger in absolute value.
+                    double a = ComputationalElementsOperations.FrameOperations.SectionValue(new Objects.Section.FrameSectionState { Forces = f.SectionForces(0) }, ResponseType);
+                    double b = ComputationalElementsOperations.FrameOperations.SectionValue(new Objects.Section.FrameSectionState { Forces = f.SectionForces(f.L) }, ResponseType);
+                    return (float)(Math.Abs(a) >= Math.Abs(b) ? a : b);
+                case ResponseTypeEnum.SigmaGlobalX:
+                case ResponseTypeEnum.SigmaGlobalY:
+                case ResponseTypeEnum.SigmaGlobalZ:
+                case ResponseTypeEnum.SigmaGlobalXY:
+                case ResponseTypeEnum.SigmaGlobalXZ:
+                case ResponseTypeEnum.SigmaGlobalYZ:
+                case ResponseTypeEnum.SigmaLocalX:
+                case ResponseTypeEnum.SigmaLocalY:
+                case ResponseTypeEnum.SigmaMainTensileStress:
+                case ResponseTypeEnum.SigmaMainCompressionStress:
+                case ResponseTypeEnum.VonMisesStress:
+                    // The stress tensor of the quad's mid-surface at its centroid.
+                    return e is Quad q ? q.GetTensorValue(2, q.G, ResponseType) : (float?)null;
                 default:
                     return null;
             }
