@@ -24,7 +24,7 @@ namespace SolverRuntime.Analyses
     /// combination. Steps of AnalysisStepSize go on up to the load factor Mult (force control)
     /// or until the control point has moved by TargetDisplacement (displacement control); the
     /// adaptive methods halve the step when one fails. Each step is stored with its point of
-    /// the pushover curve.
+    /// the pushover curve, from step 0 (after the constant loads of a seismic analysis).
     /// </summary>
     internal class NonLinearStaticAnalysis : IAnalysisStrategy
     {
@@ -61,9 +61,24 @@ namespace SolverRuntime.Analyses
             double dLambda = an.AnalysisStepSize;
             int halvings = 0, step = 0, flag = 0;
             bool completed = false;
+            // Stores the pushover curve's points of step s (each model point's displacement, the
+            // base shear); returns the control displacement.
+            double StoreCurve(int s, double lambda)
+            {
+                double control = master != null ? Vector3.Dot(Loads.PointDisplacement(collections, master, p.U), dir) : MaxDisplacement(collections, p.U, dir);
+                foreach (ModelPoint mp in points.DefaultIfEmpty(master))
+                {
+                    Vector3 u = mp == null ? dir * (float)control : Loads.PointDisplacement(collections, mp, p.U);
+                    var curve = new PushOverValues { ModelPointKey = mp == null ? -1 : mp.Key, Ux = u.X, Uy = u.Y, Uz = u.Z, Fx = lambda * resultant[0], Fy = lambda * resultant[1], Fz = lambda * resultant[2] };
+                    curve.Set(an.Key, combination, s);
+                    DatabaseManager.database.Insert(DatabaseBase.Tables.PushOverValues, curve);
+                }
+                return control;
+            }
             // The constant loads of a seismic analysis first, in a step that does not raise the load factor.
             if (an.IsSeismic)
                 flag = Solve(p, collections, algo, integrator, an, combination, 0, 0);
+            StoreCurve(0, integrator.Lambda);
             while (flag >= 0 && !p.toStop && !completed && dLambda > 0)
             {
                 double lambda0 = integrator.Lambda;
@@ -86,18 +101,11 @@ namespace SolverRuntime.Analyses
                 CommonOperations.AddStateNonLinearAnalysis(collections, an.Key, combination, step);
                 double lambda = integrator.Lambda;
                 state.Fmax = Math.Max(state.Fmax, lambda * state.Fo);
-                double control = master != null ? Vector3.Dot(Loads.PointDisplacement(collections, master, p.U), dir) : MaxDisplacement(collections, p.U, dir);
+                double control = StoreCurve(step, lambda);
                 double[] val = new[] { lambda }.Concat(points.Count > 0 ? points.Select(o => (double)Vector3.Dot(Loads.PointDisplacement(collections, o, p.U), dir)) : new[] { control }).ToArray();
                 p.ValueGraphStaticAnalysisEvent_RaiseEvent(step, lambda, val, an.GetDirectionEnum());
                 if (p.ExternalParameters != null)
                     p.ExternalParameters.WriteStep(an.Key, combination, step, lambda, cp => Loads.PointDisplacement(collections, collections.ModelPoints.Get(cp.ModelPointKey) ?? new ModelPoint(), p.U));
-                foreach (ModelPoint mp in points.DefaultIfEmpty(master))
-                {
-                    Vector3 u = mp == null ? dir * (float)control : Loads.PointDisplacement(collections, mp, p.U);
-                    var curve = new PushOverValues { ModelPointKey = mp == null ? -1 : mp.Key, Ux = u.X, Uy = u.Y, Uz = u.Z, Fx = lambda * resultant[0], Fy = lambda * resultant[1], Fz = lambda * resultant[2] };
-                    curve.Set(an.Key, combination, step);
-                    DatabaseManager.database.Insert(DatabaseBase.Tables.PushOverValues, curve);
-                }
                 completed = forceControl ? lambda >= an.Mult - 1e-9 * Math.Abs(an.Mult) : Math.Abs(control) >= an.TargetDisplacement;
                 p.ProgressAnalysisEvent_RaiseEvent(forceControl ? 100 * lambda / an.Mult : 100 * Math.Abs(control) / an.TargetDisplacement);
             }
