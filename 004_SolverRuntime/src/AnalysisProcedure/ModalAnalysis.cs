@@ -164,14 +164,14 @@ namespace SolverRuntime.AnalysisProcedure
                         Logger.Log("Analysis: " + an.Name + ", " + s);
 
                         s = "Total Mass express in [kg] : " +
-                                 "MtotX = " + Math.Round(modVal.Mtot * 100000d, 4) + "[kg] , " +
-                                 "My = " + Math.Round(modVal.MtotY * 100000d, 4) + "[kg] , " + "Mz = " + Math.Round(modVal.MtotZ * 100000d, 4) + "[kg] ";
+                                 "MtotX = " + Math.Round(modVal.Mtot, 4) + "[kg] , " +
+                                 "My = " + Math.Round(modVal.MtotY, 4) + "[kg] , " + "Mz = " + Math.Round(modVal.MtotZ, 4) + "[kg] ";
                         LogAnalysisEvent_RaiseEvent(s);
                         Logger.Log("Analysis: " + an.Name + ", " + s);
 
                         s = "Modal Mass express in [kg] : " +
-                                  "Mx = " + Math.Round(modVal.Massax * 100000d, 4) + "[kg] , " +
-                                  "My = " + Math.Round(modVal.Massay * 100000d, 4) + "[kg] , " + "Mz = " + Math.Round(modVal.Massaz * 100000d, 4) + "[kg] ";
+                                  "Mx = " + Math.Round(modVal.Massax, 4) + "[kg] , " +
+                                  "My = " + Math.Round(modVal.Massay, 4) + "[kg] , " + "Mz = " + Math.Round(modVal.Massaz, 4) + "[kg] ";
                         LogAnalysisEvent_RaiseEvent(s);
                         Logger.Log("Analysis: " + an.Name + ", " + s);
 
