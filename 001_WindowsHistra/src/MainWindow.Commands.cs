@@ -58,6 +58,15 @@ namespace WindowsHistra
             SetModeOfUse((ModeOfUseEnum)((FrameworkElement)sender).Tag);
         }
 
+        /// <summary>
+        /// Opens the detail window of the response type in the item's Tag for the selected
+        /// element, as a double click on the view does for the response shown.
+        /// </summary>
+        private void ResponseDetailedSubItem_Click(object sender, RoutedEventArgs e)
+        {
+            _ControlXNA_ResponseEvent(sender, (ResponseTypeEnum)((FrameworkElement)sender).Tag);
+        }
+
         private void DrawGeometryPanelBy2Point()
         {
             SetModeOfUse(ModeOfUseEnum.DRAW_GEOMETRY_BY_TWO_POINTS);
