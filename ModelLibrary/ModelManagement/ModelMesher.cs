@@ -231,7 +231,7 @@ namespace ModelManagement
             return r;
         }
 
-        internal static bool OnSegment(Vector3 p, Vector3 a, Vector3 b)
+        public static bool OnSegment(Vector3 p, Vector3 a, Vector3 b)
         {
             float tol = Matematics.Operations.ToleranceNode;
             Vector3 ab = b - a;

@@ -23,7 +23,7 @@ namespace ModelManagement
     {
         /// <summary>
         /// Values of a response at the steps 0 to state.Step of the state, from the results
-        /// database at dbResults (the open one when it is that): the step or time; the load
+        /// database in the results folder dbResults (the open one when it is that): the step or time; the load
         /// factor (base shear along dir over the reference force); the displacement along dir of
         /// the model point (of the control point when point is null); the force or the reaction
         /// along dir of the group's elements of kind type (all kinds for All or NotDefined), with
@@ -35,6 +35,7 @@ namespace ModelManagement
         {
             G = null;
             errorMessage = "";
+            dbResults = System.IO.Path.Combine(dbResults, "Results.db");
             DatabaseBase db = DatabaseManager.database != null && DatabaseManager.database.Path == dbResults ? DatabaseManager.database : Open(dbResults);
             Vector3 d = Direction(dir);
             int steps = state.Step + 1;

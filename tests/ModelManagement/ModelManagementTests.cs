@@ -320,7 +320,7 @@ namespace Tests.ModelManagement
             var c = model.Collections;
             var an = new Analysis { Key = 1, Name = "Push" };
             var state = new AnalysisState(1, 1) { Step = 2, Fo = 100 };
-            var db = new DBManagement.DatabaseBase(model.DBresults);
+            var db = new DBManagement.DatabaseBase(System.IO.Path.Combine(model.DBresults, "Results.db"));
             for (int s = 0; s <= 2; s++)
             {
                 var p = new DBManagement.PushOverValues { ModelPointKey = -1, Ux = 0.01 * s, Fx = 20 * s };

@@ -4,9 +4,12 @@ using System.Linq;
 using MatrixManager;
 using Microsoft.Xna.Framework;
 using ModelLibrary;
+using ModelManagement;
+using ModelManagement.GeometryElementsOperations;
 using Objects;
 using Objects.ComputationalElements;
 using Objects.Loads;
+using UtilityLibrary.Matematics;
 using UtilityLibrary.Tipi;
 
 namespace SolverRuntime.Solving
@@ -21,6 +24,8 @@ namespace SolverRuntime.Solving
     /// on an element that is not computational (a vault, a panel, a geometry frame ...) acts on the
     /// elements meshed from it. Distributed loads are integrated at Gauss points; the force of each
     /// point goes to the generalized DOFs of its element through the element's shape functions.
+    /// In a sub-combination of a load position of a bridge schema, the loads of the traffic
+    /// conditions act moved along the bridge's axis (X) by the position's abscissa.
     /// </summary>
     internal static class ElementLoads
     {
@@ -37,11 +42,13 @@ namespace SolverRuntime.Solving
         private static readonly double[] LineW = { 5.0 / 18, 8.0 / 18, 5.0 / 18 };
 
         /// <summary>
-        /// The forces of the loads of condition lc times coefficient; loads that reach no element
-        /// they can act on are named in leftOut.
+        /// The forces of the loads of condition lc times coefficient; those of a traffic condition
+        /// (vehicles, centrifugal, braking, hunting) moved by shift onto the elements they then lie
+        /// on. Loads that reach no element they can act on are named in leftOut.
         /// </summary>
-        internal static IEnumerable<PointForce> Forces(Collections c, LoadCondition lc, double coefficient, ICollection<string> leftOut)
+        internal static IEnumerable<PointForce> Forces(Collections c, LoadCondition lc, double coefficient, ICollection<string> leftOut, Vector3 shift)
         {
+            bool traffic = lc.IsVehicle() || lc.IsCentrifuga() || lc.IsfrenaturaAvviamento() || lc.IsSerpeggio();
             foreach (LoadElement le in c.LoadElements.Collection.Values)
             {
                 var template = ModelManager.Template(c, le.IdLoadTemplate) as LoadTemplate;
@@ -51,6 +58,8 @@ namespace SolverRuntime.Solving
                 {
                     Vector3 d = item.Direction == DirectionEnum.X ? Vector3.UnitX : item.Direction == DirectionEnum.Y ? Vector3.UnitY : item.Direction == DirectionEnum.Z ? Vector3.UnitZ : Vector3.Zero;
                     List<PointForce> forces = d == Vector3.Zero ? new List<PointForce>() : Forces(c, le, template.PurposeType, d, coefficient * item.Value).ToList();
+                    if (traffic && shift != Vector3.Zero)
+                        forces = forces.SelectMany(f => Moved(c, f, shift)).ToList();
                     if (forces.Count == 0)
                     {
                         leftOut.Add("Load " + le.Key + " (" + template.Name + ", " + item.Direction + ") on " + le.ElementType + " " + le.ElementKey + ": not applied");
@@ -109,33 +118,96 @@ namespace SolverRuntime.Solving
             double a = 1 / Math.Sqrt(3);
             double[,] points = p.Length == 4 ? new[,] { { -a, -a, 1 }, { a, -a, 1 }, { a, a, 1 }, { -a, a, 1 } }
                 : new[,] { { 1.0 / 6, 1.0 / 6, 1.0 / 6 }, { 2.0 / 3, 1.0 / 6, 1.0 / 6 }, { 1.0 / 6, 2.0 / 3, 1.0 / 6 } };
-            double[] sx = { -1, 1, 1, -1 }, sy = { -1, -1, 1, 1 };
             for (int g = 0; g < points.GetLength(0); g++)
             {
-                double xi = points[g, 0], eta = points[g, 1];
-                Vector3 x, dx, dy;
-                double warp = 0;
-                if (p.Length == 4)
-                {
-                    x = dx = dy = Vector3.Zero;
-                    for (int i = 0; i < 4; i++)
-                    {
-                        x += p[i] * (float)((1 + sx[i] * xi) * (1 + sy[i] * eta) / 4);
-                        dx += p[i] * (float)(sx[i] * (1 + sy[i] * eta) / 4);
-                        dy += p[i] * (float)(sy[i] * (1 + sx[i] * xi) / 4);
-                        warp += (i % 2 == 0 ? 1 : -1) * (1 + sx[i] * xi) * (1 + sy[i] * eta) / 4;
-                    }
-                }
-                else
-                {
-                    dx = p[1] - p[0];
-                    dy = p[2] - p[0];
-                    x = p[0] + dx * (float)xi + dy * (float)eta;
-                }
+                Vector3 dx, dy;
+                double warp;
+                Vector3 x = At(p, points[g, 0], points[g, 1], out dx, out dy, out warp);
                 Vector3 n = Vector3.Cross(dx, dy);
                 double area = points[g, 2] * (projected ? Math.Abs(Vector3.Dot(n, d)) : n.Length());
                 yield return new PointForce { El = el, X = x, F = d * (float)(value * area), Warp = warp };
             }
+        }
+
+        /// <summary>
+        /// Point, tangents and warping shape at (xi, eta) of the mid-surface p: the bilinear
+        /// surface of a quad (xi, eta from -1 to 1), or a triangle (xi, eta the shares of p[1], p[2]).
+        /// </summary>
+        private static Vector3 At(Vector3[] p, double xi, double eta, out Vector3 dx, out Vector3 dy, out double warp)
+        {
+            warp = 0;
+            if (p.Length != 4)
+            {
+                dx = p[1] - p[0];
+                dy = p[2] - p[0];
+                return p[0] + dx * (float)xi + dy * (float)eta;
+            }
+            double[] sx = { -1, 1, 1, -1 }, sy = { -1, -1, 1, 1 };
+            Vector3 x = dx = dy = Vector3.Zero;
+            for (int i = 0; i < 4; i++)
+            {
+                x += p[i] * (float)((1 + sx[i] * xi) * (1 + sy[i] * eta) / 4);
+                dx += p[i] * (float)(sx[i] * (1 + sy[i] * eta) / 4);
+                dy += p[i] * (float)(sy[i] * (1 + sx[i] * xi) / 4);
+                warp += (i % 2 == 0 ? 1 : -1) * (1 + sx[i] * xi) * (1 + sy[i] * eta) / 4;
+            }
+            return x;
+        }
+
+        /// <summary>
+        /// Shift of the traffic loads in sub-combination comb: along the bridge's axis (X) by the
+        /// abscissa of the load position of its schema; none without a schema or position.
+        /// </summary>
+        internal static Vector3 TrafficShift(Collections c, LoadCombination combination, int comb)
+        {
+            int schemaKey = -1, position = 0;
+            BridgeOperations.GetPositionVehicleLoad(c, combination, comb, ref schemaKey, ref position);
+            return position > 0 && ModelManager.Template(c, schemaKey) is Schema s ? Vector3.UnitX * (float)s.GetAbscissaFirstCorsia(position) : Vector3.Zero;
+        }
+
+        /// <summary>
+        /// The force moved by shift onto the elements its point then lies on: a node there (shared
+        /// by the rigid elements on it when it is not computational), else the frame, truss or
+        /// fiber whose axis, or the quad or vertex whose mid-surface passes through it; none when it
+        /// lies on no element.
+        /// </summary>
+        private static IEnumerable<PointForce> Moved(Collections c, PointForce pf, Vector3 shift)
+        {
+            Vector3 x = pf.X + shift;
+            Node node = c.Nodes.Collection.Values.FirstOrDefault(n => Vector3.Distance(n.Point, x) <= Operations.ToleranceNode);
+            List<PointForce> onNode = node == null ? new List<PointForce>()
+                : Forces(c, new LoadElement { ElementKey = node.Key, ElementType = ElementTypeEnum.Node }, PurposeTypeEnum.PointLoad, pf.F, 1).ToList();
+            if (onNode.Count > 0)
+                return onNode;
+            foreach (ComputationalElement el in ModelManager.ComputationalElements(c).Where(e => !(e is NodeC)))
+            {
+                Vector3[] p = el.NodeKeys.Select(k => c.Nodes.Get(k).Point).ToArray();
+                double warp = 0;
+                if ((el is Frame || el is Truss || el is Fiber) ? ModelMesher.OnSegment(x, p[0], p[1]) : (el is Quad || el is Vertex) && OnSurface(p, x, out warp))
+                    return new[] { new PointForce { El = el, X = x, F = pf.F, Warp = warp } };
+            }
+            return onNode;
+        }
+
+        /// <summary>
+        /// Whether x lies on the mid-surface p (within the node tolerance), with the warping shape
+        /// there: its natural coordinates found by Newton's method from the centre.
+        /// </summary>
+        private static bool OnSurface(Vector3[] p, Vector3 x, out double warp)
+        {
+            double xi = p.Length == 4 ? 0 : 1.0 / 3, eta = xi;
+            Vector3 dx, dy, r;
+            for (int it = 0; it < 10; it++)
+            {
+                r = x - At(p, xi, eta, out dx, out dy, out warp);
+                double a = dx.LengthSquared(), b = Vector3.Dot(dx, dy), d = dy.LengthSquared(), rx = Vector3.Dot(r, dx), ry = Vector3.Dot(r, dy);
+                xi += (d * rx - b * ry) / (a * d - b * b);
+                eta += (a * ry - b * rx) / (a * d - b * b);
+            }
+            r = x - At(p, xi, eta, out dx, out dy, out warp);
+            const double tol = 1e-6;
+            bool inside = p.Length == 4 ? Math.Abs(xi) <= 1 + tol && Math.Abs(eta) <= 1 + tol : xi >= -tol && eta >= -tol && xi + eta <= 1 + tol;
+            return inside && r.Length() <= Operations.ToleranceNode;
         }
 
         /// <summary>

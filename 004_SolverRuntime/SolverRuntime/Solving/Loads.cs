@@ -24,7 +24,8 @@ namespace SolverRuntime.Solving
         /// Loads of sub-combination comb of the analysis' load combination: every load condition
         /// times its coefficient; the self-weight condition gives the weights P of the elements
         /// downwards, spread on their DOFs like their masses, and every condition the loads of the
-        /// templates assigned to elements (ElementLoads). Loads that reach no element are logged.
+        /// templates assigned to elements (ElementLoads), those of the traffic conditions at the
+        /// load position of the sub-combination's schema. Loads that reach no element are logged.
         /// </summary>
         internal static Vector Combination(Program p, Collections c, int n, Analysis an, int comb)
         {
@@ -33,6 +34,7 @@ namespace SolverRuntime.Solving
             if (!c.LoadCombinations.TryGetValue(an.LoadCombinationKey, out combination))
                 return f;
             var leftOut = new List<string>();
+            Vector3 shift = ElementLoads.TrafficShift(c, combination, comb);
             foreach (LoadCondition condition in c.LoadConditions.Values)
             {
                 double coefficient = combination.GetCoefficient(comb, condition.Name);
@@ -41,7 +43,7 @@ namespace SolverRuntime.Solving
                 if (condition.Id == SelfWeightCondition)
                     foreach (ComputationalElement el in ModelManager.MassElements(c))
                         Spread(f, el.Aff[2], -coefficient * el.P[2]);
-                foreach (ElementLoads.PointForce pf in ElementLoads.Forces(c, condition, coefficient, leftOut))
+                foreach (ElementLoads.PointForce pf in ElementLoads.Forces(c, condition, coefficient, leftOut, shift))
                 {
                     double[] b;
                     AfferenceMatrix[] map = ElementLoads.Rows(c, pf, out b);
@@ -65,12 +67,13 @@ namespace SolverRuntime.Solving
             LoadCombination combination;
             if (!c.LoadCombinations.TryGetValue(an.LoadCombinationKey, out combination))
                 return m;
+            Vector3 shift = ElementLoads.TrafficShift(c, combination, comb);
             foreach (LoadCondition condition in c.LoadConditions.Values)
             {
                 double coefficient = combination.GetCoefficient(comb, condition.Name);
                 if (coefficient == 0)
                     continue;
-                foreach (ElementLoads.PointForce pf in ElementLoads.Forces(c, condition, coefficient, new List<string>()))
+                foreach (ElementLoads.PointForce pf in ElementLoads.Forces(c, condition, coefficient, new List<string>(), shift))
                 {
                     double w = pf.F.Length() / Operations.g;
                     double[] diag;
