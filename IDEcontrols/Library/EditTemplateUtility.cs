@@ -49,16 +49,20 @@ namespace IDEcontrolsLibrary
 
         /// <summary>
         /// Adds the default bridge load schemas when templates has none: the five traffic
-        /// schemes, or a single scheme when withTraffic is false.
+        /// schemes, or a single scheme when withTraffic is false. Each takes the traffic actions
+        /// at full value and has a load position every mesh size along (Nl) the bridge of the
+        /// bridge wizard, from its start to its end.
         /// </summary>
         public void SetDefaultSchemaTemplate(ref SortedList<int, TemplateBase> templates, bool withTraffic)
         {
             if (templates.Values.Any(t => t is Schema)) return;
             int count = withTraffic ? 5 : 1;
+            float length = Model.wizardBridge.getLenghtBridge(), step = Model.wizardBridge.GetBridgeDefinition()?.Nl ?? 0;
+            int positions = step > 0 ? (int)Math.Ceiling(length / step - 1e-4) + 1 : 1;
             for (int i = 1; i <= count; i++)
             {
                 int key = templates.Count == 0 ? 1 : templates.Keys.Max() + 1;
-                templates.Add(key, new Schema { Key = key, Name = "Schema " + i });
+                templates.Add(key, new Schema { Key = key, Name = "Schema " + i, NumPositionsDefined = positions });
             }
         }
 

@@ -9,7 +9,8 @@ namespace IDEcontrols.Template.Load
 {
     /// <summary>
     /// The coefficients with which the traffic actions (vehicles, centrifugal, braking, hunting
-    /// forces) of each bridge load schema enter the load combinations, one row per schema.
+    /// forces) of each bridge load schema enter the load combinations, and its number of load
+    /// positions, one row per schema.
     /// </summary>
     public class SchemaCombinationAssignmentUserControl : UserControl
     {
@@ -23,6 +24,7 @@ namespace IDEcontrols.Template.Load
             _grid.Columns.Add(new DataGridTextColumn { Header = "Centrifugal", Binding = new Binding("CentrifugaCoeff") });
             _grid.Columns.Add(new DataGridTextColumn { Header = "Braking", Binding = new Binding("FrenaturaCoeff") });
             _grid.Columns.Add(new DataGridTextColumn { Header = "Hunting", Binding = new Binding("SerpeggioCoeff") });
+            _grid.Columns.Add(new DataGridTextColumn { Header = "Positions", Binding = new Binding("NumPositionsDefined") });
             Content = _grid;
         }
 
@@ -43,13 +45,10 @@ namespace IDEcontrols.Template.Load
             _grid.ItemsSource = _templates == null ? new List<Schema>() : _templates.Values.OfType<Schema>().ToList();
         }
 
-        /// <summary>Every schema takes the traffic actions at full value (coefficient 1) again.</summary>
+        /// <summary>The rows of the current schemas, each with its own coefficients and positions.</summary>
         public void SetDefault()
         {
-            if (_templates == null) return;
-            foreach (Schema s in _templates.Values.OfType<Schema>())
-                s.VehicleCoeff = s.CentrifugaCoeff = s.FrenaturaCoeff = s.SerpeggioCoeff = 1;
-            _grid.Items.Refresh();
+            Init();
         }
     }
 }
