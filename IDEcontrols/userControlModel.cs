@@ -136,9 +136,8 @@ namespace IDEcontrols
         }
 
         /// <summary>
-        /// What a pick in the view does: Select selects, DesignNode and DRAW_GEOMETRY_1_POINT place
-        /// a node, DRAW_GEOMETRY_BY_TWO_POINTS2 draws a frame between two picks; the other drawing
-        /// modes place their picks as nodes.
+        /// What a pick in the view does: Select selects the node and the element under it, a
+        /// drawing mode draws its element (ModelDesigner.Design).
         /// </summary>
         public ModeOfUseEnum ModeOfUse
         {
@@ -426,7 +425,7 @@ namespace IDEcontrols
             updateMousePosition?.Invoke(this, new MousePositionEventArgs { Position = point });
             if (_tool == ViewTool.None)
             {
-                if (_modeOfUse == ModeOfUseEnum.Select) SelectNodeAt(point);
+                if (_modeOfUse == ModeOfUseEnum.Select) SelectAt(point);
                 else Design(point);
                 return;
             }
@@ -465,28 +464,18 @@ namespace IDEcontrols
             _picked.Clear();
         }
 
-        private void SelectNodeAt(Vector3 point)
+        private void SelectAt(Vector3 point)
         {
             if (!_multipleSelection) ModelSelector.Deselect(model.Collections);
-            Node nearest = model.Collections.Nodes.Collection.Values.OrderBy(n => (n.Point - point).Length()).FirstOrDefault();
-            if (nearest != null) ModelSelector.Select(model.Collections, new Element[] { nearest });
+            ModelDesigner.SelectAt(model.Collections, point);
             updateProperty?.Invoke(this, EventArgs.Empty);
             Redraw();
         }
 
-        /// <summary>A pick in a drawing mode: the point becomes a node of the design; two of them a frame in the frame mode.</summary>
+        /// <summary>A pick in a drawing mode: ModelDesigner.Design makes the mode's element once it has its points.</summary>
         private void Design(Vector3 point)
         {
-            Collections c = model.Collections;
-            Node node = ModelDesigner.GetOrAddNode(c, point);
-            ModelDesigner.Nodes.Collection[ModelDesigner.Nodes.Count + 1] = node;
-            if (_modeOfUse == ModeOfUseEnum.DRAW_GEOMETRY_BY_TWO_POINTS2 && ModelDesigner.Nodes.Count >= 2)
-            {
-                Node first = ModelDesigner.Nodes.Collection.Values[ModelDesigner.Nodes.Count - 2];
-                TemplateBase section = c.Templates.Values.FirstOrDefault(t => PurposeTypeManager.SamePurposeTypeGroup(t.PurposeType, PurposeTypeEnum.Section));
-                if (ModelDesigner.TryAddGeometryFrameBy2Point(ref c, first.Point, node.Point, section == null ? -1 : section.Key, FrameSectionAlignmentEnum.Center) == 0)
-                    Log("No frame: the two points coincide or the frame is already there");
-            }
+            ModelDesigner.Design(model.Collections, _modeOfUse, point);
             model.IsModified = true;
             updateModeOfUseEvent?.Invoke(this, new ModeOfUseEventArgs { ModeOfUse = _modeOfUse, ResponseType = ModelDrawer.ResponseType });
             Redraw();

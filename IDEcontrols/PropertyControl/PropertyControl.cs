@@ -31,11 +31,15 @@ namespace IDEcontrols.PropertyControl
 
         public ModeOfUseEnum ModeOfUse { get; set; } = ModeOfUseEnum.Select;
 
-        /// <summary>Shows the selected elements of model; read-only while the model is locked.</summary>
+        /// <summary>
+        /// Shows the selected elements of model, or with none the element the drawing mode makes;
+        /// read-only while the model is locked.
+        /// </summary>
         public void Refresh(ref Model model)
         {
             _model = model;
             List<Element> selected = Selected(model).ToList();
+            if (selected.Count == 0 && ModelManagement.ModelDesigner.Drawn.ContainsKey(ModeOfUse)) selected.Add(ModelManagement.ModelDesigner.Drawn[ModeOfUse]);
             _grid.Enabled = !model.IsLocked;
             _grid.SelectedObjects = selected.Cast<object>().ToArray();
             _title.Content = ModeOfUse + ": " + (selected.Count == 1 ? selected[0].ToString() : selected.Count + " elements selected");

@@ -1,9 +1,14 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using ModelLibrary;
+using ModelManagement.GeometryElementsOperations;
 using Objects;
+using Objects.ComputationalElements;
+using Objects.Material;
 using Objects.Object;
+using Objects.Template;
 using UtilityLibrary.Tipi;
 using Matematics = UtilityLibrary.Matematics;
 
@@ -34,6 +39,174 @@ namespace ModelManagement
         /// The selected elements of the model.
         /// </summary>
         public static List<Element> ElementsSelected => ModelSelector.AllElements(ModelSelector.CollectionsDirectSelected).ToList();
+
+        /// <summary>
+        /// The element a drawing mode makes, with the sizes it takes (the property panel shows it
+        /// while the mode is on and nothing is selected): a drawn element is a copy of it on the
+        /// picked points, of its material when that is one of the model's, else of the
+        /// designer's material of its kind.
+        /// </summary>
+        public static readonly Dictionary<ModeOfUseEnum, Element> Drawn = new Dictionary<ModeOfUseEnum, Element>
+        {
+            { ModeOfUseEnum.DRAW_GEOMETRY_BY_TWO_POINTS, new GeometryPanel { Alignment1 = HorizzontalAlignmentEnum.Center, Alignment2 = HorizzontalAlignmentEnum.Center, Thickness1 = 0.5f, Thickness2 = 0.5f } },
+            { ModeOfUseEnum.DRAW_TO_LINE_RESTRAINT, new GeometryLineRestraint { B = 0.8f, H = 0.3f, Alignment = HorizzontalAlignmentEnum.Center } },
+            { ModeOfUseEnum.DRAW_SURFACE_BARREL_VAULT_BY_3_POINT, new BarrelVault { Freccia1 = 1.5f, Freccia2 = 1.5f, ThicknessBase = 0.3f, ThicknessKey = 0.3f, IsRestrainedLeft = true, IsRestrainedRight = true } },
+            { ModeOfUseEnum.DRAW_ARCH, new Arch { Shape = ShapeArchEnum.Circular, F = 2, W = 1, T0 = 0.5f, T1 = 0.5f, IsRestrainedAtNode1 = true, IsRestrainedAtNode2 = true } },
+            { ModeOfUseEnum.DRAW_FIBER_BY_BRUSH, new Fiber { Width = 0.1f } }
+        };
+
+        /// <summary>
+        /// A pick at point in a drawing mode: the point joins the drawing's points (Nodes); once
+        /// the mode has its points it makes its element and asks for the mesh update. Panel by 2
+        /// points: a vertical wall on the two opposite corners. Frame by 1 point: a column from
+        /// the point down to the next level of the geometric nodes. Frame, line restraint, arch, truss, fibre by
+        /// 2 points: from the last point to this one (the next starts here). Barrel vault by 3
+        /// points: springing line 1-2 (span) and 2-3, the fourth corner completing the
+        /// parallelogram. Opening by 3 points: on the drum nearest to the first point, the angles
+        /// and heights the points span. Returns the element made, null while points are missing
+        /// or when they make none.
+        /// </summary>
+        public static Element Design(Collections c, ModeOfUseEnum mode, Vector3 point)
+        {
+            Nodes.Collection[Nodes.Count + 1] = new Node("", point);
+            int count = mode == ModeOfUseEnum.DRAW_GEOMETRY_1_POINT ? 1 : mode == ModeOfUseEnum.DRAW_SURFACE_BARREL_VAULT_BY_3_POINT || mode == ModeOfUseEnum.DRAW_OPENING_SURFACE_BY_3_POINT ? 3 : 2;
+            if (Nodes.Count < count)
+                return null;
+            Vector3[] p = Nodes.Collection.Values.Skip(Nodes.Count - count).Select(n => n.Point).ToArray();
+            if (count != 2 || mode == ModeOfUseEnum.DRAW_GEOMETRY_BY_TWO_POINTS)
+                Nodes.Clear();
+            for (int i = 0; i + 1 < count; i++)
+                if (Vector3.Distance(p[i], p[i + 1]) <= Matematics.Operations.ToleranceNode)
+                    return null;
+            Element made = null;
+            switch (mode)
+            {
+                case ModeOfUseEnum.DRAW_GEOMETRY_BY_TWO_POINTS:
+                    float z0 = Math.Min(p[0].Z, p[1].Z), z1 = Math.Max(p[0].Z, p[1].Z);
+                    var panel = Copy<GeometryPanel>(mode);
+                    panel.Point1 = new Vector3(p[0].X, p[0].Y, z0);
+                    panel.Point2 = new Vector3(p[1].X, p[1].Y, z0);
+                    if (z1 - z0 <= Matematics.Operations.ToleranceNode || Vector3.Distance(panel.Point1, panel.Point2) <= Matematics.Operations.ToleranceNode)
+                        return null;
+                    panel.NodeKeys = Keys(c, panel.Point1, panel.Point2, new Vector3(p[1].X, p[1].Y, z1), new Vector3(p[0].X, p[0].Y, z1));
+                    panel.MaterialKey = Material(c, panel, MasonryMaterialKey);
+                    GeometryPanelOperations.AddInCollection(ref c, panel);
+                    made = panel;
+                    break;
+                case ModeOfUseEnum.DRAW_GEOMETRY_1_POINT:
+                    float below = c.Nodes.Collection.Values.Where(n => n.IsGeometric).Select(n => n.Point.Z).Where(z => z < p[0].Z - Matematics.Operations.ToleranceNode).DefaultIfEmpty(float.NaN).Max();
+                    if (!float.IsNaN(below))
+                        made = AddFrame(c, new Vector3(p[0].X, p[0].Y, below), p[0]);
+                    break;
+                case ModeOfUseEnum.DRAW_GEOMETRY_BY_TWO_POINTS2:
+                    made = AddFrame(c, p[0], p[1]);
+                    break;
+                case ModeOfUseEnum.DRAW_TO_LINE_RESTRAINT:
+                    var restraint = Copy<GeometryLineRestraint>(mode);
+                    restraint.NodeKeys = Keys(c, p);
+                    restraint.ReferenceSystem.SetFromAxis(p[1] - p[0], p[0]);
+                    GeometryLineRestraintOperations.AddInCollection(ref c, restraint);
+                    made = restraint;
+                    break;
+                case ModeOfUseEnum.DRAW_SURFACE_BARREL_VAULT_BY_3_POINT:
+                    var vault = Copy<BarrelVault>(mode);
+                    vault.NodeKeys = Keys(c, p[0], p[1], p[2], p[0] + p[2] - p[1]);
+                    vault.MaterialKey = Material(c, vault, MasonryMaterialVaultKey);
+                    BarrelVaultOperations.AddInCollection(ref c, vault);
+                    made = vault;
+                    break;
+                case ModeOfUseEnum.DRAW_ARCH:
+                    var arch = Copy<Arch>(mode);
+                    arch.NodeKeys = Keys(c, p);
+                    arch.Point1 = p[0];
+                    arch.Point2 = p[1];
+                    arch.MaterialKey = Material(c, arch, MasonryMaterialKey);
+                    ArchOperations.AddInCollection(ref c, arch);
+                    made = arch;
+                    break;
+                case ModeOfUseEnum.DRAW_TRUSS:
+                    var truss = new Truss { NodeKeys = Keys(c, p), MaterialKey = SteelMaterialKey, LayerKey = c.Layers.getLayerKey(LayerSetting.Frame) ?? c.Layers.LayerCurrent };
+                    c.Truss.Insert(truss);
+                    made = truss;
+                    break;
+                case ModeOfUseEnum.DRAW_FIBER_BY_BRUSH:
+                    var fiber = Copy<Fiber>(mode);
+                    FiberMaterial material = c.Templates.Values.OfType<FiberMaterial>().FirstOrDefault();
+                    fiber.NodeKeys = Keys(c, p);
+                    fiber.MaterialKey = material == null ? -1 : material.Key;
+                    fiber.Thickness[0] = material == null ? 0 : material.Thickness;
+                    fiber.LayerKey = c.Layers.getLayerKey(LayerSetting.Frame) ?? c.Layers.LayerCurrent;
+                    c.Fibers.Insert(fiber);
+                    made = fiber;
+                    break;
+                case ModeOfUseEnum.DRAW_OPENING_SURFACE_BY_3_POINT:
+                    Drum drum = c.Drums.Collection.Values.OrderBy(d => Vector3.Distance(p[0], (c.Nodes.Get(d.NodeKey1).Point + c.Nodes.Get(d.NodeKey2).Point) / 2)).FirstOrDefault();
+                    if (drum == null)
+                        break;
+                    Vector3 o = c.Nodes.Get(drum.NodeKey1).Point;
+                    float[] alfa = p.Select(x => (float)((Math.Atan2(x.Y - o.Y, x.X - o.X) * 180 / Math.PI + 360) % 360)).ToArray();
+                    var opening = new Opening { Alfa1 = alfa.Min(), Alfa2 = alfa.Max(), Zbottom = p.Min(x => x.Z) - o.Z, Ztop = p.Max(x => x.Z) - o.Z, ParentKey = drum.Key, ParentTypeElement = drum.TypeElem };
+                    drum.OpeningKeys.Add(c.Openings.Insert(opening));
+                    drum.IsGeometryModified = true;
+                    made = opening;
+                    break;
+            }
+            if (made != null)
+                ModelOperations.UpdateComputationalModel();
+            return made;
+        }
+
+        // A copy of the element the mode makes.
+        static T Copy<T>(ModeOfUseEnum mode) where T : Element
+        {
+            return (T)ObjectCopier.Clone(Drawn[mode]);
+        }
+
+        // A frame from a to b with the model's first section; null when it is there already.
+        static GeometryFrame AddFrame(Collections c, Vector3 a, Vector3 b)
+        {
+            TemplateBase section = c.Templates.Values.FirstOrDefault(t => PurposeTypeManager.SamePurposeTypeGroup(t.PurposeType, PurposeTypeEnum.Section));
+            return c.GeometryFrames.Get(TryAddGeometryFrameBy2Point(ref c, a, b, section == null ? -1 : section.Key, FrameSectionAlignmentEnum.Center));
+        }
+
+        // Keys of the nodes at the points (added where there are none).
+        static int[] Keys(Collections c, params Vector3[] points)
+        {
+            return points.Select(x => GetOrAddNode(c, x).Key).ToArray();
+        }
+
+        // The material of the drawn element when the model has it, else the designer's one.
+        static int Material(Collections c, GeometryElement e, int designerKey)
+        {
+            return c.Templates.ContainsKey(e.MaterialKey) ? e.MaterialKey : designerKey;
+        }
+
+        /// <summary>
+        /// A pick at point in select mode: selects the node nearest to it and the element under
+        /// it, of those the view shows (geometric or computational): among the elements whose
+        /// nodes' box comes within R of the point, the one whose centre is nearest.
+        /// </summary>
+        public static void SelectAt(Collections c, Vector3 point)
+        {
+            bool computational = ModelDrawer.ViewType == ViewTypeEnum.Computational || ModelDrawer.ViewType == ViewTypeEnum.ViewComputationalModel;
+            Element under = null;
+            float nearest = float.MaxValue;
+            foreach (Element e in ModelSelector.AllElements(c).Where(e => computational ? e is ComputationalElement && !(e is NodeC) : e is GeometryElement))
+            {
+                Vector3[] p = (e is GeometryElement g ? g.NodeKeys : ((ComputationalElement)e).NodeKeys).Select(k => c.Nodes.Get(k)).Where(n => n != null).Select(n => n.Point).ToArray();
+                if (p.Length == 0)
+                    continue;
+                Vector3 inBox = Vector3.Max(p.Aggregate(Vector3.Min), Vector3.Min(point, p.Aggregate(Vector3.Max)));
+                float d = Vector3.Distance(p.Aggregate((a, b) => a + b) / p.Length, point);
+                if (Vector3.Distance(inBox, point) <= R && d < nearest)
+                {
+                    under = e;
+                    nearest = d;
+                }
+            }
+            Node node = c.Nodes.Collection.Values.OrderBy(n => Vector3.Distance(n.Point, point)).FirstOrDefault();
+            ModelSelector.Select(c, new[] { node, under }.Where(e => e != null));
+        }
 
         /// <summary>
         /// Node of the model at point (within the node tolerance); a new geometric node in the
