@@ -1,0 +1,119 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Microsoft.Xna.Framework;
+using ModelLibrary;
+using ModelManagement;
+using Objects;
+using Objects.ComputationalElements;
+using UtilityLibrary.Tipi;
+using Xunit;
+
+namespace Tests.ModelManagement
+{
+    [Collection("Model")]
+    public class DrawModesTests : IDisposable
+    {
+        readonly string dir = Path.Combine(Path.GetTempPath(), "HistraDraw_" + Guid.NewGuid().ToString("N"));
+
+        public void Dispose()
+        {
+            if (Directory.Exists(dir))
+                Directory.Delete(dir, true);
+        }
+
+        // A new model of the program with a drum (no drawing mode makes drums).
+        Model NewModel(out Drum drum)
+        {
+            var model = new Model(WizardEnum.WizardOpen, true);
+            Directory.CreateDirectory(dir);
+            ModelOperations.Init(model, dir, "", true, true);
+            var c = model.Collections;
+            drum = new Drum { NodeKey1 = ModelDesigner.GetOrAddNode(c, new Vector3(20, 0, 0)).Key, NodeKey2 = ModelDesigner.GetOrAddNode(c, new Vector3(20, 0, 3)).Key,
+                Ray1 = 3, Ray2 = 3, ThicknessBottom = 0.5f, ThicknessTop = 0.5f, MaterialKey = ModelDesigner.MasonryMaterialKey };
+            c.Drums.Insert(drum);
+            ModelMesher.UpdateComputationalModel(c);
+            return model;
+        }
+
+        // The picks of one drawing in mode (the mode switch clears the points), and what the last made.
+        static Element Draw(Collections c, ModeOfUseEnum mode, params Vector3[] points)
+        {
+            ModelDesigner.Nodes.Clear();
+            return points.Select(p => ModelDesigner.Design(c, mode, p)).ToList().Last();
+        }
+
+        [Fact]
+        public void EachDrawModeMakesItsElementAndTheMeshUpdateMeshesIt()
+        {
+            var c = NewModel(out Drum drum).Collections;
+            int drumQuads = drum.QuadKeys.Count, meshes = 0;
+            ModelOperations.UpdateComputationalModelEventHandler mesh = () => { meshes++; ModelMesher.UpdateComputationalModel(c); };
+            ModelOperations.UpdateComputationalModelEvent += mesh;
+            var made = new List<Element>();
+            try
+            {
+                made.Add(Draw(c, ModeOfUseEnum.DRAW_GEOMETRY_BY_TWO_POINTS, new Vector3(4, 0, 3), Vector3.Zero));
+                made.Add(Draw(c, ModeOfUseEnum.DRAW_TO_LINE_RESTRAINT, Vector3.Zero, new Vector3(4, 0, 0)));
+                made.Add(Draw(c, ModeOfUseEnum.DRAW_ARCH, new Vector3(0, 5, 0), new Vector3(4, 5, 0)));
+                made.Add(Draw(c, ModeOfUseEnum.DRAW_SURFACE_BARREL_VAULT_BY_3_POINT, new Vector3(0, 10, 3), new Vector3(4, 10, 3), new Vector3(4, 14, 3)));
+                made.Add(Draw(c, ModeOfUseEnum.DRAW_GEOMETRY_BY_TWO_POINTS2, new Vector3(8, 0, 0), new Vector3(8, 0, 3)));
+                made.Add(Draw(c, ModeOfUseEnum.DRAW_GEOMETRY_1_POINT, new Vector3(12, 0, 3)));
+                made.Add(Draw(c, ModeOfUseEnum.DRAW_TRUSS, new Vector3(0, 5, 0), new Vector3(4, 5, 0)));
+                made.Add(Draw(c, ModeOfUseEnum.DRAW_FIBER_BY_BRUSH, new Vector3(0, 0, 3), new Vector3(4, 0, 3)));
+                made.Add(Draw(c, ModeOfUseEnum.DRAW_OPENING_SURFACE_BY_3_POINT, new Vector3(23, 0, 1), new Vector3(20, 3, 1), new Vector3(20, 3, 2)));
+            }
+            finally
+            {
+                ModelOperations.UpdateComputationalModelEvent -= mesh;
+            }
+
+            Assert.Equal(made.Count, meshes);
+            var panel = (GeometryPanel)made[0];
+            Assert.Equal(new[] { new Vector3(4, 0, 0), Vector3.Zero, new Vector3(0, 0, 3), new Vector3(4, 0, 3) }, panel.NodeKeys.Select(k => c.Nodes.Get(k).Point));
+            Assert.NotEmpty(panel.QuadKeys);
+            Assert.All(panel.QuadKeys, k => Assert.Equal((ModelDesigner.MasonryMaterialKey, 0.5f), (c.Quads.Get(k).MaterialKey, c.Quads.Get(k).Thickness[0])));
+            Assert.Equal(panel.QuadKeys.Count(k => c.Quads.Get(k).NodeKeys.Count(n => c.Nodes.Get(n).Point.Z == 0) == 2),
+                c.Restraints.Collection.Values.Count(r => r.ParentKey == made[1].Key && r.ParentTypeElement == ElementTypeEnum.GeometryLineRestraint));
+            Assert.NotEmpty(((Arch)made[2]).QuadKeys);
+            Assert.NotEmpty(((BarrelVault)made[3]).QuadKeys);
+            Assert.Equal(new Vector3(0, 14, 3), c.Nodes.Get(((BarrelVault)made[3]).NodeKeys[3]).Point);
+            Assert.Single(((GeometryFrame)made[4]).FrameKeys);
+            var column = (GeometryFrame)made[5];
+            Assert.Equal(new Vector3(12, 0, 0), c.Nodes.Get(column.Node1).Point);
+            Assert.Single(column.FrameKeys);
+            Assert.All(new[] { (ComputationalElement)made[6], (ComputationalElement)made[7] }, e => Assert.All(e.NodeKeys, k => Assert.NotNull(c.NodeC.Get(k))));
+            var opening = (Opening)made[8];
+            Assert.Equal((0f, 90f, 1f, 2f), (opening.Alfa1, opening.Alfa2, opening.Zbottom, opening.Ztop));
+            Assert.Equal(new[] { opening.Key }, drum.OpeningKeys);
+            Assert.True(drum.QuadKeys.Count < drumQuads);
+
+            ModelSelector.Deselect(c);
+            ModelDesigner.SelectAt(c, new Vector3(1.9f, 0, 1.4f));
+            Assert.Equal(new Element[] { panel }, ModelDesigner.ElementsSelected.OfType<GeometryElement>());
+            Assert.Single(ModelDesigner.ElementsSelected.OfType<Node>());
+        }
+
+        [Fact]
+        public void PointsThatMakeNoElementLeaveTheModelAsItWas()
+        {
+            var c = NewModel(out _).Collections;
+            int meshes = 0;
+            ModelOperations.UpdateComputationalModelEventHandler mesh = () => meshes++;
+            ModelOperations.UpdateComputationalModelEvent += mesh;
+            try
+            {
+                Assert.Null(Draw(c, ModeOfUseEnum.DRAW_GEOMETRY_BY_TWO_POINTS, new Vector3(0, 5, 0), new Vector3(4, 5, 0)));
+                Assert.Null(Draw(c, ModeOfUseEnum.DRAW_GEOMETRY_1_POINT, new Vector3(0, 5, 0)));
+                Assert.Null(Draw(c, ModeOfUseEnum.DRAW_ARCH, new Vector3(0, 5, 0), new Vector3(0, 5, 0)));
+            }
+            finally
+            {
+                ModelOperations.UpdateComputationalModelEvent -= mesh;
+            }
+            Assert.Equal(0, meshes);
+            Assert.Equal(2, c.Nodes.Collection.Values.Count(n => n.IsGeometric));
+        }
+    }
+}
