@@ -200,13 +200,14 @@ namespace ModelManagement.ComputationalElementsOperations
 
     /// <summary>
     /// Spring under any cyclic history: backbone (envelope) of straight segments from the origin
-    /// through the points of each side (the force stays at the last point's beyond it),
-    /// unloading with UnloadingK (K when not positive) degraded by the ductility to the power
-    /// -Beta; reloading per Hysteresis: Kinematic (bounded by the envelope extended along its
-    /// first post-yield branch), OriginOriented (towards the origin and back along the secant
-    /// to the largest excursion), PeakOriented (towards the largest excursion of the other side,
-    /// through the pinching point PinchX·u, PinchY·F). Damage (D1 from ductility, D2 from the
-    /// energy dissipated over the energy of the backbone) reduces the envelope.
+    /// through the points of each side (the force stays at the last point's beyond it), loaded
+    /// with K beyond the largest excursion, unloading with UnloadingK (K when not positive)
+    /// degraded by the ductility to the power -Beta; reloading per Hysteresis: Kinematic (bounded
+    /// by the envelope extended along its first post-yield branch), OriginOriented (towards the
+    /// origin and back along the secant to the largest excursion), PeakOriented (towards the
+    /// largest excursion of the other side, through the pinching point PinchX·u, PinchY·F).
+    /// Damage (D1 from ductility, D2 from the energy dissipated over the energy of the backbone)
+    /// reduces the envelope.
     /// </summary>
     public class Cyclic_AnyLoad : Spring, IAnyLoad
     {
@@ -289,7 +290,7 @@ namespace ModelManagement.ComputationalElementsOperations
             double k = (UnloadingK > 0 ? UnloadingK : K) * Math.Pow(Math.Max(1, Math.Max(Ductility(0), Ductility(1))), -Beta);
             double trial = F + k * du, f;
             if (sign * u > _max[side])
-                f = sign * Math.Min(sign * trial, Envelope(side, sign * u));
+                f = sign * Math.Min(sign * (F + K * du), Envelope(side, sign * u));
             else if (Hysteresis == IstresiType.Kinematic)
                 f = Math.Max(Bound(1, u), Math.Min(Bound(0, u), trial));
             else
