@@ -806,19 +806,20 @@ namespace UtilityLibrary.Tipi
         Truss
     }
 
+    // The values are the tags of the constitutive-law window's laws.
     public enum SpringTypeEnum
     {
-        ElastoPlasticType,
-        CoulumbType,
-        CoulumbType02,
-        NoSpringSelected,
-        ElasticType,
-        CollapsibileType,
-        HystereticType,
-        StokType,
-        Concrete01Type,
-        Concrete02Type,
-        ReinforcingBarType,
+        ElastoPlasticType = 2,
+        CoulumbType = 11,
+        CoulumbType02 = 12,
+        NoSpringSelected = 0,
+        ElasticType = 1,
+        CollapsibileType = 4,
+        HystereticType = 8,
+        StokType = 10,
+        Concrete01Type = 15,
+        Concrete02Type = 13,
+        ReinforcingBarType = 16,
         ZeroLengthAxialOnly,
         PlasticFrame
     }
