@@ -473,7 +473,7 @@ namespace WindowsHistra
                 // handler.
                 foreach (TemplateBase template in _XNAcontrols.XNAcontrols[_ActiveWindowKey].model.Collections.Templates.Values)
                 {
-                    if (template.PurposeType == PurposeTypeEnum.GroupObjectDatas)
+                    if (template.PurposeType == PurposeTypeEnum.Group)
                     {
                         GroupObjects gd = template as GroupObjects;
                         MenuItem mi = new MenuItem();
@@ -821,7 +821,7 @@ namespace WindowsHistra
                     // value.
                     ModelDrawer.ScaleFactorResponse = ModelDrawer.ScaleFactorResponse;
                 }
-                else if (PurposeType == PurposeTypeEnum.GroupObjectDatas)
+                else if (PurposeType == PurposeTypeEnum.Group)
                 {
                     ComputationalElementsOperations.GroupObjectOperations.SetGroupKeys(model.Collections);
                 }

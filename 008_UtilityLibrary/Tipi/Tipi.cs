@@ -428,7 +428,6 @@ namespace UtilityLibrary.Tipi
         Group,
         Material,
         Load,
-        GroupObjectDatas,
         Element_FiberSection,
         LoadCombination,
         Response,
