@@ -572,6 +572,16 @@ namespace WindowsHistra
                     case Tipi.ModeOfUseEnum.AnalysisDefinition:
                         DefineAnalysis();
                         break;
+                    case Tipi.ModeOfUseEnum.MATERIAL_TYPE:
+                    case Tipi.ModeOfUseEnum.STEEL:
+                    case Tipi.ModeOfUseEnum.SPRING_MATERIAL:
+                    case Tipi.ModeOfUseEnum.GEOBASED:
+                    case Tipi.ModeOfUseEnum.FIBER:
+                    case Tipi.ModeOfUseEnum.CONCRETE:
+                    case Tipi.ModeOfUseEnum.LOADS:
+                        // The property panel offers the templates of the mode for the selection.
+                        UpdateElementSelected(modeOfUseEnum);
+                        break;
                     default:
                         // Commands without a handler are reported only while a debugger is
                         // attached; otherwise the click does nothing.

@@ -360,6 +360,7 @@ namespace WindowsHistra
                     WindowStartupLocation = WindowStartupLocation.CenterScreen
                 };
                 ShowDialog(windowSelectGroup);
+                UpdatePropertyControl();
             }
         }
 
@@ -367,8 +368,9 @@ namespace WindowsHistra
         {
             if (_XNAcontrols.XNAcontrols.ContainsKey(_ActiveWindowKey))
             {
-                var windowSelectGroup = new WindowSelectGroup(ref _XNAcontrols.XNAcontrols[_ActiveWindowKey].model, SelectionByEnum.Attribute);
+                var windowSelectGroup = new WindowSelectGroup(ref _XNAcontrols.XNAcontrols[_ActiveWindowKey].model, SelectionByEnum.Loads);
                 ShowDialog(windowSelectGroup);
+                UpdatePropertyControl();
             }
         }
 
@@ -378,6 +380,7 @@ namespace WindowsHistra
             {
                 var windowSelectGroup = new WindowSelectGroup(ref _XNAcontrols.XNAcontrols[_ActiveWindowKey].model, SelectionByEnum.Material);
                 ShowDialog(windowSelectGroup);
+                UpdatePropertyControl();
             }
         }
 

@@ -58,6 +58,15 @@ namespace WindowsHistra
             SetModeOfUse((ModeOfUseEnum)((FrameworkElement)sender).Tag);
         }
 
+        /// <summary>
+        /// Opens the editor of the templates of the purpose in the item's Tag (springs, load
+        /// templates), those the property panel gives to the selected elements.
+        /// </summary>
+        private void DefineTemplatesSubMenuItem_Click(object sender, RoutedEventArgs e)
+        {
+            DefineTemplates((PurposeTypeEnum)((FrameworkElement)sender).Tag);
+        }
+
         private void DrawGeometryPanelBy2Point()
         {
             SetModeOfUse(ModeOfUseEnum.DRAW_GEOMETRY_BY_TWO_POINTS);

@@ -37,7 +37,6 @@ namespace Objects
         [SerializeList("NodeKeys", true, false, 0, "NodeKey")]
         public int[] NodeKeys { get => _nodeKeys; set => _nodeKeys = value; }
 
-        [Browsable(false)]
         [SerializeList("Thickness", true, false, 0, "T")]
         public float[] Thickness { get => _thickness; set => _thickness = value; }
 
@@ -52,8 +51,8 @@ namespace Objects
         [Browsable(false)]
         public Vector3[] NormalUser { get => _normalUser; set => _normalUser = value; }
 
-        [Browsable(false)]
         [Serialize("MaterialKey")]
+        [TypeConverter(typeof(Template.TemplateKeyConverter<Material.MaterialBase>))]
         public int MaterialKey { get => _materialKey; set => _materialKey = value; }
 
         [Browsable(false)]

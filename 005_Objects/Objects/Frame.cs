@@ -29,7 +29,7 @@ namespace Objects
         [Serialize("L")] public float L { get; set; }
         [Serialize("NSections")] public int NSections { get; set; } = 5;
         [SerializeList("SectionKeys", true, false, 0, "SectionKey")] public List<int> SectionKeys { get; set; } = new List<int>();
-        [Serialize("SectionTemplateKey")] public int SectionTemplateKey { get; set; } = -1;
+        [Serialize("SectionTemplateKey")] [TypeConverter(typeof(Template.TemplateKeyConverter<Material.FrameSectionTemplateBase>))] public int SectionTemplateKey { get; set; } = -1;
         [Serialize("Qy1")] public double Qy1 { get; set; }
         [Serialize("Qy2")] public double Qy2 { get; set; }
         [Serialize("Qz1")] public double Qz1 { get; set; }

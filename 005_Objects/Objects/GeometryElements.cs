@@ -18,7 +18,14 @@ namespace Objects
         public int[] NodeKeys { get; set; } = new int[0];
 
         [Serialize("MaterialKey")]
+        [TypeConverter(typeof(Template.TemplateKeyConverter<Material.MaterialBase>))]
         public int MaterialKey { get; set; } = -1;
+
+        /// <summary>
+        /// Spring the quads meshed from the element take (none when null).
+        /// </summary>
+        [Serialize("Spring")]
+        public Spring Spring { get; set; }
 
         [Browsable(false)]
         [SerializeList("QuadKeys", true, false, 0, "QuadKey")]
@@ -117,7 +124,7 @@ namespace Objects
         [Serialize("LimitChordRotation1Z")] public double LimitChordRotation1Z { get; set; }
         [Serialize("LimitChordRotation2Y")] public double LimitChordRotation2Y { get; set; }
         [Serialize("LimitChordRotation2Z")] public double LimitChordRotation2Z { get; set; }
-        [Serialize("SectionTemplateKey")] public int SectionTemplateKey { get; set; } = -1;
+        [Serialize("SectionTemplateKey")] [TypeConverter(typeof(Template.TemplateKeyConverter<Material.FrameSectionTemplateBase>))] public int SectionTemplateKey { get; set; } = -1;
         [Serialize("Alignment")] public FrameSectionAlignmentEnum Alignment { get; set; }
     }
 

@@ -29,10 +29,10 @@ namespace Objects
         [Browsable(false)] [Serialize("ParentTypeElement1")] public ElementTypeEnum ParentTypeElement1 { get; set; } = ElementTypeEnum.NotDefined;
         [Browsable(false)] [Serialize("ParentTypeElement2")] public ElementTypeEnum ParentTypeElement2 { get; set; } = ElementTypeEnum.NotDefined;
 
-        [Browsable(false)] [SerializeList("Trasv_1", true, false, 0, "Spring")] public List<Spring> Trasv_1 { get; set; } = new List<Spring>();
-        [Browsable(false)] [SerializeList("Trasv_2", true, false, 0, "Spring")] public List<Spring> Trasv_2 { get; set; } = new List<Spring>();
-        [Browsable(false)] [SerializeList("Slid", true, false, 0, "Spring")] public List<Spring> Slid { get; set; } = new List<Spring>();
-        [Browsable(false)] [SerializeList("SlidOutPlan", true, false, 0, "Spring")] public List<Spring> SlidOutPlan { get; set; } = new List<Spring>();
+        [SerializeList("Trasv_1", true, false, 0, "Spring")] public List<Spring> Trasv_1 { get; set; } = new List<Spring>();
+        [SerializeList("Trasv_2", true, false, 0, "Spring")] public List<Spring> Trasv_2 { get; set; } = new List<Spring>();
+        [SerializeList("Slid", true, false, 0, "Spring")] public List<Spring> Slid { get; set; } = new List<Spring>();
+        [SerializeList("SlidOutPlan", true, false, 0, "Spring")] public List<Spring> SlidOutPlan { get; set; } = new List<Spring>();
 
         public override Spring[] GetTrasv() { return Trasv_1.Concat(Trasv_2).ToArray(); }
         public override Spring[] GetSlid() { return Slid.ToArray(); }
@@ -95,7 +95,7 @@ namespace Objects
             _nodeKeys = new int[2];
         }
 
-        [Browsable(false)] [Serialize("Spring")] public Spring Spring { get; set; } = new Spring { SpringPurpose = SpringPurposeEnum.Truss };
+        [Serialize("Spring")] public Spring Spring { get; set; } = new Spring { SpringPurpose = SpringPurposeEnum.Truss };
 
         public override bool SetGeometry(List<Node> nodes = null, bool ShowAlert = true, bool SolverCall = false)
         {

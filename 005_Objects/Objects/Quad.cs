@@ -68,7 +68,6 @@ namespace Objects
         /// <summary>
         /// Diagonal spring of the element (shear of the panel).
         /// </summary>
-        [Browsable(false)]
         [Serialize("Spring")]
         public Spring Spring { get; set; }
 

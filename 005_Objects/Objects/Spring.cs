@@ -10,6 +10,7 @@ namespace Objects
     /// One-dimensional spring of an interface, truss or quad: elastic stiffness K over area Area
     /// and length Length, with its current force F, displacement U and phase.
     /// </summary>
+    [TypeConverter(typeof(ExpandableObjectConverter))]
     public class Spring : BaseObject
     {
         public const int BackBonePoints = 101;

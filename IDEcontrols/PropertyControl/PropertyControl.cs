@@ -1,21 +1,29 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms.Integration;
 using ModelLibrary;
+using ModelManagement;
 using Objects;
+using Objects.Template;
 using UtilityLibrary.Tipi;
 
 namespace IDEcontrols.PropertyControl
 {
     /// <summary>
     /// Property panel of the main window: the properties of the elements selected in the model
-    /// (several at once edit their common properties), under the mode of use of the view.
+    /// (several at once edit their common properties), under the mode of use of the view. In the
+    /// modes of the Define toolbar it offers the templates of the mode (ModelDesigner) and gives
+    /// the one chosen to the selected elements.
     /// </summary>
     public class PropertyControl : UserControl
     {
         private readonly System.Windows.Forms.PropertyGrid _grid = new System.Windows.Forms.PropertyGrid { ToolbarVisible = false, HelpVisible = true };
         private readonly Label _title = new Label();
+        private readonly ComboBox _templates = new ComboBox { DisplayMemberPath = "Name", Margin = new Thickness(2) };
+        private readonly Button _assign = new Button { Content = "Assign to the selected elements", Margin = new Thickness(2) };
+        private readonly StackPanel _define = new StackPanel();
         private Model _model;
 
         public PropertyControl()
@@ -23,10 +31,21 @@ namespace IDEcontrols.PropertyControl
             WindowsFormsHost host = new WindowsFormsHost { Child = _grid };
             DockPanel dock = new DockPanel();
             DockPanel.SetDock(_title, Dock.Top);
+            DockPanel.SetDock(_define, Dock.Top);
+            _define.Children.Add(_templates);
+            _define.Children.Add(_assign);
             dock.Children.Add(_title);
+            dock.Children.Add(_define);
             dock.Children.Add(host);
             Content = dock;
-            _grid.PropertyValueChanged += (s, e) => { if (_model != null) _model.IsModified = true; };
+            _grid.PropertyValueChanged += (s, e) => { if (_model != null) ModelDesigner.SetModified(_model, _grid.SelectedObjects.OfType<Element>()); };
+            _assign.Click += (s, e) =>
+            {
+                if (_model == null || !(_templates.SelectedItem is TemplateBase template)) return;
+                ModelDesigner.AssignTemplate(_model, template);
+                _model.Collections.Draw();
+                Refresh(ref _model);
+            };
         }
 
         public ModeOfUseEnum ModeOfUse { get; set; } = ModeOfUseEnum.Select;
@@ -35,23 +54,16 @@ namespace IDEcontrols.PropertyControl
         public void Refresh(ref Model model)
         {
             _model = model;
-            List<Element> selected = Selected(model).ToList();
+            List<Element> selected = ModelSelector.AllElements(model.Collections).Where(el => el.Selected).ToList();
             _grid.Enabled = !model.IsLocked;
             _grid.SelectedObjects = selected.Cast<object>().ToArray();
             _title.Content = ModeOfUse + ": " + (selected.Count == 1 ? selected[0].ToString() : selected.Count + " elements selected");
-        }
-
-        private static IEnumerable<Element> Selected(Model model)
-        {
-            Collections c = model.Collections;
-            IEnumerable<Element>[] all =
-            {
-                c.Nodes.Collection.Values, c.Quads.Collection.Values, c.Frames.Collection.Values, c.Truss.Collection.Values,
-                c.Interfaces.Collection.Values, c.Restraints.Collection.Values, c.SurfaceRestraints.Collection.Values,
-                c.GeometryFrames.Collection.Values, c.GeometryPanels.Collection.Values, c.GeometryLineRestraints.Collection.Values,
-                c.Archs.Collection.Values, c.Bridges.Collection.Values, c.Openings.Collection.Values, c.ModelPoints.Collection.Values
-            };
-            return all.SelectMany(list => list).Where(el => el.Selected);
+            object chosen = _templates.SelectedItem;
+            List<TemplateBase> templates = ModelDesigner.GetTemplates(model.Collections, ModeOfUse);
+            _templates.ItemsSource = templates;
+            _templates.SelectedItem = templates.Contains(chosen as TemplateBase) ? chosen : templates.FirstOrDefault();
+            _define.Visibility = ModelDesigner.TemplatePurpose(ModeOfUse) == null ? Visibility.Collapsed : Visibility.Visible;
+            _assign.IsEnabled = !model.IsLocked && selected.Count > 0;
         }
     }
 }

@@ -1,9 +1,13 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using ModelLibrary;
 using Objects;
+using Objects.Loads;
+using Objects.Material;
 using Objects.Object;
+using Objects.Template;
 using UtilityLibrary.Tipi;
 using Matematics = UtilityLibrary.Matematics;
 
@@ -11,8 +15,8 @@ namespace ModelManagement
 {
     /// <summary>
     /// Drawing of the model: the points placed so far by the drawing command in progress, the
-    /// snap tolerance, the materials new elements take, and the addition of geometric elements
-    /// by their points.
+    /// snap tolerance, the materials new elements take, the addition of geometric elements by
+    /// their points, and the templates (materials, springs, loads) given to the selected ones.
     /// </summary>
     public static class ModelDesigner
     {
@@ -34,6 +38,83 @@ namespace ModelManagement
         /// The selected elements of the model.
         /// </summary>
         public static List<Element> ElementsSelected => ModelSelector.AllElements(ModelSelector.CollectionsDirectSelected).ToList();
+
+        /// <summary>
+        /// Purpose of the templates the property panel offers in a mode of use of the Define
+        /// toolbar; null in the other modes.
+        /// </summary>
+        public static PurposeTypeEnum? TemplatePurpose(ModeOfUseEnum mode)
+        {
+            switch (mode)
+            {
+                case ModeOfUseEnum.MATERIAL_TYPE: return PurposeTypeEnum.Masonry;
+                case ModeOfUseEnum.STEEL: return PurposeTypeEnum.Steel;
+                case ModeOfUseEnum.SPRING_MATERIAL: return PurposeTypeEnum.ELEMENTO_SPRING;
+                case ModeOfUseEnum.GEOBASED: return PurposeTypeEnum.Material_Geotechnical;
+                case ModeOfUseEnum.FIBER: return PurposeTypeEnum.Fiber;
+                case ModeOfUseEnum.CONCRETE: return PurposeTypeEnum.Concrete;
+                case ModeOfUseEnum.LOADS: return PurposeTypeEnum.Load;
+                default: return null;
+            }
+        }
+
+        /// <summary>
+        /// The templates the property panel offers in mode: those of its purpose, the load
+        /// templates of every kind (area, line, point, vault) for loads.
+        /// </summary>
+        public static List<TemplateBase> GetTemplates(Collections collections, ModeOfUseEnum mode)
+        {
+            PurposeTypeEnum? purpose = TemplatePurpose(mode);
+            return collections.Templates.Values.Where(t => t.PurposeType == purpose
+                || purpose == PurposeTypeEnum.Load && PurposeTypeManager.SamePurposeTypeGroup(t.PurposeType, PurposeTypeEnum.Load)).ToList();
+        }
+
+        /// <summary>
+        /// Gives template to the selected elements but those meshed from a selected element
+        /// (they take it from it): a load template as one LoadElement per element (never twice),
+        /// a spring template as a copy of its spring to the quads, trusses and geometric elements
+        /// (meshed again, their quads take it), a material as the MaterialKey of computational and
+        /// geometric elements (meshed again). Returns the elements given the template.
+        /// </summary>
+        public static List<Element> AssignTemplate(Model model, TemplateBase template)
+        {
+            Collections c = model.Collections;
+            List<Element> selected = ModelSelector.AllElements(c).Where(e => e.Selected).ToList();
+            var keys = new HashSet<Tuple<int, ElementTypeEnum>>(selected.Select(e => Tuple.Create(e.Key, e.TypeElem)));
+            var given = new List<Element>();
+            foreach (Element e in selected.Where(e => !keys.Contains(Tuple.Create(e.ParentKey, e.ParentTypeElement))))
+            {
+                if (template is LoadTemplate)
+                {
+                    if (!c.LoadElements.Collection.Values.Any(l => l.ElementKey == e.Key && l.ElementType == e.TypeElem && l.IdLoadTemplate == template.Key))
+                        c.LoadElements.Insert(new LoadElement { ElementKey = e.Key, ElementType = e.TypeElem, IdLoadTemplate = template.Key });
+                    given.Add(e);
+                    continue;
+                }
+                Spring spring = template is SpringTemplate s ? (Spring)BaseObject.CopyFrom(s.Spring) : null;
+                if (spring != null && e is Quad q) q.Spring = spring;
+                else if (spring != null && e is Truss t) t.Spring = spring;
+                else if (spring != null && e is GeometryElement g) g.Spring = spring;
+                else if (template is MaterialBase && e is ComputationalElement ce) ce.MaterialKey = template.Key;
+                else if (template is MaterialBase && e is GeometryElement ge) ge.MaterialKey = template.Key;
+                else continue;
+                given.Add(e);
+            }
+            SetModified(model, template is LoadTemplate ? Enumerable.Empty<Element>() : given);
+            return given;
+        }
+
+        /// <summary>
+        /// The elements were edited (in the property panel): the model is modified, and the
+        /// geometric elements among them are meshed again at the next update of the
+        /// computational model.
+        /// </summary>
+        public static void SetModified(Model model, IEnumerable<Element> elements)
+        {
+            foreach (Element e in elements)
+                e.IsGeometryModified = true;
+            model.IsModified = true;
+        }
 
         /// <summary>
         /// Node of the model at point (within the node tolerance); a new geometric node in the

@@ -114,13 +114,16 @@ namespace ModelManagement
         }
 
         /// <summary>
-        /// Adds a quad of parent on four nodes with their thickness and normal.
+        /// Adds a quad of parent on four nodes with their thickness and normal; it takes the
+        /// parent's spring.
         /// </summary>
         internal static Quad AddQuad(Collections c, Element parent, int materialKey, Node[] n, float[] t, Vector3[] normal)
         {
             var q = new Quad(parent, materialKey, n.Select(x => x.Key).ToArray(), normal, t);
             q.LayerKey = parent.LayerKey;
             q.KeyGroupObjects = parent.KeyGroupObjects;
+            if (parent is GeometryElement g && g.Spring != null)
+                q.Spring = (Spring)BaseObject.CopyFrom(g.Spring);
             c.Quads.Insert(q);
             parent.GetQuadKeysList().Add(q.Key);
             return q;

@@ -1,6 +1,9 @@
+using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Globalization;
+using System.Linq;
 using TeltaZo;
 using UtilityLibrary.Tipi;
 
@@ -28,6 +31,48 @@ namespace Objects.Template
         {
             return Name;
         }
+    }
+
+    /// <summary>
+    /// Key of a template of the model in use, shown by its name: the property grid offers the
+    /// templates of type T and takes no other key.
+    /// </summary>
+    public class TemplateKeyConverter<T> : Int32Converter where T : TemplateBase
+    {
+        static IEnumerable<T> Templates => ModelLibrary.Model.GetIstance().Collections.Templates.Values.OfType<T>();
+
+        public override bool GetStandardValuesSupported(ITypeDescriptorContext context) => true;
+        public override bool GetStandardValuesExclusive(ITypeDescriptorContext context) => true;
+        public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context) => new StandardValuesCollection(Templates.Select(t => t.Key).ToList());
+
+        public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
+        {
+            T t = value is int key ? Templates.FirstOrDefault(x => x.Key == key) : null;
+            return t != null && destinationType == typeof(string) ? t.Name : base.ConvertTo(context, culture, value, destinationType);
+        }
+
+        public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
+        {
+            T t = Templates.FirstOrDefault(x => x.Name == value as string);
+            int key = t != null ? t.Key : (int)base.ConvertFrom(context, culture, value);
+            if (!Templates.Any(x => x.Key == key))
+                throw new ArgumentException("No " + typeof(T).Name + " has key " + key);
+            return key;
+        }
+    }
+
+    /// <summary>
+    /// Spring given to the elements the template is assigned to: the quads' own spring, a
+    /// truss's law (ModelDesigner.AssignTemplate).
+    /// </summary>
+    public class SpringTemplate : TemplateBase
+    {
+        public SpringTemplate()
+        {
+            PurposeType = PurposeTypeEnum.ELEMENTO_SPRING;
+        }
+
+        [Serialize("Spring")] public Spring Spring { get; set; } = new Spring();
     }
 }
 
