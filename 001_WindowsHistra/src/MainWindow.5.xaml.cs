@@ -360,6 +360,7 @@ namespace WindowsHistra
                     WindowStartupLocation = WindowStartupLocation.CenterScreen
                 };
                 ShowDialog(windowSelectGroup);
+                UpdatePropertyControl();
             }
         }
 
@@ -367,8 +368,9 @@ namespace WindowsHistra
         {
             if (_XNAcontrols.XNAcontrols.ContainsKey(_ActiveWindowKey))
             {
-                var windowSelectGroup = new WindowSelectGroup(ref _XNAcontrols.XNAcontrols[_ActiveWindowKey].model, SelectionByEnum.Attribute);
+                var windowSelectGroup = new WindowSelectGroup(ref _XNAcontrols.XNAcontrols[_ActiveWindowKey].model, SelectionByEnum.Loads);
                 ShowDialog(windowSelectGroup);
+                UpdatePropertyControl();
             }
         }
 
@@ -378,6 +380,7 @@ namespace WindowsHistra
             {
                 var windowSelectGroup = new WindowSelectGroup(ref _XNAcontrols.XNAcontrols[_ActiveWindowKey].model, SelectionByEnum.Material);
                 ShowDialog(windowSelectGroup);
+                UpdatePropertyControl();
             }
         }
 
@@ -473,7 +476,7 @@ namespace WindowsHistra
                 // handler.
                 foreach (TemplateBase template in _XNAcontrols.XNAcontrols[_ActiveWindowKey].model.Collections.Templates.Values)
                 {
-                    if (template.PurposeType == PurposeTypeEnum.GroupObjectDatas)
+                    if (template.PurposeType == PurposeTypeEnum.Group)
                     {
                         GroupObjects gd = template as GroupObjects;
                         MenuItem mi = new MenuItem();
@@ -821,7 +824,7 @@ namespace WindowsHistra
                     // value.
                     ModelDrawer.ScaleFactorResponse = ModelDrawer.ScaleFactorResponse;
                 }
-                else if (PurposeType == PurposeTypeEnum.GroupObjectDatas)
+                else if (PurposeType == PurposeTypeEnum.Group)
                 {
                     ComputationalElementsOperations.GroupObjectOperations.SetGroupKeys(model.Collections);
                 }
