@@ -132,17 +132,18 @@ namespace SolverRuntime.Analyses
             return AnalysisStateExitEnum.ConvergenceFail;
         }
 
-        /// <summary>Displacement along dir of the node that moves most along it.</summary>
+        /// <summary>Displacement along dir of the node that moves most along it (the nodes of the rigid elements move with them).</summary>
         private static double MaxDisplacement(Collections collections, Vector U, Vector3 dir)
         {
             double max = 0;
-            foreach (NodeC node in collections.NodeC.Collection.Values)
-            {
-                var mp = new ModelPoint { ElementKey = node.Key, ElementType = ElementTypeEnum.NodeC };
-                double d = Vector3.Dot(Loads.PointDisplacement(collections, mp, U), dir);
-                if (Math.Abs(d) > Math.Abs(max))
-                    max = d;
-            }
+            foreach (ComputationalElement el in ModelManager.RigidElements(collections).Concat(collections.NodeC.Collection.Values))
+                foreach (Vector3 x in el is NodeC ? new[] { el.G } : el.NodeKeys.Select(k => collections.Nodes.Get(k).Point))
+                {
+                    var mp = new ModelPoint { ElementKey = el.Key, ElementType = el.TypeElem, Point = x };
+                    double d = Vector3.Dot(Loads.PointDisplacement(collections, mp, U), dir);
+                    if (Math.Abs(d) > Math.Abs(max))
+                        max = d;
+                }
             return max;
         }
     }

@@ -210,12 +210,15 @@ namespace SolverRuntime.Solving
     /// below the mid-surface; the sliding springs Slid act along the edge and SlidOutPlan
     /// across the plane, on the mid-surface. Each spring takes the relative displacement of the
     /// two elements at its point along its direction: the normal ones by their backbone law,
-    /// the sliding ones elastically (the friction limit is not applied).
+    /// the sliding ones elastically up to their friction limit, the back-bone of their law at
+    /// their share of the interface's normal force (that of the normal springs, compression
+    /// negative), beyond which they slide at that force.
     /// </summary>
     internal class InterfaceLaw : ElementLaw
     {
         private readonly List<Spring> springs = new List<Spring>();
         private readonly List<double> factors = new List<double>();
+        private readonly List<double> shares = new List<double>();
         private readonly List<double[]> rows = new List<double[]>();
 
         /// <summary>c1, c2: the corners of the elements.</summary>
@@ -243,6 +246,7 @@ namespace SolverRuntime.Solving
                 Vector3 x = p1 + (p2 - p1) * (float)at[r] + offset;
                 springs.Add(list[list.Count == 1 ? 0 : r]);
                 factors.Add(list.Count == 1 ? 0.5 : 1.0);
+                shares.Add(1.0 / list.Count);
                 rows.Add(Shape(e[0], c[0], x, dir, -1).Concat(Shape(e[1], c[1], x, dir, 1)).ToArray());
             }
         }
@@ -288,6 +292,7 @@ namespace SolverRuntime.Solving
         {
             foreach (Spring spring in springs)
                 spring.U = spring.F = 0;
+            double normal = 0;
             for (int sp = 0; sp < springs.Count; sp++)
             {
                 double[] b = rows[sp];
@@ -295,9 +300,17 @@ namespace SolverRuntime.Solving
                 double u = 0;
                 for (int a = 0; a < b.Length; a++)
                     u += b[a] * q[a];
-                bool elastic = spring is SpringCoulomb02;
-                double force = factors[sp] * (elastic ? spring.K * u : spring.BackBone(u));
-                double kt = factors[sp] * (elastic ? spring.K : Slope(spring, u));
+                bool friction = spring is SpringCoulomb02;
+                double force = factors[sp] * (friction ? spring.K * u : spring.BackBone(u));
+                double kt = factors[sp] * (friction ? spring.K : Slope(spring, u));
+                double limit = friction ? factors[sp] * spring.BackBone(normal * shares[sp]) : 0;
+                if (!friction)
+                    normal += force;
+                else if (Math.Abs(force) > limit)
+                {
+                    force = Math.Sign(force) * limit;
+                    kt = 0;
+                }
                 spring.U += factors[sp] * u;
                 spring.F += force;
                 for (int a = 0; a < b.Length; a++)
