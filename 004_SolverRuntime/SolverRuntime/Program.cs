@@ -199,6 +199,16 @@ namespace SolverRuntime
             if (ValueGraphStaticAnalysisEvent != null) { ValueGraphStaticAnalysisEvent(step, Time, Val, Dir); }
         }
 
+        internal void NewGraphDynamicAnalysisEvent_RaiseEvent(int AnKey, int Combination, string Name)
+        {
+            if (NewGraphDynamicAnalysisEvent != null) { NewGraphDynamicAnalysisEvent(AnKey, Combination, Name); }
+        }
+
+        internal void ValueGraphDynamicAnalysisEvent_RaiseEvent(int step, double Time, double Ux, double Uy, double Uz, double Fx, double Fy, double Fz)
+        {
+            if (ValueGraphDynamicAnalysisEvent != null) { ValueGraphDynamicAnalysisEvent(step, Time, Ux, Uy, Uz, Fx, Fy, Fz); }
+        }
+
         internal void ValueGraphErrorEvent_RaiseEvent(double ValX, double ValY, double[] DOF, double[] ErrorDOF)
         {
             if (ValueGraphErrorEvent != null) { ValueGraphErrorEvent(ValX, ValY, DOF, ErrorDOF); }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using DBManagement;
@@ -9,6 +10,8 @@ using Objects.Analyses;
 using Objects.ComputationalElements;
 using Objects.Loads;
 using Objects.Material;
+using Objects.NodeStates;
+using Objects.Template;
 using UtilityLibrary.Tipi;
 using Xunit;
 using Program = SolverRuntime.Program;
@@ -75,6 +78,69 @@ namespace Tests.SolverRuntime
             Assert.Equal(8, curve.Count);
             Assert.All(curve, o => Assert.True(o.Ux > 0));
             Assert.Equal(0.4 * 108, curve.Last().Fx, 4);
+        }
+
+        // Oscillator: node 2 moves along X only, on a spring k = 1000 to the fixed node 1, with
+        // the mass m = 1 of condition Q2's load g (the mass source), ω = √(k/m). The step load
+        // P = 10 (condition P's load 1 times the scale factor) from rest, in equilibrium at the
+        // start: u = P/k (1 - e^(-ξωt)(cos ωd t + ξ/√(1-ξ²) sin ωd t)), first peak at Td/2 =
+        // π/ωd, P/k (1 + e^(-ξπ/√(1-ξ²))); Rayleigh damping on a single mode at the frequency ω.
+        [Theory]
+        [InlineData(0.0)]
+        [InlineData(5.0)]
+        public void TimeHistoryOfOscillatorUnderStepLoad(double xi)
+        {
+            Model model = NewModel();
+            Collections c = model.Collections;
+            for (int i = 0; i < 2; i++)
+            {
+                var node = new Node(i + 1, new Vector3(i, 0, 0));
+                c.Nodes.Insert(node);
+                var nc = new NodeC(node);
+                for (int j = 0; j < 6; j++)
+                    nc.Restrained[j] = i == 0 || j != 0;
+                c.NodeC.Insert(nc);
+            }
+            c.Truss.Insert(new Truss { Key = 1, NodeKeys = new[] { 1, 2 }, Spring = new SpringHysteretic { K = 1000 } });
+            c.LoadConditions.Add(2, new LoadCondition { Id = 2, Name = "Q2", MassInDirX = 1 });
+            c.LoadConditions.Add(3, new LoadCondition { Id = 3, Name = "P" });
+            c.LoadCombinations[1].Coefficient.Columns.Add("Q2", typeof(CombinationCoefficientData));
+            c.LoadCombinations[1].Coefficient.Rows[0]["Q2"] = new CombinationCoefficientData(TypeDataEnum.Number, 1, TypeDataEnum.Number);
+            Load(c, 2, -UtilityLibrary.Matematics.Operations.g, DirectionEnum.Z);
+            Load(c, 3, 1, DirectionEnum.X);
+            double w = Math.Sqrt(1000.0), z = xi / 100, wd = w * Math.Sqrt(1 - z * z), dt = 2 * Math.PI / w / 200;
+            var function = new LoadDynamicFunction { Key = 50, Name = "step" };
+            function.Values.Add(new LoadDynamicFunctionItem { Time = 0, Value1 = 1 });
+            function.Values.Add(new LoadDynamicFunctionItem { Time = (float)(1.2 * 2 * Math.PI / wd), Value1 = 1 });
+            c.Templates.Add(50, function);
+            Analysis an = Add(model, 1, TypeAnalysisEnum.Transient);
+            an.DynamicLoads.Add(1, new DynamicLoad { Key = 1, LoadConditionKey = 3, LoadFunctionKey = 50, ScaleFactor = 10 });
+            an.AnalysisStepSize = (float)dt;
+            an.setInitialAccelerations = true;
+            an.DampingCriterion = DampingCriterionEnum.SingleMode;
+            an.DampingRatio1 = (float)xi;
+            an.FirstFrequency = (float)(w / (2 * Math.PI));
+            var history = new List<double[]>();
+            var p = new Program();
+            p.ValueGraphDynamicAnalysisEvent += (step, time, ux, uy, uz, fx, fy, fz) => history.Add(new[] { time, ux, fx });
+
+            p.RunAnalyses(ref model);
+
+            Assert.Equal(AnalysisStateExitEnum.Success, an.States[1].Exit);
+            double[] peak = history.OrderByDescending(o => o[1]).First();
+            Assert.Equal(0.01 * (1 + Math.Exp(-z * Math.PI / Math.Sqrt(1 - z * z))), peak[1], 4);
+            Assert.InRange(peak[0], Math.PI / wd - dt, Math.PI / wd + dt);
+            Assert.Equal(1000 * peak[1], peak[2], 6);
+            var stored = DatabaseManager.database.Select<NodeState>(DatabaseBase.Tables.NodeStates, 1, 1, history.IndexOf(peak) + 1).Single(o => o.NodeKey == 2);
+            Assert.Equal(peak[1], stored.U[0], 8);
+        }
+
+        private static void Load(Collections c, int condition, double value, DirectionEnum direction)
+        {
+            var t = new LoadTemplate { Key = 100 + c.Templates.Count, Name = "L" + condition, PurposeType = PurposeTypeEnum.PointLoad };
+            t.LoadtemplateItemList.Add(1, new LoadTemplateItem { Key = 1, IdLoadCondition = condition, Value = value, Direction = direction });
+            c.Templates.Add(t.Key, t);
+            c.LoadElements.Insert(new LoadElement { ElementKey = 2, ElementType = ElementTypeEnum.NodeC, IdLoadTemplate = t.Key });
         }
     }
 }

@@ -238,6 +238,8 @@ namespace WindowsHistra.WindowAnalyses
                                 break;
                             case TypeAnalysisEnum.Spectral:
                             case TypeAnalysisEnum.TimeHistory:
+                            case TypeAnalysisEnum.Transient:
+                            case TypeAnalysisEnum.Seismic:
                                 item.Method = "Dynamic, " + analysis.Method.ToString();
                                 break;
                             case TypeAnalysisEnum.Modal:
@@ -442,6 +444,8 @@ namespace WindowsHistra.WindowAnalyses
                                     break;
                                 case TypeAnalysisEnum.Spectral:
                                 case TypeAnalysisEnum.TimeHistory:
+                                case TypeAnalysisEnum.Transient:
+                                case TypeAnalysisEnum.Seismic:
                                     item.Method = "Dynamic, " + analysis.Method.ToString();
                                     break;
                                 case TypeAnalysisEnum.Modal:
@@ -1194,7 +1198,7 @@ namespace WindowsHistra.WindowAnalyses
                         ModalAnalysisKey = _analyses[grid.Key].PushModal_ModalAnalysisKey;
                     }
                 }
-                if (_analyses[grid.Key].AnalysisTypeEnum == TypeAnalysisEnum.TimeHistory && _analyses[grid.Key].DampingMode == true)
+                if (_analyses[grid.Key].AnalysisTypeEnum is TypeAnalysisEnum.TimeHistory or TypeAnalysisEnum.Transient or TypeAnalysisEnum.Seismic && _analyses[grid.Key].DampingMode == true)
                 {
                     var dynamicState = _analyses[_analyses[grid.Key].Damping_ModalAnalysisKey].States.First();
                     if (!dynamicState.Value.IsExecuted())
@@ -2689,7 +2693,7 @@ namespace WindowsHistra.WindowAnalyses
                 }
                 else
                 {
-                    if (analysis.AnalysisTypeEnum == TypeAnalysisEnum.TimeHistory)
+                    if (analysis.AnalysisTypeEnum is TypeAnalysisEnum.TimeHistory or TypeAnalysisEnum.Transient or TypeAnalysisEnum.Seismic)
                     {
                         double tt = 0;
                         // For time history, the total duration is the sum of the last time value

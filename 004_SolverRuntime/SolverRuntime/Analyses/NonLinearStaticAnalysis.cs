@@ -121,7 +121,7 @@ namespace SolverRuntime.Analyses
             return flag;
         }
 
-        private static AnalysisStateExitEnum Exit(Program p, int flag)
+        internal static AnalysisStateExitEnum Exit(Program p, int flag)
         {
             if (flag == -2)
                 return AnalysisStateExitEnum.MaxIterations;
@@ -133,7 +133,7 @@ namespace SolverRuntime.Analyses
         }
 
         /// <summary>Displacement along dir of the node that moves most along it (the nodes of the rigid elements move with them).</summary>
-        private static double MaxDisplacement(Collections collections, Vector U, Vector3 dir)
+        internal static double MaxDisplacement(Collections collections, Vector U, Vector3 dir)
         {
             double max = 0;
             foreach (ComputationalElement el in ModelManager.RigidElements(collections).Concat(collections.NodeC.Collection.Values))

@@ -36,22 +36,61 @@ namespace SolverRuntime.Solving
             foreach (LoadCondition condition in c.LoadConditions.Values)
             {
                 double coefficient = combination.GetCoefficient(comb, condition.Name);
-                if (coefficient == 0)
-                    continue;
-                if (condition.Id == SelfWeightCondition)
-                    foreach (ComputationalElement el in ModelManager.MassElements(c))
-                        Spread(f, el.Aff[2], -coefficient * el.P[2]);
-                foreach (ElementLoads.PointForce pf in ElementLoads.Forces(c, condition, coefficient, leftOut))
-                {
-                    double[] b;
-                    AfferenceMatrix[] map = ElementLoads.Rows(c, pf, out b);
-                    for (int a = 0; a < map.Length; a++)
-                        Spread(f, map[a], b[a]);
-                }
+                if (coefficient != 0)
+                    Condition(c, f, condition, coefficient, leftOut);
             }
             foreach (string s in leftOut)
                 p.LogAnalysisEvent_RaiseEvent(s);
             return f;
+        }
+
+        /// <summary>Adds to f the loads of a load condition times coefficient.</summary>
+        private static void Condition(Collections c, Vector f, LoadCondition condition, double coefficient, List<string> leftOut)
+        {
+            if (condition.Id == SelfWeightCondition)
+                foreach (ComputationalElement el in ModelManager.MassElements(c))
+                    Spread(f, el.Aff[2], -coefficient * el.P[2]);
+            foreach (ElementLoads.PointForce pf in ElementLoads.Forces(c, condition, coefficient, leftOut))
+            {
+                double[] b;
+                AfferenceMatrix[] map = ElementLoads.Rows(c, pf, out b);
+                for (int a = 0; a < map.Length; a++)
+                    Spread(f, map[a], b[a]);
+            }
+        }
+
+        /// <summary>
+        /// Load of a dynamic load of a time history for a unit value of its function: its load
+        /// condition's loads times its scale factor or, without a condition, the ground
+        /// acceleration along the analysis' direction, -M e times the scale factor (M must hold
+        /// the mass matrix).
+        /// </summary>
+        internal static Vector Dynamic(Program p, Collections c, Analysis an, DynamicLoad load)
+        {
+            LoadCondition condition = c.LoadConditions.Values.FirstOrDefault(o => o.Id == load.LoadConditionKey);
+            if (condition == null)
+            {
+                Vector M_ex, M_ey, M_ez, ex, ey, ez, masses;
+                Pseudovectors.ComputePseudovector(p, c, p.LS.N, out M_ex, out M_ey, out M_ez, out ex, out ey, out ez, out masses);
+                Vector me = M_ex * an.DirX + M_ey * an.DirY;
+                return (me + M_ez * an.DirZ) * -load.ScaleFactor;
+            }
+            Vector f = new Vector(p.LS.N);
+            var leftOut = new List<string>();
+            Condition(c, f, condition, load.ScaleFactor, leftOut);
+            foreach (string s in leftOut)
+                p.LogAnalysisEvent_RaiseEvent(s);
+            return f;
+        }
+
+        /// <summary>First value of a load function at time t: linear between its samples, 0 outside them.</summary>
+        internal static double Value(LoadDynamicFunction function, double t)
+        {
+            List<LoadDynamicFunctionItem> v = function.Values;
+            for (int i = 1; i < v.Count; i++)
+                if (t >= v[i - 1].Time && t <= v[i].Time)
+                    return v[i].Time == v[i - 1].Time ? v[i].Value1 : v[i - 1].Value1 + (v[i].Value1 - v[i - 1].Value1) * (t - v[i - 1].Time) / (v[i].Time - v[i - 1].Time);
+            return 0;
         }
 
         /// <summary>

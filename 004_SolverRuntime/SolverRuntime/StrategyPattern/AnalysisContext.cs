@@ -42,7 +42,12 @@ namespace SolverRuntime.StrategyPattern.Context
                 case TypeAnalysisEnum.Nonlinear:
                 case TypeAnalysisEnum.NonLinearStatic:
                 case TypeAnalysisEnum.Pushover:
+                case TypeAnalysisEnum.CombinationOf:
                     return new NonLinearStaticAnalysis();
+                case TypeAnalysisEnum.Transient:
+                case TypeAnalysisEnum.Seismic:
+                case TypeAnalysisEnum.TimeHistory:
+                    return new TransientAnalysis();
                 default:
                     return null;
             }
