@@ -77,7 +77,10 @@ namespace IDEcontrols
         }
     }
 
-    /// <summary>Analysis type combo of the analyses grid.</summary>
+    /// <summary>
+    /// Analysis type combo of the analyses grid: the types the window shows tabs for and the
+    /// solver runs.
+    /// </summary>
     public class ComboTypeAnalisys : UserControl
     {
         public class ComboItem
@@ -97,7 +100,8 @@ namespace IDEcontrols
 
         public ComboTypeAnalisys()
         {
-            foreach (TypeAnalysisEnum t in Enum.GetValues(typeof(TypeAnalysisEnum))) _combo.Items.Add(new ComboItem { TypeAnalysis = t });
+            foreach (TypeAnalysisEnum t in new[] { TypeAnalysisEnum.NonLinearStatic, TypeAnalysisEnum.CombinationOf, TypeAnalysisEnum.Modal, TypeAnalysisEnum.Transient, TypeAnalysisEnum.Seismic })
+                _combo.Items.Add(new ComboItem { TypeAnalysis = t });
             Content = _combo;
             _combo.SelectionChanged += (s, e) =>
             {
