@@ -12,6 +12,7 @@ using Objects.Loads;
 using Objects.Material;
 using Objects.NodeStates;
 using Objects.Template;
+using UtilityLibrary;
 using UtilityLibrary.Tipi;
 using Xunit;
 using Program = SolverRuntime.Program;
@@ -133,6 +134,52 @@ namespace Tests.SolverRuntime
             Assert.Equal(1000 * peak[1], peak[2], 6);
             var stored = DatabaseManager.database.Select<NodeState>(DatabaseBase.Tables.NodeStates, 1, 1, history.IndexOf(peak) + 1).Single(o => o.NodeKey == 2);
             Assert.Equal(peak[1], stored.U[0], 8);
+        }
+
+        // Two-storey shear frame (steel bars 1 m long along Z, 0.1 × 0.1: storeys k = 12EI/L³ =
+        // 21000 along X, masses m at node 2 and m/2 at node 3 from the weights W; axial Z motion
+        // free and stiff): its first mode is φ = (1, √2), with 97 % of the mass along X. The
+        // seismic pushover along X, its base shear 1.5 W at load factor 1, spread by mode 1 of
+        // the modal analysis: as masses times it (Modal, Push with the single mode or the modes
+        // up to 85 % of the mass), the top storey takes (√2 - 1) 1.5 W; as its displacements
+        // (Displacement), (2 - √2) 1.5 W. The first storey's drift is 1.5 W / k.
+        [Theory]
+        [InlineData(TypeOfLoadDistribution.Modal, PushModalTypeEnum.PushModalSingleMode, 1.414213562)]
+        [InlineData(TypeOfLoadDistribution.Push, PushModalTypeEnum.PushModalSingleMode, 1.414213562)]
+        [InlineData(TypeOfLoadDistribution.Push, PushModalTypeEnum.PushModalMassType, 1.414213562)]
+        [InlineData(TypeOfLoadDistribution.Displacement, PushModalTypeEnum.PushModalSingleMode, 1.585786438)]
+        public void ModalDistributionsOfShearFrame(TypeOfLoadDistribution distribution, PushModalTypeEnum push, double top)
+        {
+            Model model = NewModel();
+            Collections c = model.Collections;
+            c.Templates.Add(1, new SteelMaterial { Key = 1, E = 2.1e8, w = 78.5f });
+            c.Templates.Add(2, new RectangularSectionTemplate { Key = 2, B = 0.1f, H = 0.1f, MaterialKey = 1 });
+            for (int i = 0; i < 3; i++)
+            {
+                var node = new Node(i + 1, new Vector3(0, 0, i));
+                c.Nodes.Insert(node);
+                var nc = new NodeC(node);
+                for (int j = 0; j < 6; j++)
+                    nc.Restrained[j] = i == 0 || (j != 0 && j != 2);
+                c.NodeC.Insert(nc);
+            }
+            for (int i = 1; i <= 2; i++)
+                c.Frames.Insert(new Frame { Key = i, NodeKeys = new[] { i, i + 1 }, SectionTemplateKey = 2 });
+            Add(model, 1, TypeAnalysisEnum.Modal).NumberOfEigenModes = 2;
+            Analysis an = Add(model, 2, TypeAnalysisEnum.NonLinearStatic);
+            an.IsSeismic = true;
+            an.TypeLoadDistribution = distribution;
+            an.PushModal_ModalAnalysisKey = 1;
+            an.PushModal_Type = push;
+            an.PushModalMassMin = 85;
+            an.Mult = 1;
+
+            new Program().RunAnalyses(ref model);
+
+            const double W = 0.785, k = 21000;
+            Assert.Equal(AnalysisStateExitEnum.Success, an.States[1].Exit);
+            Assert.Equal(1.5 * W / k, c.NodeC.Get(2).Status.U[0], 9);
+            Assert.Equal(1.5 * W / k * top, c.NodeC.Get(3).Status.U[0], 9);
         }
 
         private static void Load(Collections c, int condition, double value, DirectionEnum direction)

@@ -24,7 +24,8 @@ namespace SolverRuntime.Analyses
     /// combination. Steps of AnalysisStepSize go on up to the load factor Mult (force control)
     /// or until the control point has moved by TargetDisplacement (displacement control); the
     /// adaptive methods halve the step when one fails. Each step is stored with its point of
-    /// the pushover curve.
+    /// the pushover curve. An analysis with an initial analysis starts from its end, whose loads
+    /// stay on (Loads.Initial).
     /// </summary>
     internal class NonLinearStaticAnalysis : IAnalysisStrategy
     {
@@ -41,6 +42,7 @@ namespace SolverRuntime.Analyses
             Vector loads = Loads.Combination(p, collections, n, an, combination);
             p.Structure.ConstantLoad = an.IsSeismic ? loads : new Vector(n);
             p.Structure.ReferenceLoad = an.IsSeismic ? Loads.Seismic(p, collections, an) : loads;
+            bool restart = Loads.Initial(p, collections, an, combination);
 
             Vector M_ex, M_ey, M_ez, ex, ey, ez, masses;
             Pseudovectors.ComputePseudovector(p, collections, n, out M_ex, out M_ey, out M_ez, out ex, out ey, out ez, out masses);
@@ -61,8 +63,9 @@ namespace SolverRuntime.Analyses
             double dLambda = an.AnalysisStepSize;
             int halvings = 0, step = 0, flag = 0;
             bool completed = false;
-            // The constant loads of a seismic analysis first, in a step that does not raise the load factor.
-            if (an.IsSeismic)
+            // The constant loads of a seismic analysis first, in a step that does not raise the load factor
+            // (on an initial analysis' state, they are those that hold it).
+            if (an.IsSeismic && !restart)
                 flag = Solve(p, collections, algo, integrator, an, combination, 0, 0);
             while (flag >= 0 && !p.toStop && !completed && dLambda > 0)
             {

@@ -23,7 +23,8 @@ namespace SolverRuntime.Analyses
     /// sum of the functions' durations (the steps the solver window counts). Each step is
     /// stored like those of the static analyses, and the time-history graph gets the
     /// displacement of the master point (or of the point that moves most along the direction)
-    /// and the base shear (the resultant of the resisting forces).
+    /// and the base shear (the resultant of the resisting forces). An analysis with an initial
+    /// analysis starts from its end, whose loads stay on (Loads.Initial).
     /// </summary>
     internal class TransientAnalysis : IAnalysisStrategy
     {
@@ -42,7 +43,8 @@ namespace SolverRuntime.Analyses
             double dt = an.AnalysisStepSize;
             int steps = (int)Math.Round(loads.Sum(o => o.Value.Values.Last().Time) / dt);
             p.Structure.ReferenceLoad = new Vector(n);
-            p.Structure.ConstantLoad = Load(loads, n, 0);
+            Vector initial = Loads.Initial(p, collections, an, combination) ? p.Structure.ConstantLoad : new Vector(n);
+            p.Structure.ConstantLoad = initial + Load(loads, n, 0);
 
             Vector M_ex, M_ey, M_ez, ex, ey, ez, masses;
             Pseudovectors.ComputePseudovector(p, collections, n, out M_ex, out M_ey, out M_ez, out ex, out ey, out ez, out masses);
@@ -56,7 +58,7 @@ namespace SolverRuntime.Analyses
             int step = 0, flag = 0;
             while (step < steps && !p.toStop)
             {
-                p.Structure.ConstantLoad = Load(loads, n, (step + 1) * dt);
+                p.Structure.ConstantLoad = initial + Load(loads, n, (step + 1) * dt);
                 integrator.NewStep(p, dt);
                 double alfa = 1.0;
                 integrator.UpdateK(p, collections, ref alfa, false);

@@ -1,12 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using CommonIDEControls.CustomStandard;
+using DBManagement;
 using MatrixManager;
 using Microsoft.Xna.Framework;
 using ModelLibrary;
 using Objects;
 using Objects.Analyses;
 using Objects.ComputationalElements;
+using Objects.ElementStates;
+using Objects.NodeStates;
 using Objects.Loads;
 using UtilityLibrary.Matematics;
 using UtilityLibrary;
@@ -124,9 +128,15 @@ namespace SolverRuntime.Solving
 
         /// <summary>
         /// Pushover loads of a seismic analysis along its direction, for a load factor equal to
-        /// the base shear over the weight: proportional to the masses, or for the seismic
-        /// distribution to the masses times the inverse-triangular profile, scaled to the same
-        /// resultant. M must hold the mass matrix.
+        /// the base shear over the weight: proportional to the masses or, scaled to the same
+        /// resultant, by its distribution: Seismic, the masses times the inverse-triangular
+        /// profile; Modal, the masses times the mode of its modal analysis
+        /// (PushModal_ModalAnalysisKey) with the largest mass along the direction; Displacement,
+        /// the displacements of that mode; Push, the sum of the masses times the modes of
+        /// PushModal_Type (the single mode, the first modes up to PushModalMassMin % of the mass
+        /// along the direction, or the PushModalSets in use), each times its participation
+        /// factor along the direction and the spectral acceleration of its period on
+        /// PushModal_Spectrum (the single mode alone). M must hold the mass matrix.
         /// </summary>
         internal static Vector Seismic(Program p, Collections c, Analysis an)
         {
@@ -134,14 +144,81 @@ namespace SolverRuntime.Solving
             Pseudovectors.ComputePseudovector(p, c, p.LS.N, out M_ex, out M_ey, out M_ez, out ex, out ey, out ez, out masses);
             Vector me = M_ex * an.DirX + M_ey * an.DirY;
             me = (me + M_ez * an.DirZ) * Operations.g;
-            if (an.TypeLoadDistribution != TypeOfLoadDistribution.Seismic)
-                return me;
             Vector e = ex * an.DirX + ey * an.DirY;
             e = e + ez * an.DirZ;
-            Vector phi;
-            Pseudovectors.ComputePhiTriangolareInversa(an, p.LS.M, out phi);
-            Vector mphi = p.LS.M.MultiplyVector(phi);
-            return mphi * ((me ^ e) / (mphi ^ e));
+            Vector shape;
+            List<ModalValues> modes = an.TypeLoadDistribution == TypeOfLoadDistribution.Modal || an.TypeLoadDistribution == TypeOfLoadDistribution.Displacement || an.TypeLoadDistribution == TypeOfLoadDistribution.Push
+                ? DatabaseManager.database.Select<ModalValues>(DatabaseBase.Tables.ModalValues, an.PushModal_ModalAnalysisKey, 1).OrderBy(o => o.Mode).ToList() : null;
+            Func<ModalValues, double> mass = o => o.Mx_pcent * an.DirX * an.DirX + o.My_pcent * an.DirY * an.DirY + o.Mz_pcent * an.DirZ * an.DirZ;
+            switch (an.TypeLoadDistribution)
+            {
+                case TypeOfLoadDistribution.Seismic:
+                    Vector phi;
+                    Pseudovectors.ComputePhiTriangolareInversa(an, p.LS.M, out phi);
+                    shape = p.LS.M.MultiplyVector(phi);
+                    break;
+                case TypeOfLoadDistribution.Modal:
+                case TypeOfLoadDistribution.Displacement:
+                    shape = Stored(c, p.LS.N, an.PushModal_ModalAnalysisKey, 1, modes.OrderByDescending(mass).Select(o => o.Mode).FirstOrDefault());
+                    if (an.TypeLoadDistribution == TypeOfLoadDistribution.Modal)
+                        shape = p.LS.M.MultiplyVector(shape);
+                    break;
+                case TypeOfLoadDistribution.Push:
+                    double sum = 0;
+                    List<int> used = (an.PushModal_Type == PushModalTypeEnum.PushModalSingleMode ? new[] { an.PushModal_SingleMode }
+                        : an.PushModal_Type == PushModalTypeEnum.PushModalMassType ? modes.TakeWhile(o => (sum += mass(o)) - mass(o) < an.PushModalMassMin).Select(o => o.Mode)
+                        : an.PushModalSets.Where(o => o.State).Select(o => o.Mode)).ToList();
+                    SpectralResponse spectrum;
+                    c.SpectralResponses.TryGetValue(an.PushModal_Spectrum, out spectrum);
+                    shape = new Vector(p.LS.N);
+                    foreach (ModalValues mode in modes.Where(o => used.Contains(o.Mode)))
+                    {
+                        double factor = an.PushModal_Type == PushModalTypeEnum.PushModalSingleMode ? 1 : (mode.Gammax * an.DirX + mode.Gammay * an.DirY + mode.Gammaz * an.DirZ) * (spectrum == null ? 1 : spectrum.A((float)mode.Tn));
+                        shape = shape + p.LS.M.MultiplyVector(Stored(c, p.LS.N, an.PushModal_ModalAnalysisKey, 1, mode.Mode)) * factor;
+                    }
+                    break;
+                default:
+                    return me;
+            }
+            return shape * ((me ^ e) / (shape ^ e));
+        }
+
+        /// <summary>
+        /// Start of an analysis from the end of its initial analysis (InitialAnalysisKey, in the
+        /// same combination or its first): the last stored displacements in p.U, and their
+        /// resisting forces kept on as the constant loads. False without an initial analysis.
+        /// </summary>
+        internal static bool Initial(Program p, Collections c, Analysis an, int comb)
+        {
+            Analysis initial;
+            if (!c.Analyses.TryGetValue(an.InitialAnalysisKey, out initial) || initial.States.Count == 0)
+                return false;
+            int k = initial.States.ContainsKey(comb) ? comb : initial.States.First().Key;
+            p.U.CopyFrom(Stored(c, p.LS.N, initial.Key, k, initial.States[k].Step));
+            p.Structure.ConstantLoad = new Vector(p.LS.N);
+            p.Structure.Assemble(p.U, p.Structure.ConstantLoad, null);
+            return true;
+        }
+
+        /// <summary>
+        /// Displacements on the DOFs of a stored step of an analysis, each DOF from the state of
+        /// the node or rigid element it belongs to.
+        /// </summary>
+        internal static Vector Stored(Collections c, int n, int analysisKey, int combination, int step)
+        {
+            List<NodeState> nodes = DatabaseManager.database.Select<NodeState>(DatabaseBase.Tables.NodeStates, analysisKey, combination, step);
+            List<ElementState> elements = DatabaseManager.database.Select<ElementState>(DatabaseBase.Tables.ElementStates, analysisKey, combination, step);
+            if (step < 1 || nodes.Count + elements.Count == 0)
+                throw new InvalidOperationException("Step " + step + " of analysis " + analysisKey + " is not executed");
+            Vector u = new Vector(n);
+            foreach (ComputationalElement el in ModelManager.RigidElements(c).Concat(c.NodeC.Collection.Values))
+            {
+                double[] state = el is NodeC ? nodes.FirstOrDefault(o => o.NodeKey == el.Key)?.U : elements.FirstOrDefault(o => o.ElementKey == el.Key && o.GetType() == el.Status?.GetType())?.U;
+                for (int j = 0; state != null && j < Math.Min(state.Length, el.Aff.Count); j++)
+                    if (el.Aff[j].N == 1 && el.Aff[j].Read_Alfa(0) == 1.0)
+                        u[el.Aff[j].Read_Gdl(0) - 1] = state[j];
+            }
+            return u;
         }
 
         private static void Spread(Vector f, AfferenceMatrix aff, double force)
