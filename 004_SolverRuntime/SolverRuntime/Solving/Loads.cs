@@ -147,8 +147,7 @@ namespace SolverRuntime.Solving
             Vector e = ex * an.DirX + ey * an.DirY;
             e = e + ez * an.DirZ;
             Vector shape;
-            List<ModalValues> modes = an.TypeLoadDistribution == TypeOfLoadDistribution.Modal || an.TypeLoadDistribution == TypeOfLoadDistribution.Displacement || an.TypeLoadDistribution == TypeOfLoadDistribution.Push
-                ? DatabaseManager.database.Select<ModalValues>(DatabaseBase.Tables.ModalValues, an.PushModal_ModalAnalysisKey, 1).OrderBy(o => o.Mode).ToList() : null;
+            List<ModalValues> modes = DatabaseManager.database.Select<ModalValues>(DatabaseBase.Tables.ModalValues, an.PushModal_ModalAnalysisKey, 1).OrderBy(o => o.Mode).ToList();
             Func<ModalValues, double> mass = o => o.Mx_pcent * an.DirX * an.DirX + o.My_pcent * an.DirY * an.DirY + o.Mz_pcent * an.DirZ * an.DirZ;
             switch (an.TypeLoadDistribution)
             {
