@@ -42,6 +42,8 @@ namespace SolverRuntime.Analyses
                     loads.Add(new KeyValuePair<Vector, LoadDynamicFunction>(Loads.Dynamic(p, collections, an, load), f));
             double dt = an.AnalysisStepSize;
             int steps = (int)Math.Round(loads.Sum(o => o.Value.Values.Last().Time) / dt);
+            if (steps == 0)
+                p.LogAnalysisEvent_RaiseEvent("No dynamic load with a load function of some duration: no step to integrate.");
             p.Structure.ReferenceLoad = new Vector(n);
             Vector initial = Loads.Initial(p, collections, an, combination) ? p.Structure.ConstantLoad : new Vector(n);
             p.Structure.ConstantLoad = initial + Load(loads, n, 0);
