@@ -24,7 +24,8 @@ namespace SolverRuntime.Analyses
     /// combination. Steps of AnalysisStepSize go on up to the load factor Mult (force control)
     /// or until the control point has moved by TargetDisplacement (displacement control); the
     /// adaptive methods halve the step when one fails. Each step is stored with its point of
-    /// the pushover curve, from step 0 (after the constant loads of a seismic analysis).
+    /// the pushover curve, from step 0 (after the constant loads of a seismic analysis). An
+    /// analysis with an initial analysis starts from its end, whose loads stay on (Loads.Initial).
     /// </summary>
     internal class NonLinearStaticAnalysis : IAnalysisStrategy
     {
@@ -41,6 +42,7 @@ namespace SolverRuntime.Analyses
             Vector loads = Loads.Combination(p, collections, n, an, combination);
             p.Structure.ConstantLoad = an.IsSeismic ? loads : new Vector(n);
             p.Structure.ReferenceLoad = an.IsSeismic ? Loads.Seismic(p, collections, an) : loads;
+            bool restart = Loads.Initial(p, collections, an, combination);
 
             Vector M_ex, M_ey, M_ez, ex, ey, ez, masses;
             Pseudovectors.ComputePseudovector(p, collections, n, out M_ex, out M_ey, out M_ez, out ex, out ey, out ez, out masses);
@@ -75,8 +77,9 @@ namespace SolverRuntime.Analyses
                 }
                 return control;
             }
-            // The constant loads of a seismic analysis first, in a step that does not raise the load factor.
-            if (an.IsSeismic)
+            // The constant loads of a seismic analysis first, in a step that does not raise the load factor
+            // (on an initial analysis' state, they are those that hold it).
+            if (an.IsSeismic && !restart)
                 flag = Solve(p, collections, algo, integrator, an, combination, 0, 0);
             StoreCurve(0, integrator.Lambda);
             while (flag >= 0 && !p.toStop && !completed && dLambda > 0)
@@ -129,7 +132,7 @@ namespace SolverRuntime.Analyses
             return flag;
         }
 
-        private static AnalysisStateExitEnum Exit(Program p, int flag)
+        internal static AnalysisStateExitEnum Exit(Program p, int flag)
         {
             if (flag == -2)
                 return AnalysisStateExitEnum.MaxIterations;
@@ -140,17 +143,18 @@ namespace SolverRuntime.Analyses
             return AnalysisStateExitEnum.ConvergenceFail;
         }
 
-        /// <summary>Displacement along dir of the node that moves most along it.</summary>
-        private static double MaxDisplacement(Collections collections, Vector U, Vector3 dir)
+        /// <summary>Displacement along dir of the node that moves most along it (the nodes of the rigid elements move with them).</summary>
+        internal static double MaxDisplacement(Collections collections, Vector U, Vector3 dir)
         {
             double max = 0;
-            foreach (NodeC node in collections.NodeC.Collection.Values)
-            {
-                var mp = new ModelPoint { ElementKey = node.Key, ElementType = ElementTypeEnum.NodeC };
-                double d = Vector3.Dot(Loads.PointDisplacement(collections, mp, U), dir);
-                if (Math.Abs(d) > Math.Abs(max))
-                    max = d;
-            }
+            foreach (ComputationalElement el in ModelManager.RigidElements(collections).Concat(collections.NodeC.Collection.Values))
+                foreach (Vector3 x in el is NodeC ? new[] { el.G } : el.NodeKeys.Select(k => collections.Nodes.Get(k).Point))
+                {
+                    var mp = new ModelPoint { ElementKey = el.Key, ElementType = el.TypeElem, Point = x };
+                    double d = Vector3.Dot(Loads.PointDisplacement(collections, mp, U), dir);
+                    if (Math.Abs(d) > Math.Abs(max))
+                        max = d;
+                }
             return max;
         }
     }
