@@ -26,9 +26,9 @@ namespace ModelLibrary
         }
 
         /// <summary>
-        /// New empty model made by the given wizard, with a layer for each kind of element and the
-        /// action categories G1, G2, Q with their partial factors. When setAsIstance is true it
-        /// becomes the model in use.
+        /// New empty model made by the given wizard, with a layer for each kind of element, the
+        /// action categories G1, G2, Q with their partial factors and load condition 1, the self
+        /// weight. When setAsIstance is true it becomes the model in use.
         /// </summary>
         public Model(WizardEnum wizard, bool setAsIstance)
         {
@@ -36,6 +36,7 @@ namespace ModelLibrary
             WizardData = WizardBase.Create(wizard);
             AddDefaultLayers();
             AddDefaultActionTables();
+            AddSelfWeightCondition();
             AddDefaultCombinationCoefficients();
             if (setAsIstance)
                 _istance = this;
@@ -123,6 +124,16 @@ namespace ModelLibrary
             };
             foreach (var t in tables)
                 Collections.ActionTables.Add(t.Key, t);
+        }
+
+        // Load condition 1, which the solver takes as the self weight of the elements: a permanent
+        // structural load (action G1, with its partial factors), never the main load.
+        void AddSelfWeightCondition()
+        {
+            var g1 = Collections.ActionTables[1];
+            Collections.LoadConditions.Add(1, new Objects.Loads.LoadCondition { Id = 1, Name = "Self weight", Description = "Self weight", Action = 1,
+                GammaFavEQU = g1.GammaFavEQU, GammaUnfavEQU = g1.GammaUnfavEQU, GammaFavSTR = g1.GammaFavSTR, GammaUnfavSTR = g1.GammaUnfavSTR,
+                GammaFavGEO = g1.GammaFavGEO, GammaUnfavGEO = g1.GammaUnfavGEO, MassInDirX = 1, MassInDirY = 1, MassInDirZ = 1 });
         }
 
         // Combination coefficients ψ0, ψ1, ψ2 of the categories of variable actions (EN 1990).

@@ -39,7 +39,7 @@ namespace Examples
             ModelOperations.UpdateComputationalModelEvent += () => ModelMesher.UpdateComputationalModel(c);
             ModelOperations.UpdateComputationalModel(model, true);
 
-            c.LoadConditions.Add(1, new LoadCondition { Id = 1, Name = "Self weight", GammaUnfavSTR = 1.3 });
+            c.LoadConditions[1] = new LoadCondition { Id = 1, Name = "Self weight", GammaUnfavSTR = 1.3 };
             c.LoadConditions.Add(2, new LoadCondition { Id = 2, Name = "Live", GammaUnfavSTR = 1.5 });
             c.LoadCombinations.Add(1, new LoadCombination { Key = 1, Name = "ULS", LimitState = LimitStateEnum.SLU_ALL });
             c.Analyses.Add(1, new Analysis { Key = 1, Name = "Static", LoadCombinationKey = 1 });

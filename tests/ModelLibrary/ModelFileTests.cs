@@ -38,7 +38,7 @@ namespace Tests.ModelLibrary
             var q = new Quad(new Bridge(), 1, new[] { 1, 2, 3, 4 }, new Vector3[4], new[] { 0.4f, 0.4f, 0.4f, 0.4f });
             q.Interfaces[2].Add(9);
             c.Quads.Insert(q);
-            c.LoadConditions.Add(1, new LoadCondition { Id = 1, Name = "Dead", GammaUnfavSTR = 1.3, MassInDirX = 1 });
+            c.LoadConditions[1] = new LoadCondition { Id = 1, Name = "Dead", GammaUnfavSTR = 1.3, MassInDirX = 1 };
             var an = new Analysis { Key = 1, Name = "Modal", AnalysisTypeEnum = TypeAnalysisEnum.Modal, NumberOfEigenModes = 6 };
             an.States.Add(1, new AnalysisState(1, 1) { State = AnalysisStateEnum.Executed, Step = 6 });
             c.Analyses.Add(1, an);

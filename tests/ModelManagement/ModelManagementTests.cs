@@ -60,7 +60,7 @@ namespace Tests.ModelManagement
         public void LoadCombinationsAreGeneratedFromConditionsAndSchemas()
         {
             var c = NewModel().Collections;
-            c.LoadConditions.Add(1, new LoadCondition { Id = 1, Name = "G1", GammaUnfavSTR = 1.3, GammaFavSTR = 1 });
+            c.LoadConditions[1] = new LoadCondition { Id = 1, Name = "G1", GammaUnfavSTR = 1.3, GammaFavSTR = 1 };
             c.LoadConditions.Add(2, new LoadCondition { Id = 2, Name = "Traffic", TypeData = TypeDataEnum.Vehicle, GammaUnfavSTR = 1.35 });
             c.Templates.Add(10, new Schema { Key = 10, Name = "S1", VehicleCoeff = 0.75f, NumPositionsDefined = 2 });
             c.Templates.Add(11, new Schema { Key = 11, Name = "S2", VehicleCoeff = 1, NumPositionsDefined = 1 });
@@ -89,7 +89,7 @@ namespace Tests.ModelManagement
         public void UserCombinationKeepsItsCoefficientsAndStatesFollowTheSubCombinations()
         {
             var c = NewModel().Collections;
-            c.LoadConditions.Add(1, new LoadCondition { Id = 1, Name = "G1" });
+            c.LoadConditions[1] = new LoadCondition { Id = 1, Name = "G1" };
             var user = new LoadCombination { Key = 1, Name = "User", LimitState = LimitStateEnum.U };
             c.LoadCombinations.Add(1, user);
             LoadTemplateManager.UpdateLoadCombination(c, user);
