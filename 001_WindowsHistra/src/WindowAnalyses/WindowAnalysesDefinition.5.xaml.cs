@@ -506,10 +506,8 @@ namespace WindowsHistra.WindowAnalyses
 
             an = ObjectCopier.Clone(an);
             an.init();
-            // Keys.Max() throws InvalidOperationException when _analyses is empty, so the fallback
-            // to new Analysis() does not prevent a failure with an empty list. For keys 0, 1 and 4
-            // the new key is 5.
-            an.Key = _analyses.Keys.Max() + 1;
+            // For keys 0, 1 and 4 the new key is 5; the first analysis gets key 1.
+            an.Key = _analyses.Count == 0 ? 1 : _analyses.Keys.Max() + 1;
             an.Name = "NewAnalysis";
             an.Description = an.Name;
 
@@ -545,9 +543,8 @@ namespace WindowsHistra.WindowAnalyses
             AdapticPhaseItem phase = new AdapticPhaseItem();
             phase.ParentKey = an.Key;
             SetMasterPoint(an);
-            // Get is cast with as, so a non-ModelPoint result gives null and the next line throws.
-            ModelPoint _masterpoint = _collections.ModelPoints.Get(an.MasterPoint) as ModelPoint;
-            phase.ModelPointKey = _masterpoint.Key;
+            // The master point, -1 (none, as a NONE phase shows it) while the model has no model point.
+            phase.ModelPointKey = an.MasterPoint;
             phase.ModelPointName = "-";
 
             // Phase keys are unique within one analysis: the next key is the current maximum plus
