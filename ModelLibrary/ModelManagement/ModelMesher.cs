@@ -83,6 +83,7 @@ namespace ModelManagement
                 UpdateInterfaces(c);
                 UpdateRestraints(c);
                 UpdateNodeC(c);
+                UpdateModelPoints(c);
             }
             finally
             {
@@ -251,6 +252,42 @@ namespace ModelManagement
                 if (c.NodeC.Get(r.NodeKeys[0]) is NodeC node)
                     for (int j = 0; j < 6; j++)
                         node.Restrained[j] |= r.Restrained[j];
+        }
+
+        /// <summary>
+        /// A model with nodes and no model point gets one on its highest node nearest the plan
+        /// centre (the control point of a capacity curve). Every model point lies on the mesh node
+        /// nearest it, on the element that carries that node's displacement (its computational
+        /// node, or the first rigid element on it); a model without such nodes has none.
+        /// </summary>
+        static void UpdateModelPoints(Collections c)
+        {
+            var carrier = new Dictionary<int, ComputationalElement>();
+            foreach (ComputationalElement e in c.NodeC.Collection.Values.Cast<ComputationalElement>().Concat(c.Quads.Collection.Values).Concat(c.Vertices.Collection.Values).Concat(c.Solids.Collection.Values))
+                foreach (int k in e is NodeC ? new[] { e.Key } : e.NodeKeys)
+                    if (!carrier.ContainsKey(k) && c.Nodes.ContainsKey(k))
+                        carrier[k] = e;
+            if (carrier.Count == 0)
+            {
+                c.ModelPoints.Clear();
+                return;
+            }
+            Func<int, Vector3> at = k => c.Nodes.Get(k).Point;
+            if (c.ModelPoints.Count == 0)
+            {
+                float top = carrier.Keys.Max(k => at(k).Z);
+                ModelDrawer.GetBoundingBox(c, out Vector3 min, out Vector3 max);
+                Vector3 centre = (min + max) / 2;
+                int node = carrier.Keys.Where(k => at(k).Z >= top - Matematics.Operations.ToleranceNode).OrderBy(k => new Vector2(at(k).X - centre.X, at(k).Y - centre.Y).Length()).First();
+                c.ModelPoints.Insert(new Objects.Analyses.ModelPoint { Point = at(node) });
+            }
+            foreach (Objects.Analyses.ModelPoint mp in c.ModelPoints.Collection.Values)
+            {
+                int node = carrier.Keys.OrderBy(k => Vector3.Distance(at(k), mp.Point)).First();
+                mp.Point = at(node);
+                mp.ElementKey = carrier[node].Key;
+                mp.ElementType = carrier[node].TypeElem;
+            }
         }
     }
 

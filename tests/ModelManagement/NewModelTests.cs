@@ -1,0 +1,117 @@
+using System;
+using System.IO;
+using System.Linq;
+using CommonObjectManagement;
+using DBManagement;
+using Microsoft.Xna.Framework;
+using ModelLibrary;
+using ModelManagement;
+using ModelManagement.ComputationalElementsOperations;
+using Objects;
+using Objects.Analyses;
+using Objects.Loads;
+using Objects.Object;
+using UtilityLibrary.Tipi;
+using Xunit;
+
+namespace Tests.ModelManagement
+{
+    // A new model as File > New makes it, then its loads, analyses and model points.
+    [Collection("Model")]
+    public class NewModelTests : IDisposable
+    {
+        readonly string dir = Path.Combine(Path.GetTempPath(), "HistraNew_" + Guid.NewGuid().ToString("N"));
+
+        public void Dispose()
+        {
+            DatabaseManager.Close();
+            if (Directory.Exists(dir))
+                Directory.Delete(dir, true);
+        }
+
+        Model NewModel()
+        {
+            var model = new Model(WizardEnum.WizardNewCustomPath, true);
+            Directory.CreateDirectory(dir);
+            ModelOperations.Init(model, dir, "", true, true);
+            return model;
+        }
+
+        // A 2 x 3 masonry wall in the XZ plane, meshed 1 x 1, restrained at its base.
+        static GeometryPanel Wall(Collections c)
+        {
+            int[] keys = new[] { new Vector3(0, 0, 0), new Vector3(2, 0, 0), new Vector3(2, 0, 3), new Vector3(0, 0, 3) }
+                .Select(p => ModelDesigner.GetOrAddNode(c, p).Key).ToArray();
+            var panel = new GeometryPanel { NodeKeys = keys, QuadLengthMax = 1 };
+            panel.SetProperties(ModelDesigner.MasonryMaterialKey, c.Nodes.Get(keys[0]).Point, c.Nodes.Get(keys[1]).Point, HorizzontalAlignmentEnum.Center, HorizzontalAlignmentEnum.Center, 0.4f, 0.4f);
+            c.GeometryPanels.Insert(panel);
+            c.GeometryLineRestraints.Insert(new GeometryLineRestraint(panel.Key, panel.TypeElem, 0, Vector3.Zero, new Vector3(2, 0, 0), keys[0], keys[1], 0.5f, 0.3f, HorizzontalAlignmentEnum.Center));
+            ModelMesher.UpdateComputationalModel(c);
+            return panel;
+        }
+
+        // The load condition window reads the conditions' highest key and the action tables; the
+        // solver loads condition 1 with the self weight when a combination takes it.
+        [Fact]
+        public void NewModelHasTheSelfWeightCondition()
+        {
+            Model model = NewModel();
+            Collections c = model.Collections;
+            LoadCondition selfWeight = c.GetLoadConditions().Values.Single();
+            Assert.Equal((1, "G1"), (selfWeight.Id, c.ActionTables[selfWeight.Action].ShortName));
+            Wall(c);
+            c.LoadCombinations.Add(1, new LoadCombination { Key = 1, Name = "ULS", LimitState = LimitStateEnum.SLU_ALL });
+            c.Analyses.Add(1, new Analysis { Key = 1, Name = "Static", AnalysisTypeEnum = TypeAnalysisEnum.Static, LoadCombinationKey = 1 });
+            LoadTemplateManager.UpdateLoadCombinations(c);
+            DatabaseManager.Init(model.DBresults);
+
+            new global::SolverRuntime.Program().RunAnalyses(ref model);
+
+            Assert.Equal(1.3f, ((CombinationCoefficientData)c.LoadCombinations[1].Coefficient.Rows[0][selfWeight.Name]).Value);
+            Assert.True(c.Quads.Collection.Values.Min(q => q.Status.U[2]) < 0);
+        }
+
+        // The mesh gives the wall one model point, on its top node at mid-length, which the
+        // analysis takes as its control point; the pushover curve is stored for it.
+        [Fact]
+        public void PushoverCurveIsStoredForTheModelPointOfTheMesh()
+        {
+            Model model = NewModel();
+            Collections c = model.Collections;
+            Wall(c);
+            ModelPoint mp = c.ModelPoints.Collection.Values.Single();
+            Assert.Equal(new Vector3(1, 0, 3), mp.Point);
+            Assert.Contains(c.Nodes.Collection.Values.Single(n => n.Point == mp.Point).Key, c.Quads.Get(mp.ElementKey).NodeKeys);
+            c.LoadCombinations.Add(1, new LoadCombination { Key = 1, Name = "Masses", LimitState = LimitStateEnum.U });
+            var an = new Analysis { Key = 1, Name = "Push", AnalysisTypeEnum = TypeAnalysisEnum.Pushover, LoadCombinationKey = 1, IsSeismic = true, Mult = 1.0 / 32, AnalysisStepSize = 1f / 64 };
+            c.Analyses.Add(1, an);
+            LoadTemplateManager.UpdateLoadCombinations(c);
+            ModelPointOperations.UpdateAnalysis(c, an);
+            ModelPointOperations.UpdateMasterPointAnalysis(c, an);
+            DatabaseManager.Init(model.DBresults);
+
+            new global::SolverRuntime.Program().RunAnalyses(ref model);
+
+            DBModelManager.dbOutputManager.GetPushOverDataFromDB(1, 1, mp.Key, Vector3.UnitX, out double[] d, out double[] f);
+            Assert.Equal(2, d.Length);
+            Assert.True(d[1] > d[0] && d[0] > 0 && f[1] > f[0]);
+        }
+
+        // A wall meshed again keeps its model point on a quad that stands on the point's node.
+        [Fact]
+        public void ModelPointFollowsTheMesh()
+        {
+            Collections c = NewModel().Collections;
+            GeometryPanel panel = Wall(c);
+            ModelPoint mp = c.ModelPoints.Collection.Values.Single();
+            panel.QuadLengthMax = 0.5f;
+            panel.IsGeometryModified = true;
+            ModelMesher.UpdateComputationalModel(c);
+
+            Assert.Equal(new Vector3(1, 0, 3), mp.Point);
+            int node = c.Nodes.Collection.Values.Single(n => n.Point == mp.Point).Key;
+            Assert.Contains(node, c.Quads.Get(mp.ElementKey).NodeKeys);
+            Assert.Same(mp, c.ModelPoints.Collection.Values.Single());
+        }
+    }
+}
