@@ -17,7 +17,7 @@ namespace ReportLibrary
     {
         public static List<ReportTableEnum> Tables()
         {
-            return Enum.GetValues(typeof(ReportTableEnum)).Cast<ReportTableEnum>().Where(t => t != ReportTableEnum.Null).ToList();
+            return Enum.GetValues(typeof(ReportTableEnum)).Cast<ReportTableEnum>().Where(t => t != ReportTableEnum.Null).Distinct().ToList();
         }
 
         public static List<TableItem> Analyses(Model model)
