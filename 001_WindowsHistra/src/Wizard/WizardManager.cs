@@ -131,7 +131,7 @@ namespace WindowsHistra.Wizard
 
                         keyFrame = ModelDesigner.TryAddGeometryFrameBy2Point(ref _model.Collections,
                             l1, l2,
-                            Model.wizardFrame.Floors[i].BeamTemplateKey,
+                            Model.wizardFrame.Floors[i].ColumnTemplateKey,
                             FrameSectionAlignmentEnum.Center);
                         if (keyFrame != 0)
                         {
