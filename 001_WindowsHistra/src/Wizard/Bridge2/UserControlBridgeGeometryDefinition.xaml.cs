@@ -311,12 +311,12 @@ namespace WindowsHistra.Wizard.Bridge2
                     case 2:
                         for (int i = 0; i < dialog.NumberOfSpan; i++)
                         {
-                            // Both inserts target the same position after the selected span, so
-                            // each pass leaves a span followed by a pier right after it.
-                            Model.wizardBridge.InsertElementAfterIndex(index, new Pier(Model.wizardBridge.GetLastPile()));
+                            // Both inserts target the same position after the selected span, the
+                            // span first, so each pass leaves a pier followed by a span right after it.
                             span = new Span(Model.wizardBridge.GetLastSpan());
                             span.W = Model.wizardBridge.getWidthBridge();
                             Model.wizardBridge.InsertElementAfterIndex(index, span);
+                            Model.wizardBridge.InsertElementAfterIndex(index, new Pier(Model.wizardBridge.GetLastPile()));
 
                         }
                         updateTab();

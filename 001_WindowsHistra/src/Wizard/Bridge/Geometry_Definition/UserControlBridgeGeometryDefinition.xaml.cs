@@ -426,13 +426,14 @@ namespace WindowsHistra.Wizard.Bridge.Geometry_Definition
                         break;
                     case 2:
                         // Inserting after the index keeps the selected tab where it is, so there
-                        // is no reselect step here.
+                        // is no reselect step here. The span goes in first, so the pier lands
+                        // between it and the selected span.
                         for (int i = 0; i < add.NumberOfSpan; i++)
                         {
-                            Model.wizardBridge.InsertElementAfterIndex(selectedTabItem, new ModelLibrary.Wizard.Bridge.Pier(Model.wizardBridge.GetLastPile()));
                             ModelLibrary.Wizard.Bridge.Span span = new ModelLibrary.Wizard.Bridge.Span(Model.wizardBridge.GetLastSpan());
                             span.W = Model.wizardBridge.getWidthBridge();
                             Model.wizardBridge.InsertElementAfterIndex(selectedTabItem, span);
+                            Model.wizardBridge.InsertElementAfterIndex(selectedTabItem, new ModelLibrary.Wizard.Bridge.Pier(Model.wizardBridge.GetLastPile()));
                         }
                         updateTab(true);
                         break;
