@@ -202,15 +202,27 @@ namespace ModelManagement
         }
 
         /// <summary>
-        /// A line restraint on every quad edge lying on a geometric line restraint.
+        /// A line restraint on every quad edge lying on a geometric line restraint, or on the edge
+        /// of its panel nearest to it (a line drawn on the panel's face), with the restrained DOFs
+        /// its restraints had (all, for a new one).
         /// </summary>
         static void UpdateRestraints(Collections c)
         {
-            foreach (Restraint r in c.Restraints.Collection.Values.Where(r => r.ParentTypeElement == ElementTypeEnum.GeometryLineRestraint).ToList())
+            var old = c.Restraints.Collection.Values.Where(r => r.ParentTypeElement == ElementTypeEnum.GeometryLineRestraint).ToList();
+            foreach (Restraint r in old)
                 c.Restraints.Remove(r.Key);
             foreach (GeometryLineRestraint glr in c.GeometryLineRestraints.Collection.Values)
             {
                 Vector3 a = c.Nodes.Get(glr.NodeKeys[0]).Point, b = c.Nodes.Get(glr.NodeKeys[1]).Point;
+                if (c.TryGetElement(glr.ParentKey, glr.ParentTypeElement) is GeometryPanel panel)
+                {
+                    Vector3[] p = panel.NodeKeys.Select(k => c.Nodes.Get(k).Point).ToArray();
+                    int e = Enumerable.Range(0, p.Length).OrderBy(i => Vector3.Distance(p[i] + p[(i + 1) % p.Length], a + b)).First();
+                    a = p[e];
+                    b = p[(e + 1) % p.Length];
+                }
+                // An edited set of DOFs first: the restraints of one line share it.
+                bool[] dofs = old.Where(r => r.ParentKey == glr.Key).Select(r => r.Restrained).OrderBy(d => d.All(x => x)).FirstOrDefault();
                 var done = new HashSet<Tuple<int, int>>();
                 foreach (ComputationalElement q in c.Quads.Collection.Values.Cast<ComputationalElement>().Concat(c.Vertices.Collection.Values))
                 {
@@ -218,7 +230,7 @@ namespace ModelManagement
                     {
                         int k1 = q.NodeKeys[i], k2 = q.NodeKeys[(i + 1) % q.NodeKeys.Length];
                         if (OnSegment(c.Nodes.Get(k1).Point, a, b) && OnSegment(c.Nodes.Get(k2).Point, a, b) && done.Add(Tuple.Create(Math.Min(k1, k2), Math.Max(k1, k2))))
-                            AddRestraint(c, glr, new[] { k1, k2 }, glr.MaterialKey);
+                            AddRestraint(c, glr, new[] { k1, k2 }, glr.MaterialKey).Restrained = (bool[])(dofs ?? new[] { true, true, true, true, true, true }).Clone();
                     }
                 }
             }
