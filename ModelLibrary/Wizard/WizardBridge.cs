@@ -5,9 +5,10 @@ using UtilityLibrary.Tipi;
 namespace ModelLibrary.Wizard
 {
     /// <summary>
-    /// Parameters a model wizard builds its model from.
+    /// Parameters a model wizard builds its model from; the vault and frame wizards keep only
+    /// their kind here (their pages hold the rest).
     /// </summary>
-    public abstract class WizardBase
+    public class WizardBase
     {
         [Serialize("Wizard")] public WizardEnum Wizard { get; set; }
 
@@ -23,6 +24,13 @@ namespace ModelLibrary.Wizard
                     return new WizardArch { Wizard = wizard };
                 case WizardEnum.Dome:
                     return new WizardDome { Wizard = wizard };
+                case WizardEnum.BarrelVaults:
+                case WizardEnum.CrossVaults:
+                case WizardEnum.DomicalVaults:
+                case WizardEnum.CloisterVaults:
+                case WizardEnum.SpecchioVaults:
+                case WizardEnum.Frame:
+                    return new WizardBase { Wizard = wizard };
                 default:
                     return null;
             }
