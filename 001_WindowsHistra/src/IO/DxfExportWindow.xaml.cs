@@ -43,6 +43,7 @@ namespace WindowsHistra.IO
             this.Icon = ResourcesManager.ImageHelper.Icon;
             // Index 1 is the default quad type, and item order must match the SaveQuadDxfEnum
             // values because the index is cast straight to that enum.
+            this.ComboBoxQuadType.ItemsSource = Enum.GetValues(typeof(UtilityLibrary.Tipi.SaveQuadDxfEnum));
             this.ComboBoxQuadType.SelectedIndex = 1;           
         }
 
