@@ -83,6 +83,7 @@ namespace ModelManagement
                 UpdateInterfaces(c);
                 UpdateRestraints(c);
                 UpdateNodeC(c);
+                UpdateModelPoints(c);
             }
             finally
             {
@@ -204,15 +205,27 @@ namespace ModelManagement
         }
 
         /// <summary>
-        /// A line restraint on every quad edge lying on a geometric line restraint.
+        /// A line restraint on every quad edge lying on a geometric line restraint, or on the edge
+        /// of its panel nearest to it (a line drawn on the panel's face), with the restrained DOFs
+        /// its restraints had (all, for a new one).
         /// </summary>
         static void UpdateRestraints(Collections c)
         {
-            foreach (Restraint r in c.Restraints.Collection.Values.Where(r => r.ParentTypeElement == ElementTypeEnum.GeometryLineRestraint).ToList())
+            var old = c.Restraints.Collection.Values.Where(r => r.ParentTypeElement == ElementTypeEnum.GeometryLineRestraint).ToList();
+            foreach (Restraint r in old)
                 c.Restraints.Remove(r.Key);
             foreach (GeometryLineRestraint glr in c.GeometryLineRestraints.Collection.Values)
             {
                 Vector3 a = c.Nodes.Get(glr.NodeKeys[0]).Point, b = c.Nodes.Get(glr.NodeKeys[1]).Point;
+                if (c.TryGetElement(glr.ParentKey, glr.ParentTypeElement) is GeometryPanel panel)
+                {
+                    Vector3[] p = panel.NodeKeys.Select(k => c.Nodes.Get(k).Point).ToArray();
+                    int e = Enumerable.Range(0, p.Length).OrderBy(i => Vector3.Distance(p[i] + p[(i + 1) % p.Length], a + b)).First();
+                    a = p[e];
+                    b = p[(e + 1) % p.Length];
+                }
+                // An edited set of DOFs first: the restraints of one line share it.
+                bool[] dofs = old.Where(r => r.ParentKey == glr.Key).Select(r => r.Restrained).OrderBy(d => d.All(x => x)).FirstOrDefault();
                 var done = new HashSet<Tuple<int, int>>();
                 foreach (ComputationalElement q in c.Quads.Collection.Values.Cast<ComputationalElement>().Concat(c.Vertices.Collection.Values))
                 {
@@ -220,7 +233,7 @@ namespace ModelManagement
                     {
                         int k1 = q.NodeKeys[i], k2 = q.NodeKeys[(i + 1) % q.NodeKeys.Length];
                         if (OnSegment(c.Nodes.Get(k1).Point, a, b) && OnSegment(c.Nodes.Get(k2).Point, a, b) && done.Add(Tuple.Create(Math.Min(k1, k2), Math.Max(k1, k2))))
-                            AddRestraint(c, glr, new[] { k1, k2 }, glr.MaterialKey);
+                            AddRestraint(c, glr, new[] { k1, k2 }, glr.MaterialKey).Restrained = (bool[])(dofs ?? new[] { true, true, true, true, true, true }).Clone();
                     }
                 }
             }
@@ -254,6 +267,42 @@ namespace ModelManagement
                 if (c.NodeC.Get(r.NodeKeys[0]) is NodeC node)
                     for (int j = 0; j < 6; j++)
                         node.Restrained[j] |= r.Restrained[j];
+        }
+
+        /// <summary>
+        /// A model with nodes and no model point gets one on its highest node nearest the plan
+        /// centre (the control point of a capacity curve). Every model point lies on the mesh node
+        /// nearest it, on the element that carries that node's displacement (its computational
+        /// node, or the first rigid element on it); a model without such nodes has none.
+        /// </summary>
+        static void UpdateModelPoints(Collections c)
+        {
+            var carrier = new Dictionary<int, ComputationalElement>();
+            foreach (ComputationalElement e in c.NodeC.Collection.Values.Cast<ComputationalElement>().Concat(c.Quads.Collection.Values).Concat(c.Vertices.Collection.Values).Concat(c.Solids.Collection.Values))
+                foreach (int k in e is NodeC ? new[] { e.Key } : e.NodeKeys)
+                    if (!carrier.ContainsKey(k) && c.Nodes.ContainsKey(k))
+                        carrier[k] = e;
+            if (carrier.Count == 0)
+            {
+                c.ModelPoints.Clear();
+                return;
+            }
+            Func<int, Vector3> at = k => c.Nodes.Get(k).Point;
+            if (c.ModelPoints.Count == 0)
+            {
+                float top = carrier.Keys.Max(k => at(k).Z);
+                ModelDrawer.GetBoundingBox(c, out Vector3 min, out Vector3 max);
+                Vector3 centre = (min + max) / 2;
+                int node = carrier.Keys.Where(k => at(k).Z >= top - Matematics.Operations.ToleranceNode).OrderBy(k => new Vector2(at(k).X - centre.X, at(k).Y - centre.Y).Length()).First();
+                c.ModelPoints.Insert(new Objects.Analyses.ModelPoint { Point = at(node) });
+            }
+            foreach (Objects.Analyses.ModelPoint mp in c.ModelPoints.Collection.Values)
+            {
+                int node = carrier.Keys.OrderBy(k => Vector3.Distance(at(k), mp.Point)).First();
+                mp.Point = at(node);
+                mp.ElementKey = carrier[node].Key;
+                mp.ElementType = carrier[node].TypeElem;
+            }
         }
     }
 
