@@ -93,8 +93,8 @@ namespace Tests.ModelManagement
             new global::SolverRuntime.Program().RunAnalyses(ref model);
 
             DBModelManager.dbOutputManager.GetPushOverDataFromDB(1, 1, mp.Key, Vector3.UnitX, out double[] d, out double[] f);
-            Assert.Equal(2, d.Length);
-            Assert.True(d[1] > d[0] && d[0] > 0 && f[1] > f[0]);
+            Assert.Equal(3, d.Length);
+            Assert.True(d[2] > d[1] && d[1] > 0 && f[2] > f[1]);
         }
 
         // A wall meshed again keeps its model point on a quad that stands on the point's node.

@@ -65,7 +65,7 @@ namespace Tests.ModelManagement
             load.LoadtemplateItemList.Add(1, new LoadTemplateItem { Key = 1, IdLoadCondition = 2, Value = -8800, Direction = DirectionEnum.Z });
             c.Templates.Add(52, load);
             c.LoadConditions.Clear();
-            c.LoadConditions.Add(1, new LoadCondition { Id = 1, Name = "G1" });
+            c.LoadConditions[1] = new LoadCondition { Id = 1, Name = "G1" };
             c.LoadConditions.Add(2, new LoadCondition { Id = 2, Name = "Q" });
             var comb = new LoadCombination { Key = 1, Name = "C1" };
             comb.Coefficient.Columns.Add("G1", typeof(CombinationCoefficientData));

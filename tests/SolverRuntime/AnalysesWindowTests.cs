@@ -26,7 +26,7 @@ namespace Tests.SolverRuntime
         {
             DatabaseManager.Init(Path.Combine(Path.GetTempPath(), "window_" + Guid.NewGuid() + ".db"));
             var model = new Model();
-            model.Collections.LoadConditions.Add(1, new LoadCondition { Id = 1, Name = "G1" });
+            model.Collections.LoadConditions[1] = new LoadCondition { Id = 1, Name = "G1" };
             var comb = new LoadCombination { Key = 1, Name = "C1" };
             comb.Coefficient.Columns.Add("G1", typeof(CombinationCoefficientData));
             comb.Coefficient.Rows.Add(new CombinationCoefficientData(TypeDataEnum.Number, 1, TypeDataEnum.Number));

@@ -43,7 +43,7 @@ namespace Tests.SolverRuntime
             }
             for (int i = 1; i <= 4; i++)
                 c.Frames.Insert(new Frame { Key = i, NodeKeys = new[] { i, i + 1 }, SectionTemplateKey = 2 });
-            c.LoadConditions.Add(1, new LoadCondition { Id = 1, Name = "G1" });
+            c.LoadConditions[1] = new LoadCondition { Id = 1, Name = "G1" };
             var comb = new LoadCombination { Key = 1, Name = "C1" };
             comb.Coefficient.Columns.Add("G1", typeof(CombinationCoefficientData));
             comb.Coefficient.Rows.Add(new CombinationCoefficientData(TypeDataEnum.Number, 1, TypeDataEnum.Number));

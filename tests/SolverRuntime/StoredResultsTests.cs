@@ -66,7 +66,7 @@ namespace Tests.SolverRuntime
             }
             joint.SlidOutPlan.Add(new SpringCoulomb02 { K = 200000 });
             c.Interfaces.Insert(joint);
-            c.LoadConditions.Add(1, new LoadCondition { Id = 1, Name = "G1" });
+            c.LoadConditions[1] = new LoadCondition { Id = 1, Name = "G1" };
             c.LoadConditions.Add(2, new LoadCondition { Id = 2, Name = "Q2" });
             var comb = new LoadCombination { Key = 1, Name = "C1" };
             comb.Coefficient.Columns.Add("G1", typeof(CombinationCoefficientData));
