@@ -35,9 +35,13 @@ namespace TeltaZo
             return Convert.FromBase64String(s);
         }
 
+        /// <summary>
+        /// Hidden texts (LanguageClassCommon's) are read by their literal from a resource absent
+        /// from the repo, so this throws MissingManifestResourceException, as fr does.
+        /// </summary>
         public static string DecodeBase64(this string s)
         {
-            return Encoding.UTF8.GetString(Convert.FromBase64String(s));
+            return new ResourceManager(typeof(StringUti)).GetString(s);
         }
 
         /// <summary>
