@@ -1,4 +1,5 @@
 using System;
+using System.Resources;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -8,8 +9,10 @@ namespace Crypter
     /// licence server's answers.</summary>
     public static class SecurityUtil
     {
-        private const string _passphrase = "CRYPTER_PASSPHRASE_PLACEHOLDER";
-        private static readonly byte[] _salt = Encoding.ASCII.GetBytes("CRYPTER_SALT_PLACEHOLDER");
+        /// <summary>The key and salt sit in a resource absent from the repo: reading them throws
+        /// MissingManifestResourceException, so nothing is encrypted or decrypted and the check refuses.</summary>
+        private static string _passphrase => new ResourceManager(typeof(SecurityUtil)).GetString(nameof(_passphrase));
+        private static byte[] _salt => Encoding.ASCII.GetBytes(new ResourceManager(typeof(SecurityUtil)).GetString(nameof(_salt)));
 
         public static string Encrypt(string plainText)
         {
