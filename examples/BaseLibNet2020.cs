@@ -32,7 +32,7 @@ namespace Examples
                 vFieldsAttributes = new Dictionary<string, AutoFieldsControl.DataDefinitionAttribute>
                 {
                     ["Beam.Name"] = new AutoFieldsControl.StringDefinitionAttribute(label: "Name", columnSize: 120),
-                    ["Beam.Span"] = new AutoFieldsControl.NumberDefinitionAttribute(label: "Span", decimals: 2),
+                    ["Beam.Span"] = new AutoFieldsControl.NumberDefinitionAttribute(label: "Span", decimals: 2) { columnSize = 80 },
                 },
             };
             helper.Init(grid);

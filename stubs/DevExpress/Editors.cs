@@ -281,6 +281,7 @@ namespace DevExpress.XtraEditors
         public new RepositoryItemSpinEdit Properties { get { return (RepositoryItemSpinEdit)base.Properties; } }
         NumericUpDown UpDown { get { return (NumericUpDown)InnerControl; } }
         public override string EditorTypeName { get { return "SpinEdit"; } }
+        public override int CalcMinHeight() { return UpDown.PreferredHeight; }
         public override object EditValue
         {
             get { return base.EditValue; }

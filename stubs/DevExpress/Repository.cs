@@ -215,7 +215,7 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemCheckEdit : RepositoryItem
     {
-        string caption;
+        string caption = string.Empty;
         public RepositoryItemCheckEdit() { CheckBoxOptions = new CheckBoxOptions(); }
         public string Caption { get { return caption; } set { caption = value; OnPropertiesChanged(); } }
         public CheckBoxOptions CheckBoxOptions { get; private set; }
