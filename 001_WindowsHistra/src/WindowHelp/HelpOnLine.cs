@@ -50,7 +50,7 @@ namespace WindowsHistra.WindowHelp
             string pathFile = DefaultValues.pathManualsRoaming + "\\" + fileName;
 
             string errorMessage = "";
-            bool bool_Connection = UnityMainIdeUtility.CheckForInternetConnection(ref errorMessage);
+            bool bool_Connection = Software.CheckForInternetConnection(ref errorMessage);
 
             if (bool_Connection == true)
             {

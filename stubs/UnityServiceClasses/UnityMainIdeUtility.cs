@@ -1,18 +1,13 @@
+// Stand-in for UnityServiceClasses, the client of the vendor's update service (last published
+// version, download and start of the installer, whether the licence allows this version), compiled
+// into ModelLibrary. That service is not here: the installed version is the last one, so no update
+// is offered or started, and like every licence server's stand-in it refuses the licence's update period.
 using UtilityLibrary;
 
-// Stands in for the client of the vendor's update service (last published version, download and
-// start of the installer, whether the licence allows this version). That service is not here: the
-// installed version is the last one, so no update is offered or started, and like every licence
-// server's stand-in it refuses the licence's update period. The internet check is the real one.
 namespace UnityServiceClasses
 {
     public static class UnityMainIdeUtility
     {
-        public static bool CheckForInternetConnection(ref string errorMessage)
-        {
-            return Software.CheckForInternetConnection(ref errorMessage);
-        }
-
         /// <summary>
         /// True when a newer version is published; lastVersion is the last published version,
         /// isUpdated whether it is installed; updateNotAllowed whether the licence's update period
