@@ -57,12 +57,6 @@ namespace MatrixManager
             Changed();
         }
 
-        public void Set(int i, int j, double v)
-        {
-            _rows[i][j] = v;
-            Changed();
-        }
-
         public double Read(int i, int j)
         {
             double v;

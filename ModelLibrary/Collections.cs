@@ -89,11 +89,6 @@ namespace ModelLibrary
             }
         }
 
-        public List<Analysis> GetAnalyses(TypeAnalysisEnum type)
-        {
-            return Analyses.Values.Where(a => a.AnalysisTypeEnum == type).ToList();
-        }
-
         /// <summary>
         /// Nonlinear static analyses (nonlinear, nonlinear static and pushover).
         /// </summary>

@@ -43,14 +43,13 @@ namespace Examples
             {
                 e.plot.style.Set(Color.SteelBlue, 2);
                 e.plot.Rectangle(new Point2d(40, 40), new Point2d(e.width - 40, e.height - 40), false);
-                e.plot.Circle(new Point3d(e.width / 2.0, e.height / 2.0, 0), 30, true);
             };
             drawPage.Controls.Add(panel);
 
             if (Array.IndexOf(args, "--auto") >= 0)
             {
                 var timer = new Timer { Interval = 1000 };
-                timer.Tick += (s, e) => { timer.Stop(); Console.WriteLine("rows shown: " + ((DevExpress.XtraGrid.Views.Grid.GridView)grid.MainView).RowCount); form.Close(); };
+                timer.Tick += (s, e) => { timer.Stop(); Console.WriteLine("columns: " + ((DevExpress.XtraGrid.Views.Grid.GridView)grid.MainView).Columns.Count); form.Close(); };
                 timer.Start();
             }
             Application.Run(form);

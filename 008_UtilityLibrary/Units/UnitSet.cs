@@ -90,11 +90,6 @@ namespace UtilityLibrary.Units
             return (float)(value / Factor(figure));
         }
 
-        public double ConvertToBase(double value, DimensionalFigureEnum figure)
-        {
-            return value * Factor(figure);
-        }
-
         public float ConvertToBase(float value, DimensionalFigureEnum figure)
         {
             return (float)(value * Factor(figure));

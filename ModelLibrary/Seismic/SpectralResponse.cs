@@ -72,13 +72,7 @@ namespace CommonIDEControls.CustomStandard
             if (field == value)
                 return;
             field = value;
-            Update();
             IsModifiedEvent?.Invoke(this, false);
-        }
-
-        /// <summary>Recomputes the values that follow from the others.</summary>
-        protected virtual void Update()
-        {
         }
     }
 

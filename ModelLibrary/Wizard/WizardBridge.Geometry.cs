@@ -164,28 +164,18 @@ namespace ModelLibrary.Wizard
         #region Abscissas and lengths
 
         /// <summary>
-        /// Length of element i along the bridge: the top width b2 of a support, the clear span L
+        /// Length of element e along the bridge: the top width b2 of a support, the clear span L
         /// of a span, 0 for the other entries.
         /// </summary>
-        public float getElementLenght(int i)
-        {
-            return getElementLenght(DataList[i]);
-        }
-
         public float getElementLenght(object e)
         {
             return e is Span s ? s.L : e is BridgeElement b ? b.b2 : 0;
         }
 
         /// <summary>
-        /// Height of element i: support height with its foundation, or the arch rise with the
+        /// Height of element e: support height with its foundation, or the arch rise with the
         /// crown thickness.
         /// </summary>
-        public float getElementHeigth(int i)
-        {
-            return getElementHeigth(DataList[i]);
-        }
-
         public float getElementHeigth(object e)
         {
             return e is Span s ? s.Crown + s.Tt : e is BridgeElement b ? b.H + b.Hf : 0;

@@ -85,16 +85,6 @@ namespace DevExpress.Utils.DPI
     public class ScaleHelper { }
 }
 
-namespace DevExpress.Utils.Text
-{
-    /// <summary>Text laid out for a label: the string and its measured bounds.</summary>
-    public class StringInfo
-    {
-        public string Text;
-        public Rectangle Bounds;
-    }
-}
-
 namespace DevExpress.Utils.Text.Internal
 {
     public class StringBlock

@@ -4,7 +4,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using DevExpress.Utils.Drawing;
-using DevExpress.Utils.Text;
 using DevExpress.XtraEditors.Controls;
 
 namespace DevExpress.XtraEditors.ViewInfo
@@ -22,15 +21,6 @@ namespace DevExpress.XtraEditors.ViewInfo
         public new LabelControl OwnerControl { get { return (LabelControl)base.OwnerControl; } }
         /// <summary>The text the label paints.</summary>
         public virtual string DisplayText { get { return Text; } }
-        protected internal StringInfo StringInfo { get; set; }
-        /// <summary>The size of the text: on one line, or wrapped within predWidth when the label grows vertically.</summary>
-        public Size CalcTextSize(string text, bool useHotkeyPrefix, LabelAutoSizeMode mode, int predWidth)
-        {
-            TextFormatFlags flags = useHotkeyPrefix ? TextFormatFlags.Default : TextFormatFlags.NoPrefix;
-            if (mode == LabelAutoSizeMode.Vertical)
-                return TextRenderer.MeasureText(text ?? string.Empty, OwnerControl.Font, new Size(Math.Max(1, predWidth), int.MaxValue), flags | TextFormatFlags.WordBreak);
-            return TextRenderer.MeasureText(text ?? string.Empty, OwnerControl.Font, Size.Empty, flags);
-        }
     }
 
     public class SimpleButtonViewInfo : BaseStyleControlViewInfo

@@ -91,14 +91,6 @@ namespace DevExpress.XtraBars.Docking
         public event LayoutAllowEventHandler BeforeLoadLayout;
         public event LayoutUpgradeEventHandler LayoutUpgrade;
 
-        public DockPanel AddPanel(DockStyle dock, string id, string text)
-        {
-            DockPanel p = new DockPanel { ID = id, Text = text, Dock = dock };
-            Panels.Add(p);
-            Form?.Controls.Add(p);
-            return p;
-        }
-
         public void SaveLayoutToStream(Stream stream)
         {
             XmlWriterSettings s = new XmlWriterSettings { Indent = true, CloseOutput = false };
@@ -146,19 +138,4 @@ namespace DevExpress.XtraBars.Docking
         public void SaveLayoutToXml(string path) { using (FileStream f = File.Create(path)) SaveLayoutToStream(f); }
         public void RestoreLayoutFromXml(string path) { using (FileStream f = File.OpenRead(path)) RestoreLayoutFromStream(f); }
     }
-}
-
-namespace DevExpress.XtraBars.Customization
-{
-    public class CustomizationControl : UserControl { }
-}
-
-namespace DevExpress.XtraBars.Localization
-{
-    public class BarLocalizer
-    {
-        public virtual string GetLocalizedString(BarString id) { return DevExpress.XtraEditors.Controls.LocalizerText.FromName(id.ToString()); }
-        protected virtual DevExpress.XtraBars.Customization.CustomizationControl CreateCustomizationControl() { return new DevExpress.XtraBars.Customization.CustomizationControl(); }
-    }
-    public enum BarString { None }
 }

@@ -385,14 +385,6 @@ namespace DevExpress.XtraGrid.Views.Grid
         /// <summary>The list object behind the focused row, or null.</summary>
         public object GetFocusedRow() { DataGridView g = Grid; return g?.CurrentRow?.DataBoundItem; }
         public object GetRow(int rowHandle) { DataGridView g = Grid; return g == null || rowHandle < 0 || rowHandle >= g.Rows.Count ? null : g.Rows[rowHandle].DataBoundItem; }
-        public int RowCount { get { DataGridView g = Grid; return g == null ? 0 : g.Rows.Count - (g.AllowUserToAddRows ? 1 : 0); } }
-        public object GetRowCellValue(int rowHandle, GridColumn column)
-        {
-            DataGridView g = Grid;
-            foreach (DataGridViewColumn dc in g.Columns)
-                if (dc.Tag == column) return g.Rows[rowHandle].Cells[dc.Index].Value;
-            return null;
-        }
         /// <summary>Removes the selected rows from the list the grid shows.</summary>
         public void DeleteSelectedRows()
         {

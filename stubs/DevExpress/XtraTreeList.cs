@@ -61,8 +61,6 @@ namespace DevExpress.XtraTreeList
         public TreeListNode Node { get; private set; }
         public bool Handled { get; set; }
     }
-    public delegate void CustomDrawNodeCellEventHandler(object sender, CustomDrawNodeCellEventArgs e);
-    public delegate void CustomDrawNodeCheckBoxEventHandler(object sender, CustomDrawNodeCheckBoxEventArgs e);
     public class NodeEventArgs : EventArgs { public NodeEventArgs(TreeListNode node) { Node = node; } public TreeListNode Node { get; private set; } }
     public delegate void NodeEventHandler(object sender, NodeEventArgs e);
 

@@ -14,8 +14,6 @@ namespace TeltaZo
 		public Point2d(double x, double y) { X = x; Y = y; }
 
 		public static Point2d operator +(Point2d a, Point2d b) { return new Point2d(a.X + b.X, a.Y + b.Y); }
-		public static Point2d operator -(Point2d a, Point2d b) { return new Point2d(a.X - b.X, a.Y - b.Y); }
-		public static Point2d operator *(Point2d p, Transform2d t) { return t.Apply(p); }
 
 		public bool IsNull() { return double.IsNaN(X) || double.IsNaN(Y); }
 
@@ -62,13 +60,6 @@ namespace TeltaZo
 		public static Point3d operator -(Point3d a) { return new Point3d(-a.X, -a.Y, -a.Z); }
 		public static Point3d operator *(Point3d a, double v) { return new Point3d(a.X * v, a.Y * v, a.Z * v); }
 		public static Point3d operator *(Point3d p, Transform3d t) { return t.Apply(p); }
-
-		public static Point3d Cross(Point3d a, Point3d b)
-		{
-			return new Point3d(a.Y * b.Z - a.Z * b.Y, a.Z * b.X - a.X * b.Z, a.X * b.Y - a.Y * b.X);
-		}
-
-		public static double Dot(Point3d a, Point3d b) { return a.X * b.X + a.Y * b.Y + a.Z * b.Z; }
 
 		/// <summary>
 		/// The direction of the point seen from the origin: azimuth from +X toward +Y, elevation

@@ -154,15 +154,6 @@ namespace TeltaZo
 			Rectangle(new Point2d(x, y), new Point2d(x + w, y + h), filled);
 		}
 
-		/// <summary>
-		/// A circle of radius (in world units) around center.
-		/// </summary>
-		public void Circle(Point3d center, double radius, bool filled)
-		{
-			Point3d c = Transformed(center);
-			DoCircle(c.To2d(), c, radius * fullScale, filled);
-		}
-
 		public virtual void PolyFace(List<Point3d> points, List<Face> faces, IEnumerable<Color> verticesColor, bool smooth = false)
 		{
 			Color color = verticesColor.FirstOrDefault();
@@ -312,11 +303,6 @@ namespace TeltaZo
 			this.zMin = zMin;
 			this.zMax = zMax;
 		}
-
-		/// <summary>
-		/// The picture drawn when the plot made its own bitmap.
-		/// </summary>
-		public Bitmap bitmap { get { return own; } }
 
 		protected override void DoPolyg(Polyg3d pol)
 		{
