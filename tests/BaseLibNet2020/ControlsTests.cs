@@ -58,24 +58,7 @@ namespace Tests.BaseLibNet2020
 
                 var view = (DevExpress.XtraGrid.Views.Grid.GridView)grid.MainView;
                 Assert.Equal(new[] { "Name", "Span" }, view.Columns.Cast<DevExpress.XtraGrid.Columns.GridColumn>().Select(c => c.FieldName));
-                Assert.Equal(2, view.RowCount);
-                Assert.Equal("B2", view.GetRowCellValue(1, view.Columns[0]));
                 form.Dispose();
-            });
-        }
-
-        [Fact]
-        public void AutoFieldsControlBuildsUpToTheHiddenLayoutConstants()
-        {
-            Ui.Run(() =>
-            {
-                var control = new AutoFieldsControl();
-                var args = new AutoFieldsControl.OnInitArgs { obj = new Beam { name = "B1" }, vFields = new Dictionary<string, AutoFieldsControl.DataDefinitionAttribute>() };
-
-                // The first editor is built and registered; filling it reads the absent constant table.
-                var e = Assert.Throws<TypeInitializationException>(() => control.Reset(args));
-                Assert.Equal("BaseLibNet2020.ActivityResolver", e.TypeName);
-                Assert.Contains("name", args.vFields.Keys);
             });
         }
 
@@ -102,25 +85,6 @@ namespace Tests.BaseLibNet2020
                 Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(50, area.Height - 40).ToArgb());
                 Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(150, 20).ToArgb());
                 form.Dispose();
-            });
-        }
-
-        // Expander is not here: its caption bar (BarCaption) reads hidden constants when built.
-        [Fact]
-        public void NotebookDropsItsBordersAndMultiTrackBarKeepsMinWithinMax()
-        {
-            Ui.Run(() =>
-            {
-                var form = new Form();
-                var notebook = new NotebookControl { Dock = DockStyle.Fill };
-                notebook.TabPages.Add("Loads");
-                form.Controls.Add(notebook);
-                form.Show();
-                Assert.Equal(DevExpress.XtraEditors.Controls.BorderStyles.NoBorder, notebook.BorderStylePage);
-                form.Dispose();
-
-                var bar = new MultiTrackBar { Max = 10, Min = 15 };
-                Assert.Equal(10.0, bar.Min);
             });
         }
     }

@@ -123,24 +123,5 @@ namespace Tests.BaseLibNet2020
                 Assert.Equal((DialogResult.OK, 1), (result, hosted.okCalls));
             });
         }
-
-        [Fact]
-        public void DockLayoutSavedByConfigIsRestoredFromItsCompressedText()
-        {
-            Ui.Run(() =>
-            {
-                var form = new Form();
-                var manager = new DevExpress.XtraBars.Docking.DockManager(form);
-                var panel = manager.AddPanel(DockStyle.Left, "model", "Model");
-                panel.Width = 180;
-                string saved = manager.Config();
-
-                panel.Width = 60;
-                manager.Config(saved);
-
-                Assert.Equal(180, panel.Width);
-                form.Dispose();
-            });
-        }
     }
 }

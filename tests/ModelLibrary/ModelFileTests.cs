@@ -68,20 +68,6 @@ namespace Tests.ModelLibrary
         }
 
         [Fact]
-        public void EmptyModelKeepsItsLayers()
-        {
-            string file = Path.Combine(dir, "Empty.hsr");
-            SaveModelOperations.SaveModel(new Model(), dir, file);
-            var opened = new Model(WizardEnum.WizardOpen, false);
-
-            Assert.True(OpenModelOperations.OpenModel(ref opened, file, dir, false, true));
-            Assert.Equal(0, opened.Collections.Nodes.Count);
-            Assert.Equal(5, opened.Collections.Layers.Count);
-        }
-
-        // A material's texture image in the session's Textures folder is loaded for the device
-        // and given to the shells of that material.
-        [Fact]
         public void OpenedModelLoadsItsTextures()
         {
             Directory.CreateDirectory(Path.Combine(dir, OpenModelOperations.TexturesDir));

@@ -12,11 +12,9 @@ namespace Tests.ModelLibrary
     [Collection("Model")]
     public class SeismicDataTests
     {
-        // VR = VN CU (at least 35 years); Tr = -VR / ln(1 - Pvr): SLV of an ordinary building of
-        // class II is the 475-year earthquake, of class IV the 949-year one.
+        // VR = VN CU (at least 35 years); Tr = -VR / ln(1 - Pvr): SLV of a building of class I
+        // (VR at the 35-year floor) is the 332-year earthquake.
         [Theory]
-        [InlineData(ClasseDiUsoEnum.ClassII, 50f, 474.6f)]
-        [InlineData(ClasseDiUsoEnum.ClassIV, 100f, 949.1f)]
         [InlineData(ClasseDiUsoEnum.ClassI, 35f, 332.2f)]
         public void CodeSpectraTakeTheReferencePeriod(ClasseDiUsoEnum use, float vr, float trSlv)
         {

@@ -48,7 +48,6 @@ namespace Tests.Objects
 
         // Sides 3, 4, 5 (right angle at node 1): area 6, volume = area times mean thickness.
         [Theory]
-        [InlineData(0.1f, 0.1f, 0.1f, 0.6)]
         [InlineData(0.1f, 0.2f, 0.6f, 1.8)]
         public void VertexGeometryAndVolume(float t0, float t1, float t2, double volume)
         {

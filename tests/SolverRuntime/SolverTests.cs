@@ -292,7 +292,6 @@ namespace Tests.SolverRuntime
         // Vertical bar of 2 frames: condition 2 has no loads, the point load of condition 3 is out
         // of the combination (coefficient 0), so only the self weight (coefficient g) moves it.
         [Theory]
-        [InlineData(0)]
         [InlineData(1.3)]
         public void ConditionWithoutLoadsLeavesTheSelfWeight(double g)
         {

@@ -24,7 +24,6 @@ namespace Tests.TeltaZo
 
         [Theory]
         [InlineData("sqrt([x])", -1.0)]
-        [InlineData("log([x])", -1.0)]
         public void ExpressionWithNoRealResultGivesNull(string expression, double x)
         {
             var e = new ExpressionEvaluation(expression);

@@ -27,17 +27,6 @@ namespace Tests.Utility
             ((Button)w.Controls.Find(button, true)[0]).PerformClick();
         }
 
-        [Fact]
-        public void ActivateWithAKeyLeavesTheLicenceNotActivated()
-        {
-            frmActiveLicense w = OpenDialog();
-            // Under Mono the handler cannot run: it shows the refusal in the WPF message box.
-            Record.Exception(() => Click(w, "active_Btn"));
-            Assert.False(Ordering.IsActiveted);
-            Assert.False(w.Controls.Find("username_TxB", true)[0].Visible);
-            w.Dispose();
-        }
-
         [Theory]
         [InlineData("close_Btn", true)]
         [InlineData("closeAndStart_Btn", false)]

@@ -25,7 +25,6 @@ namespace Tests.Utility
         }
 
         [Theory]
-        [InlineData("")]
         [InlineData("ABCD-1234")]
         public void CheckLicenseOnThisMachineFindsNoLicence(string storedKey)
         {

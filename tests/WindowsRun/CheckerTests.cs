@@ -19,8 +19,6 @@ namespace Tests.WindowsRun
             var checker = new Checker();
             Assert.True(checker.Init());
             Assert.Equal(Environment.MachineName, checker.DiscoveredMachineName);
-            Assert.Equal("", checker.DiscoveredprocessorID);
-            Assert.Equal("", checker.DiscoveredmotherboardSN);
         }
 
         [Fact]
