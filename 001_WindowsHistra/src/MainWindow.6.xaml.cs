@@ -795,6 +795,7 @@ namespace WindowsHistra
 
         private void OnExitClick(object sender, RoutedEventArgs e)
         {
+            this.Close();
         }
 
         private void ribbonMenu_Loaded(object sender, RoutedEventArgs e)
