@@ -53,6 +53,7 @@ namespace IDEcontrols.Template
             _add.Click += (s, e) => Duplicate();
             _remove.Click += (s, e) => Delete();
             ElementDetailUImanager.Add(this);
+            Init();
         }
 
         /// <summary>Fills the list with the templates of the purpose and selects the first.</summary>
