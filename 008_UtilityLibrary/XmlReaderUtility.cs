@@ -7,7 +7,8 @@ namespace UtilityLibrary
 {
     /// <summary>
     /// The list of the model files opened last, kept in an XML file:
-    /// &lt;LastFiles&gt;&lt;File&gt;path&lt;/File&gt;...&lt;/LastFiles&gt;, the newest first.
+    /// &lt;LastFiles&gt;&lt;File&gt;path&lt;/File&gt;...&lt;/LastFiles&gt;, the newest last (the
+    /// menus and the open dialog read it from its end).
     /// </summary>
     public class XmlReaderUtility
     {
@@ -30,13 +31,24 @@ namespace UtilityLibrary
             return XDocument.Load(_fileName).Root.Elements("File").Select(e => e.Value).ToList();
         }
 
-        /// <summary>Puts fileName at the top of the list (once) and keeps the newest MaxLastFiles.</summary>
+        /// <summary>Puts fileName at the end of the list (once) and keeps the newest MaxLastFiles.</summary>
         public void AddNewNodeInLastFiles(string fileName)
         {
+            RemoveNodeInLastFiles(fileName);
             List<string> files = readAllLastFiles();
-            files.RemoveAll(f => string.Equals(f, fileName, System.StringComparison.OrdinalIgnoreCase));
-            files.Insert(0, fileName);
-            new XDocument(new XElement("LastFiles", files.Take(MaxLastFiles).Select(f => new XElement("File", f)))).Save(_fileName);
+            files.Add(fileName);
+            Save(files.Skip(files.Count - MaxLastFiles));
+        }
+
+        /// <summary>Drops fileName from the list.</summary>
+        public void RemoveNodeInLastFiles(string fileName)
+        {
+            Save(readAllLastFiles().Where(f => !string.Equals(f, fileName, System.StringComparison.OrdinalIgnoreCase)));
+        }
+
+        private void Save(IEnumerable<string> files)
+        {
+            new XDocument(new XElement("LastFiles", files.Select(f => new XElement("File", f)))).Save(_fileName);
         }
     }
 }

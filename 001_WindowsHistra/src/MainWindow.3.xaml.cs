@@ -117,6 +117,7 @@ namespace WindowsHistra
             {
                 if (MessageBoxWindow.Show("Unable to find file " + fullName + ". File does not exist in this path. Do you want to remove this file from list of recently files opened?", UtilityLibrary.Software.NameHiStrA, MessageBoxButton.YesNo, MessageBoxImage.Warning) == MessageBoxResult.Yes)
                 {
+                    new XmlReaderUtility(XmlReaderUtility.LastFilesRecentlyOpenFilename).RemoveNodeInLastFiles(fullName);
                     SetLastFilesRecentlyOpen();
                 }
             }
