@@ -39,6 +39,11 @@ namespace WindowsHistra
             }
         }
 
+        private void StretchSubMenuItem_Click(object sender, RoutedEventArgs e)
+        {
+            Stretch();
+        }
+
         private void CopySubMenuItem_Click(object sender, RoutedEventArgs e)
         {
             Copy();
