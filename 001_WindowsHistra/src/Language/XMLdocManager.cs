@@ -111,7 +111,7 @@ namespace WindowsHistra.Language
 		private void WriteXMLdoc(string path)
 		{
 			WriteClass_XML(path, "ModelLibrary");
-			WriteClass_XML(path, "WindowsHistra");
+			WriteClass_XML(path, "Histra");
 			WriteClass_XML(path, "IDEcontrols");
 			WriteClass_XML(path, "UnityServiceClasses");
 			WriteClass_XML(path, "SolverRuntime");
@@ -125,7 +125,7 @@ namespace WindowsHistra.Language
 			WriteSpecificClass_XML(path, typeof(WinFormsGraphicsDevice.GraphicsDeviceUserControlWpf));
 
 			WriteUI_XML(path, "ModelLibrary");
-			WriteUI_XML(path, "WindowsHistra");
+			WriteUI_XML(path, "Histra");
 			WriteUI_XML(path, "IDEcontrols");
 			WriteUI_XML(path, "UnityServiceClasses");
 			WriteUI_XML(path, "SolverRuntime");
@@ -824,7 +824,7 @@ namespace WindowsHistra.Language
 		internal void ReadXMLdoc()
 		{
 			ReadClass_XML("ModelLibrary");
-			ReadClass_XML("WindowsHistra");
+			ReadClass_XML("Histra");
 			ReadClass_XML("IDEcontrols");
 			ReadClass_XML("SolverRuntime");
 			ReadClass_XML("SeismicVulnerabiltyLibrary");
