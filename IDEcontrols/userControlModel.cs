@@ -197,10 +197,10 @@ namespace IDEcontrols
         public void View3D() { SetView(ViewDirectionEnum.XY, true); }
         public void View3D_XY() { SetView(ViewDirectionEnum.XY, true); }
         public void View3D_XZ() { SetView(ViewDirectionEnum.ViewXZ, true); }
-        public void View3D_YZ() { SetView(ViewDirectionEnum.ViewXZ, true); SetCenterModelAsViewTarget(this, null); }
+        public void View3D_YZ() { SetView(ViewDirectionEnum.ViewYZ, true); SetCenterModelAsViewTarget(this, null); }
         public void ViewXY() { SetView(ViewDirectionEnum.XY, false); }
         public void ViewXZ() { SetView(ViewDirectionEnum.ViewXZ, false); }
-        public void ViewYZ() { SetView(ViewDirectionEnum.ViewXZ, false); }
+        public void ViewYZ() { SetView(ViewDirectionEnum.ViewYZ, false); }
 
         /// <summary>Looks along direction at the whole model.</summary>
         public void AutoZoom(ViewDirectionEnum direction)

@@ -1130,7 +1130,8 @@ namespace UtilityLibrary.Tipi
     public enum ViewDirectionEnum
     {
         XY,
-        ViewXZ
+        ViewXZ,
+        ViewYZ
     }
 
     public enum ViewTypeEnum

@@ -17,12 +17,12 @@ namespace XNALibrary
 
         /// <summary>
         /// Unit vector from the camera to the target: down the Z axis for the XY view, along Y
-        /// for the XZ view.
+        /// for the XZ view, back along X for the YZ view (Y to the right).
         /// </summary>
-        public Vector3 Direction => ViewDirection == ViewDirectionEnum.XY ? -Vector3.UnitZ : Vector3.UnitY;
+        public Vector3 Direction => ViewDirection == ViewDirectionEnum.XY ? -Vector3.UnitZ : ViewDirection == ViewDirectionEnum.ViewYZ ? -Vector3.UnitX : Vector3.UnitY;
 
         /// <summary>
-        /// Axis shown upwards: Y for the XY view, Z for the XZ view.
+        /// Axis shown upwards: Y for the XY view, Z for the XZ and YZ views.
         /// </summary>
         public Vector3 Up => ViewDirection == ViewDirectionEnum.XY ? Vector3.UnitY : Vector3.UnitZ;
 
