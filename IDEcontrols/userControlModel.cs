@@ -236,7 +236,15 @@ namespace IDEcontrols
         #region Levels and grid
         private List<float> Levels()
         {
-            return model == null ? new List<float>() : model.Collections.Nodes.Collection.Values.Select(n => n.Point.Z).Distinct().OrderBy(z => z).ToList();
+            return Coordinates(DirectionEnum.Z, n => n.Point.Z);
+        }
+
+        /// <summary>The levels of the model's grid along direction; where it has none, the coordinates of the nodes.</summary>
+        private List<float> Coordinates(DirectionEnum direction, Func<Node, float> coordinate)
+        {
+            if (model == null) return new List<float>();
+            List<float> grid = ModelGridOperations.GetLevels(model.Collections, direction);
+            return grid.Count > 0 ? grid : model.Collections.Nodes.Collection.Values.Select(coordinate).Distinct().OrderBy(v => v).ToList();
         }
 
         /// <summary>The working level becomes the height of the first selected node, or the lowest level.</summary>
@@ -269,12 +277,12 @@ namespace IDEcontrols
             return "Z = " + UnitsManagement.ConvertFromBaseToString(_level, DimensionalFigureEnum.Length, true, 2);
         }
 
-        /// <summary>Grid lines through the x and y coordinates of the nodes.</summary>
+        /// <summary>Grid lines of the model's grid along x and y, or through the coordinates of the nodes.</summary>
         public void UpdateGridCoordinate()
         {
             if (model == null) return;
-            _gridX = model.Collections.Nodes.Collection.Values.Select(n => n.Point.X).Distinct().OrderBy(x => x).ToList();
-            _gridY = model.Collections.Nodes.Collection.Values.Select(n => n.Point.Y).Distinct().OrderBy(y => y).ToList();
+            _gridX = Coordinates(DirectionEnum.X, n => n.Point.X);
+            _gridY = Coordinates(DirectionEnum.Y, n => n.Point.Y);
             Redraw();
         }
 

@@ -335,13 +335,13 @@ namespace WindowsHistra
                     _XNAcontrols.XNAcontrols[_ActiveWindowKey].model.Collections.Layers);
                 bool? levellingRet = ShowDialog(levellingWindow);
                 // ShowDialog returns bool?, and .Value would throw on null. Grid lookups are
-                // rebuilt only when the dialog confirms. The view is redrawn and the level text
-                // refreshed either way.
+                // rebuilt only when the dialog confirms. The view reads its grid lines again
+                // (and redraws) and the level text is refreshed either way.
                 if (levellingRet.Value)
                 {
                     ModelGridOperations.Init(_XNAcontrols.XNAcontrols[_ActiveWindowKey].model.Collections);
                 }
-                _XNAcontrols.XNAcontrols[_ActiveWindowKey].Redraw();
+                _XNAcontrols.XNAcontrols[_ActiveWindowKey].UpdateGridCoordinate();
                 UpdateCurrentLevelText();
             }
         }

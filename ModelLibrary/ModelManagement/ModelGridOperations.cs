@@ -28,13 +28,21 @@ namespace ModelManagement
         }
 
         /// <summary>
+        /// The levels of the visible grid lines of the model along direction, lowest first.
+        /// </summary>
+        public static List<float> GetLevels(Collections collections, DirectionEnum direction)
+        {
+            return collections.GridCoordinates.Collection.Values.Where(g => g.Visible && g.Direction == direction).Select(x => x.Coordinate).Distinct().OrderBy(x => x).ToList();
+        }
+
+        /// <summary>
         /// Reads the levels from the grid lines of the model.
         /// </summary>
         public static void Init(Collections collections)
         {
             _levels.Clear();
-            foreach (var g in collections.GridCoordinates.Collection.Values.Where(g => g.Visible).GroupBy(g => g.Direction))
-                _levels[g.Key] = g.Select(x => x.Coordinate).Distinct().OrderBy(x => x).ToList();
+            foreach (DirectionEnum d in collections.GridCoordinates.Collection.Values.Select(g => g.Direction).Distinct())
+                _levels[d] = GetLevels(collections, d);
             CurrentIndex = 0;
         }
 
