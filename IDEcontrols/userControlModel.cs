@@ -435,7 +435,7 @@ namespace IDEcontrols
             if (_tool == ViewTool.None)
             {
                 if (_modeOfUse == ModeOfUseEnum.Select) SelectNodeAt(point);
-                else Design(point);
+                else ModelOperations.Edit(model, _modeOfUse.ToString(), () => Design(point));
                 return;
             }
             _picked.Add(point);
@@ -447,13 +447,17 @@ namespace IDEcontrols
                     Log("Distance = " + UnitsManagement.ConvertFromBaseToString(delta.Length(), DimensionalFigureEnum.Length, true, 3));
                     break;
                 case ViewTool.Copying:
-                    foreach (Node n in model.Collections.Nodes.Collection.Values.Where(n => n.Selected).ToList())
-                        ModelDesigner.GetOrAddNode(model.Collections, n.Point + delta);
-                    model.IsModified = true;
+                    ModelOperations.Edit(model, "Copy", () =>
+                    {
+                        foreach (Node n in model.Collections.Nodes.Collection.Values.Where(n => n.Selected).ToList())
+                            ModelDesigner.GetOrAddNode(model.Collections, n.Point + delta);
+                    });
                     break;
                 case ViewTool.Stretching:
-                    foreach (Node n in model.Collections.Nodes.Collection.Values.Where(n => n.Selected)) n.Point += delta;
-                    model.IsModified = true;
+                    ModelOperations.Edit(model, "Stretch", () =>
+                    {
+                        foreach (Node n in model.Collections.Nodes.Collection.Values.Where(n => n.Selected)) n.Point += delta;
+                    });
                     break;
             }
             _tool = ViewTool.None;

@@ -2,7 +2,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Forms.Integration;
+using EventLoggerAndDebug;
 using ModelLibrary;
+using ModelManagement;
 using Objects;
 using UtilityLibrary.Tipi;
 
@@ -17,6 +19,8 @@ namespace IDEcontrols.PropertyControl
         private readonly System.Windows.Forms.PropertyGrid _grid = new System.Windows.Forms.PropertyGrid { ToolbarVisible = false, HelpVisible = true };
         private readonly Label _title = new Label();
         private Model _model;
+        private Collections _before;
+        private int _beforeStep = -1;
 
         public PropertyControl()
         {
@@ -26,7 +30,13 @@ namespace IDEcontrols.PropertyControl
             dock.Children.Add(_title);
             dock.Children.Add(host);
             Content = dock;
-            _grid.PropertyValueChanged += (s, e) => { if (_model != null) _model.IsModified = true; };
+            // Each change is an undo/redo step from the elements as they were when shown.
+            _grid.PropertyValueChanged += (s, e) =>
+            {
+                if (_model == null) return;
+                _before = ModelOperations.RecordEdit(_model, e.ChangedItem.Label, _before);
+                _beforeStep = UndoRedoOperations.GetUndoLastKey();
+            };
         }
 
         public ModeOfUseEnum ModeOfUse { get; set; } = ModeOfUseEnum.Select;
@@ -36,6 +46,13 @@ namespace IDEcontrols.PropertyControl
         {
             _model = model;
             List<Element> selected = Selected(model).ToList();
+            // The elements are copied again when other ones are shown or another step was
+            // recorded or undone since, not at each refresh.
+            if (_beforeStep != UndoRedoOperations.GetUndoLastKey() || !selected.Cast<object>().SequenceEqual(_grid.SelectedObjects ?? new object[0]))
+            {
+                _before = ModelOperations.CopyElements(model.Collections, new Collections());
+                _beforeStep = UndoRedoOperations.GetUndoLastKey();
+            }
             _grid.Enabled = !model.IsLocked;
             _grid.SelectedObjects = selected.Cast<object>().ToArray();
             _title.Content = ModeOfUse + ": " + (selected.Count == 1 ? selected[0].ToString() : selected.Count + " elements selected");

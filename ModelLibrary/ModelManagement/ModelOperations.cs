@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using CommonObjectManagement;
 using EventLoggerAndDebug;
 using ModelLibrary;
@@ -196,6 +197,45 @@ namespace ModelManagement
                 var cover = collections.Templates.TryGetValue(r.GetUnconfinedMaterialKey(), out TemplateBase u) ? u as MaterialBase : null;
                 fs.discretize(material, cover, null, 0, r, null);
             }
+        }
+
+        /// <summary>
+        /// Makes an edit of the model's elements (drawing, copy, stretch, delete, move, property
+        /// changes) and records it as an undo/redo step named description.
+        /// </summary>
+        public static void Edit(Model model, string description, System.Action edit)
+        {
+            Collections before = CopyElements(model.Collections, new Collections());
+            edit();
+            RecordEdit(model, description, before);
+        }
+
+        /// <summary>
+        /// Records an edit of the model's elements just made as an undo/redo step: undo puts back
+        /// the element collections of before (a CopyElements taken before the edit), redo those
+        /// the edit left; the model is marked modified. Returns the latter, the "before" of the
+        /// next edit.
+        /// </summary>
+        public static Collections RecordEdit(Model model, string description, Collections before)
+        {
+            Collections after = CopyElements(model.Collections, new Collections());
+            UndoRedoOperations.Add(description, c => CopyElements(before, (Collections)c), c => CopyElements(after, (Collections)c));
+            model.IsModified = true;
+            return after;
+        }
+
+        /// <summary>
+        /// Puts copies of the element collections of from (nodes, geometric and computational
+        /// elements, layers, grid lines, load assignments) into to, and returns to; templates,
+        /// loads and analyses are left as they are.
+        /// </summary>
+        public static Collections CopyElements(Collections from, Collections to)
+        {
+            foreach (PropertyInfo p in typeof(Collections).GetProperties())
+                for (System.Type t = p.PropertyType; t != null; t = t.BaseType)
+                    if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(ElementCollection<>))
+                        p.SetValue(to, BaseObject.CopyFrom(p.GetValue(from)));
+            return to;
         }
 
         /// <summary>
