@@ -213,13 +213,14 @@ namespace ModelManagement
         /// <summary>
         /// Records an edit of the model's elements just made as an undo/redo step: undo puts back
         /// the element collections of before (a CopyElements taken before the edit), redo those
-        /// the edit left; the model is marked modified. Returns the latter, the "before" of the
-        /// next edit.
+        /// the edit left, into this model's collections only (the steps of all open models share
+        /// one list); the model is marked modified. Returns the latter, the "before" of the next
+        /// edit.
         /// </summary>
         public static Collections RecordEdit(Model model, string description, Collections before)
         {
-            Collections after = CopyElements(model.Collections, new Collections());
-            UndoRedoOperations.Add(description, c => CopyElements(before, (Collections)c), c => CopyElements(after, (Collections)c));
+            Collections after = CopyElements(model.Collections, new Collections()), edited = model.Collections;
+            UndoRedoOperations.Add(description, c => c == edited ? CopyElements(before, edited) : c, c => c == edited ? CopyElements(after, edited) : c);
             model.IsModified = true;
             return after;
         }

@@ -58,6 +58,19 @@ namespace Tests.ModelManagement
             Assert.True(model.IsModified);
         }
 
+        // The steps of all open models share one list: a step undone on another model's
+        // collections leaves them as they are.
+        [Fact]
+        public void UndoOfAnotherModelsStepLeavesTheActiveModel()
+        {
+            Model drawn = NewModel(), active = NewModel();
+            ModelDesigner.GetOrAddNode(active.Collections, Vector3.One);
+            ModelOperations.Edit(drawn, "Node", () => ModelDesigner.GetOrAddNode(drawn.Collections, Vector3.Zero));
+
+            UndoRedoOperations.ExecuteLastUndo(ref active.Collections);
+            Assert.Equal(Vector3.One, active.Collections.Nodes.Collection.Values.Single().Point);
+        }
+
         // The grid editor's visible levels, not the nodes' heights, where the model has a grid.
         [Fact]
         public void GridLevelsAreTheVisibleGridLinesOfTheirAxis()
