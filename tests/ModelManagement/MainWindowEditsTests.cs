@@ -69,6 +69,7 @@ namespace Tests.ModelManagement
 
             UndoRedoOperations.ExecuteLastUndo(ref active.Collections);
             Assert.Equal(Vector3.One, active.Collections.Nodes.Collection.Values.Single().Point);
+            UndoRedoOperations.ExecuteLastRedo(ref active.Collections);
         }
 
         // The grid editor's visible levels, not the nodes' heights, where the model has a grid.
