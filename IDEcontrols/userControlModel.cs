@@ -196,10 +196,10 @@ namespace IDEcontrols
         public void View3D() { SetView(ViewDirectionEnum.XY, true); }
         public void View3D_XY() { SetView(ViewDirectionEnum.XY, true); }
         public void View3D_XZ() { SetView(ViewDirectionEnum.ViewXZ, true); }
-        public void View3D_YZ() { SetView(ViewDirectionEnum.ViewXZ, true); SetCenterModelAsViewTarget(this, null); }
+        public void View3D_YZ() { SetView(ViewDirectionEnum.ViewYZ, true); SetCenterModelAsViewTarget(this, null); }
         public void ViewXY() { SetView(ViewDirectionEnum.XY, false); }
         public void ViewXZ() { SetView(ViewDirectionEnum.ViewXZ, false); }
-        public void ViewYZ() { SetView(ViewDirectionEnum.ViewXZ, false); }
+        public void ViewYZ() { SetView(ViewDirectionEnum.ViewYZ, false); }
 
         /// <summary>Looks along direction at the whole model.</summary>
         public void AutoZoom(ViewDirectionEnum direction)
@@ -235,7 +235,15 @@ namespace IDEcontrols
         #region Levels and grid
         private List<float> Levels()
         {
-            return model == null ? new List<float>() : model.Collections.Nodes.Collection.Values.Select(n => n.Point.Z).Distinct().OrderBy(z => z).ToList();
+            return Coordinates(DirectionEnum.Z, n => n.Point.Z);
+        }
+
+        /// <summary>The levels of the model's grid along direction; where it has none, the coordinates of the nodes.</summary>
+        private List<float> Coordinates(DirectionEnum direction, Func<Node, float> coordinate)
+        {
+            if (model == null) return new List<float>();
+            List<float> grid = ModelGridOperations.GetLevels(model.Collections, direction);
+            return grid.Count > 0 ? grid : model.Collections.Nodes.Collection.Values.Select(coordinate).Distinct().OrderBy(v => v).ToList();
         }
 
         /// <summary>The working level becomes the height of the first selected node, or the lowest level.</summary>
@@ -268,12 +276,12 @@ namespace IDEcontrols
             return "Z = " + UnitsManagement.ConvertFromBaseToString(_level, DimensionalFigureEnum.Length, true, 2);
         }
 
-        /// <summary>Grid lines through the x and y coordinates of the nodes.</summary>
+        /// <summary>Grid lines of the model's grid along x and y, or through the coordinates of the nodes.</summary>
         public void UpdateGridCoordinate()
         {
             if (model == null) return;
-            _gridX = model.Collections.Nodes.Collection.Values.Select(n => n.Point.X).Distinct().OrderBy(x => x).ToList();
-            _gridY = model.Collections.Nodes.Collection.Values.Select(n => n.Point.Y).Distinct().OrderBy(y => y).ToList();
+            _gridX = Coordinates(DirectionEnum.X, n => n.Point.X);
+            _gridY = Coordinates(DirectionEnum.Y, n => n.Point.Y);
             Redraw();
         }
 
@@ -426,7 +434,11 @@ namespace IDEcontrols
             if (_tool == ViewTool.None)
             {
                 if (_modeOfUse == ModeOfUseEnum.Select) SelectAt(point);
-                else Design(point);
+                else
+                {
+                    Collections before = ModelOperations.CopyElements(model.Collections, new Collections());
+                    if (Design(point) != null) ModelOperations.RecordEdit(model, _modeOfUse.ToString(), before);
+                }
                 return;
             }
             _picked.Add(point);
@@ -438,13 +450,17 @@ namespace IDEcontrols
                     Log("Distance = " + UnitsManagement.ConvertFromBaseToString(delta.Length(), DimensionalFigureEnum.Length, true, 3));
                     break;
                 case ViewTool.Copying:
-                    foreach (Node n in model.Collections.Nodes.Collection.Values.Where(n => n.Selected).ToList())
-                        ModelDesigner.GetOrAddNode(model.Collections, n.Point + delta);
-                    model.IsModified = true;
+                    ModelOperations.Edit(model, "Copy", () =>
+                    {
+                        foreach (Node n in model.Collections.Nodes.Collection.Values.Where(n => n.Selected).ToList())
+                            ModelDesigner.GetOrAddNode(model.Collections, n.Point + delta);
+                    });
                     break;
                 case ViewTool.Stretching:
-                    foreach (Node n in model.Collections.Nodes.Collection.Values.Where(n => n.Selected)) n.Point += delta;
-                    model.IsModified = true;
+                    ModelOperations.Edit(model, "Stretch", () =>
+                    {
+                        foreach (Node n in model.Collections.Nodes.Collection.Values.Where(n => n.Selected)) n.Point += delta;
+                    });
                     break;
             }
             _tool = ViewTool.None;
@@ -472,13 +488,17 @@ namespace IDEcontrols
             Redraw();
         }
 
-        /// <summary>A pick in a drawing mode: ModelDesigner.Design makes the mode's element once it has its points.</summary>
-        private void Design(Vector3 point)
+        /// <summary>
+        /// A pick in a drawing mode: ModelDesigner.Design makes the mode's element once it has its
+        /// points; returns it (an undo step), null while points are missing.
+        /// </summary>
+        private Element Design(Vector3 point)
         {
-            ModelDesigner.Design(model.Collections, _modeOfUse, point);
+            Element made = ModelDesigner.Design(model.Collections, _modeOfUse, point);
             model.IsModified = true;
             updateModeOfUseEvent?.Invoke(this, new ModeOfUseEventArgs { ModeOfUse = _modeOfUse, ResponseType = ModelDrawer.ResponseType });
             Redraw();
+            return made;
         }
 
         private void MouseOnSurface(int x, int y, bool click)

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms.Integration;
+using EventLoggerAndDebug;
 using ModelLibrary;
 using ModelManagement;
 using Objects;
@@ -25,6 +26,8 @@ namespace IDEcontrols.PropertyControl
         private readonly Button _assign = new Button { Content = "Assign to the selected elements", Margin = new Thickness(2) };
         private readonly StackPanel _define = new StackPanel();
         private Model _model;
+        private Collections _before;
+        private int _beforeStep = -1;
 
         public PropertyControl()
         {
@@ -38,11 +41,18 @@ namespace IDEcontrols.PropertyControl
             dock.Children.Add(_define);
             dock.Children.Add(host);
             Content = dock;
-            _grid.PropertyValueChanged += (s, e) => { if (_model != null) ModelDesigner.SetModified(_model, _grid.SelectedObjects.OfType<Element>()); };
+            // Each change is an undo/redo step from the elements as they were when shown.
+            _grid.PropertyValueChanged += (s, e) =>
+            {
+                if (_model == null) return;
+                ModelDesigner.SetModified(_model, _grid.SelectedObjects.OfType<Element>());
+                _before = ModelOperations.RecordEdit(_model, e.ChangedItem.Label, _before);
+                _beforeStep = UndoRedoOperations.GetUndoLastKey();
+            };
             _assign.Click += (s, e) =>
             {
                 if (_model == null || !(_templates.SelectedItem is TemplateBase template)) return;
-                ModelDesigner.AssignTemplate(_model, template);
+                ModelOperations.Edit(_model, _assign.Content + ": " + template.Name, () => ModelDesigner.AssignTemplate(_model, template));
                 _model.Collections.Draw();
                 Refresh(ref _model);
             };
@@ -59,6 +69,13 @@ namespace IDEcontrols.PropertyControl
             _model = model;
             List<Element> selected = ModelSelector.AllElements(model.Collections).Where(el => el.Selected).ToList();
             if (selected.Count == 0 && ModelManagement.ModelDesigner.Drawn.ContainsKey(ModeOfUse)) selected.Add(ModelManagement.ModelDesigner.Drawn[ModeOfUse]);
+            // The elements are copied again when other ones are shown or another step was
+            // recorded or undone since, not at each refresh.
+            if (_beforeStep != UndoRedoOperations.GetUndoLastKey() || !selected.Cast<object>().SequenceEqual(_grid.SelectedObjects ?? new object[0]))
+            {
+                _before = ModelOperations.CopyElements(model.Collections, new Collections());
+                _beforeStep = UndoRedoOperations.GetUndoLastKey();
+            }
             _grid.Enabled = !model.IsLocked;
             _grid.SelectedObjects = selected.Cast<object>().ToArray();
             _title.Content = ModeOfUse + ": " + (selected.Count == 1 ? selected[0].ToString() : selected.Count + " elements selected");
