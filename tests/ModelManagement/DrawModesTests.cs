@@ -13,22 +13,12 @@ using Xunit;
 namespace Tests.ModelManagement
 {
     [Collection("Model")]
-    public class DrawModesTests : IDisposable
+    public class DrawModesTests : ModelTestsBase
     {
-        readonly string dir = Path.Combine(Path.GetTempPath(), "HistraDraw_" + Guid.NewGuid().ToString("N"));
-
-        public void Dispose()
-        {
-            if (Directory.Exists(dir))
-                Directory.Delete(dir, true);
-        }
-
         // A new model of the program with a drum (no drawing mode makes drums).
         Model NewModel(out Drum drum)
         {
-            var model = new Model(WizardEnum.WizardOpen, true);
-            Directory.CreateDirectory(dir);
-            ModelOperations.Init(model, dir, "", true, true);
+            Model model = NewModel();
             var c = model.Collections;
             drum = new Drum { NodeKey1 = ModelDesigner.GetOrAddNode(c, new Vector3(20, 0, 0)).Key, NodeKey2 = ModelDesigner.GetOrAddNode(c, new Vector3(20, 0, 3)).Key,
                 Ray1 = 3, Ray2 = 3, ThicknessBottom = 0.5f, ThicknessTop = 0.5f, MaterialKey = ModelDesigner.MasonryMaterialKey };

@@ -12,24 +12,13 @@ using Xunit;
 namespace Tests.ModelManagement
 {
     [Collection("Model")]
-    public class LineRestraintTests : IDisposable
+    public class LineRestraintTests : ModelTestsBase
     {
-        readonly string dir = Path.Combine(Path.GetTempPath(), "HistraLR_" + Guid.NewGuid().ToString("N"));
-
-        public void Dispose()
-        {
-            if (Directory.Exists(dir))
-                Directory.Delete(dir, true);
-        }
-
         // A pier 2 wide and 3 high in the YZ plane, 0.4 thick, meshed 1 x 1, whose line restraint
         // is drawn on its face at x = -0.2, as the barrel vault wizard places it under its piers.
         GeometryPanel Pier(out Collections collections)
         {
-            Directory.CreateDirectory(dir);
-            var model = new Model(WizardEnum.WizardOpen, true);
-            ModelOperations.Init(model, dir, "", true, true);
-            Collections c = collections = model.Collections;
+            Collections c = collections = NewModel().Collections;
             int[] keys = new[] { new Vector3(0, 0, 0), new Vector3(0, 2, 0), new Vector3(0, 2, 3), new Vector3(0, 0, 3) }
                 .Select(p => ModelDesigner.GetOrAddNode(c, p).Key).ToArray();
             var panel = new GeometryPanel { NodeKeys = keys, QuadLengthMax = 1 };

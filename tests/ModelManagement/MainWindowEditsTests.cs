@@ -18,15 +18,8 @@ namespace Tests.ModelManagement
     /// view records, the grid levels it reads and the YZ camera.
     /// </summary>
     [Collection("Model")]
-    public class MainWindowEditsTests
+    public class MainWindowEditsTests : ModelTestsBase
     {
-        static Model NewModel()
-        {
-            var model = new Model(WizardEnum.WizardOpen, true);
-            ModelOperations.Init(model, Path.GetTempPath(), "", true, true);
-            return model;
-        }
-
         // A frame drawn as the view draws it, then its node moved as the property panel records
         // a change; undone and redone as MainWindow.Undo/Redo do, the load combination defined
         // after the drawing stays.

@@ -22,40 +22,8 @@ using Xunit;
 namespace Tests.ModelManagement
 {
     [Collection("Model")]
-    public class ModelManagementTests : IDisposable
+    public class ModelManagementTests : ModelTestsBase
     {
-        readonly string dir = Path.Combine(Path.GetTempPath(), "HistraMM_" + Guid.NewGuid().ToString("N"));
-
-        public void Dispose()
-        {
-            if (Directory.Exists(dir))
-                Directory.Delete(dir, true);
-        }
-
-        // A model set up as a new model of the program: default materials, session folder.
-        Model NewModel()
-        {
-            var model = new Model(WizardEnum.WizardOpen, true);
-            Directory.CreateDirectory(dir);
-            ModelOperations.Init(model, dir, "", true, true);
-            return model;
-        }
-
-        // A 2 x 3 masonry panel in the XZ plane, meshed 1 x 1, with a line restraint at its base.
-        Model MeshedWall()
-        {
-            Model model = NewModel();
-            var c = model.Collections;
-            int[] keys = new[] { new Vector3(0, 0, 0), new Vector3(2, 0, 0), new Vector3(2, 0, 3), new Vector3(0, 0, 3) }
-                .Select(p => ModelDesigner.GetOrAddNode(c, p).Key).ToArray();
-            var panel = new GeometryPanel { NodeKeys = keys, QuadLengthMax = 1 };
-            panel.SetProperties(ModelDesigner.MasonryMaterialKey, c.Nodes.Get(keys[0]).Point, c.Nodes.Get(keys[1]).Point, HorizzontalAlignmentEnum.Center, HorizzontalAlignmentEnum.Center, 0.4f, 0.4f);
-            c.GeometryPanels.Insert(panel);
-            c.GeometryLineRestraints.Insert(new GeometryLineRestraint(panel.Key, panel.TypeElem, 0, Vector3.Zero, new Vector3(2, 0, 0), keys[0], keys[1], 0.5f, 0.3f, HorizzontalAlignmentEnum.Center));
-            ModelMesher.UpdateComputationalModel(c);
-            return model;
-        }
-
         [Fact]
         public void LoadCombinationsAreGeneratedFromConditionsAndSchemas()
         {

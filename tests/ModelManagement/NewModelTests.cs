@@ -18,44 +18,14 @@ namespace Tests.ModelManagement
 {
     // A new model as File > New makes it, then its loads, analyses and model points.
     [Collection("Model")]
-    public class NewModelTests : IDisposable
+    public class NewModelTests : ModelTestsBase
     {
-        readonly string dir = Path.Combine(Path.GetTempPath(), "HistraNew_" + Guid.NewGuid().ToString("N"));
-
-        public void Dispose()
-        {
-            DatabaseManager.Close();
-            if (Directory.Exists(dir))
-                Directory.Delete(dir, true);
-        }
-
-        Model NewModel()
-        {
-            var model = new Model(WizardEnum.WizardNewCustomPath, true);
-            Directory.CreateDirectory(dir);
-            ModelOperations.Init(model, dir, "", true, true);
-            return model;
-        }
-
-        // A 2 x 3 masonry wall in the XZ plane, meshed 1 x 1, restrained at its base.
-        static GeometryPanel Wall(Collections c)
-        {
-            int[] keys = new[] { new Vector3(0, 0, 0), new Vector3(2, 0, 0), new Vector3(2, 0, 3), new Vector3(0, 0, 3) }
-                .Select(p => ModelDesigner.GetOrAddNode(c, p).Key).ToArray();
-            var panel = new GeometryPanel { NodeKeys = keys, QuadLengthMax = 1 };
-            panel.SetProperties(ModelDesigner.MasonryMaterialKey, c.Nodes.Get(keys[0]).Point, c.Nodes.Get(keys[1]).Point, HorizzontalAlignmentEnum.Center, HorizzontalAlignmentEnum.Center, 0.4f, 0.4f);
-            c.GeometryPanels.Insert(panel);
-            c.GeometryLineRestraints.Insert(new GeometryLineRestraint(panel.Key, panel.TypeElem, 0, Vector3.Zero, new Vector3(2, 0, 0), keys[0], keys[1], 0.5f, 0.3f, HorizzontalAlignmentEnum.Center));
-            ModelMesher.UpdateComputationalModel(c);
-            return panel;
-        }
-
         // The load condition window reads the conditions' highest key and the action tables; the
         // solver loads condition 1 with the self weight when a combination takes it.
         [Fact]
         public void NewModelHasTheSelfWeightCondition()
         {
-            Model model = NewModel();
+            Model model = NewModel(WizardEnum.WizardNewCustomPath);
             Collections c = model.Collections;
             LoadCondition selfWeight = c.GetLoadConditions().Values.Single();
             Assert.Equal((1, "G1"), (selfWeight.Id, c.ActionTables[selfWeight.Action].ShortName));
@@ -76,7 +46,7 @@ namespace Tests.ModelManagement
         [Fact]
         public void PushoverCurveIsStoredForTheModelPointOfTheMesh()
         {
-            Model model = NewModel();
+            Model model = NewModel(WizardEnum.WizardNewCustomPath);
             Collections c = model.Collections;
             Wall(c);
             ModelPoint mp = c.ModelPoints.Collection.Values.Single();
@@ -101,7 +71,7 @@ namespace Tests.ModelManagement
         [Fact]
         public void ModelPointFollowsTheMesh()
         {
-            Collections c = NewModel().Collections;
+            Collections c = NewModel(WizardEnum.WizardNewCustomPath).Collections;
             GeometryPanel panel = Wall(c);
             ModelPoint mp = c.ModelPoints.Collection.Values.Single();
             panel.QuadLengthMax = 0.5f;

@@ -21,39 +21,15 @@ namespace Tests.ModelManagement
     // (ModelDesigner), on a new model's 2 x 3 masonry wall (t = 0.4 in the XZ plane) meshed 1 x 1
     // on a line restraint.
     [Collection("Model")]
-    public class PropertyPanelTests : IDisposable
+    public class PropertyPanelTests : ModelTestsBase
     {
-        readonly string dir = Path.Combine(Path.GetTempPath(), "HistraPP_" + Guid.NewGuid().ToString("N"));
-
-        public void Dispose()
-        {
-            if (Directory.Exists(dir))
-                Directory.Delete(dir, true);
-        }
-
-        Model Wall()
-        {
-            var model = new Model(WizardEnum.WizardOpen, true);
-            Directory.CreateDirectory(dir);
-            ModelOperations.Init(model, dir, "", true, true);
-            var c = model.Collections;
-            int[] keys = new[] { new Vector3(0, 0, 0), new Vector3(2, 0, 0), new Vector3(2, 0, 3), new Vector3(0, 0, 3) }
-                .Select(p => ModelDesigner.GetOrAddNode(c, p).Key).ToArray();
-            var panel = new GeometryPanel { NodeKeys = keys, QuadLengthMax = 1 };
-            panel.SetProperties(ModelDesigner.MasonryMaterialKey, Vector3.Zero, new Vector3(2, 0, 0), HorizzontalAlignmentEnum.Center, HorizzontalAlignmentEnum.Center, 0.4f, 0.4f);
-            c.GeometryPanels.Insert(panel);
-            c.GeometryLineRestraints.Insert(new GeometryLineRestraint(panel.Key, panel.TypeElem, 0, Vector3.Zero, new Vector3(2, 0, 0), keys[0], keys[1], 0.5f, 0.3f, HorizzontalAlignmentEnum.Center));
-            ModelMesher.UpdateComputationalModel(c);
-            return model;
-        }
-
         // The wall, selected by its group, is given a stone (w = 22000), a spring and an area
         // load -8800 = -w t along Z: the load goes on the panel only (its quads are selected with
         // it), so with the self weight it doubles the settlement of the top quad.
         [Fact]
         public void GroupSelectedWallTakesMaterialSpringAndLoadIntoTheMeshAndTheStaticRun()
         {
-            Model model = Wall();
+            Model model = MeshedWall();
             Collections c = model.Collections;
             GeometryPanel panel = c.GeometryPanels.Collection.Values.Single();
             var group = new GroupObjects { Name = "Wall" };
@@ -111,7 +87,7 @@ namespace Tests.ModelManagement
         [Fact]
         public void PanelEditReachesTheMesh()
         {
-            Model model = Wall();
+            Model model = MeshedWall();
             GeometryPanel panel = model.Collections.GeometryPanels.Collection.Values.Single();
             panel.Thickness1 = panel.Thickness2 = 0.6f;
 
@@ -128,7 +104,7 @@ namespace Tests.ModelManagement
         [Fact]
         public void EachModeOffersTheTemplatesOfItsPurpose()
         {
-            Collections c = Wall().Collections;
+            Collections c = MeshedWall().Collections;
             c.Templates.Add(60, new LoadTemplate { Key = 60, Name = "Wind", PurposeType = PurposeTypeEnum.PointLoad });
 
             Assert.Contains(PurposeTypeEnum.Masonry, PurposeTypeManager.GetPurposeTypeGroup(PurposeTypeEnum.Material, true));

@@ -52,19 +52,12 @@ namespace Tests.SolverRuntime
         {
             Model model = NewModel();
             Collections c = model.Collections;
-            c.Templates.Add(3, new MasonryMaterial { Key = 3, Ever = 1e6, Gd = 4e5, w = 18 });
-            float[,] xz = { { 0, -1 }, { 4, -1 }, { 4, 0 }, { 0, 0 }, { 4, 3 }, { 0, 3 } };
-            for (int i = 0; i < 6; i++)
-                c.Nodes.Insert(new Node(i + 1, new Vector3(xz[i, 0], 0, xz[i, 1])));
-            foreach (int[] keys in new[] { new[] { 1, 2, 3, 4 }, new[] { 4, 3, 5, 6 } })
-                c.Quads.Insert(new Quad { NodeKeys = keys, Thickness = new[] { 0.5f, 0.5f, 0.5f, 0.5f }, MaterialKey = 3 });
-            c.Restraints.Insert(new Restraint { NodeKeys = new[] { 1, 2 }, Restrained = Enumerable.Repeat(true, 6).ToArray() });
-            var joint = new Interface { NodeKeys = new[] { 4, 3 }, ParentElementKey1 = 1, ParentTypeElement1 = ElementTypeEnum.Quad, ParentElementKey2 = 2, ParentTypeElement2 = ElementTypeEnum.Quad };
+            var joint = new Interface();
             joint.Trasv_1.Add(new SpringHysteretic { K = 1e6 });
             joint.Trasv_2.Add(new SpringHysteretic { K = 1e6 });
             joint.Slid.Add(new SpringCoulomb02 { K = 1e5, Friction = 0.4 });
             joint.SlidOutPlan.Add(new SpringCoulomb02 { K = 1e5, Friction = 0.4 });
-            c.Interfaces.Insert(joint);
+            SolverTests.AddWall(c, 1, 0, new float[,] { { 0, -1 }, { 4, -1 }, { 4, 0 }, { 0, 0 }, { 4, 3 }, { 0, 3 } }, joint);
             Analysis an = Add(model, 1, TypeAnalysisEnum.NonLinearStatic);
             an.IsSeismic = true;
             an.Mult = 1;

@@ -184,23 +184,39 @@ namespace Tests.SolverRuntime
             Collections c = model.Collections;
             c.Nodes.Clear();
             c.NodeC.Clear();
-            c.Templates.Add(3, new MasonryMaterial { Key = 3, Ever = 1e6, Gd = 4e5, w = 18 });
-            float[,] xz = { { 0, 0 }, { 1, 0 }, { 1, 1 }, { 0, 1 }, { 1, 2 }, { 0, 2 } };
-            for (int i = 0; i < 6; i++)
-                c.Nodes.Insert(new Node(i + 1, new Vector3(xz[i, 0], 0, xz[i, 1])));
-            foreach (int[] keys in new[] { new[] { 1, 2, 3, 4 }, new[] { 4, 3, 5, 6 } })
-                c.Quads.Insert(new Quad { NodeKeys = keys, Thickness = new[] { 0.5f, 0.5f, 0.5f, 0.5f }, MaterialKey = 3 });
-            c.Restraints.Insert(new Restraint { NodeKeys = new[] { 1, 2 }, Restrained = Enumerable.Repeat(true, 6).ToArray() });
-            var joint = new Interface { NodeKeys = new[] { 4, 3 }, ParentElementKey1 = 1, ParentTypeElement1 = ElementTypeEnum.Quad, ParentElementKey2 = 2, ParentTypeElement2 = ElementTypeEnum.Quad };
-            for (int r = 0; r < 2; r++)
-            {
-                joint.Trasv_1.Add(new SpringHysteretic { K = 125000 });
-                joint.Trasv_2.Add(new SpringHysteretic { K = 125000 });
-                joint.Slid.Add(new SpringCoulomb02 { K = 100000 });
-            }
-            joint.SlidOutPlan.Add(new SpringCoulomb02 { K = 200000 });
-            c.Interfaces.Insert(joint);
+            AddWall(c, 1, 0, WallXZ);
             return model;
+        }
+
+        internal static readonly float[,] WallXZ = { { 0, 0 }, { 1, 0 }, { 1, 1 }, { 0, 1 }, { 1, 2 }, { 0, 2 } };
+
+        // Two masonry quads 0.5 thick (material 3: w = 18), the upper on the lower, on the nodes
+        // first to first + 5 at xz in the plane y; the lower one's base is fixed and joint (without
+        // one, 4 normal springs K = 125000 and sliding springs) joins them along their edge.
+        internal static void AddWall(Collections c, int first, float y, float[,] xz, Interface joint = null)
+        {
+            c.Templates[3] = new MasonryMaterial { Key = 3, Ever = 1e6, Gd = 4e5, w = 18 };
+            for (int i = 0; i < 6; i++)
+                c.Nodes.Insert(new Node(first + i, new Vector3(xz[i, 0], y, xz[i, 1])));
+            int[] quads = new[] { new[] { 0, 1, 2, 3 }, new[] { 3, 2, 4, 5 } }
+                .Select(keys => c.Quads.Insert(new Quad { NodeKeys = keys.Select(k => first + k).ToArray(), Thickness = new[] { 0.5f, 0.5f, 0.5f, 0.5f }, MaterialKey = 3 })).ToArray();
+            c.Restraints.Insert(new Restraint { NodeKeys = new[] { first, first + 1 }, Restrained = Enumerable.Repeat(true, 6).ToArray() });
+            if (joint == null)
+            {
+                joint = new Interface();
+                for (int r = 0; r < 2; r++)
+                {
+                    joint.Trasv_1.Add(new SpringHysteretic { K = 125000 });
+                    joint.Trasv_2.Add(new SpringHysteretic { K = 125000 });
+                    joint.Slid.Add(new SpringCoulomb02 { K = 100000 });
+                }
+                joint.SlidOutPlan.Add(new SpringCoulomb02 { K = 200000 });
+            }
+            joint.NodeKeys = new[] { first + 3, first + 2 };
+            joint.ParentElementKey1 = quads[0];
+            joint.ParentTypeElement1 = joint.ParentTypeElement2 = ElementTypeEnum.Quad;
+            joint.ParentElementKey2 = quads[1];
+            c.Interfaces.Insert(joint);
         }
 
         [Fact]

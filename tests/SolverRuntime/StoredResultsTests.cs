@@ -40,7 +40,6 @@ namespace Tests.SolverRuntime
             Collections c = model.Collections;
             c.Templates.Add(1, new SteelMaterial { Key = 1, E = 2.1e8f });
             c.Templates.Add(2, new RectangularSectionTemplate { Key = 2, B = 0.1f, H = 0.1f, MaterialKey = 1 });
-            c.Templates.Add(3, new MasonryMaterial { Key = 3, Ever = 1e6, Gd = 4e5, w = 18 });
             for (int i = 0; i < 4; i++)
             {
                 c.Nodes.Insert(new Node(i + 1, new Vector3(i, 0, 0)));
@@ -51,21 +50,8 @@ namespace Tests.SolverRuntime
                     c.Frames.Insert(new Frame { Key = i, NodeKeys = new[] { i, i + 1 }, SectionTemplateKey = 2 });
             }
             c.FrameSections.Insert(new FrameSection { Key = 1, ParentKey = 1, Abscissa = 0.5 });
-            float[,] xz = { { 0, 0 }, { 1, 0 }, { 1, 1 }, { 0, 1 }, { 1, 2 }, { 0, 2 } };
-            for (int i = 0; i < 6; i++)
-                c.Nodes.Insert(new Node(i + 5, new Vector3(xz[i, 0], 5, xz[i, 1])));
-            foreach (int[] keys in new[] { new[] { 5, 6, 7, 8 }, new[] { 8, 7, 9, 10 } })
-                c.Quads.Insert(new Quad { NodeKeys = keys, Thickness = new[] { 0.5f, 0.5f, 0.5f, 0.5f }, MaterialKey = 3 });
-            c.Restraints.Insert(new Restraint { NodeKeys = new[] { 5, 6 }, Restrained = Enumerable.Repeat(true, 6).ToArray() });
-            var joint = new Interface { NodeKeys = new[] { 8, 7 }, ParentElementKey1 = 1, ParentTypeElement1 = ElementTypeEnum.Quad, ParentElementKey2 = 2, ParentTypeElement2 = ElementTypeEnum.Quad };
-            for (int r = 0; r < 2; r++)
-            {
-                joint.Trasv_1.Add(new SpringHysteretic { K = 125000 });
-                joint.Trasv_2.Add(new SpringHysteretic { K = 125000 });
-                joint.Slid.Add(new SpringCoulomb02 { K = 100000 });
-            }
-            joint.SlidOutPlan.Add(new SpringCoulomb02 { K = 200000 });
-            c.Interfaces.Insert(joint);
+            SolverTests.AddWall(c, 5, 5, SolverTests.WallXZ);
+            Interface joint = c.Interfaces.Collection.Values.Single();
             c.LoadConditions[1] = new LoadCondition { Id = 1, Name = "G1" };
             c.LoadConditions.Add(2, new LoadCondition { Id = 2, Name = "Q2" });
             var comb = new LoadCombination { Key = 1, Name = "C1" };

@@ -118,23 +118,8 @@ namespace Tests.SolverRuntime
         {
             Model model = Traffic(2, 5);
             Collections c = model.Collections;
-            c.Templates.Add(3, new MasonryMaterial { Key = 3, Ever = 1e6, Gd = 4e5, w = 18 });
-            float[,] xz = { { 0, 0 }, { 1, 0 }, { 1, 1 }, { 0, 1 }, { 1, 2 }, { 0, 2 } };
-            for (int i = 0; i < 6; i++)
-                c.Nodes.Insert(new Node(i + 1, new Vector3(xz[i, 0], 0, xz[i, 1])));
+            SolverTests.AddWall(c, 1, 0, SolverTests.WallXZ);
             c.LoadElements.Get(1).ElementKey = 6;
-            foreach (int[] keys in new[] { new[] { 1, 2, 3, 4 }, new[] { 4, 3, 5, 6 } })
-                c.Quads.Insert(new Quad { NodeKeys = keys, Thickness = new[] { 0.5f, 0.5f, 0.5f, 0.5f }, MaterialKey = 3 });
-            c.Restraints.Insert(new Restraint { NodeKeys = new[] { 1, 2 }, Restrained = Enumerable.Repeat(true, 6).ToArray() });
-            var joint = new Interface { NodeKeys = new[] { 4, 3 }, ParentElementKey1 = 1, ParentTypeElement1 = ElementTypeEnum.Quad, ParentElementKey2 = 2, ParentTypeElement2 = ElementTypeEnum.Quad };
-            for (int r = 0; r < 2; r++)
-            {
-                joint.Trasv_1.Add(new SpringHysteretic { K = 125000 });
-                joint.Trasv_2.Add(new SpringHysteretic { K = 125000 });
-                joint.Slid.Add(new SpringCoulomb02 { K = 100000 });
-            }
-            joint.SlidOutPlan.Add(new SpringCoulomb02 { K = 200000 });
-            c.Interfaces.Insert(joint);
             c.LoadConditions[1] = new LoadCondition { Id = 1, Name = "G1" };
             LoadTemplateManager.UpdateLoadCombinations(c);
             c.Analyses[1].AnalysisTypeEnum = TypeAnalysisEnum.Static;
