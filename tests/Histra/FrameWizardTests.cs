@@ -3,6 +3,7 @@ using CommonObjectManagement;
 using Microsoft.Xna.Framework;
 using ModelLibrary;
 using ModelManagement;
+using Objects;
 using Objects.Object;
 using UtilityLibrary.Tipi;
 using Xunit;
@@ -35,6 +36,9 @@ namespace Tests.Histra
             ModelMesher.UpdateComputationalModel(c);
             Assert.True(c.NodeC.Get(ModelDesigner.GetOrAddNode(c, baseCorners[0]).Key).IsRestrained());
             Assert.False(c.NodeC.Get(ModelDesigner.GetOrAddNode(c, top[0]).Key).Restrained.Any(r => r));
+            // The column's frame has its 5 sections, the frame response window's stations.
+            Frame column = c.Frames.Collection.Values.Single();
+            Assert.Equal(new[] { 0.3, 0.9, 1.5, 2.1, 2.7 }, column.SectionKeys.Select(k => System.Math.Round(c.FrameSections.Get(k).Abscissa, 6)));
 
             foreach (var (v, d) in new[] { (0f, DirectionEnum.X), (5f, DirectionEnum.X), (0f, DirectionEnum.Y), (4f, DirectionEnum.Y), (0f, DirectionEnum.Z), (3f, DirectionEnum.Z) })
                 c.GridCoordinates.Insert(new GridCoordinate { Coordinate = v, Direction = d });

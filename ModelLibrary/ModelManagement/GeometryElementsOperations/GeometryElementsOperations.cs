@@ -8,6 +8,7 @@ using ModelManagement.Mesher;
 using Objects;
 using Objects.Loads;
 using Objects.Object;
+using Objects.Section;
 using UtilityLibrary.Tipi;
 
 namespace ModelManagement.GeometryElementsOperations
@@ -20,12 +21,17 @@ namespace ModelManagement.GeometryElementsOperations
     {
         /// <summary>
         /// Rebuilds the computational frames of f: one for each segment between consecutive
-        /// nodes of the model lying on it, with its section and material.
+        /// nodes of the model lying on it, with its section and material, and its NSections frame
+        /// sections (the response windows' stations), each in the middle of an equal part of it.
         /// </summary>
         public static void SetFrameSegments(Collections collections, GeometryFrame f)
         {
             foreach (int k in f.FrameKeys)
+            {
+                foreach (int s in collections.Frames.Get(k)?.SectionKeys ?? new List<int>())
+                    collections.FrameSections.Remove(s);
                 collections.Frames.Remove(k);
+            }
             f.FrameKeys.Clear();
             Vector3 a = collections.Nodes.Get(f.Node1).Point, b = collections.Nodes.Get(f.Node2).Point;
             List<Node> onFrame = collections.Nodes.Collection.Values.Where(n => ModelMesher.OnSegment(n.Point, a, b))
@@ -35,6 +41,9 @@ namespace ModelManagement.GeometryElementsOperations
                 var frame = new Frame { NodeKeys = new[] { onFrame[i].Key, onFrame[i + 1].Key }, SectionTemplateKey = f.SectionTemplateKey, MaterialKey = f.MaterialKey,
                     ParentKey = f.Key, ParentTypeElement = f.TypeElem, LayerKey = f.LayerKey, KeyGroupObjects = f.KeyGroupObjects };
                 f.FrameKeys.Add(collections.Frames.Insert(frame));
+                double l = Vector3.Distance(onFrame[i].Point, onFrame[i + 1].Point) / frame.NSections;
+                for (int j = 0; j < frame.NSections; j++)
+                    frame.SectionKeys.Add(collections.FrameSections.Insert(new FrameSection { ParentKey = frame.Key, ParentType = frame.TypeElem, Abscissa = (j + 0.5) * l, Length = l, TemplateKey = frame.SectionTemplateKey }));
             }
         }
 
