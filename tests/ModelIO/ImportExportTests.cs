@@ -68,16 +68,16 @@ namespace Tests.ModelIO
 
             DxfIO.ReadFromFile(c, path, 100, rs, DxfNormalEnum.AsDrawn);
             string exported = Path.Combine(dir, "out.dxf");
-            DxfIO.SaveDxf(c, exported, new object[] { SaveQuadDxfEnum.Face3D, 100f, 5 });
+            DxfIO.SaveDxf(c, exported, new object[] { SaveQuadDxfEnum.Face3D, 1f, 5 });
             DxfIO.EndingEvent -= onEnd;
             Collections again = NewModel();
             DxfIO.ReadLayers(again, exported);
-            DxfIO.ReadFromFile(again, exported, 100, new ReferenceSystem(), DxfNormalEnum.AsDrawn);
+            DxfIO.ReadFromFile(again, exported, 1, new ReferenceSystem(), DxfNormalEnum.AsDrawn);
 
             Assert.Equal((6, 2, 1, 2), (c.Nodes.Count, c.Quads.Count, c.Truss.Count, ended));
             Assert.Equal(new Vector3(400, 10, 300), c.Nodes.Get(c.Quads.Get(2).NodeKey3).Point);
             Assert.Equal(1, c.Quads.Get(1).MaterialKey);
-            Assert.Equal((2, 1), (again.Quads.Count, again.Frames.Count));
+            Assert.Equal((6, 2, 1), (again.Nodes.Count, again.Quads.Count, again.Frames.Count));
             Assert.Equal(new Vector3(400, 10, 300), again.Nodes.Get(again.Quads.Get(2).NodeKey3).Point);
         }
 

@@ -41,6 +41,8 @@ namespace WindowsHistra.IO
         {
             this.Title = Software.NameHiStrA + " - DXF export";
             this.Icon = ResourcesManager.ImageHelper.Icon;
+            // Drawing unit 1 m: the model's coordinates are written as they are.
+            this.UnitsControlDimension.Value = 1;
             // Index 1 is the default quad type, and item order must match the SaveQuadDxfEnum
             // values because the index is cast straight to that enum.
             this.ComboBoxQuadType.ItemsSource = Enum.GetValues(typeof(UtilityLibrary.Tipi.SaveQuadDxfEnum));

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using ModelLibrary;
 using System.ComponentModel;
 using IDEcontrols.Template.Load;
@@ -6,6 +7,8 @@ using System.Windows;
 using EventLoggerAndDebug;
 using UtilityLibrary;
 using Objects.Template;
+using Objects.Loads;
+using ModelManagement;
 
 namespace WindowsHistra.Load
 {
@@ -16,6 +19,7 @@ namespace WindowsHistra.Load
     {
         private Model _model = null;
         private bool _Accepted = false;
+        private List<Schema> _schemasOld;
 
         public SchemaCombinationWindow(Model model)
         {
@@ -33,6 +37,9 @@ namespace WindowsHistra.Load
                 if (MessageBoxWindow.Show("Do you want to close this window? All changes will be ignored.", Software.NameHiStrA, MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.No) == MessageBoxResult.No)
                     e.Cancel = true;
             }
+            // Closed without OK: the schemas as they were when the window opened go back in place.
+            if (!_Accepted && !e.Cancel)
+                foreach (Schema s in _schemasOld) _model.Collections.Templates[s.Key] = s;
         }
 
         /// <summary>
@@ -42,6 +49,7 @@ namespace WindowsHistra.Load
         {
             this.Title = Software.NameHiStrA + " - Load combinations";
             this.Icon = ResourcesManager.ImageHelper.Icon;
+            _schemasOld = templates.Values.OfType<Schema>().Select(s => ObjectCopier.Clone(s)).ToList();
 
             // The templates collection is passed by ref to the user control.
             schemaUserControl.Init(ref templates);
