@@ -429,7 +429,7 @@ namespace IDEcontrols
         private void Pick(Vector3 point)
         {
             if (model == null) return;
-            ModelSnapOperations.Snap(model.Collections, ref point);
+            ModelSnapOperations.Snap(model.Collections, ref point, Math.Max(_surface.Height, 1));
             updateMousePosition?.Invoke(this, new MousePositionEventArgs { Position = point });
             if (_tool == ViewTool.None)
             {
@@ -518,7 +518,7 @@ namespace IDEcontrols
         {
             Camera camera = ModelDrawer.Camera;
             float height = Math.Max(_surface.Height, 1);
-            float perPixel = 2 * camera.Distance * (float)Math.Tan(camera.FieldOfView / 2) / height;
+            float perPixel = camera.PerPixel(height);
             Vector3 right = Vector3.Cross(camera.Direction, camera.Up);
             Vector3 p = camera.Target + right * ((x - _surface.Width / 2f) * perPixel) + camera.Up * ((height / 2f - y) * perPixel);
             if (camera.ViewDirection == ViewDirectionEnum.XY) p.Z = _level;

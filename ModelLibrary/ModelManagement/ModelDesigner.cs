@@ -23,7 +23,8 @@ namespace ModelManagement
     public static class ModelDesigner
     {
         /// <summary>
-        /// Snap tolerance: a point closer than R to a node or a snap point takes its position.
+        /// Snap tolerance, in pixels of the view: a pick that shows closer than R to a node or a
+        /// snap point takes its position.
         /// </summary>
         public static float R = 10;
 
@@ -90,7 +91,7 @@ namespace ModelManagement
                     if (z1 - z0 <= Matematics.Operations.ToleranceNode || Vector3.Distance(panel.Point1, panel.Point2) <= Matematics.Operations.ToleranceNode)
                         return null;
                     panel.NodeKeys = Keys(c, panel.Point1, panel.Point2, new Vector3(p[1].X, p[1].Y, z1), new Vector3(p[0].X, p[0].Y, z1));
-                    panel.MaterialKey = Material(c, panel, MasonryMaterialKey);
+                    panel.MaterialKey = Material(c, panel.MaterialKey, MasonryMaterialKey);
                     GeometryPanelOperations.AddInCollection(ref c, panel);
                     made = panel;
                     break;
@@ -112,7 +113,7 @@ namespace ModelManagement
                 case ModeOfUseEnum.DRAW_SURFACE_BARREL_VAULT_BY_3_POINT:
                     var vault = Copy<BarrelVault>(mode);
                     vault.NodeKeys = Keys(c, p[0], p[1], p[2], p[0] + p[2] - p[1]);
-                    vault.MaterialKey = Material(c, vault, MasonryMaterialVaultKey);
+                    vault.MaterialKey = Material(c, vault.MaterialKey, MasonryMaterialVaultKey);
                     BarrelVaultOperations.AddInCollection(ref c, vault);
                     made = vault;
                     break;
@@ -121,7 +122,7 @@ namespace ModelManagement
                     arch.NodeKeys = Keys(c, p);
                     arch.Point1 = p[0];
                     arch.Point2 = p[1];
-                    arch.MaterialKey = Material(c, arch, MasonryMaterialKey);
+                    arch.MaterialKey = Material(c, arch.MaterialKey, MasonryMaterialKey);
                     ArchOperations.AddInCollection(ref c, arch);
                     made = arch;
                     break;
@@ -134,7 +135,8 @@ namespace ModelManagement
                     var fiber = Copy<Fiber>(mode);
                     FiberMaterial material = c.Templates.Values.OfType<FiberMaterial>().FirstOrDefault();
                     fiber.NodeKeys = Keys(c, p);
-                    fiber.MaterialKey = material == null ? -1 : material.Key;
+                    fiber.MaterialKey = Material(c, fiber.MaterialKey, material == null ? -1 : material.Key);
+                    material = c.Templates.Values.OfType<FiberMaterial>().FirstOrDefault(m => m.Key == fiber.MaterialKey);
                     fiber.Thickness[0] = material == null ? 0 : material.Thickness;
                     fiber.LayerKey = c.Layers.getLayerKey(LayerSetting.Frame) ?? c.Layers.LayerCurrent;
                     c.Fibers.Insert(fiber);
@@ -177,9 +179,9 @@ namespace ModelManagement
         }
 
         // The material of the drawn element when the model has it, else the designer's one.
-        static int Material(Collections c, GeometryElement e, int designerKey)
+        static int Material(Collections c, int key, int designerKey)
         {
-            return c.Templates.ContainsKey(e.MaterialKey) ? e.MaterialKey : designerKey;
+            return c.Templates.ContainsKey(key) ? key : designerKey;
         }
 
         /// <summary>
@@ -388,11 +390,12 @@ namespace ModelManagement
         public static SnapSetting SnapSetting = new SnapSetting();
 
         /// <summary>
-        /// Point the cursor at point snaps to within ModelDesigner.R: a node (end point), the
+        /// Point the cursor at point snaps to within ModelDesigner.R pixels, as ModelDrawer.Camera
+        /// shows them in a view height pixels high: a node (end point), the
         /// middle of a geometric frame or of a quad edge, or, from the last point placed, the
         /// point on the X, Y or Z line through it. False, with point unchanged, when none is near.
         /// </summary>
-        public static bool Snap(Collections collections, ref Vector3 point)
+        public static bool Snap(Collections collections, ref Vector3 point, float height)
         {
             var candidates = new List<Vector3>();
             if (SnapSetting.EndPoint)
@@ -412,7 +415,7 @@ namespace ModelManagement
                 if (SnapSetting.OrthoPointZ) candidates.Add(new Vector3(last.X, last.Y, point.Z));
             }
             Vector3 p = point;
-            var near = candidates.Where(c => Vector3.Distance(c, p) <= ModelDesigner.R).OrderBy(c => Vector3.Distance(c, p)).ToList();
+            var near = candidates.Where(c => ModelDrawer.Camera.Pixels(c, p, height) <= ModelDesigner.R).OrderBy(c => ModelDrawer.Camera.Pixels(c, p, height)).ToList();
             if (near.Count == 0)
                 return false;
             point = near[0];

@@ -29,6 +29,16 @@ namespace XNALibrary
         public Vector3 Position => Target - Direction * Distance;
 
         /// <summary>
+        /// Length in the model of one pixel of a view height pixels high, on the view plane through the target.
+        /// </summary>
+        public float PerPixel(float height) => 2 * Distance * (float)Math.Tan(FieldOfView / 2) / height;
+
+        /// <summary>
+        /// Distance in pixels between a and b as a view height pixels high shows them (across the view direction).
+        /// </summary>
+        public float Pixels(Vector3 a, Vector3 b, float height) => (a - b - Vector3.Dot(a - b, Direction) * Direction).Length() / PerPixel(height);
+
+        /// <summary>
         /// Looks along direction at target, keeping the distance.
         /// </summary>
         public void SetView(ViewDirectionEnum direction, Vector3 target)

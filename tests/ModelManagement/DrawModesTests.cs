@@ -7,6 +7,7 @@ using ModelLibrary;
 using ModelManagement;
 using Objects;
 using Objects.ComputationalElements;
+using Objects.Material;
 using UtilityLibrary.Tipi;
 using Xunit;
 
@@ -83,6 +84,47 @@ namespace Tests.ModelManagement
             ModelDesigner.SelectAt(c, new Vector3(1.9f, 0, 1.4f));
             Assert.Equal(new Element[] { panel }, ModelDesigner.ElementsSelected.OfType<GeometryElement>());
             Assert.Single(ModelDesigner.ElementsSelected.OfType<Node>());
+        }
+
+        // The picks of one drawing in mode as the view takes them: snapped as a view 600 pixels high shows them, then drawn.
+        static Element Pick(Collections c, ModeOfUseEnum mode, params Vector3[] points)
+        {
+            ModelDesigner.Nodes.Clear();
+            return points.Select(p => { ModelSnapOperations.Snap(c, ref p, 600); return ModelDesigner.Design(c, mode, p); }).ToList().Last();
+        }
+
+        [Fact]
+        public void PicksInTheViewSnapOnlyToWhatShowsWithinTheTolerance()
+        {
+            var c = MeshedWall().Collections;
+            ModelDrawer.ZoomAll(c, ViewDirectionEnum.ViewXZ);
+            var panel = (GeometryPanel)Pick(c, ModeOfUseEnum.DRAW_GEOMETRY_BY_TWO_POINTS, new Vector3(3, 0, 0), new Vector3(5, 0, 3));
+            var column = (GeometryFrame)Pick(c, ModeOfUseEnum.DRAW_GEOMETRY_1_POINT, new Vector3(7, 0, 3));
+            var frame = (GeometryFrame)Pick(c, ModeOfUseEnum.DRAW_GEOMETRY_BY_TWO_POINTS2, new Vector3(5.02f, 0, 3.03f), new Vector3(9, 0, 1));
+
+            Assert.Equal(new[] { new Vector3(3, 0, 0), new Vector3(5, 0, 0), new Vector3(5, 0, 3), new Vector3(3, 0, 3) }, panel.NodeKeys.Select(k => c.Nodes.Get(k).Point));
+            Assert.Equal((new Vector3(7, 0, 0), new Vector3(7, 0, 3)), (c.Nodes.Get(column.Node1).Point, c.Nodes.Get(column.Node2).Point));
+            Assert.Equal((new Vector3(5, 0, 3), new Vector3(9, 0, 1)), (c.Nodes.Get(frame.Node1).Point, c.Nodes.Get(frame.Node2).Point));
+        }
+
+        [Fact]
+        public void ADrawnFibreTakesTheMaterialOfTheModesFibre()
+        {
+            var c = NewModel().Collections;
+            int key = c.Templates.Keys.Max() + 1;
+            c.Templates.Add(key, new FiberMaterial { Key = key, Thickness = 0.001f });
+            c.Templates.Add(key + 1, new FiberMaterial { Key = key + 1, Thickness = 0.002f });
+            var drawn = (Fiber)ModelDesigner.Drawn[ModeOfUseEnum.DRAW_FIBER_BY_BRUSH];
+            drawn.MaterialKey = key + 1;
+            try
+            {
+                var fiber = (Fiber)Draw(c, ModeOfUseEnum.DRAW_FIBER_BY_BRUSH, Vector3.Zero, new Vector3(4, 0, 0));
+                Assert.Equal((key + 1, 0.002f), (fiber.MaterialKey, fiber.Thickness[0]));
+            }
+            finally
+            {
+                drawn.MaterialKey = -1;
+            }
         }
 
         [Fact]
