@@ -41,7 +41,7 @@ namespace Examples
 
             c.LoadConditions[1] = new LoadCondition { Id = 1, Name = "Self weight", GammaUnfavSTR = 1.3 };
             c.LoadConditions.Add(2, new LoadCondition { Id = 2, Name = "Live", GammaUnfavSTR = 1.5 });
-            c.LoadCombinations.Add(1, new LoadCombination { Key = 1, Name = "ULS", LimitState = LimitStateEnum.SLU_ALL });
+            c.LoadCombinations[1] = new LoadCombination { Key = 1, Name = "ULS", LimitState = LimitStateEnum.SLU_ALL };
             c.Analyses.Add(1, new Analysis { Key = 1, Name = "Static", LoadCombinationKey = 1 });
             LoadTemplateManager.UpdateLoadCombinations(c);
             var row = c.LoadCombinations[1].Coefficient.Rows[0];

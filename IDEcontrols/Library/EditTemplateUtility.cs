@@ -7,6 +7,7 @@ using System.Linq;
 using System.Reflection;
 using ModelLibrary;
 using Objects.Loads;
+using Objects.Material;
 using Objects.Template;
 using UtilityLibrary.Tipi;
 
@@ -14,7 +15,8 @@ namespace IDEcontrolsLibrary
 {
     /// <summary>
     /// Template work of the template editors and wizards: independent copies of a template list,
-    /// saving templates to the session folder, default bridge load schemas (no WPF here).
+    /// saving templates to the session folder, default bridge load schemas, new templates of an
+    /// editor's purpose (no WPF here).
     /// </summary>
     public class EditTemplateUtility
     {
@@ -71,6 +73,44 @@ namespace IDEcontrolsLibrary
         {
             SetDefaultSchemaTemplate(ref templates, true);
             SaveTemplates(pathSessionDir, templates, PurposeTypeEnum.Schema);
+        }
+
+        /// <summary>
+        /// The purposes of the templates the editor of purpose makes: the kinds of load for the
+        /// load templates (the user picks one), that of the material or function class the editor
+        /// is for (masonry, steel, concrete, fibre materials, dynamic load functions), else purpose.
+        /// </summary>
+        public static PurposeTypeEnum[] NewPurposes(PurposeTypeEnum purpose)
+        {
+            switch (purpose)
+            {
+                case PurposeTypeEnum.Load: return new[] { PurposeTypeEnum.AreaLoad, PurposeTypeEnum.LineLoad, PurposeTypeEnum.PointLoad, PurposeTypeEnum.VaultLoad };
+                case PurposeTypeEnum.Material_Masonry: return new[] { PurposeTypeEnum.Masonry };
+                case PurposeTypeEnum.Material_Steel: return new[] { PurposeTypeEnum.Steel };
+                case PurposeTypeEnum.Material_Concrete: return new[] { PurposeTypeEnum.Concrete };
+                case PurposeTypeEnum.Element_FiberSection: return new[] { PurposeTypeEnum.Fiber };
+                case PurposeTypeEnum.LoadDynamicFunction_Special: return new[] { PurposeTypeEnum.Adaptic_Dynamic_Load_Function };
+                default: return new[] { purpose };
+            }
+        }
+
+        /// <summary>
+        /// Adds a new template of purpose (one of NewPurposes) under a free key, named after its
+        /// purpose and key: of the class whose constructor sets that purpose (LoadTemplate for the
+        /// kinds of load); a plain material for the other materials, a plain template else.
+        /// </summary>
+        public TemplateBase AddNewTemplate(SortedList<int, TemplateBase> templates, PurposeTypeEnum purpose)
+        {
+            TemplateBase t = new TemplateBase[] { new SpringTemplate(), new MasonryMaterial(), new SteelMaterial(), new GeotecnicalMaterial(), new FiberMaterial(), new LoadDynamicFunction(), new Schema() }
+                .FirstOrDefault(c => c.PurposeType == purpose);
+            if (t == null)
+                t = NewPurposes(PurposeTypeEnum.Load).Contains(purpose) ? new LoadTemplate()
+                    : purpose == PurposeTypeEnum.Concrete || purpose.ToString().StartsWith("Material") ? new MaterialBase() : new TemplateBase();
+            t.PurposeType = purpose;
+            t.Key = templates.Count == 0 ? 1 : templates.Keys.Max() + 1;
+            t.Name = purpose + " " + t.Key;
+            templates.Add(t.Key, t);
+            return t;
         }
 
         private static object Copy(object value)

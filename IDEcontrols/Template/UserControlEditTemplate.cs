@@ -13,7 +13,9 @@ namespace IDEcontrols.Template
     /// <summary>
     /// Editor of the templates of one purpose (materials, loads, schemas ...): their list on the
     /// left, the properties of the one selected on the right. With canAddRemove templates can be
-    /// duplicated and deleted; a locked model shows them read-only.
+    /// added (a copy of the one selected; with none selected, a new one of the purpose picked in
+    /// the box beside, EditTemplateUtility.NewPurposes) and deleted; a locked model shows them
+    /// read-only.
     /// </summary>
     public class UserControlEditTemplate : UserControl
     {
@@ -23,7 +25,8 @@ namespace IDEcontrols.Template
         private readonly ListBox _list = new ListBox { DisplayMemberPath = "Name", Margin = new Thickness(2) };
         private readonly System.Windows.Forms.PropertyGrid _properties = new System.Windows.Forms.PropertyGrid { ToolbarVisible = false };
         private readonly WindowsFormsHost _host = new WindowsFormsHost();
-        private readonly Button _add = new Button { Content = "Duplicate", Margin = new Thickness(2) };
+        private readonly Button _add = new Button { Content = "Add", Margin = new Thickness(2) };
+        private readonly ComboBox _kind = new ComboBox { Margin = new Thickness(2) };
         private readonly Button _remove = new Button { Content = "Delete", Margin = new Thickness(2) };
 
         public UserControlEditTemplate(ref Model model, ref SortedList<int, TemplateBase> templates, PurposeTypeEnum purpose, bool canAddRemove = false)
@@ -32,6 +35,8 @@ namespace IDEcontrols.Template
             _templates = templates;
             _purpose = purpose;
             _host.Child = _properties;
+            _kind.ItemsSource = EditTemplateUtility.NewPurposes(purpose);
+            _kind.SelectedIndex = 0;
 
             Grid grid = new Grid();
             grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
@@ -39,6 +44,7 @@ namespace IDEcontrols.Template
             DockPanel left = new DockPanel();
             StackPanel buttons = new StackPanel { Orientation = Orientation.Horizontal, Visibility = canAddRemove ? Visibility.Visible : Visibility.Collapsed };
             buttons.Children.Add(_add);
+            if (_kind.Items.Count > 1) buttons.Children.Add(_kind);
             buttons.Children.Add(_remove);
             DockPanel.SetDock(buttons, Dock.Bottom);
             left.Children.Add(buttons);
@@ -50,7 +56,7 @@ namespace IDEcontrols.Template
 
             _list.SelectionChanged += (s, e) => _properties.SelectedObject = _list.SelectedItem;
             _properties.PropertyValueChanged += (s, e) => _list.Items.Refresh();
-            _add.Click += (s, e) => Duplicate();
+            _add.Click += (s, e) => Add();
             _remove.Click += (s, e) => Delete();
             ElementDetailUImanager.Add(this);
             Init();
@@ -62,7 +68,7 @@ namespace IDEcontrols.Template
             object selected = _list.SelectedItem;
             _list.Items.Clear();
             foreach (TemplateBase t in _templates.Values)
-                if (PurposeTypeManager.SamePurposeTypeGroup(t.PurposeType, _purpose)) _list.Items.Add(t);
+                if (PurposeTypeManager.SamePurposeTypeGroup(t.PurposeType, _purpose) || EditTemplateUtility.NewPurposes(_purpose).Contains(t.PurposeType)) _list.Items.Add(t);
             _list.SelectedItem = selected != null && _list.Items.Contains(selected) ? selected : (_list.Items.Count > 0 ? _list.Items[0] : null);
             bool locked = _model != null && _model.IsLocked;
             _properties.Enabled = !locked;
@@ -97,9 +103,15 @@ namespace IDEcontrols.Template
             _host.Dispose();
         }
 
-        private void Duplicate()
+        private void Add()
         {
-            if (!(_list.SelectedItem is TemplateBase source)) return;
+            if (!(_list.SelectedItem is TemplateBase source))
+            {
+                TemplateBase made = new EditTemplateUtility().AddNewTemplate(_templates, (PurposeTypeEnum)_kind.SelectedItem);
+                Init();
+                _list.SelectedItem = made;
+                return;
+            }
             SortedList<int, TemplateBase> one = new EditTemplateUtility().CopyFrom(new SortedList<int, TemplateBase> { { source.Key, source } });
             TemplateBase copy = one.Values[0];
             copy.Key = _templates.Count == 0 ? 1 : _templates.Keys.Max() + 1;

@@ -7,6 +7,7 @@ using EventLoggerAndDebug;
 using ModelLibrary;
 using ModelManagement.ComputationalElementsOperations;
 using Objects;
+using Objects.Loads;
 using Objects.Material;
 using Objects.Object;
 using Objects.Section;
@@ -32,7 +33,8 @@ namespace ModelManagement
         /// userFilePathAndName: with defaultTemplates it gets a masonry and a steel material (the
         /// materials new elements take), the sections the frame wizard starts from (beam 26, column
         /// 30, slab 31) and the templates saved in the session folder (a wizard's, replacing those
-        /// of the same key); with setAsIstance it becomes the model in use.
+        /// of the same key); it gets the load combination ULS (ultimate limit state) of its load
+        /// conditions; with setAsIstance it becomes the model in use.
         /// </summary>
         public static void Init(Model model, string pathSessionDir, string userFilePathAndName, bool defaultTemplates, bool setAsIstance)
         {
@@ -64,6 +66,8 @@ namespace ModelManagement
                         templates[t.Key] = t;
                 }
             }
+            model.Collections.LoadCombinations.Add(1, new LoadCombination { Key = 1, Name = "ULS", LimitState = LimitStateEnum.SLU_ALL });
+            LoadTemplateManager.UpdateLoadCombinations(model.Collections);
             ModelDesigner.MasonryMaterialKey = ModelDesigner.MasonryMaterialVaultKey = templates.Values.OfType<MasonryMaterial>().Select(t => t.Key).DefaultIfEmpty(-1).First();
             ModelDesigner.SteelMaterialKey = templates.Values.OfType<SteelMaterial>().Select(t => t.Key).DefaultIfEmpty(-1).First();
             if (setAsIstance)

@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using IDEcontrolsLibrary;
 using ModelLibrary;
+using ModelManagement;
 using Objects.Loads;
 using Objects.Material;
 using Objects.Template;
@@ -22,6 +24,24 @@ namespace Tests.IDEcontrols
             Assert.Equal("Brick", source[1].Name);
             Assert.Equal(2.5, ((MasonryMaterial)source[1]).FmVer);
             Assert.IsType<MasonryMaterial>(copy[1]);
+        }
+
+        // The editors' add makes for each menu's purpose a template of the class the code using it
+        // takes: the property panel's modes offer springs, concrete, soil and fibre materials (a
+        // drawn fibre takes the first FiberMaterial); time histories take the functions of
+        // purpose ScaledFunction.
+        [Theory]
+        [InlineData(PurposeTypeEnum.ELEMENTO_SPRING, ModeOfUseEnum.SPRING_MATERIAL, typeof(SpringTemplate))]
+        [InlineData(PurposeTypeEnum.Material_Concrete, ModeOfUseEnum.CONCRETE, typeof(MaterialBase))]
+        [InlineData(PurposeTypeEnum.Material_Geotechnical, ModeOfUseEnum.GEOBASED, typeof(GeotecnicalMaterial))]
+        [InlineData(PurposeTypeEnum.Element_FiberSection, ModeOfUseEnum.FIBER, typeof(FiberMaterial))]
+        [InlineData(PurposeTypeEnum.LoadDynamicFunction_Special, null, typeof(LoadDynamicFunction))]
+        public void NewTemplateIsOfTheClassItsUsersTake(PurposeTypeEnum purpose, ModeOfUseEnum? mode, System.Type type)
+        {
+            var c = new Collections();
+            TemplateBase t = new EditTemplateUtility().AddNewTemplate(c.Templates, EditTemplateUtility.NewPurposes(purpose).Single());
+            Assert.IsType(type, t);
+            Assert.Same(t, mode == null ? c.Templates.Values.Single(x => x.PurposeType == TemplateType.ScaledFunction) : ModelDesigner.GetTemplates(c, mode.Value).Single());
         }
 
         [Fact]

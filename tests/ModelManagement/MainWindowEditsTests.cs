@@ -33,7 +33,7 @@ namespace Tests.ModelManagement
             model.Collections.Nodes.Collection.Values[1].Point = new Vector3(4, 0, 3);
             ModelOperations.RecordEdit(model, "Point", before);
             c.LoadConditions[1] = new LoadCondition { Id = 1, Name = "G1", GammaUnfavSTR = 1.3, GammaFavSTR = 1 };
-            c.LoadCombinations.Add(1, new LoadCombination { Key = 1, Name = "ULS", LimitState = LimitStateEnum.SLU_ALL });
+            c.LoadCombinations[1] = new LoadCombination { Key = 1, Name = "ULS", LimitState = LimitStateEnum.SLU_ALL };
             LoadTemplateManager.UpdateLoadCombinations(c);
             LoadCombination combination = c.LoadCombinations[1];
 

@@ -32,7 +32,7 @@ namespace Tests.ModelManagement
             c.LoadConditions.Add(2, new LoadCondition { Id = 2, Name = "Traffic", TypeData = TypeDataEnum.Vehicle, GammaUnfavSTR = 1.35 });
             c.Templates.Add(10, new Schema { Key = 10, Name = "S1", VehicleCoeff = 0.75f, NumPositionsDefined = 2 });
             c.Templates.Add(11, new Schema { Key = 11, Name = "S2", VehicleCoeff = 1, NumPositionsDefined = 1 });
-            c.LoadCombinations.Add(1, new LoadCombination { Key = 1, Name = "ULS", LimitState = LimitStateEnum.SLU_ALL });
+            c.LoadCombinations[1] = new LoadCombination { Key = 1, Name = "ULS", LimitState = LimitStateEnum.SLU_ALL };
             c.LoadCombinations.Add(2, new LoadCombination { Key = 2, Name = "User", LimitState = LimitStateEnum.U });
             var an = new Analysis { Key = 1, Name = "Static", LoadCombinationKey = 1 };
             c.Analyses.Add(1, an);
@@ -59,7 +59,7 @@ namespace Tests.ModelManagement
             var c = NewModel().Collections;
             c.LoadConditions[1] = new LoadCondition { Id = 1, Name = "G1" };
             var user = new LoadCombination { Key = 1, Name = "User", LimitState = LimitStateEnum.U };
-            c.LoadCombinations.Add(1, user);
+            c.LoadCombinations[1] = user;
             LoadTemplateManager.UpdateLoadCombination(c, user);
             ((CombinationCoefficientData)user.Coefficient.Rows[0]["G1"]).Value = 0.8f;
             c.LoadConditions.Add(2, new LoadCondition { Id = 2, Name = "Q" });

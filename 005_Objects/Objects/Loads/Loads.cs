@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Data;
 using System.Linq;
 using Objects.Template;
@@ -159,13 +160,13 @@ namespace Objects.Loads
     /// </summary>
     public class LoadTemplateItem
     {
-        [Serialize("Key")] public int Key { get; set; }
+        [Browsable(false)] [Serialize("Key")] public int Key { get; set; }
         [Serialize("IdLoadCondition")] public int IdLoadCondition { get; set; }
         [Serialize("Value")] public double Value { get; set; }
         [Serialize("Direction")] public DirectionEnum Direction { get; set; } = DirectionEnum.Z;
 
         /// <summary>Key of the load template the item belongs to (set by the template's list).</summary>
-        public int IdLoadTemplate { get; set; } = -1;
+        [Browsable(false)] public int IdLoadTemplate { get; set; } = -1;
     }
 
     /// <summary>
@@ -184,7 +185,7 @@ namespace Objects.Loads
         /// Values of the template per load condition; each item read through the list knows this
         /// template (IdLoadTemplate).
         /// </summary>
-        [SerializeList("LoadtemplateItemList", true, false, 0, "Item")]
+        [Browsable(false)] [SerializeList("LoadtemplateItemList", true, false, 0, "Item")]
         public SortedList<int, LoadTemplateItem> LoadtemplateItemList
         {
             get
@@ -194,6 +195,22 @@ namespace Objects.Loads
                 return _items;
             }
             set { _items = value; }
+        }
+
+        /// <summary>
+        /// The items as the property grid edits them (load condition, value, direction); set, they
+        /// make the list again, each under its key or, if it has none yet, the next free one.
+        /// </summary>
+        [Category("Loads")]
+        public LoadTemplateItem[] Items
+        {
+            get { return LoadtemplateItemList.Values.ToArray(); }
+            set
+            {
+                _items = new SortedList<int, LoadTemplateItem>();
+                foreach (LoadTemplateItem item in value)
+                    _items.Add(item.Key = item.Key > 0 && !_items.ContainsKey(item.Key) ? item.Key : _items.Keys.DefaultIfEmpty().Max() + 1, item);
+            }
         }
     }
 
