@@ -21,7 +21,7 @@ namespace SolverRuntime
     /// </summary>
     public static class CommonOperations
     {
-        /// <summary>Zero displacements, velocities, system vectors and element states.</summary>
+        /// <summary>Zero displacements, velocities, system vectors, element states and the springs of the trusses and interfaces (elastic).</summary>
         internal static void SetInitial(Collections collections, LinearSystem LS, Vector U, Vector V)
         {
             LS.x.Zero();
@@ -33,6 +33,12 @@ namespace SolverRuntime
                 {
                     Array.Clear(el.Status.U, 0, el.Status.U.Length);
                     Array.Clear(el.Status.F, 0, el.Status.F.Length);
+                }
+            foreach (ComputationalElement el in collections.Truss.Collection.Values.Cast<ComputationalElement>().Concat(collections.Interfaces.Collection.Values))
+                foreach (Spring spring in el is Truss truss ? new[] { truss.Spring } : el.GetTrasv().Concat(el.GetSlid()).Concat(el.GetSlidOutPlan()))
+                {
+                    spring.F = spring.U = 0;
+                    spring.Phase = PhaseEnum.ELASTIC;
                 }
         }
 

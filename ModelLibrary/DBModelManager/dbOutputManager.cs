@@ -64,10 +64,11 @@ namespace DBModelManager
         }
 
         /// <summary>
-        /// Loads the stored states of a step into the elements and the springs of the trusses and
-        /// interfaces of the model in use (and, with intStresses, the states of the frame
-        /// sections). With envelope each component of an element keeps the larger in absolute
-        /// value of its current state and the stored one.
+        /// Loads the stored states of a step into the elements, the springs of the trusses and
+        /// interfaces and the frame sections of the model in use (the frame response windows read
+        /// the sections' states; intStresses is not needed for them, the program passes false).
+        /// With envelope each component of an element keeps the larger in absolute value of its
+        /// current state and the stored one.
         /// </summary>
         public static void GetObjectStatus(int analysisKey, int combination, int step, ResponseTypeEnum responseType, bool showWaitBar, bool intStresses, bool envelope)
         {
@@ -89,13 +90,12 @@ namespace DBModelManager
             foreach (SpringStateDBclass s in Database.Select<SpringStateDBclass>(DatabaseBase.Tables.ElementStates, analysisKey, combination, step))
                 if (c.TryGetElement(s.ElementKey, s.ElementType) is ComputationalElement el && Springs(el, s.SpringPurpose) is Spring[] springs && s.SpringIndex < springs.Length)
                     s.SetSpring(ref springs[s.SpringIndex], false);
-            if (intStresses)
-                foreach (FrameSectionState s in Database.Select<FrameSectionState>(DatabaseBase.Tables.ElementStates, analysisKey, combination, step))
-                {
-                    FrameSection fs = c.FrameSections.Get(s.ParentKey);
-                    if (fs != null)
-                        fs.Status = s;
-                }
+            foreach (FrameSectionState s in Database.Select<FrameSectionState>(DatabaseBase.Tables.ElementStates, analysisKey, combination, step))
+            {
+                FrameSection fs = c.FrameSections.Get(s.ParentKey);
+                if (fs != null)
+                    fs.Status = s;
+            }
             if (showWaitBar)
                 ProgressAnalysisEvent?.Invoke(1);
             EndTaskEvent?.Invoke();

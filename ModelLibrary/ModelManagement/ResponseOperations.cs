@@ -28,8 +28,9 @@ namespace ModelManagement
         /// displacement along dir of the model point (of the control point when point is null);
         /// the force, its moment about G or the reaction along dir of the group's elements of
         /// kind type (all kinds for All or NotDefined), with G their centroid (an element's forces
-        /// act at its first node, as a frame's end forces). Null, with errorMessage, when the
-        /// group has no such element or the response is not in the database.
+        /// act at its first node, as a frame's end forces; an interface's are its springs').
+        /// Null, with errorMessage, when the group has no such element or the response is not in
+        /// the database.
         /// </summary>
         public static double[] GetValues(Collections collections, Analysis analysis, AnalysisState state, DirectionEnum dir, string dbResults, GroupObjects group,
             WindowResponseTypeEnum response, ElementTypeEnum type, ModelPoint point, out Vector3? G, out string errorMessage)
@@ -75,11 +76,13 @@ namespace ModelManagement
                     bool moment = response == WindowResponseTypeEnum.Moment;
                     Vector3 g0 = G.Value;
                     Func<IEnumerable<ComputationalElement>, Dictionary<int, Vector3>> arms = list => list.GroupBy(e => e.Key).ToDictionary(k => k.Key, k => collections.Nodes.Get(k.First().NodeKeys[0]).Point - g0);
-                    Dictionary<int, Vector3> keys = arms(elements.Where(e => !(e is NodeC))), nodes = arms(elements.OfType<NodeC>());
+                    Dictionary<int, Vector3> keys = arms(elements.Where(e => !(e is NodeC) && !(e is Interface))), nodes = arms(elements.OfType<NodeC>()), joints = arms(elements.OfType<Interface>());
                     foreach (ElementState s in db.Select<ElementState>(DatabaseBase.Tables.ElementStates, analysis.Key, state.Combination).Where(s => s.Step < steps && keys.ContainsKey(s.ElementKey) && s.F.Length >= (moment ? 6 : 3)))
                         values[s.Step] += Along(s.F, keys[s.ElementKey], d, moment);
                     foreach (NodeState s in db.Select<NodeState>(DatabaseBase.Tables.NodeStates, analysis.Key, state.Combination).Where(s => s.Step < steps && nodes.ContainsKey(s.NodeKey)))
                         values[s.Step] += Along(s.Reactions, nodes[s.NodeKey], d, moment);
+                    foreach (SpringStateDBclass s in db.Select<SpringStateDBclass>(DatabaseBase.Tables.ElementStates, analysis.Key, state.Combination).Where(s => s.Step < steps && s.ElementType == ElementTypeEnum.Interface && joints.ContainsKey(s.ElementKey)))
+                        values[s.Step] += Along(SpringForce(collections, collections.Interfaces.Get(s.ElementKey), s), joints[s.ElementKey], d, moment);
                     return values;
             }
             errorMessage = response + " of " + analysis.Name + " is not in the results";
@@ -95,6 +98,30 @@ namespace ModelManagement
             if (!moment)
                 return f[0] * d.X + f[1] * d.Y + f[2] * d.Z;
             return (f[3] + r.Y * f[2] - r.Z * f[1]) * d.X + (f[4] + r.Z * f[0] - r.X * f[2]) * d.Y + (f[5] + r.X * f[1] - r.Y * f[0]) * d.Z;
+        }
+
+        /// <summary>
+        /// Force of the spring of record s on the side of the first parent element of interface i
+        /// (minus the spring's force along its direction, as a frame's end force at its first node)
+        /// and its moment about the interface's first node, with the spring where the solver's
+        /// interface law puts it: a row's springs at the centres of equal parts of the edge, the
+        /// normal ones across the edge towards the second parent a quarter of the thickness above
+        /// (Trasv_1) or below (Trasv_2) the mid-surface, the sliding ones along the edge (Slid) and
+        /// along the first parent's normal (SlidOutPlan).
+        /// </summary>
+        static double[] SpringForce(Collections c, Interface i, SpringStateDBclass s)
+        {
+            var parents = new[] { c.TryGetElement(i.ParentElementKey1, i.ParentTypeElement1), c.TryGetElement(i.ParentElementKey2, i.ParentTypeElement2) }.Cast<ComputationalElement>().ToArray();
+            foreach (ComputationalElement p in parents)
+                p.SetGeometry(p.NodeKeys.Select(k => c.Nodes.Get(k)).ToList(), false);
+            Vector3 p1 = c.Nodes.Get(i.NodeKeys[0]).Point, edge = c.Nodes.Get(i.NodeKeys[1]).Point - p1, along = Vector3.Normalize(edge), n = parents[0].ReferenceSystem.e3, g = parents[1].G - parents[0].G;
+            double t = parents.Average(p => i.NodeKeys.Select(k => Array.IndexOf(p.NodeKeys, k)).Where(j => j >= 0 && j < p.Thickness.Length).Average(j => p.Thickness[j]));
+            List<Spring> row = s.SpringPurpose == SpringPurposeEnum.SlidStress ? i.Slid : s.SpringPurpose == SpringPurposeEnum.SlidOutOfPlanStress ? i.SlidOutPlan : s.SpringIndex < i.Trasv_1.Count ? i.Trasv_1 : i.Trasv_2;
+            int index = row == i.Trasv_2 ? s.SpringIndex - i.Trasv_1.Count : s.SpringIndex;
+            Vector3 dir = row == i.Slid ? along : row == i.SlidOutPlan ? n : Vector3.Normalize(g - along * Vector3.Dot(g, along));
+            Vector3 r = edge * ((index + 0.5f) / row.Count) + n * (float)(row == i.Trasv_1 ? t / 4 : row == i.Trasv_2 ? -t / 4 : 0);
+            Vector3 f = dir * (float)-s.F, m = Vector3.Cross(r, f);
+            return new double[] { f.X, f.Y, f.Z, m.X, m.Y, m.Z };
         }
 
         static DatabaseBase Open(string path)

@@ -13,6 +13,7 @@ using Objects.Loads;
 using Objects.Material;
 using Objects.Object;
 using Objects.Section;
+using Tests.ModelManagement;
 using UtilityLibrary.Tipi;
 using Xunit;
 using Program = SolverRuntime.Program;
@@ -20,7 +21,7 @@ using Program = SolverRuntime.Program;
 namespace Tests.SolverRuntime
 {
     [Collection("Model")]
-    public class StoredResultsTests
+    public class StoredResultsTests : ModelTestsBase
     {
         // A 3 m steel cantilever of three frames along X (EI = 2.1e8 · 0.1⁴ / 12 = 1750, no
         // weight) fixed at node 1 with a tip load P = 1 downwards, beside a wall of two masonry
@@ -90,6 +91,68 @@ namespace Tests.SolverRuntime
             Assert.Equal(new[] { 0, 1.25, 2.5 }, section.Select(s => Math.Round(s.Forces[1], 6)));
             Assert.Equal(-0.25 * 8.5 / (6 * 1750), section[2].DisplacementsSx[2], 7);
             Assert.Equal((1.5, -4.5), (Math.Round(my, 4), Math.Round(normal, 4)));
+        }
+
+        // A new model: a 3 m steel column (Beam 30x50) of 10 frames fixed at its base, its top tied
+        // along X by a truss of K = 3EI/L³ (each takes half of P = 10 kN along X at the top), and a
+        // masonry wall 4 x 3 x 0.5 (W = 108000) of 12 quads. The seismic pushover along X (masses:
+        // 0.1 W a step) runs before the nonlinear static Gravity (weights and P). What the windows
+        // read: the frame response the section at x = 0.03 m, loaded with the step the toolbar
+        // picks, My = P/2 (L - x); step 0 of Gravity undeformed (truss, joint); the thrust of the
+        // joint at z = 1 m (the lower quads' side), N = 2/3 W, and in the pushover its shear,
+        // 0.1 · 2/3 W a step, and moment about its centre (the push on the upper 2/3 W acts 1 m above it).
+        [Fact]
+        public void FrameSectionsStepZeroSpringsAndJointThrust()
+        {
+            Model model = NewModel();
+            Collections c = model.Collections;
+            for (int i = 0; i < 10; i++)
+                ModelDesigner.TryAddGeometryFrameBy2Point(ref c, new Vector3(10, 0, 0.3f * i), new Vector3(10, 0, 0.3f * (i + 1)), 26, FrameSectionAlignmentEnum.Center);
+            double k = 3 * 2.1e11 * 0.3 * Math.Pow(0.5, 3) / 12 / 27;
+            var truss = new Truss { NodeKeys = new[] { ModelDesigner.GetOrAddNode(c, new Vector3(10, 0, 3)).Key, ModelDesigner.GetOrAddNode(c, new Vector3(13, 0, 3)).Key }, Spring = new Spring { K = k } };
+            c.Truss.Insert(truss);
+            Wall(c, 4, 0.5f);
+            foreach (int node in new[] { ModelDesigner.GetOrAddNode(c, new Vector3(10, 0, 0)).Key, truss.NodeKeys[1] })
+                c.NodeC.Get(node).Restrained = Enumerable.Repeat(true, 6).ToArray();
+            c.LoadConditions.Add(2, new LoadCondition { Id = 2, Name = "P" });
+            var comb = new LoadCombination { Key = 1, Name = "C1" };
+            foreach (LoadCondition condition in c.LoadConditions.Values)
+                comb.Coefficient.Columns.Add(condition.Name, typeof(CombinationCoefficientData));
+            comb.Coefficient.Rows.Add(new CombinationCoefficientData(TypeDataEnum.Number, 1, TypeDataEnum.Number), new CombinationCoefficientData(TypeDataEnum.Number, 1, TypeDataEnum.Number));
+            c.LoadCombinations.Add(1, comb);
+            var p = new LoadTemplate { Key = 100, Name = "P", PurposeType = PurposeTypeEnum.PointLoad };
+            p.LoadtemplateItemList.Add(1, new LoadTemplateItem { Key = 1, IdLoadCondition = 2, Value = 10000, Direction = DirectionEnum.X });
+            c.Templates.Add(p.Key, p);
+            c.LoadElements.Insert(new LoadElement { ElementKey = truss.NodeKeys[0], ElementType = ElementTypeEnum.Node, IdLoadTemplate = p.Key });
+            var push = new Analysis { Key = 1, Name = "Push", AnalysisTypeEnum = TypeAnalysisEnum.Pushover, IsSeismic = true, LoadCombinationKey = 1, Mult = 0.3, AnalysisStepSize = 0.1f };
+            var gravity = new Analysis { Key = 2, Name = "Gravity", AnalysisTypeEnum = TypeAnalysisEnum.NonLinearStatic, LoadCombinationKey = 1 };
+            foreach (Analysis an in new[] { push, gravity })
+            {
+                an.States.Add(1, new AnalysisState(an.Key, 1));
+                c.Analyses.Add(an.Key, an);
+            }
+            var joint = new GroupObjects { Name = "Joint" };
+            foreach (Interface i in c.Interfaces.Collection.Values.Where(i => i.NodeKeys.All(n => c.Nodes.Get(n).Point.Z == 1)))
+                joint.ElementKeys.Add(new KeyElementTypePair(i.Key, ElementTypeEnum.Interface));
+
+            new Program().RunAnalyses(ref model);
+            DatabaseManager.Close();
+
+            Frame bottom = c.Frames.Collection.Values.Single(f => c.Nodes.Get(f.NodeKeys[0]).Point.Z == 0);
+            dbOutputManager.GetObjectStatusRequest(2, 1, 1, ResponseTypeEnum.FrameMy, false, false);
+            FrameSectionState section = c.FrameSections.Get(bottom.SectionKeys.First()).Status;
+            var history = dbOutputManager.GetFrameSectionStates(2, 1, 1, section.ParentKey);
+            var tie = dbOutputManager.GetSpringStates(2, 1, 1, truss.Key, ElementTypeEnum.Truss, SpringPurposeEnum.Truss, 0);
+            Func<Analysis, DirectionEnum, WindowResponseTypeEnum, double[]> thrust = (an, dir, response) =>
+                ResponseOperations.GetValues(c, an, an.States[1], dir, model.DBresults, joint, response, ElementTypeEnum.All, null, out _, out _);
+
+            Assert.Equal((4, 0.03), (joint.ElementKeys.Count, Math.Round(c.FrameSections.Get(bottom.SectionKeys.First()).Abscissa, 6)));
+            Assert.Equal(new[] { 0, -14850.0 }, history.Select(s => Math.Round(s.Forces[1], 1)));
+            Assert.Equal(-14850, section.Forces[1], 1);
+            Assert.Equal(new[] { 0, -5000.0 }, tie.Select(s => Math.Round(s.F, 1)));
+            Assert.Equal(new[] { 0, 72000.0 }, thrust(gravity, DirectionEnum.Z, WindowResponseTypeEnum.Force).Select(v => Math.Round(v, 1)));
+            Assert.Equal(new[] { 0, -7200, -14400, -21600.0 }, thrust(push, DirectionEnum.X, WindowResponseTypeEnum.Force).Select(v => Math.Round(v, 1)));
+            Assert.Equal(new[] { 0, -7200, -14400, -21600.0 }, thrust(push, DirectionEnum.Y, WindowResponseTypeEnum.Moment).Select(v => Math.Round(v, 1)));
         }
     }
 }
