@@ -74,6 +74,66 @@ namespace Tests.SolverRuntime
             Assert.Equal(0.4 * 108, curve.Last().Fx, 4);
         }
 
+        // A block held by friction 0.4 (the wall above on its joint, after its gravity analysis) or
+        // by an elastic-plastic truss (node 2 of mass 1 along X, Fy = 0.4 g), under a ground
+        // acceleration a = 0.8 g for t0 = 0.3 s, then at rest until 1 s (Seismic time history): it
+        // slides at -(a - 0.4 g) until t0, then stops at 2 t0, having slid u = -(a - 0.4 g) t0² =
+        // -0.036 g (the wall's joint, elastic before it slides, adds 4 %), and keeps that slip: its
+        // spring unloads with K from it.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void SlipIsKeptAfterAGroundPulse(bool truss)
+        {
+            Model model = NewModel();
+            Collections c = model.Collections;
+            double g = UtilityLibrary.Matematics.Operations.g;
+            if (truss)
+            {
+                for (int i = 0; i < 2; i++)
+                {
+                    var node = new Node(i + 1, new Vector3(i, 0, 0));
+                    c.Nodes.Insert(node);
+                    var nc = new NodeC(node);
+                    for (int j = 0; j < 6; j++)
+                        nc.Restrained[j] = i == 0 || j != 0;
+                    c.NodeC.Insert(nc);
+                }
+                c.Truss.Insert(new Truss { Key = 1, NodeKeys = new[] { 1, 2 }, Spring = new SpringHysteretic { K = 1e5, Fy = new[] { 0.4 * g, 0.4 * g } } });
+                c.LoadConditions.Add(2, new LoadCondition { Id = 2, Name = "Q2", MassInDirX = 1 });
+                c.LoadCombinations[1].Coefficient.Columns.Add("Q2", typeof(CombinationCoefficientData));
+                c.LoadCombinations[1].Coefficient.Rows[0]["Q2"] = new CombinationCoefficientData(TypeDataEnum.Number, 1, TypeDataEnum.Number);
+                Load(c, 2, -g, DirectionEnum.Z);
+            }
+            else
+            {
+                var joint = new Interface();
+                joint.Trasv_1.Add(new SpringHysteretic { K = 1e6 });
+                joint.Trasv_2.Add(new SpringHysteretic { K = 1e6 });
+                joint.Slid.Add(new SpringCoulomb02 { K = 1e5, Friction = 0.4 });
+                joint.SlidOutPlan.Add(new SpringCoulomb02 { K = 1e5, Friction = 0.4 });
+                SolverTests.AddWall(c, 1, 0, new float[,] { { 0, -1 }, { 4, -1 }, { 4, 0 }, { 0, 0 }, { 4, 3 }, { 0, 3 } }, joint);
+            }
+            Add(model, 1, TypeAnalysisEnum.Static);
+            var pulse = new LoadDynamicFunction { Key = 50, Name = "pulse" };
+            foreach (var (time, value) in new[] { (0f, 1f), (0.3f, 1f), (0.3f, 0f), (1f, 0f) })
+                pulse.Values.Add(new LoadDynamicFunctionItem { Time = time, Value1 = value });
+            c.Templates.Add(50, pulse);
+            Analysis an = Add(model, 2, TypeAnalysisEnum.Seismic);
+            an.InitialAnalysisKey = 1;
+            an.DynamicLoads.Add(1, new DynamicLoad { Key = 1, LoadFunctionKey = 50, ScaleFactor = (float)(0.8 * g) });
+            an.AnalysisStepSize = 0.01f;
+            an.MasterPoint = -10;
+            var history = new List<double>();
+            var p = new Program();
+            p.ValueGraphDynamicAnalysisEvent += (step, time, ux, uy, uz, fx, fy, fz) => history.Add(ux);
+
+            p.RunAnalyses(ref model);
+
+            Assert.Equal(AnalysisStateExitEnum.Success, an.States[1].Exit);
+            Assert.InRange(history.Last() / (-0.036 * g), 0.95, 1.05);
+        }
+
         // Oscillator: node 2 moves along X only, on a spring k = 1000 to the fixed node 1, with
         // the mass m = 1 of condition Q2's load g (the mass source), ω = √(k/m). The step load
         // P = 10 (condition P's load 1 times the scale factor) from rest, in equilibrium at the

@@ -51,10 +51,11 @@ namespace SolverRuntime.Integrator
             errors.Clear();
         }
 
-        /// <summary>Accepts the trial state of the step.</summary>
+        /// <summary>Accepts the trial state of the step (and the springs' state at it).</summary>
         internal virtual void Commit(Program p)
         {
             Ucommit.CopyFrom(p.U);
+            p.Structure.Commit(p.U);
             dU.Zero();
         }
 

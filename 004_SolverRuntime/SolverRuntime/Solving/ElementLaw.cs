@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using MatrixManager;
 using Microsoft.Xna.Framework;
+using ModelManagement.ComputationalElementsOperations;
 using Objects;
 using Objects.ComputationalElements;
 
@@ -12,12 +13,15 @@ namespace SolverRuntime.Solving
     /// Law of an element on the global DOFs. Its generalized displacements are q = A U, each row
     /// of A being an afference list (global DOF, coefficient); Compute gives its forces f(q) and
     /// tangent k(q), assembled as Aᵀ f and Aᵀ k A. The last q and f are kept in the element's state.
+    /// Up holds the plastic displacements (slips) of its springs at the last converged step, Trial
+    /// those of the last assembly.
     /// </summary>
     internal abstract class ElementLaw
     {
         internal readonly ComputationalElement Element;
         private readonly AfferenceMatrix[] map;
         private readonly NodeC[] nodes;
+        protected double[] Up = new double[1], Trial = new double[1];
 
         /// <summary>
         /// The generalized displacements are those of the nodes, map.Length / nodes.Length each
@@ -64,6 +68,40 @@ namespace SolverRuntime.Solving
                 Array.Copy(q, Element.Status.U, n);
                 Array.Copy(f, Element.Status.F, n);
             }
+        }
+
+        /// <summary>Keeps the plastic displacements of the springs at U, a converged state.</summary>
+        internal void Commit(Vector U)
+        {
+            Assemble(U, null, null);
+            Array.Copy(Trial, Up, Up.Length);
+        }
+
+        /// <summary>Springs without plastic displacement (an analysis' start).</summary>
+        internal void Reset()
+        {
+            Array.Clear(Up, 0, Up.Length);
+        }
+
+        /// <summary>
+        /// Force of a spring at u from its plastic displacement Up[i]: ku (u - Up[i]), ku the
+        /// unloading stiffness (UnloadingK, else K; K before it yields), within its backbone law
+        /// at the farther of u and u - Up[i] on the force's side; past it the spring is on that
+        /// backbone and Trial[i] = u - force / ku. kt: the tangent.
+        /// </summary>
+        protected double Force(int i, Spring spring, double u, out double kt)
+        {
+            double ku = Up[i] != 0 && spring is Cyclic_AnyLoad c && c.UnloadingK > 0 ? c.UnloadingK : spring.K;
+            double f = ku * (u - Up[i]);
+            double x = f > 0 ? Math.Max(u, u - Up[i]) : Math.Min(u, u - Up[i]);
+            double fb = spring.BackBone(x);
+            kt = ku;
+            Trial[i] = Up[i];
+            if (f > 0 ? f <= fb : f >= fb)
+                return f;
+            kt = Slope(spring, x);
+            Trial[i] = u - fb / ku;
+            return fb;
         }
 
         /// <summary>Slope of a spring's backbone law at u (central difference).</summary>
@@ -138,7 +176,7 @@ namespace SolverRuntime.Solving
 
     /// <summary>
     /// Axial spring between two nodes (6 DOFs: their translations): the axial force is the
-    /// spring's backbone law at the elongation along e1, its tangent the slope of that law.
+    /// spring's at the elongation along e1 (Force).
     /// </summary>
     internal class TrussLaw : ElementLaw
     {
@@ -158,7 +196,7 @@ namespace SolverRuntime.Solving
             double u = 0;
             for (int i = 0; i < 3; i++)
                 u += e[i] * (q[3 + i] - q[i]);
-            double n = spring.BackBone(u);
+            double n = Force(0, spring, u, out double kt);
             spring.U = u;
             spring.F = n;
             for (int i = 0; i < 3; i++)
@@ -168,7 +206,6 @@ namespace SolverRuntime.Solving
             }
             if (k == null)
                 return;
-            double kt = Slope(spring, u);
             for (int i = 0; i < 3; i++)
                 for (int j = 0; j < 3; j++)
                 {
@@ -192,12 +229,12 @@ namespace SolverRuntime.Solving
 
         protected override void Compute(double[] q, double[] f, double[,] k)
         {
-            f[0] = spring.BackBone(q[0]);
+            f[0] = Force(0, spring, q[0], out double kt);
             spring.U = q[0];
             spring.F = f[0];
             if (k == null)
                 return;
-            k[0, 0] = Slope(spring, q[0]);
+            k[0, 0] = kt;
         }
     }
 
@@ -209,10 +246,10 @@ namespace SolverRuntime.Solving
     /// across the edge in the plane of the first element, a quarter of the thickness above and
     /// below the mid-surface; the sliding springs Slid act along the edge and SlidOutPlan
     /// across the plane, on the mid-surface. Each spring takes the relative displacement of the
-    /// two elements at its point along its direction: the normal ones by their backbone law,
-    /// the sliding ones elastically up to their friction limit, the back-bone of their law at
-    /// their share of the interface's normal force (that of the normal springs, compression
-    /// negative), beyond which they slide at that force.
+    /// two elements at its point along its direction: the normal ones by Force, the sliding ones
+    /// with K from their slip up to their friction limit, the back-bone of their law at their
+    /// share of the interface's normal force (that of the normal springs, compression
+    /// negative), beyond which they slide at that force, their slip growing.
     /// </summary>
     internal class InterfaceLaw : ElementLaw
     {
@@ -236,6 +273,8 @@ namespace SolverRuntime.Solving
             Add(i.Trasv_2, e, c, p1, p2, m, n * (float)(-t / 4));
             Add(i.Slid, e, c, p1, p2, s, Vector3.Zero);
             Add(i.SlidOutPlan, e, c, p1, p2, n, Vector3.Zero);
+            Up = new double[springs.Count];
+            Trial = new double[springs.Count];
         }
 
         private void Add(List<Spring> list, ComputationalElement[] e, Vector3[][] c, Vector3 p1, Vector3 p2, Vector3 dir, Vector3 offset)
@@ -301,8 +340,10 @@ namespace SolverRuntime.Solving
                 for (int a = 0; a < b.Length; a++)
                     u += b[a] * q[a];
                 bool friction = spring is SpringCoulomb02;
-                double force = factors[sp] * (friction ? spring.K * u : spring.BackBone(u));
-                double kt = factors[sp] * (friction ? spring.K : Slope(spring, u));
+                double kt = spring.K;
+                Trial[sp] = Up[sp];
+                double force = factors[sp] * (friction ? spring.K * (u - Up[sp]) : Force(sp, spring, u, out kt));
+                kt *= factors[sp];
                 double limit = friction ? factors[sp] * spring.BackBone(normal * shares[sp]) : 0;
                 if (!friction)
                     normal += force;
@@ -310,6 +351,7 @@ namespace SolverRuntime.Solving
                 {
                     force = Math.Sign(force) * limit;
                     kt = 0;
+                    Trial[sp] = u - force / (factors[sp] * spring.K);
                 }
                 spring.U += factors[sp] * u;
                 spring.F += force;

@@ -91,6 +91,20 @@ namespace SolverRuntime.Solving
                 law.Assemble(U, R, K);
         }
 
+        /// <summary>Keeps the springs' plastic displacements (slips) at U, a converged state; none after Reset.</summary>
+        internal void Commit(Vector U)
+        {
+            foreach (ElementLaw law in Laws)
+                law.Commit(U);
+        }
+
+        /// <summary>Springs without plastic displacements.</summary>
+        internal void Reset()
+        {
+            foreach (ElementLaw law in Laws)
+                law.Reset();
+        }
+
         /// <summary>
         /// Section and material of a frame: a rectangular section B × H (B along e2, H along e3)
         /// of the frame's section template; E and G of its steel (Poisson's ratio 0.3) or masonry

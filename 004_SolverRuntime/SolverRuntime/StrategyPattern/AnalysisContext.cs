@@ -14,7 +14,7 @@ namespace SolverRuntime.StrategyPattern
 
 namespace SolverRuntime.StrategyPattern.Context
 {
-    /// <summary>Picks the strategy of an analysis by its type and runs it.</summary>
+    /// <summary>Picks the strategy of an analysis by its type and runs it, its springs without plastic displacement at the start.</summary>
     internal class AnalysisContext
     {
         internal bool Run(Program p, Collections collections, Analysis an, int combination)
@@ -26,6 +26,7 @@ namespace SolverRuntime.StrategyPattern.Context
                 an.States[combination].State = AnalysisStateEnum.ExecutedNotStarted;
                 return false;
             }
+            p.Structure.Reset();
             return strategy.Run(p, collections, an, combination);
         }
 
