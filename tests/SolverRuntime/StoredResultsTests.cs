@@ -119,7 +119,7 @@ namespace Tests.SolverRuntime
             foreach (LoadCondition condition in c.LoadConditions.Values)
                 comb.Coefficient.Columns.Add(condition.Name, typeof(CombinationCoefficientData));
             comb.Coefficient.Rows.Add(new CombinationCoefficientData(TypeDataEnum.Number, 1, TypeDataEnum.Number), new CombinationCoefficientData(TypeDataEnum.Number, 1, TypeDataEnum.Number));
-            c.LoadCombinations.Add(1, comb);
+            c.LoadCombinations[1] = comb;
             var p = new LoadTemplate { Key = 100, Name = "P", PurposeType = PurposeTypeEnum.PointLoad };
             p.LoadtemplateItemList.Add(1, new LoadTemplateItem { Key = 1, IdLoadCondition = 2, Value = 10000, Direction = DirectionEnum.X });
             c.Templates.Add(p.Key, p);
