@@ -483,7 +483,7 @@ namespace IDEcontrols
         private void SelectAt(Vector3 point)
         {
             if (!_multipleSelection) ModelSelector.Deselect(model.Collections);
-            ModelDesigner.SelectAt(model.Collections, point);
+            ModelDesigner.SelectAt(model.Collections, point, Math.Max(_surface.Height, 1));
             updateProperty?.Invoke(this, EventArgs.Empty);
             Redraw();
         }

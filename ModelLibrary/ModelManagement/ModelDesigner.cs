@@ -187,9 +187,10 @@ namespace ModelManagement
         /// <summary>
         /// A pick at point in select mode: selects the node nearest to it and the element under
         /// it, of those the view shows (geometric or computational): among the elements whose
-        /// nodes' box comes within R of the point, the one whose centre is nearest.
+        /// nodes' box comes within R pixels of the point in a view height pixels high, the one
+        /// whose centre is nearest.
         /// </summary>
-        public static void SelectAt(Collections c, Vector3 point)
+        public static void SelectAt(Collections c, Vector3 point, float height)
         {
             bool computational = ModelDrawer.ViewType == ViewTypeEnum.Computational || ModelDrawer.ViewType == ViewTypeEnum.ViewComputationalModel;
             Element under = null;
@@ -201,7 +202,7 @@ namespace ModelManagement
                     continue;
                 Vector3 inBox = Vector3.Max(p.Aggregate(Vector3.Min), Vector3.Min(point, p.Aggregate(Vector3.Max)));
                 float d = Vector3.Distance(p.Aggregate((a, b) => a + b) / p.Length, point);
-                if (Vector3.Distance(inBox, point) <= R && d < nearest)
+                if (ModelDrawer.Camera.Pixels(inBox, point, height) <= R && d < nearest)
                 {
                     under = e;
                     nearest = d;

@@ -81,7 +81,7 @@ namespace Tests.ModelManagement
             Assert.True(drum.QuadKeys.Count < drumQuads);
 
             ModelSelector.Deselect(c);
-            ModelDesigner.SelectAt(c, new Vector3(1.9f, 0, 1.4f));
+            ModelDesigner.SelectAt(c, new Vector3(1.9f, 0, 1.4f), 600);
             Assert.Equal(new Element[] { panel }, ModelDesigner.ElementsSelected.OfType<GeometryElement>());
             Assert.Single(ModelDesigner.ElementsSelected.OfType<Node>());
         }
