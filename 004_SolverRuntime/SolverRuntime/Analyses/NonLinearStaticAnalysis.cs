@@ -29,7 +29,7 @@ namespace SolverRuntime.Analyses
     /// </summary>
     internal class NonLinearStaticAnalysis : IAnalysisStrategy
     {
-        private const int MaxHalvings = 10;
+        internal const int MaxHalvings = 10;
 
         public bool Run(Program p, Collections collections, Analysis an, int combination)
         {

@@ -19,7 +19,8 @@ namespace SolverRuntime.Analyses
     /// Time history (transient and seismic analyses): the dynamic loads of the analysis, each
     /// the load of its condition (or the ground acceleration) times its function of time, on the
     /// masses of its load combination (the mass source), integrated by the TransientIntegrator
-    /// in steps of AnalysisStepSize and solved by the analysis' equilibrium algorithm, for the
+    /// in steps of AnalysisStepSize (one that does not converge in halves) and solved by the
+    /// analysis' equilibrium algorithm, for the
     /// sum of the functions' durations (the steps the solver window counts). Each step is
     /// stored like those of the static analyses, and the time-history graph gets the
     /// displacement of the master point (or of the point that moves most along the direction)
@@ -60,14 +61,29 @@ namespace SolverRuntime.Analyses
             int step = 0, flag = 0;
             while (step < steps && !p.toStop)
             {
-                p.Structure.ConstantLoad = initial + Load(loads, n, (step + 1) * dt);
-                integrator.NewStep(p, dt);
-                double alfa = 1.0;
-                integrator.UpdateK(p, collections, ref alfa, false);
-                flag = algo.solveCurrentStep(p, p.LS, ref collections, an, combination, step + 1, alfa);
+                // A step that does not converge is solved again in halves, up to MaxHalvings times.
+                double h = dt, end = (step + 1) * dt;
+                int halvings = 0;
+                while (flag >= 0 && integrator.Lambda < end - 1e-6 * dt)
+                {
+                    double t0 = integrator.Lambda;
+                    p.Structure.ConstantLoad = initial + Load(loads, n, Math.Min(t0 + h, end));
+                    integrator.NewStep(p, Math.Min(h, end - t0));
+                    double alfa = 1.0;
+                    integrator.UpdateK(p, collections, ref alfa, false);
+                    flag = algo.solveCurrentStep(p, p.LS, ref collections, an, combination, step + 1, alfa);
+                    if (flag == -2 && halvings < NonLinearStaticAnalysis.MaxHalvings)
+                    {
+                        integrator.Revert(p, t0);
+                        h /= 2;
+                        halvings++;
+                        flag = 0;
+                    }
+                    else if (flag >= 0)
+                        integrator.Commit(p);
+                }
                 if (flag < 0)
                     break;
-                integrator.Commit(p);
                 step++;
                 p.LS.SetX(p.U);
                 CommonOperations.UpdateUElem(collections, p.LS);

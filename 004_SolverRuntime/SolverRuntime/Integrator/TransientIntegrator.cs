@@ -20,7 +20,7 @@ namespace SolverRuntime.Integrator
     /// </summary>
     class TransientIntegrator : IncrementalIntegrator
     {
-        private readonly double dt;
+        private double dt;
         private readonly double beta;
         private readonly double gamma;
         private Vector Vcommit;
@@ -64,6 +64,13 @@ namespace SolverRuntime.Integrator
             p.LS.M.Solve(rhs, ref a);
             for (int i = 0; i < n; i++)
                 Acommit[i] = a[i];
+        }
+
+        /// <summary>Opens a step of dt in time (the analysis' step or a part of it).</summary>
+        internal override void NewStep(Program p, double dt)
+        {
+            base.NewStep(p, dt);
+            this.dt = dt;
         }
 
         internal override void Commit(Program p)
