@@ -27,13 +27,12 @@ namespace Tests.IDEcontrols
         }
 
         // The editors' add makes for each menu's purpose a template of the class the code using it
-        // takes: the property panel's modes offer springs, concrete, soil and fibre materials (a
+        // takes: the property panel's modes offer springs, concrete and fibre materials (a
         // drawn fibre takes the first FiberMaterial); time histories take the functions of
         // purpose ScaledFunction.
         [Theory]
         [InlineData(PurposeTypeEnum.ELEMENTO_SPRING, ModeOfUseEnum.SPRING_MATERIAL, typeof(SpringTemplate))]
         [InlineData(PurposeTypeEnum.Material_Concrete, ModeOfUseEnum.CONCRETE, typeof(MaterialBase))]
-        [InlineData(PurposeTypeEnum.Material_Geotechnical, ModeOfUseEnum.GEOBASED, typeof(GeotecnicalMaterial))]
         [InlineData(PurposeTypeEnum.Element_FiberSection, ModeOfUseEnum.FIBER, typeof(FiberMaterial))]
         [InlineData(PurposeTypeEnum.LoadDynamicFunction_Special, null, typeof(LoadDynamicFunction))]
         public void NewTemplateIsOfTheClassItsUsersTake(PurposeTypeEnum purpose, ModeOfUseEnum? mode, System.Type type)
