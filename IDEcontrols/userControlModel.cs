@@ -156,10 +156,10 @@ namespace IDEcontrols
             return _device;
         }
 
-        /// <summary>Sets the view up for the model just created or read: target, grid and working level.</summary>
+        /// <summary>Sets the view up for the model just created or read: camera fitted to it (AutoZoom), grid and working level.</summary>
         public void InitModelEvents()
         {
-            SetCenterModelAsViewTarget(this, null);
+            AutoZoom(_viewDirection);
             UpdateGridCoordinate();
             SetCurrentLevel();
         }

@@ -176,13 +176,13 @@ namespace ModelManagement
 
         /// <summary>
         /// Points the camera along direction at the centre of the model, at the distance that
-        /// shows all of it.
+        /// shows all of it; a model without nodes is shown as a box 5 m across around the origin.
         /// </summary>
         public static void ZoomAll(Collections collections, ViewDirectionEnum direction)
         {
             Camera.ViewDirection = direction;
-            if (GetBoundingBox(collections, out Vector3 min, out Vector3 max))
-                Camera.Fit(min, max);
+            bool hasNodes = GetBoundingBox(collections, out Vector3 min, out Vector3 max);
+            Camera.Fit(hasNodes ? min : new Vector3(-2.5f), hasNodes ? max : new Vector3(2.5f));
         }
 
         /// <summary>

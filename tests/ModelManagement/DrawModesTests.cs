@@ -9,6 +9,7 @@ using Objects;
 using Objects.ComputationalElements;
 using Objects.Material;
 using UtilityLibrary.Tipi;
+using XNALibrary;
 using Xunit;
 
 namespace Tests.ModelManagement
@@ -105,6 +106,36 @@ namespace Tests.ModelManagement
             Assert.Equal(new[] { new Vector3(3, 0, 0), new Vector3(5, 0, 0), new Vector3(5, 0, 3), new Vector3(3, 0, 3) }, panel.NodeKeys.Select(k => c.Nodes.Get(k).Point));
             Assert.Equal((new Vector3(7, 0, 0), new Vector3(7, 0, 3)), (c.Nodes.Get(column.Node1).Point, c.Nodes.Get(column.Node2).Point));
             Assert.Equal((new Vector3(5, 0, 3), new Vector3(9, 0, 1)), (c.Nodes.Get(frame.Node1).Point, c.Nodes.Get(frame.Node2).Point));
+        }
+
+        // File > New: the camera as the program starts it, then fitted to the empty model as AutoZoom does.
+        [Fact]
+        public void OnANewEmptyModelAWallPanelIsDrawnFromItsTwoCorners()
+        {
+            var c = NewModel().Collections;
+            ModelDrawer.Camera = new Camera();
+            ModelDrawer.ZoomAll(c, ViewDirectionEnum.ViewXZ);
+            var panel = (GeometryPanel)Pick(c, ModeOfUseEnum.DRAW_GEOMETRY_BY_TWO_POINTS, Vector3.Zero, new Vector3(5, 0, 3));
+            Assert.Equal(new[] { Vector3.Zero, new Vector3(5, 0, 0), new Vector3(5, 0, 3), new Vector3(0, 0, 3) }, panel.NodeKeys.Select(k => c.Nodes.Get(k).Point));
+        }
+
+        // File > Open: a 4 x 3 wall read from its file, the view set up as InitModelEvents does (fitted in plan, a new
+        // view's direction); picks 4.5 and 18 cm (5 and 20 px of the 600 px high view) beside its node at (4, 0, 0).
+        [Theory]
+        [InlineData(0.045f, true)]
+        [InlineData(0.18f, false)]
+        public void OnAnOpenedModelAPickSnapsToANodeOnlyWithinTheTolerance(float offset, bool snaps)
+        {
+            Model model = NewModel();
+            Wall(model.Collections, 4);
+            string file = Path.Combine(dir, "Wall.hsr");
+            SaveModelOperations.SaveModel(model, dir, file);
+            var opened = new Model(WizardEnum.WizardOpen, false);
+            Assert.True(OpenModelOperations.OpenModel(ref opened, file, dir, false, false));
+            ModelDrawer.Camera = new Camera();
+            ModelDrawer.ZoomAll(opened.Collections, ViewDirectionEnum.XY);
+            Vector3 picked = new Vector3(4, -offset, 0), p = picked;
+            Assert.Equal((snaps, snaps ? new Vector3(4, 0, 0) : picked), (ModelSnapOperations.Snap(opened.Collections, ref p, 600), p));
         }
 
         [Fact]
