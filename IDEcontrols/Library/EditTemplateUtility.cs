@@ -95,9 +95,20 @@ namespace IDEcontrolsLibrary
         }
 
         /// <summary>
+        /// True when the editor of purpose lists a template of purpose template: one its Add makes
+        /// (NewPurposes) or, in the editor of a group (a purpose with no '_': Material, Section,
+        /// Load ...), one of the group.
+        /// </summary>
+        public static bool Lists(PurposeTypeEnum purpose, PurposeTypeEnum template)
+        {
+            return NewPurposes(purpose).Contains(template) || !purpose.ToString().Contains("_") && PurposeTypeManager.SamePurposeTypeGroup(template, purpose);
+        }
+
+        /// <summary>
         /// Adds a new template of purpose (one of NewPurposes) under a free key, named after its
         /// purpose and key: of the class whose constructor sets that purpose (LoadTemplate for the
-        /// kinds of load); a plain material for the other materials, a plain template else.
+        /// kinds of load); an elastic material for the other materials (concrete, timber ...), a
+        /// plain template else.
         /// </summary>
         public TemplateBase AddNewTemplate(SortedList<int, TemplateBase> templates, PurposeTypeEnum purpose)
         {
@@ -105,7 +116,7 @@ namespace IDEcontrolsLibrary
                 .FirstOrDefault(c => c.PurposeType == purpose);
             if (t == null)
                 t = NewPurposes(PurposeTypeEnum.Load).Contains(purpose) ? new LoadTemplate()
-                    : purpose == PurposeTypeEnum.Concrete || purpose.ToString().StartsWith("Material") ? new MaterialBase() : new TemplateBase();
+                    : purpose == PurposeTypeEnum.Concrete || purpose.ToString().StartsWith("Material") ? new ElasticMaterial() : new TemplateBase();
             t.PurposeType = purpose;
             t.Key = templates.Count == 0 ? 1 : templates.Keys.Max() + 1;
             t.Name = purpose + " " + t.Key;

@@ -62,13 +62,13 @@ namespace IDEcontrols.Template
             Init();
         }
 
-        /// <summary>Fills the list with the templates of the purpose and selects the first.</summary>
+        /// <summary>Fills the list with the templates of the purpose (EditTemplateUtility.Lists) and selects the first.</summary>
         public void Init()
         {
             object selected = _list.SelectedItem;
             _list.Items.Clear();
             foreach (TemplateBase t in _templates.Values)
-                if (PurposeTypeManager.SamePurposeTypeGroup(t.PurposeType, _purpose) || EditTemplateUtility.NewPurposes(_purpose).Contains(t.PurposeType)) _list.Items.Add(t);
+                if (EditTemplateUtility.Lists(_purpose, t.PurposeType)) _list.Items.Add(t);
             _list.SelectedItem = selected != null && _list.Items.Contains(selected) ? selected : (_list.Items.Count > 0 ? _list.Items[0] : null);
             bool locked = _model != null && _model.IsLocked;
             _properties.Enabled = !locked;

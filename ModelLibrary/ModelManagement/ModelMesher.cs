@@ -147,7 +147,7 @@ namespace ModelManagement
         /// An interface on every edge two shells (quads, vertices) share: rows of springs
         /// (DefaultValues.InterfaceNrow) for the normal response of the two faces and the in-plane
         /// sliding, one spring for the out-of-plane sliding, with the stiffness of the first
-        /// shell's masonry over the distance between the centroids.
+        /// shell's material (SpringModuli) over the distance between the centroids.
         /// </summary>
         static void UpdateInterfaces(Collections c)
         {
@@ -175,8 +175,7 @@ namespace ModelManagement
                 float t = (q1.Thickness[e1] + q1.Thickness[(e1 + 1) % q1.NodeKeys.Length] + q2.Thickness[e2] + q2.Thickness[(e2 + 1) % q2.NodeKeys.Length]) / 4;
                 double area = Vector3.Distance(p1, p2) * t;
                 double d = Math.Max(Vector3.Distance(ComputationalElementsOperations.ElementTools.Centroid(c, q1), ComputationalElementsOperations.ElementTools.Centroid(c, q2)), Matematics.Operations.ToleranceNode);
-                var m = c.Templates.TryGetValue(q1.MaterialKey, out var tm) ? tm as MasonryMaterial : null;
-                double e = m?.Ever ?? 0, g = m != null && m.GsVer > 0 ? m.GsVer : e / 2.5;
+                var (e, g, m) = SpringModuli(c.Templates.TryGetValue(q1.MaterialKey, out var tm) ? tm : null);
                 var i = new Interface { NodeKeys = new[] { pair.Key.Item1, pair.Key.Item2 }, MaterialKey = q1.MaterialKey,
                     ParentElementKey1 = q1.Key, ParentTypeElement1 = q1.TypeElem, ParentElementKey2 = q2.Key, ParentTypeElement2 = q2.TypeElem };
                 for (int r = 0; r < rows; r++)
@@ -184,9 +183,9 @@ namespace ModelManagement
                     double a = area / (2 * rows);
                     i.Trasv_1.Add(Transversal(m, e * a / d, a, d));
                     i.Trasv_2.Add(Transversal(m, e * a / d, a, d));
-                    i.Slid.Add(new SpringCoulomb02 { SpringPurpose = SpringPurposeEnum.SlidStress, K = g * 2 * a / d, Area = 2 * a, Length = d, Cohesion = m?.CohesionSlidingVert ?? 0, Friction = m?.FrictionRatioSlidingVert ?? 0 });
+                    i.Slid.Add(Sliding(m, SpringPurposeEnum.SlidStress, g * 2 * a / d, 2 * a, d, m?.CohesionSlidingVert ?? 0, m?.FrictionRatioSlidingVert ?? 0));
                 }
-                i.SlidOutPlan.Add(new SpringCoulomb02 { SpringPurpose = SpringPurposeEnum.SlidOutOfPlanStress, K = g * area / d, Area = area, Length = d, Cohesion = m?.CohesionSlidingHor ?? 0, Friction = m?.FrictionRatioSlidingHor ?? 0 });
+                i.SlidOutPlan.Add(Sliding(m, SpringPurposeEnum.SlidOutOfPlanStress, g * area / d, area, d, m?.CohesionSlidingHor ?? 0, m?.FrictionRatioSlidingHor ?? 0));
                 int key = c.Interfaces.Insert(i);
                 EdgeInterfaces(q1, e1).Add(key);
                 EdgeInterfaces(q2, e2).Add(key);
@@ -198,10 +197,32 @@ namespace ModelManagement
             return e is Quad q ? q.Interfaces[edge] : ((Vertex)e).Interfaces[edge];
         }
 
-        // Normal spring of area a: elastic up to the tensile and compressive strength of the masonry.
+        /// <summary>
+        /// What the springs joining shells of material m take: elastic and shear moduli e, g and
+        /// the masonry whose strengths, cohesion and friction limit them. A masonry: its vertical
+        /// moduli (g = e / 2.5 without GsVer) and itself; steel (Poisson's ratio 0.3) or an
+        /// elastic material: its moduli and no limits (null); any other: none.
+        /// </summary>
+        internal static (double e, double g, MasonryMaterial limits) SpringModuli(Objects.Template.TemplateBase m)
+        {
+            if (m is MasonryMaterial masonry)
+                return (masonry.Ever, masonry.GsVer > 0 ? masonry.GsVer : masonry.Ever / 2.5, masonry);
+            if (m is SteelMaterial steel)
+                return (steel.E, steel.E / 2.6, null);
+            return m is ElasticMaterial elastic ? (elastic.E, elastic.G, null) : (0, 0, null);
+        }
+
+        // Normal spring of area a: elastic up to the tensile and compressive strength of the masonry (elastic without one).
         static Spring Transversal(MasonryMaterial m, double k, double a, double d)
         {
             return new SpringHysteretic { SpringPurpose = SpringPurposeEnum.AxialForceStress, K = k, Area = a, Length = d, Fy = new[] { (m?.FtmVer ?? 0) * a, (m?.FmVer ?? 0) * a } };
+        }
+
+        // Sliding spring of area a: Coulomb friction of the masonry (cohesion, friction ratio), elastic without one.
+        static Spring Sliding(MasonryMaterial m, SpringPurposeEnum purpose, double k, double a, double d, double cohesion, double friction)
+        {
+            return m == null ? new Spring { SpringPurpose = purpose, K = k, Area = a, Length = d }
+                : new SpringCoulomb02 { SpringPurpose = purpose, K = k, Area = a, Length = d, Cohesion = cohesion, Friction = friction };
         }
 
         /// <summary>

@@ -32,7 +32,7 @@ namespace Tests.IDEcontrols
         // purpose ScaledFunction.
         [Theory]
         [InlineData(PurposeTypeEnum.ELEMENTO_SPRING, ModeOfUseEnum.SPRING_MATERIAL, typeof(SpringTemplate))]
-        [InlineData(PurposeTypeEnum.Material_Concrete, ModeOfUseEnum.CONCRETE, typeof(MaterialBase))]
+        [InlineData(PurposeTypeEnum.Material_Concrete, ModeOfUseEnum.CONCRETE, typeof(ElasticMaterial))]
         [InlineData(PurposeTypeEnum.Element_FiberSection, ModeOfUseEnum.FIBER, typeof(FiberMaterial))]
         [InlineData(PurposeTypeEnum.LoadDynamicFunction_Special, null, typeof(LoadDynamicFunction))]
         public void NewTemplateIsOfTheClassItsUsersTake(PurposeTypeEnum purpose, ModeOfUseEnum? mode, System.Type type)
@@ -41,6 +41,19 @@ namespace Tests.IDEcontrols
             TemplateBase t = new EditTemplateUtility().AddNewTemplate(c.Templates, EditTemplateUtility.NewPurposes(purpose).Single());
             Assert.IsType(type, t);
             Assert.Same(t, mode == null ? c.Templates.Values.Single(x => x.PurposeType == TemplateType.ScaledFunction) : ModelDesigner.GetTemplates(c, mode.Value).Single());
+        }
+
+        // Each material editor of the Define menu lists the materials of its purpose (those its
+        // Add makes); the frame wizard's editor of the Material group, every material.
+        [Theory]
+        [InlineData(PurposeTypeEnum.Material_Steel, new[] { 2 })]
+        [InlineData(PurposeTypeEnum.Material_Concrete, new[] { 3 })]
+        [InlineData(PurposeTypeEnum.Material, new[] { 1, 2, 3 })]
+        public void EditorListsTheMaterialsOfItsPurpose(PurposeTypeEnum editor, int[] keys)
+        {
+            var templates = new SortedList<int, TemplateBase> { { 1, new MasonryMaterial { Key = 1 } }, { 2, new SteelMaterial { Key = 2 } } };
+            new EditTemplateUtility().AddNewTemplate(templates, PurposeTypeEnum.Concrete);
+            Assert.Equal(keys, templates.Values.Where(t => EditTemplateUtility.Lists(editor, t.PurposeType)).Select(t => t.Key));
         }
 
         [Fact]

@@ -107,8 +107,8 @@ namespace SolverRuntime.Solving
 
         /// <summary>
         /// Section and material of a frame: a rectangular section B × H (B along e2, H along e3)
-        /// of the frame's section template; E and G of its steel (Poisson's ratio 0.3) or masonry
-        /// (vertical modulus Ever, shear modulus Gd).
+        /// of the frame's section template; E and G of its steel (Poisson's ratio 0.3), masonry
+        /// (vertical modulus Ever, shear modulus Gd) or elastic material (concrete, timber ...).
         /// </summary>
         internal static bool FrameProperties(Collections collections, Frame frame, out double E, out double G, out double A, out double Iy, out double Iz, out double J)
         {
@@ -124,6 +124,11 @@ namespace SolverRuntime.Solving
             {
                 E = masonry.Ever;
                 G = masonry.Gd;
+            }
+            else if (material is ElasticMaterial elastic)
+            {
+                E = elastic.E;
+                G = elastic.G;
             }
             else
                 return false;

@@ -148,6 +148,23 @@ namespace Objects.Material
     }
 
     /// <summary>
+    /// Linear elastic material (elastic, concrete, timber): elastic modulus E, Poisson's ratio
+    /// Nu and the shear modulus G they give.
+    /// </summary>
+    public class ElasticMaterial : MaterialBase
+    {
+        public ElasticMaterial()
+        {
+            PurposeType = PurposeTypeEnum.Material_Elastic;
+        }
+
+        [Serialize("E")] public double E { get; set; }
+        [Serialize("Nu")] public double Nu { get; set; }
+
+        public double G => E / (2 * (1 + Nu));
+    }
+
+    /// <summary>
     /// Soil: friction angle (degrees) and cohesion; earth pressure coefficients at rest (Jaky),
     /// active and passive (Rankine).
     /// </summary>
