@@ -14,8 +14,8 @@ namespace ModelManagement
 {
     /// <summary>
     /// Generation of the computational model from the geometric one: quads of the panels and
-    /// arches, frames of the geometric frames, then the interfaces between adjacent shells, the
-    /// restraints of the line restraints and the computational nodes of the frames.
+    /// arches, frames of the geometric frames, then the interfaces between adjacent shells and
+    /// solids, the restraints of the line restraints and the computational nodes of the frames.
     /// </summary>
     public static class ModelMesher
     {
@@ -81,6 +81,7 @@ namespace ModelManagement
                 }
                 RemoveUnusedNodes(c);
                 UpdateInterfaces(c);
+                UpdateSolidInterfaces(c);
                 UpdateRestraints(c);
                 UpdateNodeC(c);
                 UpdateModelPoints(c);
@@ -191,6 +192,68 @@ namespace ModelManagement
                 EdgeInterfaces(q1, e1).Add(key);
                 EdgeInterfaces(q2, e2).Add(key);
             }
+        }
+
+        // Corners of the six faces of a solid (nodes 0-3 below, 4-7 above), each in turn round it.
+        static readonly int[][] SolidFaces = { new[] { 0, 1, 2, 3 }, new[] { 4, 5, 6, 7 }, new[] { 0, 1, 5, 4 }, new[] { 1, 2, 6, 5 }, new[] { 2, 3, 7, 6 }, new[] { 3, 0, 4, 7 } };
+
+        /// <summary>
+        /// Joins every solid to the elements it touches: an interface across each face it shares
+        /// with another solid or a quad (on the face's four nodes, the quad first), and one along
+        /// each edge of a quad with no solid on its face that is an edge of the solid (the quad
+        /// first, its section shared among the solids on the edge). Their springs are those of
+        /// UpdateInterfaces, of the solid's material.
+        /// </summary>
+        static void UpdateSolidInterfaces(Collections c)
+        {
+            var faces = new Dictionary<string, List<Tuple<ComputationalElement, int[]>>>();
+            var on = c.Solids.Collection.Values.SelectMany(s => s.NodeKeys.Select(k => Tuple.Create(k, s))).ToLookup(x => x.Item1, x => x.Item2);
+            foreach (var f in c.Quads.Collection.Values.Where(q => q.NodeKeys.Length == 4).Select(q => Tuple.Create((ComputationalElement)q, q.NodeKeys))
+                .Concat(c.Solids.Collection.Values.SelectMany(s => SolidFaces.Select(f => Tuple.Create((ComputationalElement)s, f.Select(j => s.NodeKeys[j]).ToArray())))))
+            {
+                string key = string.Join(",", f.Item2.OrderBy(k => k));
+                if (!faces.TryGetValue(key, out var list))
+                    faces[key] = list = new List<Tuple<ComputationalElement, int[]>>();
+                list.Add(f);
+            }
+            var faced = new HashSet<ComputationalElement>();
+            foreach (var pair in faces.Values.Where(l => l.Count == 2 && l[1].Item1 is Solid))
+            {
+                Vector3[] p = pair[0].Item2.Select(k => c.Nodes.Get(k).Point).ToArray();
+                faced.Add(pair[0].Item1);
+                Join(c, pair[0].Item1, pair[1].Item1, pair[0].Item2, Vector3.Cross(p[2] - p[0], p[3] - p[1]).Length() / 2);
+            }
+            foreach (Quad q in c.Quads.Collection.Values.Where(q => !faced.Contains(q)))
+                for (int e = 0; e < q.NodeKeys.Length; e++)
+                {
+                    int a = q.NodeKeys[e], b = q.NodeKeys[(e + 1) % q.NodeKeys.Length];
+                    List<Solid> solids = on[a].Intersect(on[b]).ToList();
+                    foreach (Solid s in solids)
+                        EdgeInterfaces(q, e).Add(Join(c, q, s, new[] { a, b }, ComputationalElementsOperations.ElementTools.Distance(c, a, b) * (q.Thickness[e] + q.Thickness[(e + 1) % q.NodeKeys.Length]) / 2 / solids.Count));
+                }
+        }
+
+        // An interface of e1 and e2 (a solid) on nodes, its springs those of UpdateInterfaces for
+        // area over the distance between their centroids, of the solid's masonry or fill (modulus E,
+        // shear modulus E / 2.5, cohesion, friction tan Phi).
+        static int Join(Collections c, ComputationalElement e1, ComputationalElement e2, int[] nodes, double area)
+        {
+            double d = Math.Max(Vector3.Distance(ComputationalElementsOperations.ElementTools.Centroid(c, e1), ComputationalElementsOperations.ElementTools.Centroid(c, e2)), Matematics.Operations.ToleranceNode);
+            c.Templates.TryGetValue(e2.MaterialKey, out var tm);
+            var m = tm is GeotecnicalMaterial fill ? new MasonryMaterial { Ever = fill.E, CohesionSlidingVert = fill.Cohesion, CohesionSlidingHor = fill.Cohesion,
+                FrictionRatioSlidingVert = Math.Tan(fill.PhiRad), FrictionRatioSlidingHor = Math.Tan(fill.PhiRad) } : tm as MasonryMaterial;
+            double e = m?.Ever ?? 0, g = m != null && m.GsVer > 0 ? m.GsVer : e / 2.5;
+            int rows = Math.Max(1, DefaultValues.InterfaceNrow);
+            var i = new Interface { NodeKeys = nodes, MaterialKey = e2.MaterialKey, ParentElementKey1 = e1.Key, ParentTypeElement1 = e1.TypeElem, ParentElementKey2 = e2.Key, ParentTypeElement2 = e2.TypeElem };
+            for (int r = 0; r < rows; r++)
+            {
+                double a = area / (2 * rows);
+                i.Trasv_1.Add(Transversal(m, e * a / d, a, d));
+                i.Trasv_2.Add(Transversal(m, e * a / d, a, d));
+                i.Slid.Add(new SpringCoulomb02 { SpringPurpose = SpringPurposeEnum.SlidStress, K = g * 2 * a / d, Area = 2 * a, Length = d, Cohesion = m?.CohesionSlidingVert ?? 0, Friction = m?.FrictionRatioSlidingVert ?? 0 });
+            }
+            i.SlidOutPlan.Add(new SpringCoulomb02 { SpringPurpose = SpringPurposeEnum.SlidOutOfPlanStress, K = g * area / d, Area = area, Length = d, Cohesion = m?.CohesionSlidingHor ?? 0, Friction = m?.FrictionRatioSlidingHor ?? 0 });
+            return c.Interfaces.Insert(i);
         }
 
         static List<int> EdgeInterfaces(ComputationalElement e, int edge)

@@ -42,7 +42,7 @@ namespace ModelLibrary.Wizard
             Wizard = wizard;
             int masonry = TemplateKey(templates, PurposeTypeEnum.Masonry, () => new MasonryMaterial { Name = "Masonry", w = 18000, Ehor = 1.5e9, Ever = 1.5e9, Gs = 5e8, GsVer = 5e8, FmHor = 2.4e6, FmVer = 2.4e6, FtmHor = 1e5, FtmVer = 1e5, CohesionSlidingHor = 5e4, CohesionSlidingVert = 5e4, FrictionRatioSlidingHor = 0.4, FrictionRatioSlidingVert = 0.4 });
             int soil = TemplateKey(templates, PurposeTypeEnum.Material_Geotechnical, () => new GeotecnicalMaterial { Name = "Soil", w = 19000, Phi = 30, Cohesion = 0 });
-            int fill = TemplateKey(templates, PurposeTypeEnum.JETGROUTING1, () => new GeotecnicalMaterial { Name = "Fill", PurposeType = PurposeTypeEnum.JETGROUTING1, w = 18000, Phi = 35, Cohesion = 0 });
+            int fill = TemplateKey(templates, PurposeTypeEnum.JETGROUTING1, () => new GeotecnicalMaterial { Name = "Fill", PurposeType = PurposeTypeEnum.JETGROUTING1, w = 18000, Phi = 35, Cohesion = 0, E = 5e7 });
 
             var def = new BridgeDefinition { Wizard = wizard };
             def.MasonryBridgeWalls.ForEach(w => w.MaterialKey = masonry);

@@ -7,6 +7,7 @@ using DBManagement;
 using MatrixManager;
 using Microsoft.Xna.Framework;
 using ModelLibrary;
+using ModelManagement;
 using Objects;
 using Objects.Analyses;
 using Objects.ComputationalElements;
@@ -231,6 +232,43 @@ namespace Tests.SolverRuntime
             double[] u = model.Collections.Quads.Get(2).Status.U;
             Assert.Equal(-9.0 / 500000, u[2], 10);
             Assert.Equal(0.0, u[0], 12);
+        }
+
+        // A block of fill 1 × 1 × 1 (E = 2e6, w = 18) fixed at its base, under the origin, and on
+        // it, joined by the mesher across what they share, a block of fill on its top face (springs
+        // of E A / d = 2e6 under W = 18) or a masonry quad 1 × 1 × 0.5 in the YZ plane (W = 9) on
+        // its edge x = 0 (E · 0.5 / d, d = √1.25 between the centroids): it settles straight down.
+        [Theory]
+        [InlineData(false, -18 / 2e6)]
+        [InlineData(true, -9 * 1.118033989 / 1e6)]
+        public void SolidJoinedByTheMesherCarriesWhatStandsOnIt(bool wall, double uz)
+        {
+            Model model = Bar(0, Vector3.UnitZ);
+            Collections c = model.Collections;
+            c.Nodes.Clear();
+            c.NodeC.Clear();
+            c.Templates[3] = new MasonryMaterial { Key = 3, Ever = 1e6, w = 18 };
+            c.Templates[4] = new GeotecnicalMaterial { Key = 4, E = 2e6, w = 18 };
+            for (int z = 0; z < 3; z++)
+                for (int i = 0; i < 4; i++)
+                    c.Nodes.Insert(new Node(4 * z + i + 1, new Vector3(i == 1 || i == 2 ? 1 : 0, i > 1 ? 1 : 0, z - 1)));
+            c.Solids.Insert(new Solid { NodeKeys = new[] { 1, 2, 3, 4, 5, 6, 7, 8 }, MaterialKey = 4 });
+            c.Restraints.Insert(new Restraint { NodeKeys = new[] { 1, 2 }, Restrained = Enumerable.Repeat(true, 6).ToArray() });
+            ComputationalElement top = wall ? (ComputationalElement)new Quad { NodeKeys = new[] { 5, 8, 12, 9 }, Thickness = new[] { 0.5f, 0.5f, 0.5f, 0.5f }, MaterialKey = 3 }
+                : new Solid { NodeKeys = new[] { 5, 6, 7, 8, 9, 10, 11, 12 }, MaterialKey = 4 };
+            if (top is Quad q)
+                c.Quads.Insert(q);
+            else
+                c.Solids.Insert((Solid)top);
+            ModelMesher.UpdateComputationalModel(c);
+            Analysis an = Add(model, TypeAnalysisEnum.Static);
+
+            new Program().RunAnalyses(ref model);
+
+            Assert.Equal(AnalysisStateExitEnum.Success, an.States[1].Exit);
+            Assert.Equal(1, c.Interfaces.Count);
+            Assert.Equal(uz, top.Status.U[2], 10);
+            Assert.Equal(0.0, top.Status.U[0], 12);
         }
 
         // Two-storey shear frame: vertical bar of 2 frames whose nodes only sway along X, each

@@ -1,5 +1,6 @@
 using System.Linq;
 using CommonObjectManagement;
+using DBManagement;
 using Microsoft.Xna.Framework;
 using ModelLibrary;
 using ModelLibrary.Wizard;
@@ -8,9 +9,12 @@ using ModelManagement;
 using ModelManagement.ComputationalElementsOperations;
 using ModelManagement.GeometryElementsOperations;
 using Objects;
+using Objects.Analyses;
+using Objects.ElementStates;
 using Objects.Object;
 using UtilityLibrary.Tipi;
 using Xunit;
+using Program = SolverRuntime.Program;
 
 namespace Tests.Wizards
 {
@@ -29,15 +33,16 @@ namespace Tests.Wizards
         }
 
         // The bridge wizard's default bridge (one span of 10 m between abutments 3 m wide, 6 m
-        // high on foundations 1 m deep, rise 3 m, ring 0.6 m, fill 6 m over the supports), with
-        // mesh sizes larger than the bridge: one quad across, four per half arch.
-        static Model BridgeModel(bool withSpan = true, float rise = 3)
+        // high on foundations 1 m deep, rise 3 m, ring 0.6 m, fill 6 m over the supports), coarse:
+        // with mesh sizes larger than the bridge (one quad across, four per half arch).
+        static Model BridgeModel(bool withSpan = true, float rise = 3, bool coarse = true)
         {
             Model model = NewModel(WizardEnum.Bridge);
             Model.wizardBridge = new WizardBridge();
             Model.wizardBridge.Init(model.Collections.Templates, WizardEnum.Bridge);
             BridgeDefinition def = Model.wizardBridge.GetBridgeDefinition();
-            def.Nl = def.Nt = 100;
+            if (coarse)
+                def.Nl = def.Nt = 100;
             Model.wizardBridge.GetBridgeFirstSpan().f = rise;
             if (!withSpan)
                 Model.wizardBridge.DataList.Remove(Model.wizardBridge.GetBridgeFirstSpan());
@@ -67,8 +72,10 @@ namespace Tests.Wizards
             Assert.Equal(2, c.SurfaceRestraints.Count);
             // Foundation bases restrained on 3 lines along the bridge by 3 segments across.
             Assert.Equal(18, c.Restraints.Count);
-            // Interfaces on the shared edges: 7 along the arch, arch-strip and strip-wall twice.
-            Assert.Equal(11, c.Interfaces.Count);
+            // Interfaces on the shared edges: 7 along the arch, arch-strip and strip-wall twice;
+            // of the solids: 9 between the 10 of fill, 10 of fill on the arch and strips, 7 in each
+            // foundation, each wall on the 2 blocks under it and on the fill of its strip.
+            Assert.Equal(11 + 9 + 10 + 2 * 7 + 2 * 3, c.Interfaces.Count);
             // Crown of the mid-surface: 3 + 5 along, the rise plus half the ring up.
             Assert.Contains(c.Nodes.Collection.Values, n => Vector3.Distance(n.Point, new Vector3(8, 0, 3.3f)) < 1e-3f);
             // Walls at the middle of the abutments' tops, down to their foundations.
@@ -124,6 +131,39 @@ namespace Tests.Wizards
             Assert.Equal(7 * 4 + 8 * 3, c.Interfaces.Count);
             Assert.Equal(8, c.Restraints.Count);
             Assert.Contains(c.Nodes.Collection.Values, n => Vector3.Distance(n.Point, new Vector3(2.2f, 1.5f, 1.7f)) < 1e-3f);
+        }
+
+        // The default rail bridge as the wizard makes it (its mesh sizes), its walls, arch, strips
+        // and fill joined to the foundation blocks and to one another: a linear static analysis
+        // under the self weight (combination 1) and a modal analysis of 3 modes, behind the
+        // licence gate. The crown settles; the mass is that of all but the restrained foundations.
+        [Fact]
+        public void DefaultRailBridgeAnalyses()
+        {
+            Model model = BridgeModel(coarse: false);
+            Collections c = model.Collections;
+            string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "HistraBridge_" + System.Guid.NewGuid().ToString("N"));
+            model.UserFilePathAndName = System.IO.Path.Combine(dir, "Bridge.hsr");
+            DatabaseManager.Init(model.DBresults);
+            foreach (var type in new[] { TypeAnalysisEnum.Static, TypeAnalysisEnum.Modal })
+            {
+                var an = new Analysis { Key = c.Analyses.Count + 1, Name = type.ToString(), AnalysisTypeEnum = type, LoadCombinationKey = 1, NumberOfEigenModes = 3 };
+                an.States.Add(1, new AnalysisState(an.Key, 1));
+                c.Analyses.Add(an.Key, an);
+            }
+
+            new Program().RunAnalyses(ref model);
+
+            Assert.Equal(AnalysisStateExitEnum.Success, c.Analyses[1].States[1].Exit);
+            Assert.Equal(AnalysisStateExitEnum.Converged, c.Analyses[2].States[1].Exit);
+            Quad crown = c.Bridges.Collection.Values.Single().QuadSpanKeys.Select(k => c.Quads.Get(k)).OrderBy(q => q.G.Z).Last();
+            Assert.True(DatabaseManager.database.Select<QuadState>(DatabaseBase.Tables.ElementStates, 1, 1, 1).Single(s => s.ElementKey == crown.Key).U[2] < 0);
+            int fill = c.Templates.Values.Single(t => t.Name == "Fill").Key;
+            double weight = c.Quads.Collection.Values.Cast<ComputationalElement>().Concat(c.Solids.Collection.Values.Where(s => s.MaterialKey == fill)).Sum(e => e.P[2]);
+            ModalValues mode = DatabaseManager.database.Select<ModalValues>(DatabaseBase.Tables.ModalValues, 2, 1).First();
+            Assert.Equal(1, mode.Mtot * UtilityLibrary.Matematics.Operations.g / weight, 9);
+            DatabaseManager.Close();
+            System.IO.Directory.Delete(dir, true);
         }
 
         // EN 1991-2: for a 20 m span Lphi is 10 m, n0 must lie within 8 and 16.9 Hz; Phi2 =

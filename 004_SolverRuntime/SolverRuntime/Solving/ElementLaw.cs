@@ -242,10 +242,14 @@ namespace SolverRuntime.Solving
     /// Interface between two rigid elements (quads, vertices, solids) along their common edge
     /// p1-p2 (the interface's nodes), its springs spread along the edge: a list of n springs
     /// stands at the centres of n equal parts of it, a single spring for the whole edge at its
-    /// two Gauss points with half its stiffness each. The normal springs Trasv_1 and Trasv_2 act
-    /// across the edge in the plane of the first element, a quarter of the thickness above and
-    /// below the mid-surface; the sliding springs Slid act along the edge and SlidOutPlan
-    /// across the plane, on the mid-surface. Each spring takes the relative displacement of the
+    /// two Gauss points with half its stiffness each. A common face (four nodes p1..p4: a
+    /// solid's) stands as the edge from the middle of p4-p1 to that of p2-p3 of a shell normal
+    /// to the face, its width across that edge the thickness. The normal springs Trasv_1 and
+    /// Trasv_2 act across the edge in the plane of the first element or that shell (with a
+    /// solid exactly in it: normal to the face, or to the quad's edge), a quarter of the
+    /// thickness (of the elements that have one) above and below the mid-surface; the sliding
+    /// springs Slid act along the edge and SlidOutPlan across the plane, on the mid-surface.
+    /// Each spring takes the relative displacement of the
     /// two elements at its point along its direction: the normal ones by Force, the sliding ones
     /// with K from their slip up to their friction limit, the back-bone of their law at their
     /// share of the interface's normal force (that of the normal springs, compression
@@ -258,15 +262,21 @@ namespace SolverRuntime.Solving
         private readonly List<double> shares = new List<double>();
         private readonly List<double[]> rows = new List<double[]>();
 
-        /// <summary>c1, c2: the corners of the elements.</summary>
-        internal InterfaceLaw(Interface i, ComputationalElement e1, Vector3[] c1, ComputationalElement e2, Vector3[] c2, Vector3 p1, Vector3 p2)
+        /// <summary>c1, c2: the corners of the elements; p: the points of the interface's nodes.</summary>
+        internal InterfaceLaw(Interface i, ComputationalElement e1, Vector3[] c1, ComputationalElement e2, Vector3[] c2, Vector3[] p)
             : base(i, e1.Aff.Concat(e2.Aff).ToArray(), null)
         {
+            bool face = p.Length == 4;
+            Vector3 p1 = face ? (p[0] + p[3]) / 2 : p[0], p2 = face ? (p[1] + p[2]) / 2 : p[1];
             Vector3 s = Vector3.Normalize(p2 - p1);
-            Vector3 n = e1.ReferenceSystem.e3;
+            Vector3 w = face ? (p[2] + p[3] - p[0] - p[1]) / 2 : Vector3.Zero;
+            w -= s * Vector3.Dot(w, s);
+            Vector3 n = face ? Vector3.Normalize(w) : e1.ReferenceSystem.e3;
             Vector3 d = e2.G - e1.G;
+            if (e1 is Solid || e2 is Solid)
+                d -= n * Vector3.Dot(d, n);
             Vector3 m = Vector3.Normalize(d - s * Vector3.Dot(d, s));
-            double t = (Thickness(e1, i.NodeKeys) + Thickness(e2, i.NodeKeys)) / 2;
+            double t = face ? w.Length() : new[] { e1, e2 }.Where(e => e.Thickness.Length > 0).Average(e => Thickness(e, i.NodeKeys));
             Vector3[][] c = { c1, c2 };
             ComputationalElement[] e = { e1, e2 };
             Add(i.Trasv_1, e, c, p1, p2, m, n * (float)(t / 4));

@@ -62,8 +62,7 @@ namespace SolverRuntime.Solving
                     LeftOut.Add(i);
                     continue;
                 }
-                Laws.Add(new InterfaceLaw(i, e1, Corners(collections, e1), e2, Corners(collections, e2),
-                    collections.Nodes.Get(i.NodeKeys[0]).Point, collections.Nodes.Get(i.NodeKeys[1]).Point));
+                Laws.Add(new InterfaceLaw(i, e1, Corners(collections, e1), e2, Corners(collections, e2), Corners(collections, i)));
             }
         }
 

@@ -148,8 +148,8 @@ namespace Objects.Material
     }
 
     /// <summary>
-    /// Soil: friction angle (degrees) and cohesion; earth pressure coefficients at rest (Jaky),
-    /// active and passive (Rankine).
+    /// Soil: friction angle (degrees), cohesion and Young's modulus E (of a fill's joints);
+    /// earth pressure coefficients at rest (Jaky), active and passive (Rankine).
     /// </summary>
     public class GeotecnicalMaterial : MaterialBase
     {
@@ -160,8 +160,9 @@ namespace Objects.Material
 
         [Serialize("Phi")] public double Phi { get; set; }
         [Serialize("Cohesion")] public double Cohesion { get; set; }
+        [Serialize("E")] public double E { get; set; }
 
-        double PhiRad => Phi * System.Math.PI / 180;
+        internal double PhiRad => Phi * System.Math.PI / 180;
 
         public float GetKo() { return (float)(1 - System.Math.Sin(PhiRad)); }
         public float GetKa() { return (float)System.Math.Pow(System.Math.Tan(System.Math.PI / 4 - PhiRad / 2), 2); }
