@@ -36,14 +36,15 @@ namespace IDEcontrolsLibrary
         }
 
         /// <summary>
-        /// Writes the templates of purpose (all of them for None) to the session folder, in the
-        /// model file format, as TemplatesFileName(purpose).
+        /// Writes the templates of purpose (all of them for None, and for AnalysisSolution: all
+        /// that the analyses of the new model use) to the session folder, in the model file
+        /// format, as TemplatesFileName(purpose).
         /// </summary>
         public void SaveTemplates(string pathSessionDir, SortedList<int, TemplateBase> templates, PurposeTypeEnum purpose)
         {
             Model holder = new Model(WizardEnum.WizardOpen, false);
             foreach (KeyValuePair<int, TemplateBase> item in templates)
-                if (purpose == PurposeTypeEnum.None || PurposeTypeManager.SamePurposeTypeGroup(item.Value.PurposeType, purpose))
+                if (purpose == PurposeTypeEnum.None || purpose == PurposeTypeEnum.AnalysisSolution || PurposeTypeManager.SamePurposeTypeGroup(item.Value.PurposeType, purpose))
                     holder.Collections.Templates.Add(item.Key, item.Value);
             Directory.CreateDirectory(pathSessionDir);
             ModelFile.Write(holder, Path.Combine(pathSessionDir, TemplatesFileName(purpose)));

@@ -1,8 +1,11 @@
 using System.IO;
+using System.Linq;
 using IDEcontrolsLibrary;
 using ModelLibrary;
+using ModelLibrary.Wizard;
 using ModelManagement;
 using Objects.Material;
+using Objects.Loads;
 using Objects.Template;
 using UtilityLibrary.Tipi;
 using Xunit;
@@ -40,6 +43,35 @@ namespace Tests.Wizards
             var beam = Assert.IsType<BeamColumnTemplate>(model.Collections.Templates[Model.wizardFrame.Floors[0].BeamTemplateKey]);
             Assert.Equal(0.6f, beam.H);
             Assert.IsType<SteelMaterial>(model.Collections.Templates[beam.MaterialKey]);
+            Directory.Delete(roaming, true);
+        }
+
+        // The Bridge2 window (WizardBridge3) fills its model's templates from the bridge wizard's
+        // data; its OK (IsValid, the later phases skipped) adds the default schemas and saves the
+        // templates for the analysis solution; the new model reads all of them: the fill and soil
+        // of the bridge and the 5 load schemas.
+        [Fact]
+        public void Bridge2WizardTemplatesReachTheNewModel()
+        {
+            string roaming = Path.Combine(Path.GetTempPath(), "HistraWizard_" + System.Guid.NewGuid().ToString("N"));
+            var page = new Model(WizardEnum.Bridge3, false);
+            ModelOperations.Init(page, roaming, "", true, false);
+            var t = page.Collections.Templates;
+            Model.wizardBridge = new WizardBridge();
+            Model.wizardBridge.Init(t, WizardEnum.Bridge3);
+            var utility = new EditTemplateUtility();
+            utility.SetDefaultSchemaTemplate(ref t, true);
+            utility.SaveTemplates(page.PathSessionDir, t, PurposeTypeEnum.AnalysisSolution);
+
+            string wd = Path.Combine(roaming, "Session_1");
+            NewModelOperations.InitSessionDir(roaming, wd, 1);
+            var model = new Model(WizardEnum.Bridge3, true);
+            ModelOperations.Init(model, wd, "", true, true);
+
+            var soils = model.Collections.Templates.Values.OfType<GeotecnicalMaterial>().ToList();
+            Assert.Equal(new[] { "Soil", "Fill" }, soils.Select(m => m.Name));
+            Assert.Equal(soils.Select(m => m.Key), t.Values.OfType<GeotecnicalMaterial>().Select(m => m.Key));
+            Assert.Equal(5, model.Collections.Templates.Values.OfType<Schema>().Count());
             Directory.Delete(roaming, true);
         }
     }
