@@ -14,8 +14,8 @@ namespace ModelManagement
 {
     /// <summary>
     /// Generation of the computational model from the geometric one: quads of the panels and
-    /// arches, frames of the geometric frames, then the interfaces between adjacent shells, the
-    /// restraints of the line restraints and the computational nodes of the frames.
+    /// arches, frames of the geometric frames, then the interfaces between adjacent shells and
+    /// solids, the restraints of the line restraints and the computational nodes of the frames.
     /// </summary>
     public static class ModelMesher
     {
@@ -81,6 +81,7 @@ namespace ModelManagement
                 }
                 RemoveUnusedNodes(c);
                 UpdateInterfaces(c);
+                UpdateSolidInterfaces(c);
                 UpdateRestraints(c);
                 UpdateNodeC(c);
                 UpdateModelPoints(c);
@@ -166,30 +167,74 @@ namespace ModelManagement
                     list.Add(Tuple.Create(q, i));
                 }
             }
-            int rows = Math.Max(1, DefaultValues.InterfaceNrow);
             foreach (var pair in edges.Where(p => p.Value.Count == 2))
             {
                 ComputationalElement q1 = pair.Value[0].Item1, q2 = pair.Value[1].Item1;
                 int e1 = pair.Value[0].Item2, e2 = pair.Value[1].Item2;
                 Vector3 p1 = c.Nodes.Get(pair.Key.Item1).Point, p2 = c.Nodes.Get(pair.Key.Item2).Point;
                 float t = (q1.Thickness[e1] + q1.Thickness[(e1 + 1) % q1.NodeKeys.Length] + q2.Thickness[e2] + q2.Thickness[(e2 + 1) % q2.NodeKeys.Length]) / 4;
-                double area = Vector3.Distance(p1, p2) * t;
-                double d = Math.Max(Vector3.Distance(ComputationalElementsOperations.ElementTools.Centroid(c, q1), ComputationalElementsOperations.ElementTools.Centroid(c, q2)), Matematics.Operations.ToleranceNode);
-                var (e, g, m) = SpringModuli(c.Templates.TryGetValue(q1.MaterialKey, out var tm) ? tm : null);
-                var i = new Interface { NodeKeys = new[] { pair.Key.Item1, pair.Key.Item2 }, MaterialKey = q1.MaterialKey,
-                    ParentElementKey1 = q1.Key, ParentTypeElement1 = q1.TypeElem, ParentElementKey2 = q2.Key, ParentTypeElement2 = q2.TypeElem };
-                for (int r = 0; r < rows; r++)
-                {
-                    double a = area / (2 * rows);
-                    i.Trasv_1.Add(Transversal(m, e * a / d, a, d));
-                    i.Trasv_2.Add(Transversal(m, e * a / d, a, d));
-                    i.Slid.Add(Sliding(m, SpringPurposeEnum.SlidStress, g * 2 * a / d, 2 * a, d, m?.CohesionSlidingVert ?? 0, m?.FrictionRatioSlidingVert ?? 0));
-                }
-                i.SlidOutPlan.Add(Sliding(m, SpringPurposeEnum.SlidOutOfPlanStress, g * area / d, area, d, m?.CohesionSlidingHor ?? 0, m?.FrictionRatioSlidingHor ?? 0));
-                int key = c.Interfaces.Insert(i);
+                int key = Join(c, q1, q2, new[] { pair.Key.Item1, pair.Key.Item2 }, Vector3.Distance(p1, p2) * t, q1.MaterialKey);
                 EdgeInterfaces(q1, e1).Add(key);
                 EdgeInterfaces(q2, e2).Add(key);
             }
+        }
+
+        // Corners of the six faces of a solid (nodes 0-3 below, 4-7 above), each in turn round it.
+        static readonly int[][] SolidFaces = { new[] { 0, 1, 2, 3 }, new[] { 4, 5, 6, 7 }, new[] { 0, 1, 5, 4 }, new[] { 1, 2, 6, 5 }, new[] { 2, 3, 7, 6 }, new[] { 3, 0, 4, 7 } };
+
+        /// <summary>
+        /// Joins every solid to the elements it touches: an interface across each face it shares
+        /// with another solid or a quad (on the face's four nodes, the quad first), and one along
+        /// each edge of a quad with no solid on its face that is an edge of the solid (the quad
+        /// first, its section shared among the solids on the edge). Their springs are those of
+        /// UpdateInterfaces (Join), of the solid's material.
+        /// </summary>
+        static void UpdateSolidInterfaces(Collections c)
+        {
+            var faces = new Dictionary<string, List<Tuple<ComputationalElement, int[]>>>();
+            var on = c.Solids.Collection.Values.SelectMany(s => s.NodeKeys.Select(k => Tuple.Create(k, s))).ToLookup(x => x.Item1, x => x.Item2);
+            foreach (var f in c.Quads.Collection.Values.Where(q => q.NodeKeys.Length == 4).Select(q => Tuple.Create((ComputationalElement)q, q.NodeKeys))
+                .Concat(c.Solids.Collection.Values.SelectMany(s => SolidFaces.Select(f => Tuple.Create((ComputationalElement)s, f.Select(j => s.NodeKeys[j]).ToArray())))))
+            {
+                string key = string.Join(",", f.Item2.OrderBy(k => k));
+                if (!faces.TryGetValue(key, out var list))
+                    faces[key] = list = new List<Tuple<ComputationalElement, int[]>>();
+                list.Add(f);
+            }
+            var faced = new HashSet<ComputationalElement>();
+            foreach (var pair in faces.Values.Where(l => l.Count == 2 && l[1].Item1 is Solid))
+            {
+                Vector3[] p = pair[0].Item2.Select(k => c.Nodes.Get(k).Point).ToArray();
+                faced.Add(pair[0].Item1);
+                Join(c, pair[0].Item1, pair[1].Item1, pair[0].Item2, Vector3.Cross(p[2] - p[0], p[3] - p[1]).Length() / 2, pair[1].Item1.MaterialKey);
+            }
+            foreach (Quad q in c.Quads.Collection.Values.Where(q => !faced.Contains(q)))
+                for (int e = 0; e < q.NodeKeys.Length; e++)
+                {
+                    int a = q.NodeKeys[e], b = q.NodeKeys[(e + 1) % q.NodeKeys.Length];
+                    List<Solid> solids = on[a].Intersect(on[b]).ToList();
+                    foreach (Solid s in solids)
+                        EdgeInterfaces(q, e).Add(Join(c, q, s, new[] { a, b }, ComputationalElementsOperations.ElementTools.Distance(c, a, b) * (q.Thickness[e] + q.Thickness[(e + 1) % q.NodeKeys.Length]) / 2 / solids.Count, s.MaterialKey));
+                }
+        }
+
+        // An interface of e1 and e2 on nodes, its springs of area over the distance between their
+        // centroids, of the material of key material (SpringModuli).
+        static int Join(Collections c, ComputationalElement e1, ComputationalElement e2, int[] nodes, double area, int material)
+        {
+            double d = Math.Max(Vector3.Distance(ComputationalElementsOperations.ElementTools.Centroid(c, e1), ComputationalElementsOperations.ElementTools.Centroid(c, e2)), Matematics.Operations.ToleranceNode);
+            var (e, g, m) = SpringModuli(c.Templates.TryGetValue(material, out var tm) ? tm : null);
+            int rows = Math.Max(1, DefaultValues.InterfaceNrow);
+            var i = new Interface { NodeKeys = nodes, MaterialKey = material, ParentElementKey1 = e1.Key, ParentTypeElement1 = e1.TypeElem, ParentElementKey2 = e2.Key, ParentTypeElement2 = e2.TypeElem };
+            for (int r = 0; r < rows; r++)
+            {
+                double a = area / (2 * rows);
+                i.Trasv_1.Add(Transversal(m, e * a / d, a, d));
+                i.Trasv_2.Add(Transversal(m, e * a / d, a, d));
+                i.Slid.Add(Sliding(m, SpringPurposeEnum.SlidStress, g * 2 * a / d, 2 * a, d, m?.CohesionSlidingVert ?? 0, m?.FrictionRatioSlidingVert ?? 0));
+            }
+            i.SlidOutPlan.Add(Sliding(m, SpringPurposeEnum.SlidOutOfPlanStress, g * area / d, area, d, m?.CohesionSlidingHor ?? 0, m?.FrictionRatioSlidingHor ?? 0));
+            return c.Interfaces.Insert(i);
         }
 
         static List<int> EdgeInterfaces(ComputationalElement e, int edge)
@@ -201,7 +246,8 @@ namespace ModelManagement
         /// What the springs joining shells of material m take: elastic and shear moduli e, g and
         /// the masonry whose strengths, cohesion and friction limit them. A masonry: its vertical
         /// moduli (g = e / 2.5 without GsVer) and itself; steel (Poisson's ratio 0.3) or an
-        /// elastic material: its moduli and no limits (null); any other: none.
+        /// elastic material: its moduli and no limits (null); a soil (fill): its E, g = E / 2.5
+        /// and its cohesion and friction tan Phi; any other: none.
         /// </summary>
         internal static (double e, double g, MasonryMaterial limits) SpringModuli(Objects.Template.TemplateBase m)
         {
@@ -209,6 +255,9 @@ namespace ModelManagement
                 return (masonry.Ever, masonry.GsVer > 0 ? masonry.GsVer : masonry.Ever / 2.5, masonry);
             if (m is SteelMaterial steel)
                 return (steel.E, steel.E / 2.6, null);
+            if (m is GeotecnicalMaterial fill)
+                return (fill.E, fill.E / 2.5, new MasonryMaterial { CohesionSlidingVert = fill.Cohesion, CohesionSlidingHor = fill.Cohesion,
+                    FrictionRatioSlidingVert = Math.Tan(fill.PhiRad), FrictionRatioSlidingHor = Math.Tan(fill.PhiRad) });
             return m is ElasticMaterial elastic ? (elastic.E, elastic.G, null) : (0, 0, null);
         }
 

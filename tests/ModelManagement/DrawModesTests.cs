@@ -134,6 +134,7 @@ namespace Tests.ModelManagement
             Assert.True(OpenModelOperations.OpenModel(ref opened, file, dir, false, false));
             ModelDrawer.Camera = new Camera();
             ModelDrawer.ZoomAll(opened.Collections, ViewDirectionEnum.XY);
+            ModelDesigner.Nodes.Clear();
             Vector3 picked = new Vector3(4, -offset, 0), p = picked;
             Assert.Equal((snaps, snaps ? new Vector3(4, 0, 0) : picked), (ModelSnapOperations.Snap(opened.Collections, ref p, 600), p));
         }
