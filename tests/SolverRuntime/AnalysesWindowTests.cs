@@ -5,6 +5,7 @@ using System.Linq;
 using DBManagement;
 using Microsoft.Xna.Framework;
 using ModelLibrary;
+using ModelManagement.ComputationalElementsOperations;
 using Objects;
 using Objects.Analyses;
 using Objects.ComputationalElements;
@@ -187,6 +188,55 @@ namespace Tests.SolverRuntime
             Assert.Equal(1000 * peak[1], peak[2], 6);
             var stored = DatabaseManager.database.Select<NodeState>(DatabaseBase.Tables.NodeStates, 1, 1, history.IndexOf(peak) + 1).Single(o => o.NodeKey == 2);
             Assert.Equal(peak[1], stored.U[0], 8);
+        }
+
+        // An elastic-plastic truss made as the constitutive-law window makes it (K 4000, k1 400,
+        // fy 10, unloading stiffness k2 other than K) holds node 2 (mass 1, along X) under
+        // P = 5, half its yield force, raised in 1 s and taken off in the next (Transient, 5 %
+        // damping): it stays elastic, u = P / K at the top (the ramp's dynamics add 1 %), and
+        // comes back to 0 without a residual.
+        [Theory]
+        [InlineData(2000.0)]
+        [InlineData(8000.0)]
+        public void SpringBelowItsYieldForceStaysElastic(double k2)
+        {
+            Model model = NewModel();
+            Collections c = model.Collections;
+            for (int i = 0; i < 2; i++)
+            {
+                var node = new Node(i + 1, new Vector3(i, 0, 0));
+                c.Nodes.Insert(node);
+                var nc = new NodeC(node);
+                for (int j = 0; j < 6; j++)
+                    nc.Restrained[j] = i == 0 || j != 0;
+                c.NodeC.Insert(nc);
+            }
+            c.Truss.Insert(new Truss { Key = 1, NodeKeys = new[] { 1, 2 }, Spring = SpringOperations.GetSpring(SpringTypeEnum.ElastoPlasticType, Cyclic_AnyLoad.IstresiType.Kinematic, 4000, 400, k2, 10, 10, 1, 1, 0, 1, 1, 1, 1) });
+            c.LoadConditions.Add(2, new LoadCondition { Id = 2, Name = "Q2", MassInDirX = 1 });
+            c.LoadConditions.Add(3, new LoadCondition { Id = 3, Name = "P" });
+            c.LoadCombinations[1].Coefficient.Columns.Add("Q2", typeof(CombinationCoefficientData));
+            c.LoadCombinations[1].Coefficient.Rows[0]["Q2"] = new CombinationCoefficientData(TypeDataEnum.Number, 1, TypeDataEnum.Number);
+            Load(c, 2, -UtilityLibrary.Matematics.Operations.g, DirectionEnum.Z);
+            Load(c, 3, 1, DirectionEnum.X);
+            var function = new LoadDynamicFunction { Key = 50, Name = "ramp" };
+            foreach (var (time, value) in new[] { (0f, 0f), (1f, 1f), (2f, 0f), (3f, 0f) })
+                function.Values.Add(new LoadDynamicFunctionItem { Time = time, Value1 = value });
+            c.Templates.Add(50, function);
+            Analysis an = Add(model, 1, TypeAnalysisEnum.Transient);
+            an.DynamicLoads.Add(1, new DynamicLoad { Key = 1, LoadConditionKey = 3, LoadFunctionKey = 50, ScaleFactor = 5 });
+            an.AnalysisStepSize = 0.01f;
+            an.DampingCriterion = DampingCriterionEnum.SingleMode;
+            an.DampingRatio1 = 5;
+            an.FirstFrequency = (float)(Math.Sqrt(4000.0) / (2 * Math.PI));
+            var history = new List<double>();
+            var p = new Program();
+            p.ValueGraphDynamicAnalysisEvent += (step, time, ux, uy, uz, fx, fy, fz) => history.Add(ux);
+
+            p.RunAnalyses(ref model);
+
+            Assert.Equal(AnalysisStateExitEnum.Success, an.States[1].Exit);
+            Assert.InRange(history.Max() / (5 / 4000.0), 0.97, 1.03);
+            Assert.InRange(history.Last(), -1e-5, 1e-5);
         }
 
         // Two-storey shear frame (steel bars 1 m long along Z, 0.1 × 0.1: storeys k = 12EI/L³ =

@@ -86,8 +86,8 @@ namespace SolverRuntime.Solving
         /// <summary>
         /// Force of a spring at u from its plastic displacement Up[i]: ku (u - Up[i]), ku the
         /// unloading stiffness (UnloadingK, else K; K before it yields), within its backbone law
-        /// at the farther of u and u - Up[i] on the force's side; past it the spring is on that
-        /// backbone and Trial[i] = u - force / ku. kt: the tangent.
+        /// at the farther of u and u - Up[i] on the force's side (rounding past it is no yielding);
+        /// past it the spring is on that backbone and Trial[i] = u - force / ku. kt: the tangent.
         /// </summary>
         protected double Force(int i, Spring spring, double u, out double kt)
         {
@@ -97,7 +97,7 @@ namespace SolverRuntime.Solving
             double fb = spring.BackBone(x);
             kt = ku;
             Trial[i] = Up[i];
-            if (f > 0 ? f <= fb : f >= fb)
+            if (f > 0 ? f <= fb * (1 + 1e-9) : f >= fb * (1 + 1e-9))
                 return f;
             kt = Slope(spring, x);
             Trial[i] = u - fb / ku;
