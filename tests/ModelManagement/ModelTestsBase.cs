@@ -42,12 +42,12 @@ namespace Tests.ModelManagement
             return model;
         }
 
-        // A width x 3 masonry panel (t thick) in the XZ plane, meshed 1 x 1, with a line restraint at its base.
-        protected static GeometryPanel Wall(Collections c, float width = 2, float t = 0.4f)
+        // A width x height masonry panel (t thick) in the XZ plane, meshed mesh x mesh, with a line restraint at its base.
+        protected static GeometryPanel Wall(Collections c, float width = 2, float t = 0.4f, float height = 3, float mesh = 1)
         {
-            int[] keys = new[] { new Vector3(0, 0, 0), new Vector3(width, 0, 0), new Vector3(width, 0, 3), new Vector3(0, 0, 3) }
+            int[] keys = new[] { new Vector3(0, 0, 0), new Vector3(width, 0, 0), new Vector3(width, 0, height), new Vector3(0, 0, height) }
                 .Select(p => ModelDesigner.GetOrAddNode(c, p).Key).ToArray();
-            var panel = new GeometryPanel { NodeKeys = keys, QuadLengthMax = 1 };
+            var panel = new GeometryPanel { NodeKeys = keys, QuadLengthMax = mesh };
             panel.SetProperties(ModelDesigner.MasonryMaterialKey, c.Nodes.Get(keys[0]).Point, c.Nodes.Get(keys[1]).Point, HorizzontalAlignmentEnum.Center, HorizzontalAlignmentEnum.Center, t, t);
             c.GeometryPanels.Insert(panel);
             c.GeometryLineRestraints.Insert(new GeometryLineRestraint(panel.Key, panel.TypeElem, 0, Vector3.Zero, new Vector3(width, 0, 0), keys[0], keys[1], 0.5f, 0.3f, HorizzontalAlignmentEnum.Center));

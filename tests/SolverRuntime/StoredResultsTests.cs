@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using CommonObjectManagement;
 using DBManagement;
 using DBModelManager;
 using Microsoft.Xna.Framework;
@@ -91,6 +92,35 @@ namespace Tests.SolverRuntime
             Assert.Equal(new[] { 0, 1.25, 2.5 }, section.Select(s => Math.Round(s.Forces[1], 6)));
             Assert.Equal(-0.25 * 8.5 / (6 * 1750), section[2].DisplacementsSx[2], 7);
             Assert.Equal((1.5, -4.5), (Math.Round(my, 4), Math.Round(normal, 4)));
+        }
+
+        // A wall 3 x 2 x 0.5 meshed 0.5 on its line restraint, its joints of friction 0.6: the
+        // quads above the restrained row (W = 40500) slide at 0.6 W = 24300. The seismic pushover
+        // (tolerance 1e-5) to 0.6 in steps of 0.015 halves those that do not converge as its
+        // joints start to slide, the next steps taking 0.015 again: about its 40 steps, to
+        // 24300 at u = 4.27e-4.
+        [Fact]
+        public void PushoverTakesItsStepAgainAfterAHalvedOne()
+        {
+            Model model = NewModel();
+            Collections c = model.Collections;
+            var masonry = (MasonryMaterial)c.Templates[ModelDesigner.MasonryMaterialKey];
+            masonry.FrictionRatioSlidingHor = masonry.FrictionRatioSlidingVert = 0.6;
+            Wall(c, 3, 0.5f, 2, 0.5f);
+            c.LoadCombinations[1] = new LoadCombination { Key = 1, Name = "Masses", LimitState = LimitStateEnum.U };
+            LoadTemplateManager.UpdateLoadCombinations(c);
+            var an = new Analysis { Key = 1, Name = "Push", AnalysisTypeEnum = TypeAnalysisEnum.Pushover, IsSeismic = true, LoadCombinationKey = 1, Mult = 0.6, AnalysisStepSize = 0.015f,
+                Method = AnalysisMethodEnum.AdaptiveControlNewtonPushover, ConvergenceTolerance = 1e-5 };
+            an.States.Add(1, new AnalysisState(1, 1));
+            c.Analyses.Add(1, an);
+
+            new Program().RunAnalyses(ref model);
+
+            var curve = DatabaseManager.database.Select<PushOverValues>(DatabaseBase.Tables.PushOverValues, 1, 1).OrderBy(o => o.Step).ToList();
+            Assert.Equal(AnalysisStateExitEnum.Success, an.States[1].Exit);
+            Assert.InRange(curve.Count, 41, 50);
+            Assert.Equal(24300, curve.Last().Fx, 3);
+            Assert.InRange(curve.Last().Ux, 4.25e-4, 4.3e-4);
         }
 
         // A new model: a 3 m steel column (Beam 30x50) of 10 frames fixed at its base, its top tied

@@ -23,7 +23,8 @@ namespace SolverRuntime.Analyses
     /// (load factor = base shear over weight); any other one raises the loads of its
     /// combination. Steps of AnalysisStepSize go on up to the load factor Mult (force control)
     /// or until the control point has moved by TargetDisplacement (displacement control); the
-    /// adaptive methods halve the step when one fails. Each step is stored with its point of
+    /// adaptive methods halve a step that fails, the next one starting again from
+    /// AnalysisStepSize. Each step is stored with its point of
     /// the pushover curve, from step 0 (after the constant loads of a seismic analysis). An
     /// analysis with an initial analysis starts from its end, whose loads stay on (Loads.Initial).
     /// </summary>
@@ -99,6 +100,8 @@ namespace SolverRuntime.Analyses
                     continue;
                 }
                 step++;
+                dLambda = an.AnalysisStepSize;
+                halvings = 0;
                 p.LS.SetX(p.U);
                 CommonOperations.UpdateUElem(collections, p.LS);
                 CommonOperations.AddStateNonLinearAnalysis(collections, an.Key, combination, step);
