@@ -107,19 +107,27 @@ namespace ModelManagement
         /// interface law puts it: a row's springs at the centres of equal parts of the edge, the
         /// normal ones across the edge towards the second parent a quarter of the thickness above
         /// (Trasv_1) or below (Trasv_2) the mid-surface, the sliding ones along the edge (Slid) and
-        /// along the first parent's normal (SlidOutPlan).
+        /// along the first parent's normal (SlidOutPlan); a solid's face as the solver takes it
+        /// (InterfaceLaw: the edge across its middle, its width the thickness).
         /// </summary>
         static double[] SpringForce(Collections c, Interface i, SpringStateDBclass s)
         {
             var parents = new[] { c.TryGetElement(i.ParentElementKey1, i.ParentTypeElement1), c.TryGetElement(i.ParentElementKey2, i.ParentTypeElement2) }.Cast<ComputationalElement>().ToArray();
             foreach (ComputationalElement p in parents)
                 p.SetGeometry(p.NodeKeys.Select(k => c.Nodes.Get(k)).ToList(), false);
-            Vector3 p1 = c.Nodes.Get(i.NodeKeys[0]).Point, edge = c.Nodes.Get(i.NodeKeys[1]).Point - p1, along = Vector3.Normalize(edge), n = parents[0].ReferenceSystem.e3, g = parents[1].G - parents[0].G;
-            double t = parents.Average(p => i.NodeKeys.Select(k => Array.IndexOf(p.NodeKeys, k)).Where(j => j >= 0 && j < p.Thickness.Length).Average(j => p.Thickness[j]));
+            Vector3[] q = i.NodeKeys.Select(k => c.Nodes.Get(k).Point).ToArray();
+            bool face = q.Length == 4;
+            Vector3 p1 = face ? (q[0] + q[3]) / 2 : q[0], edge = (face ? (q[1] + q[2]) / 2 : q[1]) - p1, along = Vector3.Normalize(edge), g = parents[1].G - parents[0].G;
+            Vector3 w = face ? (q[2] + q[3] - q[0] - q[1]) / 2 : Vector3.Zero;
+            w -= along * Vector3.Dot(w, along);
+            Vector3 n = face ? Vector3.Normalize(w) : parents[0].ReferenceSystem.e3;
+            if (parents.Any(p => p is Solid))
+                g -= n * Vector3.Dot(g, n);
+            double t = face ? w.Length() : parents.Where(p => p.Thickness.Length > 0).Average(p => i.NodeKeys.Select(k => Array.IndexOf(p.NodeKeys, k)).Where(j => j >= 0 && j < p.Thickness.Length).Average(j => p.Thickness[j]));
             List<Spring> row = s.SpringPurpose == SpringPurposeEnum.SlidStress ? i.Slid : s.SpringPurpose == SpringPurposeEnum.SlidOutOfPlanStress ? i.SlidOutPlan : s.SpringIndex < i.Trasv_1.Count ? i.Trasv_1 : i.Trasv_2;
             int index = row == i.Trasv_2 ? s.SpringIndex - i.Trasv_1.Count : s.SpringIndex;
             Vector3 dir = row == i.Slid ? along : row == i.SlidOutPlan ? n : Vector3.Normalize(g - along * Vector3.Dot(g, along));
-            Vector3 r = edge * ((index + 0.5f) / row.Count) + n * (float)(row == i.Trasv_1 ? t / 4 : row == i.Trasv_2 ? -t / 4 : 0);
+            Vector3 r = p1 - q[0] + edge * ((index + 0.5f) / row.Count) + n * (float)(row == i.Trasv_1 ? t / 4 : row == i.Trasv_2 ? -t / 4 : 0);
             Vector3 f = dir * (float)-s.F, m = Vector3.Cross(r, f);
             return new double[] { f.X, f.Y, f.Z, m.X, m.Y, m.Z };
         }

@@ -15,6 +15,7 @@ using Objects.ElementStates;
 using Objects.Loads;
 using Objects.Material;
 using Objects.NodeStates;
+using Objects.Object;
 using SolverRuntime.NumericalProcedure;
 using UtilityLibrary;
 using UtilityLibrary.Tipi;
@@ -237,7 +238,8 @@ namespace Tests.SolverRuntime
         // A block of fill 1 × 1 × 1 (E = 2e6, w = 18) fixed at its base, under the origin, and on
         // it, joined by the mesher across what they share, a block of fill on its top face (springs
         // of E A / d = 2e6 under W = 18) or a masonry quad 1 × 1 × 0.5 in the YZ plane (W = 9) on
-        // its edge x = 0 (E · 0.5 / d, d = √1.25 between the centroids): it settles straight down.
+        // its edge x = 0 (E · 0.5 / d, d = √1.25 between the centroids): it settles straight down,
+        // the joint's thrust its weight.
         [Theory]
         [InlineData(false, -18 / 2e6)]
         [InlineData(true, -9 * 1.118033989 / 1e6)]
@@ -262,6 +264,8 @@ namespace Tests.SolverRuntime
                 c.Solids.Insert((Solid)top);
             ModelMesher.UpdateComputationalModel(c);
             Analysis an = Add(model, TypeAnalysisEnum.Static);
+            string results = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "solid_" + Guid.NewGuid())).FullName;
+            DatabaseManager.Init(results);
 
             new Program().RunAnalyses(ref model);
 
@@ -269,6 +273,10 @@ namespace Tests.SolverRuntime
             Assert.Equal(1, c.Interfaces.Count);
             Assert.Equal(uz, top.Status.U[2], 10);
             Assert.Equal(0.0, top.Status.U[0], 12);
+            var joint = new GroupObjects { Name = "Joint" };
+            joint.ElementKeys.Add(new KeyElementTypePair(c.Interfaces.Collection.Keys.Single(), ElementTypeEnum.Interface));
+            double[] thrust = ResponseOperations.GetValues(c, an, an.States[1], DirectionEnum.Z, results, joint, WindowResponseTypeEnum.Force, ElementTypeEnum.All, null, out _, out _);
+            Assert.Equal(wall ? 9 : 18, Math.Abs(thrust.Last()), 6);
         }
 
         // Two-storey shear frame: vertical bar of 2 frames whose nodes only sway along X, each
