@@ -90,22 +90,7 @@ namespace Tests.SolverRuntime
             Collections c = model.Collections;
             double g = UtilityLibrary.Matematics.Operations.g;
             if (truss)
-            {
-                for (int i = 0; i < 2; i++)
-                {
-                    var node = new Node(i + 1, new Vector3(i, 0, 0));
-                    c.Nodes.Insert(node);
-                    var nc = new NodeC(node);
-                    for (int j = 0; j < 6; j++)
-                        nc.Restrained[j] = i == 0 || j != 0;
-                    c.NodeC.Insert(nc);
-                }
-                c.Truss.Insert(new Truss { Key = 1, NodeKeys = new[] { 1, 2 }, Spring = new SpringHysteretic { K = 1e5, Fy = new[] { 0.4 * g, 0.4 * g } } });
-                c.LoadConditions.Add(2, new LoadCondition { Id = 2, Name = "Q2", MassInDirX = 1 });
-                c.LoadCombinations[1].Coefficient.Columns.Add("Q2", typeof(CombinationCoefficientData));
-                c.LoadCombinations[1].Coefficient.Rows[0]["Q2"] = new CombinationCoefficientData(TypeDataEnum.Number, 1, TypeDataEnum.Number);
-                Load(c, 2, -g, DirectionEnum.Z);
-            }
+                Oscillator(c, new SpringHysteretic { K = 1e5, Fy = new[] { 0.4 * g, 0.4 * g } });
             else
             {
                 var joint = new Interface();
@@ -147,21 +132,8 @@ namespace Tests.SolverRuntime
         {
             Model model = NewModel();
             Collections c = model.Collections;
-            for (int i = 0; i < 2; i++)
-            {
-                var node = new Node(i + 1, new Vector3(i, 0, 0));
-                c.Nodes.Insert(node);
-                var nc = new NodeC(node);
-                for (int j = 0; j < 6; j++)
-                    nc.Restrained[j] = i == 0 || j != 0;
-                c.NodeC.Insert(nc);
-            }
-            c.Truss.Insert(new Truss { Key = 1, NodeKeys = new[] { 1, 2 }, Spring = new SpringHysteretic { K = 1000 } });
-            c.LoadConditions.Add(2, new LoadCondition { Id = 2, Name = "Q2", MassInDirX = 1 });
+            Oscillator(c, new SpringHysteretic { K = 1000 });
             c.LoadConditions.Add(3, new LoadCondition { Id = 3, Name = "P" });
-            c.LoadCombinations[1].Coefficient.Columns.Add("Q2", typeof(CombinationCoefficientData));
-            c.LoadCombinations[1].Coefficient.Rows[0]["Q2"] = new CombinationCoefficientData(TypeDataEnum.Number, 1, TypeDataEnum.Number);
-            Load(c, 2, -UtilityLibrary.Matematics.Operations.g, DirectionEnum.Z);
             Load(c, 3, 1, DirectionEnum.X);
             double w = Math.Sqrt(1000.0), z = xi / 100, wd = w * Math.Sqrt(1 - z * z), dt = 2 * Math.PI / w / 200;
             var function = new LoadDynamicFunction { Key = 50, Name = "step" };
@@ -202,21 +174,8 @@ namespace Tests.SolverRuntime
         {
             Model model = NewModel();
             Collections c = model.Collections;
-            for (int i = 0; i < 2; i++)
-            {
-                var node = new Node(i + 1, new Vector3(i, 0, 0));
-                c.Nodes.Insert(node);
-                var nc = new NodeC(node);
-                for (int j = 0; j < 6; j++)
-                    nc.Restrained[j] = i == 0 || j != 0;
-                c.NodeC.Insert(nc);
-            }
-            c.Truss.Insert(new Truss { Key = 1, NodeKeys = new[] { 1, 2 }, Spring = SpringOperations.GetSpring(SpringTypeEnum.ElastoPlasticType, Cyclic_AnyLoad.IstresiType.Kinematic, 4000, 400, k2, 10, 10, 1, 1, 0, 1, 1, 1, 1) });
-            c.LoadConditions.Add(2, new LoadCondition { Id = 2, Name = "Q2", MassInDirX = 1 });
+            Oscillator(c, SpringOperations.GetSpring(SpringTypeEnum.ElastoPlasticType, Cyclic_AnyLoad.IstresiType.Kinematic, 4000, 400, k2, 10, 10, 1, 1, 0, 1, 1, 1, 1));
             c.LoadConditions.Add(3, new LoadCondition { Id = 3, Name = "P" });
-            c.LoadCombinations[1].Coefficient.Columns.Add("Q2", typeof(CombinationCoefficientData));
-            c.LoadCombinations[1].Coefficient.Rows[0]["Q2"] = new CombinationCoefficientData(TypeDataEnum.Number, 1, TypeDataEnum.Number);
-            Load(c, 2, -UtilityLibrary.Matematics.Operations.g, DirectionEnum.Z);
             Load(c, 3, 1, DirectionEnum.X);
             var function = new LoadDynamicFunction { Key = 50, Name = "ramp" };
             foreach (var (time, value) in new[] { (0f, 0f), (1f, 1f), (2f, 0f), (3f, 0f) })
@@ -283,6 +242,26 @@ namespace Tests.SolverRuntime
             Assert.Equal(AnalysisStateExitEnum.Success, an.States[1].Exit);
             Assert.Equal(1.5 * W / k, c.NodeC.Get(2).Status.U[0], 9);
             Assert.Equal(1.5 * W / k * top, c.NodeC.Get(3).Status.U[0], 9);
+        }
+
+        // Node 2 moving along X only, on a truss of spring to the fixed node 1, with the mass 1 of
+        // condition Q2's load g (the mass source, in combination 1).
+        private static void Oscillator(Collections c, Spring spring)
+        {
+            for (int i = 0; i < 2; i++)
+            {
+                var node = new Node(i + 1, new Vector3(i, 0, 0));
+                c.Nodes.Insert(node);
+                var nc = new NodeC(node);
+                for (int j = 0; j < 6; j++)
+                    nc.Restrained[j] = i == 0 || j != 0;
+                c.NodeC.Insert(nc);
+            }
+            c.Truss.Insert(new Truss { Key = 1, NodeKeys = new[] { 1, 2 }, Spring = spring });
+            c.LoadConditions.Add(2, new LoadCondition { Id = 2, Name = "Q2", MassInDirX = 1 });
+            c.LoadCombinations[1].Coefficient.Columns.Add("Q2", typeof(CombinationCoefficientData));
+            c.LoadCombinations[1].Coefficient.Rows[0]["Q2"] = new CombinationCoefficientData(TypeDataEnum.Number, 1, TypeDataEnum.Number);
+            Load(c, 2, -UtilityLibrary.Matematics.Operations.g, DirectionEnum.Z);
         }
 
         private static void Load(Collections c, int condition, double value, DirectionEnum direction)
