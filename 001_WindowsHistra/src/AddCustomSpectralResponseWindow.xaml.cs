@@ -97,6 +97,8 @@ namespace WindowsHistra
             if (dlg.FileName != "")
             {
                 TxtFile.Text = dlg.FileName;
+                this.ok = false;
+                GraphichsUserControl1.Clear();
                 if (Read(dlg.FileName, ','))
                 {
                     this.ok = true;
