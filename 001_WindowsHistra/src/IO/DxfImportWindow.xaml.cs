@@ -389,6 +389,10 @@ namespace WindowsHistra.IO
                         break;
                 }
             }
+            if (isMaterialError)
+            {
+                MessageBoxWindow.Show(string.Join(Environment.NewLine, messageError.ToArray()), Software.NameHiStrA, MessageBoxButton.OK, MessageBoxImage.Exclamation, MessageBoxResult.OK);
+            }
             return isMaterialError;
         }
         #endregion
@@ -431,9 +435,9 @@ namespace WindowsHistra.IO
         {
             try
             {
-                // The error flag returned here is not checked, so the import goes on even when
-                // materials do not fit.
-                UpdateGroups();
+                // The import stops here when materials do not fit; the messages were already
+                // shown.
+                if (UpdateGroups()) return;
 
                 ReferenceSystem rs = new ReferenceSystem();
                 Vector3 E1 = new Vector3(UnitsControlE1X.Value, UnitsControlE1Y.Value, UnitsControlE1Z.Value);
