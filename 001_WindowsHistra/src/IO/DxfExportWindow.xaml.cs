@@ -91,6 +91,8 @@ namespace WindowsHistra.IO
 
         private void SaveDxfFile_EndingEvent()
         {
+            DxfIO.ProgressAnalysisEvent -= new DxfIO.ProgressAnalysisEventHandler(SaveDxfFile_ProgressAnalysisEvent);
+            DxfIO.EndingEvent -= new DxfIO.EndingEventHandler(SaveDxfFile_EndingEvent);
             // Close must run on the UI thread because the ending event may be raised from the
             // saving thread.
             this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(

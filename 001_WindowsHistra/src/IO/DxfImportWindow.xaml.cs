@@ -285,9 +285,9 @@ namespace WindowsHistra.IO
         
         #region methods
         /// <summary>
-        /// Copies every grid row back onto its layer, then checks the 3DFace material against the
-        /// element types chosen. Returns true if any layer fails; each failure is collected in
-        /// messageError.
+        /// Copies every grid row back onto its layer, then checks the Line and 3DFace materials
+        /// against the element types chosen. Returns true if any layer fails; each failure is
+        /// collected in messageError.
         /// </summary>
         private bool UpdateGroups()
         {
@@ -317,26 +317,25 @@ namespace WindowsHistra.IO
                 layerThis.DxfLine = (DxfLineEnum)rowThis["Line"];
                 layerThis.Dxf3DFacePolygon = (Dxf3DFaceEnum)rowThis["3DFacePolygon"];
                 layerThis.DxfPolyfaceMesh = (DxfPolyfaceMeshEnum)rowThis["PolyfaceMesh"];
-                // Line elements set to beam or column are checked against the 3DFace material, not
-                // against the Line material.
+                // Line elements set to beam or column are checked against the Line material.
                 switch (layerThis.DxfLine)
                 {
                     case DxfLineEnum.beam:
                     case DxfLineEnum.column:
                         {
-                            if (template3DFace is MasonryMaterial)
+                            if (templateLine is MasonryMaterial)
                             {
-                                messageError.Add("Check layer named " + layerThis.Name + ": the 'Material 3DFace' named " + template3DFace.Name + " is a masonry material, please select an elastic, steel or concrete material.");
+                                messageError.Add("Check layer named " + layerThis.Name + ": the 'Material Line' named " + templateLine.Name + " is a masonry material, please select an elastic, steel or concrete material.");
                                 isMaterialError = true;
                             }
-                            else if (template3DFace is FiberMaterial)
+                            else if (templateLine is FiberMaterial)
                             {
-                                messageError.Add("Check layer named " + layerThis.Name + ": the 'Material 3DFace' named " + template3DFace.Name + " is a fiber material, please select an elastic, steel or concrete material.");
+                                messageError.Add("Check layer named " + layerThis.Name + ": the 'Material Line' named " + templateLine.Name + " is a fiber material, please select an elastic, steel or concrete material.");
                                 isMaterialError = true;
                             }
-                            else if (template3DFace is GeotecnicalMaterial)
+                            else if (templateLine is GeotecnicalMaterial)
                             {
-                                messageError.Add("Check layer named " + layerThis.Name + ": the 'Material 3DFace' named " + template3DFace.Name + " is a geotecnical material, please select an elastic, steel or concrete material.");
+                                messageError.Add("Check layer named " + layerThis.Name + ": the 'Material Line' named " + templateLine.Name + " is a geotecnical material, please select an elastic, steel or concrete material.");
                                 isMaterialError = true;
                             }
                         }
@@ -411,15 +410,17 @@ namespace WindowsHistra.IO
             openFileDialog.RestoreDirectory = true;
             if (openFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                // From here on _path holds the file path rather than a folder.
-                _path = openFileDialog.FileName;
-                this.TextBoxPathFile.Text = _path;
-                // The grid is rebuilt and Import enabled only when the extension is .dxf, the file
-                // exists and its layers are read. On failure the button keeps its earlier state.
-                if (System.IO.Path.GetExtension(_path).ToLower().Equals(".dxf") &&
-                    System.IO.File.Exists(_path) &&
-                    DxfIO.ReadLayers(_collections, _path))
+                string selectedPath = openFileDialog.FileName;
+                // The grid is rebuilt, the path taken and Import enabled only when the extension is
+                // .dxf, the file exists and its layers are read. On failure the path and the button
+                // keep their earlier state.
+                if (System.IO.Path.GetExtension(selectedPath).ToLower().Equals(".dxf") &&
+                    System.IO.File.Exists(selectedPath) &&
+                    DxfIO.ReadLayers(_collections, selectedPath))
                 {
+                    // From here on _path holds the file path rather than a folder.
+                    _path = selectedPath;
+                    this.TextBoxPathFile.Text = _path;
                     this.InitDataGrid();
                     ButtonImport.IsEnabled = true; ;
                 }
@@ -451,8 +452,7 @@ namespace WindowsHistra.IO
                 // attiva l'evento per la barra di avanzamento
 
                 DxfIO.ProgressAnalysisEvent += new DxfIO.ProgressAnalysisEventHandler(ReadDxfFile_ProgressAnalysisEvent);
-                // The handlers are added on each click and never removed, so a second import calls
-                // each of them again.
+                // The handlers are removed when the import ends or fails.
                 DxfIO.EndingEvent += new DxfIO.EndingEventHandler(ReadDxfFile_EndingEvent);
                 // carica il file dxf
                 DxfIO.ReadFromFile(
@@ -464,6 +464,8 @@ namespace WindowsHistra.IO
             }
             catch (Exception err)
             {
+                DxfIO.ProgressAnalysisEvent -= new DxfIO.ProgressAnalysisEventHandler(ReadDxfFile_ProgressAnalysisEvent);
+                DxfIO.EndingEvent -= new DxfIO.EndingEventHandler(ReadDxfFile_EndingEvent);
                 Logger.Log(err.Message + err.StackTrace, DebugLevel.High);
             }
         }
@@ -471,6 +473,8 @@ namespace WindowsHistra.IO
         #region drops off data processed
         private void ReadDxfFile_EndingEvent()
         {
+            DxfIO.ProgressAnalysisEvent -= new DxfIO.ProgressAnalysisEventHandler(ReadDxfFile_ProgressAnalysisEvent);
+            DxfIO.EndingEvent -= new DxfIO.EndingEventHandler(ReadDxfFile_EndingEvent);
             // The ending event may fire on a worker thread, so Close is marshalled to the UI
             // thread.
             this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() => { Close(); }));

@@ -341,20 +341,20 @@ namespace WindowsHistra.IO
                 {
                     case DxfLineEnum.CustomMaterial:
                     case DxfLineEnum.CustomTruss:
-                        if (material3DFace is MasonryMaterial)
+                        if (materialLine is MasonryMaterial)
                         {
-                            cantAssign.Add("Check layer named " + curLayer.Name + ": the 'Material 3DFace' named " + material3DFace.Name + " is a masonry material, please select an elastic, steel or concrete material.");
+                            cantAssign.Add("Check layer named " + curLayer.Name + ": the 'Material Line' named " + materialLine.Name + " is a masonry material, please select an elastic, steel or concrete material.");
                             atListOneError = true;
 
                         }
-                        else if (material3DFace is FiberMaterial)
+                        else if (materialLine is FiberMaterial)
                         {
-                            cantAssign.Add("Check layer named " + curLayer.Name + ": the 'Material 3DFace' named " + material3DFace.Name + " is a fiber material, please select an elastic, steel or concrete material.");
+                            cantAssign.Add("Check layer named " + curLayer.Name + ": the 'Material Line' named " + materialLine.Name + " is a fiber material, please select an elastic, steel or concrete material.");
                             atListOneError = true;
                         }
-                        else if (material3DFace is GeotecnicalMaterial)
+                        else if (materialLine is GeotecnicalMaterial)
                         {
-                            cantAssign.Add("Check layer named " + curLayer.Name + ": the 'Material 3DFace' named " + material3DFace.Name + " is a geotecnical material, please select an elastic, steel or concrete material.");
+                            cantAssign.Add("Check layer named " + curLayer.Name + ": the 'Material Line' named " + materialLine.Name + " is a geotecnical material, please select an elastic, steel or concrete material.");
                             atListOneError = true;
                         }
                         break;
@@ -406,6 +406,11 @@ namespace WindowsHistra.IO
                     default: break;
                 }
             }
+            if (atListOneError)
+            {
+                MessageBoxWindow.Show(String.Join(Environment.NewLine, cantAssign),
+                                      Software.NameHiStrA, MessageBoxButton.OK, MessageBoxImage.Asterisk, MessageBoxResult.OK);
+            }
             return atListOneError;
         }
         /// <summary>
@@ -422,16 +427,17 @@ namespace WindowsHistra.IO
             if (openFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 //Get the path of specified file
-                _path = openFileDialog.FileName;
-                this.TextBoxPathFile.Text = _path;
+                String selectedPath = openFileDialog.FileName;
                 // The extension is lowercased first, so ".INP" is accepted as well as ".inp".
-                String extension = System.IO.Path.GetExtension(_path).ToLower();
-                if (extension.Equals(".inp") && File.Exists(_path))
+                String extension = System.IO.Path.GetExtension(selectedPath).ToLower();
+                if (extension.Equals(".inp") && File.Exists(selectedPath))
                 {
                     // The grid is rebuilt and Import enabled only when the read succeeds. On
                     // failure the previous grid and button state remain.
-                    if (InpIO.ReadInstances(this._collections, _path))
+                    if (InpIO.ReadInstances(this._collections, selectedPath))
                     {
+                        _path = selectedPath;
+                        this.TextBoxPathFile.Text = _path;
                         this.InitDataGrid();
                         this.ButtonImport.IsEnabled = true;
                     }
@@ -451,7 +457,10 @@ namespace WindowsHistra.IO
         {
             try
             {
-                this.UpdateGroups();
+                if (this.UpdateGroups())
+                {
+                    return;
+                }
                 ReferenceSystem referenceSystem = new ReferenceSystem();
                 // E1, E2 and E3 become the x, y and z directions, and each value is narrowed from
                 // the control's value to float.
@@ -463,6 +472,8 @@ namespace WindowsHistra.IO
 
                 // Handlers are attached before ReadFromFile, so progress raised from the start of
                 // the read reaches the bar.
+                InpIO.ProgressAnalysisEvent -= new InpIO.ProgressAnalysisEventHandler(ReadInpFile_ProgressAnalysisEvent);
+                InpIO.EndingEvent -= new InpIO.EndingEventHandler(ReadInpFile_EndingEvent);
                 InpIO.ProgressAnalysisEvent += new InpIO.ProgressAnalysisEventHandler(ReadInpFile_ProgressAnalysisEvent);
                 InpIO.EndingEvent += new InpIO.EndingEventHandler(ReadInpFile_EndingEvent);
 
@@ -476,6 +487,8 @@ namespace WindowsHistra.IO
             {
                 // Errors are logged with the stack trace rather than shown, and the window stays
                 // open.
+                InpIO.ProgressAnalysisEvent -= new InpIO.ProgressAnalysisEventHandler(ReadInpFile_ProgressAnalysisEvent);
+                InpIO.EndingEvent -= new InpIO.EndingEventHandler(ReadInpFile_EndingEvent);
                 String s1 = ex.Message + ex.StackTrace;
                 Logger.Log(s1, DebugLevel.Error);
             }
@@ -486,6 +499,8 @@ namespace WindowsHistra.IO
         /// </summary>
         private void ReadInpFile_EndingEvent()
         {
+            InpIO.ProgressAnalysisEvent -= new InpIO.ProgressAnalysisEventHandler(ReadInpFile_ProgressAnalysisEvent);
+            InpIO.EndingEvent -= new InpIO.EndingEventHandler(ReadInpFile_EndingEvent);
             // Invoke marshals the close onto the UI thread, since the ending event may be raised
             // from another thread.
             this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(delegate
