@@ -36,7 +36,7 @@ namespace LanguageManager
                 string file = Path.Combine(XmlPath, classType + ".xml");
                 string className = classType.Substring(classType.LastIndexOf('$') + 1);
                 d = File.Exists(file) ? XDocument.Load(file).Root?.Elements("Dictionary")
-                    .FirstOrDefault(e => (string)e.Attribute("Language") == language)?.Element(className) : null;
+                    .FirstOrDefault(e => (string)e.Attribute("Language") == language)?.Element(System.Xml.XmlConvert.EncodeName(className)) : null;
                 dictionaries[classType] = d;
             }
             return d;

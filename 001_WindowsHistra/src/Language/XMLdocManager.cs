@@ -152,8 +152,8 @@ namespace WindowsHistra.Language
 				{
 					// Enums, types without a base, XAML markup helpers and delegates have no
 					// properties or sources worth scanning.
-					if (t.IsEnum || t.BaseType == null || t.BaseType.FullName.Contains("System.Windows.Markup.")
-						|| t.BaseType.FullName.Contains("Delegate"))
+					if (t.IsEnum || t.BaseType == null || (t.BaseType.FullName ?? "").Contains("System.Windows.Markup.")
+						|| (t.BaseType.FullName ?? "").Contains("Delegate"))
 						continue;
 					if (classEqualToSkip.Where(x => t.Name.Equals(x)).Count() > 0)
 						continue;
@@ -204,8 +204,8 @@ namespace WindowsHistra.Language
 
 
 		/// <summary>
-		/// There is no try block here, so a load failure or a constructor exception from any window
-		/// or control stops the whole UI pass.
+		/// There is no try block here, so a load failure stops the whole UI pass; a window or
+		/// control whose constructor fails is logged and skipped.
 		/// </summary>
 		private void WriteUI_XML(string path, string assembly)
 		{
@@ -214,7 +214,7 @@ namespace WindowsHistra.Language
 			types = ass.GetTypes();
 			foreach (Type t in types)
 			{
-				if (t.IsEnum || t.BaseType == null || t.BaseType.FullName.Contains("System.Windows.Markup."))
+				if (t.IsEnum || t.BaseType == null || (t.BaseType.FullName ?? "").Contains("System.Windows.Markup."))
 					continue;
 				if (classEqualToSkip.Where(x => t.Name.Equals(x)).Count() > 0)
 					continue;
@@ -715,7 +715,7 @@ namespace WindowsHistra.Language
 				{
 					xmlWriter.WriteStartElement("Dictionary");
 					xmlWriter.WriteAttributeString("Language", i == 0 ? "it" : "en");
-					xmlWriter.WriteStartElement(t.Name);
+					xmlWriter.WriteStartElement(XmlConvert.EncodeName(t.Name));
 
 					xmlWriter.WriteStartElement("Attributes");
 					// Properties without a display name or description still get an empty
@@ -796,8 +796,8 @@ namespace WindowsHistra.Language
 
 				foreach (Type t in types)
 				{
-					if (t.IsEnum || t.BaseType == null || t.BaseType.FullName.Contains("System.Windows.Markup.")
-						|| t.BaseType.FullName.Contains("Delegate"))
+					if (t.IsEnum || t.BaseType == null || (t.BaseType.FullName ?? "").Contains("System.Windows.Markup.")
+						|| (t.BaseType.FullName ?? "").Contains("Delegate"))
 						continue;
 					if (classContainsToSkip.Where(x => t.Name.Contains(x)).Count() > 0)
 						continue;
@@ -934,7 +934,16 @@ namespace WindowsHistra.Language
 		/// </summary>
 		private void WriteControls_UserControl_XML(string path, Type t)
 		{
-			UserControl usr = (UserControl)Activator.CreateInstance(t);
+			UserControl usr;
+			try
+			{
+				usr = (UserControl)Activator.CreateInstance(t);
+			}
+			catch (Exception ex)
+			{
+				EventLoggerAndDebug.Logger.Log(ex, DebugLevel.Exception);
+				return;
+			}
 
 			string filePath = path + t.Namespace + "$" + t.Name + ".xml";
 
@@ -949,7 +958,16 @@ namespace WindowsHistra.Language
 		/// </summary>
 		private void WriteControls_WindowUI_XML(string path, Type t)
 		{
-			Window w = (Window)Activator.CreateInstance(t);
+			Window w;
+			try
+			{
+				w = (Window)Activator.CreateInstance(t);
+			}
+			catch (Exception ex)
+			{
+				EventLoggerAndDebug.Logger.Log(ex, DebugLevel.Exception);
+				return;
+			}
 
 			string filePath = path + t.Namespace + "$" + t.Name + ".xml";
 
@@ -1244,6 +1262,7 @@ namespace WindowsHistra.Language
 		private void WriteControls_UI_XML(string filePath, Type t, List<FrameworkElement> list, string title)
 		{
 			CheckControls_UI_XML(filePath, t, list);
+			XmlWriter xmlWriter = null;
 			try
 			{
 				if (File.Exists(filePath))
@@ -1259,7 +1278,7 @@ namespace WindowsHistra.Language
 				XmlWriterSettings settings = new XmlWriterSettings();
 				settings.Indent = true;
 				settings.IndentChars = "\t";
-				XmlWriter xmlWriter = XmlWriter.Create(filePath, settings);
+				xmlWriter = XmlWriter.Create(filePath, settings);
 				xmlWriter.WriteStartDocument();
 
 				xmlWriter.WriteStartElement("Root");
@@ -1567,6 +1586,12 @@ namespace WindowsHistra.Language
 			catch (Exception ex)
 			{
 				EventLoggerAndDebug.Logger.Log(ex, DebugLevel.Exception);
+				if (xmlWriter != null)
+				{
+					xmlWriter.Close();
+					if (File.Exists(filePath))
+						File.Delete(filePath);
+				}
 			}
 		}
 
