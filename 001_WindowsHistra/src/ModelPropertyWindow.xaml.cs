@@ -1628,6 +1628,8 @@ namespace WindowsHistra
 
         private void DataGridSpectralResponseCustom_CellEditEnding(object sender, DataGridCellEditEndingEventArgs e)
         {
+            if (e.EditAction == DataGridEditAction.Cancel)
+                return;
             // Rename della spectral response custom.
             if(e.Column.DisplayIndex == 0)
             {

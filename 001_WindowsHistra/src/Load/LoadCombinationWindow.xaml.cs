@@ -369,6 +369,9 @@ namespace WindowsHistra.Load
         /// </summary>
         private void dataGrid_CellEditEnding(object sender, DataGridCellEditEndingEventArgs e)
         {
+            if (e.EditAction == DataGridEditAction.Cancel)
+                return;
+
             // If editing a textbox, extract the value
             if (e.EditingElement is TextBox)
             {                
@@ -447,7 +450,7 @@ namespace WindowsHistra.Load
                 }
             }
             // if editing a combo box, select the right custom ComboBox item
-            else if (e.EditingElement is ComboBox)
+            else if (e.EditingElement is ComboBox && ((ComboBox)e.EditingElement).SelectedItem != null)
             {
                 ComboBox combobox = e.EditingElement as ComboBox;
 
@@ -524,17 +527,22 @@ namespace WindowsHistra.Load
                 LoadCombinationIsChanged = true;
             }
 
-            // LoadCombinationIsChanged stays true once set, so every later edit also rebuilds the
-            // grouped view.
-            if(LoadCombinationIsChanged)
+            // LoadCombinationIsChanged stays true once set, so every later edit that is not
+            // refused also rebuilds the grouped view.
+            if(LoadCombinationIsChanged && !e.Cancel)
             {
                 ListCollectionView collectionView = dataGrid.ItemsSource as ListCollectionView;
                 if (collectionView != null)
                 {
-                    // The grouped view wraps a view over dt. The table is copied from that view
-                    // and regrouped, so the groups pick up renamed names and changed schemas.
-                    dt = ((DataView)collectionView.SourceCollection).ToTable();
+                    // The grouped view wraps a view over dt. The view is rebuilt over that table
+                    // and rebound, so the groups pick up renamed names and changed schemas.
+                    dt = ((DataView)collectionView.SourceCollection).Table;
                     UpdateListCollectionView();
+                    Dispatcher.BeginInvoke(new Action(() =>
+                    {
+                        if (dataGrid.CommitEdit(DataGridEditingUnit.Row, true))
+                            UpdateDataGrid();
+                    }));
                 }
             }
         }
@@ -568,9 +576,9 @@ namespace WindowsHistra.Load
                 change = false;
             }
 
-            // The key is taken from the current row count, not from the number of combinations.
+            // The key is one more than the largest key among the current rows.
             Objects.Loads.LoadCombination LoadCombo = new Objects.Loads.LoadCombination(){
-                Key = dt.Rows.Count + 1, 
+                Key = dt.Rows.Cast<DataRow>().Select(r => (int)r["Key"]).DefaultIfEmpty(0).Max() + 1, 
                 Name = noName, 
                 LimitState = LimitStateEnum.U};
             CombinationLimitStateWindow dialog = new CombinationLimitStateWindow(LoadCombo);
@@ -624,12 +632,13 @@ namespace WindowsHistra.Load
 
             // A combination still referenced by an analysis cannot be deleted. The first such
             // analysis is named in the message.
-            int deletedCombinationKey = (int)dt.Rows[dataGrid.SelectedIndex]["Key"];
+            DataRow selectedRow = ((DataRowView)dataGrid.SelectedItem).Row;
+            int deletedCombinationKey = (int)selectedRow["Key"];
             var analysisIter = _analyses.Values.Where(x => x.LoadCombinationKey ==  deletedCombinationKey);
             if(analysisIter.Count() > 0)
             {
                 Analysis analysis = analysisIter.First();
-                MessageBoxWindow.Show(string.Format("Unable to delete the selected load combination '{0}'", dt.Rows[dataGrid.SelectedIndex]["Name"])
+                MessageBoxWindow.Show(string.Format("Unable to delete the selected load combination '{0}'", selectedRow["Name"])
                     + System.Environment.NewLine + 
                     "because it is used by the analysis '" + analysis.Name + "'.",
                     Software.NameHiStrA_Small,
@@ -648,7 +657,7 @@ namespace WindowsHistra.Load
             // or several.
             if (dataRowIter.Count() > 1)
             {
-                if (MessageBoxWindow.Show(string.Format("Do you want to delete the selected load combination '{0}' and all its {1} sub-combinations?", dt.Rows[dataGrid.SelectedIndex]["Name"], dataRowIter.Count()),
+                if (MessageBoxWindow.Show(string.Format("Do you want to delete the selected load combination '{0}' and all its {1} sub-combinations?", selectedRow["Name"], dataRowIter.Count()),
                     Software.NameHiStrA_Small + " - Delete load combinations",
                     MessageBoxButton.YesNo, 
                     MessageBoxImage.Question,
@@ -659,7 +668,7 @@ namespace WindowsHistra.Load
             }
             else if (dataRowIter.Count() > 0)
             {
-                if (MessageBoxWindow.Show(string.Format("Do you want to delete the selected load combination '{0}'?", dt.Rows[dataGrid.SelectedIndex]["Name"]), 
+                if (MessageBoxWindow.Show(string.Format("Do you want to delete the selected load combination '{0}'?", selectedRow["Name"]), 
                     Software.NameHiStrA_Small, 
                     MessageBoxButton.YesNo, 
                     MessageBoxImage.Question, 

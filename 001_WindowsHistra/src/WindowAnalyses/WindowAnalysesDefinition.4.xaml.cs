@@ -363,6 +363,8 @@ namespace WindowsHistra.WindowAnalyses
 
         private void DataGrid_LoadFunction_CellEditEnding(object sender, DataGridCellEditEndingEventArgs e)
         {            
+            if (e.EditAction == DataGridEditAction.Cancel)
+                return;
             if (e.EditingElement is TextBox)
             {
                 TextBox _editBox = e.EditingElement as TextBox;

@@ -86,6 +86,8 @@ namespace WindowsHistra.WindowAnalyses
 
         private void DataGrid_ModelPoints_CellEditEnding(object sender, DataGridCellEditEndingEventArgs e)
         {
+            if (e.EditAction == DataGridEditAction.Cancel)
+                return;
             CheckBox cb = e.EditingElement as CheckBox;
             GridModelPointElementItem row = e.Row.Item as GridModelPointElementItem;
             if (cb == null || row == null) return;

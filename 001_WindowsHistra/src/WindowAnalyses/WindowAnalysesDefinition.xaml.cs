@@ -279,6 +279,8 @@ namespace WindowsHistra.WindowAnalyses
         private void DataGrid_CellEditEnding(object sender,
            DataGridCellEditEndingEventArgs e)
         {
+            if (e.EditAction == DataGridEditAction.Cancel)
+                return;
             // Name and Description use template columns, so the edited text is read from the named
             // TextBox inside the cell template, not from the binding.
             var cp = e.EditingElement as ContentPresenter;
