@@ -73,9 +73,12 @@ namespace WindowsHistra
                         }
                         else if (answer == MessageBoxResult.Yes)
                         {
-                            // The close goes ahead even when the save fails or the user cancels
+                            // The close is stopped when the save fails or the user cancels
                             // the Save As dialog.
-                            SaveNow();
+                            if (!SaveNow())
+                            {
+                                return false;
+                            }
                         }
                     }
                     else
@@ -647,6 +650,7 @@ namespace WindowsHistra
         }
         #endregion
         #region MenuSave
+        private bool _lastSaveSucceeded;
         private void SaveSubMenuItem_Click(object sender, RoutedEventArgs e)
         {
             if (_suspendEvents)
@@ -660,8 +664,8 @@ namespace WindowsHistra
             {
                 return false;
             }
-            // The Demo version never saves and returns false, so an ask-to-save prompt still goes
-            // on and closes the model.
+            // The Demo version never saves and returns false, so an ask-to-save prompt answered
+            // Yes keeps the model open.
             if(Ordering.Version == UtilityLibrary.Tipi.VersionCodeEnum.Demo)
             {
                 MessageBoxWindow.Show("Demo version limitations: command not enabled.", Software.NameHiStrA + " - Demo", MessageBoxButton.OK, MessageBoxImage.Information, MessageBoxResult.OK);
@@ -672,7 +676,7 @@ namespace WindowsHistra
             if (model.UserFilePathAndName != "" && model.UserFilePath != "" && Directory.Exists(model.UserFilePath) && File.Exists(model.UserFilePathAndName))
             {
                 Save();
-                save = true;
+                save = _lastSaveSucceeded;
             }
             else
             {
@@ -705,12 +709,14 @@ namespace WindowsHistra
                 #region Salvataggio On Demand
 
                 SaveModel();
+                _lastSaveSucceeded = true;
 
                 #endregion 
             }
             catch (Exception ex)
             {
-                // Save errors are only logged, and SaveNow still counts the save as done.
+                // Save errors are logged, and SaveNow counts the save as not done.
+                _lastSaveSucceeded = false;
                 Logger.Log(ex);
             }
         }
