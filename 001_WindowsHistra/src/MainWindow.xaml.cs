@@ -264,11 +264,11 @@ namespace WindowsHistra
                 handled = false;
 
                 // The incoming message number is compared with the attribute constant 2, not with
-                // a window message constant; any message with that number is marked handled and
-                // gets zero back.
+                // a window message constant; a message with that number is also left unhandled so
+                // that WPF still processes it normally.
                 if (msg == DWMWA_TRANSITIONS_FORCEDISABLED)
                 {
-                    handled = true;
+                    handled = false;
                 }
 
                 return System.IntPtr.Zero;
