@@ -387,9 +387,12 @@ namespace WindowsHistra
 
         private void NodeUpdateRespSubItem_Click(object sender, RoutedEventArgs e)
         {
-            // Recomputes node forces on the active model with no check that a window for the
-            // active key exists or that results are present.
-            _XNAcontrols.XNAcontrols[_ActiveWindowKey].model.Collections.ComputeForcesOnNodeBeamColumn();
+            // Recomputes node forces on the active model, with no check that results are present;
+            // when no window matches the active key the no-model message is shown instead.
+            if (_XNAcontrols.XNAcontrols.ContainsKey(_ActiveWindowKey))
+                _XNAcontrols.XNAcontrols[_ActiveWindowKey].model.Collections.ComputeForcesOnNodeBeamColumn();
+            else
+                NotModelMessage();
         }
 
         private void NodeSigmaNcRdRespSubItem_Click(object sender, RoutedEventArgs e)
