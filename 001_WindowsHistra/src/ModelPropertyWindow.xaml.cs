@@ -1545,6 +1545,7 @@ namespace WindowsHistra
                 // Subscribes every spectrum again, so that the one just added is also subscribed.
                 foreach (SpectralResponse sp in _bk.SpectralResponses.Values)
                 {
+                    sp.IsModifiedEvent -= SpectralResponse_IsModifiedEvent;
                     sp.IsModifiedEvent += SpectralResponse_IsModifiedEvent;
                 }
                 UpdateSeismicCriteriaAndGraph();
@@ -1604,6 +1605,7 @@ namespace WindowsHistra
             _bk.AddSpectralResponseAsCode("SpectralResp");
             foreach (SpectralResponse sp in _bk.SpectralResponses.Values)
             {
+                sp.IsModifiedEvent -= SpectralResponse_IsModifiedEvent;
                 sp.IsModifiedEvent += SpectralResponse_IsModifiedEvent;
             }
             UpdateSeismicCriteriaAndGraph();
