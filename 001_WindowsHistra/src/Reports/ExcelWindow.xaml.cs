@@ -311,9 +311,9 @@ namespace WindowsHistra.Reports
 				List<Objects.Others.TableItem> analyses = null;
 				if (OutputSelected)
 				{
-					// Every row in the analyses grid is passed on, whatever its tick state; the
-					// confirmation only appears when the grid has no rows at all.
-					analyses = this.AnalysesSourceItems.Values.ToList();
+					// Only the ticked rows in the analyses grid are passed on; the confirmation
+					// appears when no row is ticked.
+					analyses = this.AnalysesSourceItems.Values.Where(x => x.isSelected).ToList();
 					if (analyses.Count == 0)
 					{
 						if (MessageBoxWindow.Show("No analyses were selected: do you want to continue?", Software.NameHiStrA, MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.OK, 0, 0) == MessageBoxResult.Yes)
