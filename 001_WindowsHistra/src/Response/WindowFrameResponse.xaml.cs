@@ -170,8 +170,8 @@ namespace WindowsHistra.Response
                             ite.Tag = state;
                             ComboBoxAnalysis.Items.Add(ite);
                             // _stepMax is overwritten here by the step of the last executed state
-                            // of the selected analysis, whatever its combination.
-                            if (_SelectedAnalysis.Key == analysis.Key)
+                            // of the selected analysis for the current combination.
+                            if (_SelectedAnalysis.Key == analysis.Key && state.Combination == _combination)
                             {
                                 _stepMax = state.Step;
                                 _analysisIndex = ComboBoxAnalysis.Items.Count - 1;
@@ -933,7 +933,10 @@ namespace WindowsHistra.Response
             _SelectedAnalysis = AnalysesExecuted[_analysisKey];
 
             DecimalUpDownStep.Maximum = item.Step;
+            bool stepUnchanged = DecimalUpDownStep.Value == (Decimal)_step;
             DecimalUpDownStep.Value = _step;
+            if (stepUnchanged)
+                DBModelManager.dbOutputManager.GetObjectStatusRequest(_analysisKey, _combination, _step, _responseType, true, false);
 
 
             Refresh_GrapichsUserControl1();

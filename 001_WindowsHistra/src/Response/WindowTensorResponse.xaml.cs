@@ -142,8 +142,8 @@ namespace WindowsHistra.Response
                     foreach (AnalysisState state in anal.States.Values)
                         {
                         // This loop overwrites _stepMax and the analysis label with the last
-                        // executed state of the selected analysis, whatever its combination.
-                        if (state.IsExecuted() && _SelectedAnalysis.Key == anal.Key)
+                        // executed state of the selected analysis for the current combination.
+                        if (state.IsExecuted() && _SelectedAnalysis.Key == anal.Key && state.Combination == _combination)
                             {
                             _stepMax = state.Step;
                             LabelAnalysis.Content = anal.GetName(LoadCombinations, state.Combination);
