@@ -392,6 +392,15 @@ namespace WindowsHistra.Response
 
                         }
                         break;
+                    case ResponseTypeEnum.Force_Trasv_1:
+                        {
+                            if (_el is Interface)
+                            {
+                                l_springs = (_el as Interface).GetAs<Interface>().Trasv_1;
+                            }
+                        }
+                        break;
+                    case ResponseTypeEnum.Force_Trasv_2:
                     case ResponseTypeEnum.Strength_Force_Trasv_2:
                         {
                             if (_el is Interface)
@@ -400,6 +409,7 @@ namespace WindowsHistra.Response
                             }
                         }
                         break;
+                    case ResponseTypeEnum.Force_Slid:
                     case ResponseTypeEnum.Strength_Force_Slid:
                         {
                             if (_el is Interface)
@@ -408,6 +418,7 @@ namespace WindowsHistra.Response
                             }
                         }
                         break;
+                    case ResponseTypeEnum.Force_SlidOutPlan:
                     case ResponseTypeEnum.Strength_Force_SlidOutPlan:
                         {
                             if (_el is Interface)
@@ -429,6 +440,7 @@ namespace WindowsHistra.Response
                         }
                         break;
                     case ResponseTypeEnum.PosDisplacement:
+                    case ResponseTypeEnum.StrainEnergy:
                         {
                             if (_el is Quad)
                             {
@@ -449,9 +461,8 @@ namespace WindowsHistra.Response
                     ColumnFo.Width = 80;
                 }
 
-                // These values are declared outside the loop and are not reset for each spring. A
-                // spring that is not a SpringHysteretic therefore shows the Fo, Fy and Ur values
-                // of the last hysteretic spring before it in the list, or zero if there was none.
+                // These values are declared outside the loop and are reset for each spring, so a
+                // spring that is not a SpringHysteretic shows zero for Fo, Fy and Ur.
                 float k = 0;
                 float ur0 =  0;
                 float ur1 =  0;
@@ -466,6 +477,7 @@ namespace WindowsHistra.Response
                 for (int i = 0; i < l_springs.Count; i++)
                 {
                     Spring sp = l_springs[i];
+                    ur0 = ur1 = fy0 = fy1 = Fo = 0;
                     {
                         // Each spring row is rebuilt from base units into the user's display units
                         // with UnitSetDefault. K is converted as force per length, A as area (L),
