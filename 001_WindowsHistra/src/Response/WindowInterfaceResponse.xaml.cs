@@ -530,7 +530,6 @@ namespace WindowsHistra.Response
                         px[i] = points[i].X;
                         py[i] = points[i].Y;
                     }
-                    value = (float)Units.UnitsManagement.UnitSetDefault.ConvertFromBase(Convert.ToSingle(value), SigmaFigureEnum);
                     string stringValue;
                     if (zz == IdSpringSelected)
                     {
@@ -639,9 +638,9 @@ namespace WindowsHistra.Response
             Microsoft.Xna.Framework.Vector2[] points = null;
             System.Drawing.Color color = default(System.Drawing.Color);
             double value = 0;
-            (_el as Objects.Interface).GetSpringResponse(_responseType, IdSpringSelected, ref points, ref color, ref value);
             if (_el is Objects.Interface)
             {
+                (_el as Objects.Interface).GetSpringResponse(_responseType, IdSpringSelected, ref points, ref color, ref value);
                 if (ModelManagement.ModelDrawer.CursorPointer == null)
                     ModelManagement.ModelDrawer.CursorPointer = new ModelManagement.CursorPointer();
                 // The clicked point in the section plane (e1, e3) becomes a model-local vector on
@@ -772,10 +771,13 @@ namespace WindowsHistra.Response
                         if (rest != null && _collections.Templates.ContainsKey(rest.MaterialKey))
                         {
                             Objects.Material.GeotecnicalMaterial geomat = (_collections.Templates[rest.MaterialKey] as Objects.Material.GeotecnicalMaterial);
-                            Ko = geomat.GetKo();
-                            Ka = geomat.GetKa();
-                            Kp = geomat.GetKp();
-                            isGeotecnicalMaterial = true;
+                            if (geomat != null)
+                            {
+                                Ko = geomat.GetKo();
+                                Ka = geomat.GetKa();
+                                Kp = geomat.GetKp();
+                                isGeotecnicalMaterial = true;
+                            }
                         }
                     }
                 }
@@ -916,6 +918,7 @@ namespace WindowsHistra.Response
                             SymbolType.Circle,
                             null, true,
                             2.5f, 7);
+                        if (py.Length >= _selectedAnalysisState.StepId(_SelectedAnalysis) + 1)
                         GrapichsUserControlForceN.AddPoint(
                             pnySigmaN[_selectedAnalysisState.StepId(_SelectedAnalysis)],
                             py[_selectedAnalysisState.StepId(_SelectedAnalysis)],
@@ -1043,6 +1046,8 @@ namespace WindowsHistra.Response
                     maxx = maxx / _selectedSpring.Area;
                     minx = minx / _selectedSpring.Area;
                 }
+                minx = Units.UnitsManagement.UnitSetDefault.ConvertFromBase(Convert.ToSingle(minx), sigmafigurecheck);
+                maxx = Units.UnitsManagement.UnitSetDefault.ConvertFromBase(Convert.ToSingle(maxx), sigmafigurecheck);
                 if (pSigmaNCurr != null && pyCurr != null)
                 {
                     for (int i = 0; i < pSigmaNCurr.Length; i++)
