@@ -655,7 +655,7 @@ namespace WindowsHistra.Response
                 if (f_values != null && f_values.Length == 0 && i == 0)
                 {
                     removeZeroPoint = true;
-                    f_values = new double[1] { 0 };
+                    f_values = new double[Math.Max(1, step.Value + 1)];
                 }
                 if (f_values == null || f_values.Length == 0)
                 {
