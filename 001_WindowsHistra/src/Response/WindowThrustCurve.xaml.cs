@@ -244,7 +244,7 @@ namespace WindowsHistra.Response
 
             if (ret == null)
             {
-                ErrMsg = "there aren't " + _typeElem.ToString() + " elements in " + _grupObjs.Name + " group";
+                ErrMsg = "there aren't " + _typeElem.ToString() + " elements in " + (_grupObjs != null ? _grupObjs.Name : "") + " group";
             }
 
             return ret;
@@ -283,7 +283,8 @@ namespace WindowsHistra.Response
 
         private void updateGraph()
         {
-            Analysis SelectedAnalysis = AnalysesExecuted[_selectedAnalysisState.Key];
+            Analysis SelectedAnalysis = null;
+            AnalysesExecuted.TryGetValue(_selectedAnalysisState.Key, out SelectedAnalysis);
 
             if (SelectedAnalysis != null)
             {
@@ -350,7 +351,7 @@ namespace WindowsHistra.Response
 
             // Run checks
 
-            if (yD == null || yF == null)
+            if (yD == null || yF == null || yM == null)
             {
                 MessageBoxWindow.Show("Unable to show graph: " + ErrMSg, Software.NameHiStrA, MessageBoxButton.OK, MessageBoxImage.Warning, MessageBoxResult.OK, 0, 0);
 
@@ -382,7 +383,7 @@ namespace WindowsHistra.Response
                 // Marks the selected step on the plotted curve. StepId is used as an index into
                 // the same arrays as the curve.
                 this.GrapichsUserControl1.AddPoint(
-                   this._selectedAnalysisState.StepId(SelectedAnalysis),
+                   yD[this._selectedAnalysisState.StepId(SelectedAnalysis)],
                    yM[this._selectedAnalysisState.StepId(SelectedAnalysis)],
                    System.Drawing.Color.Black,
                    20,
@@ -390,7 +391,7 @@ namespace WindowsHistra.Response
             } else
             {
                 this.GrapichsUserControl1.AddPoint(
-                   this._selectedAnalysisState.StepId(SelectedAnalysis),
+                   yD[this._selectedAnalysisState.StepId(SelectedAnalysis)],
                    yF[this._selectedAnalysisState.StepId(SelectedAnalysis)],
                    System.Drawing.Color.Black,
                    20,
