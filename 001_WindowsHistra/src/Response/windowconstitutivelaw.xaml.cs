@@ -358,13 +358,14 @@ namespace WindowsHistra.Response
                 {
                     double[] mu, sig;
                     GrapichsUserControlForceN.ExtremeValues(out Xmin, out Xmax, out Ymin, out Ymax);
-                    spr.BackBoneCurve(out mu, out sig, Xmin, Xmax);
+                    double forceFactor = UnitsManagement.UnitSetDefault.ConvertFromBase(1f, DimensionalFigureEnum.force);
+                    spr.BackBoneCurve(out mu, out sig, Xmin / forceFactor, Xmax / forceFactor);
                     // The margin is 10% of each extreme. For example, Xmin = -2 and Xmax = 2
                     // become -2.2 and 2.2.
-                    Xmin *= 1.1;
-                    Xmax *= 1.1;
-                    Ymin *= 1.1;
-                    Ymax *= 1.1;
+                    Xmin -= 0.1 * Math.Abs(Xmin);
+                    Xmax += 0.1 * Math.Abs(Xmax);
+                    Ymin -= 0.1 * Math.Abs(Ymin);
+                    Ymax += 0.1 * Math.Abs(Ymax);
                     for (int i = 0; i < mu.Length; i++)
                     {
                         mu[i] = Convert.ToDouble(UnitsManagement.UnitSetDefault.ConvertFromBase(Convert.ToSingle(mu[i]), DimensionalFigureEnum.force));
@@ -384,7 +385,8 @@ namespace WindowsHistra.Response
                 {
                     double[] dis, forceT;
                     GrapichsUserControlForceDisp.ExtremeValues(out Xmin, out Xmax, out Ymin, out Ymax);
-                    spr.BackBoneCurve(out dis, out forceT, Xmin, Xmax);
+                    double lenFactor = UnitsManagement.UnitSetDefault.ConvertFromBase(1f, DimensionalFigureEnum.length);
+                    spr.BackBoneCurve(out dis, out forceT, Xmin / lenFactor, Xmax / lenFactor);
                     // A null curve means the law provides no backbone, so nothing is added and the
                     // axes are left as they are.
                     if (dis == null)
@@ -426,6 +428,8 @@ namespace WindowsHistra.Response
             if (_listOut != null)
             {
                 GridGrafici.Visibility = System.Windows.Visibility.Visible;
+                GrapichsUserControlForceDisp.Visibility = System.Windows.Visibility.Visible;
+                ShowSpringResponse(_listOut, ToogleButtonSkeletonCurve.IsChecked.Value);
                 GrapichsUserControlLoadHistory.SetSize();
                 GrapichsUserControlForceDisp.SetSize();
                 GrapichsUserControlEnergy.SetSize();
