@@ -317,9 +317,10 @@ namespace WindowsHistra
                     {
                         // The order matters: the model must be loaded before the run dialog
                         // receives it, and the GUI is launched only after that dialog returns.
-                        OpenModelNow(_fileName);
+                        bool opened = OpenModelNow(_fileName);
 
                         CloseSplashScreen();
+                        if (!opened) return;
                         StartRun();
                         StartGUI(appPath, _fileName);
                     }
@@ -447,7 +448,7 @@ namespace WindowsHistra
                 // parsed command-line parameters, which may be null.
                 this._model.externalParameters = this.externalParameters;
 
-                return true;
+                return OpenModelWait.Execute == true;
             }
             catch (Exception error)
             {
