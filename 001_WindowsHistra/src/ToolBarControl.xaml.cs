@@ -214,6 +214,7 @@ namespace WindowsHistra
             }
             #endregion
 
+            _source_Draw.Clear();
             for (int i = 0; i < _list.Count; i++)
             {
                 // The Tag set above holds the ModeOfUseEnum that a ClickEvent subscriber reads
@@ -261,6 +262,7 @@ namespace WindowsHistra
             #endregion
 
             #region Creazione Voci nel menu Define
+            _source_Edit.Clear();
             foreach (var item in _listFluidPanelDefine)
             {
                 // Instance collection of ImageMenu
