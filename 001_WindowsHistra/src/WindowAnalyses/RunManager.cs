@@ -44,22 +44,22 @@ namespace WindowsHistra.WindowAnalyses
 
                     CustomProperties currmatprop = new CustomProperties();
 
-                    // Convert.ToSingle reads the numbers with the current culture, unlike the
-                    // accelerogram values, which are read with the invariant culture.
-                    currmatprop.E = Convert.ToSingle(columns[0]);
-                    currmatprop.G = Convert.ToSingle(columns[1]);
-                    currmatprop.gamma = Convert.ToSingle(columns[2]);
-                    currmatprop.fc = Convert.ToSingle(columns[3]);
-                    currmatprop.ft = Convert.ToSingle(columns[4]);
-                    currmatprop.Gfc = Convert.ToSingle(columns[5]);
-                    currmatprop.Gft = Convert.ToSingle(columns[6]);
-                    currmatprop.cohe = Convert.ToSingle(columns[7]);
-                    currmatprop.Gs = Convert.ToSingle(columns[8]);
-                    currmatprop.fric_slid = Convert.ToSingle(columns[9]);
-                    currmatprop.fy0 = Convert.ToSingle(columns[10]);
-                    currmatprop.fric_shear = Convert.ToSingle(columns[11]);
-                    currmatprop.T = Convert.ToSingle(columns[12]);
-                    currmatprop.damp_ratio = Convert.ToSingle(columns[13]);
+                    // Commas become dots and Convert.ToSingle reads the numbers with the
+                    // invariant culture, like the accelerogram values.
+                    currmatprop.E = Convert.ToSingle(columns[0].Replace(',', '.'), CultureInfo.InvariantCulture);
+                    currmatprop.G = Convert.ToSingle(columns[1].Replace(',', '.'), CultureInfo.InvariantCulture);
+                    currmatprop.gamma = Convert.ToSingle(columns[2].Replace(',', '.'), CultureInfo.InvariantCulture);
+                    currmatprop.fc = Convert.ToSingle(columns[3].Replace(',', '.'), CultureInfo.InvariantCulture);
+                    currmatprop.ft = Convert.ToSingle(columns[4].Replace(',', '.'), CultureInfo.InvariantCulture);
+                    currmatprop.Gfc = Convert.ToSingle(columns[5].Replace(',', '.'), CultureInfo.InvariantCulture);
+                    currmatprop.Gft = Convert.ToSingle(columns[6].Replace(',', '.'), CultureInfo.InvariantCulture);
+                    currmatprop.cohe = Convert.ToSingle(columns[7].Replace(',', '.'), CultureInfo.InvariantCulture);
+                    currmatprop.Gs = Convert.ToSingle(columns[8].Replace(',', '.'), CultureInfo.InvariantCulture);
+                    currmatprop.fric_slid = Convert.ToSingle(columns[9].Replace(',', '.'), CultureInfo.InvariantCulture);
+                    currmatprop.fy0 = Convert.ToSingle(columns[10].Replace(',', '.'), CultureInfo.InvariantCulture);
+                    currmatprop.fric_shear = Convert.ToSingle(columns[11].Replace(',', '.'), CultureInfo.InvariantCulture);
+                    currmatprop.T = Convert.ToSingle(columns[12].Replace(',', '.'), CultureInfo.InvariantCulture);
+                    currmatprop.damp_ratio = Convert.ToSingle(columns[13].Replace(',', '.'), CultureInfo.InvariantCulture);
                     currmatprop.Filename = Convert.ToString(columns[14]);
                     currmatprop.AnalysisName = Convert.ToString(columns[15]);
 
