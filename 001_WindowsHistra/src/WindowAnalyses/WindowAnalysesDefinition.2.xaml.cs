@@ -111,8 +111,8 @@ namespace WindowsHistra.WindowAnalyses
         private void ButtonAddStageDefinition_Click(object sender, RoutedEventArgs e)
         {
             MainGridAnalysisElementItem g = dataGridMainSelectedItem();
-            // Assumes a row of the main grid is selected; g is not checked for null before the
-            // dictionary lookup.
+            // Nothing is added while no row of the main grid is selected.
+            if (g == null) return;
             var an = _analyses[g.AnalysisKey];
             this.AddDefaultStageDefinition(an);
             RefreshDataGridStage();

@@ -709,6 +709,7 @@ namespace WindowsHistra.WindowAnalyses
         private void ButtonAddPhase_Click(object sender, RoutedEventArgs e)
         {
             MainGridAnalysisElementItem g = this.dataGridMainSelectedItem();
+            if (g == null) return;
             Objects.Analyses.Analysis aa = this._analyses[g.AnalysisKey];
             this.AddDefaultPhase(aa);
             this.RefreshDataGridAdapticPhase();
