@@ -44,10 +44,10 @@ namespace WindowsHistra.WindowAnalyses
             UnitsControlMaximumDisplacement.IsReadOnly = this._isLocked(g);
             // These four lines only decide which fields apply to the current criterion. The lock
             // is combined with them further down, so the order of the two passes matters.
-            UnitsControlForceAdaptic.IsReadOnly = aa.ConvergenceCriteria != ConvegenceCriteriaEnum.FORCE;
-            UnitsControlMomentAdaptic.IsReadOnly = aa.ConvergenceCriteria != ConvegenceCriteriaEnum.FORCE;
-            UnitsControlDisplacementAdaptic.IsReadOnly = (aa.ConvergenceCriteria != ConvegenceCriteriaEnum.DISPLACEMENT);
-            UnitsControlRotationAdaptic.IsReadOnly = (aa.ConvergenceCriteria != ConvegenceCriteriaEnum.DISPLACEMENT);
+            UnitsControlForceAdaptic.IsReadOnly = aa.AdapticConvergenceCriteria != ConvegenceCriteriaEnum.FORCE;
+            UnitsControlMomentAdaptic.IsReadOnly = aa.AdapticConvergenceCriteria != ConvegenceCriteriaEnum.FORCE;
+            UnitsControlDisplacementAdaptic.IsReadOnly = (aa.AdapticConvergenceCriteria != ConvegenceCriteriaEnum.DISPLACEMENT);
+            UnitsControlRotationAdaptic.IsReadOnly = (aa.AdapticConvergenceCriteria != ConvegenceCriteriaEnum.DISPLACEMENT);
             UnitsControlWorkReferenceAdaptic.IsReadOnly = (aa.AdapticConvergenceCriteria != ConvegenceCriteriaEnum.ENERGY);            
             // OR-ing with the lock after the criterion pass means a locked analysis is read-only
             // whatever criterion it uses. Assigning the lock first would let the criterion pass
