@@ -46,9 +46,10 @@ namespace WindowsHistra.WindowAnalyses
 
         private void ButtonAddEquilibriumStage_Click(object sender, RoutedEventArgs e)
         {
-            // No null check here, unlike the delete handler, so a row in the main grid must be
-            // selected.
+            // Nothing is added when no row in the main grid is selected.
             MainGridAnalysisElementItem __actSel = dataGridMainSelectedItem();
+            if (__actSel == null)
+                return;
             Analysis _item = _analyses[__actSel.AnalysisKey];
             AddDefaultStageItem(_item);
             //it's important to put here: current selection is reset when RefreshDataGridEquilibriumType(...)
