@@ -81,6 +81,7 @@ namespace WindowsHistra.WindowAnalyses
 
             _collections = collections;
             _pathSessionDir = PathSessionDir;
+            _SetIsLocked = IsLocked;
             InitializeComponent();
             Icon = ResourcesManager.ImageHelper.Icon;
             Title = Software.NameHiStrA_Small;
@@ -326,7 +327,7 @@ namespace WindowsHistra.WindowAnalyses
         {
             try
             {
-                MainGridAnalysisElementItem cd = dataGridMainSelectedItem();
+                MainGridAnalysisElementItem cd = ((CheckBox)sender).DataContext as MainGridAnalysisElementItem;
                 if (cd != null)
                 {
                     // Checking the box gives an analysis with no load distribution the Modal
@@ -373,7 +374,7 @@ namespace WindowsHistra.WindowAnalyses
         {
             try
             {
-                MainGridAnalysisElementItem cd = dataGridMainSelectedItem();
+                MainGridAnalysisElementItem cd = ((CheckBox)sender).DataContext as MainGridAnalysisElementItem;
                 if (cd != null)
                 {
                     // The default button is OK, which a YesNo box does not offer.

@@ -1120,7 +1120,7 @@ namespace WindowsHistra.WindowAnalyses
 
         private void checkBoxInsideGrid_Checked(object sender, RoutedEventArgs e)
         {
-            GridItemAnalysis item = DataGrid_Analyses.SelectedItem as GridItemAnalysis;
+            GridItemAnalysis item = ((CheckBox)sender).DataContext as GridItemAnalysis;
             ActiveExecutionAnalyses(item);
         }
 
@@ -1269,7 +1269,7 @@ namespace WindowsHistra.WindowAnalyses
 
         private void checkBoxInsideGrid_Unchecked(object sender, RoutedEventArgs e)
         {
-            GridItemAnalysis analisteitem = DataGrid_Analyses.SelectedItem as GridItemAnalysis;
+            GridItemAnalysis analisteitem = ((CheckBox)sender).DataContext as GridItemAnalysis;
             if (analisteitem != null)
                 analisteitem.isAnalysisToExecute = false;
         }
