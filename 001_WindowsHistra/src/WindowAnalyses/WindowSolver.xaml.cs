@@ -141,7 +141,7 @@ namespace WindowsHistra.WindowAnalyses
             // bwStop must be set before this wait. Both worker loops test it to exit, and only on
             // exit do they raise bwFastStopped and bwSlowStopped. Without the flag this loop would
             // never end.
-            while (!bwFastStopped || !bwSlowStopped) { Thread.Sleep(100); }
+            while ((bwFast != null && !bwFastStopped) || (bwSlow != null && !bwSlowStopped)) { Thread.Sleep(100); }
 
             if (bwFast != null)
             {
@@ -900,7 +900,11 @@ namespace WindowsHistra.WindowAnalyses
                 {
                     if (MessageBoxWindow.Show("Do you want to stop this analysis and try to run the next one?", UtilityLibrary.Software.NameHiStrA, MessageBoxButton.YesNo,
                         MessageBoxImage.Exclamation, MessageBoxResult.OK, 0, 0) == MessageBoxResult.Yes)
-                        _solver.stopAndContinue = true;
+                    {
+                        var solver = _solver;
+                        if (solver != null)
+                            solver.stopAndContinue = true;
+                    }
                 }
             }
         }
@@ -1769,6 +1773,8 @@ namespace WindowsHistra.WindowAnalyses
                  2, 7, false, false, 1, System.Drawing.Drawing2D.DashStyle.Solid);
 
             i = (int)GraphDirX.Tag + 1;
+            if (i >= UtilityLibrary.DefaultValues.Colors.Length)
+                i = 0;
             onColor = UtilityLibrary.DefaultValues.Colors[i];
             GraphDirX.Tag = i;
             GraphDirX.AddCurve(new double[1] { 0 }, new double[1] { 0 }, onColor, Name, SymbolType.None, null, true,
