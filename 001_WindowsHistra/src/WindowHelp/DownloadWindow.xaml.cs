@@ -61,8 +61,8 @@ namespace WindowsHistra.WindowHelp
         }
 
         /// <summary>
-        /// The window stays open on cancel. Otherwise success is judged only by whether the file
-        /// exists, so a failed download that leaves a partial file still counts as completed.
+        /// The window stays open on cancel. Otherwise success needs no error and an existing
+        /// file, so a failed download that leaves a partial file does not count as completed.
         /// </summary>
         void Completed(object sender, AsyncCompletedEventArgs e)
         {
@@ -73,7 +73,7 @@ namespace WindowsHistra.WindowHelp
             }
             else
             {
-                this.IsCompleted = System.IO.File.Exists(this._location);
+                this.IsCompleted = e.Error == null && System.IO.File.Exists(this._location);
                 this.Close();
             }
         }

@@ -146,6 +146,7 @@ namespace WindowsHistra.WindowHelp
                     else
                     {
                         Logger.Log("Unable to download file " + url + " in " + path, DebugLevel.Medium);
+                        System.IO.File.Delete(path);
                         return false;
                     }
                 } 
