@@ -122,7 +122,7 @@ namespace WindowsHistra.WindowModel
         private bool IsValid()
         {
             /// <summary>Check if geometry definition is valid.</summary>
-            bool valid = false;
+            bool valid = true;
             string message = "";
             switch (_model.Wizard)
             {
@@ -213,7 +213,7 @@ namespace WindowsHistra.WindowModel
             // The window is resized to fit the control and kept centred on the same point.
             // Example: Left 100 and Width 700 give 900; a new width of 520 gives Left (900 - 520)
             // / 2 = 190. The extra 20 and 60 leave room for borders and the OK row.
-            if (CustomControlWizard.ActualWidth > 0)
+            if (CustomControlWizard != null && CustomControlWizard.ActualWidth > 0)
             {
                 double widthold = 2 * Left + Width;
                 double heightold = 2 * Top + Height;
