@@ -121,8 +121,8 @@ namespace WindowsLorvemex.Wizard.Bridge2
 
             suspendEvents = true;
             InitializeComponent();
-            // Init runs inside the suspended window, but updateComboboxMaterial clears
-            // suspendEvents at its end, so event handling is already live again before line 123.
+            // Init runs inside the suspended window, but Init clears suspendEvents before its
+            // final UpdateReadonlyChkBox, so event handling is already live again before line 123.
             Init(a);
             suspendEvents = false;
         }
@@ -205,6 +205,8 @@ namespace WindowsLorvemex.Wizard.Bridge2
 
             UnitsControlBeta.Value = a.beta;
             CheckBoxBeta.IsChecked = a.IsCheckBoxBeta;
+            UnitsControlex.Value = a.ex;
+            CheckBoxex.IsChecked = a.IsCheckBoxex;
             
             float Xstart, Xend;
             // The abscissae come from the bridge model and are copied onto the abutment as well as
@@ -340,8 +342,9 @@ namespace WindowsLorvemex.Wizard.Bridge2
             // these lists again.
             updateComboboxMaterial();
 
-            // By now updateComboboxMaterial has cleared suspendEvents, so values this forces to
-            // zero raise unitsControl_ValueChanged and reach the abutment.
+            // suspendEvents is cleared here, so values this forces to zero raise
+            // unitsControl_ValueChanged and reach the abutment.
+            suspendEvents = false;
             UpdateReadonlyChkBox();
 
         }
@@ -447,7 +450,8 @@ namespace WindowsLorvemex.Wizard.Bridge2
         {
             // Rebuilding the lists changes their selection. Suspending keeps those changes from
             // reaching the SelectionChanged handlers, which would write keys back. The flag is
-            // cleared at the end in every case, even if it was set on entry.
+            // restored at the end to the state it had on entry.
+            bool wasSuspended = suspendEvents;
             suspendEvents = true;
             
             // a counts only the templates that pass the purpose filter, so it equals the position
@@ -581,7 +585,7 @@ namespace WindowsLorvemex.Wizard.Bridge2
                 }
             }
 
-            suspendEvents = false;
+            suspendEvents = wasSuspended;
         }
 
         /// <summary>
