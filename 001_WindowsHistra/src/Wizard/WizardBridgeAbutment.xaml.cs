@@ -349,14 +349,14 @@ namespace WindowsHistra.Wizard
             {
                 // These limits use the stored H and Hf. Since Init calls this before loading the
                 // fields, they are the values the abutment already held.
-                this.unitsControlHsp1.MaxValue = Model.wizardBridge.GetBridgeElevations().elevations.First().Z3 + _myAbutment.H + _myAbutment.Hf;
+                this.unitsControlHsp1.MaxValue = (Model.wizardBridge.GetBridgeElevations() != null ? Model.wizardBridge.GetBridgeElevations().elevations.First().Z3 : 0) + _myAbutment.H + _myAbutment.Hf;
                 this.unitsControlHsp2.MaxValue = _myAbutment.H + _myAbutment.Hf;
             }
             else
             {
                 
                 this.unitsControlHsp1.MaxValue = _myAbutment.H + _myAbutment.Hf;
-                this.unitsControlHsp2.MaxValue = Model.wizardBridge.GetBridgeElevations().elevations.Last().Z3 + _myAbutment.H + _myAbutment.Hf;
+                this.unitsControlHsp2.MaxValue = (Model.wizardBridge.GetBridgeElevations() != null ? Model.wizardBridge.GetBridgeElevations().elevations.Last().Z3 : 0) + _myAbutment.H + _myAbutment.Hf;
 
             }
 
@@ -821,7 +821,7 @@ namespace WindowsHistra.Wizard
                 // Ticking the box always resets Hsp1 to its maximum (see updateMaxMinParameters),
                 // so an earlier value is lost. Unticking keeps the stored Hsp1.
                 if (_myAbutment.AbutmentKind == kindOfAbutment.SX)
-                    _myAbutment.Hsp1 = Model.wizardBridge.GetBridgeElevations().elevations.First().Z3 + _myAbutment.H + _myAbutment.Hf;
+                    _myAbutment.Hsp1 = (Model.wizardBridge.GetBridgeElevations() != null ? Model.wizardBridge.GetBridgeElevations().elevations.First().Z3 : 0) + _myAbutment.H + _myAbutment.Hf;
                 else
                     _myAbutment.Hsp1 = _myAbutment.H + _myAbutment.Hf;
 
@@ -859,7 +859,7 @@ namespace WindowsHistra.Wizard
                 if (this._myAbutment.AbutmentKind == kindOfAbutment.SX)
                     _myAbutment.Hsp2 = this._myAbutment.H + this._myAbutment.Hf;
                 else
-                    _myAbutment.Hsp2 = Model.wizardBridge.GetBridgeElevations().elevations.Last().Z3 + _myAbutment.H + _myAbutment.Hf;
+                    _myAbutment.Hsp2 = (Model.wizardBridge.GetBridgeElevations() != null ? Model.wizardBridge.GetBridgeElevations().elevations.Last().Z3 : 0) + _myAbutment.H + _myAbutment.Hf;
 
               
                 this.labelHsp2.Visibility = Visibility.Visible;

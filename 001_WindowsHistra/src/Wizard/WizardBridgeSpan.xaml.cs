@@ -382,7 +382,7 @@ namespace WindowsHistra.Wizard
             // The rise is capped so that rise plus top thickness stays under the elevation taken
             // at this span's abscissa. Because Tt is read here, the cap has to be recomputed
             // whenever Tt changes.
-            unitsControlf.MaxValue = Ele.GetZ(xa, 3) - _mySpan.Tt;
+            unitsControlf.MaxValue = (Ele != null ? Ele.GetZ(xa, 3) : 0) - _mySpan.Tt;
             unitsControlf.ToolTip = "0<f<" + unitsControlf.MaxValue;
 
 

@@ -741,7 +741,7 @@ namespace WindowsHistra.Wizard.Bridge.Geometry_Definition
                 // B1f is added because these points go through the single-point scaleMisure, which
                 // leaves B1f out of its shift.
                 r1.Origin = new Vector3(Model.wizardBridge.getOriginXElement(index) + leftAbutment.B1f, 0, 0);
-                float zFoundation = Model.wizardBridge.GetBridgeElevations().GetZ(r1.Origin.X, 3, 0, false);
+                float zFoundation = Model.wizardBridge.GetBridgeElevations() != null ? Model.wizardBridge.GetBridgeElevations().GetZ(r1.Origin.X, 3, 0, false) : 0;
 
                 // The height of the thrust is capped at H + Hf plus the ground Z3 at the support,
                 // so the block never rises above the ground line.
@@ -821,7 +821,7 @@ namespace WindowsHistra.Wizard.Bridge.Geometry_Definition
                 Abutment leftAbutment = Model.wizardBridge.GetBridgeLeftAbutment();
 
                 r1.Origin = new Vector3(Model.wizardBridge.getOriginXElement(index) + leftAbutment.B1f, 0, 0);
-                float zFoundation = Model.wizardBridge.GetBridgeElevations().GetZ(r1.Origin.X, 3, 0, false);
+                float zFoundation = Model.wizardBridge.GetBridgeElevations() != null ? Model.wizardBridge.GetBridgeElevations().GetZ(r1.Origin.X, 3, 0, false) : 0;
 
                 if (spinta > ab.H + zFoundation + ab.Hf) spinta = ab.H + zFoundation + ab.Hf;
                 List<Point> points = new List<Point>();
@@ -935,7 +935,7 @@ namespace WindowsHistra.Wizard.Bridge.Geometry_Definition
                 // The span label is placed back by half of L from the origin and set at the ground
                 // level Z3 at that x.
                 float xSx = Model.wizardBridge.getOriginXElement(index) - s.L / 2 + abutmentLengthOffset;
-                float zFoundation = Model.wizardBridge.GetBridgeElevations().GetZ(xSx, 3, 0, false);
+                float zFoundation = Model.wizardBridge.GetBridgeElevations() != null ? Model.wizardBridge.GetBridgeElevations().GetZ(xSx, 3, 0, false) : 0;
                 FormattedText text;
                 text = new FormattedText("S" + n.ToString(), System.Globalization.CultureInfo.CurrentCulture,
                     System.Windows.FlowDirection.LeftToRight, new Typeface("Calibri"), 15.0, brush);
