@@ -161,6 +161,12 @@ namespace WindowsHistra.Wizard.Bridge.Geometry_Definition
             }
         }
 
+        private ModelLibrary.Wizard.Bridge.Elevation EditedElevation(UnitsControl uc)
+        {
+            ModelLibrary.Wizard.Bridge.Elevation edited = uc.DataContext as ModelLibrary.Wizard.Bridge.Elevation;
+            return edited ?? _myElevations.elevations.ElementAt(dataGrid.SelectedIndex);
+        }
+
         private void InsertElementToDataGrid(int index)
         {
 
@@ -220,8 +226,7 @@ namespace WindowsHistra.Wizard.Bridge.Geometry_Definition
                 UnitsControl uc = sender as UnitsControl;
 
                 // X is the sort key, so the list is re-sorted and the edited row may move.
-                // SelectedIndex then refers to a position in the new order, not to the same point.
-                _myElevations.elevations.ElementAt(dataGrid.SelectedIndex).X = uc.Value;
+                EditedElevation(uc).X = uc.Value;
 
                 RefreshBinding();
 
@@ -243,7 +248,7 @@ namespace WindowsHistra.Wizard.Bridge.Geometry_Definition
 
                 UnitsControl uc = sender as UnitsControl;
 
-                _myElevations.elevations.ElementAt(dataGrid.SelectedIndex).H1 = uc.Value;
+                EditedElevation(uc).H1 = uc.Value;
 
             }
 
@@ -260,7 +265,7 @@ namespace WindowsHistra.Wizard.Bridge.Geometry_Definition
 
                 UnitsControl uc = sender as UnitsControl;
 
-                _myElevations.elevations.ElementAt(dataGrid.SelectedIndex).H2 = uc.Value;
+                EditedElevation(uc).H2 = uc.Value;
 
             }
 
@@ -277,7 +282,7 @@ namespace WindowsHistra.Wizard.Bridge.Geometry_Definition
 
                 UnitsControl uc = sender as UnitsControl;
 
-                _myElevations.elevations.ElementAt(dataGrid.SelectedIndex).H3 = uc.Value;
+                EditedElevation(uc).H3 = uc.Value;
 
             }
 
