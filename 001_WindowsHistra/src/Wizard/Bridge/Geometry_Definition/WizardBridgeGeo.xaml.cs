@@ -103,6 +103,8 @@ namespace WindowsHistra.Wizard.Bridge.Geometry_Definition
 
             //COMBOBOX MATERIAL 2
 
+            BackfillMaterial2Combobox.Items.Clear();
+
             index = 0;
 
             foreach (TemplateBase tpl in _templates.Values)
@@ -151,6 +153,7 @@ namespace WindowsHistra.Wizard.Bridge.Geometry_Definition
 
         private void BackfillMaterialCombobox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (suspendEvents) return;
             TemplateBase template = (BackfillMaterialCombobox.SelectedItem as ComboBoxItem).Tag as TemplateBase;
 
             _myBridgeGeoData.MaterialKey = template.Key;
@@ -158,6 +161,7 @@ namespace WindowsHistra.Wizard.Bridge.Geometry_Definition
 
         private void BackfillMaterial2Combobox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (suspendEvents) return;
             TemplateBase template = (BackfillMaterial2Combobox.SelectedItem as ComboBoxItem).Tag as TemplateBase;
 
             _myBridgeGeoData.MaterialKey2 = template.Key;
