@@ -153,6 +153,14 @@ namespace WindowsHistra.Wizard.Bridge.Geometry_Definition
                 {
                     bridgeDefinition.Trunks.Remove(item.Key);
                 }
+                List<BridgeTrunk> remainingTrunks = bridgeDefinition.Trunks.Values.OrderBy(it => it.Key).ToList();
+                bridgeDefinition.Trunks.Clear();
+                int i = 1;
+                foreach (BridgeTrunk item in remainingTrunks)
+                {
+                    item.Key = i++;
+                    bridgeDefinition.Trunks.Add(item.Key, item);
+                }
                 RefreshBinding();
             }
         }
