@@ -430,7 +430,7 @@ namespace WindowsHistra.Wizard.Bridge2
                     
                     if (MessageBoxWindow.Show("Sei sicuro di voler cancellare questa campata?", Software.NameHiStrA, MessageBoxButton.YesNo, MessageBoxImage.Exclamation) == MessageBoxResult.Yes)
                     {
-                            int index = TabControl1.SelectedIndex;
+                            int index = TabControl1.SelectedIndex - 2;
                             Model.wizardBridge.DataList.RemoveAt(index);
                             updateTab(true);
                     }
