@@ -164,9 +164,8 @@ namespace WindowsHistra.Wizard
         private bool setPhase(int p)
         {
             // Validity is checked on every phase change, but step 1 is exempt so the user can
-            // always go back to the geometry and correct it. The return value is the validity, not
-            // whether the phase changed. For p == 1 with invalid input the highlight and phase
-            // still move to 1, yet the method returns false.
+            // always go back to the geometry and correct it. The return value tells whether the
+            // phase changed.
             bool isValid = this.checkIsValid();
             // Values outside 1..5 take the default branch: every button gets the default border
             // and the phase field still takes the value.
@@ -224,7 +223,7 @@ namespace WindowsHistra.Wizard
                 MessageBoxWindow.Show("Cannot execute operation: you have to revise parameters in red error status.",
                     Software.NameHiStrA, MessageBoxButton.OK, MessageBoxImage.Warning, MessageBoxResult.OK);
             }
-            return isValid;
+            return isValid || p == 1;
         }
 
 
@@ -370,10 +369,11 @@ namespace WindowsHistra.Wizard
 
         private void ButtonPhase5_Click(object sender, RoutedEventArgs e)
         {
-            // The phase change is not tested here. SetDefault runs before Init so the combination
-            // control is built from the templates as they are now. The true raised at the end
-            // signals that the bridge can be created.
-            this.setPhase(5);
+            // The combination control is shown only when setPhase accepts the switch. SetDefault
+            // runs before Init so the combination control is built from the templates as they are
+            // now. The true raised at the end signals that the bridge can be created.
+            if (!this.setPhase(5))
+                return;
             RemoveAllUserControlFromGrid();
             this._schemaCombinationDefinition.SetDefault();
             this._schemaCombinationDefinition.Init();

@@ -137,10 +137,8 @@ namespace WindowsHistra.Wizard.Bridge2
             bool b = checkAllContextValidation();
             // Switching is allowed only when every context validates, except that the geometry
             // step is always reachable, so the user can always return to it to fix errors. The
-            // phase is recorded only when the switch is accepted, and the return value is the
-            // validation result, not whether the switch happened. For a move to phase 1 with
-            // invalid contexts this returns false, so ButtonPhase1_Click does not rebuild the
-            // panel even though phase becomes 1.
+            // phase is recorded only when the switch is accepted, and the return value tells
+            // whether the switch happened.
             if (b == true || p == 1)
             {
 
@@ -194,7 +192,7 @@ namespace WindowsHistra.Wizard.Bridge2
             else
                 MessageBoxWindow.Show("Cannot execute operation: you have to revise parameters in red error status.", Custom.NameHiStrA, MessageBoxButton.OK, MessageBoxImage.Warning);
 
-            return b;
+            return b || p == 1;
         }
         /// <summary>
         /// Before returning the validity, this also builds default schemas and combinations for
@@ -204,10 +202,10 @@ namespace WindowsHistra.Wizard.Bridge2
         {
             bool isValid = checkAllContextValidation();
             message = "";
-            // Phases below 3 mean the user never reached the schema step, so default schema
+            // Phases below 4 mean the user never reached the schema step, so default schema
             // templates are built here before saving. The flag passed in is false only for the
             // ArchDesign wizard.
-            if (getPhase() < 3)
+            if (getPhase() < 4)
             {
                 EditTemplateUtility _editTemplateUtility = new EditTemplateUtility();
                 _editTemplateUtility.SetDefaultSchemaTemplate(ref _templates, this._model.Wizard != Tipi.WizardEnum.ArchDesign);
@@ -329,10 +327,10 @@ namespace WindowsHistra.Wizard.Bridge2
         }
         private void ButtonPhase5_Click(object sender, RoutedEventArgs e)
         {
-            // The result of setPhase is not tested here, so the combinations panel is always
-            // shown. SetDefault runs before Init so the panel is built from defaults matching the
-            // current schemas.
-            setPhase(5);
+            // The combinations panel is shown only when setPhase accepts the switch. SetDefault
+            // runs before Init so the panel is built from defaults matching the current schemas.
+            if (!setPhase(5))
+                return;
 
             RemoveAllUserControlFromGrid();
             _schemaCombinationDefinition.SetDefault();
