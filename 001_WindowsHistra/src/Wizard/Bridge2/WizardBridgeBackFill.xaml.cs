@@ -204,16 +204,20 @@ namespace WindowsHistra.Wizard.Bridge2
         }
 
         /// <summary>
-        /// Wired to both Checked and Unchecked; if the change is refused, the box is flipped back
-        /// with events suspended so this handler does not run again.
+        /// Wired to both Checked and Unchecked; if the change is refused, the box is set back to the
+        /// stored mode with events suspended, and this handler ignores changes made while suspended.
         /// </summary>
         private void Advanced_Checked(object sender, RoutedEventArgs e)
         {
+            if (suspendEvents)
+            {
+                return;
+            }
             if (!UpdateCheckBox())
             {
                 CheckBox chk = sender as CheckBox;
                 suspendEvents = true;
-                chk.IsChecked = !chk.IsChecked;
+                chk.IsChecked = _myBackFill.AdvancedMode;
                 suspendEvents = false;
             }
         }
@@ -281,9 +285,9 @@ namespace WindowsHistra.Wizard.Bridge2
 
         private int GetRowIndex()
         {
-            // Gives a one-based index, to match the zLevels keys, which X_ValueChanged renumbers
-            // from 1.
-            rowindex = dataGrid.SelectedIndex + 1;
+            // Gives the zLevels key of the selected level, or 0 when nothing is selected.
+            BridgeZlevel selected = dataGrid.SelectedItem as BridgeZlevel;
+            rowindex = selected != null ? selected.Key : 0;
             return rowindex;
         }
 
@@ -315,15 +319,14 @@ namespace WindowsHistra.Wizard.Bridge2
         /// </summary>
         private void AddElementToDataGrid()
         {
-            // Max throws on an empty list, so with no levels left nothing is added and only a log
-            // entry is written.
+            // With no levels left, the new level gets key 1 and starts 1000 past zero.
             try
             {
-                Single newX = (from item in bd.zLevels.Values select item.X).Max();
+                Single newX = (from item in bd.zLevels.Values select item.X).DefaultIfEmpty().Max();
                 newX += 1000;
                 BridgeZlevel bz = new BridgeZlevel()
                 {
-                    Key = bd.zLevels.Keys.Max() + 1,
+                    Key = bd.zLevels.Keys.DefaultIfEmpty().Max() + 1,
                     Z = bd.Zlevel,
                     X = newX
                 };
