@@ -160,8 +160,11 @@ namespace WindowsHistra.Wizard.Bridge2
             // re-bound by hand so it shows the new values.
             _definition.UpdateBinaryPositions();
             _definition.ReorderId();
+            suspendEvents = true;
             dataGridBinary.ItemsSource = null;
             dataGridBinary.ItemsSource = (List<Binary>)_definition.Binaries;
+            dataGridBinary.SelectedIndex = i;
+            suspendEvents = false;
 
             UpdatePreviewChangedEvent(true);
         }
