@@ -103,6 +103,8 @@ namespace WindowsHistra.Wizard.Bridge2
             _definition = definition;
             ComboTipologia.SelectedIndex = this._definition.Tipologia;
             UnitsControlWidth.Value = this._definition.Width;
+            // Loaded before Freccia, whose change handler already runs UpdateChkBox.
+            this.ChkBoxTickBallast.IsChecked = this._definition.IsChkBoxThickBallast;
             // ### FRECCIA
             UnitsControlFreccia.Value = this._definition.Freccia;
             UnitsControlThicknessBallast.Value = this._definition.ThicknessBallast;
@@ -652,6 +654,7 @@ namespace WindowsHistra.Wizard.Bridge2
         /// </summary>
         internal void updateMaxMinParameters()
         {
+            bool wasSuspended = suspendEvents;
             suspendEvents = true;
             float minZlev = ModelLibrary.Model.wizardBridge.minParameterZlevel() + this._definition.ThicknessBallast;
             UnitsControlZlevel.MinValue = minZlev;
@@ -659,7 +662,7 @@ namespace WindowsHistra.Wizard.Bridge2
             UnitSet u = UnitsManagement.GetUnitSetByUnitSetEnum(UnitsControlZlevel.UnitSetCurrent);
             UnitsControlZlevel.ToolTip = "Zlevel > " + u.ConvertFromBase(minZlev, DimensionalFigureEnum.Length).ToString();
 
-            suspendEvents = false;
+            suspendEvents = wasSuspended;
         }
 
         /// <summary>
