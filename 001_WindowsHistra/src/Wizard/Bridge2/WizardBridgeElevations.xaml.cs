@@ -141,6 +141,11 @@ namespace WindowsHistra.Wizard.Bridge2
 				Logger.Log(ex, DebugLevel.Level2);
 			}
 		}
+		private ModelLibrary.Wizard.Bridge.Elevation EditedElevation(CommonIDEControls.CustomStandard.UnitsControl uc)
+		{
+			ModelLibrary.Wizard.Bridge.Elevation edited = uc.DataContext as ModelLibrary.Wizard.Bridge.Elevation;
+			return edited ?? _myElevations.elevations.ElementAt(dataGrid.SelectedIndex);
+		}
 		private void InsertElementToDataGrid(int index)
 		{
 		}
@@ -160,6 +165,7 @@ namespace WindowsHistra.Wizard.Bridge2
 
 		private int colindex = 0;
 		private int rowindex = 0;
+		private bool xChanged = false;
 
 		private void DataGrid_BeginningEdit(object sender, DataGridBeginningEditEventArgs e)
 		{
@@ -171,6 +177,11 @@ namespace WindowsHistra.Wizard.Bridge2
 		}
 		private void dataGrid_CellEditEnding(object sender, DataGridCellEditEndingEventArgs e)
 		{
+			if (xChanged)
+			{
+				xChanged = false;
+				Dispatcher.BeginInvoke(new Action(() => { dataGrid.CommitEdit(DataGridEditingUnit.Row, true); RefreshBinding(); UpdatePreviewChangedEvent(true); }), System.Windows.Threading.DispatcherPriority.Background);
+			}
 		}
 
 		private void X_ValueChanged(object sender, CommonIDEControls.CustomStandard.UnitsControl.ValueChangedEventArgs e)
@@ -179,12 +190,10 @@ namespace WindowsHistra.Wizard.Bridge2
 			if (dataGrid.SelectedIndex != -1)
 			{
 				CommonIDEControls.CustomStandard.UnitsControl myUnits = (sender as CommonIDEControls.CustomStandard.UnitsControl);
-				// SelectedIndex maps straight onto the list position only because RefreshBinding
-				// keeps the list and the grid in the same X order.
-				_myElevations.elevations.ElementAt(dataGrid.SelectedIndex).X = myUnits.Value;
-				// Changing X can move this row, so the list is re-sorted here; H1 to H3 edits
-				// leave the order alone and skip the refresh.
-				RefreshBinding();
+				EditedElevation(myUnits).X = myUnits.Value;
+				// Changing X can move this row, so the list is re-sorted once the cell edit ends;
+				// H1 to H3 edits leave the order alone and skip the refresh.
+				xChanged = true;
 			}
 			UpdatePreviewChangedEvent(true);
 		}
@@ -194,7 +203,7 @@ namespace WindowsHistra.Wizard.Bridge2
 			if (dataGrid.SelectedIndex != -1)
 			{
 				CommonIDEControls.CustomStandard.UnitsControl myUnits = (sender as CommonIDEControls.CustomStandard.UnitsControl);
-				_myElevations.elevations.ElementAt(dataGrid.SelectedIndex).H1 = myUnits.Value;
+				EditedElevation(myUnits).H1 = myUnits.Value;
 			}
 			UpdatePreviewChangedEvent(true);
 		}
@@ -204,7 +213,7 @@ namespace WindowsHistra.Wizard.Bridge2
 			if (dataGrid.SelectedIndex != -1)
 			{
 				CommonIDEControls.CustomStandard.UnitsControl myUnits = (sender as CommonIDEControls.CustomStandard.UnitsControl);
-				_myElevations.elevations.ElementAt(dataGrid.SelectedIndex).H2 = myUnits.Value;
+				EditedElevation(myUnits).H2 = myUnits.Value;
 			}
 			UpdatePreviewChangedEvent(true);
 		}
@@ -214,7 +223,7 @@ namespace WindowsHistra.Wizard.Bridge2
 			if (dataGrid.SelectedIndex != -1)
 			{
 				CommonIDEControls.CustomStandard.UnitsControl myUnits = (sender as CommonIDEControls.CustomStandard.UnitsControl);
-				_myElevations.elevations.ElementAt(dataGrid.SelectedIndex).H3 = myUnits.Value;
+				EditedElevation(myUnits).H3 = myUnits.Value;
 			}
 			UpdatePreviewChangedEvent(true);
 		}

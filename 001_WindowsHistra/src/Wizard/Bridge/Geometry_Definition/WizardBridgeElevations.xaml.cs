@@ -197,6 +197,7 @@ namespace WindowsHistra.Wizard.Bridge.Geometry_Definition
 
         int colindex;
         int rowindex;
+        bool xChanged = false;
 
         private void DataGrid_BeginningEdit(object sender, DataGridBeginningEditEventArgs e)
         {
@@ -209,7 +210,11 @@ namespace WindowsHistra.Wizard.Bridge.Geometry_Definition
 
         private void dataGrid_CellEditEnding(object sender, DataGridCellEditEndingEventArgs e)
         {
-
+            if (xChanged)
+            {
+                xChanged = false;
+                Dispatcher.BeginInvoke(new Action(() => { dataGrid.CommitEdit(DataGridEditingUnit.Row, true); RefreshBinding(); UpdatePreviewChangedEvent(true); }), System.Windows.Threading.DispatcherPriority.Background);
+            }
         }
 
         private void X_ValueChanged(object sender, UnitsControl.ValueChangedEventArgs e)
@@ -225,10 +230,11 @@ namespace WindowsHistra.Wizard.Bridge.Geometry_Definition
 
                 UnitsControl uc = sender as UnitsControl;
 
-                // X is the sort key, so the list is re-sorted and the edited row may move.
+                // X is the sort key, so the list is re-sorted once the cell edit ends and the
+                // edited row may move.
                 EditedElevation(uc).X = uc.Value;
 
-                RefreshBinding();
+                xChanged = true;
 
             }
 
