@@ -66,9 +66,9 @@ namespace WindowsHistra.Wizard.Bridge2
 			//Questa variabile mi serve per attivare la gestione manuale degli eventi ed evitare che siano innescati gli eventi durante le fasi di settaggio iniziali
 			suspendEvents = true;
 
-			// Only the first combobox is cleared; the second one is not, so each refresh adds its
-			// soil items again.
+			// Both comboboxes are cleared, so each refresh rebuilds their soil items.
 			BackfillMaterialCombobox.Items.Clear();
+			BackfillMaterial2Combobox.Items.Clear();
 			// index counts only Soil templates, so it matches the position in the combobox, not in
 			// _templates.
 			int index = 0;
@@ -122,12 +122,14 @@ namespace WindowsHistra.Wizard.Bridge2
 		}
 		private void BackfillMaterialCombobox_SelectionChanged(object sender, SelectionChangedEventArgs e)
 		{
-			// SelectedItem is null when Items.Clear empties the list, and this cast then throws.
+			// SelectedItem is null when Items.Clear empties the list, which happens while events are suspended.
+			if (suspendEvents) return;
 			Objects.Template.TemplateBase matt = ((sender as ComboBox).SelectedItem as ComboBoxItem).Tag as Objects.Template.TemplateBase;
 			_myBridgeGeoData.MaterialKey = matt.Key;
 		}
 		private void BackfillMaterial2Combobox_SelectionChanged(object sender, SelectionChangedEventArgs e)
 		{
+			if (suspendEvents) return;
 			Objects.Template.TemplateBase matt = ((sender as ComboBox).SelectedItem as ComboBoxItem).Tag as Objects.Template.TemplateBase;
 			_myBridgeGeoData.MaterialKey2 = matt.Key;
 		}
