@@ -154,11 +154,6 @@ namespace WindowsHistra.Wizard.Bridge2
         {
             _myPile = a;
 
-            // Runs before the check boxes are loaded. When Hf is 0 the four footing check boxes
-            // are cleared and disabled, and any later IsChecked assignment to them still goes
-            // through their handlers.
-            EnaDisableforHf();
-
             chkw1.IsChecked = _myPile.Ischkw1;
             chkw2.IsChecked = _myPile.Ischkw2;
             chkw3.IsChecked = _myPile.Ischkw3;
@@ -197,6 +192,9 @@ namespace WindowsHistra.Wizard.Bridge2
             unitsControlw3.Value = a.w3;
             unitsControlW.Value = a.W;
             unitsControlHf.Value = a.Hf;
+            // Runs after the check boxes and Hf are loaded. When Hf is 0 the four footing check
+            // boxes are cleared and disabled.
+            EnaDisableforHf();
             unitsControlB1f.Value = a.B1f;
             unitsControlB3f.Value = a.B3f;
             unitsControlW1f.Value = a.W1f;
@@ -205,6 +203,8 @@ namespace WindowsHistra.Wizard.Bridge2
             unitsControlHsp2.Value = a.Hsp2;
             UnitsControlBeta1.Value = a.beta1;
             UnitsControlBeta2.Value = a.beta2;
+            UnitsControlex.Value = a.ex;
+            CheckBoxex.IsChecked = a.IsCheckBoxex;
             CheckBoxBeta1.IsChecked = a.IsCheckBoxBeta1;
             CheckBoxBeta2.IsChecked = a.IsCheckBoxBeta2;
             UnitsControlTr1.Value = a.Tr1;
@@ -469,6 +469,7 @@ namespace WindowsHistra.Wizard.Bridge2
         /// </summary>
         public void updateComboboxMaterial()
         {
+            bool wasSuspended = suspendEvents;
             suspendEvents = true;
 
             MaterialCombobox.Items.Clear();
@@ -602,7 +603,7 @@ namespace WindowsHistra.Wizard.Bridge2
             }
 
 
-            suspendEvents = false;
+            suspendEvents = wasSuspended;
         }
         #endregion
 
@@ -640,6 +641,7 @@ namespace WindowsHistra.Wizard.Bridge2
             _myPile.ex = UnitsControlex.Value;
             _myPile.Tr1 = UnitsControlTr1.Value;
             _myPile.Tr2 = UnitsControlTr2.Value;
+            _myPile.Kz = unitsControlKz.Value;
 
             // B and W are read back from the pier after the edits. Events are suspended while they
             // are shown so that setting them does not re-enter this handler.

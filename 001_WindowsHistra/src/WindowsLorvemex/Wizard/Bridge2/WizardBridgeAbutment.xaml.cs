@@ -148,10 +148,6 @@ namespace WindowsLorvemex.Wizard.Bridge2
 
             _myAbutment.SetSpintaPassiva();
 
-            // Reads the Hf control as it is now, before line 181 loads a.Hf, so the footing boxes
-            // are enabled from the previously shown value.
-            EnaDisableforHf();
-
             //IN CASE THEY WERE SET FOR OTHER PURPOSES
             chkw1.IsChecked = _myAbutment.Ischkw1;
             // Setting IsChecked raises the check-box handlers even while suspendEvents is true,
@@ -196,6 +192,9 @@ namespace WindowsLorvemex.Wizard.Bridge2
             unitsControlw3.Value = a.w3;
             unitsControlW.Value = a.W;
             unitsControlHf.Value = a.Hf;
+            // Runs after the check boxes and Hf are loaded. When Hf is 0 the four footing check
+            // boxes are cleared and disabled.
+            EnaDisableforHf();
             unitsControlB1f.Value = a.B1f;
             unitsControlB3f.Value = a.B3f;
             unitsControlW1f.Value = a.W1f;
