@@ -156,15 +156,14 @@ namespace WindowsHistra.Wizard.Bridge2
         {
             try
             {
-                // Max throws on an empty dictionary, so with no entries the catch logs the error
-                // and nothing is added.
-                float Xmax = bridgeDefinition.Trunks.Values.Select(item => item.X).Max();
+                // With no entries the last position defaults to zero and the first key is 1.
+                float Xmax = bridgeDefinition.Trunks.Values.Select(item => item.X).DefaultIfEmpty().Max();
                 // Each new entry goes 1000 past the current last position, e.g. a last X of 2500
                 // gives 3500, so re-sorting by X keeps it last.
                 Xmax = Xmax + 1000;
                 BridgeTrunk bridgeTrunk = new BridgeTrunk()
                 {
-                    Key = bridgeDefinition.Trunks.Keys.Max() + 1,
+                    Key = bridgeDefinition.Trunks.Keys.DefaultIfEmpty().Max() + 1,
                     Trunk = TrunkEnum.Isolator,
                     X = Xmax,
 
