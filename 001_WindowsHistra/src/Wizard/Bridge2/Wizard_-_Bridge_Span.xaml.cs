@@ -220,10 +220,19 @@ namespace WindowsHistra.Wizard.Bridge2
         /// </summary>
         private void InitChkBox()
         {
+            if (Advanced.IsChecked != _mySpan.IsChkAdvancedMode)
+            {
+                mainGrid.RowDefinitions[1].Height = _mySpan.IsChkAdvancedMode ? new GridLength(1, GridUnitType.Pixel) : new GridLength(0, GridUnitType.Auto);
+                mainGrid.RowDefinitions[2].Height = _mySpan.IsChkAdvancedMode ? new GridLength(0, GridUnitType.Auto) : new GridLength(1, GridUnitType.Pixel);
+            }
+            bool wasSuspended = suspendEvents;
+            suspendEvents = true;
             Advanced.IsChecked = _mySpan.IsChkAdvancedMode;
 
             if (!Advanced.IsChecked.Value)
             {
+                ChkSpanMat.IsChecked = _mySpan.IsChkSpanMat;
+                ChkSpanPMat.IsChecked = _mySpan.IsChkSpanPMat;
                 ChkSpanL.IsChecked = _mySpan.IsChkSpanL;
                 ChkSpanf.IsChecked = _mySpan.IsChkSpanf;
                 ChkSpanTb.IsChecked = _mySpan.IsChkSpanTb;
@@ -233,6 +242,8 @@ namespace WindowsHistra.Wizard.Bridge2
                 ChkSpanS2.IsChecked = _mySpan.IsChkSpanS2;
             }else
             {
+                ChkSpanMatAdvanced.IsChecked = _mySpan.IsChkSpanMatAdvanced;
+                ChkSpanPMatAdvanced.IsChecked = _mySpan.IsChkSpanPMatAdvanced;
                 ChkSpanLAdvanced.IsChecked = _mySpan.IsChkSpanLAdvanced;
                 ChkSpanL1Advanced.IsChecked = _mySpan.IsChkSpanL1Advanced;
                 ChkSpanf1Advanced.IsChecked = _mySpan.IsChkSpanf1Advanced;
@@ -246,6 +257,8 @@ namespace WindowsHistra.Wizard.Bridge2
                 ChkSpanS1Advanced.IsChecked = _mySpan.IsChkSpanS1Advanced;
                 ChkSpanS2Advanced.IsChecked = _mySpan.IsChkSpanS2Advanced;
             }
+            // The locks are applied once all are loaded (Init calls UpdateSpanChkBox next).
+            suspendEvents = wasSuspended;
         }
         private void UpdateUnitControls(ModelLibrary.Wizard.Bridge.Span s)
         {
@@ -1092,6 +1105,8 @@ namespace WindowsHistra.Wizard.Bridge2
         #region Action Eventi
         private void ChkBox_Checked(object sender, RoutedEventArgs e)
         {
+            if (suspendEvents)
+                return;
             UpdateSpanChkBox();
         }
         #endregion
