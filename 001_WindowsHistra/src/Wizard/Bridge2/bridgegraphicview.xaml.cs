@@ -2224,10 +2224,9 @@ namespace WindowsHistra.Wizard.Bridge2
                 float cb = hb / wb;
                 float deltaX = -Model.wizardBridge.getOriginXElement2(Model.wizardBridge.getIndexOfElement(currentElement));
 
-                // In element-zoom mode this overload uses cb < c, the opposite test from the
-                // single-point overload below, so the two can choose different scales for the same
-                // element.
-                if (cb < c)
+                // In element-zoom mode this overload uses the same cb > c test as the single-point
+                // overload below, so both choose the same scale for the same element.
+                if (cb > c)
                 {
                     for (int i = 0; i < m.Count; i++)
                         m[i] = new System.Windows.Point((deltaX + m[i].X) * height / hb, -(m[i].Y * height / hb) + height - tb * height / hb);
@@ -2306,12 +2305,15 @@ namespace WindowsHistra.Wizard.Bridge2
 
             float c = height / width;
             float wb = Model.wizardBridge.getMaxLengthForPreview();
+            wb += margin * 2;
             float hb = Model.wizardBridge.getMaxHeigthForPreview();
             float tb = Model.wizardBridge.getMaxHeigthPileAbutmentForPreview();
             float cb = hb / wb;
-            float deltaX = 0;
+            float deltaX = margin;
+            if ((Model.wizardBridge.GetBridgeLeftAbutment() as BridgeElement).SpintaPassivaSX)
+                deltaX = deltaX + Model.wizardBridge.LateralRestraintWidth;
             if ((Model.wizardBridge.DataList as List<object>)[1] is Abutment)
-                deltaX = (Model.wizardBridge.GetBridgeLeftAbutment() as BridgeElement).b1 + (Model.wizardBridge.GetBridgeLeftAbutment() as BridgeElement).B1f;
+                deltaX = deltaX + (Model.wizardBridge.GetBridgeLeftAbutment() as BridgeElement).b1 + (Model.wizardBridge.GetBridgeLeftAbutment() as BridgeElement).B1f;
 
             if (cb > c)
                 m = new System.Windows.Point(-deltaX + hb / height * (m.X - width / 2 + wb * height / hb / 2),
@@ -2329,9 +2331,8 @@ namespace WindowsHistra.Wizard.Bridge2
             double x = e.GetPosition(this).X;
             double y = e.GetPosition(this).Y;
             System.Windows.Point p = new System.Windows.Point(x, y);
-            // Maps the pixel position back to model coordinates. The inverse transform leaves out
-            // the margin and the lateral restraint width that the forward scaleMisure adds to
-            // deltaX, so it mirrors the forward transform only when both are zero.
+            // Maps the pixel position back to model coordinates by inverting the forward
+            // scaleMisure, including its margin and lateral restraint width.
             p = scaleMisureInverse(p);
             List<double> ascisse = Model.wizardBridge.getWorthAbscissaBridge();
 
