@@ -42,27 +42,30 @@ namespace WindowsHistra.Wizard.Frame
             Init(true);
         }
         /// <summary>
-        /// Builds a fresh Model and resets Model.wizardFrame to its default frame, then fills every
-        /// control from it. With atBegin false, the three combo selections are kept by index, not
-        /// by template, so they point to another template if the list order or filtering changes.
+        /// With atBegin true, builds a fresh Model and resets Model.wizardFrame to its default frame;
+        /// then fills every control from it. The three combos select the model's templates, falling
+        /// back to the kept index when a template is not listed.
         /// </summary>
         private void Init(bool atBegin)
         {
             // Must stay first: every value assignment below raises a change handler.
             _suspendEvents = true;
 
-            _model = new Model(WizardEnum.QuickBeamEnum, false);
-            ModelManagement.ModelOperations.Init(_model, DefaultValues.pathSessionRoaming, "", true, false);
-            _templates = _model.Collections.Templates;
-            // These numbers are keys into the SortedList, not positions; the indexer below throws
-            // if any key is absent from the loaded templates.
-            int beam = 26;
-            int column = 30;
-            int slab = 31;
+            if (atBegin)
+            {
+                _model = new Model(WizardEnum.QuickBeamEnum, false);
+                ModelManagement.ModelOperations.Init(_model, DefaultValues.pathSessionRoaming, "", true, false);
+                _templates = _model.Collections.Templates;
+                // These numbers are keys into the SortedList, not positions; the indexer below throws
+                // if any key is absent from the loaded templates.
+                int beam = 26;
+                int column = 30;
+                int slab = 31;
 
-            // Defaults passed in this order: 3 floors of 400, 2 X spans of 500, 3 Y spans of 300,
-            // then beam and column names, beam, column and slab keys, slab name, and slab on.
-            Model.wizardFrame.Init(3, 400, 2, 500, 3, 300, _templates[beam].Name, _templates[column].Name, _templates[beam].Key, _templates[column].Key, _templates[slab].Key, _templates[slab].Name, true);
+                // Defaults passed in this order: 3 floors of 400, 2 X spans of 500, 3 Y spans of 300,
+                // then beam and column names, beam, column and slab keys, slab name, and slab on.
+                Model.wizardFrame.Init(3, 400, 2, 500, 3, 300, _templates[beam].Name, _templates[column].Name, _templates[beam].Key, _templates[column].Key, _templates[slab].Key, _templates[slab].Name, true);
+            }
             UnitsControlNFloors.Value = Model.wizardFrame.nFloors;
             UnitsControlHFloors.Value = Model.wizardFrame.HFloors;
             UnitsControlNSpanX.Value = Model.wizardFrame.nSpanX;
@@ -70,8 +73,8 @@ namespace WindowsHistra.Wizard.Frame
             UnitsControlLSpanX.Value = Model.wizardFrame.LenSpanX;
             UnitsControlLSpanY.Value = Model.wizardFrame.LenSpanY;
 
-            // Zero selects the first item of each filtered list on the first call, not the default
-            // templates picked above.
+            // Zero selects the first item of each filtered list on the first call, used only when
+            // the model's template is not listed.
             var beamsIndex = 0;
             var columnsIndex = 0;
             var slabsIndex = 0;
@@ -118,9 +121,12 @@ namespace WindowsHistra.Wizard.Frame
 
             // Restoring an index past the end of a shorter list leaves that combo with no
             // selection.
-            ComboBoxBeamTemplate.SelectedIndex = beamsIndex;
-            ComboBoxColumnTemplate.SelectedIndex = columnsIndex;
-            ComboBoxSlabSection.SelectedIndex = slabsIndex;
+            var beamKeyIndex = IndexOfTemplateKey(ComboBoxBeamTemplate, Model.wizardFrame.BeamTemplateKey);
+            var columnKeyIndex = IndexOfTemplateKey(ComboBoxColumnTemplate, Model.wizardFrame.ColumnTemplateKey);
+            var slabKeyIndex = IndexOfTemplateKey(ComboBoxSlabSection, Model.wizardFrame.SlabTemplateKey);
+            ComboBoxBeamTemplate.SelectedIndex = beamKeyIndex >= 0 ? beamKeyIndex : beamsIndex;
+            ComboBoxColumnTemplate.SelectedIndex = columnKeyIndex >= 0 ? columnKeyIndex : columnsIndex;
+            ComboBoxSlabSection.SelectedIndex = slabKeyIndex >= 0 ? slabKeyIndex : slabsIndex;
 
             // The slab check box has no _suspendEvents guard, so setting it here runs
             // checkBoxSlab_Checked, which writes HasSlab back and rebuilds the floor grid.
@@ -191,6 +197,16 @@ namespace WindowsHistra.Wizard.Frame
             DataGridFloors.ItemsSource = Model.wizardFrame.Floors.ToList();
 
         }
+        private static int IndexOfTemplateKey(ComboBox combo, object key)
+        {
+            for (int i = 0; i < combo.Items.Count; i++)
+            {
+                var templ = (combo.Items[i] as ComboBoxItem)?.Tag as TemplateBase;
+                if (templ != null && object.Equals(templ.Key, key))
+                    return i;
+            }
+            return -1;
+        }
         /// <summary>
         /// Checks the six simple-form fields in order; the &amp;&amp; chain stops at the first
         /// invalid field, so message describes only that one. On success it also saves the section
@@ -254,7 +270,7 @@ namespace WindowsHistra.Wizard.Frame
 
         /// <summary>
         /// Drops all three template editors and reloads the geometry form so it lists templates
-        /// changed in the other tabs; combo positions are kept through Init(false).
+        /// changed in the other tabs; the model and its frame are kept through Init(false).
         /// </summary>
         private void GeometryButton_Click(object sender, RoutedEventArgs e)
         {
@@ -403,9 +419,8 @@ namespace WindowsHistra.Wizard.Frame
             RefreshBindingPiani();
         }
         /// <summary>
-        /// Writes into the floor at the grid's selected index, not the row whose control raised the
-        /// event; with no selection the index is -1, the indexer throws, and the error is only
-        /// logged.
+        /// Writes into the floor of the row whose control raised the event; if that row is not
+        /// found the index is -1, the indexer throws, and the error is only logged.
         /// </summary>
         private void UnitsControlHeigthFloors_ValueChanged(object sender, UnitsControl.ValueChangedEventArgs e)
         {
@@ -413,7 +428,7 @@ namespace WindowsHistra.Wizard.Frame
                 return;
             try
             {
-                Model.wizardFrame.Floors[DataGridFloors.SelectedIndex].Length = e.NewValue;
+                Model.wizardFrame.Floors[DataGridFloors.Items.IndexOf((sender as FrameworkElement)?.DataContext)].Length = e.NewValue;
             }
             catch (Exception ex)
             {
@@ -715,8 +730,7 @@ namespace WindowsHistra.Wizard.Frame
             }
         }
         /// <summary>
-        /// Same selected-index rule as floor heights: the edit goes to the selected span, and
-        /// failures are logged, not shown.
+        /// The edit goes to the span of the row that raised it; failures are logged, not shown.
         /// </summary>
         private void UnitsControlLenSpanX_ValueChanged(object sender, UnitsControl.ValueChangedEventArgs e)
         {
@@ -724,7 +738,7 @@ namespace WindowsHistra.Wizard.Frame
                 return;
             try
             {
-                Model.wizardFrame.SpansX[DataGridSpanX.SelectedIndex].Length = e.NewValue;
+                Model.wizardFrame.SpansX[DataGridSpanX.Items.IndexOf((sender as FrameworkElement)?.DataContext)].Length = e.NewValue;
             }
             catch (Exception ex)
             {
@@ -738,7 +752,7 @@ namespace WindowsHistra.Wizard.Frame
                 return;
             try
             {
-                Model.wizardFrame.SpansY[DataGridSpanY.SelectedIndex].Length = e.NewValue;
+                Model.wizardFrame.SpansY[DataGridSpanY.Items.IndexOf((sender as FrameworkElement)?.DataContext)].Length = e.NewValue;
             }
             catch (Exception ex)
             {
@@ -747,8 +761,8 @@ namespace WindowsHistra.Wizard.Frame
             }
         }
         /// <summary>
-        /// The floor row edited is the grid's selected row; with no selection the choice is not
-        /// stored.
+        /// The choice goes to the floor row whose combo raised it; with no selection the choice is
+        /// not stored.
         /// </summary>
         private void Beam_SectionComboSelectionChange(object sender, CommonIDEControls.ComboBeamTemplate.ComboBoxSelectionChangeEventArgs e)
         {
@@ -756,8 +770,9 @@ namespace WindowsHistra.Wizard.Frame
             {
                 if (DataGridFloors.SelectedIndex != -1)
                 {
-                    Model.wizardFrame.Floors[DataGridFloors.SelectedIndex].BeamTemplateKey = e.NuovoValore.Key;
-                    Model.wizardFrame.Floors[DataGridFloors.SelectedIndex].BeamName = e.NuovoValore.Name;
+                    int rowIndex = DataGridFloors.Items.IndexOf((sender as FrameworkElement)?.DataContext);
+                    Model.wizardFrame.Floors[rowIndex].BeamTemplateKey = e.NuovoValore.Key;
+                    Model.wizardFrame.Floors[rowIndex].BeamName = e.NuovoValore.Name;
 
                     // Rebuilding the grid recreates the cell combos, so they show the stored key
                     // and name.
@@ -776,8 +791,9 @@ namespace WindowsHistra.Wizard.Frame
             {
                 if (DataGridFloors.SelectedIndex != -1)
                 {
-                    Model.wizardFrame.Floors[DataGridFloors.SelectedIndex].ColumnTemplateKey = e.NuovoValore.Key;
-                    Model.wizardFrame.Floors[DataGridFloors.SelectedIndex].ColumnName = e.NuovoValore.Name;
+                    int rowIndex = DataGridFloors.Items.IndexOf((sender as FrameworkElement)?.DataContext);
+                    Model.wizardFrame.Floors[rowIndex].ColumnTemplateKey = e.NuovoValore.Key;
+                    Model.wizardFrame.Floors[rowIndex].ColumnName = e.NuovoValore.Name;
 
                     RefreshBindingPiani();
                 }
@@ -799,7 +815,7 @@ namespace WindowsHistra.Wizard.Frame
             {
                 if (DataGridFloors.SelectedIndex != -1)
                 {
-                    Model.wizardFrame.Floors[DataGridFloors.SelectedIndex].HasSlab = cb.IsChecked.Value;
+                    Model.wizardFrame.Floors[DataGridFloors.Items.IndexOf(cb.DataContext)].HasSlab = cb.IsChecked.Value;
                     RefreshBindingPiani();
                 }
             }
@@ -815,8 +831,9 @@ namespace WindowsHistra.Wizard.Frame
             {
                 if (DataGridFloors.SelectedIndex != -1)
                 {
-                    Model.wizardFrame.Floors[DataGridFloors.SelectedIndex].SlabTemplateKey = e.NuovoValore.Key;
-                    Model.wizardFrame.Floors[DataGridFloors.SelectedIndex].SlabName = e.NuovoValore.Name;
+                    int rowIndex = DataGridFloors.Items.IndexOf((sender as FrameworkElement)?.DataContext);
+                    Model.wizardFrame.Floors[rowIndex].SlabTemplateKey = e.NuovoValore.Key;
+                    Model.wizardFrame.Floors[rowIndex].SlabName = e.NuovoValore.Name;
 
                     RefreshBindingPiani();
                 }
