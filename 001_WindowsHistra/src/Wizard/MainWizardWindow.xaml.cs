@@ -706,6 +706,7 @@ namespace WindowsHistra.Wizard
                 Column1.Width = new GridLength(1, GridUnitType.Star);
                 Column2.Width = new GridLength(0);
                 Column3.Width = new GridLength(0, GridUnitType.Star);
+                ColumnSingleNew.Width = new GridLength(0);
             }
         }
 
