@@ -94,11 +94,13 @@ namespace WindowsHistra.Wizard
         private void CheckBoxArchiLaterali_Checked(object sender, RoutedEventArgs e)
         {
             GroupBoxArchiLaterali.IsEnabled = true;
+            SetMinvaluePiedritti(true, true);
         }
 
         private void CheckBoxArchiLaterali_Unchecked(object sender, RoutedEventArgs e)
         {
             GroupBoxArchiLaterali.IsEnabled = false;
+            SetMinvaluePiedritti(true, true);
         }
 
         /// <summary>
