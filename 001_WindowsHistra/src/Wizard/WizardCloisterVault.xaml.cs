@@ -58,8 +58,8 @@ namespace WindowsHistra.Wizard
             UnitsControlL3.Value = UnitsControlL1.Value;
             UnitsControlL4.Value = UnitsControlL2.Value;
             // Reset to the diagonal while hidden, so the hidden L5 always matches L1 and L2.
-            UnitsControlL5.Value = Operations.sqrt(Operations.sq(UnitsControlL1.Value) + Operations.sq(UnitsControlL2.Value));
             UnitsControlL5.MaxValue = Math.Min(UnitsControlL1.Value + UnitsControlL4.Value, UnitsControlL2.Value + UnitsControlL3.Value);
+            UnitsControlL5.Value = Operations.sqrt(Operations.sq(UnitsControlL1.Value) + Operations.sq(UnitsControlL2.Value));
         }
 
         private void CheckBoxMode_Unchecked(object sender, RoutedEventArgs e)
@@ -140,13 +140,28 @@ namespace WindowsHistra.Wizard
         }
 
         /// <summary>
-        /// Every side change runs this; in checked mode it does nothing, so the cap is only kept up
-        /// to date while L3, L4 and L5 can be edited.
+        /// Every side change runs this; in checked mode it copies L1 and L2 into the hidden sides
+        /// and resets L5 to the diagonal under its cap.
         /// </summary>
         private void SetExtremeValues()
         {
             if (!CheckBoxMode.IsChecked.Value)
                 UnitsControlL5.MaxValue = Math.Min(UnitsControlL1.Value + UnitsControlL4.Value, UnitsControlL2.Value + UnitsControlL3.Value);
+            else if (!_suspendEvents)
+            {
+                _suspendEvents = true;
+                try
+                {
+                    UnitsControlL3.Value = UnitsControlL1.Value;
+                    UnitsControlL4.Value = UnitsControlL2.Value;
+                    UnitsControlL5.MaxValue = Math.Min(UnitsControlL1.Value + UnitsControlL4.Value, UnitsControlL2.Value + UnitsControlL3.Value);
+                    UnitsControlL5.Value = Operations.sqrt(Operations.sq(UnitsControlL1.Value) + Operations.sq(UnitsControlL2.Value));
+                }
+                finally
+                {
+                    _suspendEvents = false;
+                }
+            }
         }
 
     }
