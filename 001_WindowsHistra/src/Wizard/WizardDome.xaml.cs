@@ -345,6 +345,8 @@ namespace WindowsHistra.Wizard
                 this.Image2.Source = null;
                 this.Image2.Source = ImageHelper.doGetImageSourceFromResource("WpfStyle", "Images/WizardDome3.png");
             }
+
+            UnitsControlR3_SetMaxValue();
         }
 
         /// <summary>
@@ -449,8 +451,8 @@ namespace WindowsHistra.Wizard
             maxR3 = maxR3 - 4;
             if (UnitsControlR3.Value > maxR3) UnitsControlR3.Value = maxR3 - 1;
 
-            UnitsControlR3.MinValue = maxR3;
-            UnitsControlR3.Validation = ValidationTypeEnum.ValueGreaterEqualThanMin;
+            UnitsControlR3.MaxValue = maxR3;
+            UnitsControlR3.Validation = ValidationTypeEnum.ValidMinBorderMaxBorder2;
         }
 
         #endregion //Methods

@@ -20,10 +20,8 @@ namespace CommonIDEControls.CustomStandard
                     return value > min ? null : "must be greater than " + Text(min);
                 case ValidationTypeEnum.ValidMinBorder:
                 case ValidationTypeEnum.MinBiggerThanF:
-                    return value >= min ? null : "must be greater than or equal to " + Text(min);
                 case ValidationTypeEnum.ValueGreaterEqualThanMin:
-                    // MinValue is the bound the value may not pass (the dome's R3 below R1 - 4).
-                    return min >= value ? null : "must be less than or equal to " + Text(min);
+                    return value >= min ? null : "must be greater than or equal to " + Text(min);
                 case ValidationTypeEnum.ValidMinMax:
                     return value > min && value < max ? null : "must be between " + Text(min) + " and " + Text(max) + " (excluded)";
                 default:
