@@ -373,7 +373,7 @@ namespace WindowsHistra.Wizard
 			{
 				// For shape index 2 the span's lower limit follows the rise, e.g. f = 2.5 gives L
 				// at least 5.
-				UnitsControlL.Value = UnitsControlF.Value;
+				UnitsControlL.Value = 2 * UnitsControlF.Value;
 				UnitsControlL.MinValue = 2 * UnitsControlF.Value;
 				
 				UnitsControlL.Validation = UtilityLibrary.Tipi.ValidationTypeEnum.MinBiggerThanF;
