@@ -260,9 +260,11 @@ namespace WindowsHistra
                     // branch.
                     if (selectedAnalysis != null && selectedAnalysis.AnalysisTypeEnum != TypeAnalysisEnum.MODAL)
                     {
-                        // Reads the first selected element and its KeyGroupObjects directly, so
-                        // this handler relies on an element being selected.
+                        // Reads the first selected element and its KeyGroupObjects directly;
+                        // nothing is shown when no element is selected.
                         var element = (Objects.Element)ModelSelector.FirstElementSelected();
+                        if (element == null)
+                            return;
                         // Group keys are refreshed before the lookup so KeyGroupObjects points at
                         // the current group templates.
                         GroupObjectOperations.SetGroupKeys(_XNAcontrols.XNAcontrols[_ActiveWindowKey].model.Collections);
