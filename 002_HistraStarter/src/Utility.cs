@@ -548,8 +548,8 @@ namespace HistraStarter
         internal static VersionCompareEnum CompareVersion(string NewPackageVersion)
         {
             VersionCompareEnum result = VersionCompareEnum.after;
-            // Uses the highest installed version whose name contains SoftwareName, so other
-            // products with longer names that include it also match.
+            // Uses the highest installed version whose name contains SoftwareName. The solver
+            // product, whose name includes it, is not counted.
             string installedVersion = ReadHistraPackageInstalledVersion(Utility.SoftwareName);
             if (installedVersion == "0.0.0")
             {
@@ -861,7 +861,8 @@ namespace HistraStarter
                         if (subkey != null)
                         {
                             displayName = subkey.GetValue("DisplayName") as string;
-                            if (displayName != null && displayName.ToLower().Contains(c_name))
+                            if (displayName != null && displayName.ToLower().Contains(c_name)
+                                && (c_name.Contains(SoftwareSolverX64Name.ToLower()) || !displayName.ToLower().Contains(SoftwareSolverX64Name.ToLower())))
                             {
                                 // Versions are the SortedList keys, so a second product with the
                                 // same DisplayVersion keeps the first display name found. A

@@ -55,5 +55,24 @@ namespace Tests.HistraStarter
         {
             Assert.Equal(expected, Utility.CompareVersion(packageVersion).ToString());
         }
+
+        [Fact]
+        public void AnInstalledSolverDoesNotCountAsTheProgram()
+        {
+            const string Solver = Product + "Solver";
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(Solver + @"\InstallProperties"))
+            {
+                key.SetValue("DisplayName", "HISTRA Bridges Solver x64");
+                key.SetValue("DisplayVersion", "3.0.0");
+            }
+            try
+            {
+                Assert.Equal("after", Utility.CompareVersion("2.4.0").ToString());
+            }
+            finally
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(Solver);
+            }
+        }
     }
 }
