@@ -279,7 +279,7 @@ namespace SolverRuntime.NumericalProcedure
                             // that mode, so iteration continues.
                             if (Math.Abs(freqOld - EigValR[nModiCalcolati])/ freqOld < 0.005)
                             {
-                                trovato = false;
+                                trovato = true;
                             }
                             else
                             {
@@ -423,8 +423,8 @@ namespace SolverRuntime.NumericalProcedure
 
         /// <summary>
         /// Gram-Schmidt step: subtracts from x its projection on each stored mode. All coefficients
-        /// are computed before any subtraction. The modes are unit Euclidean vectors, so the plain
-        /// dot product is the projection.
+        /// are computed before any subtraction. The modes are mass-orthogonal, so the projection
+        /// uses the mass inner product.
         /// </summary>
         internal void InitialVect(LinearSystem LS, double[] EigVect, ref int nVect, double[] alfa)
         {
@@ -432,10 +432,17 @@ namespace SolverRuntime.NumericalProcedure
             for (int k = 0; k < nVect; k++)
             {
                 alfa[k] = 0;
+                double den = 0;
                 for (int grd = 0; grd < LS.N; grd++)
                 {
-                    alfa[k] += EigVect[k * LS.N + grd] * LS.GetX(grd);
+                    for (int j = 0; j < LS.N; j++)
+                    {
+                        double m = LS.M.Read(grd, j);
+                        alfa[k] += EigVect[k * LS.N + grd] * m * LS.GetX(j);
+                        den += EigVect[k * LS.N + grd] * m * EigVect[k * LS.N + j];
+                    }
                 }
+                alfa[k] = alfa[k] / den;
             }
 
             for (int k = 0; k < nVect; k++)
