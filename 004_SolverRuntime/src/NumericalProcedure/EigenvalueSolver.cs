@@ -13,6 +13,8 @@ namespace SolverRuntime.NumericalProcedure
         {
             ValidateInput(input);
             PrepareDefaultDelegates(input);
+            if (_program == null)
+                _program = input.Prog;
 
             switch (input.Method)
             {
@@ -31,8 +33,8 @@ namespace SolverRuntime.NumericalProcedure
 
         /// <summary>
         /// The results are also stored in _program, because the iterative methods log through it.
-        /// Calling Solve directly without setting _program fails on the first log line of those
-        /// methods.
+        /// Calling Solve directly takes the program from input.Prog when _program has not been
+        /// set.
         /// </summary>
         public EigenResult SolveToLegacyArrays(Program program, EigenSolverInput input, out AnalysisStateExitEnum state)
         {
