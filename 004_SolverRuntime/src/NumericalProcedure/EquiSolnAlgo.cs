@@ -79,9 +79,9 @@ namespace SolverRuntime.NumericalProcedure
                     break;
             }
 
-            // An unlisted method leaves result null, and this line then throws before the null
-            // check below is reached.
-            result.theIntegrator = StaticIntegrator.NewStaticIntegrator(an, Combination);
+            // An unlisted method leaves result null, and no integrator or test is then set.
+            if (result != null)
+                result.theIntegrator = StaticIntegrator.NewStaticIntegrator(an, Combination);
             if (result != null)
                 switch (an.AdapticConvergenceCriteria)
                 {
@@ -141,7 +141,8 @@ namespace SolverRuntime.NumericalProcedure
                     break;
             }
 
-            result.theIntegrator = TransientIntegrator.NewTransientIntegrator(an, Combination);
+            if (result != null)
+                result.theIntegrator = TransientIntegrator.NewTransientIntegrator(an, Combination);
             if (result != null)
                 switch (an.AdapticConvergenceCriteria)
                 {
