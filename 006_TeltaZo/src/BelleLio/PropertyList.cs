@@ -53,8 +53,9 @@ namespace BelleLio
         internal static PropertyList Get(Type objectType, bool serializedOnly = true, bool attributeNames = false)
         {
             CacheKey _flags = new CacheKey { type = objectType, serializedOnly = serializedOnly, attributeNames = attributeNames };
-            // The first read is outside the lock, so a cached list comes back without locking.
-            var _alist = ReflectUti.GetOrDefault(PropertyList.cache, _flags);
+            // The first read is taken under the lock, since another thread may be writing the cache.
+            PropertyList _alist;
+            lock (syncRoot) _alist = ReflectUti.GetOrDefault(PropertyList.cache, _flags);
 
             if (_alist == null)//not cached
             {
@@ -101,8 +102,8 @@ namespace BelleLio
                                 else
                                 {
                                     _pname = ReflectUti.Name(item, nativeName: !attributeNames);
-                                    // Members with no resolvable name are left out of the list.
-                                    if (_pname.IsNull()) continue;
+                                    // Members with no resolvable name, or whose name is already used, are left out of the list.
+                                    if (_pname.IsNull() || _names.Contains(_pname)) continue;
                                     _pAttr = ReflectUti.Attribute<SerializeAttribute>(item);
                                 }
 
@@ -128,13 +129,13 @@ namespace BelleLio
                             }
                         }
 
-                        // The cache is written only under the lock; the read below returns
-                        // whatever list is stored for this key.
+                        // The cache is written only under the lock; the list built here is
+                        // returned below.
                         PropertyList.cache[_flags] = _alist;
                     }
                 }
             }
-            return ReflectUti.GetOrDefault(PropertyList.cache, _flags);
+            return _alist;
         }
     }
 }
