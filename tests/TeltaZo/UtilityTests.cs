@@ -94,6 +94,19 @@ namespace Tests.TeltaZo
             Assert.Equal(new[] { 0, 2, 3 }, new AStar(nodes, links, 0, 3).bestPath);
         }
 
+        // The direct link 0-2 reaches the end first but costs 10; the route over node 1 costs 2.
+        [Fact]
+        public void AStarPrefersACheaperRouteFoundLater()
+        {
+            var nodes = new List<AStar.INode> { new Node { x = 0 }, new Node { x = 1 }, new Node { x = 2 } };
+            var links = new List<AStar.ILink>
+            {
+                new Link { iNode1 = 0, iNode2 = 2, distance = 10 }, new Link { iNode1 = 0, iNode2 = 1, distance = 1 },
+                new Link { iNode1 = 1, iNode2 = 2, distance = 1 },
+            };
+            Assert.Equal(new[] { 0, 1, 2 }, new AStar(nodes, links, 0, 2).bestPath);
+        }
+
         [Fact]
         public void PriorityQueueDequeuesHighestLevelFirst()
         {

@@ -23,11 +23,11 @@ namespace TeltaZo
         /// </summary>
         public AStar(List<INode> vNode, List<ILink> vLink, int i1, int i2, int i3)
         {
-            var links = vLink;
+            var links = new List<ILink>(vLink);
             var path1 = FindPath(vNode, links, i1, i2);
             if (path1 != null && path1.Count >= 2)
             {
-                // links is the caller's vLink list, so links removed here are also gone from it
+                // links is a copy of the caller's vLink list, so links removed here stay in it
                 // after construction.
                 for (var i = links.Count - 1; i >= 0; --i)
                 {
@@ -53,7 +53,7 @@ namespace TeltaZo
                         }
 
                         path23.RemoveAt(0);
-                        links = vLink;
+                        links = new List<ILink>(vLink);
                         for (var i = links.Count - 1; i >= 0; --i)
                         {
                             var n = links[i];
@@ -66,8 +66,8 @@ namespace TeltaZo
                             }
                         }
 
-                        // By now links with both ends on path2 are removed too, so path3 avoids
-                        // both earlier legs.
+                        // By now links with both ends on path2 are removed, so path3 avoids the
+                        // previous leg.
                         var path3 = FindPath(vNode, links, i3, i1);
                         if (path3 != null && path3.Count > 0)
                         {
@@ -134,9 +134,9 @@ namespace TeltaZo
             }
 
             open.Add(start);
-            // end is always appended last and the loop stops right after, so a reached end sits at
-            // the tail of open.
-            while (open.Count > 0 && open[open.Count - 1] != end)
+            // When end is chosen for expansion it is moved to the tail of open and the loop stops,
+            // so a reached end sits at the tail of open.
+            while (open.Count > 0)
             {
                 var s = -1;
                 double h = 0;
@@ -154,6 +154,12 @@ namespace TeltaZo
 
                 var nodeIndexCurrent = open[s];
                 open.RemoveAt(s);
+                if (nodeIndexCurrent == end)
+                {
+                    open.Add(end);
+                    break;
+                }
+
                 var currentNode = o[nodeIndexCurrent];
                 for (var i = 0; i < links.Count; ++i)
                 {
@@ -168,17 +174,6 @@ namespace TeltaZo
                         // Example: kd 5, link 3 and heuristic 4 give previousDistance 8 and
                         // totalDistance 12.
                         var totalDistance = previousDistance + p.heuristic;
-                        // The first link that reaches end fixes its parent and ends this
-                        // expansion.
-                        if (e == end)
-                        {
-                            p.parent = nodeIndexCurrent;
-                            p.kd = previousDistance;
-                            p.ke = totalDistance;
-                            open.Add(e);
-                            break;
-                        }
-
                         var u = open.IndexOf(e);
                         if (u >= 0)
                         {
