@@ -89,6 +89,7 @@ namespace TeltaZo
 			{
 				// Re-adding revives an object after expiry, because the o setter calls this.
 				disposed = false;
+				internalExpire = false;
 				if (!lst.Contains(this))
 				{
 					lst.Add(this);
