@@ -62,6 +62,7 @@ namespace Tests.TeltaZo
                 Assert.Equal(new[] { (1, "B1", 2.5), (2, "B2", 4.0) }, rows.Select(r => (r.id, r.label, r.length)));
                 dynamic record = conn.GetRecords("SELECT Label FROM teltazo_rows WHERE Id = 2").Single();
                 Assert.Equal("B2", (string)record.label);
+                Assert.Equal("B1", RecordInterface.ReadRecord<Row>("teltazo_rows", 1, conn).label);
                 Assert.Contains("teltazo_rows", conn.Tables());
                 Assert.Throws<PostgresException>(() => SqlUti.ExecuteCommand("SELECT * FROM teltazo_no_such_table", conn));
             }

@@ -208,7 +208,7 @@ namespace TeltaZo {
             if (_DataReader.IsDBNull(iField))
                 return 0;
             if (_DataReader.GetFieldType(iField) == typeof(decimal))
-                return (double)_DataReader.GetDouble(iField);
+                return (double)_DataReader.GetDecimal(iField);
             if (_DataReader.GetFieldType(iField) == typeof(float))
                 return _DataReader.GetFloat(iField);
             return _DataReader.GetDouble(iField);
@@ -383,7 +383,7 @@ namespace TeltaZo {
                     return LocalizedField;
             }
 
-            LocalizedField = GetSecureString(FieldName);
+            LocalizedField = FieldExists(FieldName) ? GetSecureString(FieldName) : string.Empty;
 
             if (StringUti.IsNull(LocalizedField)) {
                 // The Italian column is tried only when the current language is not Italian.
@@ -402,7 +402,7 @@ namespace TeltaZo {
         /// Legge il record con l'id indicato dalla tabella passata.
         /// </summary>
         public static T ReadRecord<T>(string tableName, int id, DbConnection connection, bool preferSerialize = true) where T : class {
-            return RecordInterface.ReadRecord<T>("SELECT " + SqlUti.Enclose(connection, tableName) + " WHERE id = " + id, connection, preferSerialize);
+            return RecordInterface.ReadRecord<T>("SELECT * FROM " + SqlUti.Enclose(connection, tableName) + " WHERE id = " + id, connection, preferSerialize);
         }
 
         /// <summary>
