@@ -977,7 +977,7 @@ namespace TeltaZo
 				string sFields = string.Empty, sValues = string.Empty;
 
 				// The transaction is opened before autoNumber is known, so it is always created
-				// here; the finally block commits it even when an exception escapes the insert.
+				// here; it is committed only after a successful insert and disposed in the finally block.
 				Transaction sqlTran = autoNumber ? null : new Transaction(_dmc._dbConn, true);
 				try
 				{
@@ -1073,12 +1073,13 @@ namespace TeltaZo
 					// Pending values are cleared only after a successful execute, so a failed
 					// insert keeps them for inspection or retry.
 					_dic.Clear();
+					if (sqlTran != null)
+						sqlTran.Commit();
 				}
 				finally
 				{
 					if (sqlTran != null)
 					{
-						sqlTran.Commit();
 						sqlTran.Dispose();
 					}
 				}
@@ -1117,6 +1118,7 @@ namespace TeltaZo
 					foreach (KeyValuePair<string, object> kp in _dic)
 					{
 						DataColumn dc = _dmc.dtSchema.Columns[kp.Key];
+						if (dc.Ordinal == _dmc.dtSchema.Columns.IndexOf(DataInterface.FieldAlterationDate)) continue;
 						// A CustomValue is inlined as SQL text instead of a parameter, so the
 						// value is written as an expression.
 						SqlUti.SqlLiteral custom = kp.Value as SqlUti.SqlLiteral;
