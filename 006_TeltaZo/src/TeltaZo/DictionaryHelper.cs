@@ -192,7 +192,7 @@ namespace TeltaZo
 			if (containsKey(item.Key))
 			{
 				TValue value=get(item.Key);
-				return value.Equals(item.Value);
+				return EqualityComparer<TValue>.Default.Equals(value, item.Value);
 			}
 			else
 				return false;
