@@ -322,7 +322,7 @@ namespace TeltaZo
 
 			var index=indexD[item.Key];
 			var value=valueL[index];
-			if (!value.Equals(item.Value))
+			if (!EqualityComparer<TValue>.Default.Equals(value, item.Value))
 				return false;
 
 			RemoveAt(index);
