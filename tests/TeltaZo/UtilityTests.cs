@@ -22,6 +22,28 @@ namespace Tests.TeltaZo
             Assert.Equal(7, e.Evaluate());
         }
 
+        // The comma closes the first argument: max(1 + 2, 2.5) = 3, not max(1, 2 + 2.5).
+        [Fact]
+        public void ExpressionFunctionArgumentWithAnOperator()
+        {
+            var e = new ExpressionEvaluation("max([a] + [b], [c])");
+            e.SetField("a", 1);
+            e.SetField("b", 2);
+            e.SetField("c", 2.5);
+            Assert.Equal(3, e.Evaluate());
+        }
+
+        // An unclosed bracket fails on every Evaluate, not only on the first.
+        [Fact]
+        public void ExpressionWithAnUnclosedBracketFailsAgain()
+        {
+            var e = new ExpressionEvaluation("max([a], [b]");
+            e.SetField("a", 1);
+            e.SetField("b", 2);
+            Assert.ThrowsAny<Exception>(() => e.Evaluate());
+            Assert.ThrowsAny<Exception>(() => e.Evaluate());
+        }
+
         [Theory]
         [InlineData("sqrt([x])", -1.0)]
         public void ExpressionWithNoRealResultGivesNull(string expression, double x)

@@ -433,6 +433,8 @@ namespace TeltaZo
             if (state is SeparatorToken)
             {
                 bLastWasSeparator = true;
+                while (vStack.Count > 0 && !(vStack.Peek() is OpenBracket))
+                    this.content.Add(vStack.Pop());
                 return;
             }
 
@@ -474,7 +476,7 @@ namespace TeltaZo
                     throw new Exception(Consts.InvalidExpression1 + expression + Consts.InvalidExpression3 + (iLastMethodPos + 1) + Consts.InvalidExpression5);
                 }
             }
-            else if (vStack.Count == 0 || vStack.Peek().priority < state.priority)
+            else if (vStack.Count == 0 || vStack.Peek().priority < state.priority || !(state is BinaryOperation))
             {
                 bLastWasSeparator = true;
                 vStack.Push(state);
@@ -500,9 +502,6 @@ namespace TeltaZo
             if (string.IsNullOrEmpty(expression))
                 return;
 
-            // The flag is cleared before parsing, so an expression that throws is not parsed again
-            // until it is reassigned.
-            expressionChanged = false;
             bool bLastWasSeparator = true;
             Stack<Token> vStack = new Stack<Token>();
             int iPos = 0;
@@ -537,6 +536,10 @@ namespace TeltaZo
                 }
                 content.Add(state);
             }
+
+            // The flag is cleared only after a successful parse, so an expression that throws is
+            // parsed again on the next call.
+            expressionChanged = false;
         }
 
         public double Evaluate()
