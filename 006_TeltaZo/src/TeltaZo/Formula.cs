@@ -85,7 +85,12 @@ namespace TeltaZo
 			}
 			set
 			{
-				baseFont = new Font(baseFont.Name, value);
+				Font oldFont = baseFont;
+				baseFont = new Font(oldFont.Name, value);
+				oldFont.Dispose();
+				Font oldSymbol = symbolFont;
+				symbolFont = new Font(oldSymbol.Name, value * 1.2f, oldSymbol.Style);
+				oldSymbol.Dispose();
 			}
 		}
 		/// <summary>
@@ -416,6 +421,12 @@ namespace TeltaZo
 		{
 			private Piece above;
 			private Piece below;
+			public override void Dispose()
+			{
+				base.Dispose();
+				above.Dispose();
+				below.Dispose();
+			}
 			public FractionPiece(Formula owner, Piece above, Piece below)
 				: base(owner)
 			{
@@ -462,6 +473,12 @@ namespace TeltaZo
 		{
 			private Piece above;
 			private Piece below;
+			public override void Dispose()
+			{
+				base.Dispose();
+				above.Dispose();
+				below.Dispose();
+			}
 			public SuperscriptPiece(Formula owner, Piece above, Piece below)
 				: base(owner)
 			{
@@ -506,6 +523,12 @@ namespace TeltaZo
 		{
 			private Piece above;
 			private Piece below;
+			public override void Dispose()
+			{
+				base.Dispose();
+				above.Dispose();
+				below.Dispose();
+			}
 			public SubscriptPiece(Formula owner, Piece above, Piece below)
 				: base(owner)
 			{
@@ -550,6 +573,13 @@ namespace TeltaZo
 			private Piece above;
 			private Piece below;
 			private Piece next;
+			public override void Dispose()
+			{
+				base.Dispose();
+				above.Dispose();
+				below.Dispose();
+				next.Dispose();
+			}
 			public SubSuperscriptPiece(Formula owner, Piece above, Piece below, Piece next)
 				: base(owner)
 			{
@@ -563,7 +593,7 @@ namespace TeltaZo
 				{
 					if (cache == null)
 					{
-						int width = above.Picture.Width + below.Picture.Width;
+						int width = above.Picture.Width + Math.Max(below.Picture.Width, next.Picture.Width);
 						int center = Math.Max(above.Picture.Height/2, below.Picture.Height);
 						int bottomSize = Math.Max(above.Picture.Height/2, next.Picture.Height);
 						int yShift = center - above.Picture.Height/2;
@@ -598,6 +628,13 @@ namespace TeltaZo
 			private Piece symbol;
 			private Piece above;
 			private Piece below;
+			public override void Dispose()
+			{
+				base.Dispose();
+				symbol.Dispose();
+				above.Dispose();
+				below.Dispose();
+			}
 			public OperatorPiece(Formula owner, Piece above, Piece below)
 				: base(owner)
 			{
@@ -650,6 +687,11 @@ namespace TeltaZo
 		{
 			private Piece folded;
 
+			public override void Dispose()
+			{
+				base.Dispose();
+				folded.Dispose();
+			}
 			public ParenthesisPiece(Formula owner, Piece folded)
 				: base(owner)
 			{
@@ -697,6 +739,11 @@ namespace TeltaZo
 		private class BracePiece : Piece
 		{
 			private Piece folded;
+			public override void Dispose()
+			{
+				base.Dispose();
+				folded.Dispose();
+			}
 			public BracePiece(Formula owner, Piece folded)
 				: base(owner)
 			{
@@ -748,6 +795,11 @@ namespace TeltaZo
 		private class BracketPiece : Piece
 		{
 			private Piece folded;
+			public override void Dispose()
+			{
+				base.Dispose();
+				folded.Dispose();
+			}
 			public BracketPiece(Formula owner, Piece folded)
 				: base(owner)
 			{
@@ -797,6 +849,11 @@ namespace TeltaZo
 		private class RootPiece : Piece
 		{
 			private Piece folded;
+			public override void Dispose()
+			{
+				base.Dispose();
+				folded.Dispose();
+			}
 			public RootPiece(Formula owner, Piece folded)
 				: base(owner)
 			{
