@@ -63,6 +63,18 @@ namespace Tests.TeltaZo
             Assert.Equal("<b>bold</b>", div.children[0].html);
         }
 
+        // img is kept whole as text, a style element holds its own text and closes before the next
+        // sibling.
+        [Fact]
+        public void HtmlDocumentParsesImgAndStyle()
+        {
+            var doc = new HtmlDocument("<div><img src=\"a.png\"><style type=\"text/css\">p{color:red}</style><b style=\"color:blue\">x</b></div>");
+            var div = (HtmlTag)doc.Single();
+            Assert.Equal(new[] { "<img src=\"a.png\">", "style", "b" }, div.children.Select(c => c is HtmlTag t ? t.name : c.html));
+            Assert.Equal("p{color:red}", div.children[1].Single().html);
+            Assert.Equal("color:blue", ((HtmlTag)div.children[2]).attributes["style"]);
+        }
+
         [Fact]
         public void HtmlTemplateFillsVariablesAndConditions()
         {

@@ -124,7 +124,7 @@ namespace TeltaZo
 				{
 					autoClosing=true;
 					i=end;
-					return new HtmlLiteral{_html=html.Substring(start, end-start+2)};
+					return new HtmlLiteral{_html=html.Substring(start, end-start+1)};
 				}
 			}
 			if(tagname=="!--")
@@ -154,8 +154,9 @@ namespace TeltaZo
 				int closeTagStartIndex=html.IndexOf(closeTag, i+1);
 				if(closeTagStartIndex>0)
 				{
-					tag.children.Add(new HtmlLiteral{_html=html.Substring(i, closeTagStartIndex-i)});
-					i=closeTagStartIndex+closeTag.Length;
+					int contentStart=html.IndexOf(">", i)+1;
+					tag.children.Add(new HtmlLiteral{_html=html.Substring(contentStart, closeTagStartIndex-contentStart)});
+					i=closeTagStartIndex-1;
 				}
 				return tag;
 			}
@@ -272,9 +273,6 @@ namespace TeltaZo
 							if(staticreading || (c!=' ' && c!='\r' && c!='\n'))
 							{
 								name+=c.ToString(); staticreading=true;
-								// Reading stops once the name reaches "style", leaving the rest of
-								// that attribute to the next pass.
-								if(name=="style") return;
 							}
 						}
 						break;
