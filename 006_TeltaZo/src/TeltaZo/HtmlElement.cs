@@ -14,7 +14,7 @@ namespace TeltaZo
 		}
 		IEnumerator IEnumerable.GetEnumerator()
 		{
-			yield break;
+			return GetEnumerator();
 		}
 		public IEnumerable<HtmlElement> childrenAll
 		{
