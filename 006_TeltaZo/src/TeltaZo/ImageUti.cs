@@ -186,7 +186,7 @@ namespace TeltaZo
 					{
 						// gAMA must come before PLTE and IDAT, so once either of these is reached
 						// there can be no gAMA and the rest is copied unchanged.
-						if (type == "IHDR" || type == "PLTE")
+						if (type == "PLTE" || type == "IDAT")
 						{
 							fs.Write(source, offset, source.Length - offset);
 							break;
@@ -556,14 +556,14 @@ namespace TeltaZo
 		{
 			// Formats other than JPEG and PNG are saved as PNG when the image is 32-bit ARGB, so
 			// alpha is kept, and as JPEG otherwise.
-			return img.EncodeBase64(img.RawFormat != ImageFormat.Jpeg && img.RawFormat != ImageFormat.Png ? (img.PixelFormat == PixelFormat.Format32bppArgb ? ImageFormat.Png : ImageFormat.Jpeg) : img.RawFormat);
+			return img.EncodeBase64(!img.RawFormat.Equals(ImageFormat.Jpeg) && !img.RawFormat.Equals(ImageFormat.Png) ? (img.PixelFormat == PixelFormat.Format32bppArgb ? ImageFormat.Png : ImageFormat.Jpeg) : img.RawFormat);
 		}
 
 		public static string EncodeBase64(this Image img, ImageFormat format, double quality = 0.95)
 		{
 			using (var ms = new MemoryStream())
 			{
-				if (format == ImageFormat.Jpeg)
+				if (format.Equals(ImageFormat.Jpeg))
 				{
 					img.SaveJpg(ms, quality);
 				}
@@ -600,8 +600,12 @@ namespace TeltaZo
 			using (MemoryStream ms = new MemoryStream(bytes))
 			{
 				ms.Position = 0;
-				// This Bitmap is created from the stream, which is disposed on return.
-				return new Bitmap(ms);
+				// The image is copied into a new Bitmap before the stream is disposed, so the
+				// result does not depend on the stream.
+				using (var bitmap = new Bitmap(ms))
+				{
+					return bitmap.Duplicate();
+				}
 			}
 		}
 
