@@ -43,6 +43,7 @@ namespace TeltaZo
             try
             {
                 var d = new LockRequest() { target = o, stackTrace = Environment.StackTrace, threadId = Thread.CurrentThread.ManagedThreadId } ;
+                var start = DateTime.UtcNow;
                 lock (sync)
                 {
                     // The wait is registered before trying to enter, so other threads' deadlock
@@ -62,6 +63,8 @@ namespace TeltaZo
                     if (!Monitor.TryEnter(o, WaitTimeout))
                     {
                         CheckDeadlock(o);
+                        if (timeout >= TimeSpan.Zero && DateTime.UtcNow - start >= timeout)
+                            throw new TimeoutException("Timed out waiting for lock.");
                         continue;
                     }
 
@@ -153,11 +156,13 @@ namespace TeltaZo
                 if (held == null) return;
 
                 stacks = null;
+                var visited = new HashSet<object>();
 
                 // The walk stops as soon as an object has no recorded owner, or its owner is not
                 // waiting.
                 while (target != null)
                 {
+                    if (!visited.Add(target)) return;
                     owner = ReflectUti.GetOrDefault(owners, target);
                     if (owner == null) return;
 
