@@ -83,6 +83,12 @@ namespace Tests.TeltaZo
             Assert.Equal("<body><p>Hi Ann</p>yes</body>", p.Parse());
         }
 
+        [Fact]
+        public void NegativeWholeNumbersConvertToThemselves()
+        {
+            Assert.Equal((-3, -3, -3L, -3L), ((-3.0).ToInteger(), (-3m).ToInteger(), (-3.0).ToLong(), (-3m).ToLong()));
+        }
+
         [Theory]
         [InlineData(EncryptionAlgorithm.TripleDes)]
         [InlineData(EncryptionAlgorithm.Rijndael)]

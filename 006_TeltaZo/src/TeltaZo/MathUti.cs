@@ -177,22 +177,22 @@ namespace TeltaZo
 		{
 			// Math.Round uses banker's rounding, so 2.5 gives 2 and 3.5 gives 4. The added 0.01
 			// keeps a result like 2.9999999 from being cut down to 2 by the cast.
-			return (int)(Math.Round(Value) + 0.01);
+			return (int)(Math.Round(Value) + (Value < 0 ? -0.01 : 0.01));
 		}
 
 		public static int ToInteger(this decimal Value)
 		{
-			return (int)(Math.Round(Value) + 0.01m);
+			return (int)(Math.Round(Value) + (Value < 0 ? -0.01m : 0.01m));
 		}
 
 		public static long ToLong(this double Value)
 		{
-			return (long)(Math.Round(Value) + 0.01);
+			return (long)(Math.Round(Value) + (Value < 0 ? -0.01 : 0.01));
 		}
 
 		public static long ToLong(this decimal Value)
 		{
-			return (long)(Math.Round(Value) + 0.01m);
+			return (long)(Math.Round(Value) + (Value < 0 ? -0.01m : 0.01m));
 		}
 
 		public static double ToDouble(this decimal value)
@@ -214,7 +214,7 @@ namespace TeltaZo
 
 		public static decimal Floor(this decimal Value)
 		{
-			return (decimal)(Math.Floor((double)Value + 0.00000001) + 0.00000001);
+			return (decimal)Math.Floor((double)Value + 0.00000001);
 		}
 
 		public static double Ceil(this double Value)
@@ -250,10 +250,12 @@ namespace TeltaZo
 
 			// Anything beyond six decimals is truncated before simplifying, e.g. 0.75 becomes
 			// 750000/1000000, which reduces to 3/4.
-			n = (int)(value * 1000000);
-			d = 1000000;
+			long ln = (long)(value * 1000000);
+			long ld = 1000000;
 
-			bool b = MathUti.FractionSimplify(ref n, ref d);
+			bool b = MathUti.FractionSimplify(ref ln, ref ld);
+			n = Convert.ToInt32(ln);
+			d = (int)ld;
 		}
 
 		public static bool FractionSimplify(ref int n, ref int d)
@@ -864,7 +866,7 @@ namespace TeltaZo
 
 		public static int CeilingInt(double value)
 		{
-			return (int)(Math.Ceiling(value) + 0.1);
+			return (int)Math.Ceiling(value);
 		}
 
 		public static int FloorInt(double value)
@@ -876,7 +878,7 @@ namespace TeltaZo
 		{
 			// Returns the decimal count that keeps the given significant digits, e.g. 0.0123 with
 			// 3 gives 4. Zero makes Log10 infinite.
-			return -(int)Math.Floor(Math.Log10(Math.Abs(value))) + significant;
+			return -(int)Math.Floor(Math.Log10(Math.Abs(value))) + significant - 1;
 		}
 	}
 }
