@@ -1,3 +1,4 @@
+using System;
 using System.Threading;
 
 namespace TeltaZo
@@ -18,7 +19,7 @@ namespace TeltaZo
                 double newValue = currentValue + value;
                 double originalValue = Interlocked.CompareExchange(ref location, newValue, currentValue);
 
-                if (originalValue == currentValue)
+                if (BitConverter.DoubleToInt64Bits(originalValue) == BitConverter.DoubleToInt64Bits(currentValue))
                 {
                     break;
                 }
