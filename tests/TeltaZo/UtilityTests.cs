@@ -83,6 +83,26 @@ namespace Tests.TeltaZo
             Assert.Equal("<body><p>Hi Ann</p>yes</body>", p.Parse());
         }
 
+        // A group heading ends the merged run of a column whose value does not change across groups.
+        [Fact]
+        public void GroupTableMergesNoRunAcrossAGroupHeading()
+        {
+            var p = new global::TeltaZo.Pdf.HtmlParser("<$htable t><table name=\"t\"><col visible=\"true\"><whatsoever>G</whatsoever><else name=\"g\"/></col><col><whatsoever>M</whatsoever><else name=\"m\" width=\"true\"/></col></table><$/htable>");
+            p.onTable += (s, e) =>
+            {
+                foreach (var g in new[] { "1", "2" })
+                {
+                    var row = e.NewRow();
+                    row["g"] = g;
+                    row["m"] = "x";
+                }
+            };
+            string html = p.Parse();
+            Assert.DoesNotContain("<!--", html);
+            Assert.Contains("class=\"group\">1</td>", html);
+            Assert.Contains("class=\"group\">2</td>", html);
+        }
+
         [Fact]
         public void NegativeWholeNumbersConvertToThemselves()
         {

@@ -1187,10 +1187,9 @@ namespace TeltaZo.Pdf
 
 		public HtmlParser Clone()
 			{
-			// The copy takes over the same temporary file path, so calling Close on either one
-			// deletes the file the other still points to. Events, shared state, scale and
-			// customData are not copied.
-			return new HtmlParser { vHtml = vHtml, vUri = vUri, css = css, js = js };
+			// The copy writes its own temporary file when its uri is first read. Events, shared
+			// state, scale and customData are not copied.
+			return new HtmlParser { vHtml = vHtml, vUri = null, css = css, js = js };
 			}
 
 		#region Index Files
@@ -1206,9 +1205,8 @@ namespace TeltaZo.Pdf
 
 			#region code
 
-			// This pattern only matches an empty element, so the children loop below finds nothing
-			// to choose.
-			MatchCollection mc = Regex.Matches(vHtml, "<join></join>", RegexOptions.IgnoreCase);
+			// The pattern matches each join element with its children, across line breaks.
+			MatchCollection mc = Regex.Matches(vHtml, "<join>.*?</join>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
 			if(mc == null)
 				return;
 
@@ -1587,7 +1585,7 @@ namespace TeltaZo.Pdf
 						sb.Append(" " + column.before.attributes["class"]);
 					sb.Append("\"");
 
-					if(column.visible)
+					if(column.visible && column.header == null)
 						sb.Append(" colspan=\"" + (span + 1) + "\"");
 
 					sb.Append(">");
@@ -1874,6 +1872,11 @@ namespace TeltaZo.Pdf
 
 			foreach(TableItem item in items)
 				{
+				// A group heading ends every merged run.
+				if(item is GroupItem)
+					foreach(MergeInfo other in merges.Values)
+						other.previous = null;
+
 				RowItem rowItem = item as RowItem;
 				if(rowItem != null)
 					{
@@ -2076,9 +2079,12 @@ namespace TeltaZo.Pdf
 				}
 
 			// A function attribute takes precedence over condition and counts as true when its
-			// result is a positive integer. With neither attribute the match is false.
+			// result is "true" or a positive integer. With neither attribute the match is false.
 			if(!StringUti.IsNull(function))
-				return StringUti.ToInt(ParseFunction(function), 0) > 0;
+				{
+				string result = ParseFunction(function);
+				return result == "true" || StringUti.ToInt(result, 0) > 0;
+				}
 
 			if(StringUti.IsNull(condition))
 				return false;
@@ -2090,7 +2096,7 @@ namespace TeltaZo.Pdf
 
 		/// <summary>
 		/// Resolves each field of the condition. An answer from the onIf handler comes first, as 1
-		/// or 0. Otherwise the onVariable handler's value is read as a double in the current
+		/// or 0. Otherwise the onVariable handler's value is read as a double in the US
 		/// culture. A field left unresolved keeps whatever default the evaluator gives it.
 		/// </summary>
 		private void OnExpressionField(object sender, ExpressionEvaluation.FieldArgs e)
@@ -2113,8 +2119,9 @@ namespace TeltaZo.Pdf
 				VariableArgs variableArgs = new VariableArgs();
 				variableArgs.name = e.FieldName;
 				vVariable(this, variableArgs);
-				if(variableArgs.value != null)
-					e.Value = double.Parse(variableArgs.value);
+				double dv;
+				if(variableArgs.value != null && double.TryParse(variableArgs.value, NumberStyles.Float, CultureUti.ciUSA, out dv))
+					e.Value = dv;
 				}
 			}
 
