@@ -88,7 +88,7 @@ namespace TeltaZo
         {
             foreach (var member in theQueue)
             {
-                if (member.item.Equals(item))
+                if (EqualityComparer<T>.Default.Equals(member.item, item))
                 {
                     return true;
                 }
@@ -122,7 +122,7 @@ namespace TeltaZo
         {
             foreach (var member in theQueue)
             {
-                if (member.item.Equals(item))
+                if (EqualityComparer<T>.Default.Equals(member.item, item))
                 {
                     // Returns right after removing, because changing the list while enumerating it
                     // would throw InvalidOperationException.
