@@ -390,7 +390,7 @@ namespace TeltaZo
 				Before.OnBeforeRead();
 			}
 
-			if (o is ISerializableAsValue && !this.aContainer.Aspects.ContainsKey(BelleLio.FileStorageManifest.SerializableValue))
+			if (o is ISerializableAsValue && this.aContainer.Aspects.ContainsKey(BelleLio.FileStorageManifest.SerializableValue))
 			{
 				var asValue = (ISerializableAsValue)o;
 
