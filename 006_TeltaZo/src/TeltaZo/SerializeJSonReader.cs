@@ -388,7 +388,14 @@ namespace TeltaZo
                     sbi.OnBeforeRead();
                 }
 
-                ReadObject(o);
+                if (o is ISerializable)
+                {
+                    ((ISerializable)o).Read(this);
+                }
+                else
+                {
+                    ReadObject(o);
+                }
 
                 // se il tipo implementa ISerializeAfterRead possiamo chiamare il relativo
                 // evento dopo aver deserializzato tutto
@@ -663,9 +670,27 @@ namespace TeltaZo
 
             int n_braces = 0;
             bool insideObject = false;
+            bool inString = false;
+            bool escaped = false;
 
             foreach (char c in json)
             {
+                if (inString)
+                {
+                    sb.Append(c);
+                    if (escaped) escaped = false;
+                    else if (c == '\\') escaped = true;
+                    else if (c == '"') inString = false;
+                    continue;
+                }
+
+                if (c == '"' && insideObject)
+                {
+                    inString = true;
+                    sb.Append(c);
+                    continue;
+                }
+
                 if (c == '{')
                 {
                     if (n_braces == 0) { insideObject = true; sb.Append(c); }
@@ -773,6 +798,7 @@ namespace TeltaZo
                     case '"': if (nextChars == "\\\"") { result.Append('"'); } break;
                     case '\'': if (nextChars == "\\\'") { result.Append('\''); } break;
                     case '\\': if (nextChars == "\\\\") { result.Append('\\'); } break;
+                    default: result.Append(nextChars); break;
                 }
 
                 x++;
