@@ -245,7 +245,7 @@ namespace TeltaZo
                 }
 
                 if (v != (double)Defs.Null)
-                    dict[name] = value;
+                    dict[name] = v;
             }
             else if (t == typeof(decimal))
             {
@@ -257,7 +257,7 @@ namespace TeltaZo
                 }
 
                 if (v != (decimal)Defs.Null)
-                    dict[name] = value;
+                    dict[name] = v;
             }
             else if (t == typeof(bool))
                 dict[name] = value;
@@ -338,9 +338,8 @@ namespace TeltaZo
                 {
                     if (!first)
                         sb.Append(Properties.Resources._COMMA);
-                    // Null elements come back as null, which Append ignores, leaving adjacent
-                    // separators, e.g. [a,,b].
-                    sb.Append(SerializeJSonWriter.WriteToString(e, saveType, onlyFull));
+                    // Null elements are written as the JSON literal null.
+                    sb.Append(SerializeJSonWriter.WriteToString(e, saveType, onlyFull) ?? "null");
                     first = false;
                 }
 
@@ -399,9 +398,9 @@ namespace TeltaZo
                         esc = "\\\"";
                         break;
 
-                    // The single quote is escaped as well; strict JSON parsers reject \'.
+                    // The single quote needs no escaping in JSON and is written as is.
                     case '\'':
-                        esc = @"\'";
+                        esc = "'";
                         break;
 
                     case '\\':
