@@ -270,28 +270,12 @@ namespace TeltaZo
 
             object o = ReflectUti.Create(type);
 
-            // se il tipo implementa ISerializeBeforeRead possiamo chiamare il relativo
-            // evento
-            ISerializeBeforeRead sbi = o as ISerializeBeforeRead;
-            if (o is ISerializeBeforeRead)
-            {
-                sbi.OnBeforeRead();
-            }
-
             // un oggetto è serializzato all'interno di un elemento figlio
             _currentObject = oldCurrentObject;
             Read(Name, o);
 
             // controllo se serve chiamare un evento custom
             Serializer.RaiseAfterLoad(this, o);
-
-            // se il tipo implementa ISerializeAfterRead possiamo chiamare il relativo
-            // evento dopo aver deserializzato tutto
-            ISerializeAfterRead sai = o as ISerializeAfterRead;
-            if (o is ISerializeAfterRead)
-            {
-                sai.OnAfterRead();
-            }
 
             _currentObject = oldCurrentObject;
             return o;
@@ -415,9 +399,12 @@ namespace TeltaZo
         {
             p.Clear();
 
-            bool isString = p.GetType().GetGenericArguments()[0] == typeof(string);
-            bool isInt = p.GetType().GetGenericArguments()[0] == typeof(int);
-            bool isEnum = p.GetType().GetGenericArguments()[0].IsEnum;
+            Type dictType = p.GetType().GetInterface("IDictionary`2");
+            Type keyType = dictType != null ? dictType.GetGenericArguments()[0] : typeof(object);
+            Type valueType = dictType != null ? dictType.GetGenericArguments()[1] : typeof(object);
+            bool isString = keyType == typeof(string);
+            bool isInt = keyType == typeof(int);
+            bool isEnum = keyType.IsEnum;
 
             if (isString || isInt || isEnum)
             {
@@ -436,7 +423,7 @@ namespace TeltaZo
                             object k = null;
                             if (isString) k = v.Key;
                             else if (isInt) k = StringUti.ToInt(v.Key.Substring(1));
-                            else if (isEnum) k = ReflectUti.EnumFromName(p.GetType().GetGenericArguments()[0], v.Key);
+                            else if (isEnum) k = ReflectUti.EnumFromName(keyType, v.Key);
                             if (k != null)
                             {
                                 if (Serializer.IsAttribute(v.Value.GetType()))
@@ -444,7 +431,7 @@ namespace TeltaZo
                                     // qualche chiavi può essere vuota, cosi la ignoro
                                     try
                                     {
-                                        p.Add(k, ReflectUti.ConvertTo(v.Value, p.GetType().GetGenericArguments()[1]));
+                                        p.Add(k, ReflectUti.ConvertTo(v.Value, valueType));
                                     }
                                     catch
                                     {
@@ -455,7 +442,7 @@ namespace TeltaZo
                                     _currentObject = v.Value;
 
 
-                                    p.Add(k, Read(null, p.GetType().GetGenericArguments()[1]));
+                                    p.Add(k, Read(null, valueType));
                                 }
                             }
                         }

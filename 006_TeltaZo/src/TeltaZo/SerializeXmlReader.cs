@@ -363,13 +363,9 @@ public class SerializeXmlReader : ISerializerReader, IDisposable
 		}
 		o = _Read(type);
 		
-		(o as ISerializeBeforeRead)?.OnBeforeRead();
-
 		node = oldNode;
 		Read(Name, o);
 		Serializer.RaiseAfterLoad(this, o);
-		
-		(o as ISerializeAfterRead)?.OnAfterRead();
 		
 		node = oldNode;
 		return o;
@@ -412,8 +408,9 @@ public class SerializeXmlReader : ISerializerReader, IDisposable
 		String keyName = sda != null ? sda.keyName : "key";
 
 		XmlNode oldNode = node;
-		Type keyType = c.GetType().GetGenericArguments()[0];
-		Type valueType = c.GetType().GetGenericArguments()[1];
+		Type dictType = c.GetType().GetInterface("IDictionary`2");
+		Type keyType = dictType != null ? dictType.GetGenericArguments()[0] : typeof(object);
+		Type valueType = dictType != null ? dictType.GetGenericArguments()[1] : typeof(object);
 		foreach (XmlNode n in node.ChildNodes)
 		{
 			if (n.Name != rowName)
