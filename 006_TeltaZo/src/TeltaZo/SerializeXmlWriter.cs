@@ -192,8 +192,8 @@ namespace TeltaZo {
             if (list == null || (defExcept && list.Count == 0)) return;
             Type typeList = list.GetType();
             // The choice is made on the declared element type. Arrays use their element type;
-            // other lists use their first generic argument.
-            if (Serializer.IsAttribute(typeList.IsArray ? typeList.GetElementType() : typeList.GetGenericArguments()[0])) {
+            // other lists use their first generic argument, and lists without one take the row path.
+            if (typeList.IsArray ? Serializer.IsAttribute(typeList.GetElementType()) : (typeList.GetGenericArguments().Length > 0 && Serializer.IsAttribute(typeList.GetGenericArguments()[0]))) {
                 foreach (object row in list) {
                     if (row == null) continue;
                     writer.WriteStartElement(rowname);
