@@ -280,7 +280,6 @@ namespace TeltaZo {
                                 bool b = writer.WriteAttribute(fs.fn, fs.fo);
                             }
                         }
-                        isk.unknowns = null;
                     }
                 }
             }
