@@ -124,7 +124,7 @@ namespace TeltaZo
                 //se la stringa di input è numerica oppure no
                 if
                 (
-                    double.TryParse(sz_Codice, NumberStyles.Integer,
+                    double.TryParse(sz_Codice, NumberStyles.None,
                     NumberFormatInfo.InvariantInfo, out ret_dbl) == false
                 )
                     return false;
@@ -190,19 +190,19 @@ namespace TeltaZo
             int i = 0;
             int pos;
 
-            // Characters at odd indexes 1..13 are scored through the first table.
+            // Characters at odd indexes 1..13 are scored by their plain value (digits 0-9, letters 0-25).
             for (int j = 1; j <= 13; j += 2)
             {
-                pos = s_letter.IndexOf(sCf[j]);
-                i = i + s_odd.IndexOf(s_even[pos]);
+                pos = s_even.IndexOf(sCf[j]);
+                i = i + (pos < 10 ? pos : pos - 10);
             }
 
-            // Characters at even indexes 0..14 are scored through the second table. Index 15 is
+            // Characters at even indexes 0..14 are scored through the odd-position table. Index 15 is
             // the control character and is left out of the sum.
             for (int j = 0; j <= 14; j += 2)
             {
-                pos = s_letter.IndexOf(sCf[j]);
-                i = i + s_control.IndexOf(s_even[pos]);
+                pos = s_even.IndexOf(sCf[j]);
+                i = i + s_control.IndexOf(s_odd[pos < 10 ? pos : pos - 10]);
             }
 
             // The control letter must be the letter whose offset from 'A' equals the total modulo
@@ -345,8 +345,8 @@ namespace TeltaZo
             // two minutes before midnight.
             if (dt.Date > DateTime.Now.AddMinutes(2).Date)
                 ret += "tra " + ((int)(dt.Date - DateTime.Today).TotalDays).ToString() + " giorni";
-            else if (DateTime.Today < dt.Date)
-                ret += ((int)(dt.Date - DateTime.Today).TotalDays).ToString() + " giorni fà";
+            else if (dt.Date < DateTime.Today)
+                ret += ((int)(DateTime.Today - dt.Date).TotalDays).ToString() + " giorni fà";
             else
                 ret += "oggi";
             return ret;
