@@ -1137,7 +1137,7 @@ namespace TeltaZo
 						}
 						else
 						{
-							SqlUti.fnColumnOperation(dc.ColumnName, SqlUti.ToSql(custom.value), ref sql, ref noFirst, _dmc._dbConn);
+							SqlUti.fnColumnOperation(dc.ColumnName, custom.value, ref sql, ref noFirst, _dmc._dbConn);
 						}
 					}
 					// The alteration date is always overwritten on update, even when the caller

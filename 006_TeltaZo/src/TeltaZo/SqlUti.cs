@@ -1669,7 +1669,7 @@ namespace TeltaZo
 						fnColumnOperation(col.ColumnName, fnSql(col.ColumnName, connection), ref sql, ref first, connection);
 					}
 					else
-						fnColumnOperation(col.ColumnName, ToSql(tag.value), ref sql, ref first, connection);
+						fnColumnOperation(col.ColumnName, tag.value, ref sql, ref first, connection);
 				}
 				if (schema.Columns.IndexOf("Go_DataVariazione") >= 0)
 					if (ReflectUti.Contains(values, p => p.Key == "Go_DataVariazione") == false)
@@ -1738,7 +1738,7 @@ namespace TeltaZo
 		/// <returns>L'id corrispondente al salvataggio</returns>
 		public static int Save(this DbConnection connection, string tableName, object obj, int id = int.MaxValue, bool recursive = false)
 		{
-			if (Defs.IsNull(id))
+			if (Defs.IsNull(id) || id == 0)
 				return Insert(connection, tableName, obj, int.MaxValue, false);
 			else
 			{
@@ -1963,6 +1963,7 @@ namespace TeltaZo
 
 			bool autoIncrement = schema.Columns[idField1].AutoIncrement;
 			Transaction transaction = autoIncrement ? null : new Transaction(connection, true);
+			bool completed = false;
 
 			try
 			{
@@ -2035,12 +2036,14 @@ namespace TeltaZo
 						cmd.fnCommandExec();
 					}
 				}
+				completed = true;
 			}
 			finally
 			{
 				if (transaction != null)
 				{
-					transaction.Commit();
+					if (completed)
+						transaction.Commit();
 					transaction.Dispose();
 				}
 			}
@@ -2066,6 +2069,7 @@ namespace TeltaZo
 
 			bool autoIncrement = schema.Columns[idField].AutoIncrement;
 			Transaction transaction = autoIncrement ? null : new Transaction(connection, true);
+			bool completed = false;
 			try
 			{
 				int fId = Int32.MaxValue;
@@ -2128,12 +2132,14 @@ namespace TeltaZo
 						cmd.fnCommandExec();
 					}
 				}
+				completed = true;
 			}
 			finally
 			{
 				if (transaction != null)
 				{
-					transaction.Commit();
+					if (completed)
+						transaction.Commit();
 					transaction.Dispose();
 				}
 			}
@@ -2254,7 +2260,7 @@ namespace TeltaZo
 				dbTypes.Add(typeof(System.Single), DbType.Single);
 				dbTypes.Add(typeof(System.Double), DbType.Double);
 				dbTypes.Add(typeof(System.Decimal), DbType.Decimal);
-				dbTypes.Add(typeof(System.String), DbType.AnsiString);
+				dbTypes.Add(typeof(System.String), DbType.String);
 				dbTypes.Add(typeof(System.DateTime), DbType.DateTime);
 				dbTypes.Add(typeof(byte[]), DbType.Binary);
 				dbTypes.Add(typeof(System.Guid), DbType.Guid);
