@@ -48,16 +48,16 @@ namespace TeltaZo
 
         public void Dispose()
         {
-            // A nested scope that disposes without calling Commit clears the owner's alreadyExist
+            // A nested scope that disposes without calling Commit sets the owner's alreadyExist
             // flag. A committing scope leaves it unchanged.
-            this.transaction.alreadyExist = this.transaction.alreadyExist && !this.commit;
+            this.transaction.alreadyExist = this.transaction.alreadyExist || !this.commit;
 
             if (this.alreadyLocked)
             {
                 lock (staticTransactions)
                 {
-                    // Errors from commit or dispose are swallowed so the registry entry is still
-                    // removed and the field still reset.
+                    // Errors from commit or dispose are rethrown after the registry entry is
+                    // removed and the field reset.
                     try
                     {
                         staticTransactions.Remove(this.connection);
@@ -73,6 +73,8 @@ namespace TeltaZo
                     }
                     catch
                     {
+                        this.dbTransaction = null;
+                        throw;
                     }
                     this.dbTransaction = null;
                 }
