@@ -202,7 +202,7 @@ namespace BaseLibNet2020
                     {
                         decompressedStream.Write(buffer, 0, bytesRead);
                     }
-                } while (bytesRead >= len);
+                } while (bytesRead > 0);
 
                 result = decompressedStream;
             }
