@@ -16,6 +16,11 @@ namespace BaseLibNet2020
 
             copied = CopyKey(parentKey, subKeyName, newSubKeyName);
 
+            if (!copied)
+            {
+                return false;
+            }
+
             parentKey.DeleteSubKeyTree(subKeyName);
 
             return true;
@@ -26,9 +31,14 @@ namespace BaseLibNet2020
             RegistryKey destinationKey;
             RegistryKey sourceKey;
 
-                destinationKey = parentKey.CreateSubKey(newSubKeyName, RegistryKeyPermissionCheck.ReadWriteSubTree);
-
                 sourceKey = parentKey.OpenSubKey(subKeyName, RegistryKeyPermissionCheck.ReadSubTree, RegistryRights.ReadKey);
+
+                if (sourceKey == null)
+                {
+                    return false;
+                }
+
+                destinationKey = parentKey.CreateSubKey(newSubKeyName, RegistryKeyPermissionCheck.ReadWriteSubTree);
 
                 RecurseCopyKey(sourceKey, destinationKey);
 
@@ -50,7 +60,7 @@ namespace BaseLibNet2020
                 string ss;
 
                 ss = names[index];
-                value = sourceKey.GetValue(ss);
+                value = sourceKey.GetValue(ss, null, RegistryValueOptions.DoNotExpandEnvironmentNames);
                 valueKind = sourceKey.GetValueKind(ss);
 
                 destinationKey.SetValue(ss, value, valueKind);
