@@ -7,6 +7,7 @@ using System.Threading;
 using System.Windows.Forms;
 using static TeltaZo.ApplicationManager;
 using System.Reflection;
+using System.ComponentModel;
 
 
 namespace TeltaZo
@@ -105,7 +106,7 @@ namespace TeltaZo
         }
 
         /// <summary>
-        /// Returns false when already administrator; true once an elevated copy was started and
+        /// Returns false when already administrator or when elevation was declined; true once an elevated copy was started and
         /// this instance asked to exit.
         /// </summary>
         public static bool ElevatePrivileges()
@@ -113,15 +114,16 @@ namespace TeltaZo
             if (isAdministrator)
                 return false;
             string args = "";
-            // GetCommandLineArgs includes the program path as its first element, so it is passed
-            // on to the new process too.
-            foreach (string arg in System.Environment.GetCommandLineArgs())
+            // GetCommandLineArgs includes the program path as its first element, so it is skipped.
+            string[] cmdArgs = System.Environment.GetCommandLineArgs();
+            for (int i = 1; i < cmdArgs.Length; i++)
             {
-                // Arguments are joined with single spaces and no quoting, so an argument
-                // containing spaces arrives split.
+                string arg = cmdArgs[i];
+                // Arguments are joined with single spaces and quoted where needed, so an argument
+                // containing spaces arrives whole.
                 if (args != "")
                     args += " ";
-                args += arg;
+                args += QuoteArg(arg);
             }
             var proc = new ProcessStartInfo();
             proc.UseShellExecute = true;
@@ -133,10 +135,34 @@ namespace TeltaZo
             proc.Arguments = args;
             proc.Verb = "runas";
 
-            var p = Process.Start(proc);
+            try
+            {
+                var p = Process.Start(proc);
+            }
+            catch (Win32Exception)
+            {
+                return false;
+            }
             // Exit only asks the message loop to stop; callers should return after a true result.
             Application.Exit();
             return true;
+        }
+
+        private static string QuoteArg(string arg)
+        {
+            if (arg.Length > 0 && arg.IndexOfAny(new[] { ' ', '\t', '"' }) < 0)
+                return arg;
+            var sb = new System.Text.StringBuilder("\"");
+            int slashes = 0;
+            foreach (char c in arg)
+            {
+                if (c == '\\') { slashes++; continue; }
+                sb.Append('\\', c == '"' ? slashes * 2 + 1 : slashes);
+                slashes = 0;
+                sb.Append(c);
+            }
+            sb.Append('\\', slashes * 2);
+            return sb.Append('"').ToString();
         }
 
         public static bool isAdministrator
