@@ -107,10 +107,9 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	if (definition.maxLength > 0) {
 	editor.Properties.MaxLength = definition.maxLength;
 	} // end if
-	// These assignments override the read-only and disabled state set above, so a setter-less
-	// property ends up editable unless the definition marks it readOnly.
+	// The enabled state overrides the one set above; a property without a setter stays read-only.
 	editor.Enabled = definition.enabled;
-	editor.Properties.ReadOnly = definition.readOnly;
+	editor.Properties.ReadOnly = definition.readOnly || editor.Properties.ReadOnly;
 	editor.EditValueChanging += new DevExpress.XtraEditors.Controls.ChangingEventHandler(editor_EditValueChanging);
 	editor.GotFocus += new EventHandler(editor_GotFocus);
 	editor.KeyDown += new System.Windows.Forms.KeyEventHandler(editor_KeyDown);
@@ -264,9 +263,8 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	} // end if
 	spin.Properties.Mask.EditMask = mask;
 	spin.Tag = node;
-	// Applied after the setter check, so it replaces the read-only state set for a property
-	// without a setter.
-	spin.Properties.ReadOnly = definition.readOnly;
+	// Applied after the setter check; a property without a setter stays read-only.
+	spin.Properties.ReadOnly = definition.readOnly || spin.Properties.ReadOnly;
 	node.editor = spin;
 	node.index = definition.index;
 	node.currentCategory = definition.labelSize;
