@@ -53,10 +53,11 @@ namespace TeltaZo
             get { return _Text; }
             set 
             { 
-                // Storing the value triggers UpdateBounds rather than Invalidate, so a new caption
-                // is painted only when the layout is next refreshed.
+                // Storing the value triggers UpdateBounds and Invalidate, so a new caption
+                // is painted straight away.
                 _Text = value;
                 UpdateBounds();
+                Invalidate();
             }
         }
 
