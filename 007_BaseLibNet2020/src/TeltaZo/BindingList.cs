@@ -93,12 +93,11 @@ namespace TeltaZo
 							Type subtype = member.FieldType().GetProperty("Item").PropertyType;
 
 							int rnColum = 0;
-							// One sub-tree is built per record, each with its own id from rnColum
-							// (0, 1, 2 for three records), so their paths stay distinct in
+							// One sub-tree is built per sub-list slot, each with its own id from rnColum
+							// (0, 1, 2 for three slots), so their paths stay distinct in
 							// messageMap.
-							foreach (T item in _list)
+							for (int i = 0; i < cnt; i++)
 							{
-								object v = member.GetValue(item);
 								CopyPage(n, subtype, n.SubItems, messageMap, rnColum++);
 							}
 							return;
