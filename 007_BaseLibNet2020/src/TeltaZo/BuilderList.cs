@@ -260,14 +260,14 @@ namespace TeltaZo
 
 
         public bool AllowNew => false;
-        public bool AllowEdit => false;
+        public bool AllowEdit => true;
         public bool AllowRemove => false;
 
         /// <summary>
-        /// Reports no change notification even though ListChanged is raised on edit, replace and
+        /// Reports change notification, since ListChanged is raised on edit, replace and
         /// reset.
         /// </summary>
-        public bool SupportsChangeNotification => false;
+        public bool SupportsChangeNotification => true;
 
         public bool SupportsSearching => false;
 
