@@ -73,6 +73,9 @@ namespace TeltaZo
                 }
             }
 
+            Form owner = Form.ActiveForm;
+            if (owner != null) m.Show(owner, owner.PointToClient(Cursor.Position));
+
         }
 
         public abstract class ContextMenuElement
