@@ -39,6 +39,24 @@ namespace Tests.BaseLibNet2020
         }
 
         [Fact]
+        public void NestedControlsAreEnumeratedOnce()
+        {
+            Ui.Run(() =>
+            {
+                var form = new Form();
+                var outer = new Panel();
+                var inner = new Panel();
+                var box = new TextBox();
+                inner.Controls.Add(box);
+                outer.Controls.Add(inner);
+                form.Controls.Add(outer);
+
+                Assert.Equal(new Control[] { outer, inner, box }, ControlUti.GetControls(form.Controls).ToArray());
+                form.Dispose();
+            });
+        }
+
+        [Fact]
         public void GridObjectHelperBuildsColumnsOfTheDecoratedMembersOverABindingList()
         {
             Ui.Run(() =>

@@ -141,7 +141,7 @@ namespace TeltaZo
                         continue;
                 yield return c;
                 if (c.Controls.Count > 0)
-                    foreach (var child in c.GetControls(Except, visibleOnly))
+                    foreach (var child in GetControls(c.Controls, Except, visibleOnly))
                         yield return child;
             }
         }
