@@ -6,6 +6,7 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using System.Drawing;
 using System.IO;
+using System.Globalization;
 using DevExpress.LookAndFeel;
 using DevExpress.Skins;
 using DevExpress.Utils;
@@ -325,9 +326,9 @@ namespace TeltaZo
             // GetType.
             if (op.Value.GetType() == typeof(int) || op.Value.GetType() == typeof(decimal) || op.Value.GetType() == typeof(double))
             {
-                // Convert.ToString uses the current culture, so the decimal separator of double
-                // and decimal values follows the thread culture.
-                result = Convert.ToString(op.Value);
+                // Convert.ToString uses the invariant culture, so the decimal separator of double
+                // and decimal values does not follow the thread culture.
+                result = Convert.ToString(op.Value, CultureInfo.InvariantCulture);
             }
             else if (op.Value.GetType() == typeof(string))
             {
@@ -371,9 +372,9 @@ namespace TeltaZo
                     result = ToWhere(DateTime.Today.AddDays(0 - (int)DateTime.Today.DayOfWeek));
                     break;
                 case FunctionOperatorType.LocalDateTimeNextMonth:
-                    // First day of next month. Example: on 15 March, AddMonths(1) gives 15 April,
-                    // then minus 14 days gives 1 April.
-                    result = ToWhere(DateTime.Today.AddMonths(1).AddDays(-(DateTime.Today.Day - 1)));
+                    // First day of next month. Example: on 15 March, minus 14 days gives 1 March,
+                    // then AddMonths(1) gives 1 April.
+                    result = ToWhere(DateTime.Today.AddDays(-(DateTime.Today.Day - 1)).AddMonths(1));
                     break;
                 case FunctionOperatorType.LocalDateTimeNextWeek:
                     // The Sunday after the current week. On Wednesday the 10th, 7 - 3 = 4 days
@@ -381,9 +382,9 @@ namespace TeltaZo
                     result = ToWhere(DateTime.Today.AddDays(7 - (int)DateTime.Today.DayOfWeek));
                     break;
                 case FunctionOperatorType.LocalDateTimeNextYear:
-                    // Going back DayOfYear days lands on 31 December of the previous year, and
-                    // adding one year gives 31 December of this year, not 1 January of next year.
-                    result = ToWhere(DateTime.Today.AddDays(-DateTime.Today.DayOfYear).AddYears(1));
+                    // Going back DayOfYear - 1 days lands on 1 January of this year, and
+                    // adding one year gives 1 January of next year.
+                    result = ToWhere(DateTime.Today.AddDays(1 - DateTime.Today.DayOfYear).AddYears(1));
                     break;
                 default:
                     throw new ArgumentException(string.Concat(BaseLibNet2020.EmulatorFactory.GetString(1570), op.OperatorType.ToString(), BaseLibNet2020.EmulatorFactory.GetString(1680)));
