@@ -371,7 +371,6 @@ namespace TeltaZo
                // shape drawn this frame, and the sweep after Render removes the rest.
                foreach (ShapeEntry entry in dictPolyg.Values)
                     entry.shape = null;
-               dictPolyg.Clear();
 
                // Render is reached only when a Draw handler is attached, because OnDrawShapes
                // invokes Draw without a null check.
@@ -417,7 +416,8 @@ namespace TeltaZo
           protected override void OnResize(EventArgs e)
           {
                base.OnResize(e);
-               Invalidate();
+               ClearCache();
+               Invalidate(true);
           }
 
           private void ClearCache()
