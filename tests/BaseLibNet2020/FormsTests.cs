@@ -123,5 +123,32 @@ namespace Tests.BaseLibNet2020
                 Assert.Equal((DialogResult.OK, 1), (result, hosted.okCalls));
             });
         }
+
+        class Vetoing : global::TeltaZo.Forms.DialogBox.DialogBoxControl
+        {
+            public int cancelCalls;
+            public override void Cancel(ref bool close) { cancelCalls++; close = false; }
+        }
+
+        [Fact]
+        public void DialogBoxStaysOpenWhenTheContentVetoesCancel()
+        {
+            Ui.Run(() =>
+            {
+                var hosted = new Vetoing();
+                bool openAfterCancel = false;
+                Ui.OnShown<global::TeltaZo.Forms.DialogBox>(d =>
+                {
+                    Ui.Find<DevExpress.XtraEditors.SimpleButton>(d, "_btnCancel").PerformClick();
+                    openAfterCancel = d.DialogResult == DialogResult.None;
+                    Ui.Find<DevExpress.XtraEditors.SimpleButton>(d, "_btnOK").PerformClick();
+                });
+
+                var result = global::TeltaZo.Forms.DialogBox.Show(hosted, 8);
+
+                Assert.True(openAfterCancel);
+                Assert.Equal((DialogResult.OK, 1), (result, hosted.cancelCalls));
+            });
+        }
     }
 }

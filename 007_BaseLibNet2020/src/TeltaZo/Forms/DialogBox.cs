@@ -369,10 +369,8 @@ namespace TeltaZo.Forms
                         {
                             btn.Left = (int)x;
 
-                            // An appended custom button that is not centred does not move x
-                            // forward, so the next button is placed at the same x.
-                            if (btn.Tag == null || !_dialogBoxControl.appendCustomButtons || _dialogBoxControl.customButtonsCentered)
-                                x = x + btn.Width + baseX;
+                            // Every button moves x forward, so the next button is placed after it.
+                            x = x + btn.Width + baseX;
                         }
                         break;
                     }
@@ -486,6 +484,7 @@ namespace TeltaZo.Forms
                 control.Dock = DockStyle.Fill;
                 dlg.botPanel.Dock = DockStyle.Bottom;
 
+                dlg.AutoSize = false;
                 dlg.ControlBox = true;
                 dlg.MaximizeBox = true;
                 dlg.MinimizeBox = true;
@@ -612,7 +611,7 @@ namespace TeltaZo.Forms
             // 
             // _btnCancel
             // 
-            this._btnCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            this._btnCancel.DialogResult = System.Windows.Forms.DialogResult.None;
             this._btnCancel.Location = new System.Drawing.Point(88, 7);
             this._btnCancel.Name = "_btnCancel";
             this._btnCancel.Size = new System.Drawing.Size(75, 23);
