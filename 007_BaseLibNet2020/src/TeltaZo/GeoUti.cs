@@ -6,6 +6,7 @@ using System.IO;
 using System.Web.Helpers;
 using System.Drawing;
 using System.Windows.Forms;
+using System.Globalization;
 
 namespace TeltaZo
 {
@@ -93,7 +94,7 @@ namespace TeltaZo
                 if (g_ == null)
                 {
                     string uri = "http://maps.googleapis.com/maps/api/geocode/json" + "?sensor=false&latlng="
-                        + latitude + "," + longitude;
+                        + latitude.ToString(CultureInfo.InvariantCulture) + "," + longitude.ToString(CultureInfo.InvariantCulture);
 
                     locationXY = new WebClient().DownloadString(uri);
 
@@ -101,7 +102,7 @@ namespace TeltaZo
                 else
                 {
                     string uri = g_ + "?sensor=false&latlng="
-                        + latitude + "," + longitude;
+                        + latitude.ToString(CultureInfo.InvariantCulture) + "," + longitude.ToString(CultureInfo.InvariantCulture);
                     // The request goes through the relay service with the full uri as its
                     // argument, and the reply is expected to be the raw JSON text.
                     locationXY = DaltaraGlobal.Current.SrpcC.EventService2<string>(new _arguments().eadd("uri", uri));
@@ -225,7 +226,7 @@ namespace TeltaZo
             StringBuilder sb = new StringBuilder();
 
             sb.Append("http://maps.googleapis.com/maps/api/staticmap?");
-            sb.Append(String.Format("center={0},{1}", mapInfo.lat, mapInfo.lon));
+            sb.Append(String.Format(CultureInfo.InvariantCulture, "center={0},{1}", mapInfo.lat, mapInfo.lon));
 
 
             // Width and Height
@@ -280,7 +281,7 @@ namespace TeltaZo
                         sb.Append(String.Format("label:{0}%7C", marker.label));
 
                     // Location (required)
-                    sb.Append(String.Format("{0},{1}", marker.lat, marker.lon));
+                    sb.Append(String.Format(CultureInfo.InvariantCulture, "{0},{1}", marker.lat, marker.lon));
                 }
             }
 
@@ -288,7 +289,10 @@ namespace TeltaZo
             // failures reach the caller.
             using (MemoryStream ms = new MemoryStream(new WebClient().DownloadData(sb.ToString())))
             {
-                return Image.FromStream(ms);
+                using (Image img = Image.FromStream(ms))
+                {
+                    return new Bitmap(img);
+                }
             }
         }
         #endregion
