@@ -22,7 +22,7 @@ namespace TeltaZo
         {
             get
             {
-                if (EditValue != null)
+                if (EditValue != null && !(EditValue is DBNull))
                 {
                     if (type != null)
                     {
