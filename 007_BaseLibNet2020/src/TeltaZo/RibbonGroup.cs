@@ -48,9 +48,9 @@ namespace TeltaZo
 
 			set
 			{
-				// ResetParams is not called here, so a new Padding leaves the base padding
-				// computed in the constructor unchanged.
+				// ResetParams recomputes the base padding from the new Padding.
 				padding = value;
+				ResetParams();
 			}
 		}
 
