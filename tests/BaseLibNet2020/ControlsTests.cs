@@ -57,6 +57,22 @@ namespace Tests.BaseLibNet2020
         }
 
         [Fact]
+        public void BindingAcceptsATextWithAnUnclosedBracket()
+        {
+            Ui.Run(() =>
+            {
+                var ui = new UIDataInterface();
+                var label = new Label { Text = "Length [mm" };
+                ui.Controls.Add(label);
+
+                ui.Bind();
+
+                Assert.Equal("Length [mm", label.Text);
+                ui.Dispose();
+            });
+        }
+
+        [Fact]
         public void GridObjectHelperBuildsColumnsOfTheDecoratedMembersOverABindingList()
         {
             Ui.Run(() =>

@@ -95,9 +95,9 @@ namespace TeltaZo
                 // Bracketed text is a unit key. For "Length [mm]" the template is "Length [{0}]"
                 // and the key is "mm".
                 int start = c.Text == null ? -1 : c.Text.IndexOf("[");
-                if (start >= 0)
+                int end = start < 0 ? -1 : c.Text.IndexOf("]", start + 1);
+                if (end >= 0)
                 {
-                    int end = c.Text.IndexOf("]", start + 1);
                     string template = c.Text.Substring(0, start) + "[{0}]" + c.Text.Substring(end + 1);
                     string unitString = c.Text.Substring(start + 1, end - start - 1);
 
@@ -325,6 +325,7 @@ namespace TeltaZo
         private static CursorWait waiter;
         private static EventHandler idleHandler;
         private static ApplicationWaitCursor instance;
+        private static bool hooksInstalled;
 
         static ApplicationWaitCursor()
         {
@@ -347,18 +348,20 @@ namespace TeltaZo
             get { return waiter.Cursor; }
             set
             {
-                // Hooks are added only when moving from disabled to a non-default cursor, and
-                // removed only on the opposite move. Both checks read Enabled before it is updated
-                // below.
-                if (value != Cursors.Default && !waiter.Enabled)
+                // Hooks are added only when moving from unhooked to a non-default cursor, and
+                // removed only on the opposite move. Both checks read the hooked state, which the
+                // message filter does not change.
+                if (value != Cursors.Default && !hooksInstalled)
                 {
                     System.Windows.Forms.Application.Idle += idleHandler;
                     System.Windows.Forms.Application.AddMessageFilter(instance);
+                    hooksInstalled = true;
                 }
-                else if (value == Cursors.Default && waiter.Enabled)
+                else if (value == Cursors.Default && hooksInstalled)
                 {
                     System.Windows.Forms.Application.Idle -= idleHandler;
                     System.Windows.Forms.Application.RemoveMessageFilter(instance);
+                    hooksInstalled = false;
                 }
                 waiter.Cursor = value;
                 waiter.Enabled = (value != Cursors.Default);
