@@ -132,7 +132,7 @@ namespace TeltaZo
 				SendMessageAsync(message);
 		}
 
-		async void SendMessageAsync(string message)
+		void SendMessageAsync(string message)
 		{
 			if (socket == null || socket.State != WebSocketState.Open)
 				throw new Exception("WebSocket connection to server is not opened.");
@@ -152,7 +152,7 @@ namespace TeltaZo
 				if ((count * (index + 1)) > messageBuffer.Length)
 					count = messageBuffer.Length - offset;
 
-				await socket.SendAsync(new ArraySegment<byte>(messageBuffer, offset, count), WebSocketMessageType.Text, lastMessage, cancellationToken);
+				socket.SendAsync(new ArraySegment<byte>(messageBuffer, offset, count), WebSocketMessageType.Text, lastMessage, cancellationToken).Wait();
 			}
 		}
 
@@ -162,9 +162,9 @@ namespace TeltaZo
 				SendBytesAsync(bytes);
 		}
 
-		async void SendBytesAsync(byte[] bytes)
+		void SendBytesAsync(byte[] bytes)
 		{
-			if (socket.State != WebSocketState.Open)
+			if (socket == null || socket.State != WebSocketState.Open)
 				throw new Exception("WebSocket connection to server is not opened.");
 
 			var messageBuffer = bytes;
@@ -179,7 +179,7 @@ namespace TeltaZo
 				if ((count * (index + 1)) > messageBuffer.Length)
 					count = messageBuffer.Length - offset;
 
-				await socket.SendAsync(new ArraySegment<byte>(messageBuffer, offset, count), WebSocketMessageType.Text, lastMessage, cancellationToken);
+				socket.SendAsync(new ArraySegment<byte>(messageBuffer, offset, count), WebSocketMessageType.Text, lastMessage, cancellationToken).Wait();
 			}
 		}
 
@@ -192,6 +192,7 @@ namespace TeltaZo
 				while (socket != null && socket.State == WebSocketState.Open && !closed)
 				{
 					var sb = new StringBuilder();
+					var decoder = Encoding.UTF8.GetDecoder();
 					WebSocketReceiveResult result;
 					do
 					{
@@ -208,7 +209,8 @@ namespace TeltaZo
 						}
 						else
 						{
-							var message = Encoding.UTF8.GetString(buffer, 0, result.Count);
+							var chars = new char[decoder.GetCharCount(buffer, 0, result.Count)];
+							var message = new string(chars, 0, decoder.GetChars(buffer, 0, result.Count, chars, 0));
 							sb.Append(message);
 						}
 					} while (!result.EndOfMessage);
@@ -255,11 +257,11 @@ namespace TeltaZo
 		public string ReceiveMessage()
 		{
 			receivedMessage = null;
-			while (receiveMode && receivedMessage == null)
-				Thread.Sleep(1);
 			// Receive mode stays on once set. Later messages are stored for this method instead of
 			// going to the OnMessage callback.
 			receiveMode = true;
+			while (receiveMode && receivedMessage == null)
+				Thread.Sleep(1);
 			var message = receivedMessage;
 			receivedMessage = null;
 			return message;
