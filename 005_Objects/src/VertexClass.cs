@@ -176,29 +176,28 @@ namespace Objects
         /// </summary>
         public override bool SetGeometry(List<Node> nodes = null, bool ShowAlert = true, bool SolverCall = false)
         {            
-            Vertex vertex = this;
             if (nodes == null)
-                nodes = vertex.getNodes();
-            vertex.Length[0] = Matematics.Operations.DistanceBetween(nodes[0].Point, nodes[1].Point);
-            vertex.Length[1] = Matematics.Operations.DistanceBetween(nodes[1].Point, nodes[2].Point);
-            vertex.Length[2] = Matematics.Operations.DistanceBetween(nodes[2].Point, nodes[0].Point);
+                nodes = getNodes();
+            Length[0] = Matematics.Operations.DistanceBetween(nodes[0].Point, nodes[1].Point);
+            Length[1] = Matematics.Operations.DistanceBetween(nodes[1].Point, nodes[2].Point);
+            Length[2] = Matematics.Operations.DistanceBetween(nodes[2].Point, nodes[0].Point);
 
             // Every edge must exceed the node tolerance before any division by a length below. A
             // degenerate triangle returns false and leaves the angles and faces unset.
             for (int e = 0; e < 3; e++)
-                if (vertex.Length[e] < Matematics.Operations.ToleranceNode) 
+                if (Length[e] < Matematics.Operations.ToleranceNode) 
                     return false;
 
             // Law of cosines with Length[0] = node0-node1, Length[1] = node1-node2 and Length[2] =
             // node2-node0, so Cos[i] is the interior angle at node i. For sides 3, 4, 5, Cos[1] =
             // (9 + 16 - 25) / 24 = 0, a right angle at node 1.
-            vertex.Cos[0] = (Math.Pow(vertex.Length[0], 2) + Math.Pow(vertex.Length[2], 2) - Math.Pow(vertex.Length[1], 2)) / (2 * vertex.Length[0] * vertex.Length[2]); 
-            vertex.Cos[1] = (Math.Pow(vertex.Length[0], 2) + Math.Pow(vertex.Length[1], 2) - Math.Pow(vertex.Length[2], 2)) / (2 * vertex.Length[0] * vertex.Length[1]); 
-            vertex.Cos[2] = (Math.Pow(vertex.Length[1], 2) + Math.Pow(vertex.Length[2], 2) - Math.Pow(vertex.Length[0], 2)) / (2 * vertex.Length[1] * vertex.Length[2]); 
+            Cos[0] = (Math.Pow(Length[0], 2) + Math.Pow(Length[2], 2) - Math.Pow(Length[1], 2)) / (2 * Length[0] * Length[2]); 
+            Cos[1] = (Math.Pow(Length[0], 2) + Math.Pow(Length[1], 2) - Math.Pow(Length[2], 2)) / (2 * Length[0] * Length[1]); 
+            Cos[2] = (Math.Pow(Length[1], 2) + Math.Pow(Length[2], 2) - Math.Pow(Length[0], 2)) / (2 * Length[1] * Length[2]); 
             // Interior angles lie in [0, π], so the non-negative root is always the right sine.
-            vertex.Sin[0] = Math.Pow(1 - Math.Pow(vertex.Cos[0], 2), 0.5); 
-            vertex.Sin[1] = Math.Pow(1 - Math.Pow(vertex.Cos[1], 2), 0.5); 
-            vertex.Sin[2] = Math.Pow(1 - Math.Pow(vertex.Cos[2], 2), 0.5);
+            Sin[0] = Math.Pow(1 - Math.Pow(Cos[0], 2), 0.5); 
+            Sin[1] = Math.Pow(1 - Math.Pow(Cos[1], 2), 0.5); 
+            Sin[2] = Math.Pow(1 - Math.Pow(Cos[2], 2), 0.5);
 
             double[] XX = new double[3];
             double[] XY = new double[3];
@@ -223,10 +222,10 @@ namespace Objects
                 XY[n] = dy / l;
                 XZ[n] = dz / l;
 
-                GeometryUtility.GeometricCorrectionVertex(new double[] { XX[n], XY[n], XZ[n] }, new double[] { vertex.Normal[n].X, vertex.Normal[n].Y, vertex.Normal[n].Z }, new double[] { vertex.Normal[j].X, vertex.Normal[j].Y, vertex.Normal[j].Z }, out double nix, out double niy, out double niz);
-                vertex.NInt[n].X = (float)nix;
-                vertex.NInt[n].Y = (float)niy;
-                vertex.NInt[n].Z = (float)niz;
+                GeometryUtility.GeometricCorrectionVertex(new double[] { XX[n], XY[n], XZ[n] }, new double[] { Normal[n].X, Normal[n].Y, Normal[n].Z }, new double[] { Normal[j].X, Normal[j].Y, Normal[j].Z }, out double nix, out double niy, out double niz);
+                NInt[n].X = (float)nix;
+                NInt[n].Y = (float)niy;
+                NInt[n].Z = (float)niz;
             }
             for (int n = 0; n < 3; n++)
             {
@@ -237,9 +236,9 @@ namespace Objects
 
                 // Each plane contains the edge and one end's nodal normal. Their normalised sum
                 // bisects the two, giving a single face direction even when the normals differ.
-                Vector4 planeNode = Matematics.Operations.GetPlane(nodes[n].Point, nodes[j].Point, nodes[n].Point + vertex.Normal[n]);
+                Vector4 planeNode = Matematics.Operations.GetPlane(nodes[n].Point, nodes[j].Point, nodes[n].Point + Normal[n]);
                 Vector3 planeNodeVect = new Vector3(planeNode.X, planeNode.Y, planeNode.Z);
-                Vector4 planeNode2 = Matematics.Operations.GetPlane(nodes[n].Point, nodes[j].Point, nodes[j].Point + vertex.Normal[j]);
+                Vector4 planeNode2 = Matematics.Operations.GetPlane(nodes[n].Point, nodes[j].Point, nodes[j].Point + Normal[j]);
                 Vector3 v2 = new Vector3(planeNode2.X, planeNode2.Y, planeNode2.Z);
                 if (Vector3.Dot(planeNodeVect, v2) <= -1f)
                     v2 *= -1;
@@ -249,33 +248,33 @@ namespace Objects
 
                 Vector4 piano = Matematics.Operations.GetPlane(nodes[n].Point, bImmaginario);
 
-                vertex.NInt[n] = Vector3.Cross(bImmaginario, v1);
+                NInt[n] = Vector3.Cross(bImmaginario, v1);
 
                 // Edges 0 and 2 list their corners as bottom n, bottom j, top j, top n. Edge 1
                 // starts from node j instead. Top and bottom are offset by half the nodal
                 // thickness along that node's normal.
                 if (n == 0 || n == 2)
                 {
-                    vertex.VInt[n, 0] = nodes[n].Point - Vector3.Multiply(vertex.Normal[n], vertex.Thickness[n] / 2);
-                    vertex.VInt[n, 1] = nodes[j].Point - Vector3.Multiply(vertex.Normal[j], vertex.Thickness[j] / 2);
-                    vertex.VInt[n, 2] = nodes[j].Point + Vector3.Multiply(vertex.Normal[j], vertex.Thickness[j] / 2);
-                    vertex.VInt[n, 3] = nodes[n].Point + Vector3.Multiply(vertex.Normal[n], vertex.Thickness[n] / 2);
+                    VInt[n, 0] = nodes[n].Point - Vector3.Multiply(Normal[n], Thickness[n] / 2);
+                    VInt[n, 1] = nodes[j].Point - Vector3.Multiply(Normal[j], Thickness[j] / 2);
+                    VInt[n, 2] = nodes[j].Point + Vector3.Multiply(Normal[j], Thickness[j] / 2);
+                    VInt[n, 3] = nodes[n].Point + Vector3.Multiply(Normal[n], Thickness[n] / 2);
                 }
                 else
                 {
-                    vertex.VInt[n, 0] = nodes[j].Point - Vector3.Multiply(vertex.Normal[j], vertex.Thickness[j] / 2);
-                    vertex.VInt[n, 1] = nodes[n].Point - Vector3.Multiply(vertex.Normal[n], vertex.Thickness[n] / 2);
-                    vertex.VInt[n, 2] = nodes[n].Point + Vector3.Multiply(vertex.Normal[n], vertex.Thickness[n] / 2);
-                    vertex.VInt[n, 3] = nodes[j].Point + Vector3.Multiply(vertex.Normal[j], vertex.Thickness[j] / 2);
+                    VInt[n, 0] = nodes[j].Point - Vector3.Multiply(Normal[j], Thickness[j] / 2);
+                    VInt[n, 1] = nodes[n].Point - Vector3.Multiply(Normal[n], Thickness[n] / 2);
+                    VInt[n, 2] = nodes[n].Point + Vector3.Multiply(Normal[n], Thickness[n] / 2);
+                    VInt[n, 3] = nodes[j].Point + Vector3.Multiply(Normal[j], Thickness[j] / 2);
                 }
                 for (int p = 0; p < 4; p++)
                 {
-                    Ray ray = new Ray(vertex.VInt[n, p], bImmaginario);
+                    Ray ray = new Ray(VInt[n, p], bImmaginario);
                     Vector3 intersectionPoint = new Vector3();
                     // If the ray misses the plane, the corner keeps its unprojected position and
                     // only a log entry records it. The method still returns true.
                     if(Matematics.Operations.FindIntersectionRayAndPlane(piano, ray, out intersectionPoint))
-                        vertex.VInt[n, p] = intersectionPoint;
+                        VInt[n, p] = intersectionPoint;
                     else
                     { 
                         Logger.Log(Logger.Message.EmptyMessage, "Error in VertexOperations>SetGeometry: Unable to find point on midle plane of vertex's lateral face. Ray{" + ray.ToString() + "}, Plane{" + piano.ToString() + "}", DebugLevel.Error);
@@ -283,29 +282,29 @@ namespace Objects
                 }
                 // The cross product of the bisector and the unit edge direction is normalised
                 // here, so NInt[n] ends up as a unit vector.
-                vertex.NInt[n] = Vector3.Normalize(vertex.NInt[n]);
+                NInt[n] = Vector3.Normalize(NInt[n]);
             }
 
             // e1 lies along edge 0 and e3 is the triangle normal, following node order by the
             // right-hand rule. e2 = e3 × e1 completes an orthonormal frame with its origin at node
             // 0.
-            vertex.ReferenceSystem.e1 = nodes[1].Point - nodes[0].Point;
-            vertex.ReferenceSystem.e1 = Vector3.Normalize(vertex.ReferenceSystem.e1);
-            vertex.ReferenceSystem.e3 = Vector3.Cross(vertex.ReferenceSystem.e1, nodes[2].Point - nodes[0].Point);
-            vertex.ReferenceSystem.e3 = Vector3.Normalize(vertex.ReferenceSystem.e3);
-            vertex.ReferenceSystem.e2 = Vector3.Cross(vertex.ReferenceSystem.e3, vertex.ReferenceSystem.e1);
-            vertex.ReferenceSystem.Origin = nodes[0].Point;
+            ReferenceSystem.e1 = nodes[1].Point - nodes[0].Point;
+            ReferenceSystem.e1 = Vector3.Normalize(ReferenceSystem.e1);
+            ReferenceSystem.e3 = Vector3.Cross(ReferenceSystem.e1, nodes[2].Point - nodes[0].Point);
+            ReferenceSystem.e3 = Vector3.Normalize(ReferenceSystem.e3);
+            ReferenceSystem.e2 = Vector3.Cross(ReferenceSystem.e3, ReferenceSystem.e1);
+            ReferenceSystem.Origin = nodes[0].Point;
             double[] modelPointsX = new double[4];
             double[] modelPointsY = new double[4];
             // Local 2D corners place edge 0 centred on the origin along x, with node 2 at (L0/2 -
             // L1·cos1, L1·sin1). For sides 3, 4, 5 that gives node 2 at (1.5, 4). Point 3 repeats
             // point 0 to close the polygon.
-            modelPointsX[0] = -vertex.Length[0] / 2;
+            modelPointsX[0] = -Length[0] / 2;
             modelPointsY[0] = 0;
-            modelPointsX[1] = vertex.Length[0] / 2;
+            modelPointsX[1] = Length[0] / 2;
             modelPointsY[1] = 0;
-            modelPointsX[2] = vertex.Length[0] / 2 - vertex.Length[1] * vertex.Cos[1];
-            modelPointsY[2] = vertex.Length[1] * vertex.Sin[1];
+            modelPointsX[2] = Length[0] / 2 - Length[1] * Cos[1];
+            modelPointsY[2] = Length[1] * Sin[1];
             modelPointsX[3] = modelPointsX[0];
             modelPointsY[3] = modelPointsY[0];
 
@@ -338,61 +337,60 @@ namespace Objects
         /// </summary>
         public double GetVolume()
         {
-            Vertex vert = this;
             double[] _x = new double[4];
             double[] _y = new double[4];
-            _x[0] = -vert.Length[0] / 2;
+            _x[0] = -Length[0] / 2;
             _y[0] = 0;
-            _x[1] = vert.Length[0] / 2;
+            _x[1] = Length[0] / 2;
             _y[1] = 0;
-            _x[2] = vert.Length[0] / 2 - vert.Length[1] * vert.Cos[1];
-            _y[2] = vert.Length[1] * vert.Sin[1];
+            _x[2] = Length[0] / 2 - Length[1] * Cos[1];
+            _y[2] = Length[1] * Sin[1];
             _x[3] = _x[0];
             _y[3] = _y[0];
 
             // Since _y[0], _y[1] and _y[3] are zero, only the terms with _y[2] contribute. With
             // uniform thickness t the sum reduces to t·(L0/2)·y2, the area times t. For sides 3,
             // 4, 5 and t = 0.1, that is 6 · 0.1 = 0.6.
-            double res = -vert.Thickness[0] * _x[1] * _y[0] / 6
-                - vert.Thickness[1] * _x[1] * _y[0] / 6
-                - vert.Thickness[2] * _x[1] * _y[0] / 12
-                - vert.Thickness[0] * _x[1] * _y[0] / 12
-                + vert.Thickness[1] * _x[2] * _y[0] / 12
-                - vert.Thickness[0] * _x[2] * _y[0] / 12
-                + vert.Thickness[0] * _x[3] * _y[0] / 6
-                + vert.Thickness[1] * _x[3] * _y[0] / 12
-                + vert.Thickness[2] * _x[3] * _y[0] / 12
-                + vert.Thickness[0] * _x[3] * _y[0] / 6
-                + vert.Thickness[0] * _x[0] * _y[1] / 6
-                + vert.Thickness[1] * _x[0] * _y[1] / 6
-                + vert.Thickness[2] * _x[0] * _y[1] / 12
-                + vert.Thickness[0] * _x[0] * _y[1] / 12
-                - vert.Thickness[0] * _x[2] * _y[1] / 12
-                - vert.Thickness[1] * _x[2] * _y[1] / 6
-                - vert.Thickness[2] * _x[2] * _y[1] / 6
-                - vert.Thickness[0] * _x[2] * _y[1] / 12
-                - vert.Thickness[0] * _x[3] * _y[1] / 12
-                + vert.Thickness[2] * _x[3] * _y[1] / 12
-                - vert.Thickness[1] * _x[0] * _y[2] / 12
-                + vert.Thickness[0] * _x[0] * _y[2] / 12
-                + vert.Thickness[0] * _x[1] * _y[2] / 12
-                + vert.Thickness[1] * _x[1] * _y[2] / 6
-                + vert.Thickness[2] * _x[1] * _y[2] / 6
-                + vert.Thickness[0] * _x[1] * _y[2] / 12
-                - vert.Thickness[0] * _x[3] * _y[2] / 12
-                - vert.Thickness[1] * _x[3] * _y[2] / 12
-                - vert.Thickness[2] * _x[3] * _y[2] / 6
-                - vert.Thickness[0] * _x[3] * _y[2] / 6
-                - vert.Thickness[0] * _x[0] * _y[3] / 6
-                - vert.Thickness[1] * _x[0] * _y[3] / 12
-                - vert.Thickness[2] * _x[0] * _y[3] / 12
-                - vert.Thickness[0] * _x[0] * _y[3] / 6
-                + vert.Thickness[0] * _x[1] * _y[3] / 12
-                - vert.Thickness[2] * _x[1] * _y[3] / 12
-                + vert.Thickness[0] * _x[2] * _y[3] / 12
-                + vert.Thickness[1] * _x[2] * _y[3] / 12
-                + vert.Thickness[2] * _x[2] * _y[3] / 6
-                + vert.Thickness[0] * _x[2] * _y[3] / 6;
+            double res = -Thickness[0] * _x[1] * _y[0] / 6
+                - Thickness[1] * _x[1] * _y[0] / 6
+                - Thickness[2] * _x[1] * _y[0] / 12
+                - Thickness[0] * _x[1] * _y[0] / 12
+                + Thickness[1] * _x[2] * _y[0] / 12
+                - Thickness[0] * _x[2] * _y[0] / 12
+                + Thickness[0] * _x[3] * _y[0] / 6
+                + Thickness[1] * _x[3] * _y[0] / 12
+                + Thickness[2] * _x[3] * _y[0] / 12
+                + Thickness[0] * _x[3] * _y[0] / 6
+                + Thickness[0] * _x[0] * _y[1] / 6
+                + Thickness[1] * _x[0] * _y[1] / 6
+                + Thickness[2] * _x[0] * _y[1] / 12
+                + Thickness[0] * _x[0] * _y[1] / 12
+                - Thickness[0] * _x[2] * _y[1] / 12
+                - Thickness[1] * _x[2] * _y[1] / 6
+                - Thickness[2] * _x[2] * _y[1] / 6
+                - Thickness[0] * _x[2] * _y[1] / 12
+                - Thickness[0] * _x[3] * _y[1] / 12
+                + Thickness[2] * _x[3] * _y[1] / 12
+                - Thickness[1] * _x[0] * _y[2] / 12
+                + Thickness[0] * _x[0] * _y[2] / 12
+                + Thickness[0] * _x[1] * _y[2] / 12
+                + Thickness[1] * _x[1] * _y[2] / 6
+                + Thickness[2] * _x[1] * _y[2] / 6
+                + Thickness[0] * _x[1] * _y[2] / 12
+                - Thickness[0] * _x[3] * _y[2] / 12
+                - Thickness[1] * _x[3] * _y[2] / 12
+                - Thickness[2] * _x[3] * _y[2] / 6
+                - Thickness[0] * _x[3] * _y[2] / 6
+                - Thickness[0] * _x[0] * _y[3] / 6
+                - Thickness[1] * _x[0] * _y[3] / 12
+                - Thickness[2] * _x[0] * _y[3] / 12
+                - Thickness[0] * _x[0] * _y[3] / 6
+                + Thickness[0] * _x[1] * _y[3] / 12
+                - Thickness[2] * _x[1] * _y[3] / 12
+                + Thickness[0] * _x[2] * _y[3] / 12
+                + Thickness[1] * _x[2] * _y[3] / 12
+                + Thickness[2] * _x[2] * _y[3] / 6
+                + Thickness[0] * _x[2] * _y[3] / 6;
 
             _x = null; _y = null;
             return res;
