@@ -59,7 +59,7 @@ namespace Objects.ElementStates
     public class QuadState : ElementState
     {
         public QuadState() { }
-        public QuadState(int elementKey) : base(elementKey, 7) { }
+        public QuadState(int elementKey) : base(elementKey, Quad.Dofs) { }
     }
 
     public class SolidState : ElementState
