@@ -219,7 +219,7 @@ namespace ModelManagement
                 case ResponseTypeEnum.DisplacementsAbsolute:
                 case ResponseTypeEnum.DISPLACEMENT:
                 case ResponseTypeEnum.TRANSLATIONS:
-                    return u.Length < 3 ? (float?)null : (float)Math.Sqrt(u[0] * u[0] + u[1] * u[1] + u[2] * u[2]);
+                    return u.Length < 3 ? null : (float)Math.Sqrt(u[0] * u[0] + u[1] * u[1] + u[2] * u[2]);
                 case ResponseTypeEnum.DisplacementsX: return Component(u, 0);
                 case ResponseTypeEnum.DisplacementsY: return Component(u, 1);
                 case ResponseTypeEnum.DisplacementsZ: return Component(u, 2);
@@ -227,16 +227,16 @@ namespace ModelManagement
                 case ResponseTypeEnum.ROTATIONS_Y: return Component(u, 4);
                 case ResponseTypeEnum.ROTATIONS_Z: return Component(u, 5);
                 case ResponseTypeEnum.TrussForce:
-                    return e is Truss t ? (float)t.Spring.F : (float?)null;
+                    return e is Truss t ? (float)t.Spring.F : null;
                 case ResponseTypeEnum.Transversal1:
                 case ResponseTypeEnum.Force_Trasv_1:
-                    return e.GetTrasv().Length == 0 ? (float?)null : (float)e.GetTrasv().Sum(s => s.F);
+                    return e.GetTrasv().Length == 0 ? null : (float)e.GetTrasv().Sum(s => s.F);
                 case ResponseTypeEnum.Sliding:
                 case ResponseTypeEnum.Force_Slid:
-                    return e.GetSlid().Length == 0 ? (float?)null : (float)e.GetSlid().Sum(s => s.F);
+                    return e.GetSlid().Length == 0 ? null : (float)e.GetSlid().Sum(s => s.F);
                 case ResponseTypeEnum.SlidingOutOfPlane:
                 case ResponseTypeEnum.Force_SlidOutPlan:
-                    return e.GetSlidOutPlan().Length == 0 ? (float?)null : (float)e.GetSlidOutPlan().Sum(s => s.F);
+                    return e.GetSlidOutPlan().Length == 0 ? null : (float)e.GetSlidOutPlan().Sum(s => s.F);
                 case ResponseTypeEnum.FrameN:
                 case ResponseTypeEnum.FrameVY:
                 case ResponseTypeEnum.FrameVZ:
@@ -262,7 +262,7 @@ namespace ModelManagement
                 case ResponseTypeEnum.SigmaMainCompressionStress:
                 case ResponseTypeEnum.VonMisesStress:
                     // The stress tensor of the quad's mid-surface at its centroid.
-                    return e is Quad q ? q.GetTensorValue(2, q.G, ResponseType) : (float?)null;
+                    return e is Quad q ? q.GetTensorValue(2, q.G, ResponseType) : null;
                 default:
                     return null;
             }
@@ -270,7 +270,7 @@ namespace ModelManagement
 
         static float? Component(double[] u, int i)
         {
-            return u.Length > i ? (float)u[i] : (float?)null;
+            return u.Length > i ? (float)u[i] : null;
         }
 
         /// <summary>

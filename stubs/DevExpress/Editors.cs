@@ -297,9 +297,9 @@ namespace DevExpress.XtraEditors
             {
                 decimal d;
                 if (s.Trim().Length == 0) return null;
-                return decimal.TryParse(s, NumberStyles.Any, CultureInfo.CurrentCulture, out d) ? (object)Clamp(d) : base.EditValue;
+                return decimal.TryParse(s, NumberStyles.Any, CultureInfo.CurrentCulture, out d) ? Clamp(d) : base.EditValue;
             }
-            return value is IConvertible ? (object)Clamp(Convert.ToDecimal(value, CultureInfo.InvariantCulture)) : value;
+            return value is IConvertible ? Clamp(Convert.ToDecimal(value, CultureInfo.InvariantCulture)) : value;
         }
         decimal Clamp(decimal d)
         {
@@ -359,7 +359,7 @@ namespace DevExpress.XtraEditors
         public new RepositoryItemCheckEdit Properties { get { return (RepositoryItemCheckEdit)base.Properties; } }
         CheckBox Box { get { return (CheckBox)InnerControl; } }
         public bool Checked { get { return EditValue is bool && (bool)EditValue; } set { EditValue = value; } }
-        public CheckState CheckState { get { return Box.CheckState; } set { EditValue = value == CheckState.Indeterminate ? null : (object)(value == CheckState.Checked); } }
+        public CheckState CheckState { get { return Box.CheckState; } set { EditValue = value == CheckState.Indeterminate ? null : (value == CheckState.Checked); } }
         public override string Text { get { return Properties.Caption; } set { Properties.Caption = value; } }
         public event EventHandler CheckedChanged;
         protected override void RaiseEditValueChanged()
@@ -374,7 +374,7 @@ namespace DevExpress.XtraEditors
             try { Box.CheckState = value is bool ? ((bool)value ? CheckState.Checked : CheckState.Unchecked) : CheckState.Indeterminate; }
             finally { updatingInner = false; }
         }
-        protected override object ReadValue() { return Box.CheckState == CheckState.Indeterminate ? null : (object)(Box.CheckState == CheckState.Checked); }
+        protected override object ReadValue() { return Box.CheckState == CheckState.Indeterminate ? null : (Box.CheckState == CheckState.Checked); }
         protected override void ApplyProperties()
         {
             Box.Text = Properties.Caption;
@@ -408,7 +408,7 @@ namespace DevExpress.XtraEditors
             {
                 string s = value as string;
                 DateTime d;
-                if (s != null) value = DateTime.TryParse(s, out d) ? (object)d : null;
+                if (s != null) value = DateTime.TryParse(s, out d) ? d : null;
                 base.EditValue = value;
             }
         }
@@ -422,7 +422,7 @@ namespace DevExpress.XtraEditors
             }
             finally { updatingInner = false; }
         }
-        protected override object ReadValue() { return Picker.Checked ? (object)Picker.Value : null; }
+        protected override object ReadValue() { return Picker.Checked ? Picker.Value : null; }
         protected override void ApplyProperties() { Picker.Enabled = !Properties.ReadOnly; }
     }
 

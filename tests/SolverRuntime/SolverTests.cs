@@ -256,7 +256,7 @@ namespace Tests.SolverRuntime
                     c.Nodes.Insert(new Node(4 * z + i + 1, new Vector3(i == 1 || i == 2 ? 1 : 0, i > 1 ? 1 : 0, z - 1)));
             c.Solids.Insert(new Solid { NodeKeys = new[] { 1, 2, 3, 4, 5, 6, 7, 8 }, MaterialKey = 4 });
             c.Restraints.Insert(new Restraint { NodeKeys = new[] { 1, 2 }, Restrained = Enumerable.Repeat(true, 6).ToArray() });
-            ComputationalElement top = wall ? (ComputationalElement)new Quad { NodeKeys = new[] { 5, 8, 12, 9 }, Thickness = new[] { 0.5f, 0.5f, 0.5f, 0.5f }, MaterialKey = 3 }
+            ComputationalElement top = wall ? new Quad { NodeKeys = new[] { 5, 8, 12, 9 }, Thickness = new[] { 0.5f, 0.5f, 0.5f, 0.5f }, MaterialKey = 3 }
                 : new Solid { NodeKeys = new[] { 5, 6, 7, 8, 9, 10, 11, 12 }, MaterialKey = 4 };
             if (top is Quad q)
                 c.Quads.Insert(q);
