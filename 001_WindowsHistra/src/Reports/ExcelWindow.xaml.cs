@@ -37,7 +37,7 @@ namespace WindowsHistra.Reports
 
 		private String _pathUserDir;
 		private String _pathSessionDir;
-		FooViewModel root;
+		ReportTreeItemViewModel root;
 		private SortedList<Int32, Objects.Analyses.Analysis> _analyses;
 		#endregion Variables
 
@@ -72,46 +72,46 @@ namespace WindowsHistra.Reports
 
 		public void InitTreeView()
 		{
-			FooViewModel Project = new FooViewModel("Report", true) { IsInitiallySelected = true};
+			ReportTreeItemViewModel Project = new ReportTreeItemViewModel("Report", true) { IsInitiallySelected = true};
 			#region INPUT
-			Project.Children.Add( new FooViewModel("Input", true)
+			Project.Children.Add( new ReportTreeItemViewModel("Input", true)
 										 {
-											 Children ={ new FooViewModel("Elements", true)
+											 Children ={ new ReportTreeItemViewModel("Elements", true)
 															 {
-																 Children = {	new FooViewModel(ReportTableEnum.InputNodiElem, _model.Collections.Nodes.Count > 0),
-																				new FooViewModel(ReportTableEnum.InputQuadElem, _model.Collections.Quads.Count > 0),
-																				new FooViewModel(ReportTableEnum.InputVertexElem, _model.Collections.Vertices.Count > 0),
-																				new FooViewModel(ReportTableEnum.InputSolidElem, _model.Collections.Solids.Count > 0),
-																				new FooViewModel(ReportTableEnum.InputFiberElem, _model.Collections.Fibers.Count > 0),
-																				new FooViewModel(ReportTableEnum.InputTrussElem, _model.Collections.Truss.Count > 0),
-																				new FooViewModel(ReportTableEnum.InputFrameElem, _model.Collections.Frames.Count > 0),	
-																				new FooViewModel(ReportTableEnum.InputTieContactiClu,_model.Collections.Restraints.Collection.Select(x => x).Where(x => x.Value.GetAs<Objects.Restraint>().Type == TypeRestraintEnum.Support).Select(x => x).Count()>0),
-																				new FooViewModel(ReportTableEnum.InputTieContactiSlu,_model.Collections.Restraints.Collection.Select(x => x).Where(x => x.Value.GetAs<Objects.Restraint>().Type == TypeRestraintEnum.Friction).Select(x => x).Count()>0)
+																 Children = {	new ReportTreeItemViewModel(ReportTableEnum.InputNodiElem, _model.Collections.Nodes.Count > 0),
+																				new ReportTreeItemViewModel(ReportTableEnum.InputQuadElem, _model.Collections.Quads.Count > 0),
+																				new ReportTreeItemViewModel(ReportTableEnum.InputVertexElem, _model.Collections.Vertices.Count > 0),
+																				new ReportTreeItemViewModel(ReportTableEnum.InputSolidElem, _model.Collections.Solids.Count > 0),
+																				new ReportTreeItemViewModel(ReportTableEnum.InputFiberElem, _model.Collections.Fibers.Count > 0),
+																				new ReportTreeItemViewModel(ReportTableEnum.InputTrussElem, _model.Collections.Truss.Count > 0),
+																				new ReportTreeItemViewModel(ReportTableEnum.InputFrameElem, _model.Collections.Frames.Count > 0),	
+																				new ReportTreeItemViewModel(ReportTableEnum.InputTieContactiClu,_model.Collections.Restraints.Collection.Select(x => x).Where(x => x.Value.GetAs<Objects.Restraint>().Type == TypeRestraintEnum.Support).Select(x => x).Count()>0),
+																				new ReportTreeItemViewModel(ReportTableEnum.InputTieContactiSlu,_model.Collections.Restraints.Collection.Select(x => x).Where(x => x.Value.GetAs<Objects.Restraint>().Type == TypeRestraintEnum.Friction).Select(x => x).Count()>0)
 																			   }
 															 },
-			                                               new FooViewModel("Materials", true)
+			                                               new ReportTreeItemViewModel("Materials", true)
 															 {
-																 Children = {	new FooViewModel(ReportTableEnum.InputMatFC ,ModelOperations.HasTemplates(_model.Collections,PurposeTypeEnum.ForceConcrete)),
-																				new FooViewModel(ReportTableEnum.InputMatSteel ,ModelOperations.HasTemplates(_model.Collections,PurposeTypeEnum.ForceSteel)),
-																				new FooViewModel(ReportTableEnum.InputMatSection ,ModelOperations.HasTemplates(_model.Collections,PurposeTypeEnum.ForceSectios))
+																 Children = {	new ReportTreeItemViewModel(ReportTableEnum.InputMatFC ,ModelOperations.HasTemplates(_model.Collections,PurposeTypeEnum.ForceConcrete)),
+																				new ReportTreeItemViewModel(ReportTableEnum.InputMatSteel ,ModelOperations.HasTemplates(_model.Collections,PurposeTypeEnum.ForceSteel)),
+																				new ReportTreeItemViewModel(ReportTableEnum.InputMatSection ,ModelOperations.HasTemplates(_model.Collections,PurposeTypeEnum.ForceSectios))
 			                                                               }
 			                                                 },		
-			                                               new FooViewModel("Loads", true)
+			                                               new ReportTreeItemViewModel("Loads", true)
 														     {
-																 Children = {	new FooViewModel(ReportTableEnum.InputLoadsForceLoads,_model.Collections.LoadElements.Count>0),
-																				new FooViewModel(ReportTableEnum.InputLoadsLinearForce ,ModelOperations.HasTemplates(_model.Collections,PurposeTypeEnum.LoadForceLinear)),
-			                                                                    new FooViewModel(ReportTableEnum.InputLoadsTemperature ,ModelOperations.HasTemplates(_model.Collections,PurposeTypeEnum.LoadTemperature)),
-			                                                                    new FooViewModel(ReportTableEnum.InputLoadsPrecodedDisplacements ,ModelOperations.HasTemplates(_model.Collections,PurposeTypeEnum.LoadPrecoveredDisplacement)),
-			                                                                    new FooViewModel(ReportTableEnum.InputLoadsElementsRigidWeightLoads,ModelOperations.HasTemplates(_model.Collections,PurposeTypeEnum.ForceRigidElementWeight)),
-																				new FooViewModel(ReportTableEnum.InputLoadsLinearInertia,true),
-																				new FooViewModel(ReportTableEnum.InputLoadsConcentratedInertia,true)																				
+																 Children = {	new ReportTreeItemViewModel(ReportTableEnum.InputLoadsForceLoads,_model.Collections.LoadElements.Count>0),
+																				new ReportTreeItemViewModel(ReportTableEnum.InputLoadsLinearForce ,ModelOperations.HasTemplates(_model.Collections,PurposeTypeEnum.LoadForceLinear)),
+			                                                                    new ReportTreeItemViewModel(ReportTableEnum.InputLoadsTemperature ,ModelOperations.HasTemplates(_model.Collections,PurposeTypeEnum.LoadTemperature)),
+			                                                                    new ReportTreeItemViewModel(ReportTableEnum.InputLoadsPrecodedDisplacements ,ModelOperations.HasTemplates(_model.Collections,PurposeTypeEnum.LoadPrecoveredDisplacement)),
+			                                                                    new ReportTreeItemViewModel(ReportTableEnum.InputLoadsElementsRigidWeightLoads,ModelOperations.HasTemplates(_model.Collections,PurposeTypeEnum.ForceRigidElementWeight)),
+																				new ReportTreeItemViewModel(ReportTableEnum.InputLoadsLinearInertia,true),
+																				new ReportTreeItemViewModel(ReportTableEnum.InputLoadsConcentratedInertia,true)																				
 																			   }
 			                                                 },
-											new FooViewModel("Analyses", true)
+											new ReportTreeItemViewModel("Analyses", true)
 														     {
-																 Children = {	new FooViewModel(ReportTableEnum.InputAnalysesAnalysis,true),
-																				new FooViewModel(ReportTableEnum.InputAnalysesModelCombination ,true),
-			                                                                    new FooViewModel(ReportTableEnum.InputAnalysesConstraints ,_model.Collections.ModelPoints.Count>0)
+																 Children = {	new ReportTreeItemViewModel(ReportTableEnum.InputAnalysesAnalysis,true),
+																				new ReportTreeItemViewModel(ReportTableEnum.InputAnalysesModelCombination ,true),
+			                                                                    new ReportTreeItemViewModel(ReportTableEnum.InputAnalysesConstraints ,_model.Collections.ModelPoints.Count>0)
 			                                                                    
 																			   }
 			                                                 }
@@ -127,48 +127,48 @@ namespace WindowsHistra.Reports
 				Boolean nonLinearAnalysesExecuted = _model.Collections.GetNonLinearAnalysesExecuted().Count > 0;
 				Boolean modalAnalysesExecuted =_model.Collections.GetModalAnalysesExecuted().Count > 0;
 
-				Project.Children.Add(new FooViewModel("Output", true)
+				Project.Children.Add(new ReportTreeItemViewModel("Output", true)
 											 {
-												 Children ={ new FooViewModel ("Structure", true)
+												 Children ={ new ReportTreeItemViewModel ("Structure", true)
 																 {
-																	 Children = {	new FooViewModel(ReportTableEnum.OutputStructureNonLinear, nonLinearAnalysesExecuted),
-																					new FooViewModel(ReportTableEnum.OutputStructureModal,modalAnalysesExecuted)
+																	 Children = {	new ReportTreeItemViewModel(ReportTableEnum.OutputStructureNonLinear, nonLinearAnalysesExecuted),
+																					new ReportTreeItemViewModel(ReportTableEnum.OutputStructureModal,modalAnalysesExecuted)
 																				}
 																 },
-				                                            new FooViewModel("Elements", modalAnalysesExecuted || nonLinearAnalysesExecuted)
+				                                            new ReportTreeItemViewModel("Elements", modalAnalysesExecuted || nonLinearAnalysesExecuted)
 																	{
-																		Children ={ new FooViewModel("Nodes", (modalAnalysesExecuted || nonLinearAnalysesExecuted) && _model.Collections.Nodes.Count > 0)
+																		Children ={ new ReportTreeItemViewModel("Nodes", (modalAnalysesExecuted || nonLinearAnalysesExecuted) && _model.Collections.Nodes.Count > 0)
 																						{
-																							Children = { new FooViewModel(ReportTableEnum.OutputElementsNodes, (modalAnalysesExecuted || nonLinearAnalysesExecuted) && _model.Collections.Nodes.Count > 0)}
+																							Children = { new ReportTreeItemViewModel(ReportTableEnum.OutputElementsNodes, (modalAnalysesExecuted || nonLinearAnalysesExecuted) && _model.Collections.Nodes.Count > 0)}
 																						},
-																					new FooViewModel("Quad", nonLinearAnalysesExecuted && _model.Collections.Quads.Count > 0)
+																					new ReportTreeItemViewModel("Quad", nonLinearAnalysesExecuted && _model.Collections.Quads.Count > 0)
 																							{
-																								Children = {	new FooViewModel(ReportTableEnum.OutputElementsQuadStresses, (modalAnalysesExecuted || nonLinearAnalysesExecuted) && _model.Collections.Quads.Count > 0),
-																												new FooViewModel(ReportTableEnum.OutputElementsQuadForces,(modalAnalysesExecuted || nonLinearAnalysesExecuted) && _model.Collections.Quads.Count > 0),
-																												new FooViewModel(ReportTableEnum.OutputElementsQuadStrains,nonLinearAnalysesExecuted && _model.Collections.Quads.Count > 0),
-																												new FooViewModel(ReportTableEnum.OutputElementsQuadReinforcementArea,nonLinearAnalysesExecuted && _model.Collections.Quads.Count > 0),
-																												new FooViewModel(ReportTableEnum.OutputElementsQuadDivergences,nonLinearAnalysesExecuted && _model.Collections.Quads.Count > 0)
+																								Children = {	new ReportTreeItemViewModel(ReportTableEnum.OutputElementsQuadStresses, (modalAnalysesExecuted || nonLinearAnalysesExecuted) && _model.Collections.Quads.Count > 0),
+																												new ReportTreeItemViewModel(ReportTableEnum.OutputElementsQuadForces,(modalAnalysesExecuted || nonLinearAnalysesExecuted) && _model.Collections.Quads.Count > 0),
+																												new ReportTreeItemViewModel(ReportTableEnum.OutputElementsQuadStrains,nonLinearAnalysesExecuted && _model.Collections.Quads.Count > 0),
+																												new ReportTreeItemViewModel(ReportTableEnum.OutputElementsQuadReinforcementArea,nonLinearAnalysesExecuted && _model.Collections.Quads.Count > 0),
+																												new ReportTreeItemViewModel(ReportTableEnum.OutputElementsQuadDivergences,nonLinearAnalysesExecuted && _model.Collections.Quads.Count > 0)
 																												}
 																							},
-																				new FooViewModel("Vertex", nonLinearAnalysesExecuted && _model.Collections.Vertices.Count > 0)
+																				new ReportTreeItemViewModel("Vertex", nonLinearAnalysesExecuted && _model.Collections.Vertices.Count > 0)
 																						{
-																							Children = {	new FooViewModel(ReportTableEnum.OutputElementsVertexStresses, (modalAnalysesExecuted || nonLinearAnalysesExecuted) && _model.Collections.Vertices.Count > 0),
-																											new FooViewModel(ReportTableEnum.OutputElementsVertexForces, (modalAnalysesExecuted || nonLinearAnalysesExecuted) && _model.Collections.Vertices.Count > 0),
-																											new FooViewModel(ReportTableEnum.OutputElementsVertexStrains, nonLinearAnalysesExecuted && _model.Collections.Vertices.Count > 0),
-																											new FooViewModel(ReportTableEnum.OutputElementsVertexDivergences, nonLinearAnalysesExecuted && _model.Collections.Vertices.Count > 0)
+																							Children = {	new ReportTreeItemViewModel(ReportTableEnum.OutputElementsVertexStresses, (modalAnalysesExecuted || nonLinearAnalysesExecuted) && _model.Collections.Vertices.Count > 0),
+																											new ReportTreeItemViewModel(ReportTableEnum.OutputElementsVertexForces, (modalAnalysesExecuted || nonLinearAnalysesExecuted) && _model.Collections.Vertices.Count > 0),
+																											new ReportTreeItemViewModel(ReportTableEnum.OutputElementsVertexStrains, nonLinearAnalysesExecuted && _model.Collections.Vertices.Count > 0),
+																											new ReportTreeItemViewModel(ReportTableEnum.OutputElementsVertexDivergences, nonLinearAnalysesExecuted && _model.Collections.Vertices.Count > 0)
 																										  }
 																						},
-																					new FooViewModel("Restraints", nonLinearAnalysesExecuted && _model.Collections.Restraints.Count > 0)
+																					new ReportTreeItemViewModel("Restraints", nonLinearAnalysesExecuted && _model.Collections.Restraints.Count > 0)
 																							{
-																								Children = { new FooViewModel(ReportTableEnum.OutputElementsRestraints, nonLinearAnalysesExecuted && _model.Collections.Restraints.Count > 0)}
+																								Children = { new ReportTreeItemViewModel(ReportTableEnum.OutputElementsRestraints, nonLinearAnalysesExecuted && _model.Collections.Restraints.Count > 0)}
 																							},
-																					new FooViewModel("Interface", nonLinearAnalysesExecuted && _model.Collections.Interfaces.Count > 0)
+																					new ReportTreeItemViewModel("Interface", nonLinearAnalysesExecuted && _model.Collections.Interfaces.Count > 0)
 																							{
-																								Children = { new FooViewModel( ReportTableEnum.OutputElementsInterface, nonLinearAnalysesExecuted && _model.Collections.Interfaces.Count > 0)}
+																								Children = { new ReportTreeItemViewModel( ReportTableEnum.OutputElementsInterface, nonLinearAnalysesExecuted && _model.Collections.Interfaces.Count > 0)}
 																							},
-						                                            new FooViewModel("Truss", nonLinearAnalysesExecuted && _model.Collections.Truss.Count > 0)
+						                                            new ReportTreeItemViewModel("Truss", nonLinearAnalysesExecuted && _model.Collections.Truss.Count > 0)
 																							{
-																								Children = { new FooViewModel(ReportTableEnum.OutputElementsTruss, nonLinearAnalysesExecuted && _model.Collections.Truss.Count > 0)}
+																								Children = { new ReportTreeItemViewModel(ReportTableEnum.OutputElementsTruss, nonLinearAnalysesExecuted && _model.Collections.Truss.Count > 0)}
 																							}
 																	
 													   }
@@ -181,7 +181,7 @@ namespace WindowsHistra.Reports
 			// branch, is present when it runs.
 			Project.Initialize();
 
-			tree.ItemsSource = new List<FooViewModel> { Project };
+			tree.ItemsSource = new List<ReportTreeItemViewModel> { Project };
 
             tree.Focus();
 		}
@@ -289,7 +289,7 @@ namespace WindowsHistra.Reports
 			this._suspendEvents = false;
 			// The tree's only item is the Project node set in InitTreeView; ButtonExport_Click
 			// walks its children through this field.
-			root = tree.Items[0] as FooViewModel;
+			root = tree.Items[0] as ReportTreeItemViewModel;
 		}
 
 		private void Window_SizeChanged(object sender, SizeChangedEventArgs e)
@@ -351,11 +351,11 @@ namespace WindowsHistra.Reports
 		/// list but their children are still visited. OutputSelected becomes true once any output
 		/// table is ticked.
 		/// </summary>
-		private void GetTabs(List<FooViewModel> Children, ref List<ReportTableEnum> tabsSelected, ref List<ReportTableEnum> tabsNotSelected, ref bool OutputSelected)
+		private void GetTabs(List<ReportTreeItemViewModel> Children, ref List<ReportTableEnum> tabsSelected, ref List<ReportTableEnum> tabsNotSelected, ref bool OutputSelected)
 		{
 			for (int i = 0; i < Children.Count; i++)
 			{
-				FooViewModel child = Children[i];
+				ReportTreeItemViewModel child = Children[i];
 				if (child.IsEnabled)
 				{
 					if (child.ReportTable != ReportTableEnum.Null)

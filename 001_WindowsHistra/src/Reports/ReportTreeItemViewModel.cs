@@ -10,19 +10,19 @@ namespace WindowsHistra.Reports
     /// box. Checking a node checks its children; a group shows null when only some of its
     /// children are checked.
     /// </summary>
-    public class FooViewModel : INotifyPropertyChanged
+    public class ReportTreeItemViewModel : INotifyPropertyChanged
     {
         bool? _isChecked = false;
-        FooViewModel _parent;
+        ReportTreeItemViewModel _parent;
 
-        public FooViewModel(string name, bool isEnabled)
+        public ReportTreeItemViewModel(string name, bool isEnabled)
         {
             Name = name;
             IsEnabled = isEnabled;
-            Children = new List<FooViewModel>();
+            Children = new List<ReportTreeItemViewModel>();
         }
 
-        public FooViewModel(ReportTableEnum reportTable, bool isEnabled) : this(CustomConverter.GetReportSheetName(reportTable), isEnabled)
+        public ReportTreeItemViewModel(ReportTableEnum reportTable, bool isEnabled) : this(CustomConverter.GetReportSheetName(reportTable), isEnabled)
         {
             ReportTable = reportTable;
         }
@@ -31,14 +31,14 @@ namespace WindowsHistra.Reports
         public ReportTableEnum ReportTable { get; private set; } = ReportTableEnum.Null;
         public bool IsEnabled { get; private set; }
         public bool IsInitiallySelected { get; set; }
-        public List<FooViewModel> Children { get; private set; }
+        public List<ReportTreeItemViewModel> Children { get; private set; }
 
         /// <summary>
         /// Links the nodes below to their parents, once the tree is built.
         /// </summary>
         public void Initialize()
         {
-            foreach (FooViewModel child in Children)
+            foreach (ReportTreeItemViewModel child in Children)
             {
                 child._parent = this;
                 child.Initialize();
@@ -57,7 +57,7 @@ namespace WindowsHistra.Reports
                 return;
             _isChecked = value;
             if (updateChildren && _isChecked.HasValue)
-                foreach (FooViewModel c in Children)
+                foreach (ReportTreeItemViewModel c in Children)
                     c.SetIsChecked(_isChecked, true, false);
             if (updateParent && _parent != null)
                 _parent.VerifyCheckState();
