@@ -523,7 +523,7 @@ namespace WindowsHistra
 
             UtilityLibrary.XmlReaderUtility xmlRead = new UtilityLibrary.XmlReaderUtility(UtilityLibrary.XmlReaderUtility.LastFilesRecentlyOpenFilename);
             System.Windows.Media.ImageSource imgSrc;
-            imgSrc = (ImageSource)(ResourcesManager.ImageHelper.doGetImageSourceFromResource("WpfStyle", "Images/hrs_small.png")); 
+            imgSrc = ResourcesManager.ImageHelper.doGetImageSourceFromResource("WpfStyle", "Images/hrs_small.png"); 
             List<string> files = xmlRead.readAllLastFiles();
             foreach (string fileName in files) 
             {

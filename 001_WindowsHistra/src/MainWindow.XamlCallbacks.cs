@@ -41,10 +41,10 @@ namespace WindowsHistra {
             // The window's Name is set from its type name before InitWindow, so the texts are
             // looked up under this class name.
             this.Name = this.GetType().Name;
-            LanguageManager.Language.InitWindow((ContentControl)this);
+            LanguageManager.Language.InitWindow(this);
             // The toolbar is a separate control, so it is initialised on its own, and only once it
             // exists.
-            if (this.ToolBarControl != null) LanguageManager.Language.InitWindow((ContentControl)this.ToolBarControl);
+            if (this.ToolBarControl != null) LanguageManager.Language.InitWindow(this.ToolBarControl);
 
             XMLdocManager doc = new XMLdocManager();
             doc.ReadXMLdoc();

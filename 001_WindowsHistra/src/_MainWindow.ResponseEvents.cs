@@ -205,7 +205,7 @@ namespace WindowsHistra
                         _XNAcontrols.XNAcontrols[_ActiveWindowKey].LastResponseAnalysisKey,
                         _XNAcontrols.XNAcontrols[_ActiveWindowKey].LastResponseCombinationKey,
                         _XNAcontrols.XNAcontrols[_ActiveWindowKey].LastResponseStep,
-                        _XNAcontrols.XNAcontrols[_ActiveWindowKey], (Objects.Element)ModelSelector.FirstElementSelected(), tag);
+                        _XNAcontrols.XNAcontrols[_ActiveWindowKey], ModelSelector.FirstElementSelected(), tag);
                     // CanShow lets the window itself veto showing, for example when it has no data
                     // to display.
                     if (resp.CanShow)
@@ -262,7 +262,7 @@ namespace WindowsHistra
                     {
                         // Reads the first selected element and its KeyGroupObjects directly;
                         // nothing is shown when no element is selected.
-                        var element = (Objects.Element)ModelSelector.FirstElementSelected();
+                        var element = ModelSelector.FirstElementSelected();
                         if (element == null)
                             return;
                         // Group keys are refreshed before the lookup so KeyGroupObjects points at

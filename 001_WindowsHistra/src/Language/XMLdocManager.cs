@@ -1341,7 +1341,7 @@ namespace WindowsHistra.Language
 								ListView it2 = (ListView)((object)it);
 								// A header scan comes first, so that a control element is opened
 								// only when at least one column or tab has real text.
-								if (it2.View != null && (it2.View is GridView) && ((GridView)((GridView)it2.View)).Columns != null)
+								if (it2.View != null && (it2.View is GridView) && ((GridView)it2.View).Columns != null)
 								{
 									bool trovato = false;
 									foreach (GridViewColumn gridViewColumn in ((GridView)it2.View).Columns)

@@ -98,10 +98,10 @@ namespace WindowsHistra.Response
                 .FirstOrDefault();
             if (a is Frame)
             {
-                var frameSelected = a as Frame;
+                var frameSelected = a;
                 _el = frameSelected;
 
-                var fs = _collections.FrameSections.Get(frameSelected.SectionKeys.First()) as FrameSection;
+                var fs = _collections.FrameSections.Get(frameSelected.SectionKeys.First());
                 // The window works on a clone of the first section's status, not on the status
                 // object held by the section.
                 _FrameSectionStatusSelected = fs.Status.Clone() as FrameSectionState;
@@ -241,7 +241,7 @@ namespace WindowsHistra.Response
             // Only fiber sections have a fiber map and fiber histories. For other sections the
             // fiber pane and the section plot rows collapse to zero height, so the section
             // response graph gets the full column.
-            if (_collections.FrameSections.Get(_FrameSectionStatusSelected.ParentKey) as FrameSection
+            if (_collections.FrameSections.Get(_FrameSectionStatusSelected.ParentKey)
                 is FiberFrameSection)
             {
                 GridControlGrapichsUserControlFiberResponse.Visibility = Visibility.Visible;
@@ -315,7 +315,7 @@ namespace WindowsHistra.Response
 				double offsetOrdinateE3 = minOrdinate*0.05;
 				for (int el = 0; el < Num; el++)
 				{
-                    FrameSection frame_el = _collections.FrameSections.Get(_el.SectionKeys[el]) as FrameSection;
+                    FrameSection frame_el = _collections.FrameSections.Get(_el.SectionKeys[el]);
                     // With no section chosen yet, the first section becomes the selection at index
                     // 0.
                     if (_FrameSectionStatusSelected == null)
@@ -871,7 +871,7 @@ namespace WindowsHistra.Response
                 return;
 
             LabelSection.Content = id;
-            FrameSection ss = _collections.FrameSections.Get(spr.ParentKey) as FrameSection;
+            FrameSection ss = _collections.FrameSections.Get(spr.ParentKey);
             LabelSection.Content += ", Local abscissa X = " + ss.Abscissa + " cm";
         }
 

@@ -33,7 +33,7 @@ namespace WindowsHistra.Response
                 Objects.Frame frame2 = frame as Objects.Frame;
                 // The frame's ParentKey is the key of the geometry frame that owns it; the values
                 // shown belong to that geometry frame.
-                GeometryFrame LinearMemberLine = ((Element)Collections.GeometryFrames.Get(frame2.ParentKey)).GetAs<Objects.GeometryFrame>();
+                GeometryFrame LinearMemberLine = Collections.GeometryFrames.Get(frame2.ParentKey).GetAs<Objects.GeometryFrame>();
 
                 ShowValues(Collections, LinearMemberLine);
             }
@@ -52,8 +52,8 @@ namespace WindowsHistra.Response
         /// </summary>
         private void ShowValues(Collections Collections, GeometryFrame gf)
         {
-            Objects.Frame tr = ((Element)Collections.Frames.Get(gf.FrameKeys.First())).GetAs<Objects.Frame>();
-            Objects.Frame tl = ((Element)Collections.Frames.Get(gf.FrameKeys.Last())).GetAs<Objects.Frame>();
+            Objects.Frame tr = Collections.Frames.Get(gf.FrameKeys.First()).GetAs<Objects.Frame>();
+            Objects.Frame tl = Collections.Frames.Get(gf.FrameKeys.Last()).GetAs<Objects.Frame>();
 
             // Force components are read from F in the order 8, 0, 4 at the start end and 9, 2, 6
             // at the other; keep the two lines in step if F's layout changes.

@@ -88,10 +88,10 @@ namespace WindowsHistra.Response
                     {
                         // Plain interfaces are tried first. Multi-frame interfaces (InterfaceMF)
                         // are looked at only when no Interface is selected.
-                        el = ((ElementCollection<Interface>)ModelSelector.CollectionsDirectSelected.Interfaces).Collection.FirstOrDefault().Value;
+                        el = ModelSelector.CollectionsDirectSelected.Interfaces.Collection.FirstOrDefault().Value;
                         if (el == null)
                         {
-                            el = ((ElementCollection<InterfaceMF>)ModelSelector.CollectionsDirectSelected.InterfacesMF).Collection.FirstOrDefault().Value;
+                            el = ModelSelector.CollectionsDirectSelected.InterfacesMF.Collection.FirstOrDefault().Value;
                         }
                     }
                     break;
@@ -239,7 +239,7 @@ namespace WindowsHistra.Response
                     _el = fr.Clone<Frame>();
                     Objects.Section.FrameSection sec;
                     // Only the first section key of the frame decides whether it can be shown.
-                    sec = _collections.FrameSections.Get(fr.SectionKeys.First()) as Objects.Section.FrameSection;
+                    sec = _collections.FrameSections.Get(fr.SectionKeys.First());
                     if (sec is PlasticFrameSection)
                     {
                         this.CanShow = true;

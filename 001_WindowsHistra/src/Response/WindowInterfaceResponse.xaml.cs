@@ -121,7 +121,7 @@ namespace WindowsHistra.Response
                 // The element is cloned because the step handler passes `_el` by ref to
                 // `UpdateSpringStates`, which refreshes its springs for other steps; the model's
                 // own element is not touched.
-                _el = (iface as Element).Clone<Interface>();
+                _el = iface.Clone<Interface>();
                 switch (_responseType)
                 {
                     case UtilityLibrary.Tipi.ResponseTypeEnum.Trasv_1:
@@ -162,7 +162,7 @@ namespace WindowsHistra.Response
             else if (obj is InterfaceMF)
             {
                 InterfaceMF iface = (obj as InterfaceMF);
-                _el = (iface as Element).Clone<InterfaceMF>();
+                _el = iface.Clone<InterfaceMF>();
                 switch (_responseType)
                 {
                     case UtilityLibrary.Tipi.ResponseTypeEnum.Trasv_1:
@@ -192,15 +192,15 @@ namespace WindowsHistra.Response
             else if (obj is Truss)
             {
                 Truss truss = (obj as Truss);
-                _el = (truss as Element).Clone<Truss>();
+                _el = truss.Clone<Truss>();
                 _selectedSpring = truss.Spring;
                 _canShow = true;
             }
             else if (obj is Objects.Frame)
             {
                 Objects.Frame frame = (obj as Objects.Frame);
-                _el = (frame as Element).Clone<Objects.Frame>();
-                FrameSection fit = (_collections.FrameSections.Get(frame.SectionKeys.First()) as FrameSection);
+                _el = frame.Clone<Objects.Frame>();
+                FrameSection fit = _collections.FrameSections.Get(frame.SectionKeys.First());
                 // Only plastic frame sections carry springs. Index 0 is used for tension and 1 for
                 // compression; `PhaseStatus` leaves `_selectedSpring` unset.
                 if (fit is Section.PlasticFrameSection)
@@ -216,7 +216,7 @@ namespace WindowsHistra.Response
             else if (obj is Quad)
             {
                 Quad quad = (obj as Quad);
-                _el = (quad as Element).Clone<Quad>();
+                _el = quad.Clone<Quad>();
                 _selectedSpring = quad.Spring;
                 _canShow = true;
             }
@@ -395,7 +395,7 @@ namespace WindowsHistra.Response
                 case UtilityLibrary.Tipi.ResponseTypeEnum.PhaseStatus:
                     this.Title = "Frame " + _el.Key.ToString();
                     Objects.Frame frame = (_el as Objects.Frame);
-                    FrameSection fit = (_collections.FrameSections.Get(frame.SectionKeys.First()) as FrameSection);
+                    FrameSection fit = _collections.FrameSections.Get(frame.SectionKeys.First());
                     if (fit is Section.PlasticFrameSection)
                     {
                         Section.PlasticFrameSection pfit = (fit as Section.PlasticFrameSection);
@@ -765,9 +765,9 @@ namespace WindowsHistra.Response
                         Objects.Interface iface = (_el as Objects.Interface);
                         Objects.Restraint rest = null;
                         if (iface.ParentTypeElement1 == Tipi.ElementTypeEnum.Restraint)
-                            rest = (_collections.Restraints.Get(iface.ParentElementKey1) as Objects.Restraint);
+                            rest = _collections.Restraints.Get(iface.ParentElementKey1);
                         else if (iface.ParentTypeElement2 == Tipi.ElementTypeEnum.Restraint)
-                            rest = (_collections.Restraints.Get(iface.ParentElementKey2) as Objects.Restraint);
+                            rest = _collections.Restraints.Get(iface.ParentElementKey2);
                         if (rest != null && _collections.Templates.ContainsKey(rest.MaterialKey))
                         {
                             Objects.Material.GeotecnicalMaterial geomat = (_collections.Templates[rest.MaterialKey] as Objects.Material.GeotecnicalMaterial);

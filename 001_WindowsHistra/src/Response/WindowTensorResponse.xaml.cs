@@ -266,7 +266,7 @@ namespace WindowsHistra.Response
                     // corners, not at the corners themselves.
                     p2 /= 4.0f; //average
                     p3 = GetVector3(p2);
-                    float value = q.GetTensorValue((int)_face, p3, _ResponseType);
+                    float value = q.GetTensorValue(_face, p3, _ResponseType);
                     // The colour is picked from the value in base units against the map limits in
                     // Patch, so this must happen before the unit conversion below.
                     color = CustomConverter.GetSystemDrawingColorFromXnaColor(

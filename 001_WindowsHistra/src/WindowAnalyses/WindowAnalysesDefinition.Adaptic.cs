@@ -559,10 +559,10 @@ namespace WindowsHistra.WindowAnalyses
                         {
                             // If the stored point key no longer resolves, the analysis master
                             // point is used for the displayed name.
-                            Objects.Analyses.ModelPoint ctrlmp = this._collections.ModelPoints.Get(item.ModelPointKey) as Objects.Analyses.ModelPoint;
+                            Objects.Analyses.ModelPoint ctrlmp = this._collections.ModelPoints.Get(item.ModelPointKey);
                             if (ctrlmp == null)
                             {
-                                ctrlmp = this._collections.ModelPoints.Get(aa.MasterPoint) as Objects.Analyses.ModelPoint;
+                                ctrlmp = this._collections.ModelPoints.Get(aa.MasterPoint);
                             }
                             item.ModelPointName = ctrlmp.ToString();
                             item.DirectionName = item.Direction.ToString();
@@ -602,7 +602,7 @@ namespace WindowsHistra.WindowAnalyses
                 for (int i = aa.ActiveModelPoints.Count - 1; i >= 0; i--)
                 {
                     int key = aa.ActiveModelPoints.Keys[i];
-                    Objects.Analyses.ModelPoint item1 = this._collections.ModelPoints.Get(key) as Objects.Analyses.ModelPoint;
+                    Objects.Analyses.ModelPoint item1 = this._collections.ModelPoints.Get(key);
                     if (item1 != null)
                     {
                         // Only points flagged true in ActiveModelPoints are offered.

@@ -230,7 +230,7 @@ namespace WindowsHistra.WindowAnalyses
             if (openFileDialog1.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 // The lists read from the file are not used after this call.
-                ReadTXT((string)openFileDialog1.FileName, out List<double> _listLocalTime,  out List<double> _listAcc);
+                ReadTXT(openFileDialog1.FileName, out List<double> _listLocalTime,  out List<double> _listAcc);
             }
         }
         internal void ReadTXT(string filepath, out List<double> _listTime, out List<double> _listAcc)

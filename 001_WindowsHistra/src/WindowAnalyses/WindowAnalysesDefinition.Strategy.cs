@@ -70,7 +70,7 @@ namespace WindowsHistra.WindowAnalyses
             _gridModelPointsElementSource = new List<GridModelPointElementItem>();
             foreach (KeyValuePair<int, bool> pair in an.ActiveModelPoints)
             {
-                ModelPoint mp = _collections.ModelPoints.Get(pair.Key) as ModelPoint;
+                ModelPoint mp = _collections.ModelPoints.Get(pair.Key);
                 if (mp == null) continue;
                 _gridModelPointsElementSource.Add(new GridModelPointElementItem { Active = pair.Value, Id = mp.Key, Description = mp.ToString() });
             }

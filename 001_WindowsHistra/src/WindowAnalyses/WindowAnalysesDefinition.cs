@@ -207,7 +207,7 @@ namespace WindowsHistra.WindowAnalyses
             for (var i = an.ActiveModelPoints.Count - 1; i >= 0; i--)
             {
                 var pointKey = an.ActiveModelPoints.Keys[i];
-                var mp = _collections.ModelPoints.Get(pointKey) as ModelPoint;
+                var mp = _collections.ModelPoints.Get(pointKey);
                 // Keys with no ModelPoint in the collection, or flagged inactive, are skipped and
                 // get no combo entry.
                 if (mp == null) continue;
@@ -445,7 +445,7 @@ namespace WindowsHistra.WindowAnalyses
             for (var i = an.ActiveModelPoints.Count - 1; i >= 0; i--)
             {
                 var pointKey = an.ActiveModelPoints.Keys[i];
-                var mp = _collections.ModelPoints.Get(pointKey) as ModelPoint;
+                var mp = _collections.ModelPoints.Get(pointKey);
                 if (mp == null) continue;
                 if (!an.ActiveModelPoints.Values[i]) continue;
                 var cmItem = new ComboBoxItem {Content = mp.ToString(), Tag = mp};

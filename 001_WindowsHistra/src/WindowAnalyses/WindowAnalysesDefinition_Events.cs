@@ -503,7 +503,7 @@ namespace WindowsHistra.WindowAnalyses
             for (int i = an.ActiveModelPoints.Count - 1; i >= 0; i--)
             {
                 int key = an.ActiveModelPoints.Keys[i];
-                ModelPoint mp = _collections.ModelPoints.Get(key) as ModelPoint;
+                ModelPoint mp = _collections.ModelPoints.Get(key);
                 if (mp != null)
                 {
                     if (an.ActiveModelPoints[key])

@@ -641,7 +641,7 @@ namespace WindowsHistra.WindowAnalyses
             SetSize();
             try
             {
-                this.Dispatcher.Invoke((System.Action)(() =>
+                this.Dispatcher.Invoke(() =>
                 {
 
                     switch (graphDataType)
@@ -657,7 +657,7 @@ namespace WindowsHistra.WindowAnalyses
                         default:
                             break;
                     }
-                }));
+                });
             }
             catch
             {
@@ -1400,12 +1400,12 @@ namespace WindowsHistra.WindowAnalyses
             public AnalysisMethodEnum Method;
             public override void DoWork(WindowSolver window, Dispatcher dispatcher)
             {
-                dispatcher.Invoke((Action)(() =>
+                dispatcher.Invoke(() =>
                 {
                     window.NewGraphStatic(AnKey, Combination, Name, Dir, Method);
                     window.graphDataType = GraphDataType.Static;
                     window.lastDir = Dir;
-                }));
+                });
             }
         }
 
@@ -1417,12 +1417,12 @@ namespace WindowsHistra.WindowAnalyses
             public DirectionEnum Dir;
             public override void DoWork(WindowSolver window, Dispatcher dispatcher)
             {
-                dispatcher.Invoke((Action)(() =>
+                dispatcher.Invoke(() =>
                 {
                     window.UpdateGraphStaticAnalysis(step, Time, Val, Dir);
                     window.graphDataType = GraphDataType.Static;
                     window.lastDir = Dir;
-                }));
+                });
             }
         }
 
@@ -1434,11 +1434,11 @@ namespace WindowsHistra.WindowAnalyses
 
             public override void DoWork(WindowSolver window, Dispatcher dispatcher)
             {
-                dispatcher.Invoke((Action)(() =>
+                dispatcher.Invoke(() =>
                 {
                     window.NewGraphDynamic(AnKey, Combination, Name);
                     window.graphDataType = GraphDataType.Dynamic;
-                }));
+                });
             }
         }
 
@@ -1454,11 +1454,11 @@ namespace WindowsHistra.WindowAnalyses
             public double Fz;
             public override void DoWork(WindowSolver window, Dispatcher dispatcher)
             {
-                dispatcher.Invoke((Action)(() =>
+                dispatcher.Invoke(() =>
                 {
                     window.UpdateGraphDynamicAnalysis(step, Time, Ux, Uy, Uz, Fx, Fy, Fz);
                     window.graphDataType = GraphDataType.Dynamic;
-                }));
+                });
             }
         }
         private void UpdateGraphStaticAnalysis(int step, double Time, double[] Val, DirectionEnum Dir)
@@ -1725,7 +1725,7 @@ namespace WindowsHistra.WindowAnalyses
             {
                 foreach (var activeMP in _analyses[AnKey].ActiveModelPoints.Where(x => x.Value == true))
                 {
-                    var mp = _model.Collections.ModelPoints.Get(activeMP.Key) as ModelPoint;
+                    var mp = _model.Collections.ModelPoints.Get(activeMP.Key);
                     if (mp != null)
                     {
                         var onColor = UtilityLibrary.DefaultValues.Colors[GraphOnRunning.CurveList.Count % UtilityLibrary.DefaultValues.Colors.Length];
@@ -1958,10 +1958,10 @@ namespace WindowsHistra.WindowAnalyses
                 newGraphErrorData = null;
             }
             jobDone = true;
-            this.Dispatcher.Invoke((Action)(() =>
+            this.Dispatcher.Invoke(() =>
             {
                 NewGraphError(data.Name, data.DOF, data.ErrorDOF);
-            }));
+            });
         }
 
         private void DoProgress(ref bool jobDone)
@@ -2032,14 +2032,14 @@ namespace WindowsHistra.WindowAnalyses
                 if (newAnalysisData.Count == 0 || bwFast.CancellationPending)
                     return;
                 jobDone = true;
-                this.Dispatcher.Invoke((Action)(() =>
+                this.Dispatcher.Invoke(() =>
                 {
                     while (newAnalysisData.Count > 0 && !bwFast.CancellationPending)
                     {
                         var analysisData = newAnalysisData.Dequeue();
                         UpdateNewAnalysis(analysisData.Name);
                     }
-                }));
+                });
             }
         }
 
@@ -2053,14 +2053,14 @@ namespace WindowsHistra.WindowAnalyses
                 if (newModalAnalysisData.Count == 0 || bwFast.CancellationPending)
                     return;
                 jobDone = true;
-                this.Dispatcher.Invoke((Action)(() =>
+                this.Dispatcher.Invoke(() =>
                 {
                     while (newModalAnalysisData.Count > 0 && !bwFast.CancellationPending)
                     {
                         var analysisData = newModalAnalysisData.Dequeue();
                         NewModalAnalysis(analysisData.AnKey, analysisData.Combination, analysisData.mode);
                     }
-                }));
+                });
             }
         }
 
@@ -2080,7 +2080,7 @@ namespace WindowsHistra.WindowAnalyses
                 // solver-thread call to the InThread methods that need this lock waits until the
                 // drain finishes. This keeps producer and consumer from touching the queue at the
                 // same time.
-                this.Dispatcher.Invoke((Action)(() =>
+                this.Dispatcher.Invoke(() =>
                 {
                     while (graphData.Count > 0)
                     {
@@ -2093,7 +2093,7 @@ namespace WindowsHistra.WindowAnalyses
                         // it.
                         analysisData.DoWork(this, this.Dispatcher);
                     }
-                }));
+                });
             }
         }
 
@@ -2107,7 +2107,7 @@ namespace WindowsHistra.WindowAnalyses
                 if (updateGraphErrorData.Count == 0 || bwFast.CancellationPending || bwStop)
                     return;
                 jobDone = true;
-                this.Dispatcher.Invoke((Action)(() =>
+                this.Dispatcher.Invoke(() =>
                 {
                     while (updateGraphErrorData.Count > 0 && !bwFast.CancellationPending && !bwStop)
                     {
@@ -2124,7 +2124,7 @@ namespace WindowsHistra.WindowAnalyses
                         if (data != null)
                             UpdateGraphError(data.ValX, data.ValY, data.DOF, data.ErrorDOF);
                     }
-                }));
+                });
             }
         }
 
@@ -2138,7 +2138,7 @@ namespace WindowsHistra.WindowAnalyses
                 if (graphDataType == GraphDataType.None || bwSlow.CancellationPending || bwStop)
                     return;
 
-                this.Dispatcher.Invoke((Action)(() =>
+                this.Dispatcher.Invoke(() =>
                 {
                     if (bwSlow.CancellationPending || bwStop)
                         return;
@@ -2157,7 +2157,7 @@ namespace WindowsHistra.WindowAnalyses
                             break;
                     }
 
-                }));
+                });
             }
         }
 
@@ -2536,10 +2536,10 @@ namespace WindowsHistra.WindowAnalyses
             DoGraphDrawSlow();
             graphDataType = GraphDataType.None;
             // CloseBW is run on the UI thread because it opens a modal wait window.
-            this.Dispatcher.Invoke((Action)(() =>
+            this.Dispatcher.Invoke(() =>
             {
                 CloseBW();
-            }));
+            });
 
             if (CloseWithoutAsk)
                 _solver_CloseRequestEvent();
@@ -2573,10 +2573,10 @@ namespace WindowsHistra.WindowAnalyses
 
         private void _solver_CloseRequestEvent()
         {
-            this.Dispatcher.Invoke((Action)(() =>
+            this.Dispatcher.Invoke(() =>
             {
                 CloseRequest();
-            }));
+            });
         }
 
         private void SaveModel()
@@ -2599,10 +2599,10 @@ namespace WindowsHistra.WindowAnalyses
 
         private void _solver_SavingRequestEvent(bool analysesExecuted)
         {
-            this.Dispatcher.Invoke((Action)(() =>
+            this.Dispatcher.Invoke(() =>
             {
                 SavingRequest(analysesExecuted);
-            }));
+            });
         }
 
         private void SavingRequest(bool analysesExecuted)
