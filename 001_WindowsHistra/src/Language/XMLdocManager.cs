@@ -100,8 +100,7 @@ namespace WindowsHistra.Language
 		public static string ReplaceFirstOccurrence(string Source, string Find, string Replace, int start)
 		{
 			int Place = Source.IndexOf(Find, start);
-			string result = Source.Remove(Place, Find.Length).Insert(Place, Replace);
-			return result;
+			return Source.Remove(Place, Find.Length).Insert(Place, Replace);
 		}
 
 		/// <summary>

@@ -487,8 +487,7 @@ namespace WindowsHistra.Response
             ElementTypeEnum elemType = ElementTypeEnum.NotDefined;
             ModelPoint model = null;
             Nullable<Vector3> pos = null;
-            double[] values = ResponseOperations.GetValues(_collections, analysis, st, dir, _resultsDirectory, _grupObjs, type, elemType, model, out pos, out ErrMsg);
-            return values;
+            return ResponseOperations.GetValues(_collections, analysis, st, dir, _resultsDirectory, _grupObjs, type, elemType, model, out pos, out ErrMsg);
         }
         ///**********************************************************************
         private string GetTitle(Analysis SelectedAnalysis, Schema schema, GroupObjects GroupObjectsY, DirectionEnum dirY)
