@@ -18,7 +18,7 @@ using System.Windows.Data;
 using System.Windows.Input;
 using UtilityLibrary;
 using UtilityLibrary.Matematics;
-using Outils = UtilityLibrary.Tipi;
+using Tipi = UtilityLibrary.Tipi;
 using System.IO;
 using System.Drawing;
 using ZedGraph;
@@ -163,7 +163,7 @@ namespace WindowsHistra.WindowAnalyses
             GrapichsUserControl1.Clear();
             GrapichsUserControl1.Set("LoadFunction", "PseudoTime", "Multiplier",
                 "LoadFunction",
-                Outils.DimensionalFigureEnum.NONE, Outils.DimensionalFigureEnum.NONE,false, false,
+                Tipi.DimensionalFigureEnum.NONE, Tipi.DimensionalFigureEnum.NONE,false, false,
                 false, false, false,
                 AxisType.Linear, AxisType.Linear,
                 false, false, false);
@@ -767,14 +767,14 @@ namespace WindowsHistra.WindowAnalyses
             // them.
             switch (_item.PushModal_Type)
             {
-                case Outils.PushModalTypeEnum.PushModalMassType:
+                case Tipi.PushModalTypeEnum.PushModalMassType:
                     this.RadioButtonMassModalPush.IsChecked = true;
                     DataGridPushModal.IsReadOnly = true;
                     DataGridPushModal.IsEnabled = true;
                     ComboBoxMode.IsEnabled = false;
                     UnitsControlPushModalMass.IsEnabled = !_isLocked(g);
                     break;
-                case Outils.PushModalTypeEnum.PushModalSingleMode:
+                case Tipi.PushModalTypeEnum.PushModalSingleMode:
                     this.RadioButtonSingleModePush.IsChecked = true;
                     ComboBoxPushModal_Spectrum.IsEnabled = false;
                     DataGridPushModal.IsReadOnly = true;
@@ -782,7 +782,7 @@ namespace WindowsHistra.WindowAnalyses
                     ComboBoxMode.IsEnabled = !_isLocked(g);
                     UnitsControlPushModalMass.IsEnabled = false;
                     break;
-                case Outils.PushModalTypeEnum.PushModalMultiMode_Custom:
+                case Tipi.PushModalTypeEnum.PushModalMultiMode_Custom:
                     this.RadioButtonMultiModeCustom.IsChecked = true;
                     DataGridPushModal.IsReadOnly = _isLocked(g);
                     DataGridPushModal.IsEnabled = true;
@@ -803,7 +803,7 @@ namespace WindowsHistra.WindowAnalyses
             {
                 // A SortedList keyed by analysis key, so First() in UpdatePushModal gives the
                 // smallest key and the combo lists modal analyses in key order.
-                if (a.AnalysisTypeEnum == Outils.TypeAnalysisEnum.Modal && !ret.ContainsKey(a.Key))
+                if (a.AnalysisTypeEnum == Tipi.TypeAnalysisEnum.Modal && !ret.ContainsKey(a.Key))
                 {
                     ret.Add(a.Key,a);
                 }
