@@ -396,13 +396,13 @@ namespace WindowsHistra.Wizard
 
             a = Model.wizardBridge.maxParameterSpanTb(i);
             unitsControlTb.MaxValue = a;
-            unitsControlTb.MinValue = (float)(0);
+            unitsControlTb.MinValue = 0;
             UnitsId = UnitsManagement.GetUnitSetByUnitSetEnum(unitsControlTb.UnitSetCurrent);
             unitsControlTb.ToolTip = Model.wizardBridge.TbMessage(i) + "0<Tb<" + UnitsId.ConvertFromBase((float)a, DimensionalFigureEnum.MassLinearConcentrated);
 
             // Tt shares Tb's upper bound.
             unitsControlTt.MaxValue = a;
-            unitsControlTt.MinValue = (float)(0);
+            unitsControlTt.MinValue = 0;
             UnitsId = UnitsManagement.GetUnitSetByUnitSetEnum(unitsControlTt.UnitSetCurrent);
             unitsControlTt.ToolTip = "0<Tt<=Tb -->0<Tt<" + UnitsId.ConvertFromBase((float)a, DimensionalFigureEnum.MassLinearConcentrated);
             // The angle limits depend on L, s1, s2 and f, so they are refreshed together with the
@@ -414,12 +414,12 @@ namespace WindowsHistra.Wizard
             // Sforzi
             a = Model.wizardBridge.maxParameterSpanS1(i);
             unitsControlS1.MaxValue = a;
-            unitsControlS1.MinValue = (float)(0);
+            unitsControlS1.MinValue = 0;
             unitsControlS1.ToolTip = Model.wizardBridge.S1Message(i) + "0<s1<" + UnitsId.ConvertFromBase((float)a, DimensionalFigureEnum.MassLinearConcentrated);
 
             a = Model.wizardBridge.maxParameterSpanS2(i);
             unitsControlS2.MaxValue = a;
-            unitsControlS2.MinValue = (float)(0);
+            unitsControlS2.MinValue = 0;
             unitsControlS2.ToolTip = Model.wizardBridge.S2Message(i) + "0<s2<" + UnitsId.ConvertFromBase((float)a, DimensionalFigureEnum.MassLinearConcentrated);
         }
 

@@ -497,7 +497,7 @@ namespace WindowsHistra.Wizard.Bridge2
                     {
                         // Counts abutments for the closing check that both AB1 and AB2 exist.
                         ++count;
-                        if ((elA as WizardBridgeAbutment).IsValid(out message))
+                        if (elA.IsValid(out message))
                             item.Foreground = System.Windows.Media.Brushes.Black;
                         else
                         {
@@ -508,7 +508,7 @@ namespace WindowsHistra.Wizard.Bridge2
                     if (elB is WizardBridgePile)
                     {
                         
-                        if ((elB as WizardBridgePile).IsValid(out message))
+                        if (elB.IsValid(out message))
                             item.Foreground = System.Windows.Media.Brushes.Black;
                         else
                         {
@@ -519,7 +519,7 @@ namespace WindowsHistra.Wizard.Bridge2
                     if (elC is WizardBridgeSpan)
                     {
                         
-                        if ((elC as WizardBridgeSpan).IsValid(out message))
+                        if (elC.IsValid(out message))
                             item.Foreground = System.Windows.Media.Brushes.Black;
                         else
                         {

@@ -87,7 +87,7 @@ namespace WindowsHistra.Wizard.Bridge2
             // edits made straight to Binaries may not show. Runs under suspendEvents so the
             // re-bind does not fire the cell ValueChanged and TextChanged handlers back into the
             // definition.
-            dataGridBinary.ItemsSource = (List<Binary>)_definition.Binaries;
+            dataGridBinary.ItemsSource = _definition.Binaries;
             suspendEvents = false;
         }
 
@@ -162,7 +162,7 @@ namespace WindowsHistra.Wizard.Bridge2
             _definition.ReorderId();
             suspendEvents = true;
             dataGridBinary.ItemsSource = null;
-            dataGridBinary.ItemsSource = (List<Binary>)_definition.Binaries;
+            dataGridBinary.ItemsSource = _definition.Binaries;
             dataGridBinary.SelectedIndex = i;
             suspendEvents = false;
 

@@ -143,7 +143,7 @@ namespace WindowsHistra.Wizard.Bridge2
             if (this.CheckBoxLuceO.IsChecked == false) { UnitsControlLuceObliqua.IsReadOnly = true; }
             if (this.CheckBoxAngolo.IsChecked == false) { UnitsControlAngoloInclinaz.IsReadOnly = true; }
             UnitsControlZlevel.Value = this._definition.Zlevel;
-            this.DecimalUpDownStep.Value = (decimal)this._definition.NumberBinaries;
+            this.DecimalUpDownStep.Value = this._definition.NumberBinaries;
 
             this.ChkBoxLbL.IsChecked            = this._definition.IsChkBoxLbL;
             this.ChkBoxAL.IsChecked             = this._definition.IsChkBoxAL;
@@ -813,7 +813,7 @@ namespace WindowsHistra.Wizard.Bridge2
         private void DecimalUpDownStep_ValueChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
         {
             if (suspendEvents) { return; }
-            if (this.DecimalUpDownStep.Value > (decimal)this._definition.NumberBinaries)
+            if (this.DecimalUpDownStep.Value > this._definition.NumberBinaries)
             {
                 this._definition.AddBinary();
             }

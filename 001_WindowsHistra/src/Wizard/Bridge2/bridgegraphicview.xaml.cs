@@ -217,7 +217,7 @@ namespace WindowsHistra.Wizard.Bridge2
                 // A left abutment reads the span just before it in DataList, so index must be at
                 // least 1 and the entry before it must be a Span. Otherwise s is null and the next
                 // line throws.
-                Span s = (Model.wizardBridge.DataList as List<object>)[index - 1] as Span;
+                Span s = Model.wizardBridge.DataList[index - 1] as Span;
                 float tb = s.Tb;
                 // Adx is in degrees and is converted to radians for Math.Cos and Math.Sin.
                 float a = s.Adx * (float)Math.PI / 180;
@@ -237,7 +237,7 @@ namespace WindowsHistra.Wizard.Bridge2
             {
                 // A right abutment reads the span just after it, so index + 1 must be inside
                 // DataList.
-                Span s = (Model.wizardBridge.DataList as List<object>)[index + 1] as Span;
+                Span s = Model.wizardBridge.DataList[index + 1] as Span;
                 float tb = s.Tb;
                 float a = s.Asx * (float)Math.PI / 180;
 
@@ -257,8 +257,8 @@ namespace WindowsHistra.Wizard.Bridge2
             if (ab is Pier)
             {
 
-                Span s3 = (Model.wizardBridge.DataList as List<object>)[index - 1] as Span;
-                Span s4 = (Model.wizardBridge.DataList as List<object>)[index + 1] as Span;
+                Span s3 = Model.wizardBridge.DataList[index - 1] as Span;
+                Span s4 = Model.wizardBridge.DataList[index + 1] as Span;
 
                 float tb3 = s3.Tb;
                 float tb4 = s4.Tb;
@@ -350,7 +350,7 @@ namespace WindowsHistra.Wizard.Bridge2
         {
             // The last DataList entry has no element after it, so a single dummy point is
             // returned. renderPolygon skips it because it needs more than one point.
-            if (index2 == (Model.wizardBridge.DataList as List<object>).Count - 1)
+            if (index2 == Model.wizardBridge.DataList.Count - 1)
             {
                 return new List<System.Windows.Point>() {
                 new System.Windows.Point(0,0),
@@ -360,8 +360,8 @@ namespace WindowsHistra.Wizard.Bridge2
 
             // index2 - 1 and index2 + 1 must be the elements on either side. Index 0 or a
             // non-element neighbour would fail here.
-            BridgeElement bridgeElement1 = (Model.wizardBridge.DataList as List<object>)[index2 - 1] as BridgeElement;
-            BridgeElement bridgeElement2 = (Model.wizardBridge.DataList as List<object>)[index2 + 1] as BridgeElement;
+            BridgeElement bridgeElement1 = Model.wizardBridge.DataList[index2 - 1] as BridgeElement;
+            BridgeElement bridgeElement2 = Model.wizardBridge.DataList[index2 + 1] as BridgeElement;
 
             // This writes the origins of the neighbouring elements as a side effect. Later
             // geometry calls that read ReferenceSystem see these values.
@@ -433,7 +433,7 @@ namespace WindowsHistra.Wizard.Bridge2
         /// </summary>
         List<System.Windows.Point> getArchPoints(Span s, int index2)
         {
-            if (index2 == (Model.wizardBridge.DataList as List<object>).Count - 1)
+            if (index2 == Model.wizardBridge.DataList.Count - 1)
             {
                 return new List<System.Windows.Point>() {
                 new System.Windows.Point(0,0),
@@ -441,14 +441,14 @@ namespace WindowsHistra.Wizard.Bridge2
             }
             List<System.Windows.Point> points = new List<System.Windows.Point>();
 
-            BridgeElement bridgeElement1 = (Model.wizardBridge.DataList as List<object>)[index2 - 1] as BridgeElement;
-            BridgeElement bridgeElement2 = (Model.wizardBridge.DataList as List<object>)[index2 + 1] as BridgeElement;
+            BridgeElement bridgeElement1 = Model.wizardBridge.DataList[index2 - 1] as BridgeElement;
+            BridgeElement bridgeElement2 = Model.wizardBridge.DataList[index2 + 1] as BridgeElement;
 
             bridgeElement1.ReferenceSystem.Origin = new Vector3(Model.wizardBridge.getOriginXElement(index2 - 1), 0, 0);
             bridgeElement2.ReferenceSystem.Origin = new Vector3(Model.wizardBridge.getOriginXElement(index2 + 1), 0, 0);
 
             // be is assigned but never read in this method.
-            BridgeElement be = (Model.wizardBridge.DataList as List<object>).Last() as BridgeElement;
+            BridgeElement be = Model.wizardBridge.DataList.Last() as BridgeElement;
 
 
 
@@ -660,7 +660,7 @@ namespace WindowsHistra.Wizard.Bridge2
         /// </summary>
         List<System.Windows.Point> getSpanIntradossoPoints(Span s, int index2)
         {
-            if (index2 == (Model.wizardBridge.DataList as List<object>).Count - 1)
+            if (index2 == Model.wizardBridge.DataList.Count - 1)
             {
                 return new List<System.Windows.Point>() {
                 new System.Windows.Point(0,0),
@@ -668,8 +668,8 @@ namespace WindowsHistra.Wizard.Bridge2
             }
             List<System.Windows.Point> points = new List<System.Windows.Point>();
 
-            BridgeElement be1 = (Model.wizardBridge.DataList as List<object>)[index2 - 1] as BridgeElement;
-            BridgeElement be2 = (Model.wizardBridge.DataList as List<object>)[index2 + 1] as BridgeElement;
+            BridgeElement be1 = Model.wizardBridge.DataList[index2 - 1] as BridgeElement;
+            BridgeElement be2 = Model.wizardBridge.DataList[index2 + 1] as BridgeElement;
 
             // Definizione dei punti per L1 L2
             Vector3 p1 = new Vector3(Model.wizardBridge.getCenterXSpanSX(s), Model.wizardBridge.getCenterZSpanIntradossoSX(s), 0);
@@ -749,7 +749,7 @@ namespace WindowsHistra.Wizard.Bridge2
         /// </summary>
         List<System.Windows.Point> getArchPoints2(Span s, int index2)
         {
-            if (index2 == (Model.wizardBridge.DataList as List<object>).Count - 1)
+            if (index2 == Model.wizardBridge.DataList.Count - 1)
             {
                 return new List<System.Windows.Point>() {
                 new System.Windows.Point(0,0),
@@ -830,13 +830,13 @@ namespace WindowsHistra.Wizard.Bridge2
                     // other branches scale point by point with the single-point overload, whose
                     // deltaX leaves out B1f.
                     List<System.Windows.Point> points2 = scaleMisure(points);
-                    if ((el as BridgeElement).SpintaPassivaSX)
+                    if (el.SpintaPassivaSX)
                         renderPolygon(dc, points2, Brushes.Brown, outline);
                     return;
                 }
                 else if (el is Abutment && (el as Abutment).AbutmentKind == kindOfAbutment.Left)
                 {
-                    r.Origin = new Vector3(Model.wizardBridge.getOriginXElement(index) + (Model.wizardBridge.GetBridgeLeftAbutment() as BridgeElement).B1f - el.b2, 0, 0);
+                    r.Origin = new Vector3(Model.wizardBridge.getOriginXElement(index) + Model.wizardBridge.GetBridgeLeftAbutment().B1f - el.b2, 0, 0);
 
                     System.Windows.Point p1m;
                     System.Windows.Point p2m;
@@ -859,14 +859,14 @@ namespace WindowsHistra.Wizard.Bridge2
                     points.Add(p2m);
                     points.Add(p3m);
                     points.Add(p4m);
-                    if ((el as BridgeElement).SpintaPassivaSX)
+                    if (el.SpintaPassivaSX)
                         renderPolygon(dc, points, Brushes.Brown, outline);
 
                     return;
                 }
                 else if (el is Pier)
                 {
-                    r.Origin = new Vector3(Model.wizardBridge.getOriginXElement(index) + (Model.wizardBridge.GetBridgeLeftAbutment() as BridgeElement).B1f - el.b2 / 2, 0, 0);
+                    r.Origin = new Vector3(Model.wizardBridge.getOriginXElement(index) + Model.wizardBridge.GetBridgeLeftAbutment().B1f - el.b2 / 2, 0, 0);
 
                     System.Windows.Point p1m;
                     System.Windows.Point p2m;
@@ -888,7 +888,7 @@ namespace WindowsHistra.Wizard.Bridge2
                     points.Add(p2m);
                     points.Add(p3m);
                     points.Add(p4m);
-                    if ((el as BridgeElement).SpintaPassivaSX)
+                    if (el.SpintaPassivaSX)
                         renderPolygon(dc, points, Brushes.Brown, outline);
 
                 }
@@ -909,7 +909,7 @@ namespace WindowsHistra.Wizard.Bridge2
                 ReferenceSystem r = new ReferenceSystem();
 
                 float appo2 = el.Hsp2;
-                r.Origin = new Vector3(Model.wizardBridge.getOriginXElement(index) + (Model.wizardBridge.GetBridgeLeftAbutment() as BridgeElement).B1f, 0, 0);
+                r.Origin = new Vector3(Model.wizardBridge.getOriginXElement(index) + Model.wizardBridge.GetBridgeLeftAbutment().B1f, 0, 0);
 
                 float dz = Model.wizardBridge.GetBridgeDefinition().Zlevel;
                 if (appo2 > (el.H + dz + el.Hf))
@@ -930,7 +930,7 @@ namespace WindowsHistra.Wizard.Bridge2
                 if (el is Abutment && (el as Abutment).AbutmentKind == kindOfAbutment.Right)
                 {
                     // Set the ReferenceSystem of the bridge element that will be used to find the dimensions of the abutments and piers
-                    r.Origin = new Vector3(Model.wizardBridge.getOriginXElement(index) + (Model.wizardBridge.GetBridgeLeftAbutment() as BridgeElement).B1f + el.b2, 0, 0);
+                    r.Origin = new Vector3(Model.wizardBridge.getOriginXElement(index) + Model.wizardBridge.GetBridgeLeftAbutment().B1f + el.b2, 0, 0);
 
 
                     System.Windows.Point p1m;
@@ -953,14 +953,14 @@ namespace WindowsHistra.Wizard.Bridge2
                     points.Add(p3m);
                     points.Add(p4m);
 
-                    if ((el as BridgeElement).SpintaPassivaDX)
+                    if (el.SpintaPassivaDX)
                         renderPolygon(dc, points, Brushes.Brown, outline);
                     return;
                 }
                 if (el is Abutment && (el as Abutment).AbutmentKind == kindOfAbutment.Left)
                 {
                     // Set the ReferenceSystem of the bridge element that will be used to find the dimensions of the abutments and piers
-                    r.Origin = new Vector3(Model.wizardBridge.getOriginXElement(index) + (Model.wizardBridge.GetBridgeLeftAbutment() as BridgeElement).B1f, 0, 0);
+                    r.Origin = new Vector3(Model.wizardBridge.getOriginXElement(index) + Model.wizardBridge.GetBridgeLeftAbutment().B1f, 0, 0);
 
                     p1 = r.GetVector3InGlobalReferenceSystem(new Vector3(0, -el.H - el.Hf, 0));
                     p2 = r.GetVector3InGlobalReferenceSystem(new Vector3(0, appo2 - el.H - el.Hf, 0));
@@ -983,13 +983,13 @@ namespace WindowsHistra.Wizard.Bridge2
                     points.Add(p4m);
 
 
-                    if ((el as BridgeElement).SpintaPassivaDX)
+                    if (el.SpintaPassivaDX)
                         renderPolygon(dc, points, Brushes.Brown, outline);
                     return;
                 }
                 else if (el is Pier)
                 {
-                    r.Origin = new Vector3(Model.wizardBridge.getOriginXElement(index) + (Model.wizardBridge.GetBridgeLeftAbutment() as BridgeElement).B1f + el.b2 / 2, 0, 0);
+                    r.Origin = new Vector3(Model.wizardBridge.getOriginXElement(index) + Model.wizardBridge.GetBridgeLeftAbutment().B1f + el.b2 / 2, 0, 0);
 
                     p1 = r.GetVector3InGlobalReferenceSystem(new Vector3(0, -el.H - el.Hf, 0));
                     p2 = r.GetVector3InGlobalReferenceSystem(new Vector3(0, appo2 - el.H - el.Hf, 0));
@@ -1010,7 +1010,7 @@ namespace WindowsHistra.Wizard.Bridge2
                     points.Add(p2m);
                     points.Add(p3m);
                     points.Add(p4m);
-                    if ((el as BridgeElement).SpintaPassivaDX)
+                    if (el.SpintaPassivaDX)
                         renderPolygon(dc, points, Brushes.Brown, outline);
                 }
             }
@@ -1040,7 +1040,7 @@ namespace WindowsHistra.Wizard.Bridge2
             List<System.Windows.Point> points = new List<System.Windows.Point>();
 
 
-            foreach (object s in Model.wizardBridge.DataList as List<object>)
+            foreach (object s in Model.wizardBridge.DataList)
             {
                 if (s is BridgeElement)
                 {
@@ -1191,7 +1191,7 @@ namespace WindowsHistra.Wizard.Bridge2
             List<System.Windows.Point> points = new List<System.Windows.Point>();
             if (be is Abutment && (be as Abutment).AbutmentKind == kindOfAbutment.Right)
             {
-                Span s3 = (Model.wizardBridge.DataList as List<object>)[index + 1] as Span;
+                Span s3 = Model.wizardBridge.DataList[index + 1] as Span;
                 bool lato = true;
                 float beta = be.beta2;
                 float rx = s3.RxEstradosso;
@@ -1203,15 +1203,15 @@ namespace WindowsHistra.Wizard.Bridge2
                 float xIntradosso = (s3.Lintradosso / 2) + be.B;
                 float zIntradosso = s3.Dz;
                 Vector3 punto = Model.wizardBridge.CalcolaPuntoDiTangenzaSemiarcoConRettaInclinata(xIntradosso, zIntradosso, zExtradosso, beta, rx, rz, lato);
-                Vector3 p1 = (be as BridgeElement).ReferenceSystem.GetVector3InGlobalReferenceSystem(new Vector3(0, punto.Y - punto.X * (beta * (float)Math.PI / 180), 0));
-                Vector3 p2 = (be as BridgeElement).ReferenceSystem.GetVector3InGlobalReferenceSystem(new Vector3(punto.X, punto.Y, 0));
+                Vector3 p1 = be.ReferenceSystem.GetVector3InGlobalReferenceSystem(new Vector3(0, punto.Y - punto.X * (beta * (float)Math.PI / 180), 0));
+                Vector3 p2 = be.ReferenceSystem.GetVector3InGlobalReferenceSystem(new Vector3(punto.X, punto.Y, 0));
 
                 points.Add(new System.Windows.Point(p1.X, p1.Y));
                 points.Add(new System.Windows.Point(p2.X, p2.Y));
             }
             else if (be is Abutment && (be as Abutment).AbutmentKind == kindOfAbutment.Left)
             {
-                Span s = (Model.wizardBridge.DataList as List<object>)[index - 1] as Span;
+                Span s = Model.wizardBridge.DataList[index - 1] as Span;
                 bool lato = false;
                 float beta = be.beta1;
                 float rx = s.RxEstradosso;
@@ -1223,21 +1223,21 @@ namespace WindowsHistra.Wizard.Bridge2
 
                 // The left abutment measures xIntradosso from the element two positions back, so
                 // index must be at least 2.
-                BridgeElement be2 = (Model.wizardBridge.DataList as List<object>)[index - 2] as BridgeElement;
+                BridgeElement be2 = Model.wizardBridge.DataList[index - 2] as BridgeElement;
 
                 float xIntradosso = (s.Lintradosso / 2) + be2.B;
                 float zIntradosso = s.Dz;
                 Vector3 punto = Model.wizardBridge.CalcolaPuntoDiTangenzaSemiarcoConRettaInclinata(xIntradosso, zIntradosso, zExtradosso, beta, rx, rz, lato);
-                Vector3 p1 = (be as BridgeElement).ReferenceSystem.GetVector3InGlobalReferenceSystem(new Vector3(0, punto.Y - punto.X * (beta * (float)Math.PI / 180), 0));
-                Vector3 p2 = (be2 as BridgeElement).ReferenceSystem.GetVector3InGlobalReferenceSystem(new Vector3(punto.X, punto.Y, 0));
+                Vector3 p1 = be.ReferenceSystem.GetVector3InGlobalReferenceSystem(new Vector3(0, punto.Y - punto.X * (beta * (float)Math.PI / 180), 0));
+                Vector3 p2 = be2.ReferenceSystem.GetVector3InGlobalReferenceSystem(new Vector3(punto.X, punto.Y, 0));
 
                 points.Add(new System.Windows.Point(p1.X, p1.Y));
                 points.Add(new System.Windows.Point(p2.X, p2.Y));
             }
             else if (be is Pier)
             {
-                Span s = (Model.wizardBridge.DataList as List<object>)[index - 1] as Span;
-                Span s3 = (Model.wizardBridge.DataList as List<object>)[index + 1] as Span;
+                Span s = Model.wizardBridge.DataList[index - 1] as Span;
+                Span s3 = Model.wizardBridge.DataList[index + 1] as Span;
 
 
                 points.Add(new System.Windows.Point(0, 0));
@@ -1306,7 +1306,7 @@ namespace WindowsHistra.Wizard.Bridge2
                 ReferenceSystem r = new ReferenceSystem();
 
                 float appo2 = el.Hsp1;
-                r.Origin = new Vector3(Model.wizardBridge.getOriginXElement(index) + (Model.wizardBridge.GetBridgeLeftAbutment() as BridgeElement).B1f, 0, 0);
+                r.Origin = new Vector3(Model.wizardBridge.getOriginXElement(index) + Model.wizardBridge.GetBridgeLeftAbutment().B1f, 0, 0);
 
                 float dz = Model.wizardBridge.GetBridgeDefinition().Zlevel;
 
@@ -1344,13 +1344,13 @@ namespace WindowsHistra.Wizard.Bridge2
                     points.Add(p3m);
                     points.Add(p4m);
 
-                    if ((el as BridgeElement).SpintaPassivaSX)
+                    if (el.SpintaPassivaSX)
                         renderPolygon(dc, points, Brushes.Brown, outline);
                     return;
                 }
                 else if (el is Abutment && (el as Abutment).AbutmentKind == kindOfAbutment.Left)
                 {
-                    r.Origin = new Vector3(Model.wizardBridge.getOriginXElement(index) + (Model.wizardBridge.GetBridgeLeftAbutment() as BridgeElement).B1f - el.b2, 0, 0);
+                    r.Origin = new Vector3(Model.wizardBridge.getOriginXElement(index) + Model.wizardBridge.GetBridgeLeftAbutment().B1f - el.b2, 0, 0);
 
                     p1 = r.GetVector3InGlobalReferenceSystem(new Vector3(0, -el.H - el.Hf, 0));
                     p2 = r.GetVector3InGlobalReferenceSystem(new Vector3(0, appo2 - el.H - el.Hf, 0));
@@ -1376,13 +1376,13 @@ namespace WindowsHistra.Wizard.Bridge2
 
 
 
-                    if ((el as BridgeElement).SpintaPassivaSX)
+                    if (el.SpintaPassivaSX)
                         renderPolygon(dc, points, Brushes.Brown, outline);
                     return;
                 }
                 else if (el is Pier)
                 {
-                    r.Origin = new Vector3(Model.wizardBridge.getOriginXElement(index) + (Model.wizardBridge.GetBridgeLeftAbutment() as BridgeElement).B1f - el.b2 / 2, 0, 0);
+                    r.Origin = new Vector3(Model.wizardBridge.getOriginXElement(index) + Model.wizardBridge.GetBridgeLeftAbutment().B1f - el.b2 / 2, 0, 0);
 
                     p1 = r.GetVector3InGlobalReferenceSystem(new Vector3(0, -el.H - el.Hf, 0));
                     p2 = r.GetVector3InGlobalReferenceSystem(new Vector3(0, appo2 - el.H - el.Hf, 0));
@@ -1405,7 +1405,7 @@ namespace WindowsHistra.Wizard.Bridge2
                     points.Add(p3m);
                     points.Add(p4m);
 
-                    if ((el as BridgeElement).SpintaPassivaSX)
+                    if (el.SpintaPassivaSX)
                         renderPolygon(dc, points, Brushes.Brown, outline);
 
                 }
@@ -1422,7 +1422,7 @@ namespace WindowsHistra.Wizard.Bridge2
                 ReferenceSystem r = new ReferenceSystem();
 
                 float appo2 = el.Hsp2;
-                r.Origin = new Vector3(Model.wizardBridge.getOriginXElement(index) + (Model.wizardBridge.GetBridgeLeftAbutment() as BridgeElement).B1f, 0, 0);
+                r.Origin = new Vector3(Model.wizardBridge.getOriginXElement(index) + Model.wizardBridge.GetBridgeLeftAbutment().B1f, 0, 0);
 
                 float dz = Model.wizardBridge.GetBridgeDefinition().Zlevel;
                 if (appo2 > (el.H + dz + el.Hf))
@@ -1443,7 +1443,7 @@ namespace WindowsHistra.Wizard.Bridge2
                 if (el is Abutment && (el as Abutment).AbutmentKind == kindOfAbutment.Right)
                 {
                     // Set the ReferenceSystem of the bridge element that will be used to find the dimensions of the abutments and piers
-                    r.Origin = new Vector3(Model.wizardBridge.getOriginXElement(index) + (Model.wizardBridge.GetBridgeLeftAbutment() as BridgeElement).B1f + el.b2, 0, 0);
+                    r.Origin = new Vector3(Model.wizardBridge.getOriginXElement(index) + Model.wizardBridge.GetBridgeLeftAbutment().B1f + el.b2, 0, 0);
 
 
                     p1 = r.GetVector3InGlobalReferenceSystem(new Vector3(0, -el.H - el.Hf, 0));
@@ -1466,14 +1466,14 @@ namespace WindowsHistra.Wizard.Bridge2
                     points.Add(p3m);
                     points.Add(p4m);
 
-                    if ((el as BridgeElement).SpintaPassivaDX)
+                    if (el.SpintaPassivaDX)
                         renderPolygon(dc, points, Brushes.Brown, outline);
                     return;
                 }
                 if (el is Abutment && (el as Abutment).AbutmentKind == kindOfAbutment.Left)
                 {
                     // Set the ReferenceSystem of the bridge element that will be used to find the dimensions of the abutments and piers
-                    r.Origin = new Vector3(Model.wizardBridge.getOriginXElement(index) + (Model.wizardBridge.GetBridgeLeftAbutment() as BridgeElement).B1f, 0, 0);
+                    r.Origin = new Vector3(Model.wizardBridge.getOriginXElement(index) + Model.wizardBridge.GetBridgeLeftAbutment().B1f, 0, 0);
 
                     p1 = r.GetVector3InGlobalReferenceSystem(new Vector3(0, -el.H - el.Hf, 0));
                     p2 = r.GetVector3InGlobalReferenceSystem(new Vector3(0, appo2 - el.H - el.Hf, 0));
@@ -1496,13 +1496,13 @@ namespace WindowsHistra.Wizard.Bridge2
                     points.Add(p4m);
 
 
-                    if ((el as BridgeElement).SpintaPassivaDX)
+                    if (el.SpintaPassivaDX)
                         renderPolygon(dc, points, Brushes.Brown, outline);
                     return;
                 }
                 else if (el is Pier)
                 {
-                    r.Origin = new Vector3(Model.wizardBridge.getOriginXElement(index) + (Model.wizardBridge.GetBridgeLeftAbutment() as BridgeElement).B1f + el.b2 / 2, 0, 0);
+                    r.Origin = new Vector3(Model.wizardBridge.getOriginXElement(index) + Model.wizardBridge.GetBridgeLeftAbutment().B1f + el.b2 / 2, 0, 0);
 
                     p1 = r.GetVector3InGlobalReferenceSystem(new Vector3(0, -el.H - el.Hf, 0));
                     p2 = r.GetVector3InGlobalReferenceSystem(new Vector3(0, appo2 - el.H - el.Hf, 0));
@@ -1524,7 +1524,7 @@ namespace WindowsHistra.Wizard.Bridge2
                     points.Add(p3m);
                     points.Add(p4m);
 
-                    if ((el as BridgeElement).SpintaPassivaDX)
+                    if (el.SpintaPassivaDX)
                         renderPolygon(dc, points, Brushes.Brown, outline);
                 }
             }
@@ -1572,7 +1572,7 @@ namespace WindowsHistra.Wizard.Bridge2
                 }
                 else
                 {
-                    appo = (Model.wizardBridge.GetBridgeLeftAbutment() as BridgeElement).B1f;
+                    appo = Model.wizardBridge.GetBridgeLeftAbutment().B1f;
                     text = new FormattedText("AB2", CultureInfo.CurrentCulture,
                     FlowDirection.LeftToRight,
                     new Typeface("Calibri"),
@@ -1588,7 +1588,7 @@ namespace WindowsHistra.Wizard.Bridge2
             if (obj is Pier)
             {
                 int i = index / 2;
-                appo = (Model.wizardBridge.GetBridgeLeftAbutment() as BridgeElement).B1f;
+                appo = Model.wizardBridge.GetBridgeLeftAbutment().B1f;
                 text = new FormattedText("P" + i.ToString(), CultureInfo.CurrentCulture,
                     FlowDirection.LeftToRight,
                     new Typeface("Calibri"),
@@ -1601,7 +1601,7 @@ namespace WindowsHistra.Wizard.Bridge2
             if (obj is Span)
             {
                 int i = index / 2;
-                appo = (Model.wizardBridge.GetBridgeLeftAbutment() as BridgeElement).B1f;
+                appo = Model.wizardBridge.GetBridgeLeftAbutment().B1f;
 
                 Span s = obj as Span;
                 float x = Model.wizardBridge.getOriginXElement(index) - (s.L) / 2 + appo;
@@ -1623,8 +1623,8 @@ namespace WindowsHistra.Wizard.Bridge2
         /// </summary>
         void renderQuoteSpan(DrawingContext dc, Span s, int index2, System.Windows.Media.Brush brush, Pen outline)
         {
-            BridgeElement be1 = (Model.wizardBridge.DataList as List<object>)[index2 - 1] as BridgeElement;
-            BridgeElement be2 = (Model.wizardBridge.DataList as List<object>)[index2 + 1] as BridgeElement;
+            BridgeElement be1 = Model.wizardBridge.DataList[index2 - 1] as BridgeElement;
+            BridgeElement be2 = Model.wizardBridge.DataList[index2 + 1] as BridgeElement;
            
             // The origins are set here so the face points below use the current abscissae.
             be1.ReferenceSystem.Origin = new Vector3(Model.wizardBridge.getOriginXElement(index2 - 1), 0, 0);
@@ -1632,15 +1632,15 @@ namespace WindowsHistra.Wizard.Bridge2
 
             Vector3 p1;
             if (be1 is Abutment && (be1 as Abutment).AbutmentKind == kindOfAbutment.Right)
-                p1 = be1.ReferenceSystem.GetVector3InGlobalReferenceSystem(new Vector3((Model.wizardBridge.GetBridgeLeftAbutment() as BridgeElement).B1f + be1.b2, 0, 0));
+                p1 = be1.ReferenceSystem.GetVector3InGlobalReferenceSystem(new Vector3(Model.wizardBridge.GetBridgeLeftAbutment().B1f + be1.b2, 0, 0));
             else
-                p1 = be1.ReferenceSystem.GetVector3InGlobalReferenceSystem(new Vector3((Model.wizardBridge.GetBridgeLeftAbutment() as BridgeElement).B1f + be1.b2 / 2, 0, 0));
+                p1 = be1.ReferenceSystem.GetVector3InGlobalReferenceSystem(new Vector3(Model.wizardBridge.GetBridgeLeftAbutment().B1f + be1.b2 / 2, 0, 0));
 
             Vector3 p2;
             if (be2 is Abutment && (be2 as Abutment).AbutmentKind == kindOfAbutment.Left)
-                p2 = be2.ReferenceSystem.GetVector3InGlobalReferenceSystem(new Vector3((Model.wizardBridge.GetBridgeLeftAbutment() as BridgeElement).B1f - be2.b2, 0, 0));
+                p2 = be2.ReferenceSystem.GetVector3InGlobalReferenceSystem(new Vector3(Model.wizardBridge.GetBridgeLeftAbutment().B1f - be2.b2, 0, 0));
             else
-                p2 = be2.ReferenceSystem.GetVector3InGlobalReferenceSystem(new Vector3((Model.wizardBridge.GetBridgeLeftAbutment() as BridgeElement).B1f - be2.b2 / 2, 0, 0));
+                p2 = be2.ReferenceSystem.GetVector3InGlobalReferenceSystem(new Vector3(Model.wizardBridge.GetBridgeLeftAbutment().B1f - be2.b2 / 2, 0, 0));
 
 
             switch (this.spanQuote)
@@ -1683,7 +1683,7 @@ namespace WindowsHistra.Wizard.Bridge2
             ab.ReferenceSystem.Origin = new Vector3(Model.wizardBridge.getOriginXElement(index2), 0, 0);
 
 
-            float x = (Model.wizardBridge.GetBridgeLeftAbutment() as BridgeElement).B1f + ab.ReferenceSystem.Origin.X;
+            float x = Model.wizardBridge.GetBridgeLeftAbutment().B1f + ab.ReferenceSystem.Origin.X;
 
             if (ab is Abutment && (ab as Abutment).AbutmentKind == kindOfAbutment.Left)
             {
@@ -1899,7 +1899,7 @@ namespace WindowsHistra.Wizard.Bridge2
             float max = (float)(alpha);
             float min = (float)(minangle);
             System.Windows.Point p;
-            float dp = 2.0f * (max - min) / (float)vertexCount;
+            float dp = 2.0f * (max - min) / vertexCount;
             if (clockwise == true)
             {
                 for (float theta = max; theta >= min; theta -= dp)
@@ -1937,7 +1937,7 @@ namespace WindowsHistra.Wizard.Bridge2
             int i = 0;
 
             i = 0;
-            foreach (object o in Model.wizardBridge.DataList as List<object>)
+            foreach (object o in Model.wizardBridge.DataList)
             {
                 if (o is Span)
                 {
@@ -1963,7 +1963,7 @@ namespace WindowsHistra.Wizard.Bridge2
 
             i = 0;
 
-            foreach (object si in Model.wizardBridge.DataList as List<object>)
+            foreach (object si in Model.wizardBridge.DataList)
             {
                 if (si is BridgeElement)
                 {
@@ -1989,7 +1989,7 @@ namespace WindowsHistra.Wizard.Bridge2
 
             }
             i = 0;
-            foreach (object so in Model.wizardBridge.DataList as List<object>)
+            foreach (object so in Model.wizardBridge.DataList)
             {
                 if (so is Span)
                 {
@@ -2015,7 +2015,7 @@ namespace WindowsHistra.Wizard.Bridge2
                 i++;
             }
             i = 0;
-            foreach (object si in Model.wizardBridge.DataList as List<object>)
+            foreach (object si in Model.wizardBridge.DataList)
             {
                 if (si is BridgeElement)
                 {
@@ -2053,7 +2053,7 @@ namespace WindowsHistra.Wizard.Bridge2
             i = 0;
             // The axes are redrawn once for every DataList entry. The pen choice here has no
             // effect on them.
-            foreach (object o in Model.wizardBridge.DataList as List<object>)
+            foreach (object o in Model.wizardBridge.DataList)
             {
                 if (o is Span)
                 {
@@ -2072,7 +2072,7 @@ namespace WindowsHistra.Wizard.Bridge2
 
             // render abutments & piers
             i = 0;
-            foreach (object si in Model.wizardBridge.DataList as List<object>)
+            foreach (object si in Model.wizardBridge.DataList)
             {
                 if (si is BridgeElement)
                 {
@@ -2096,7 +2096,7 @@ namespace WindowsHistra.Wizard.Bridge2
 
             // render spans
             i = 0;
-            foreach (object s in Model.wizardBridge.DataList as List<object>)
+            foreach (object s in Model.wizardBridge.DataList)
             {
                 if (s is Span)
                 {
@@ -2122,7 +2122,7 @@ namespace WindowsHistra.Wizard.Bridge2
             }
             // Imposts are drawn after the spans so they cover the arch springings.
             i = 0;
-            foreach (object si in Model.wizardBridge.DataList as List<object>)
+            foreach (object si in Model.wizardBridge.DataList)
             {
                 if (si is BridgeElement)
                 {
@@ -2184,7 +2184,7 @@ namespace WindowsHistra.Wizard.Bridge2
                 float tb = Model.wizardBridge.getMaxHeigthPileAbutmentForPreview();
                 float cb = hb / wb;
                 float deltaX = margin;
-                BridgeElement ab = Model.wizardBridge.GetBridgeLeftAbutment() as BridgeElement;
+                BridgeElement ab = Model.wizardBridge.GetBridgeLeftAbutment();
 
                 if (ab.SpintaPassivaSX)
                 {
@@ -2192,8 +2192,8 @@ namespace WindowsHistra.Wizard.Bridge2
                 }
 
                 // This requires DataList to hold at least two entries.
-                if ((Model.wizardBridge.DataList as List<object>)[1] is Abutment)
-                    deltaX = deltaX + (Model.wizardBridge.GetBridgeLeftAbutment() as BridgeElement).B1f + (Model.wizardBridge.GetBridgeLeftAbutment() as BridgeElement).b1;
+                if (Model.wizardBridge.DataList[1] is Abutment)
+                    deltaX = deltaX + Model.wizardBridge.GetBridgeLeftAbutment().B1f + Model.wizardBridge.GetBridgeLeftAbutment().b1;
 
                 // When the bridge is relatively taller than the view, the height fits and the
                 // drawing is centred horizontally. Otherwise the width fits. For example, a view
@@ -2260,15 +2260,15 @@ namespace WindowsHistra.Wizard.Bridge2
                 float tb = Model.wizardBridge.getMaxHeigthPileAbutmentForPreview();
                 float cb = hb / wb;
                 float deltaX = margin;
-                BridgeElement ab = Model.wizardBridge.GetBridgeLeftAbutment() as BridgeElement;
+                BridgeElement ab = Model.wizardBridge.GetBridgeLeftAbutment();
 
                 if (ab.SpintaPassivaSX)
             {
                 deltaX = deltaX + Model.wizardBridge.LateralRestraintWidth;
             }
 
-                if ((Model.wizardBridge.DataList as List<object>)[1] is Abutment)
-                    deltaX = deltaX + (Model.wizardBridge.GetBridgeLeftAbutment() as BridgeElement).b1;
+                if (Model.wizardBridge.DataList[1] is Abutment)
+                    deltaX = deltaX + Model.wizardBridge.GetBridgeLeftAbutment().b1;
 
                 if (cb > c)
                     m = new System.Windows.Point((deltaX + m.X) * height / hb + width / 2 - wb * height / hb / 2, -(m.Y * height / hb) + height - tb * height / hb);
@@ -2310,10 +2310,10 @@ namespace WindowsHistra.Wizard.Bridge2
             float tb = Model.wizardBridge.getMaxHeigthPileAbutmentForPreview();
             float cb = hb / wb;
             float deltaX = margin;
-            if ((Model.wizardBridge.GetBridgeLeftAbutment() as BridgeElement).SpintaPassivaSX)
+            if (Model.wizardBridge.GetBridgeLeftAbutment().SpintaPassivaSX)
                 deltaX = deltaX + Model.wizardBridge.LateralRestraintWidth;
-            if ((Model.wizardBridge.DataList as List<object>)[1] is Abutment)
-                deltaX = deltaX + (Model.wizardBridge.GetBridgeLeftAbutment() as BridgeElement).b1 + (Model.wizardBridge.GetBridgeLeftAbutment() as BridgeElement).B1f;
+            if (Model.wizardBridge.DataList[1] is Abutment)
+                deltaX = deltaX + Model.wizardBridge.GetBridgeLeftAbutment().b1 + Model.wizardBridge.GetBridgeLeftAbutment().B1f;
 
             if (cb > c)
                 m = new System.Windows.Point(-deltaX + hb / height * (m.X - width / 2 + wb * height / hb / 2),

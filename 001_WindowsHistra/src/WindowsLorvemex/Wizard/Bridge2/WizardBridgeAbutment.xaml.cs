@@ -43,7 +43,7 @@ namespace WindowsLorvemex.Wizard.Bridge2
 
             public ValidationChangedEventArgs(bool val)
             {
-                NuovoValore = (bool)val;
+                NuovoValore = val;
             }
         }
 
@@ -484,7 +484,7 @@ namespace WindowsLorvemex.Wizard.Bridge2
                 {
                     TemplateBase selectedItem = ((ComboBoxItem)MaterialCombobox.SelectedItem).Tag as TemplateBase;
 
-                    if ((object)selectedItem != null)
+                    if (selectedItem != null)
                     {
                         _myAbutment.MaterialKey = selectedItem.Key;
                     }
@@ -518,7 +518,7 @@ namespace WindowsLorvemex.Wizard.Bridge2
                 {
                     TemplateBase selectedItem = ((ComboBoxItem)FoundationMaterialCombobox.SelectedItem).Tag as TemplateBase;
 
-                    if ((object)selectedItem != null)
+                    if (selectedItem != null)
                     {
                         _myAbutment.MaterialFoundationKey = selectedItem.Key;
                     }
@@ -549,7 +549,7 @@ namespace WindowsLorvemex.Wizard.Bridge2
                 {
                     TemplateBase selectedItem = ((ComboBoxItem)MaterialGeo1Combobox.SelectedItem).Tag as TemplateBase;
 
-                    if ((object)selectedItem != null)
+                    if (selectedItem != null)
                     {
                         _myAbutment.MaterialGeo1Key = selectedItem.Key;
                     }
@@ -577,7 +577,7 @@ namespace WindowsLorvemex.Wizard.Bridge2
                 {
                     TemplateBase selectedItem = ((ComboBoxItem)MaterialGeo2Combobox.SelectedItem).Tag as TemplateBase;
 
-                    if ((object)selectedItem != null)
+                    if (selectedItem != null)
                     {
                         _myAbutment.MaterialGeo2Key = selectedItem.Key;
                     }
@@ -735,7 +735,7 @@ namespace WindowsLorvemex.Wizard.Bridge2
             BitmapImage src = new BitmapImage();
             // Tag strings "0", "1", "2" must match the ComboBoxItem tags in the XAML. Any other
             // tag leaves src uninitialised and changes no alignment.
-            if (((string)_comboBoxItem.Tag.ToString()) == "0")
+            if (_comboBoxItem.Tag.ToString() == "0")
             {
                 _myAbutment.VerticalAllignment = VerticalAlignmentEnum.CENTER;
                 src.BeginInit();
@@ -745,7 +745,7 @@ namespace WindowsLorvemex.Wizard.Bridge2
                     src.UriSource = new Uri(@"/Histra;component/Images/spalladestraCENTER.PNG", UriKind.Relative);
                 src.EndInit();
             }
-            if (((string)_comboBoxItem.Tag.ToString()) == "1")
+            if (_comboBoxItem.Tag.ToString() == "1")
             {
                 _myAbutment.VerticalAllignment = VerticalAlignmentEnum.TOP;
                 src.BeginInit();
@@ -755,7 +755,7 @@ namespace WindowsLorvemex.Wizard.Bridge2
                     src.UriSource = new Uri(@"/Histra;component/Images/spalladestraTOP.PNG", UriKind.Relative);
                 src.EndInit();
             }
-            if (((string)_comboBoxItem.Tag.ToString()) == "2")
+            if (_comboBoxItem.Tag.ToString() == "2")
             {
                 _myAbutment.VerticalAllignment = VerticalAlignmentEnum.BOTTOM;
                 src.BeginInit();

@@ -217,7 +217,7 @@ namespace WindowsHistra.Wizard.Bridge.Geometry_Definition
             {
                 // index - 1 and index + 1 must be spans. At the ends of DataList this throws, or s
                 // is null.
-                Span s = ((List<object>)Model.wizardBridge.DataList)[index - 1] as Span;
+                Span s = Model.wizardBridge.DataList[index - 1] as Span;
                 float tb = s.Tb;
                 // The angles are stored in degrees. Example: Adx = 30 and Tb = 1 give an impost
                 // about 0.5 high with a reach of 0.866 + S2.
@@ -241,7 +241,7 @@ namespace WindowsHistra.Wizard.Bridge.Geometry_Definition
             }
             if (ab is Abutment && (ab as Abutment).AbutmentKind == Tipi.kindOfAbutment.right)
             {
-                Span s = ((List<object>)Model.wizardBridge.DataList)[index + 1] as Span;
+                Span s = Model.wizardBridge.DataList[index + 1] as Span;
                 float tb = s.Tb;
                 float asx = s.Asx * (float)Math.PI / 180f;
                 float xiPulvino = tb * (float)Math.Cos(asx) + s.S1;
@@ -261,8 +261,8 @@ namespace WindowsHistra.Wizard.Bridge.Geometry_Definition
             }
             if (ab is Pier)
             {
-                Span s = ((List<object>)Model.wizardBridge.DataList)[index - 1] as Span;
-                Span sn = ((List<object>)Model.wizardBridge.DataList)[index + 1] as Span;
+                Span s = Model.wizardBridge.DataList[index - 1] as Span;
+                Span sn = Model.wizardBridge.DataList[index + 1] as Span;
 
                 float tb = s.Tb;
                 float tbn = sn.Tb;
@@ -350,7 +350,7 @@ namespace WindowsHistra.Wizard.Bridge.Geometry_Definition
         private List<System.Windows.Point> getSpanPoints(Span s, int index2)
         {
             // left case, when s should be the last span
-            if (index2 == ((List<object>)Model.wizardBridge.DataList).Count - 1)
+            if (index2 == Model.wizardBridge.DataList.Count - 1)
             {
                 return new List<Point>() {
                     new Point(0, 0)
@@ -359,15 +359,15 @@ namespace WindowsHistra.Wizard.Bridge.Geometry_Definition
 
 
             List<Point> points = new List<Point>();
-            BridgeElement beLeft = ((List<object>)Model.wizardBridge.DataList)[index2 - 1] as BridgeElement;
-            BridgeElement beRight = ((List<object>)Model.wizardBridge.DataList)[index2 + 1] as BridgeElement;
+            BridgeElement beLeft = Model.wizardBridge.DataList[index2 - 1] as BridgeElement;
+            BridgeElement beRight = Model.wizardBridge.DataList[index2 + 1] as BridgeElement;
             // This writes the origin into the neighbours' shared ReferenceSystem objects. Later
             // calls on the same elements depend on being reset in the same way.
             beLeft.ReferenceSystem.Origin = new Vector3(Model.wizardBridge.getOriginXElement(index2 - 1), 0, 0);
             beRight.ReferenceSystem.Origin = new Vector3(Model.wizardBridge.getOriginXElement(index2 + 1), 0, 0);
             // Elevations is expected to be the last item in DataList. When it is something else,
             // ele is null and the branch without ground at 399 runs.
-            Elevations ele = ((List<object>)Model.wizardBridge.DataList).Last() as Elevations;
+            Elevations ele = Model.wizardBridge.DataList.Last() as Elevations;
 
 
 
@@ -460,7 +460,7 @@ namespace WindowsHistra.Wizard.Bridge.Geometry_Definition
         private List<System.Windows.Point> getArchPoints(Span s, int index2)
         {
             // left case, when s should be the last span
-            if (index2 == ((List<object>)Model.wizardBridge.DataList).Count - 1)
+            if (index2 == Model.wizardBridge.DataList.Count - 1)
             {
                 return new List<Point>() {
                     new Point(0, 0)
@@ -468,11 +468,11 @@ namespace WindowsHistra.Wizard.Bridge.Geometry_Definition
             }
 
             List<Point> points = new List<Point>();
-            BridgeElement beLeft = ((List<object>)Model.wizardBridge.DataList)[index2 - 1] as BridgeElement;
-            BridgeElement beRight = ((List<object>)Model.wizardBridge.DataList)[index2 + 1] as BridgeElement;
+            BridgeElement beLeft = Model.wizardBridge.DataList[index2 - 1] as BridgeElement;
+            BridgeElement beRight = Model.wizardBridge.DataList[index2 + 1] as BridgeElement;
             beLeft.ReferenceSystem.Origin = new Vector3(Model.wizardBridge.getOriginXElement(index2 - 1), 0, 0);
             beRight.ReferenceSystem.Origin = new Vector3(Model.wizardBridge.getOriginXElement(index2 + 1), 0, 0);
-            Elevations ele = ((List<object>)Model.wizardBridge.DataList).Last() as Elevations;
+            Elevations ele = Model.wizardBridge.DataList.Last() as Elevations;
 
 
 
@@ -539,7 +539,7 @@ namespace WindowsHistra.Wizard.Bridge.Geometry_Definition
         private List<System.Windows.Point> getArchReinforcementsPoints(Span s, int index2)
         {
             // left case, when s should be the last span
-            if (index2 == ((List<object>)Model.wizardBridge.DataList).Count - 1)
+            if (index2 == Model.wizardBridge.DataList.Count - 1)
             {
                 return new List<Point>() {
                     new Point(0, 0)
@@ -547,11 +547,11 @@ namespace WindowsHistra.Wizard.Bridge.Geometry_Definition
             }
 
             List<Point> points = new List<Point>();
-            BridgeElement beLeft = ((List<object>)Model.wizardBridge.DataList)[index2 - 1] as BridgeElement;
-            BridgeElement beRight = ((List<object>)Model.wizardBridge.DataList)[index2 + 1] as BridgeElement;
+            BridgeElement beLeft = Model.wizardBridge.DataList[index2 - 1] as BridgeElement;
+            BridgeElement beRight = Model.wizardBridge.DataList[index2 + 1] as BridgeElement;
             beLeft.ReferenceSystem.Origin = new Vector3(Model.wizardBridge.getOriginXElement(index2 - 1), 0, 0);
             beRight.ReferenceSystem.Origin = new Vector3(Model.wizardBridge.getOriginXElement(index2 + 1), 0, 0);
-            Elevations ele = ((List<object>)Model.wizardBridge.DataList).Last() as Elevations;
+            Elevations ele = Model.wizardBridge.DataList.Last() as Elevations;
 
 
 
@@ -952,8 +952,8 @@ namespace WindowsHistra.Wizard.Bridge.Geometry_Definition
         /// </summary>
         private void renderQuoteSpan(System.Windows.Media.DrawingContext dc, ModelLibrary.Wizard.Bridge.Span s, int index2, System.Windows.Media.Brush brush, System.Windows.Media.Pen outline)
         {
-            BridgeElement beLeft = ((List<object>)Model.wizardBridge.DataList)[index2 - 1] as BridgeElement;
-            BridgeElement beRight = ((List<object>)Model.wizardBridge.DataList)[index2 + 1] as BridgeElement;
+            BridgeElement beLeft = Model.wizardBridge.DataList[index2 - 1] as BridgeElement;
+            BridgeElement beRight = Model.wizardBridge.DataList[index2 + 1] as BridgeElement;
             beLeft.ReferenceSystem.Origin = new Vector3(Model.wizardBridge.getOriginXElement(index2 - 1), 0, 0);
             beRight.ReferenceSystem.Origin = new Vector3(Model.wizardBridge.getOriginXElement(index2 + 1), 0, 0);
             Vector3 leftTabS;
@@ -1202,7 +1202,7 @@ namespace WindowsHistra.Wizard.Bridge.Geometry_Definition
             // at k - 1 and k + 1.
             int k = 0;
             k = 0;
-            foreach (object o in (List<object>)Model.wizardBridge.DataList)
+            foreach (object o in Model.wizardBridge.DataList)
             {
                 if (o is Span)
                 {
@@ -1229,7 +1229,7 @@ namespace WindowsHistra.Wizard.Bridge.Geometry_Definition
                 k++;
             }
             k = 0;
-            foreach (object o in (List<object>)Model.wizardBridge.DataList)
+            foreach (object o in Model.wizardBridge.DataList)
             {
                 BridgeElement bsx = o as BridgeElement;
                 if (bsx != null)
@@ -1252,7 +1252,7 @@ namespace WindowsHistra.Wizard.Bridge.Geometry_Definition
                 k++;
             }
             k = 0;
-            foreach (object o in (List<object>)Model.wizardBridge.DataList)
+            foreach (object o in Model.wizardBridge.DataList)
             {
                 Span s = o as Span;
                 if (s != null)
@@ -1276,7 +1276,7 @@ namespace WindowsHistra.Wizard.Bridge.Geometry_Definition
                 k++;
             }
             k = 0;
-            foreach (object o in (List<object>)Model.wizardBridge.DataList)
+            foreach (object o in Model.wizardBridge.DataList)
             {
                 if (o is BridgeElement)
                 {
@@ -1325,15 +1325,15 @@ namespace WindowsHistra.Wizard.Bridge.Geometry_Definition
             // Index 1 of DataList is tested, which assumes the list holds at least two items; a
             // shorter list throws here. The left shift makes room for the left abutment foundation
             // toe and, when the passive thrust is on, for the soil block of width B / 2.
-            if (((List<object>)Model.wizardBridge.DataList)[1] is Abutment)
+            if (Model.wizardBridge.DataList[1] is Abutment)
             {
                 Abutment a = Model.wizardBridge.GetBridgeLeftAbutment();
-                if ((a as Abutment).SpintaPassivaSX)
-                    originShiftX += (a as Abutment).B / 2;
+                if (a.SpintaPassivaSX)
+                    originShiftX += a.B / 2;
                 // This list version adds B1f to the shift, while the single-point version at 1217
                 // does not. Points placed through the single-point overload, such as labels and
                 // quotes, therefore add B1f to their X themselves before scaling.
-                originShiftX += (a as Abutment).B1f + (a as Abutment).b1;
+                originShiftX += a.B1f + a.b1;
             }
             if (ratioBridge > imgScaleRatio)
             {
@@ -1374,7 +1374,7 @@ namespace WindowsHistra.Wizard.Bridge.Geometry_Definition
 
 
             float originShiftX = 0;
-            if (((List<object>)Model.wizardBridge.DataList)[1] is Abutment)
+            if (Model.wizardBridge.DataList[1] is Abutment)
             {
                 Abutment s = Model.wizardBridge.GetBridgeLeftAbutment();
                 originShiftX = s.b1;
@@ -1410,7 +1410,7 @@ namespace WindowsHistra.Wizard.Bridge.Geometry_Definition
 
 
             float originShiftX = 0;
-            if (((List<object>)Model.wizardBridge.DataList)[1] is Abutment)
+            if (Model.wizardBridge.DataList[1] is Abutment)
             {
                 Abutment s = Model.wizardBridge.GetBridgeLeftAbutment();
                 originShiftX = s.b1 + s.B1f;
