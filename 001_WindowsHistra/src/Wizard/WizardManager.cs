@@ -668,13 +668,12 @@ namespace WindowsHistra.Wizard
             //restraint
             if (!wiz.CheckBoxPiedrittoSx.IsChecked.Value)
             {
-                var lr = new GeometryLineRestraint
+                var geo = new GeometryLineRestraint
                 {
                     NodeKeys = new int[] { n1.Key, n4.Key },
                     LayerKey = keyLayerPanel
                 };
                 //rotation
-                var geo = lr as GeometryLineRestraint;
                 geo.ReferenceSystem.Set(Vector3.UnitY, Vector3.UnitZ, -Vector3.UnitX, n1.Point);
                 geo.SetNormal(0, geo.ReferenceSystem.e3);
                 geo.SetNormal(1, geo.ReferenceSystem.e3);
@@ -684,13 +683,12 @@ namespace WindowsHistra.Wizard
             }
             if (!wiz.CheckBoxPiedrittoDx.IsChecked.Value)
             {
-                var lr = new GeometryLineRestraint
+                var geo = new GeometryLineRestraint
                 {
                     NodeKeys = new int[] { n2.Key, n3.Key },
                     LayerKey = keyLayerPanel
                 };
                 //rotation
-                var geo = lr as GeometryLineRestraint;
                 geo.ReferenceSystem.Set(Vector3.UnitY, Vector3.UnitZ, -Vector3.UnitX, n1.Point);
                 geo.SetNormal(0, geo.ReferenceSystem.e3);
                 geo.SetNormal(1, geo.ReferenceSystem.e3);
@@ -745,13 +743,12 @@ namespace WindowsHistra.Wizard
                 //restraint
                 if (!wiz.CheckBoxPiedrittoSx.IsChecked.Value)
                 {
-                    var lr = new GeometryLineRestraint
+                    var geo = new GeometryLineRestraint
                     {
                         NodeKeys = new int[] { n5.Key, n8.Key },
                         LayerKey = keyLayerPanel
                     };
                     //rotation
-                    var geo = lr as GeometryLineRestraint;
                     geo.ReferenceSystem.Set(Vector3.UnitY, Vector3.UnitZ, -Vector3.UnitX, n5.Point);
                     geo.SetNormal(0, geo.ReferenceSystem.e3);
                     geo.SetNormal(1, geo.ReferenceSystem.e3);
@@ -761,13 +758,12 @@ namespace WindowsHistra.Wizard
                 }
                 if (!wiz.CheckBoxPiedrittoDx.IsChecked.Value)
                 {
-                    var lr = new GeometryLineRestraint
+                    var geo = new GeometryLineRestraint
                     {
                         NodeKeys = new int[] { n6.Key, n7.Key },
                         LayerKey = keyLayerPanel
                     };
                     //rotation
-                    var geo = lr as GeometryLineRestraint;
                     geo.ReferenceSystem.Set(Vector3.UnitY, Vector3.UnitZ, -Vector3.UnitX, n5.Point);
                     geo.SetNormal(0, geo.ReferenceSystem.e3);
                     geo.SetNormal(1, geo.ReferenceSystem.e3);
@@ -811,13 +807,12 @@ namespace WindowsHistra.Wizard
                 //restraint
                 if (!wiz.CheckBoxPiedrittoSx.IsChecked.Value)
                 {
-                    var lr = new GeometryLineRestraint
+                    var geo = new GeometryLineRestraint
                     {
                         NodeKeys = new int[] { n9.Key, n12.Key },
                         LayerKey = keyLayerPanel
                     };
                     //rotation
-                    var geo = lr as GeometryLineRestraint;
                     // The far side vault's supports face the other way (+X as e3) from the near
                     // side's (-X).
                     geo.ReferenceSystem.Set(Vector3.UnitY, Vector3.UnitZ, Vector3.UnitX, n9.Point);
@@ -829,13 +824,12 @@ namespace WindowsHistra.Wizard
                 }
                 if (!wiz.CheckBoxPiedrittoDx.IsChecked.Value)
                 {
-                    var lr = new GeometryLineRestraint
+                    var geo = new GeometryLineRestraint
                     {
                         NodeKeys = new int[] { n10.Key, n11.Key },
                         LayerKey = keyLayerPanel
                     };
                     //rotation
-                    var geo = lr as GeometryLineRestraint;
                     geo.ReferenceSystem.Set(Vector3.UnitY, Vector3.UnitZ, Vector3.UnitX, n9.Point);
                     geo.SetNormal(0, geo.ReferenceSystem.e3);
                     geo.SetNormal(1, geo.ReferenceSystem.e3);

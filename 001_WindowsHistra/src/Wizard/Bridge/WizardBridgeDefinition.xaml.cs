@@ -245,10 +245,9 @@ namespace WindowsHistra.Wizard.Bridge
         {
             if (dataGrid.SelectedIndex != -1)
             {
-                DataGrid gdVendors = (DataGrid)dataGrid;
                 // Every selected lane is removed, not only the one at SelectedIndex. ReorderId
                 // then renumbers the remaining lanes so Key matches their position again.
-                foreach (Corsia cor in gdVendors.SelectedItems)
+                foreach (Corsia cor in dataGrid.SelectedItems)
                 {
                     _definition.wn.Remove(cor);
                 }
