@@ -105,7 +105,7 @@ namespace WindowsHistra.Wizard.Bridge2
             Convert.ToSingle(base.Width);
             Convert.ToSingle(base.Height);
             Pen outline = new Pen(Brushes.Black, 1.0);
-            double num = 0.0;
+            double drawn = 0.0;
             // Always draws exactly three lanes, indices 0 to 2. The colours alternate Maroon,
             // Gray, Maroon.
             for (int i = 0; i < 3; i++)
@@ -121,7 +121,7 @@ namespace WindowsHistra.Wizard.Bridge2
                 }
                 renderPolygon(drawingContext, getBridgeSectionCorsia(i), fillColor, outline);
             }
-            // num counts the binaries drawn so far. Outside the train wizards, even positions (0,
+            // drawn counts the binaries drawn so far. Outside the train wizards, even positions (0,
             // 2, ...) get the car image at the second size and odd positions get the truck image.
             foreach (ModelLibrary.Wizard.Bridge.Binary binary in ModelLibrary.Model.wizardBridge.GetBridgeDefinition().Binaries)
             {
@@ -129,7 +129,7 @@ namespace WindowsHistra.Wizard.Bridge2
                 {
                     renderImage(drawingContext, getVehicleCorsia(binary, lVehicle, hVehicles), "treno.png");
                 }
-                else if (num % 2.0 == 0.0)
+                else if (drawn % 2.0 == 0.0)
                 {
                     renderImage(drawingContext, getVehicleCorsia(binary, lVehicle2, hVehicles2), "LanciaY.png");
                 }
@@ -137,7 +137,7 @@ namespace WindowsHistra.Wizard.Bridge2
                 {
                     renderImage(drawingContext, getVehicleCorsia(binary, lVehicle, hVehicles), "camion.png");
                 }
-                num += 1.0;
+                drawn += 1.0;
             }
             // Backfill and guardrails are drawn after the vehicles, so they paint over anything
             // overlapping them.
@@ -158,31 +158,31 @@ namespace WindowsHistra.Wizard.Bridge2
         {
             float actualWidth = Convert.ToSingle(base.ActualWidth);
             float actualHeight = Convert.ToSingle(base.ActualHeight);
-            float num = actualHeight / actualWidth;
+            float windowRatio = actualHeight / actualWidth;
             float width = ModelLibrary.Model.wizardBridge.GetBridgeDefinition().Width;
             ModelLibrary.Wizard.Bridge.Abutment bridgeLeftAbutment = ModelLibrary.Model.wizardBridge.GetBridgeLeftAbutment();
             ModelLibrary.Wizard.Bridge.Span bridgeFirstSpan = ModelLibrary.Model.wizardBridge.GetBridgeFirstSpan();
             float maxHeigthElevations = ModelLibrary.Model.wizardBridge.getMaxHeigthElevations();
-            float num2 = bridgeLeftAbutment.H;
-            float num3 = hbackfill + hstreet + hwheels + hVehicles;
-            float num4 = num3 / width;
-            float num5 = 0f;
+            float abutmentHeight = bridgeLeftAbutment.H;
+            float height = hbackfill + hstreet + hwheels + hVehicles;
+            float ratio = height / width;
+            float offsetX = 0f;
             // The aspect test picks whichever dimension is binding. It must match
             // scaleMisure(Point) and scaleMisureInverse exactly, or clicks map to the wrong place.
-            if (num4 > num)
+            if (ratio > windowRatio)
             {
                 for (int i = 0; i < m.Count; i++)
                 {
-                    // Height-bound case: scale actualHeight/num3, then offset X by half the
+                    // Height-bound case: scale actualHeight/height, then offset X by half the
                     // leftover width so the deck is centred.
-                    m[i] = new Point((num5 + m[i].X) * actualHeight / num3 + actualWidth / 2f - width * actualHeight / num3 / 2f, (0f - (m[i].Y * actualHeight / num3)) + actualHeight);
+                    m[i] = new Point((offsetX + m[i].X) * actualHeight / height + actualWidth / 2f - width * actualHeight / height / 2f, (0f - (m[i].Y * actualHeight / height)) + actualHeight);
                 }
             }
             else
             {
                 for (int j = 0; j < m.Count; j++)
                 {
-                    m[j] = new Point((num5 + m[j].X) * actualWidth / width, (0f - (m[j].Y * actualWidth / width)) + actualHeight);
+                    m[j] = new Point((offsetX + m[j].X) * actualWidth / width, (0f - (m[j].Y * actualWidth / width)) + actualHeight);
                 }
             }
             return m;
@@ -195,22 +195,22 @@ namespace WindowsHistra.Wizard.Bridge2
         {
             float actualWidth = Convert.ToSingle(base.ActualWidth);
             float actualHeight = Convert.ToSingle(base.ActualHeight);
-            float num = actualHeight / actualWidth;
+            float windowRatio = actualHeight / actualWidth;
             float width = ModelLibrary.Model.wizardBridge.GetBridgeDefinition().Width;
             ModelLibrary.Wizard.Bridge.Abutment bridgeLeftAbutment = ModelLibrary.Model.wizardBridge.GetBridgeLeftAbutment();
             ModelLibrary.Wizard.Bridge.Span bridgeFirstSpan = ModelLibrary.Model.wizardBridge.GetBridgeFirstSpan();
             float maxHeigthElevations = ModelLibrary.Model.wizardBridge.getMaxHeigthElevations();
-            float num2 = bridgeLeftAbutment.H;
-            float num3 = hbackfill + hstreet + hwheels + hVehicles;
-            float num4 = num3 / width;
-            float num5 = 0f;
-            if (num4 > num)
+            float abutmentHeight = bridgeLeftAbutment.H;
+            float height = hbackfill + hstreet + hwheels + hVehicles;
+            float ratio = height / width;
+            float offsetX = 0f;
+            if (ratio > windowRatio)
             {
-                m = new Point((num5 + m.X) * actualHeight / num3 + actualWidth / 2f - width * actualHeight / num3 / 2f, (0f - (m.Y * actualHeight / num3)) + actualHeight);
+                m = new Point((offsetX + m.X) * actualHeight / height + actualWidth / 2f - width * actualHeight / height / 2f, (0f - (m.Y * actualHeight / height)) + actualHeight);
             }
             else
             {
-                m = new Point((num5 + m.X) * actualWidth / width, (0f - (m.Y * actualWidth / width)) + actualHeight);
+                m = new Point((offsetX + m.X) * actualWidth / width, (0f - (m.Y * actualWidth / width)) + actualHeight);
             }
             return m;
         }
@@ -223,18 +223,18 @@ namespace WindowsHistra.Wizard.Bridge2
         {
             float actualWidth = Convert.ToSingle(base.ActualWidth);
             float actualHeight = Convert.ToSingle(base.ActualHeight);
-            float num = actualHeight / actualWidth;
+            float windowRatio = actualHeight / actualWidth;
             float width = ModelLibrary.Model.wizardBridge.GetBridgeDefinition().Width;
-            float num2 = hbackfill + hstreet + hwheels + hVehicles;
-            float num3 = num2 / width;
-            float num4 = 0f;
-            if (num3 > num)
+            float height = hbackfill + hstreet + hwheels + hVehicles;
+            float ratio = height / width;
+            float offsetX = 0f;
+            if (ratio > windowRatio)
             {
-                m = new Point((0f - num4) + num2 / actualHeight * (m.X - actualWidth / 2f + width * actualHeight / num2 / 2f), (0f - num2 / actualHeight) * (m.Y - actualHeight));
+                m = new Point((0f - offsetX) + height / actualHeight * (m.X - actualWidth / 2f + width * actualHeight / height / 2f), (0f - height / actualHeight) * (m.Y - actualHeight));
             }
             else
             {
-                m = new Point(m.X * width / actualWidth - num4, (0f - width / actualWidth) * (m.Y - actualHeight));
+                m = new Point(m.X * width / actualWidth - offsetX, (0f - width / actualWidth) * (m.Y - actualHeight));
             }
             return m;
         }
@@ -383,11 +383,11 @@ namespace WindowsHistra.Wizard.Bridge2
             List<Point> list = new List<Point>();
             // The parameters shadow the fields of the same name, so callers choose which vehicle
             // size to use.
-            float num = ModelLibrary.Model.wizardBridge.GetBridgeDefinition().Width / 2f + (float)bin.Position;
-            list.Add(new Point(num - lVehicle / 2f, hbackfill + hstreet + hwheels));
-            list.Add(new Point(num + lVehicle / 2f, hbackfill + hstreet + hwheels));
-            list.Add(new Point(num + lVehicle / 2f, hbackfill + hstreet + hwheels + hVehicles));
-            list.Add(new Point(num - lVehicle / 2f, hbackfill + hstreet + hwheels + hVehicles));
+            float centreX = ModelLibrary.Model.wizardBridge.GetBridgeDefinition().Width / 2f + (float)bin.Position;
+            list.Add(new Point(centreX - lVehicle / 2f, hbackfill + hstreet + hwheels));
+            list.Add(new Point(centreX + lVehicle / 2f, hbackfill + hstreet + hwheels));
+            list.Add(new Point(centreX + lVehicle / 2f, hbackfill + hstreet + hwheels + hVehicles));
+            list.Add(new Point(centreX - lVehicle / 2f, hbackfill + hstreet + hwheels + hVehicles));
             return scaleMisure(list);
         }
 
