@@ -55,10 +55,9 @@ namespace WindowsHistra.WindowModel
             Model model =ModelLibrary.Model.GetIstance();
 
             /// <summary>Saves the old wizard data.</summary>
-            WizardBase _wizardOld = ModelLibrary.Model.GetIstance().WizardData;
             // The wizard data is deep-copied so that it can be restored on cancel without holding
             // edits made by the control.
-            _wizardDataOld = ModelManagement.ObjectCopier.Clone(_wizardOld);
+            _wizardDataOld = ModelManagement.ObjectCopier.Clone(ModelLibrary.Model.GetIstance().WizardData);
 
             switch (_model.Wizard)
             {

@@ -102,8 +102,6 @@ namespace WindowsHistra.Wizard.Bridge2
                     lVehicle2 = 200f;
                     break;
             }
-            Convert.ToSingle(base.Width);
-            Convert.ToSingle(base.Height);
             Pen outline = new Pen(Brushes.Black, 1.0);
             double drawn = 0.0;
             // Always draws exactly three lanes, indices 0 to 2. The colours alternate Maroon,
