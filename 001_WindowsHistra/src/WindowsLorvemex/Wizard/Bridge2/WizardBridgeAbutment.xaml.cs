@@ -122,7 +122,7 @@ namespace WindowsLorvemex.Wizard.Bridge2
             suspendEvents = true;
             InitializeComponent();
             // Init runs inside the suspended window, but Init clears suspendEvents before its
-            // final UpdateReadonlyChkBox, so event handling is already live again before line 123.
+            // final UpdateReadonlyChkBox, so event handling is already live again before Init returns.
             Init(a);
             suspendEvents = false;
         }
