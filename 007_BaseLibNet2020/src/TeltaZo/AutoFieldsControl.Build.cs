@@ -34,12 +34,12 @@ namespace TeltaZo
         /// Set while values are written into the editors or saved back, so the change events this
         /// raises are not taken for user edits.
         /// </summary>
-        internal bool gs;
+        internal bool updating;
 
         /// <summary>
         /// Set once a group has been laid out.
         /// </summary>
-        bool hb;
+        bool laidOut;
 
         /// <summary>
         /// Groups whose name starts with it are laid out without a caption.
@@ -52,7 +52,7 @@ namespace TeltaZo
         /// definition under that class' name); then the groups are laid out one below the other
         /// in their order.
         /// </summary>
-        void SortBookmark(object obj, Dictionary<object, double> unitScales)
+        void BuildFields(object obj, Dictionary<object, double> unitScales)
         {
             ClearFields();
             processedKeys.Clear();
@@ -82,7 +82,7 @@ namespace TeltaZo
             int top = Padding.Top;
             foreach (StreamHelper group in groups.Values.OrderBy(g => g.order))
             {
-                SortBookmark(Controls, group, 0, top, out int height, false);
+                LayoutGroup(Controls, group, 0, top, out int height, false);
                 top += height;
             }
             lastWidth = Width;
@@ -141,13 +141,13 @@ namespace TeltaZo
                     case StringDefinitionAttribute d: AddField(classStack, groups, d, name, false, 0, member, target); break;
                     case NumberDefinitionAttribute d: AddField(classStack, groups, d, name, false, 0, member, target); break;
                     case CustomControlDefinitionAttribute d: AddField(classStack, groups, d, name, false, 0, member, target); break;
-                    case CheckDefinitionAttribute d: SortBookmark(classStack, groups, d, name, false, 0, member, target); break;
-                    case RadioDefinitionAttribute d: SortBookmark(classStack, groups, d, name, false, 0, member, target); break;
-                    case SelectDefinitionAttribute d: SortBookmark(classStack, groups, d, name, false, 0, member, target); break;
-                    case CaptionDefinitionAttribute d: SortBookmark(classStack, groups, d, name, false, 0, member, target); break;
-                    case LabelDefinitionAttribute d: SortBookmark(classStack, groups, d, name, false, 0, member, target); break;
-                    case DummyDefinitionAttribute d: SortBookmark(classStack, groups, d, name, false, 0, member, target); break;
-                    case SeparatorDefinitionAttribute d: SortBookmark(classStack, groups, d, name, false, 0, member, target); break;
+                    case CheckDefinitionAttribute d: AddField(classStack, groups, d, name, false, 0, member, target); break;
+                    case RadioDefinitionAttribute d: AddField(classStack, groups, d, name, false, 0, member, target); break;
+                    case SelectDefinitionAttribute d: AddField(classStack, groups, d, name, false, 0, member, target); break;
+                    case CaptionDefinitionAttribute d: AddField(classStack, groups, d, name, false, 0, member, target); break;
+                    case LabelDefinitionAttribute d: AddField(classStack, groups, d, name, false, 0, member, target); break;
+                    case DummyDefinitionAttribute d: AddField(classStack, groups, d, name, false, 0, member, target); break;
+                    case SeparatorDefinitionAttribute d: AddField(classStack, groups, d, name, false, 0, member, target); break;
                 }
             }
         }
@@ -159,18 +159,18 @@ namespace TeltaZo
         {
             Control inner = sender as Control;
             if (inner != null && inner.Parent != null)
-                RemoveDrive(inner.Parent, e);
+                editor_Validated(inner.Parent, e);
         }
 
         /// <summary>
         /// The button of a read-only text field reports its field through OnButtonClick.
         /// </summary>
-        sealed class g
+        sealed class ButtonHandler
         {
-            internal static readonly g nextColor = new g();
-            internal static ButtonPressedEventHandler ol;
+            internal static readonly ButtonHandler Instance = new ButtonHandler();
+            internal static ButtonPressedEventHandler handler;
 
-            internal void SortBookmark(object sender, ButtonPressedEventArgs e)
+            internal void ButtonPressed(object sender, ButtonPressedEventArgs e)
             {
                 Node node = (sender as Control)?.Tag as Node;
                 node?.ButtonClick();
@@ -182,12 +182,12 @@ namespace TeltaZo
         /// </summary>
         sealed class AssemblyTree
         {
-            internal StreamHelper nextColor;
-            internal PanelControl oo;
+            internal StreamHelper group;
+            internal PanelControl captionPanel;
 
-            internal void SortBookmark(object sender, PaintEventArgs e)
+            internal void PaintCaption(object sender, PaintEventArgs e)
             {
-                MultiTrackBar.FillGroup(oo, oo.Font, nextColor.name, StringAlignment.Near, new Padding(4, 0, 4, 0), e);
+                MultiTrackBar.FillGroup(captionPanel, captionPanel.Font, group.name, StringAlignment.Near, new Padding(4, 0, 4, 0), e);
             }
         }
 

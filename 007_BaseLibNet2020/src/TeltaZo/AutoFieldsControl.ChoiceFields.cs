@@ -15,7 +15,7 @@ namespace TeltaZo
 		/// Adds a check box for one member to its group and to the control's node list. The result
 		/// tells whether a node was added: every early exit returns a fixed constant.
 		/// </summary>
-		private bool SortBookmark(
+		private bool AddField(
 		  Stack<ClassDefinitionAttribute> nextColor,
 		  Dictionary<string, StreamHelper> currentCategory,
 		  RadioDefinitionAttribute childFont,
@@ -142,19 +142,19 @@ namespace TeltaZo
 			ControlConverter.SortBookmark(checkEdit,
 											(DevExpress.Utils.DefaultBoolean)ActivityResolver.GetInt32(4868));
 			LineSet.ClosePlugin(checkEdit, childFont.enabled);
-			View.SortBookmark(checkEdit, RemoveDrive);
+			View.SortBookmark(checkEdit, editor_Validated);
 			WindowSettings.SortBookmark(checkEdit, editor_GotFocus);
 			ServerHelper.SortBookmark(checkEdit, editor_KeyDown);
 			index.editor = checkEdit;
 			index.index = childFont.index;
 			// A native-label field reserves a fixed label width, because no separate label control
 			// is built for it.
-			index.currentCategory = childFont.nativeLabel ?
+			index.labelSize = childFont.nativeLabel ?
 									ActivityResolver.GetInt32(4872) : childFont.labelSize;
-			index.childFont = childFont.editSize;
-			index.og = idHeader;
-			index.messageMap = timerLength;
-			index.timerLength = childFont.leftOffsetSize;
+			index.editSize = childFont.editSize;
+			index.newLine = idHeader;
+			index.separatorSize = timerLength;
+			index.leftOffsetSize = childFont.leftOffsetSize;
 			idHeader = ActivityResolver.GetInt32(4876) !=
 					   0;
 			timerLength = ActivityResolver.GetInt32(4880);
@@ -179,7 +179,7 @@ namespace TeltaZo
 				}
 			}
 
-			index.SortBookmark(this.scales,
+			index.LoadValue(this.scales,
 					   ActivityResolver.GetInt32(4896) != 0);
 			AddinSite.SortBookmark(this.nodes, index);
 			MenuItemConverter.SortBookmark(idction2.nodes, num, index);
@@ -191,7 +191,7 @@ namespace TeltaZo
 		/// Adds a drop-down for one member. It uses a fixed-list image combo when editing is
 		/// disabled and a free-text combo otherwise, then fills choices and the current value.
 		/// </summary>
-		private bool SortBookmark(
+		private bool AddField(
 		Stack<ClassDefinitionAttribute> nextColor,
 		Dictionary<string, StreamHelper> currentCategory,
 		SelectDefinitionAttribute childFont,
@@ -279,11 +279,11 @@ namespace TeltaZo
 			  childFont;
 			node.name = messageMap;
 			node.index = childFont.index;
-			node.currentCategory = childFont.labelSize;
-			node.childFont = childFont.editSize;
-			node.og = idHeader;
-			node.messageMap = timerLength;
-			node.timerLength = childFont.leftOffsetSize;
+			node.labelSize = childFont.labelSize;
+			node.editSize = childFont.editSize;
+			node.newLine = idHeader;
+			node.separatorSize = timerLength;
+			node.leftOffsetSize = childFont.leftOffsetSize;
 			Node index = node;
 			idHeader = ActivityResolver.GetInt32(4944) != 0;
 			timerLength = ActivityResolver.GetInt32(4948);
@@ -318,8 +318,8 @@ namespace TeltaZo
 											  imageComboBoxEdit), (TextEditStyles)ActivityResolver.GetInt32(4984));
 				}
 
-				ServerHelper.SortBookmark(imageComboBoxEdit, ClosePlugin);
-				View.SortBookmark(imageComboBoxEdit, RemoveDrive);
+				ServerHelper.SortBookmark(imageComboBoxEdit, combo_KeyDown);
+				View.SortBookmark(imageComboBoxEdit, editor_Validated);
 				PcitureList.SortBookmark(imageComboBoxEdit, index);
 				index.editor = imageComboBoxEdit;
 				checkEdit2 = imageComboBoxEdit;
@@ -342,14 +342,14 @@ namespace TeltaZo
 								 ActivityResolver.GetInt32(5004) : ActivityResolver.GetInt32(5000)));
 				WindowQueue.SortBookmark(ActivityTable.SortBookmark(comboBoxEdit),
 					NodeSettings.SortBookmark(childFont.emptyString, ActivityResolver.GetInt32(5008) != 0, ActivityResolver.GetInt32(5012) != 0, messagePrefix));
-				ServerHelper.SortBookmark(comboBoxEdit, ClosePlugin);
-				View.SortBookmark(comboBoxEdit, RemoveDrive);
+				ServerHelper.SortBookmark(comboBoxEdit, combo_KeyDown);
+				View.SortBookmark(comboBoxEdit, editor_Validated);
 				PcitureList.SortBookmark(comboBoxEdit, index);
 				index.editor = comboBoxEdit;
 				checkEdit2 = comboBoxEdit;
 			}
 
-			// hm is preferred over hn. Without either handler, no choices, value or empty item are
+			// populateSelectHandler is preferred over defaultPopulateSelectHandler. Without either handler, no choices, value or empty item are
 			// loaded at all.
 			OnPopulateSelectEvent onPopulateSelectEvent = populateSelectHandler ?? defaultPopulateSelectHandler;
 			if (onPopulateSelectEvent != null)
@@ -408,11 +408,11 @@ namespace TeltaZo
 
 					if (NetworkInvoker.SortBookmark(optionsLength, childNames) != null)
 					{
-						// The value is written into the editor while gs is set to a fixed value.
-						// The previous gs is restored in finally, so a failing conversion or
+						// The value is written into the editor while updating is set to a fixed value.
+						// The previous updating value is restored in finally, so a failing conversion or
 						// assignment cannot leave the flag changed.
-						bool dPosition = gs;
-						gs = ActivityResolver.GetInt32(5016) != 0;
+						bool dPosition = updating;
+						updating = ActivityResolver.GetInt32(5016) != 0;
 						try
 						{
 							// Enum members take the converted enum value. Other members pass their
@@ -431,11 +431,11 @@ namespace TeltaZo
 						}
 						finally
 						{
-							gs = dPosition;
+							updating = dPosition;
 						}
 					}
 
-					index.SortBookmark(this.scales, ActivityResolver.GetInt32(5024) != 0);
+					index.LoadValue(this.scales, ActivityResolver.GetInt32(5024) != 0);
 					// A non-empty emptyString adds an item whose value is DBNull.Value. It is
 					// inserted at a fixed position after the other choices are loaded.
 					if (!ToolboxList.SortBookmark(childFont.emptyString))

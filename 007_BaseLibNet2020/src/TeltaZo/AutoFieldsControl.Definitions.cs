@@ -37,7 +37,7 @@ namespace TeltaZo {
 				RefreshFields();
 			}
 
-			// RemoveDrive runs after both the rebuild and the reload paths.
+			// SaveData runs after both the rebuild and the reload paths.
 			SaveData();
 		}
 
@@ -56,7 +56,7 @@ namespace TeltaZo {
 		}
 
 		public void Enable( string fieldname, bool enable ) {
-			// The editor stored in gv is updated first, then the first matching node in gn is
+			// The tab page stored in references is updated first, then the first matching node in nodes is
 			// updated as well.
 			if ( references.ContainsKey( fieldname ) ) {
 				var info = references[fieldname];
@@ -69,14 +69,14 @@ namespace TeltaZo {
 			foreach ( var node in nodes ) {
 				if ( node.name == fieldname ) {
 					// Only the first node with this name is handled. If its editor is missing or
-					// already in the requested state, its oe partner is left unchanged as well.
+					// already in the requested state, its control partner is left unchanged as well.
 					if ( node.editor == null || node.editor.Enabled == enable )
 						break;
 					node.editor.Enabled = enable;
-					// oe is optional, so a node without it only toggles of.
+					// control is optional, so a node without it only toggles editor.
 					if ( node.control == null )
 						break;
-					// oe follows the state of of, so both controls of a field are enabled or
+					// control follows the state of editor, so both controls of a field are enabled or
 					// disabled together.
 					node.control.Enabled = enable;
 					return;

@@ -22,7 +22,7 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	return false;
 	} // end if
 	} // end if
-	// Names in currentCategory are excluded even when the whitelist allows them.
+	// Names in rejectedKeys are excluded even when the whitelist allows them.
 	if (rejectedKeys.Contains(name)) {
 	return false;
 	} // end if
@@ -42,7 +42,7 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	} // end if
 	definition = overrideDefinition;
 	} // end if
-	// The innermost class definition from the stack supplies the group defaults; nextColor is the
+	// The innermost class definition from the stack supplies the group defaults; defaultClassDefinition is the
 	// fallback when the stack gives nothing.
 	AutoFieldsControl.ClassDefinitionAttribute classDefinition = SirioUti.PeekSecure(classStack) ?? defaultClassDefinition ;
 	if (!definition.visible) {
@@ -85,7 +85,7 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	ButtonEdit buttonEdit = new ButtonEdit();
 	// The button handler is created once and cached in a static field, so all button editors share
 	// one delegate.
-	buttonEdit.ButtonClick += AutoFieldsControl.g.ol ?? (AutoFieldsControl.g.ol = new DevExpress.XtraEditors.Controls.ButtonPressedEventHandler(AutoFieldsControl.g.nextColor.SortBookmark));
+	buttonEdit.ButtonClick += AutoFieldsControl.ButtonHandler.handler ?? (AutoFieldsControl.ButtonHandler.handler = new DevExpress.XtraEditors.Controls.ButtonPressedEventHandler(AutoFieldsControl.ButtonHandler.Instance.ButtonPressed));
 	editor = buttonEdit;
 	} // end if
 	editor.Properties.ReadOnly = true;
@@ -144,11 +144,11 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	node.editor.Properties.ReadOnly = definition.readOnly;
 	} // end if
 	node.index = definition.index;
-	node.currentCategory = definition.labelSize;
-	node.childFont = definition.editSize;
-	node.og = forceTextBox;
-	node.messageMap = separator;
-	node.timerLength = definition.leftOffsetSize;
+	node.labelSize = definition.labelSize;
+	node.editSize = definition.editSize;
+	node.newLine = forceTextBox;
+	node.separatorSize = separator;
+	node.leftOffsetSize = definition.leftOffsetSize;
 	node.control = this.GetLabel((AutoFieldsControl.DataDefinitionAttribute)definition);
 	// Inserts after every node whose index is equal or lower, so equal indexes keep the order they
 	// were added in; e.g. existing 1,3,3 and new 3 goes to position 3.
@@ -158,7 +158,7 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	if (definition.index < index) break ;
 	position += 1;
 	} // end while
-	node.SortBookmark(scales, false);
+	node.LoadValue(scales, false);
 	nodes.Add(node);
 	group.nodes.Insert(position, node);
 	return true;
@@ -267,14 +267,14 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	spin.Properties.ReadOnly = definition.readOnly || spin.Properties.ReadOnly;
 	node.editor = spin;
 	node.index = definition.index;
-	node.currentCategory = definition.labelSize;
-	node.childFont = definition.editSize;
-	node.og = forceTextBox;
-	node.messageMap = separator;
+	node.labelSize = definition.labelSize;
+	node.editSize = definition.editSize;
+	node.newLine = forceTextBox;
+	node.separatorSize = separator;
 	// The scale delegate and decimal count stay on the node for later value conversion.
 	node.unitType = definition.unitType;
-	node.timerLength = definition.leftOffsetSize;
-	node.idHeader = decimals;
+	node.leftOffsetSize = definition.leftOffsetSize;
+	node.decimalPlaces = decimals;
 	node.control = this.GetLabel((AutoFieldsControl.DataDefinitionAttribute)definition);
 	LabelControl label = node.control as LabelControl;
 	if (label != null) {
@@ -286,7 +286,7 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	if (definition.index < index) break ;
 	position += 1;
 	} // end while
-	node.SortBookmark(scales, false);
+	node.LoadValue(scales, false);
 	nodes.Add(node);
 	group.nodes.Insert(position, node);
 	return true;
@@ -353,12 +353,12 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	} // end if
 	node.editor = control;
 	node.index = definition.index;
-	node.currentCategory = definition.labelSize;
+	node.labelSize = definition.labelSize;
 	// Edit width is taken from the created control rather than editSize.
-	node.childFont = control.Width;
-	node.og = forceTextBox;
-	node.messageMap = separator;
-	node.timerLength = definition.leftOffsetSize;
+	node.editSize = control.Width;
+	node.newLine = forceTextBox;
+	node.separatorSize = separator;
+	node.leftOffsetSize = definition.leftOffsetSize;
 	node.control = this.GetLabel((AutoFieldsControl.DataDefinitionAttribute)definition);
 	LabelControl label = node.control as LabelControl;
 	if (label != null) {
@@ -370,7 +370,7 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	if (definition.index < index) break ;
 	position += 1;
 	} // end while
-	node.SortBookmark(scales, false);
+	node.LoadValue(scales, false);
 	nodes.Add(node);
 	group.nodes.Insert(position, node);
 	return true;

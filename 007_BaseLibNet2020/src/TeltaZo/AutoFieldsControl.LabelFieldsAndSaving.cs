@@ -16,7 +16,7 @@ namespace TeltaZo
     /// Adds a caption node for one member. Returning true always means "continue with the next
     /// attribute", including when the member is skipped.
     /// </summary>
-    private bool SortBookmark(Stack<ClassDefinitionAttribute> classStack, Dictionary<string, StreamHelper> groups, CaptionDefinitionAttribute attribute, string fieldName, bool header, int separator, System.Reflection.MemberInfo member, object host)
+    private bool AddField(Stack<ClassDefinitionAttribute> classStack, Dictionary<string, StreamHelper> groups, CaptionDefinitionAttribute attribute, string fieldName, bool header, int separator, System.Reflection.MemberInfo member, object host)
     {
       // An empty acceptedKeys means no filter. Once it holds any names, only those fields get a node.
       if (acceptedKeys.Count > 0)
@@ -61,7 +61,7 @@ namespace TeltaZo
 
         // The host can veto this member by name. A false result skips the caption without stopping
         // the scan.
-        if (!SortBookmark(host, member, attribute.name))
+        if (!RaiseVisible(host, member, attribute.name))
         {
           return true;
         }
@@ -122,11 +122,11 @@ namespace TeltaZo
 
       n.control = caption;
       n.index = attribute.index; // sequential ordering in input validation mode
-      n.currentCategory = attribute.labelSize; // % label size
-      n.childFont = 0;
-      n.og = header;
-      n.messageMap = separator;
-      n.timerLength = attribute.leftOffsetSize;
+      n.labelSize = attribute.labelSize; // % label size
+      n.editSize = 0;
+      n.newLine = header;
+      n.separatorSize = separator;
+      n.leftOffsetSize = attribute.leftOffsetSize;
 
       header = false;
       separator = 0;
@@ -151,7 +151,7 @@ namespace TeltaZo
 
       // Visibility is evaluated once on creation. SaveData re-evaluates it for every node after
       // each save.
-      n.SortBookmark(scales, true); // set visibility
+      n.LoadValue(scales, true); // set visibility
       return true; // goto next attribute
     }
 
@@ -161,7 +161,7 @@ namespace TeltaZo
     /// Same filtering and grouping as the caption overload. The visible control comes from the
     /// shared label builder, and no host veto by name is applied.
     /// </summary>
-    private bool SortBookmark(Stack<ClassDefinitionAttribute> classStack, Dictionary<string, StreamHelper> groups, LabelDefinitionAttribute attribute, string fieldName, bool header, int separator, System.Reflection.MemberInfo member, object host)
+    private bool AddField(Stack<ClassDefinitionAttribute> classStack, Dictionary<string, StreamHelper> groups, LabelDefinitionAttribute attribute, string fieldName, bool header, int separator, System.Reflection.MemberInfo member, object host)
     {
       if (acceptedKeys.Count > 0)
       {
@@ -255,11 +255,11 @@ namespace TeltaZo
         definition = attribute,
         control = labelControl,
         index = attribute.index, // sequential ordering in input validation mode
-        currentCategory = attribute.labelSize, // % label size
-        childFont = 0,
-        og = header,
-        messageMap = separator,
-        timerLength = attribute.leftOffsetSize
+        labelSize = attribute.labelSize, // % label size
+        editSize = 0,
+        newLine = header,
+        separatorSize = separator,
+        leftOffsetSize = attribute.leftOffsetSize
       };
 
       header = false;
@@ -291,7 +291,7 @@ namespace TeltaZo
     /// Adds an empty, borderless panel used as a spacer. It follows the same filter, group and
     /// ordering rules as the other overloads.
     /// </summary>
-    private bool SortBookmark(Stack<ClassDefinitionAttribute> classStack, Dictionary<string, StreamHelper> groups, DummyDefinitionAttribute attribute, string fieldName, bool header, int separator, System.Reflection.MemberInfo member, object host)
+    private bool AddField(Stack<ClassDefinitionAttribute> classStack, Dictionary<string, StreamHelper> groups, DummyDefinitionAttribute attribute, string fieldName, bool header, int separator, System.Reflection.MemberInfo member, object host)
     {
       if (acceptedKeys.Count > 0)
       {
@@ -377,11 +377,11 @@ namespace TeltaZo
 
       n.control = panel;
       n.index = attribute.index; // sequential ordering in input validation mode
-      n.currentCategory = attribute.labelSize; // % label size
-      n.childFont = 0;
-      n.og = header;
-      n.messageMap = separator;
-      n.timerLength = attribute.leftOffsetSize;
+      n.labelSize = attribute.labelSize; // % label size
+      n.editSize = 0;
+      n.newLine = header;
+      n.separatorSize = separator;
+      n.leftOffsetSize = attribute.leftOffsetSize;
 
       header = false;
       separator = 0;
@@ -408,10 +408,10 @@ namespace TeltaZo
 
 
     /// <summary>
-    /// Separator nodes skip the acceptedKeys and currentCategory filters, so a separator is added even when
+    /// Separator nodes skip the acceptedKeys and rejectedKeys filters, so a separator is added even when
     /// field filtering is active.
     /// </summary>
-    private bool SortBookmark(Stack<ClassDefinitionAttribute> classStack, Dictionary<string, StreamHelper> groups, SeparatorDefinitionAttribute attribute, string fieldName, bool header, int separator, System.Reflection.MemberInfo member, object host)
+    private bool AddField(Stack<ClassDefinitionAttribute> classStack, Dictionary<string, StreamHelper> groups, SeparatorDefinitionAttribute attribute, string fieldName, bool header, int separator, System.Reflection.MemberInfo member, object host)
     {
       ClassDefinitionAttribute nodeAtt = classStack.PeekSecure() ?? defaultClassDefinition;
 
@@ -467,7 +467,7 @@ namespace TeltaZo
         target = host, // host object
         member = member,
         definition = attribute,
-        og = false
+        newLine = false
       };
 
       // A 1-pixel-high label with a centered horizontal line draws the rule. AutoSizeMode None
@@ -484,10 +484,10 @@ namespace TeltaZo
 
       n.control = label;
       n.index = attribute.index; // sequential ordering in input validation mode
-      n.currentCategory = attribute.labelSize; // % label size
-      n.childFont = 0;
-      n.og = header;
-      n.timerLength = attribute.leftOffsetSize;
+      n.labelSize = attribute.labelSize; // % label size
+      n.editSize = 0;
+      n.newLine = header;
+      n.leftOffsetSize = attribute.leftOffsetSize;
 
       header = false;
       separator = 0;
@@ -510,7 +510,7 @@ namespace TeltaZo
     }
 
     /// <summary>
-    /// Supplies a default for an editor by asking the host through ho. It does nothing unless a
+    /// Supplies a default for an editor by asking the host through defaultValueHandler. It does nothing unless a
     /// handler is attached, the sender is an EditDefault, and its Tag is a Node with a field name.
     /// </summary>
     private void editor_DefaultValue(object sender, EditDefault.DefaultValueArgs e)
@@ -566,7 +566,7 @@ namespace TeltaZo
       }
     }
 
-    private void ClosePlugin(object sender, KeyEventArgs e)
+    private void combo_KeyDown(object sender, KeyEventArgs e)
     {
       var c = sender as ImageComboBoxEdit;
       if (c == null)
@@ -588,12 +588,12 @@ namespace TeltaZo
 
 
     /// <summary>
-    /// Records the editor being typed in and restarts the typing pause. While gs is set, changes
+    /// Records the editor being typed in and restarts the typing pause. While updating is set, changes
     /// raised by saving itself are ignored, so a save does not schedule another save.
     /// </summary>
     private void editor_EditValueChanging(object sender, ChangingEventArgs e)
     {
-      if (gs)
+      if (updating)
       {
         return;
       }
@@ -615,7 +615,7 @@ namespace TeltaZo
           // The timer is created once and reused. It ticks every 100 ms, and the tick handler
           // decides whether the pause is long enough.
           modifiedTimer = new Timer() { Interval = 100 };
-          modifiedTimer.Tick += SortBookmark;
+          modifiedTimer.Tick += modifiedTimer_Tick;
         }
 
         if (!modifiedTimer.Enabled)
@@ -630,7 +630,7 @@ namespace TeltaZo
     /// Saves once more than 500 ms have passed since the last change. For a change at t, ticks at
     /// t+100 to t+500 do nothing, and the tick after t+500 saves.
     /// </summary>
-    private void SortBookmark(object sender, EventArgs e)
+    private void modifiedTimer_Tick(object sender, EventArgs e)
     {
       lock (this)
       {
@@ -665,8 +665,8 @@ namespace TeltaZo
     }
 
 
-    // this event OnRemoveDrive directly to the onvalidating permit to save data while using TAB key (validation).
-    private void RemoveDrive(object sender, EventArgs e)
+    // this event editor_Validated directly to the onvalidating permit to save data while using TAB key (validation).
+    private void editor_Validated(object sender, EventArgs e)
     {
       // Marks the sender as the edited control for the duration of the save, so Tab navigation
       // still saves. currentControl is cleared in finally even if saving throws.
@@ -676,7 +676,7 @@ namespace TeltaZo
         return;
       }
       // Validation raised while a save is running is ignored, to avoid re-entering the save.
-      if (gs)
+      if (updating)
       {
         return;
       }
@@ -697,14 +697,14 @@ namespace TeltaZo
 
     /// <summary>
     /// Writes the pending editor's value back, refreshes node visibility, stops the typing timer
-    /// and notifies the host. gs guards against re-entry from events raised during the save, and it
+    /// and notifies the host. updating guards against re-entry from events raised during the save, and it
     /// is reset in finally.
     /// </summary>
     public void SaveData()
     {
       lock (this)
       {
-        if (gs)
+        if (updating)
         {
           return;
 
@@ -717,7 +717,7 @@ namespace TeltaZo
 
         try
         {
-          gs = true;
+          updating = true;
 
 
           var textEdit = currentControl as TextEdit;
@@ -731,13 +731,13 @@ namespace TeltaZo
           if (n != null)
           {
 
-            n.SortBookmark(scales);
+            n.LoadValue(scales);
 
             // Visibility of every node is re-evaluated because the saved value can show or hide
             // other fields.
             foreach (var node in nodes)
             {
-              node.SortBookmark(scales, true);
+              node.LoadValue(scales, true);
             }
           }
 
@@ -756,7 +756,7 @@ namespace TeltaZo
         }
         finally
         {
-          gs = false;
+          updating = false;
         }
       }
     }

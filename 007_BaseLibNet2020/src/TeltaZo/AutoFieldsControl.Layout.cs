@@ -16,11 +16,11 @@ namespace TeltaZo
     /// controls. The height out value is the vertical space used below top. When a group control is
     /// present, its own height is returned instead.
     /// </summary>
-    void SortBookmark(Control.ControlCollection controls, StreamHelper group, int indent, int top, out int height, bool reserved)
+    void LayoutGroup(Control.ControlCollection controls, StreamHelper group, int indent, int top, out int height, bool reserved)
     {
 
       AssemblyTree state = new AssemblyTree();
-      state.nextColor = group;
+      state.group = group;
 
       Padding padding = BaseLibNet2020.AddinStack.SortBookmark(this);
       int y = BaseLibNet2020.MenuItemDesigner.SortBookmark(ref padding);
@@ -41,27 +41,27 @@ namespace TeltaZo
 
       // A group with a caption gets a header panel that spans the control width minus a margin.
       // Its Paint handler draws the header, and o_y moves below it.
-      if (state.nextColor.isNamed)
+      if (state.group.isNamed)
       {
         o_y += BaseLibNet2020.ActivityResolver.GetInt32(3656);
 
-        state.oo = new DevExpress.XtraEditors.PanelControl();
-        state.oo.BorderStyle = (DevExpress.XtraEditors.Controls.BorderStyles)BaseLibNet2020.ActivityResolver.GetInt32(3660);
-        BaseLibNet2020.AssistantToken.SortBookmark(state.oo, o_y);
-        BaseLibNet2020.TreeNodeLayout.SortBookmark(state.oo, BaseLibNet2020.ActivityResolver.GetInt32(3664));
-        BaseLibNet2020.AssemblyList.SortBookmark(state.oo, y + BaseLibNet2020.ActivityResolver.GetInt32(3668));
+        state.captionPanel = new DevExpress.XtraEditors.PanelControl();
+        state.captionPanel.BorderStyle = (DevExpress.XtraEditors.Controls.BorderStyles)BaseLibNet2020.ActivityResolver.GetInt32(3660);
+        BaseLibNet2020.AssistantToken.SortBookmark(state.captionPanel, o_y);
+        BaseLibNet2020.TreeNodeLayout.SortBookmark(state.captionPanel, BaseLibNet2020.ActivityResolver.GetInt32(3664));
+        BaseLibNet2020.AssemblyList.SortBookmark(state.captionPanel, y + BaseLibNet2020.ActivityResolver.GetInt32(3668));
         Size size = BaseLibNet2020.VectorScope.ClosePlugin(this);
-        BaseLibNet2020.TreeNodeCollection.ClosePlugin(state.oo, BaseLibNet2020.ActionFactory.SortBookmark(ref size) - BaseLibNet2020.ActivityResolver.GetInt32(3672));
-        state.oo.Paint += state.SortBookmark;
-        controls.Add(state.oo);
-        o_y += BaseLibNet2020.ServerTree.SortBookmark(state.oo) + BaseLibNet2020.ActivityResolver.GetInt32(3676);
+        BaseLibNet2020.TreeNodeCollection.ClosePlugin(state.captionPanel, BaseLibNet2020.ActionFactory.SortBookmark(ref size) - BaseLibNet2020.ActivityResolver.GetInt32(3672));
+        state.captionPanel.Paint += state.PaintCaption;
+        controls.Add(state.captionPanel);
+        o_y += BaseLibNet2020.ServerTree.SortBookmark(state.captionPanel) + BaseLibNet2020.ActivityResolver.GetInt32(3676);
       }
 
       bool flower_bookmark = BaseLibNet2020.ActivityResolver.GetInt32(3680) != 0;
       bool stateTag = BaseLibNet2020.ActivityResolver.GetInt32(3684) != 0;
 
       // Nodes are visited in index order, as kept by the insertion in the check-box builder.
-      foreach (Node item in state.nextColor.nodes)
+      foreach (Node item in state.group.nodes)
       {
         // A separator attribute ends the current row and places its caption at the start of a
         // fresh line.
@@ -89,7 +89,7 @@ namespace TeltaZo
 
           // A large enough separator size inserts an empty line label across the field's width,
           // above the field. Any pending row height is flushed first.
-          if (item.messageMap > BaseLibNet2020.ActivityResolver.GetInt32(3712))
+          if (item.separatorSize > BaseLibNet2020.ActivityResolver.GetInt32(3712))
           {
             // stateTag marks that vertical spacing was just added, which keeps the gap from being
             // added twice in a row.
@@ -111,7 +111,7 @@ namespace TeltaZo
             BaseLibNet2020.ContextStack.SortBookmark(label, string.Empty);
             BaseLibNet2020.StubTable.SortBookmark(label, (DevExpress.XtraEditors.LabelAutoSizeMode)BaseLibNet2020.ActivityResolver.GetInt32(3740));
             BaseLibNet2020.DirectoryOptions.SortBookmark(label, new Point(cur_y, o_y));
-            BaseLibNet2020.TreeNodeCollection.ClosePlugin(label, BaseLibNet2020.EditorResolver.SortBookmark(sizes, BaseLibNet2020.BuilderScope.SortBookmark(item.messageMap, allowedH) - BaseLibNet2020.ActivityResolver.GetInt32(3744)));
+            BaseLibNet2020.TreeNodeCollection.ClosePlugin(label, BaseLibNet2020.EditorResolver.SortBookmark(sizes, BaseLibNet2020.BuilderScope.SortBookmark(item.separatorSize, allowedH) - BaseLibNet2020.ActivityResolver.GetInt32(3744)));
             BaseLibNet2020.TreeNodeLayout.SortBookmark(label, BaseLibNet2020.ActivityResolver.GetInt32(3748));
             BaseLibNet2020.ProjectInfo.SortBookmark(label, (DevExpress.XtraEditors.LineLocation)BaseLibNet2020.ActivityResolver.GetInt32(3752));
             BaseLibNet2020.XmlFileQueue.SortBookmark(label, (DevExpress.XtraEditors.LabelLineOrientation)BaseLibNet2020.ActivityResolver.GetInt32(3756));
@@ -134,7 +134,7 @@ namespace TeltaZo
             // used.
             if ((int)BaseLibNet2020.PaneLoader.SortBookmark(this) != BaseLibNet2020.ActivityResolver.GetInt32(3772) || BaseLibNet2020.EditorProvider.SortBookmark(item.control) == null)
             {
-              need_widget_bookmark = BaseLibNet2020.BuilderScope.SortBookmark(allowedH, item.currentCategory);
+              need_widget_bookmark = BaseLibNet2020.BuilderScope.SortBookmark(allowedH, item.labelSize);
             }
             else
             {
@@ -148,7 +148,7 @@ namespace TeltaZo
 
           int remaining_bookmark = need_widget_bookmark;
 
-          int allowed_widget_bookmark = BaseLibNet2020.BuilderScope.SortBookmark(allowedH, item.childFont);
+          int allowed_widget_bookmark = BaseLibNet2020.BuilderScope.SortBookmark(allowedH, item.editSize);
           // Shrinks the edit width first, then the caption width, one step at a time, until
           // caption plus edit fit within allowedH. When neither can shrink any further the loop
           // breaks, so a single field may still be wider than the row.
@@ -177,7 +177,7 @@ namespace TeltaZo
           }
 
 
-          int w = BaseLibNet2020.BuilderScope.SortBookmark(item.timerLength, allowedH - remaining_bookmark - allowed_widget_bookmark);
+          int w = BaseLibNet2020.BuilderScope.SortBookmark(item.leftOffsetSize, allowedH - remaining_bookmark - allowed_widget_bookmark);
           // A left offset at or below the threshold reserves a fixed gap. Otherwise the gap is the
           // scaled offset plus a margin.
           int separator = w <= BaseLibNet2020.ActivityResolver.GetInt32(3808) ? BaseLibNet2020.ActivityResolver.GetInt32(3812) : BaseLibNet2020.EditorResolver.SortBookmark(sizes, w) + BaseLibNet2020.ActivityResolver.GetInt32(3816);
@@ -187,7 +187,7 @@ namespace TeltaZo
           // A new row starts when this field would overflow the width, or when the node asks for a
           // new line and the row already holds something. A new-line request on an empty row does
           // not add an extra blank row.
-          if (cur_x + wImages + w > allowedH || (item.og && cur_y > y + indent))
+          if (cur_x + wImages + w > allowedH || (item.newLine && cur_y > y + indent))
           {
             // righe multiple
             cur_x = BaseLibNet2020.ActivityResolver.GetInt32(3820);
@@ -376,14 +376,14 @@ namespace TeltaZo
         height = o_y - top;
       }
 
-      hb = BaseLibNet2020.ActivityResolver.GetInt32(3940) != 0;
+      laidOut = BaseLibNet2020.ActivityResolver.GetInt32(3940) != 0;
 
 
     }
 
     /// <summary>
     /// Builds the caption label for a field. It returns null when the label text is empty, or when
-    /// the field name or its dummy name is in currentCategory, so callers must allow a null
+    /// the field name or its dummy name is in rejectedKeys, so callers must allow a null
     /// caption.
     /// </summary>
     private LabelControl GetLabel(DataDefinitionAttribute definition)
@@ -437,7 +437,7 @@ namespace TeltaZo
     /// returns the default without calling anything. The handler may change visible in the
     /// arguments it receives.
     /// </summary>
-    bool SortBookmark(object target, MemberInfo member, string name)
+    bool RaiseVisible(object target, MemberInfo member, string name)
     {
       if (visibleHandler == null || BaseLibNet2020.ToolboxList.SortBookmark(name))
         return BaseLibNet2020.ActivityResolver.GetInt32(4168) != 0;
@@ -456,11 +456,11 @@ namespace TeltaZo
     /// Builds the node for a check-box field and inserts it into its group. Filtered, excluded or
     /// invisible fields return early without creating any control.
     /// </summary>
-    bool SortBookmark(Stack<ClassDefinitionAttribute> classes, Dictionary<string, StreamHelper> groups, CheckDefinitionAttribute definition, string name, bool newLine, int separatorSize, MemberInfo member, object target)
+    bool AddField(Stack<ClassDefinitionAttribute> classes, Dictionary<string, StreamHelper> groups, CheckDefinitionAttribute definition, string name, bool newLine, int separatorSize, MemberInfo member, object target)
     {
 
       // A non-empty acceptedKeys acts as an allow list, so only the names it holds are built. An empty acceptedKeys
-      // allows every name, subject to the exclusion in currentCategory.
+      // allows every name, subject to the exclusion in rejectedKeys.
       if (acceptedKeys.Count > BaseLibNet2020.ActivityResolver.GetInt32(4652))
       {
         if (!acceptedKeys.Contains(name))
@@ -483,7 +483,7 @@ namespace TeltaZo
         definition = dd;
 
       // Uses the innermost enclosing class definition. When the stack is empty it falls back to
-      // nextColor.
+      // defaultClassDefinition.
       ClassDefinitionAttribute cc = SirioUti.PeekSecure<ClassDefinitionAttribute>(classes) ?? defaultClassDefinition;
       if (!definition.visible)
       {
@@ -537,7 +537,7 @@ namespace TeltaZo
       BaseLibNet2020.ControlConverter.SortBookmark(o_label, (DevExpress.Utils.DefaultBoolean)BaseLibNet2020.ActivityResolver.GetInt32(4700));
       BaseLibNet2020.LineSet.ClosePlugin(o_label, definition.enabled);
 
-      BaseLibNet2020.View.SortBookmark(o_label, new EventHandler(RemoveDrive));
+      BaseLibNet2020.View.SortBookmark(o_label, new EventHandler(editor_Validated));
       BaseLibNet2020.WindowSettings.SortBookmark(o_label, new EventHandler(editor_GotFocus));
       BaseLibNet2020.ServerHelper.SortBookmark(o_label, new KeyEventHandler(editor_KeyDown));
       // With a native label, the check box shows the text itself and no separate caption label is
@@ -556,11 +556,11 @@ namespace TeltaZo
 
       node.editor = o_label;
       node.index = definition.index;
-      node.currentCategory = definition.nativeLabel ? BaseLibNet2020.ActivityResolver.GetInt32(4744) : definition.labelSize; //  senza label non inserisce!
-      node.childFont = definition.editSize;
-      node.og = newLine;
-      node.messageMap = separatorSize;
-      node.timerLength = definition.leftOffsetSize;
+      node.labelSize = definition.nativeLabel ? BaseLibNet2020.ActivityResolver.GetInt32(4744) : definition.labelSize; //  senza label non inserisce!
+      node.editSize = definition.editSize;
+      node.newLine = newLine;
+      node.separatorSize = separatorSize;
+      node.leftOffsetSize = definition.leftOffsetSize;
 
       if (!definition.nativeLabel)
       {
@@ -570,7 +570,7 @@ namespace TeltaZo
 
       // Finds the first node whose index is greater than this one. Nodes with equal index keep
       // their declaration order, because the loop stops only on a strict less-than. Each group's
-      // nu list stays sorted by index.
+      // nodes list stays sorted by index.
       int n;
       for (n = BaseLibNet2020.ActivityResolver.GetInt32(4760); n < chs.nodes.Count; n += BaseLibNet2020.ActivityResolver.GetInt32(4764))
       {
@@ -581,8 +581,8 @@ namespace TeltaZo
         }
       }
 
-      // The node is also registered in gn, so it must be added there as well as to its group list.
-      node.SortBookmark(scales, BaseLibNet2020.ActivityResolver.GetInt32(4768) != 0);
+      // The node is also registered in nodes, so it must be added there as well as to its group list.
+      node.LoadValue(scales, BaseLibNet2020.ActivityResolver.GetInt32(4768) != 0);
       nodes.Add(node);
       chs.nodes.Insert(n, node);
 

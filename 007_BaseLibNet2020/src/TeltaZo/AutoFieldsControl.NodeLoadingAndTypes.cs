@@ -15,17 +15,17 @@ namespace TeltaZo
     {
         internal partial class Node
         {
-            // label, edit, separator and left-offset sizes; new line; force a text box
-            internal int currentCategory, childFont, messageMap, timerLength;
-            internal bool og;
-            internal int idHeader = Defs.NullI;
+            // label, edit, separator and left-offset sizes; new line; decimals
+            internal int labelSize, editSize, separatorSize, leftOffsetSize;
+            internal bool newLine;
+            internal int decimalPlaces = Defs.NullI;
             /// <summary>
             /// Reads the member behind this node from the given object and pushes it into the
             /// editor, first scaling numbers by the unit factor and rounding them. With
             /// onlyIfChanged set, the editor is written only when its current value differs from
             /// the new one.
             /// </summary>
-            internal void SortBookmark(System.Collections.Generic.Dictionary<object, double> unitFactors, bool onlyIfChanged = false)
+            internal void LoadValue(System.Collections.Generic.Dictionary<object, double> unitFactors, bool onlyIfChanged = false)
             {
                 // Leaves at once when the member is unset, so nothing below has to deal with a
                 // missing member.
@@ -48,10 +48,10 @@ namespace TeltaZo
                     ActivityList.SortBookmark(ref factor, DeploymentConverter.SortBookmark(ToolboxSite.SortBookmark((object)ActivityResolver.GetDouble(0x3300), unitType, unitFactors, ActivityResolver.GetInt32(0x3308) != 0)));
                 }
 
-                // The decimals setting is read from idHeader only when idHeader passes this check.
-                if (!NodeContext.SortBookmark(idHeader))
+                // The decimals setting is read from decimalPlaces only when decimalPlaces passes this check.
+                if (!NodeContext.SortBookmark(decimalPlaces))
                 {
-                    PageHelper.SortBookmark(ref decimals, idHeader);
+                    PageHelper.SortBookmark(ref decimals, decimalPlaces);
                 }
 
                 // Starts from the shared default. Each type branch below may replace it, and the
@@ -203,9 +203,9 @@ namespace TeltaZo
                 // The update flag is raised while the editor is written, and its earlier value is
                 // restored in finally, even when the write throws. This lets nested calls keep the
                 // outer state.
-                bool wasUpdating = this.owner.gs;
+                bool wasUpdating = this.owner.updating;
 
-                this.owner.gs = ActivityResolver.GetInt32(0x331C) != 0;
+                this.owner.updating = ActivityResolver.GetInt32(0x331C) != 0;
                 try
                 {
                     if (value != null)
@@ -225,7 +225,7 @@ namespace TeltaZo
                 }
                 finally
                 {
-                    this.owner.gs = wasUpdating;
+                    this.owner.updating = wasUpdating;
                 }
             }
 

@@ -227,7 +227,7 @@ namespace TeltaZo
                 // raised.
                 if (args.obj != null)
                 {
-                    SortBookmark(args.obj, args.vScale);
+                    BuildFields(args.obj, args.vScale);
                     if (afterInitHandler != null)
                         afterInitHandler(this, EventArgs.Empty);
                 }
@@ -265,7 +265,7 @@ namespace TeltaZo
             prefix = args.prefix;
             ignoreMainClass = args.ignoreMainClass;
             if (args.obj != null)
-                SortBookmark(args.obj, args.vScale);
+                BuildFields(args.obj, args.vScale);
         }
         public void Populate()
         {
@@ -279,7 +279,7 @@ namespace TeltaZo
             if (nodes == null)
                 return;
             foreach (var n in nodes)
-                n.SortBookmark(scales, true);
+                n.LoadValue(scales, true);
         }
         /// <summary>
         /// With delayInit set or init suspended, the fields are not built here and Init or Reset
@@ -403,7 +403,7 @@ namespace TeltaZo
                 return;
             // Clearing the positions makes the next layout pass recompute them for the new width.
             columnPositions = null;
-            SortBookmark(currentObject, scales);
+            BuildFields(currentObject, scales);
             if (afterInitHandler != null)
                 afterInitHandler(this, EventArgs.Empty);
         }
