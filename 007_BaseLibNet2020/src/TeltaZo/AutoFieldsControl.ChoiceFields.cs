@@ -16,99 +16,99 @@ namespace TeltaZo
 		/// tells whether a node was added: every early exit returns a fixed constant.
 		/// </summary>
 		private bool AddField(
-		  Stack<ClassDefinitionAttribute> nextColor,
-		  Dictionary<string, StreamHelper> currentCategory,
-		  RadioDefinitionAttribute childFont,
-		  string messageMap,
-		  bool idHeader,
-		  int timerLength,
-		  MemberInfo optionsLength,
-		  object childNames)
+		  Stack<ClassDefinitionAttribute> classStack,
+		  Dictionary<string, StreamHelper> groups,
+		  RadioDefinitionAttribute definition,
+		  string name,
+		  bool newLine,
+		  int separatorSize,
+		  MemberInfo member,
+		  object target)
 		{
 			// When acceptedKeys is non-empty it acts as an allow-list: names not in it are skipped.
-			if (acceptedKeys.Count > ActivityResolver.GetInt32(4776) && !ControlSite.SortBookmark(acceptedKeys, messageMap))
+			if (acceptedKeys.Count > ActivityResolver.GetInt32(4776) && !ControlSite.SortBookmark(acceptedKeys, name))
 			{
 				return ActivityResolver.GetInt32(4780) != 0;
 			}
 
 			// Names in rejectedKeys are always skipped, even if acceptedKeys lists them.
-			if (ControlSite.SortBookmark(rejectedKeys, messageMap))
+			if (ControlSite.SortBookmark(rejectedKeys, name))
 			{
 				return ActivityResolver.GetInt32(4784) != 0;
 			}
 
 			// When a record instance is given, members that fieldDefinitions does not know are skipped.
-			if (!BookmarkService.SortBookmark(fieldDefinitions, messageMap) && childNames != null)
+			if (!BookmarkService.SortBookmark(fieldDefinitions, name) && target != null)
 			{
 				return ActivityResolver.GetInt32(4788) != 0;
 			}
 
 			// A registered attribute for this member fully replaces the declared one.
-			if (BaseLibNet2020.ComponentConverter.SortBookmark(fieldDefinitions, messageMap) is RadioDefinitionAttribute
+			if (BaseLibNet2020.ComponentConverter.SortBookmark(fieldDefinitions, name) is RadioDefinitionAttribute
 			  src)
 			{
-				childFont = src;
+				definition = src;
 			}
 
 			// Uses the innermost class attribute on the stack, or the control-wide default when
 			// the stack yields none.
-			ClassDefinitionAttribute c = SirioUti.PeekSecure(nextColor) ?? defaultClassDefinition;
+			ClassDefinitionAttribute classDefinition = SirioUti.PeekSecure(classStack) ?? defaultClassDefinition;
 			// Invisible fields create no group, because this check runs before the group lookup.
-			if (!childFont.visible)
+			if (!definition.visible)
 			{
 				return ActivityResolver.GetInt32(4792) != 0;
 			}
 
 			// The field's own group label wins, then the class label. Null falls back to the empty
 			// string, which is the key for the ungrouped bucket.
-			string str = childFont.groupLabel ?? c.groupLabel ?? string.Empty;
-			StreamHelper idction2;
+			string groupLabel = definition.groupLabel ?? classDefinition.groupLabel ?? string.Empty;
+			StreamHelper group;
 			// A group is created only on the first field that names it. Its order value, caption
 			// and size come from that first field and class attribute, and later fields reuse them
 			// unchanged.
-			if (DiskLoader.SortBookmark(currentCategory, str))
+			if (DiskLoader.SortBookmark(groups, groupLabel))
 			{
-				idction2 = PackageProvider.SortBookmark(currentCategory, str);
+				group = PackageProvider.SortBookmark(groups, groupLabel);
 			}
 			else
 			{
-				idction2 = new StreamHelper();
-				idction2.definition = c;
-				idction2.order =
-				  ToolboxList.SortBookmark(str) ? ActivityResolver.GetInt32(4796) : childFont.groupIndex;
-				idction2.name = NodeSettings.SortBookmark(str, ActivityResolver.GetInt32(4800) !=
+				group = new StreamHelper();
+				group.definition = classDefinition;
+				group.order =
+				  ToolboxList.SortBookmark(groupLabel) ? ActivityResolver.GetInt32(4796) : definition.groupIndex;
+				group.name = NodeSettings.SortBookmark(groupLabel, ActivityResolver.GetInt32(4800) !=
 																0, ActivityResolver.GetInt32(4804) !=
 																   0, this.messagePrefix);
-				idction2.category = c.size;
-				currentCategory[str] = idction2;
+				group.category = classDefinition.size;
+				groups[groupLabel] = group;
 			}
 
-			// idHeader and timerLength are taken from the caller's pending state and can only be
+			// newLine and separatorSize are taken from the caller's pending state and can only be
 			// raised here. They are stored on the node and then reset, so they apply to this one
 			// field only.
-			if (DomainQueue.SortBookmark(childFont))
+			if (DomainQueue.SortBookmark(definition))
 			{
-				idHeader = ActivityResolver.GetInt32(4808) != 0;
+				newLine = ActivityResolver.GetInt32(4808) != 0;
 			}
 
 			// Only a separatorSize above the threshold overrides the pending spacing. Smaller
 			// values keep the caller's value.
-			if (childFont.separatorSize > ActivityResolver.GetInt32(4812))
+			if (definition.separatorSize > ActivityResolver.GetInt32(4812))
 			{
-				timerLength = childFont.separatorSize;
+				separatorSize = definition.separatorSize;
 			}
 
 			Node node = new Node(this);
-			node.target = childNames;
-			node.member = optionsLength;
+			node.target = target;
+			node.member = member;
 			node.definition =
-			  childFont;
-			node.name = messageMap;
+			  definition;
+			node.name = name;
 			Node index = node;
 			CheckEdit control = OptionsStream.SortBookmark();
 			ContextStack.SortBookmark(control, string.Empty);
 			PcitureList.SortBookmark(control, index);
-			SymbolQueue.SortBookmark(control, NodeSettings.SortBookmark(childFont.tooltip,
+			SymbolQueue.SortBookmark(control, NodeSettings.SortBookmark(definition.tooltip,
 						 ActivityResolver.GetInt32(4816) !=
 						 0, ActivityResolver.GetInt32(4820) !=
 							0, messagePrefix));
@@ -116,64 +116,64 @@ namespace TeltaZo
 			GroupContext.SortBookmark(ConnectionHelper.SortBookmark(checkEdit),
 							(CheckStyles)ActivityResolver.GetInt32(4824));
 			ContextToken.SortBookmark(ConnectionHelper.SortBookmark(checkEdit),
-										childFont.groupIndex);
+										definition.groupIndex);
 
 			// A native label puts the caption inside the check box itself. The alignment selects
 			// between three fixed values, with 0 as its own case.
-			if (childFont.nativeLabel)
+			if (definition.nativeLabel)
 			{
-				if (!ToolboxList.SortBookmark(childFont.label))
+				if (!ToolboxList.SortBookmark(definition.label))
 				{
 					LineSite.SortBookmark(ConnectionHelper.SortBookmark(checkEdit),
 									(DevExpress.Utils.DefaultBoolean)ActivityResolver.GetInt32(4828));
 					ControlConverter.SortBookmark(checkEdit,
 										(DevExpress.Utils.DefaultBoolean)ActivityResolver.GetInt32(4832));
 					ContextStack.SortBookmark(checkEdit,
-							NodeSettings.SortBookmark(childFont.label, ActivityResolver.GetInt32(4836)
+							NodeSettings.SortBookmark(definition.label, ActivityResolver.GetInt32(4836)
 					  != 0, ActivityResolver.GetInt32(4840) != 0, messagePrefix));
 					ClientOptions.SortBookmark(ConnectionHelper.SortBookmark(checkEdit),
-				   (DevExpress.Utils.HorzAlignment)(!childFont.textOnTheRight ? ActivityResolver.GetInt32(4848) : ActivityResolver.GetInt32(4844)));
+				   (DevExpress.Utils.HorzAlignment)(!definition.textOnTheRight ? ActivityResolver.GetInt32(4848) : ActivityResolver.GetInt32(4844)));
 					OutlineLayout.SortBookmark(BuilderInfo.SortBookmark(DialogToken.SortBookmark(ConnectionHelper.SortBookmark(checkEdit))),
-						(DevExpress.Utils.HorzAlignment)((int)childFont.alignment == 0 ? ActivityResolver.GetInt32(4864) : (int)childFont.alignment == ActivityResolver.GetInt32(4852) ? ActivityResolver.GetInt32(4860)
+						(DevExpress.Utils.HorzAlignment)((int)definition.alignment == 0 ? ActivityResolver.GetInt32(4864) : (int)definition.alignment == ActivityResolver.GetInt32(4852) ? ActivityResolver.GetInt32(4860)
 			  : ActivityResolver.GetInt32(4856)));
 				}
 			}
 
 			ControlConverter.SortBookmark(checkEdit,
 											(DevExpress.Utils.DefaultBoolean)ActivityResolver.GetInt32(4868));
-			LineSet.ClosePlugin(checkEdit, childFont.enabled);
+			LineSet.ClosePlugin(checkEdit, definition.enabled);
 			View.SortBookmark(checkEdit, editor_Validated);
 			WindowSettings.SortBookmark(checkEdit, editor_GotFocus);
 			ServerHelper.SortBookmark(checkEdit, editor_KeyDown);
 			index.editor = checkEdit;
-			index.index = childFont.index;
+			index.index = definition.index;
 			// A native-label field reserves a fixed label width, because no separate label control
 			// is built for it.
-			index.labelSize = childFont.nativeLabel ?
-									ActivityResolver.GetInt32(4872) : childFont.labelSize;
-			index.editSize = childFont.editSize;
-			index.newLine = idHeader;
-			index.separatorSize = timerLength;
-			index.leftOffsetSize = childFont.leftOffsetSize;
-			idHeader = ActivityResolver.GetInt32(4876) !=
+			index.labelSize = definition.nativeLabel ?
+									ActivityResolver.GetInt32(4872) : definition.labelSize;
+			index.editSize = definition.editSize;
+			index.newLine = newLine;
+			index.separatorSize = separatorSize;
+			index.leftOffsetSize = definition.leftOffsetSize;
+			newLine = ActivityResolver.GetInt32(4876) !=
 					   0;
-			timerLength = ActivityResolver.GetInt32(4880);
+			separatorSize = ActivityResolver.GetInt32(4880);
 			// A separate label control is created only when the caption is not drawn by the check
 			// box.
-			if (!childFont.nativeLabel)
+			if (!definition.nativeLabel)
 			{
-				index.control = GetLabel((DataDefinitionAttribute)childFont);
+				index.control = GetLabel((DataDefinitionAttribute)definition);
 			}
 
 			int num = ActivityResolver.GetInt32(4884);
 			// Find the insertion point in the group's list: stop at the first entry whose index is
 			// greater than this field's, so equal indexes keep their order of arrival. If no entry
 			// is greater, num ends at the list count and the field is appended.
-			for (num = ActivityResolver.GetInt32(4888); num < BelleLio.SortBookmark(idction2.
+			for (num = ActivityResolver.GetInt32(4888); num < BelleLio.SortBookmark(group.
 			  nodes); num += ActivityResolver.GetInt32(4892))
 			{
-				int index2 = FileDesigner.SortBookmark(idction2.nodes, num).index;
-				if (childFont.index < index2)
+				int nodeIndex = FileDesigner.SortBookmark(group.nodes, num).index;
+				if (definition.index < nodeIndex)
 				{
 					break;
 				}
@@ -182,7 +182,7 @@ namespace TeltaZo
 			index.LoadValue(this.scales,
 					   ActivityResolver.GetInt32(4896) != 0);
 			AddinSite.SortBookmark(this.nodes, index);
-			MenuItemConverter.SortBookmark(idction2.nodes, num, index);
+			MenuItemConverter.SortBookmark(group.nodes, num, index);
 			return ActivityResolver.GetInt32(4900) !=
 				   0;
 		}
@@ -192,26 +192,26 @@ namespace TeltaZo
 		/// disabled and a free-text combo otherwise, then fills choices and the current value.
 		/// </summary>
 		private bool AddField(
-		Stack<ClassDefinitionAttribute> nextColor,
-		Dictionary<string, StreamHelper> currentCategory,
-		SelectDefinitionAttribute childFont,
-		string messageMap,
-		bool idHeader,
-		int timerLength,
-		MemberInfo optionsLength,
-		object childNames)
+		Stack<ClassDefinitionAttribute> classStack,
+		Dictionary<string, StreamHelper> groups,
+		SelectDefinitionAttribute definition,
+		string name,
+		bool newLine,
+		int separatorSize,
+		MemberInfo member,
+		object target)
 		{
-			if (acceptedKeys.Count > ActivityResolver.GetInt32(4904) && !ControlSite.SortBookmark(acceptedKeys, messageMap))
+			if (acceptedKeys.Count > ActivityResolver.GetInt32(4904) && !ControlSite.SortBookmark(acceptedKeys, name))
 			{
 				return ActivityResolver.GetInt32(4908) != 0;
 			}
 
-			if (ControlSite.SortBookmark(rejectedKeys, messageMap))
+			if (ControlSite.SortBookmark(rejectedKeys, name))
 			{
 				return ActivityResolver.GetInt32(4912) != 0;
 			}
 
-			if (!BookmarkService.SortBookmark(fieldDefinitions, messageMap) && childNames != null)
+			if (!BookmarkService.SortBookmark(fieldDefinitions, name) && target != null)
 			{
 				return ActivityResolver.GetInt32(4916) != 0;
 			}
@@ -219,98 +219,98 @@ namespace TeltaZo
 			// A registered attribute for this member replaces the declared one. It inherits the
 			// declared selectName only when its own is empty, and it takes editEnable only when
 			// the declared one enables editing, so an override never turns editing off.
-			if (BaseLibNet2020.ComponentConverter.SortBookmark(fieldDefinitions, messageMap) is SelectDefinitionAttribute
+			if (BaseLibNet2020.ComponentConverter.SortBookmark(fieldDefinitions, name) is SelectDefinitionAttribute
 			  src)
 			{
 				if (ToolboxList.SortBookmark(src.selectName))
 				{
-					src.selectName = childFont.selectName;
+					src.selectName = definition.selectName;
 				}
 
-				if (childFont.editEnable)
+				if (definition.editEnable)
 				{
-					src.editEnable = childFont.editEnable;
+					src.editEnable = definition.editEnable;
 				}
 
-				childFont = src;
+				definition = src;
 			}
 
-			ClassDefinitionAttribute c = SirioUti.PeekSecure(nextColor) ?? defaultClassDefinition;
-			if (!childFont.visible)
+			ClassDefinitionAttribute classDefinition = SirioUti.PeekSecure(classStack) ?? defaultClassDefinition;
+			if (!definition.visible)
 			{
 				return ActivityResolver.GetInt32(4920) != 0;
 			}
 
-			string str = childFont.groupLabel ?? c.groupLabel ?? string.Empty;
-			StreamHelper idction2;
-			if (DiskLoader.SortBookmark(currentCategory, str))
+			string groupLabel = definition.groupLabel ?? classDefinition.groupLabel ?? string.Empty;
+			StreamHelper group;
+			if (DiskLoader.SortBookmark(groups, groupLabel))
 			{
-				idction2 = PackageProvider.SortBookmark(currentCategory, str);
+				group = PackageProvider.SortBookmark(groups, groupLabel);
 			}
 			else
 			{
-				idction2 = new StreamHelper();
-				idction2.definition = c;
-				idction2.order =
-				  ToolboxList.SortBookmark(str) ? ActivityResolver.GetInt32(4924) : childFont.groupIndex;
-				idction2.name = NodeSettings.SortBookmark(str, ActivityResolver.GetInt32(4928) !=
+				group = new StreamHelper();
+				group.definition = classDefinition;
+				group.order =
+				  ToolboxList.SortBookmark(groupLabel) ? ActivityResolver.GetInt32(4924) : definition.groupIndex;
+				group.name = NodeSettings.SortBookmark(groupLabel, ActivityResolver.GetInt32(4928) !=
 																0, ActivityResolver.GetInt32(4932) !=
 																   0, this.messagePrefix);
-				idction2.category = c.size;
-				currentCategory[str] = idction2;
+				group.category = classDefinition.size;
+				groups[groupLabel] = group;
 			}
 
-			if (DomainQueue.SortBookmark(childFont))
+			if (DomainQueue.SortBookmark(definition))
 			{
-				idHeader = ActivityResolver.GetInt32(4936) != 0;
+				newLine = ActivityResolver.GetInt32(4936) != 0;
 			}
 
-			if (childFont.separatorSize > ActivityResolver.GetInt32(4940))
+			if (definition.separatorSize > ActivityResolver.GetInt32(4940))
 			{
-				timerLength = childFont.separatorSize;
+				separatorSize = definition.separatorSize;
 			}
 
 			// Layout values are copied onto the node before the editor exists, because the label
 			// at 255 is built from the same node.
 			Node node = new Node(this);
-			node.target = childNames;
-			node.member = optionsLength;
+			node.target = target;
+			node.member = member;
 			node.definition =
-			  childFont;
-			node.name = messageMap;
-			node.index = childFont.index;
-			node.labelSize = childFont.labelSize;
-			node.editSize = childFont.editSize;
-			node.newLine = idHeader;
-			node.separatorSize = timerLength;
-			node.leftOffsetSize = childFont.leftOffsetSize;
+			  definition;
+			node.name = name;
+			node.index = definition.index;
+			node.labelSize = definition.labelSize;
+			node.editSize = definition.editSize;
+			node.newLine = newLine;
+			node.separatorSize = separatorSize;
+			node.leftOffsetSize = definition.leftOffsetSize;
 			Node index = node;
-			idHeader = ActivityResolver.GetInt32(4944) != 0;
-			timerLength = ActivityResolver.GetInt32(4948);
-			index.control = GetLabel((DataDefinitionAttribute)childFont);
-			ComboBoxEdit checkEdit2;
-			if (!childFont.editEnable)
+			newLine = ActivityResolver.GetInt32(4944) != 0;
+			separatorSize = ActivityResolver.GetInt32(4948);
+			index.control = GetLabel((DataDefinitionAttribute)definition);
+			ComboBoxEdit editor;
+			if (!definition.editEnable)
 			{
 				ImageComboBoxEdit control = StreamInvoker.SortBookmark();
-				SymbolQueue.SortBookmark(control, NodeSettings.SortBookmark(childFont.
+				SymbolQueue.SortBookmark(control, NodeSettings.SortBookmark(definition.
 						 tooltip, ActivityResolver.GetInt32(4952) !=
 						 0, ActivityResolver.GetInt32(4956) !=
 							0, messagePrefix));
 				ControlConverter.SortBookmark(control,
 												(DevExpress.Utils.DefaultBoolean)ActivityResolver.GetInt32(4960));
-				LineSet.ClosePlugin(control, childFont.enabled);
+				LineSet.ClosePlugin(control, definition.enabled);
 				ImageComboBoxEdit imageComboBoxEdit = control;
 				GroupSite.SortBookmark(ConditionToken.ClosePlugin(
-											  imageComboBoxEdit), childFont.readOnly);
-				LineSet.ClosePlugin(imageComboBoxEdit, childFont.enabled);
+											  imageComboBoxEdit), definition.readOnly);
+				LineSet.ClosePlugin(imageComboBoxEdit, definition.enabled);
 				Addin.SortBookmark(ConditionToken.ClosePlugin(
-									 imageComboBoxEdit), (DevExpress.Utils.DefaultBoolean)(ToolboxList.SortBookmark(childFont.emptyString) ?
+									 imageComboBoxEdit), (DevExpress.Utils.DefaultBoolean)(ToolboxList.SortBookmark(definition.emptyString) ?
 								   ActivityResolver.GetInt32(4968) : ActivityResolver.GetInt32(4964)));
-				WindowQueue.SortBookmark(ConditionToken.ClosePlugin(imageComboBoxEdit), NodeSettings.SortBookmark(childFont.emptyString, ActivityResolver.GetInt32(4972)
+				WindowQueue.SortBookmark(ConditionToken.ClosePlugin(imageComboBoxEdit), NodeSettings.SortBookmark(definition.emptyString, ActivityResolver.GetInt32(4972)
 			  != 0, ActivityResolver.GetInt32(4976) != 0, messagePrefix));
 				// This repeats the outer condition, so inside this branch it is always true: the
 				// list is always fixed and never accepts typed text.
-				if (!childFont.editEnable)
+				if (!definition.editEnable)
 				{
 					GroupProvider.SortBookmark(ConditionToken.ClosePlugin(
 										  imageComboBoxEdit), (ShowDropDown)ActivityResolver.GetInt32(4980));
@@ -322,31 +322,31 @@ namespace TeltaZo
 				View.SortBookmark(imageComboBoxEdit, editor_Validated);
 				PcitureList.SortBookmark(imageComboBoxEdit, index);
 				index.editor = imageComboBoxEdit;
-				checkEdit2 = imageComboBoxEdit;
+				editor = imageComboBoxEdit;
 			}
 			else
 			{
 				ComboBoxEdit control = PcitureQueue.SortBookmark();
-				SymbolQueue.SortBookmark(control, NodeSettings.SortBookmark(childFont.tooltip, ActivityResolver.GetInt32(4988) !=
+				SymbolQueue.SortBookmark(control, NodeSettings.SortBookmark(definition.tooltip, ActivityResolver.GetInt32(4988) !=
 																0, ActivityResolver.GetInt32(4992) !=
 																   0, this.messagePrefix));
 				ControlConverter.SortBookmark(control,
 												(DevExpress.Utils.DefaultBoolean)ActivityResolver.GetInt32(4996));
-				LineSet.ClosePlugin(control, childFont.enabled);
+				LineSet.ClosePlugin(control, definition.enabled);
 				ComboBoxEdit comboBoxEdit = control;
 				GroupSite.SortBookmark(ActivityTable.SortBookmark(comboBoxEdit),
-								 childFont.readOnly);
-				LineSet.ClosePlugin(comboBoxEdit, childFont.enabled);
+								 definition.readOnly);
+				LineSet.ClosePlugin(comboBoxEdit, definition.enabled);
 				Addin.SortBookmark(ActivityTable.SortBookmark(comboBoxEdit),
-								 (DevExpress.Utils.DefaultBoolean)(ToolboxList.SortBookmark(childFont.emptyString) ?
+								 (DevExpress.Utils.DefaultBoolean)(ToolboxList.SortBookmark(definition.emptyString) ?
 								 ActivityResolver.GetInt32(5004) : ActivityResolver.GetInt32(5000)));
 				WindowQueue.SortBookmark(ActivityTable.SortBookmark(comboBoxEdit),
-					NodeSettings.SortBookmark(childFont.emptyString, ActivityResolver.GetInt32(5008) != 0, ActivityResolver.GetInt32(5012) != 0, messagePrefix));
+					NodeSettings.SortBookmark(definition.emptyString, ActivityResolver.GetInt32(5008) != 0, ActivityResolver.GetInt32(5012) != 0, messagePrefix));
 				ServerHelper.SortBookmark(comboBoxEdit, combo_KeyDown);
 				View.SortBookmark(comboBoxEdit, editor_Validated);
 				PcitureList.SortBookmark(comboBoxEdit, index);
 				index.editor = comboBoxEdit;
-				checkEdit2 = comboBoxEdit;
+				editor = comboBoxEdit;
 			}
 
 			// populateSelectHandler is preferred over defaultPopulateSelectHandler. Without either handler, no choices, value or empty item are
@@ -356,15 +356,15 @@ namespace TeltaZo
 			{
 				// Choices and value are loaded only for members that match
 				// AssemblyManager.nextColor.
-				if (ImageSite.SortBookmark(optionsLength, AssemblyManager.nextColor))
+				if (ImageSite.SortBookmark(member, AssemblyManager.nextColor))
 				{
 					// The population callback is raised only for a non-empty selectName, which it
 					// receives as the list name.
-					if (!ToolboxList.SortBookmark(childFont.selectName))
+					if (!ToolboxList.SortBookmark(definition.selectName))
 					{
 						OnPopulateSelectArgs onPopulateSelectArgs = TextFileInvoker.SortBookmark();
-						onPopulateSelectArgs.name = childFont.selectName;
-						onPopulateSelectArgs.select = ActivityTable.SortBookmark(checkEdit2);
+						onPopulateSelectArgs.name = definition.selectName;
+						onPopulateSelectArgs.select = ActivityTable.SortBookmark(editor);
 						DomainLoader.SortBookmark(onPopulateSelectEvent, this, onPopulateSelectArgs);
 					}
 
@@ -372,15 +372,15 @@ namespace TeltaZo
 					// callback, and only for enum-typed members. Choices supplied by the callback
 					// are never mixed with enum values.
 					if (OptionsEventArgs.SortBookmark(
-					  OutlineEventArgs.SortBookmark(ActivityTable.SortBookmark(checkEdit2))) ==
+					  OutlineEventArgs.SortBookmark(ActivityTable.SortBookmark(editor))) ==
 						0 && AssistantEditor.SortBookmark(PackageSet.
-						SortBookmark(optionsLength)))
+						SortBookmark(member)))
 					{
-						XmlFileEditor.SortBookmark(OutlineEventArgs.SortBookmark(ActivityTable.SortBookmark(checkEdit2)));
+						XmlFileEditor.SortBookmark(OutlineEventArgs.SortBookmark(ActivityTable.SortBookmark(editor)));
 						// Each enum value becomes one item, with the value itself stored as the
 						// item's value.
 						IEnumerator enumerator = DialogManager.SortBookmark(PcitureOptions.SortBookmark(
-						  PackageSet.SortBookmark(optionsLength)));
+						  PackageSet.SortBookmark(member)));
 						try
 						{
 							while (ControlAttribute.SortBookmark(enumerator))
@@ -391,7 +391,7 @@ namespace TeltaZo
 										SolutionTable.SortBookmark(value));
 								MenuFactory.SortBookmark(comboBoxItem, value);
 								ImageComboBoxItem fidAllowed = comboBoxItem;
-								int wt = PageDesigner.SortBookmark(OutlineEventArgs.SortBookmark(ActivityTable.SortBookmark(checkEdit2)), fidAllowed);
+								int wt = PageDesigner.SortBookmark(OutlineEventArgs.SortBookmark(ActivityTable.SortBookmark(editor)), fidAllowed);
 							}
 						}
 						finally
@@ -406,48 +406,48 @@ namespace TeltaZo
 						}
 					}
 
-					if (NetworkInvoker.SortBookmark(optionsLength, childNames) != null)
+					if (NetworkInvoker.SortBookmark(member, target) != null)
 					{
 						// The value is written into the editor while updating is set to a fixed value.
 						// The previous updating value is restored in finally, so a failing conversion or
 						// assignment cannot leave the flag changed.
-						bool dPosition = updating;
+						bool wasUpdating = updating;
 						updating = ActivityResolver.GetInt32(5016) != 0;
 						try
 						{
 							// Enum members take the converted enum value. Other members pass their
 							// raw value through ActionType.
-							if (AssistantEditor.SortBookmark(PackageSet.SortBookmark(optionsLength)))
+							if (AssistantEditor.SortBookmark(PackageSet.SortBookmark(member)))
 							{
-								PaneInfo.SortBookmark(checkEdit2, ActivatorSerializer.SortBookmark(
+								PaneInfo.SortBookmark(editor, ActivatorSerializer.SortBookmark(
 								  DatabaseCollection.SortBookmark(NetworkInvoker.SortBookmark(
-								  optionsLength, childNames)), ActivityResolver.GetInt32(5020) != 0));
+								  member, target)), ActivityResolver.GetInt32(5020) != 0));
 							}
 							else
 							{
-								PaneInfo.SortBookmark(checkEdit2, ActionType.SortBookmark(
-								  NetworkInvoker.SortBookmark(optionsLength, childNames)));
+								PaneInfo.SortBookmark(editor, ActionType.SortBookmark(
+								  NetworkInvoker.SortBookmark(member, target)));
 							}
 						}
 						finally
 						{
-							updating = dPosition;
+							updating = wasUpdating;
 						}
 					}
 
 					index.LoadValue(this.scales, ActivityResolver.GetInt32(5024) != 0);
 					// A non-empty emptyString adds an item whose value is DBNull.Value. It is
 					// inserted at a fixed position after the other choices are loaded.
-					if (!ToolboxList.SortBookmark(childFont.emptyString))
+					if (!ToolboxList.SortBookmark(definition.emptyString))
 					{
 						ImageComboBoxItem imageComboBoxItem =
 						  ComponentScope.SortBookmark();
-						DatabaseTree.SortBookmark(imageComboBoxItem, NodeSettings.SortBookmark(childFont.
+						DatabaseTree.SortBookmark(imageComboBoxItem, NodeSettings.SortBookmark(definition.
 						  emptyString, ActivityResolver.GetInt32(5028) != 0, ActivityResolver.GetInt32(5032) != 0, messagePrefix));
 						MenuFactory.SortBookmark(imageComboBoxItem, DBNull.Value);
 						ImageComboBoxItem comboBoxItem = imageComboBoxItem;
 						TextFileScope.
-						  SortBookmark(OutlineEventArgs.SortBookmark(ActivityTable.SortBookmark(checkEdit2)), ActivityResolver.
+						  SortBookmark(OutlineEventArgs.SortBookmark(ActivityTable.SortBookmark(editor)), ActivityResolver.
 						  GetInt32(5036), comboBoxItem);
 					}
 				}
@@ -458,10 +458,10 @@ namespace TeltaZo
 			num = ActivityResolver.GetInt32(5044);
 			// Same ordered-insert scan as for check boxes. Entries with an equal index stay in
 			// arrival order, and a field with the highest index goes at the end.
-			while (num < BelleLio.SortBookmark(idction2.nodes))
+			while (num < BelleLio.SortBookmark(group.nodes))
 			{
-				int index2 = FileDesigner.SortBookmark(idction2.nodes, num).index;
-				if (childFont.index < index2)
+				int nodeIndex = FileDesigner.SortBookmark(group.nodes, num).index;
+				if (definition.index < nodeIndex)
 				{
 					break;
 				}
@@ -471,11 +471,11 @@ namespace TeltaZo
 
 			// A non-editable drop-down that ended up with no items is switched by a fixed flag,
 			// and so is its label when one exists.
-			if (checkEdit2 != null && OptionsEventArgs.SortBookmark(OutlineEventArgs.SortBookmark(ActivityTable.
-			  SortBookmark(checkEdit2))) ==
-				0 && !childFont.editEnable)
+			if (editor != null && OptionsEventArgs.SortBookmark(OutlineEventArgs.SortBookmark(ActivityTable.
+			  SortBookmark(editor))) ==
+				0 && !definition.editEnable)
 			{
-				LineSet.ClosePlugin(checkEdit2,
+				LineSet.ClosePlugin(editor,
 								  ActivityResolver.GetInt32(5052) != 0);
 				if (index.control != null)
 				{
@@ -485,7 +485,7 @@ namespace TeltaZo
 			}
 
 			AddinSite.SortBookmark(this.nodes, index);
-			MenuItemConverter.SortBookmark(idction2.nodes, num,
+			MenuItemConverter.SortBookmark(group.nodes, num,
 									   index);
 			return ActivityResolver.GetInt32(5060) !=
 				   0;

@@ -15,7 +15,7 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	/// Builds a text or memo editor for a string member, files it into its group and registers it;
 	/// returns false when the field is skipped.
 	/// </summary>
-	private bool AddField(Stack<ClassDefinitionAttribute> classStack, Dictionary<string, StreamHelper> groups, StringDefinitionAttribute definition, string name, bool forceTextBox, int separator, MemberInfo member, object owner) {
+	private bool AddField(Stack<ClassDefinitionAttribute> classStack, Dictionary<string, StreamHelper> groups, StringDefinitionAttribute definition, string name, bool newLine, int separatorSize, MemberInfo member, object owner) {
 	// A non-empty acceptedKeys acts as a whitelist: only names it contains get a field.
 	if (acceptedKeys.Count > 0) {
 	if (!acceptedKeys.Contains(name)) {
@@ -63,13 +63,13 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	group.category = classDefinition.size;
 	groups[groupLabel] = group;
 	} // end if
-	// The attribute can only switch forceTextBox on or raise the separator; it never clears what
+	// The attribute can only switch newLine on or raise the separator; it never clears what
 	// the caller passed.
 	if (definition.beginRow) {
-	forceTextBox = true;
+	newLine = true;
 	} // end if
 	if (definition.separatorSize > 0) {
-	separator = definition.separatorSize;
+	separatorSize = definition.separatorSize;
 	} // end if
 	Node newNode = new AutoFieldsControl.Node(this) {target= owner, member = member, definition = definition, name = name};
 	AutoFieldsControl.Node node = newNode;
@@ -146,8 +146,8 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	node.index = definition.index;
 	node.labelSize = definition.labelSize;
 	node.editSize = definition.editSize;
-	node.newLine = forceTextBox;
-	node.separatorSize = separator;
+	node.newLine = newLine;
+	node.separatorSize = separatorSize;
 	node.leftOffsetSize = definition.leftOffsetSize;
 	node.control = this.GetLabel((AutoFieldsControl.DataDefinitionAttribute)definition);
 	// Inserts after every node whose index is equal or lower, so equal indexes keep the order they
@@ -167,7 +167,7 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	/// Builds a spin editor for a numeric member; the filters match the string overload, except
 	/// that visibility is checked before and after the fieldDefinitions override.
 	/// </summary>
-	private bool AddField(Stack<ClassDefinitionAttribute> classStack, Dictionary<string, StreamHelper> groups, NumberDefinitionAttribute definition, string name, bool forceTextBox, int separator, MemberInfo member, object owner) {
+	private bool AddField(Stack<ClassDefinitionAttribute> classStack, Dictionary<string, StreamHelper> groups, NumberDefinitionAttribute definition, string name, bool newLine, int separatorSize, MemberInfo member, object owner) {
 	if (acceptedKeys.Count > 0) {
 	if (!acceptedKeys.Contains(name)) {
 	return false;
@@ -206,10 +206,10 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	groups[groupLabel] = group;
 	} // end if
 	if (definition.beginRow) {
-	forceTextBox = true;
+	newLine = true;
 	} // end if
 	if (definition.separatorSize > 0) {
-	separator = definition.separatorSize;
+	separatorSize = definition.separatorSize;
 	} // end if
 	Node newNode = new AutoFieldsControl.Node(this) {name = name};
 	newNode.target = owner;
@@ -269,8 +269,8 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	node.index = definition.index;
 	node.labelSize = definition.labelSize;
 	node.editSize = definition.editSize;
-	node.newLine = forceTextBox;
-	node.separatorSize = separator;
+	node.newLine = newLine;
+	node.separatorSize = separatorSize;
 	// The scale delegate and decimal count stay on the node for later value conversion.
 	node.unitType = definition.unitType;
 	node.leftOffsetSize = definition.leftOffsetSize;
@@ -295,7 +295,7 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	/// Builds a custom control through VectorAttribute.Create; unlike the other overloads no
 	/// definition override from fieldDefinitions is applied.
 	/// </summary>
-	private bool AddField(Stack<ClassDefinitionAttribute> classStack, Dictionary<string, StreamHelper> groups, CustomControlDefinitionAttribute definition, string name, bool forceTextBox, int separator, MemberInfo member, object owner) {
+	private bool AddField(Stack<ClassDefinitionAttribute> classStack, Dictionary<string, StreamHelper> groups, CustomControlDefinitionAttribute definition, string name, bool newLine, int separatorSize, MemberInfo member, object owner) {
 	if (acceptedKeys.Count > 0) {
 	if (!acceptedKeys.Contains(name)) {
 	return false;
@@ -325,10 +325,10 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	groups[groupLabel] = group;
 	} // end if
 	if (definition.beginRow) {
-	forceTextBox = true;
+	newLine = true;
 	} // end if
 	if (definition.separatorSize > 0) {
-	separator = definition.separatorSize;
+	separatorSize = definition.separatorSize;
 	} // end if
 	Node newNode = new AutoFieldsControl.Node(this) {name = name};
 	newNode.target = owner;
@@ -356,8 +356,8 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	node.labelSize = definition.labelSize;
 	// Edit width is taken from the created control rather than editSize.
 	node.editSize = control.Width;
-	node.newLine = forceTextBox;
-	node.separatorSize = separator;
+	node.newLine = newLine;
+	node.separatorSize = separatorSize;
 	node.leftOffsetSize = definition.leftOffsetSize;
 	node.control = this.GetLabel((AutoFieldsControl.DataDefinitionAttribute)definition);
 	LabelControl label = node.control as LabelControl;

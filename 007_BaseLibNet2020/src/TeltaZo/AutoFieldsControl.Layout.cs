@@ -23,42 +23,42 @@ namespace TeltaZo
       state.group = group;
 
       Padding padding = BaseLibNet2020.AddinStack.SortBookmark(this);
-      int y = BaseLibNet2020.MenuItemDesigner.SortBookmark(ref padding);
+      int left = BaseLibNet2020.MenuItemDesigner.SortBookmark(ref padding);
 
-      int cur_y = y + indent;
-      int cur_x = BaseLibNet2020.ActivityResolver.GetInt32(3648);
-      int o_y = top;
+      int x = left + indent;
+      int rowCells = BaseLibNet2020.ActivityResolver.GetInt32(3648);
+      int y = top;
 
       Control.ControlCollection children = controls;
       List<int> sizes = columnPositions;
       int allowedH = columnWidth;
 
 
-      int max_x = BaseLibNet2020.ActivityResolver.GetInt32(3652);
+      int rowHeight = BaseLibNet2020.ActivityResolver.GetInt32(3652);
 
-      DevExpress.XtraEditors.GroupControl icon = BaseLibNet2020.ToolbarLayout.nextColor;
-      DevExpress.XtraEditors.PanelControl sp = null;
+      DevExpress.XtraEditors.GroupControl groupControl = BaseLibNet2020.ToolbarLayout.nextColor;
+      DevExpress.XtraEditors.PanelControl innerPanel = null;
 
       // A group with a caption gets a header panel that spans the control width minus a margin.
-      // Its Paint handler draws the header, and o_y moves below it.
+      // Its Paint handler draws the header, and y moves below it.
       if (state.group.isNamed)
       {
-        o_y += BaseLibNet2020.ActivityResolver.GetInt32(3656);
+        y += BaseLibNet2020.ActivityResolver.GetInt32(3656);
 
         state.captionPanel = new DevExpress.XtraEditors.PanelControl();
         state.captionPanel.BorderStyle = (DevExpress.XtraEditors.Controls.BorderStyles)BaseLibNet2020.ActivityResolver.GetInt32(3660);
-        BaseLibNet2020.AssistantToken.SortBookmark(state.captionPanel, o_y);
+        BaseLibNet2020.AssistantToken.SortBookmark(state.captionPanel, y);
         BaseLibNet2020.TreeNodeLayout.SortBookmark(state.captionPanel, BaseLibNet2020.ActivityResolver.GetInt32(3664));
-        BaseLibNet2020.AssemblyList.SortBookmark(state.captionPanel, y + BaseLibNet2020.ActivityResolver.GetInt32(3668));
+        BaseLibNet2020.AssemblyList.SortBookmark(state.captionPanel, left + BaseLibNet2020.ActivityResolver.GetInt32(3668));
         Size size = BaseLibNet2020.VectorScope.ClosePlugin(this);
         BaseLibNet2020.TreeNodeCollection.ClosePlugin(state.captionPanel, BaseLibNet2020.ActionFactory.SortBookmark(ref size) - BaseLibNet2020.ActivityResolver.GetInt32(3672));
         state.captionPanel.Paint += state.PaintCaption;
         controls.Add(state.captionPanel);
-        o_y += BaseLibNet2020.ServerTree.SortBookmark(state.captionPanel) + BaseLibNet2020.ActivityResolver.GetInt32(3676);
+        y += BaseLibNet2020.ServerTree.SortBookmark(state.captionPanel) + BaseLibNet2020.ActivityResolver.GetInt32(3676);
       }
 
-      bool flower_bookmark = BaseLibNet2020.ActivityResolver.GetInt32(3680) != 0;
-      bool stateTag = BaseLibNet2020.ActivityResolver.GetInt32(3684) != 0;
+      bool captionAdvanced = BaseLibNet2020.ActivityResolver.GetInt32(3680) != 0;
+      bool spacingAdded = BaseLibNet2020.ActivityResolver.GetInt32(3684) != 0;
 
       // Nodes are visited in index order, as kept by the insertion in the check-box builder.
       foreach (Node item in state.group.nodes)
@@ -67,22 +67,22 @@ namespace TeltaZo
         // fresh line.
         if (item.definition is SeparatorDefinitionAttribute)
         {
-          if (max_x > BaseLibNet2020.ActivityResolver.GetInt32(3688))
+          if (rowHeight > BaseLibNet2020.ActivityResolver.GetInt32(3688))
           {
-            o_y += max_x;
-            max_x = BaseLibNet2020.ActivityResolver.GetInt32(3692);
+            y += rowHeight;
+            rowHeight = BaseLibNet2020.ActivityResolver.GetInt32(3692);
           }
 
-          cur_x = BaseLibNet2020.ActivityResolver.GetInt32(3696);
+          rowCells = BaseLibNet2020.ActivityResolver.GetInt32(3696);
 
-          cur_y = y + indent;
+          x = left + indent;
 
           LabelControl label = BaseLibNet2020.EditorProvider.SortBookmark(item.control);
-          BaseLibNet2020.DirectoryOptions.SortBookmark(label, new Point(cur_y, o_y + BaseLibNet2020.ActivityResolver.GetInt32(3700)));
+          BaseLibNet2020.DirectoryOptions.SortBookmark(label, new Point(x, y + BaseLibNet2020.ActivityResolver.GetInt32(3700)));
           BaseLibNet2020.TreeNodeCollection.ClosePlugin(label, BaseLibNet2020.EditorResolver.SortBookmark(sizes, allowedH - BaseLibNet2020.ActivityResolver.GetInt32(3704)));
           children.Add(item.control);
 
-          o_y += BaseLibNet2020.ActivityResolver.GetInt32(3708);
+          y += BaseLibNet2020.ActivityResolver.GetInt32(3708);
         }
         else
         {
@@ -91,26 +91,26 @@ namespace TeltaZo
           // above the field. Any pending row height is flushed first.
           if (item.separatorSize > BaseLibNet2020.ActivityResolver.GetInt32(3712))
           {
-            // stateTag marks that vertical spacing was just added, which keeps the gap from being
+            // spacingAdded marks that vertical spacing was just added, which keeps the gap from being
             // added twice in a row.
-            if (!stateTag)
+            if (!spacingAdded)
             {
-              o_y += BaseLibNet2020.ActivityResolver.GetInt32(3716);
+              y += BaseLibNet2020.ActivityResolver.GetInt32(3716);
             }
 
-            cur_x = BaseLibNet2020.ActivityResolver.GetInt32(3720);
-            cur_y = y + indent;
-            if (max_x > BaseLibNet2020.ActivityResolver.GetInt32(3724))
+            rowCells = BaseLibNet2020.ActivityResolver.GetInt32(3720);
+            x = left + indent;
+            if (rowHeight > BaseLibNet2020.ActivityResolver.GetInt32(3724))
             {
-              o_y += max_x + BaseLibNet2020.ActivityResolver.GetInt32(3728) + BaseLibNet2020.ActivityResolver.GetInt32(3732);
-              max_x = BaseLibNet2020.ActivityResolver.GetInt32(3736);
+              y += rowHeight + BaseLibNet2020.ActivityResolver.GetInt32(3728) + BaseLibNet2020.ActivityResolver.GetInt32(3732);
+              rowHeight = BaseLibNet2020.ActivityResolver.GetInt32(3736);
             }
 
 
             LabelControl label = new LabelControl();
             BaseLibNet2020.ContextStack.SortBookmark(label, string.Empty);
             BaseLibNet2020.StubTable.SortBookmark(label, (DevExpress.XtraEditors.LabelAutoSizeMode)BaseLibNet2020.ActivityResolver.GetInt32(3740));
-            BaseLibNet2020.DirectoryOptions.SortBookmark(label, new Point(cur_y, o_y));
+            BaseLibNet2020.DirectoryOptions.SortBookmark(label, new Point(x, y));
             BaseLibNet2020.TreeNodeCollection.ClosePlugin(label, BaseLibNet2020.EditorResolver.SortBookmark(sizes, BaseLibNet2020.BuilderScope.SortBookmark(item.separatorSize, allowedH) - BaseLibNet2020.ActivityResolver.GetInt32(3744)));
             BaseLibNet2020.TreeNodeLayout.SortBookmark(label, BaseLibNet2020.ActivityResolver.GetInt32(3748));
             BaseLibNet2020.ProjectInfo.SortBookmark(label, (DevExpress.XtraEditors.LineLocation)BaseLibNet2020.ActivityResolver.GetInt32(3752));
@@ -121,12 +121,12 @@ namespace TeltaZo
 
             children.Add(ico_holder);
 
-            o_y += BaseLibNet2020.ActivityResolver.GetInt32(3764);
+            y += BaseLibNet2020.ActivityResolver.GetInt32(3764);
 
-            stateTag = BaseLibNet2020.ActivityResolver.GetInt32(3768) != 0;
+            spacingAdded = BaseLibNet2020.ActivityResolver.GetInt32(3768) != 0;
           }
 
-          int need_widget_bookmark;
+          int labelCellsWanted;
           if (item.control != null)
           {
             // The caption gets its configured width unless the control is in the mode tested here
@@ -134,41 +134,41 @@ namespace TeltaZo
             // used.
             if ((int)BaseLibNet2020.PaneLoader.SortBookmark(this) != BaseLibNet2020.ActivityResolver.GetInt32(3772) || BaseLibNet2020.EditorProvider.SortBookmark(item.control) == null)
             {
-              need_widget_bookmark = BaseLibNet2020.BuilderScope.SortBookmark(allowedH, item.labelSize);
+              labelCellsWanted = BaseLibNet2020.BuilderScope.SortBookmark(allowedH, item.labelSize);
             }
             else
             {
-              need_widget_bookmark = BaseLibNet2020.ActivityResolver.GetInt32(3776);
+              labelCellsWanted = BaseLibNet2020.ActivityResolver.GetInt32(3776);
             }
           }
           else
           {
-            need_widget_bookmark = BaseLibNet2020.ActivityResolver.GetInt32(3780);
+            labelCellsWanted = BaseLibNet2020.ActivityResolver.GetInt32(3780);
           }
 
-          int remaining_bookmark = need_widget_bookmark;
+          int labelCells = labelCellsWanted;
 
-          int allowed_widget_bookmark = BaseLibNet2020.BuilderScope.SortBookmark(allowedH, item.editSize);
+          int editCells = BaseLibNet2020.BuilderScope.SortBookmark(allowedH, item.editSize);
           // Shrinks the edit width first, then the caption width, one step at a time, until
           // caption plus edit fit within allowedH. When neither can shrink any further the loop
           // breaks, so a single field may still be wider than the row.
-          while (remaining_bookmark + allowed_widget_bookmark > allowedH)
+          while (labelCells + editCells > allowedH)
           {
-            if (allowed_widget_bookmark > BaseLibNet2020.ActivityResolver.GetInt32(3784))
+            if (editCells > BaseLibNet2020.ActivityResolver.GetInt32(3784))
             {
-              allowed_widget_bookmark -= BaseLibNet2020.ActivityResolver.GetInt32(3788);
+              editCells -= BaseLibNet2020.ActivityResolver.GetInt32(3788);
 
               // After the edit width shrinks, the caption also shrinks in the same pass if the
               // pair still does not fit. This way both parts give up width instead of the edit
               // alone.
-              if (remaining_bookmark + allowed_widget_bookmark > allowedH && remaining_bookmark > BaseLibNet2020.ActivityResolver.GetInt32(3792))
+              if (labelCells + editCells > allowedH && labelCells > BaseLibNet2020.ActivityResolver.GetInt32(3792))
               {
-                remaining_bookmark -= BaseLibNet2020.ActivityResolver.GetInt32(3796);
+                labelCells -= BaseLibNet2020.ActivityResolver.GetInt32(3796);
               }
             }
-            else if (remaining_bookmark > BaseLibNet2020.ActivityResolver.GetInt32(3800))
+            else if (labelCells > BaseLibNet2020.ActivityResolver.GetInt32(3800))
             {
-              remaining_bookmark -= BaseLibNet2020.ActivityResolver.GetInt32(3804);
+              labelCells -= BaseLibNet2020.ActivityResolver.GetInt32(3804);
             }
             else
             {
@@ -177,49 +177,49 @@ namespace TeltaZo
           }
 
 
-          int w = BaseLibNet2020.BuilderScope.SortBookmark(item.leftOffsetSize, allowedH - remaining_bookmark - allowed_widget_bookmark);
+          int offsetCells = BaseLibNet2020.BuilderScope.SortBookmark(item.leftOffsetSize, allowedH - labelCells - editCells);
           // A left offset at or below the threshold reserves a fixed gap. Otherwise the gap is the
           // scaled offset plus a margin.
-          int separator = w <= BaseLibNet2020.ActivityResolver.GetInt32(3808) ? BaseLibNet2020.ActivityResolver.GetInt32(3812) : BaseLibNet2020.EditorResolver.SortBookmark(sizes, w) + BaseLibNet2020.ActivityResolver.GetInt32(3816);
+          int separator = offsetCells <= BaseLibNet2020.ActivityResolver.GetInt32(3808) ? BaseLibNet2020.ActivityResolver.GetInt32(3812) : BaseLibNet2020.EditorResolver.SortBookmark(sizes, offsetCells) + BaseLibNet2020.ActivityResolver.GetInt32(3816);
 
-          int wImages = remaining_bookmark + allowed_widget_bookmark;
+          int fieldCells = labelCells + editCells;
 
           // A new row starts when this field would overflow the width, or when the node asks for a
           // new line and the row already holds something. A new-line request on an empty row does
           // not add an extra blank row.
-          if (cur_x + wImages + w > allowedH || (item.newLine && cur_y > y + indent))
+          if (rowCells + fieldCells + offsetCells > allowedH || (item.newLine && x > left + indent))
           {
             // righe multiple
-            cur_x = BaseLibNet2020.ActivityResolver.GetInt32(3820);
-            cur_y = y + indent;
-            // Whether the row height is added depends on flower_bookmark, which a full-size
-            // caption sets. The vertical step therefore differs for rows that already advanced o_y
+            rowCells = BaseLibNet2020.ActivityResolver.GetInt32(3820);
+            x = left + indent;
+            // Whether the row height is added depends on captionAdvanced, which a full-size
+            // caption sets. The vertical step therefore differs for rows that already advanced y
             // themselves.
-            o_y += !flower_bookmark ? max_x + BaseLibNet2020.ActivityResolver.GetInt32(3828) : BaseLibNet2020.ActivityResolver.GetInt32(3824);
-            flower_bookmark = BaseLibNet2020.ActivityResolver.GetInt32(3832) != 0;
-            max_x = BaseLibNet2020.ActivityResolver.GetInt32(3836);
+            y += !captionAdvanced ? rowHeight + BaseLibNet2020.ActivityResolver.GetInt32(3828) : BaseLibNet2020.ActivityResolver.GetInt32(3824);
+            captionAdvanced = BaseLibNet2020.ActivityResolver.GetInt32(3832) != 0;
+            rowHeight = BaseLibNet2020.ActivityResolver.GetInt32(3836);
 
-            stateTag = BaseLibNet2020.ActivityResolver.GetInt32(3840) != 0;
+            spacingAdded = BaseLibNet2020.ActivityResolver.GetInt32(3840) != 0;
           }
 
-          // The caption starts after the left-offset gap. label_x then advances past the caption
+          // The caption starts after the left-offset gap. fieldX then advances past the caption
           // and the editor, and becomes the next field's x.
-          int label_x = cur_y + separator;
+          int fieldX = x + separator;
 
           if (item.control != null)
           {
-            BaseLibNet2020.DirectoryOptions.SortBookmark(item.control, new Point(label_x, o_y));
+            BaseLibNet2020.DirectoryOptions.SortBookmark(item.control, new Point(fieldX, y));
             // The caption takes its own reserved width. When that width is not above the
             // threshold, it falls back to the scaled edit width.
-            BaseLibNet2020.TreeNodeCollection.ClosePlugin(item.control, BaseLibNet2020.EditorResolver.SortBookmark(sizes, remaining_bookmark > BaseLibNet2020.ActivityResolver.GetInt32(3844) ? remaining_bookmark - BaseLibNet2020.ActivityResolver.GetInt32(3852) : allowed_widget_bookmark - BaseLibNet2020.ActivityResolver.GetInt32(3848)));
+            BaseLibNet2020.TreeNodeCollection.ClosePlugin(item.control, BaseLibNet2020.EditorResolver.SortBookmark(sizes, labelCells > BaseLibNet2020.ActivityResolver.GetInt32(3844) ? labelCells - BaseLibNet2020.ActivityResolver.GetInt32(3852) : editCells - BaseLibNet2020.ActivityResolver.GetInt32(3848)));
             BaseLibNet2020.TreeNodeLayout.SortBookmark(item.control, BaseLibNet2020.AssistantAttribute.SortBookmark(this));
 
             // The caption is added only when its text is non-empty.
             if (!BaseLibNet2020.ToolboxList.SortBookmark(BaseLibNet2020.PaneLayout.SortBookmark(item.control)))
               children.Add(item.control);
 
-            if (remaining_bookmark > BaseLibNet2020.ActivityResolver.GetInt32(3856))
-              label_x += BaseLibNet2020.ConditionLayout.ClosePlugin(item.control) + BaseLibNet2020.ActivityResolver.GetInt32(3860);
+            if (labelCells > BaseLibNet2020.ActivityResolver.GetInt32(3856))
+              fieldX += BaseLibNet2020.ConditionLayout.ClosePlugin(item.control) + BaseLibNet2020.ActivityResolver.GetInt32(3860);
 
             // This branch applies only to nodes whose definition is a CaptionDefinitionAttribute.
             // A non-mini caption moves down once per row and sets the row height. A mini caption
@@ -228,99 +228,99 @@ namespace TeltaZo
             {
               if (!((CaptionDefinitionAttribute)item.definition).mini)
               {
-                if (!flower_bookmark)
+                if (!captionAdvanced)
                 {
-                  flower_bookmark = BaseLibNet2020.ActivityResolver.GetInt32(3864) != 0;
-                  if (!stateTag)
+                  captionAdvanced = BaseLibNet2020.ActivityResolver.GetInt32(3864) != 0;
+                  if (!spacingAdded)
                   {
-                    o_y += BaseLibNet2020.ActivityResolver.GetInt32(3868);
+                    y += BaseLibNet2020.ActivityResolver.GetInt32(3868);
                   }
-                  BaseLibNet2020.AssistantToken.SortBookmark(item.control, o_y);
+                  BaseLibNet2020.AssistantToken.SortBookmark(item.control, y);
                 }
 
                 BaseLibNet2020.TreeNodeLayout.SortBookmark(item.control, BaseLibNet2020.ActivityResolver.GetInt32(3872));
-                max_x = BaseLibNet2020.MenuItemCollection.SortBookmark(BaseLibNet2020.ActivityResolver.GetInt32(3876), max_x);
+                rowHeight = BaseLibNet2020.MenuItemCollection.SortBookmark(BaseLibNet2020.ActivityResolver.GetInt32(3876), rowHeight);
               }
               else
               {
-                BaseLibNet2020.AssistantToken.SortBookmark(item.control, o_y + BaseLibNet2020.ActivityResolver.GetInt32(3880));
+                BaseLibNet2020.AssistantToken.SortBookmark(item.control, y + BaseLibNet2020.ActivityResolver.GetInt32(3880));
                 BaseLibNet2020.TreeNodeLayout.SortBookmark(item.control, BaseLibNet2020.ActivityResolver.GetInt32(3884));
-                max_x = BaseLibNet2020.MenuItemCollection.SortBookmark(BaseLibNet2020.AssistantAttribute.SortBookmark(this), max_x);
+                rowHeight = BaseLibNet2020.MenuItemCollection.SortBookmark(BaseLibNet2020.AssistantAttribute.SortBookmark(this), rowHeight);
               }
             }
-            else if (remaining_bookmark > BaseLibNet2020.ActivityResolver.GetInt32(3888))
+            else if (labelCells > BaseLibNet2020.ActivityResolver.GetInt32(3888))
             {
               // When the caption sits beside the editor, the row height is the larger of the two.
               // Otherwise the heights add up, because the caption is stacked above the editor.
-              max_x = MathUti.Max<int>(BaseLibNet2020.AssistantAttribute.SortBookmark(this), BaseLibNet2020.ServerTree.SortBookmark(item.control), max_x);
+              rowHeight = MathUti.Max<int>(BaseLibNet2020.AssistantAttribute.SortBookmark(this), BaseLibNet2020.ServerTree.SortBookmark(item.control), rowHeight);
 
             }
             else
             {
-              max_x = BaseLibNet2020.MenuItemCollection.SortBookmark(BaseLibNet2020.AssistantAttribute.SortBookmark(this) + BaseLibNet2020.ServerTree.SortBookmark(item.control), max_x);
+              rowHeight = BaseLibNet2020.MenuItemCollection.SortBookmark(BaseLibNet2020.AssistantAttribute.SortBookmark(this) + BaseLibNet2020.ServerTree.SortBookmark(item.control), rowHeight);
             }
           }
 
           if (item.editor != null)
           {
-            int gg = BaseLibNet2020.ServerTree.SortBookmark(item.editor);
+            int editorHeight = BaseLibNet2020.ServerTree.SortBookmark(item.editor);
 
             if (BaseLibNet2020.ViewScope.SortBookmark(item.editor) != null)
             {
-              int col = BaseLibNet2020.GroupQueue.SortBookmark((StringDefinitionAttribute)item.definition);
+              int rows = BaseLibNet2020.GroupQueue.SortBookmark((StringDefinitionAttribute)item.definition);
 
-              // For fields with a column count, the height is col rows of line height plus (col
+              // For fields with a row count, the height is rows lines of line height plus (rows
               // minus the resolver step) gaps.
-              gg = col * BaseLibNet2020.AssistantAttribute.SortBookmark(this) + (col - BaseLibNet2020.ActivityResolver.GetInt32(3892)) * BaseLibNet2020.ActivityResolver.GetInt32(3896); // padding orizontale fra etichetta e numero!
+              editorHeight = rows * BaseLibNet2020.AssistantAttribute.SortBookmark(this) + (rows - BaseLibNet2020.ActivityResolver.GetInt32(3892)) * BaseLibNet2020.ActivityResolver.GetInt32(3896); // padding orizontale fra etichetta e numero!
             }
-            max_x = BaseLibNet2020.MenuItemCollection.SortBookmark(gg, max_x);
-            BaseLibNet2020.TreeNodeLayout.SortBookmark(item.editor, gg);
+            rowHeight = BaseLibNet2020.MenuItemCollection.SortBookmark(editorHeight, rowHeight);
+            BaseLibNet2020.TreeNodeLayout.SortBookmark(item.editor, editorHeight);
 
-            int len = BaseLibNet2020.EditorResolver.SortBookmark(sizes, allowed_widget_bookmark - BaseLibNet2020.ActivityResolver.GetInt32(3900));
+            int editWidth = BaseLibNet2020.EditorResolver.SortBookmark(sizes, editCells - BaseLibNet2020.ActivityResolver.GetInt32(3900));
 
 
             // A check box without a native label is sized to its own width. It is then aligned
-            // inside the edit width len by the definition's alignment.
-            if (item.definition is CheckDefinitionAttribute dd && !dd.nativeLabel)
+            // inside the edit width editWidth by the definition's alignment.
+            if (item.definition is CheckDefinitionAttribute check && !check.nativeLabel)
             {
 
-              int start = label_x;
+              int start = fieldX;
               BaseLibNet2020.TreeNodeCollection.ClosePlugin(item.editor, BaseLibNet2020.ServerTree.SortBookmark(item.editor));
 
-              switch (dd.alignment)
+              switch (check.alignment)
               {
                 case StringAlignment.Center:
                   // Centering uses integer division, so an odd leftover puts the extra pixel on
                   // the right.
-                  start += (len - BaseLibNet2020.ConditionLayout.ClosePlugin(item.editor)) / BaseLibNet2020.ActivityResolver.GetInt32(3904);
+                  start += (editWidth - BaseLibNet2020.ConditionLayout.ClosePlugin(item.editor)) / BaseLibNet2020.ActivityResolver.GetInt32(3904);
                   break;
                 case StringAlignment.Far:
-                  start += len - BaseLibNet2020.ConditionLayout.ClosePlugin(item.editor);
+                  start += editWidth - BaseLibNet2020.ConditionLayout.ClosePlugin(item.editor);
                   break;
                 case StringAlignment.Near:
                   break;
               }
-              BaseLibNet2020.DirectoryOptions.SortBookmark(item.editor, new Point(start, o_y));
+              BaseLibNet2020.DirectoryOptions.SortBookmark(item.editor, new Point(start, y));
             }
             else
             {
-              RadioDefinitionAttribute kk = item.definition as RadioDefinitionAttribute;
-              if (kk != null && !kk.nativeLabel)
+              RadioDefinitionAttribute radio = item.definition as RadioDefinitionAttribute;
+              if (radio != null && !radio.nativeLabel)
               {
-                int start = label_x;
+                int start = fieldX;
                 BaseLibNet2020.TreeNodeCollection.ClosePlugin(item.editor, BaseLibNet2020.ServerTree.SortBookmark(item.editor));
-                switch (kk.alignment)
+                switch (radio.alignment)
                 {
                   case StringAlignment.Center:
-                    start += (len - BaseLibNet2020.ConditionLayout.ClosePlugin(item.editor)) / BaseLibNet2020.ActivityResolver.GetInt32(3908);
+                    start += (editWidth - BaseLibNet2020.ConditionLayout.ClosePlugin(item.editor)) / BaseLibNet2020.ActivityResolver.GetInt32(3908);
                     break;
                   case StringAlignment.Far:
-                    start += len - BaseLibNet2020.ConditionLayout.ClosePlugin(item.editor);
+                    start += editWidth - BaseLibNet2020.ConditionLayout.ClosePlugin(item.editor);
                     break;
                   case StringAlignment.Near:
                     break;
                 }
-                BaseLibNet2020.DirectoryOptions.SortBookmark(item.editor, new Point(start, o_y));
+                BaseLibNet2020.DirectoryOptions.SortBookmark(item.editor, new Point(start, y));
               }
               else
               {
@@ -330,8 +330,8 @@ namespace TeltaZo
                 {
                   ctrl.sizes = columnPositions;
                 }
-                BaseLibNet2020.DirectoryOptions.SortBookmark(item.editor, new Point(label_x, o_y));
-                BaseLibNet2020.TreeNodeCollection.ClosePlugin(item.editor, len);
+                BaseLibNet2020.DirectoryOptions.SortBookmark(item.editor, new Point(fieldX, y));
+                BaseLibNet2020.TreeNodeCollection.ClosePlugin(item.editor, editWidth);
               }
             }
 
@@ -339,41 +339,41 @@ namespace TeltaZo
             children.Add(item.editor);
 
             // Moves past the editor plus a spacing, so the next field on the row starts after it.
-            label_x += len + BaseLibNet2020.ActivityResolver.GetInt32(3912);
+            fieldX += editWidth + BaseLibNet2020.ActivityResolver.GetInt32(3912);
           }
 
-          cur_x += wImages + w;
-          cur_y = label_x;
+          rowCells += fieldCells + offsetCells;
+          x = fieldX;
         }
       }
 
       // ultimo capo riga
-      if (cur_y > BaseLibNet2020.ActivityResolver.GetInt32(3916))
+      if (x > BaseLibNet2020.ActivityResolver.GetInt32(3916))
       {
-        o_y += max_x;
-        max_x = BaseLibNet2020.ActivityResolver.GetInt32(3920);
+        y += rowHeight;
+        rowHeight = BaseLibNet2020.ActivityResolver.GetInt32(3920);
 
-        stateTag = BaseLibNet2020.ActivityResolver.GetInt32(3924) != 0;
+        spacingAdded = BaseLibNet2020.ActivityResolver.GetInt32(3924) != 0;
 
       }
 
-      if (icon != null)
+      if (groupControl != null)
       {
-        // The gap before the group frame depends on whether the last row already advanced o_y.
-        o_y += flower_bookmark ? BaseLibNet2020.ActivityResolver.GetInt32(3932) : BaseLibNet2020.ActivityResolver.GetInt32(3928);
+        // The gap before the group frame depends on whether the last row already advanced y.
+        y += captionAdvanced ? BaseLibNet2020.ActivityResolver.GetInt32(3932) : BaseLibNet2020.ActivityResolver.GetInt32(3928);
 
-        controls.Add(icon);
-        BaseLibNet2020.MenuItemInvoker.ClosePlugin(icon);
-        BaseLibNet2020.ActivityDictionary.SortBookmark(icon, BaseLibNet2020.ActivityResolver.GetInt32(3936) != 0);
-        BaseLibNet2020.FileManager.SortBookmark(icon);
+        controls.Add(groupControl);
+        BaseLibNet2020.MenuItemInvoker.ClosePlugin(groupControl);
+        BaseLibNet2020.ActivityDictionary.SortBookmark(groupControl, BaseLibNet2020.ActivityResolver.GetInt32(3936) != 0);
+        BaseLibNet2020.FileManager.SortBookmark(groupControl);
         // The group frame grows by the difference between the content bottom and the inner panel's
         // height, so the content fits inside it.
-        BaseLibNet2020.TreeNodeLayout.SortBookmark(icon, BaseLibNet2020.ServerTree.SortBookmark(icon) + (o_y - BaseLibNet2020.ServerTree.SortBookmark(sp)));
-        height = BaseLibNet2020.ServerTree.SortBookmark(icon);
+        BaseLibNet2020.TreeNodeLayout.SortBookmark(groupControl, BaseLibNet2020.ServerTree.SortBookmark(groupControl) + (y - BaseLibNet2020.ServerTree.SortBookmark(innerPanel)));
+        height = BaseLibNet2020.ServerTree.SortBookmark(groupControl);
       }
       else
       {
-        height = o_y - top;
+        height = y - top;
       }
 
       laidOut = BaseLibNet2020.ActivityResolver.GetInt32(3940) != 0;
@@ -398,38 +398,38 @@ namespace TeltaZo
         return null;
       }
 
-      LabelDefinitionAttribute cc = definition as LabelDefinitionAttribute;
-      if (cc != null && !BaseLibNet2020.ToolboxList.SortBookmark(cc.dummyName))
+      LabelDefinitionAttribute labelDefinition = definition as LabelDefinitionAttribute;
+      if (labelDefinition != null && !BaseLibNet2020.ToolboxList.SortBookmark(labelDefinition.dummyName))
       {
-        if (rejectedKeys.Contains(cc.dummyName))
+        if (rejectedKeys.Contains(labelDefinition.dummyName))
         {
           return null;
         }
       }
 
-      LabelControl o_label = new LabelControl();
-      BaseLibNet2020.VectorDesigner.SortBookmark(o_label, BaseLibNet2020.ActivityResolver.GetInt32(4128) != 0);
-      BaseLibNet2020.ControlConverter.SortBookmark(o_label, (DevExpress.Utils.DefaultBoolean)BaseLibNet2020.ActivityResolver.GetInt32(4132));
-      BaseLibNet2020.ContextStack.SortBookmark(o_label, BaseLibNet2020.NodeSettings.SortBookmark(definition.label, BaseLibNet2020.ActivityResolver.GetInt32(4136) != 0, BaseLibNet2020.ActivityResolver.GetInt32(4140) != 0, messagePrefix));
-      BaseLibNet2020.DriveLoader.SortBookmark(o_label, BaseLibNet2020.ActivityResolver.GetInt32(4144) != 0);
+      LabelControl label = new LabelControl();
+      BaseLibNet2020.VectorDesigner.SortBookmark(label, BaseLibNet2020.ActivityResolver.GetInt32(4128) != 0);
+      BaseLibNet2020.ControlConverter.SortBookmark(label, (DevExpress.Utils.DefaultBoolean)BaseLibNet2020.ActivityResolver.GetInt32(4132));
+      BaseLibNet2020.ContextStack.SortBookmark(label, BaseLibNet2020.NodeSettings.SortBookmark(definition.label, BaseLibNet2020.ActivityResolver.GetInt32(4136) != 0, BaseLibNet2020.ActivityResolver.GetInt32(4140) != 0, messagePrefix));
+      BaseLibNet2020.DriveLoader.SortBookmark(label, BaseLibNet2020.ActivityResolver.GetInt32(4144) != 0);
       // The auto-size mode depends on whether the label text contains a given text.
-      BaseLibNet2020.StubTable.SortBookmark(o_label, (DevExpress.XtraEditors.LabelAutoSizeMode)(!BaseLibNet2020.PathQueue.SortBookmark(definition.label, BaseLibNet2020.EmulatorFactory.GetString(1790)) ? BaseLibNet2020.ActivityResolver.GetInt32(4152) : BaseLibNet2020.ActivityResolver.GetInt32(4148)));
+      BaseLibNet2020.StubTable.SortBookmark(label, (DevExpress.XtraEditors.LabelAutoSizeMode)(!BaseLibNet2020.PathQueue.SortBookmark(definition.label, BaseLibNet2020.EmulatorFactory.GetString(1790)) ? BaseLibNet2020.ActivityResolver.GetInt32(4152) : BaseLibNet2020.ActivityResolver.GetInt32(4148)));
 
-      BaseLibNet2020.EditorSettings.SortBookmark(BaseLibNet2020.OptionsDictionary.SortBookmark(o_label), BaseLibNet2020.DirectorySite.SortBookmark());
-      BaseLibNet2020.SymbolQueue.SortBookmark(o_label, BaseLibNet2020.PaneLayout.SortBookmark(o_label));
+      BaseLibNet2020.EditorSettings.SortBookmark(BaseLibNet2020.OptionsDictionary.SortBookmark(label), BaseLibNet2020.DirectorySite.SortBookmark());
+      BaseLibNet2020.SymbolQueue.SortBookmark(label, BaseLibNet2020.PaneLayout.SortBookmark(label));
       // In the mode tested here the alignment is forced. Otherwise it follows the definition's
       // label alignment.
-      BaseLibNet2020.OutlineLayout.SortBookmark(BaseLibNet2020.BuilderInfo.SortBookmark(BaseLibNet2020.OptionsDictionary.SortBookmark(o_label)), (int)BaseLibNet2020.PaneLoader.SortBookmark(this) == BaseLibNet2020.ActivityResolver.GetInt32(4156) ? (DevExpress.Utils.HorzAlignment)BaseLibNet2020.ActivityResolver.GetInt32(4160) : BaseLibNet2020.DeviceList.SortBookmark(definition.labelAlignment));
-      BaseLibNet2020.LineSet.ClosePlugin(o_label, definition.enabled);
+      BaseLibNet2020.OutlineLayout.SortBookmark(BaseLibNet2020.BuilderInfo.SortBookmark(BaseLibNet2020.OptionsDictionary.SortBookmark(label)), (int)BaseLibNet2020.PaneLoader.SortBookmark(this) == BaseLibNet2020.ActivityResolver.GetInt32(4156) ? (DevExpress.Utils.HorzAlignment)BaseLibNet2020.ActivityResolver.GetInt32(4160) : BaseLibNet2020.DeviceList.SortBookmark(definition.labelAlignment));
+      BaseLibNet2020.LineSet.ClosePlugin(label, definition.enabled);
 
-      NumberDefinitionAttribute bb = definition as NumberDefinitionAttribute;
+      NumberDefinitionAttribute number = definition as NumberDefinitionAttribute;
       // A measure unit is added to the caption text only when it is non-empty and the unit target
       // equals the resolver value.
-      if (bb != null)
-        if (!BaseLibNet2020.ToolboxList.SortBookmark(bb.measureUnit) && (int)bb.unitTarget == BaseLibNet2020.ActivityResolver.GetInt32(4164))
-          BaseLibNet2020.ContextStack.SortBookmark(o_label, BaseLibNet2020.ContextSite.SortBookmark(BaseLibNet2020.PaneLayout.SortBookmark(o_label), BaseLibNet2020.EmulatorFactory.GetString(2188), bb.measureUnit, BaseLibNet2020.EmulatorFactory.GetString(1516)));
+      if (number != null)
+        if (!BaseLibNet2020.ToolboxList.SortBookmark(number.measureUnit) && (int)number.unitTarget == BaseLibNet2020.ActivityResolver.GetInt32(4164))
+          BaseLibNet2020.ContextStack.SortBookmark(label, BaseLibNet2020.ContextSite.SortBookmark(BaseLibNet2020.PaneLayout.SortBookmark(label), BaseLibNet2020.EmulatorFactory.GetString(2188), number.measureUnit, BaseLibNet2020.EmulatorFactory.GetString(1516)));
 
-      return o_label;
+      return label;
     }
 
     /// <summary>
@@ -442,12 +442,12 @@ namespace TeltaZo
       if (visibleHandler == null || BaseLibNet2020.ToolboxList.SortBookmark(name))
         return BaseLibNet2020.ActivityResolver.GetInt32(4168) != 0;
 
-      OnVisibleArgs state = new OnVisibleArgs();
-      state.o = target;
-      state.fi = member;
-      state.name = name;
-      state.visible = BaseLibNet2020.ActivityResolver.GetInt32(4172) != 0;
-      OnVisibleArgs i = state;
+      OnVisibleArgs args = new OnVisibleArgs();
+      args.o = target;
+      args.fi = member;
+      args.name = name;
+      args.visible = BaseLibNet2020.ActivityResolver.GetInt32(4172) != 0;
+      OnVisibleArgs i = args;
       visibleHandler(this, i);
       return i.visible;
     }
@@ -456,7 +456,7 @@ namespace TeltaZo
     /// Builds the node for a check-box field and inserts it into its group. Filtered, excluded or
     /// invisible fields return early without creating any control.
     /// </summary>
-    bool AddField(Stack<ClassDefinitionAttribute> classes, Dictionary<string, StreamHelper> groups, CheckDefinitionAttribute definition, string name, bool newLine, int separatorSize, MemberInfo member, object target)
+    bool AddField(Stack<ClassDefinitionAttribute> classStack, Dictionary<string, StreamHelper> groups, CheckDefinitionAttribute definition, string name, bool newLine, int separatorSize, MemberInfo member, object target)
     {
 
       // A non-empty acceptedKeys acts as an allow list, so only the names it holds are built. An empty acceptedKeys
@@ -478,13 +478,13 @@ namespace TeltaZo
 
       // A definition stored in fieldDefinitions for this name replaces the one passed in, but only when it is a
       // CheckDefinitionAttribute.
-      CheckDefinitionAttribute dd = fieldDefinitions[name] as CheckDefinitionAttribute;
-      if (dd != null)
-        definition = dd;
+      CheckDefinitionAttribute stored = fieldDefinitions[name] as CheckDefinitionAttribute;
+      if (stored != null)
+        definition = stored;
 
       // Uses the innermost enclosing class definition. When the stack is empty it falls back to
       // defaultClassDefinition.
-      ClassDefinitionAttribute cc = SirioUti.PeekSecure<ClassDefinitionAttribute>(classes) ?? defaultClassDefinition;
+      ClassDefinitionAttribute classDefinition = SirioUti.PeekSecure<ClassDefinitionAttribute>(classStack) ?? defaultClassDefinition;
       if (!definition.visible)
       {
         return BaseLibNet2020.ActivityResolver.GetInt32(4668) != 0;
@@ -492,24 +492,24 @@ namespace TeltaZo
 
       // The field's own group label wins, then the class's label. With neither, the field joins
       // the unnamed group.
-      string groupLabel = definition.groupLabel ?? cc.groupLabel ?? string.Empty;
+      string groupLabel = definition.groupLabel ?? classDefinition.groupLabel ?? string.Empty;
 
-      StreamHelper chs;
+      StreamHelper group;
       if (groups.ContainsKey(groupLabel))
-        chs = groups[groupLabel];
+        group = groups[groupLabel];
       else
       {
         // The first field that creates a group fixes its order index, caption and size. Later
         // fields with the same label reuse the existing group unchanged.
-        chs = new StreamHelper()
+        group = new StreamHelper()
         {
-          definition = cc,
+          definition = classDefinition,
           order = BaseLibNet2020.ToolboxList.SortBookmark(groupLabel) ? BaseLibNet2020.ActivityResolver.GetInt32(4672) : definition.groupIndex,
           name = BaseLibNet2020.NodeSettings.SortBookmark(groupLabel, BaseLibNet2020.ActivityResolver.GetInt32(4676) != 0, BaseLibNet2020.ActivityResolver.GetInt32(4680) != 0, messagePrefix),
-          category = cc.size,
+          category = classDefinition.size,
         };
 
-        groups[groupLabel] = chs;
+        groups[groupLabel] = group;
       }
 
       // Some definitions force a new line whatever the caller passed.
@@ -530,31 +530,31 @@ namespace TeltaZo
       };
 
 
-      CheckEdit o_label = new CheckEdit();
-      BaseLibNet2020.ContextStack.SortBookmark(o_label, string.Empty);
-      BaseLibNet2020.PcitureList.SortBookmark(o_label, node);
-      BaseLibNet2020.SymbolQueue.SortBookmark(o_label, BaseLibNet2020.NodeSettings.SortBookmark(definition.tooltip, BaseLibNet2020.ActivityResolver.GetInt32(4692) != 0, BaseLibNet2020.ActivityResolver.GetInt32(4696) != 0, messagePrefix));
-      BaseLibNet2020.ControlConverter.SortBookmark(o_label, (DevExpress.Utils.DefaultBoolean)BaseLibNet2020.ActivityResolver.GetInt32(4700));
-      BaseLibNet2020.LineSet.ClosePlugin(o_label, definition.enabled);
+      CheckEdit checkEdit = new CheckEdit();
+      BaseLibNet2020.ContextStack.SortBookmark(checkEdit, string.Empty);
+      BaseLibNet2020.PcitureList.SortBookmark(checkEdit, node);
+      BaseLibNet2020.SymbolQueue.SortBookmark(checkEdit, BaseLibNet2020.NodeSettings.SortBookmark(definition.tooltip, BaseLibNet2020.ActivityResolver.GetInt32(4692) != 0, BaseLibNet2020.ActivityResolver.GetInt32(4696) != 0, messagePrefix));
+      BaseLibNet2020.ControlConverter.SortBookmark(checkEdit, (DevExpress.Utils.DefaultBoolean)BaseLibNet2020.ActivityResolver.GetInt32(4700));
+      BaseLibNet2020.LineSet.ClosePlugin(checkEdit, definition.enabled);
 
-      BaseLibNet2020.View.SortBookmark(o_label, new EventHandler(editor_Validated));
-      BaseLibNet2020.WindowSettings.SortBookmark(o_label, new EventHandler(editor_GotFocus));
-      BaseLibNet2020.ServerHelper.SortBookmark(o_label, new KeyEventHandler(editor_KeyDown));
+      BaseLibNet2020.View.SortBookmark(checkEdit, new EventHandler(editor_Validated));
+      BaseLibNet2020.WindowSettings.SortBookmark(checkEdit, new EventHandler(editor_GotFocus));
+      BaseLibNet2020.ServerHelper.SortBookmark(checkEdit, new KeyEventHandler(editor_KeyDown));
       // With a native label, the check box shows the text itself and no separate caption label is
       // made.
       if (definition.nativeLabel)
       {
         if (!BaseLibNet2020.ToolboxList.SortBookmark(definition.label))
         {
-          BaseLibNet2020.LineSite.SortBookmark(BaseLibNet2020.ConnectionHelper.SortBookmark(o_label), (DevExpress.Utils.DefaultBoolean)BaseLibNet2020.ActivityResolver.GetInt32(4704));
-          BaseLibNet2020.ControlConverter.SortBookmark(o_label, (DevExpress.Utils.DefaultBoolean)BaseLibNet2020.ActivityResolver.GetInt32(4708));
-          BaseLibNet2020.ContextStack.SortBookmark(o_label, BaseLibNet2020.NodeSettings.SortBookmark(definition.label, BaseLibNet2020.ActivityResolver.GetInt32(4712) != 0, BaseLibNet2020.ActivityResolver.GetInt32(4716) != 0, messagePrefix));
-          BaseLibNet2020.ClientOptions.SortBookmark(BaseLibNet2020.ConnectionHelper.SortBookmark(o_label), (DevExpress.Utils.HorzAlignment)(!definition.textOnTheRight ? BaseLibNet2020.ActivityResolver.GetInt32(4724) : BaseLibNet2020.ActivityResolver.GetInt32(4720)));
-          BaseLibNet2020.OutlineLayout.SortBookmark(BaseLibNet2020.BuilderInfo.SortBookmark(BaseLibNet2020.DialogToken.SortBookmark(BaseLibNet2020.ConnectionHelper.SortBookmark(o_label))), (DevExpress.Utils.HorzAlignment)(definition.alignment == StringAlignment.Near ? BaseLibNet2020.ActivityResolver.GetInt32(4740) : ((int)definition.alignment == BaseLibNet2020.ActivityResolver.GetInt32(4728) ? BaseLibNet2020.ActivityResolver.GetInt32(4736) : BaseLibNet2020.ActivityResolver.GetInt32(4732))));
+          BaseLibNet2020.LineSite.SortBookmark(BaseLibNet2020.ConnectionHelper.SortBookmark(checkEdit), (DevExpress.Utils.DefaultBoolean)BaseLibNet2020.ActivityResolver.GetInt32(4704));
+          BaseLibNet2020.ControlConverter.SortBookmark(checkEdit, (DevExpress.Utils.DefaultBoolean)BaseLibNet2020.ActivityResolver.GetInt32(4708));
+          BaseLibNet2020.ContextStack.SortBookmark(checkEdit, BaseLibNet2020.NodeSettings.SortBookmark(definition.label, BaseLibNet2020.ActivityResolver.GetInt32(4712) != 0, BaseLibNet2020.ActivityResolver.GetInt32(4716) != 0, messagePrefix));
+          BaseLibNet2020.ClientOptions.SortBookmark(BaseLibNet2020.ConnectionHelper.SortBookmark(checkEdit), (DevExpress.Utils.HorzAlignment)(!definition.textOnTheRight ? BaseLibNet2020.ActivityResolver.GetInt32(4724) : BaseLibNet2020.ActivityResolver.GetInt32(4720)));
+          BaseLibNet2020.OutlineLayout.SortBookmark(BaseLibNet2020.BuilderInfo.SortBookmark(BaseLibNet2020.DialogToken.SortBookmark(BaseLibNet2020.ConnectionHelper.SortBookmark(checkEdit))), (DevExpress.Utils.HorzAlignment)(definition.alignment == StringAlignment.Near ? BaseLibNet2020.ActivityResolver.GetInt32(4740) : ((int)definition.alignment == BaseLibNet2020.ActivityResolver.GetInt32(4728) ? BaseLibNet2020.ActivityResolver.GetInt32(4736) : BaseLibNet2020.ActivityResolver.GetInt32(4732))));
         }
       }
 
-      node.editor = o_label;
+      node.editor = checkEdit;
       node.index = definition.index;
       node.labelSize = definition.nativeLabel ? BaseLibNet2020.ActivityResolver.GetInt32(4744) : definition.labelSize; //  senza label non inserisce!
       node.editSize = definition.editSize;
@@ -571,11 +571,11 @@ namespace TeltaZo
       // Finds the first node whose index is greater than this one. Nodes with equal index keep
       // their declaration order, because the loop stops only on a strict less-than. Each group's
       // nodes list stays sorted by index.
-      int n;
-      for (n = BaseLibNet2020.ActivityResolver.GetInt32(4760); n < chs.nodes.Count; n += BaseLibNet2020.ActivityResolver.GetInt32(4764))
+      int position;
+      for (position = BaseLibNet2020.ActivityResolver.GetInt32(4760); position < group.nodes.Count; position += BaseLibNet2020.ActivityResolver.GetInt32(4764))
       {
-        int orderHelp = chs.nodes[n].index;
-        if (definition.index < orderHelp)
+        int nodeIndex = group.nodes[position].index;
+        if (definition.index < nodeIndex)
         {
           break;
         }
@@ -584,7 +584,7 @@ namespace TeltaZo
       // The node is also registered in nodes, so it must be added there as well as to its group list.
       node.LoadValue(scales, BaseLibNet2020.ActivityResolver.GetInt32(4768) != 0);
       nodes.Add(node);
-      chs.nodes.Insert(n, node);
+      group.nodes.Insert(position, node);
 
 
       return BaseLibNet2020.ActivityResolver.GetInt32(4772) != 0;
