@@ -104,15 +104,13 @@ namespace TeltaZo
 			node.definition =
 			  definition;
 			node.name = name;
-			Node index = node;
-			CheckEdit control = OptionsStream.SortBookmark();
-			ContextStack.SortBookmark(control, string.Empty);
-			PcitureList.SortBookmark(control, index);
-			SymbolQueue.SortBookmark(control, NodeSettings.SortBookmark(definition.tooltip,
+			CheckEdit checkEdit = OptionsStream.SortBookmark();
+			ContextStack.SortBookmark(checkEdit, string.Empty);
+			PcitureList.SortBookmark(checkEdit, node);
+			SymbolQueue.SortBookmark(checkEdit, NodeSettings.SortBookmark(definition.tooltip,
 						 ActivityResolver.GetInt32(4816) !=
 						 0, ActivityResolver.GetInt32(4820) !=
 							0, messagePrefix));
-			CheckEdit checkEdit = control;
 			GroupContext.SortBookmark(ConnectionHelper.SortBookmark(checkEdit),
 							(CheckStyles)ActivityResolver.GetInt32(4824));
 			ContextToken.SortBookmark(ConnectionHelper.SortBookmark(checkEdit),
@@ -145,16 +143,16 @@ namespace TeltaZo
 			View.SortBookmark(checkEdit, editor_Validated);
 			WindowSettings.SortBookmark(checkEdit, editor_GotFocus);
 			ServerHelper.SortBookmark(checkEdit, editor_KeyDown);
-			index.editor = checkEdit;
-			index.index = definition.index;
+			node.editor = checkEdit;
+			node.index = definition.index;
 			// A native-label field reserves a fixed label width, because no separate label control
 			// is built for it.
-			index.labelSize = definition.nativeLabel ?
+			node.labelSize = definition.nativeLabel ?
 									ActivityResolver.GetInt32(4872) : definition.labelSize;
-			index.editSize = definition.editSize;
-			index.newLine = newLine;
-			index.separatorSize = separatorSize;
-			index.leftOffsetSize = definition.leftOffsetSize;
+			node.editSize = definition.editSize;
+			node.newLine = newLine;
+			node.separatorSize = separatorSize;
+			node.leftOffsetSize = definition.leftOffsetSize;
 			newLine = ActivityResolver.GetInt32(4876) !=
 					   0;
 			separatorSize = ActivityResolver.GetInt32(4880);
@@ -162,7 +160,7 @@ namespace TeltaZo
 			// box.
 			if (!definition.nativeLabel)
 			{
-				index.control = GetLabel((DataDefinitionAttribute)definition);
+				node.control = GetLabel((DataDefinitionAttribute)definition);
 			}
 
 			int num = ActivityResolver.GetInt32(4884);
@@ -179,10 +177,10 @@ namespace TeltaZo
 				}
 			}
 
-			index.LoadValue(this.scales,
+			node.LoadValue(this.scales,
 					   ActivityResolver.GetInt32(4896) != 0);
-			AddinSite.SortBookmark(this.nodes, index);
-			MenuItemConverter.SortBookmark(group.nodes, num, index);
+			AddinSite.SortBookmark(this.nodes, node);
+			MenuItemConverter.SortBookmark(group.nodes, num, node);
 			return ActivityResolver.GetInt32(4900) !=
 				   0;
 		}
@@ -284,22 +282,20 @@ namespace TeltaZo
 			node.newLine = newLine;
 			node.separatorSize = separatorSize;
 			node.leftOffsetSize = definition.leftOffsetSize;
-			Node index = node;
 			newLine = ActivityResolver.GetInt32(4944) != 0;
 			separatorSize = ActivityResolver.GetInt32(4948);
-			index.control = GetLabel((DataDefinitionAttribute)definition);
+			node.control = GetLabel((DataDefinitionAttribute)definition);
 			ComboBoxEdit editor;
 			if (!definition.editEnable)
 			{
-				ImageComboBoxEdit control = StreamInvoker.SortBookmark();
-				SymbolQueue.SortBookmark(control, NodeSettings.SortBookmark(definition.
+				ImageComboBoxEdit imageComboBoxEdit = StreamInvoker.SortBookmark();
+				SymbolQueue.SortBookmark(imageComboBoxEdit, NodeSettings.SortBookmark(definition.
 						 tooltip, ActivityResolver.GetInt32(4952) !=
 						 0, ActivityResolver.GetInt32(4956) !=
 							0, messagePrefix));
-				ControlConverter.SortBookmark(control,
+				ControlConverter.SortBookmark(imageComboBoxEdit,
 												(DevExpress.Utils.DefaultBoolean)ActivityResolver.GetInt32(4960));
-				LineSet.ClosePlugin(control, definition.enabled);
-				ImageComboBoxEdit imageComboBoxEdit = control;
+				LineSet.ClosePlugin(imageComboBoxEdit, definition.enabled);
 				GroupSite.SortBookmark(ConditionToken.ClosePlugin(
 											  imageComboBoxEdit), definition.readOnly);
 				LineSet.ClosePlugin(imageComboBoxEdit, definition.enabled);
@@ -320,20 +316,19 @@ namespace TeltaZo
 
 				ServerHelper.SortBookmark(imageComboBoxEdit, combo_KeyDown);
 				View.SortBookmark(imageComboBoxEdit, editor_Validated);
-				PcitureList.SortBookmark(imageComboBoxEdit, index);
-				index.editor = imageComboBoxEdit;
+				PcitureList.SortBookmark(imageComboBoxEdit, node);
+				node.editor = imageComboBoxEdit;
 				editor = imageComboBoxEdit;
 			}
 			else
 			{
-				ComboBoxEdit control = PcitureQueue.SortBookmark();
-				SymbolQueue.SortBookmark(control, NodeSettings.SortBookmark(definition.tooltip, ActivityResolver.GetInt32(4988) !=
+				ComboBoxEdit comboBoxEdit = PcitureQueue.SortBookmark();
+				SymbolQueue.SortBookmark(comboBoxEdit, NodeSettings.SortBookmark(definition.tooltip, ActivityResolver.GetInt32(4988) !=
 																0, ActivityResolver.GetInt32(4992) !=
 																   0, this.messagePrefix));
-				ControlConverter.SortBookmark(control,
+				ControlConverter.SortBookmark(comboBoxEdit,
 												(DevExpress.Utils.DefaultBoolean)ActivityResolver.GetInt32(4996));
-				LineSet.ClosePlugin(control, definition.enabled);
-				ComboBoxEdit comboBoxEdit = control;
+				LineSet.ClosePlugin(comboBoxEdit, definition.enabled);
 				GroupSite.SortBookmark(ActivityTable.SortBookmark(comboBoxEdit),
 								 definition.readOnly);
 				LineSet.ClosePlugin(comboBoxEdit, definition.enabled);
@@ -344,8 +339,8 @@ namespace TeltaZo
 					NodeSettings.SortBookmark(definition.emptyString, ActivityResolver.GetInt32(5008) != 0, ActivityResolver.GetInt32(5012) != 0, messagePrefix));
 				ServerHelper.SortBookmark(comboBoxEdit, combo_KeyDown);
 				View.SortBookmark(comboBoxEdit, editor_Validated);
-				PcitureList.SortBookmark(comboBoxEdit, index);
-				index.editor = comboBoxEdit;
+				PcitureList.SortBookmark(comboBoxEdit, node);
+				node.editor = comboBoxEdit;
 				editor = comboBoxEdit;
 			}
 
@@ -390,8 +385,7 @@ namespace TeltaZo
 								DatabaseTree.SortBookmark(comboBoxItem,
 										SolutionTable.SortBookmark(value));
 								MenuFactory.SortBookmark(comboBoxItem, value);
-								ImageComboBoxItem fidAllowed = comboBoxItem;
-								int wt = PageDesigner.SortBookmark(OutlineEventArgs.SortBookmark(ActivityTable.SortBookmark(editor)), fidAllowed);
+								PageDesigner.SortBookmark(OutlineEventArgs.SortBookmark(ActivityTable.SortBookmark(editor)), comboBoxItem);
 							}
 						}
 						finally
@@ -435,7 +429,7 @@ namespace TeltaZo
 						}
 					}
 
-					index.LoadValue(this.scales, ActivityResolver.GetInt32(5024) != 0);
+					node.LoadValue(this.scales, ActivityResolver.GetInt32(5024) != 0);
 					// A non-empty emptyString adds an item whose value is DBNull.Value. It is
 					// inserted at a fixed position after the other choices are loaded.
 					if (!ToolboxList.SortBookmark(definition.emptyString))
@@ -445,10 +439,9 @@ namespace TeltaZo
 						DatabaseTree.SortBookmark(imageComboBoxItem, NodeSettings.SortBookmark(definition.
 						  emptyString, ActivityResolver.GetInt32(5028) != 0, ActivityResolver.GetInt32(5032) != 0, messagePrefix));
 						MenuFactory.SortBookmark(imageComboBoxItem, DBNull.Value);
-						ImageComboBoxItem comboBoxItem = imageComboBoxItem;
 						TextFileScope.
 						  SortBookmark(OutlineEventArgs.SortBookmark(ActivityTable.SortBookmark(editor)), ActivityResolver.
-						  GetInt32(5036), comboBoxItem);
+						  GetInt32(5036), imageComboBoxItem);
 					}
 				}
 			}
@@ -477,16 +470,16 @@ namespace TeltaZo
 			{
 				LineSet.ClosePlugin(editor,
 								  ActivityResolver.GetInt32(5052) != 0);
-				if (index.control != null)
+				if (node.control != null)
 				{
-					LineSet.ClosePlugin(index.control,
+					LineSet.ClosePlugin(node.control,
 									  ActivityResolver.GetInt32(5056) != 0);
 				}
 			}
 
-			AddinSite.SortBookmark(this.nodes, index);
+			AddinSite.SortBookmark(this.nodes, node);
 			MenuItemConverter.SortBookmark(group.nodes, num,
-									   index);
+									   node);
 			return ActivityResolver.GetInt32(5060) !=
 				   0;
 		}

@@ -71,8 +71,7 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	if (definition.separatorSize > 0) {
 	separatorSize = definition.separatorSize;
 	} // end if
-	Node newNode = new AutoFieldsControl.Node(this) {target= owner, member = member, definition = definition, name = name};
-	AutoFieldsControl.Node node = newNode;
+	Node node = new AutoFieldsControl.Node(this) {target= owner, member = member, definition = definition, name = name};
 	if (!definition.isMemo) {
 	DevExpress.XtraEditors.TextEdit editor;
 	PropertyInfo property = member as PropertyInfo;
@@ -117,11 +116,10 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	}
 	else
 	{
-	MemoEdit memoEdit = new MemoEdit();
-	memoEdit.Tag = node;
-	memoEdit.AllowHtmlTextInToolTip = DevExpress.Utils.DefaultBoolean.True;
-	memoEdit.ToolTip = NodeSettings.ToolTip(definition.tooltip, false, false, messagePrefix);
-	MemoEdit memo = memoEdit;
+	MemoEdit memo = new MemoEdit();
+	memo.Tag = node;
+	memo.AllowHtmlTextInToolTip = DevExpress.Utils.DefaultBoolean.True;
+	memo.ToolTip = NodeSettings.ToolTip(definition.tooltip, false, false, messagePrefix);
 	if (definition.maxLength > 0) {
 	memo.Properties.MaxLength = definition.maxLength;
 	} // end if
@@ -211,19 +209,17 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	if (definition.separatorSize > 0) {
 	separatorSize = definition.separatorSize;
 	} // end if
-	Node newNode = new AutoFieldsControl.Node(this) {name = name};
-	newNode.target = owner;
-	newNode.member = member;
-	newNode.definition = definition;
-	AutoFieldsControl.Node node = newNode;
+	Node node = new AutoFieldsControl.Node(this) {name = name};
+	node.target = owner;
+	node.member = member;
+	node.definition = definition;
 	// A scale delegate, when present, is evaluated against scales and wins over the fixed scale.
 	double scale = definition.unitType != null ? MathUti.ScaleValue(definition.unitType, scales) : definition.scale;
 	// A null decimals setting counts as 0 before the scale adjusts it.
 	int decimals = NodeCollection.GetDecimals(NodeContext.IsNull(definition.decimals) ? 0 : definition.decimals, scale, false);
-	var spinEdit = new SpinEdit();
-	spinEdit.ToolTip = NodeSettings.ToolTip(definition.tooltip, false, false, messagePrefix);
-	spinEdit.AllowHtmlTextInToolTip = DevExpress.Utils.DefaultBoolean.True;
-	SpinEdit spin = spinEdit;
+	var spin = new SpinEdit();
+	spin.ToolTip = NodeSettings.ToolTip(definition.tooltip, false, false, messagePrefix);
+	spin.AllowHtmlTextInToolTip = DevExpress.Utils.DefaultBoolean.True;
 	// One step equals the last shown digit: 2 decimals give an increment of 0.01.
 	spin.Properties.Increment = (decimal)Math.Pow(10, -decimals);
 	spin.Properties.IsFloatValue = decimals > 0;
@@ -330,11 +326,10 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	if (definition.separatorSize > 0) {
 	separatorSize = definition.separatorSize;
 	} // end if
-	Node newNode = new AutoFieldsControl.Node(this) {name = name};
-	newNode.target = owner;
-	newNode.member = member;
-	newNode.definition = definition;
-	AutoFieldsControl.Node node = newNode;
+	Node node = new AutoFieldsControl.Node(this) {name = name};
+	node.target = owner;
+	node.member = member;
+	node.definition = definition;
 	AutoFieldsControl.CustomControl control = VectorAttribute.Create(definition.cc, owner, definition.editSize, definition.attributes, messagePrefix);
 	// Back-references let the custom control reach this panel and the member it edits.
 	control.auto = this;

@@ -724,7 +724,7 @@ namespace TeltaZo
           if (textEdit != null)
           {
             // Validation runs first so the editor's value is committed before the node reads it.
-            var validated = textEdit.DoValidate();
+            textEdit.DoValidate();
           }
           var n = currentControl.Tag as Node;
 

@@ -29,7 +29,6 @@ namespace TeltaZo
       int rowCells = BaseLibNet2020.ActivityResolver.GetInt32(3648);
       int y = top;
 
-      Control.ControlCollection children = controls;
       List<int> sizes = columnPositions;
       int allowedH = columnWidth;
 
@@ -80,7 +79,7 @@ namespace TeltaZo
           LabelControl label = BaseLibNet2020.EditorProvider.SortBookmark(item.control);
           BaseLibNet2020.DirectoryOptions.SortBookmark(label, new Point(x, y + BaseLibNet2020.ActivityResolver.GetInt32(3700)));
           BaseLibNet2020.TreeNodeCollection.ClosePlugin(label, BaseLibNet2020.EditorResolver.SortBookmark(sizes, allowedH - BaseLibNet2020.ActivityResolver.GetInt32(3704)));
-          children.Add(item.control);
+          controls.Add(item.control);
 
           y += BaseLibNet2020.ActivityResolver.GetInt32(3708);
         }
@@ -116,10 +115,9 @@ namespace TeltaZo
             BaseLibNet2020.ProjectInfo.SortBookmark(label, (DevExpress.XtraEditors.LineLocation)BaseLibNet2020.ActivityResolver.GetInt32(3752));
             BaseLibNet2020.XmlFileQueue.SortBookmark(label, (DevExpress.XtraEditors.LabelLineOrientation)BaseLibNet2020.ActivityResolver.GetInt32(3756));
             BaseLibNet2020.StreamSet.SortBookmark(label, BaseLibNet2020.ActivityResolver.GetInt32(3760) != 0);
-            var ico_holder = label;
 
 
-            children.Add(ico_holder);
+            controls.Add(label);
 
             y += BaseLibNet2020.ActivityResolver.GetInt32(3764);
 
@@ -216,7 +214,7 @@ namespace TeltaZo
 
             // The caption is added only when its text is non-empty.
             if (!BaseLibNet2020.ToolboxList.SortBookmark(BaseLibNet2020.PaneLayout.SortBookmark(item.control)))
-              children.Add(item.control);
+              controls.Add(item.control);
 
             if (labelCells > BaseLibNet2020.ActivityResolver.GetInt32(3856))
               fieldX += BaseLibNet2020.ConditionLayout.ClosePlugin(item.control) + BaseLibNet2020.ActivityResolver.GetInt32(3860);
@@ -336,7 +334,7 @@ namespace TeltaZo
             }
 
 
-            children.Add(item.editor);
+            controls.Add(item.editor);
 
             // Moves past the editor plus a spacing, so the next field on the row starts after it.
             fieldX += editWidth + BaseLibNet2020.ActivityResolver.GetInt32(3912);
@@ -447,9 +445,8 @@ namespace TeltaZo
       args.fi = member;
       args.name = name;
       args.visible = BaseLibNet2020.ActivityResolver.GetInt32(4172) != 0;
-      OnVisibleArgs i = args;
-      visibleHandler(this, i);
-      return i.visible;
+      visibleHandler(this, args);
+      return args.visible;
     }
 
     /// <summary>
