@@ -77,7 +77,7 @@ namespace TeltaZo
             this.keyName = keyName;
             _list = new List<T>();
             _dictionary = dictionary;
-            CopyPage();
+            CopyFromDictionary();
             Init();
         }
 
@@ -85,13 +85,13 @@ namespace TeltaZo
         {
             get { return _dictionary; }
             // Assigning a dictionary rebuilds the list from it right away.
-            set { _dictionary = value; CopyPage(); }
+            set { _dictionary = value; CopyFromDictionary(); }
         }
 
         /// <summary>
         /// 从Dictionary拷贝到 LIST
         /// </summary>
-        private void CopyPage()
+        private void CopyFromDictionary()
         {
             // Rebuilds the list from the dictionary values in enumeration order. With no OnWhere
             // handler every value is copied. With a handler, only values it accepts are copied.
@@ -137,7 +137,7 @@ namespace TeltaZo
             // Passing null detaches the dictionary and leaves the list empty before bound controls
             // are told to reset.
             _dictionary = dictionary;
-            CopyPage();
+            CopyFromDictionary();
             Changed(ListChangedType.Reset, 0, null);
         }
 
@@ -315,7 +315,7 @@ namespace TeltaZo
         public override void Refresh()
         {
             // Rebuilding from the dictionary drops list entries the current filter now rejects.
-            CopyPage();
+            CopyFromDictionary();
             base.Refresh();
         }
 

@@ -13,7 +13,7 @@ namespace TeltaZo
 			/// </summary>
 			internal string GetFullPath()
 			{
-				List<AddinProvider> chain = GetSubItems();
+				List<AddinProvider> chain = GetChain();
 				var parts = new List<string>();
 				for (int i = 0; i < chain.Count; i++)
 				{

@@ -23,7 +23,7 @@ namespace TeltaZo
 
 		public Dictionary<object, double> vScale;
 
-		List<AddinProvider> addins = new List<AddinProvider>();
+		List<AddinProvider> columns = new List<AddinProvider>();
 
 
 		#region events
@@ -46,25 +46,25 @@ namespace TeltaZo
 		}
 		protected void Init()
 		{
-			addins.Clear();
-			var amb = new List<string>();
-			CopyPage(null, typeof(T), addins, amb);
+			columns.Clear();
+			var paths = new List<string>();
+			BuildColumns(null, typeof(T), columns, paths);
 		}
 		/// <summary>
-		/// Builds the column tree for type Object. Top-level expandable sub-lists are only turned
+		/// Builds the column tree for the members of type. Top-level expandable sub-lists are only turned
 		/// into columns when some record holds more than one item, or when expandGrupsCount is
-		/// assigned with a value above 1. Paths already in messageMap are skipped, so a member
+		/// assigned with a value above 1. Paths already listed in paths are skipped, so a member
 		/// reachable twice yields one column.
 		/// </summary>
-		void CopyPage(AddinProvider Prm, Type Object, List<AddinProvider> toolbox, List<String> messageMap, int idHeader = int.MaxValue)
+		void BuildColumns(AddinProvider parent, Type type, List<AddinProvider> columnList, List<String> paths, int id = int.MaxValue)
 		{
-			foreach (MemberInfo member in ReflectUti.EnumFields(Object, BindingFlags.Public | BindingFlags.Instance, true))
+			foreach (MemberInfo member in ReflectUti.EnumFields(type, BindingFlags.Public | BindingFlags.Instance, true))
 			{
 				if (member.FieldType().GetInterface("IBindingList") != null)
 				{
 					// Only a top-level expandable member with records present is handled; reaching
 					// it ends the scan, so members declared after it get no columns.
-					if (ReflectUti.HasAttribute<BindingExpandableAttribute>(member) && Prm == null && _list != null)
+					if (ReflectUti.HasAttribute<BindingExpandableAttribute>(member) && parent == null && _list != null)
 					{
 						int cnt = 0;
 						if (!Defs.IsNull(expandGrupsCount))
@@ -80,25 +80,25 @@ namespace TeltaZo
 						if (cnt > 1)
 						{
 							var group = ReflectUti.Attribute<BindingExpandableAttribute>(member);
-							AddinProvider n = new AddinProvider()
+							AddinProvider column = new AddinProvider()
 							{
-								parent = Prm,
+								parent = parent,
 								prop = member,
 								name = ReflectUti.GetCaption(member, null, true, true),
-								tag = group.autoAdd
+								autoAdd = group.autoAdd
 							};
-							messageMap.Add(n.GetFullPath());
-							n.stack = new QueueStack(this, n, n.GetFullPath(), true);
-							toolbox.Add(n);
+							paths.Add(column.GetFullPath());
+							column.descriptor = new QueueStack(this, column, column.GetFullPath(), true);
+							columnList.Add(column);
 							Type subtype = member.FieldType().GetProperty("Item").PropertyType;
 
-							int rnColum = 0;
-							// One sub-tree is built per sub-list slot, each with its own id from rnColum
+							int slot = 0;
+							// One sub-tree is built per sub-list slot, each with its own id from slot
 							// (0, 1, 2 for three slots), so their paths stay distinct in
-							// messageMap.
+							// paths.
 							for (int i = 0; i < cnt; i++)
 							{
-								CopyPage(n, subtype, n.SubItems, messageMap, rnColum++);
+								BuildColumns(column, subtype, column.SubItems, paths, slot++);
 							}
 							return;
 						}
@@ -110,7 +110,7 @@ namespace TeltaZo
 				{
 					if (member.FieldType().GetInterface("IBindingList") == null)
 					{
-						AddinProvider tl = null;
+						AddinProvider column = null;
 						bool visible = true;
 						// Attribute precedence is VisibleAttribute, then NameAttribute, then
 						// SerializeAttribute; the first with a non-empty name supplies the column
@@ -121,59 +121,59 @@ namespace TeltaZo
 							{
 								VisibleAttribute visibleAttribute = ReflectUti.Attribute<VisibleAttribute>(member);
 								visible = visibleAttribute.visible;
-								tl = new AddinProvider()
+								column = new AddinProvider()
 								{
-									parent = Prm,
+									parent = parent,
 									prop = member,
 									name = visibleAttribute.name,
-									id = idHeader
+									id = id
 								};
 							}
 						}
-						if (tl == null && ReflectUti.HasAttribute<NameAttribute>(member))
+						if (column == null && ReflectUti.HasAttribute<NameAttribute>(member))
 						{
 							if (!string.IsNullOrEmpty(ReflectUti.Attribute<NameAttribute>(member).name))
 							{
 								NameAttribute n = ReflectUti.Attribute<NameAttribute>(member);
-								tl = new AddinProvider()
+								column = new AddinProvider()
 								{
-									parent = Prm,
+									parent = parent,
 									prop = member,
 									name = n.name,
-									id = idHeader
+									id = id
 								};
 							}
 						}
-						if (tl == null && ReflectUti.HasAttribute<SerializeAttribute>(member))
+						if (column == null && ReflectUti.HasAttribute<SerializeAttribute>(member))
 						{
 							if (!string.IsNullOrEmpty(ReflectUti.Attribute<SerializeAttribute>(member).name))
 							{
 								SerializeAttribute serializeAttribute = ReflectUti.Attribute<SerializeAttribute>(member);
-								tl = new AddinProvider()
+								column = new AddinProvider()
 								{
-									parent = Prm,
+									parent = parent,
 									prop = member,
 									name = serializeAttribute.name,
-									id = idHeader
+									id = id
 								};
 							}
 						}
 
-						if (tl != null)
+						if (column != null)
 						{
-							if (!messageMap.Contains(tl.GetFullPath()))
+							if (!paths.Contains(column.GetFullPath()))
 							{
-								messageMap.Add(tl.GetFullPath());
-								tl.stack = new QueueStack(this, tl, tl.GetFullPath(), visible);
-								toolbox.Add(tl);
+								paths.Add(column.GetFullPath());
+								column.descriptor = new QueueStack(this, column, column.GetFullPath(), visible);
+								columnList.Add(column);
 								// Class-typed members are expanded one level only: the nested call
 								// passes int.MaxValue - 1, while the default int.MaxValue also
 								// recurses.
-								if (tl.prop.FieldType().IsClass)
+								if (column.prop.FieldType().IsClass)
 								{
-									if (!Defs.IsNull(idHeader))
+									if (!Defs.IsNull(id))
 									{
-										CopyPage(tl, tl.prop.FieldType(), tl.SubItems, messageMap, int.MaxValue - 1);
+										BuildColumns(column, column.prop.FieldType(), column.SubItems, paths, int.MaxValue - 1);
 									}
 								}
 							}
@@ -249,7 +249,7 @@ namespace TeltaZo
 		{
 			// Only top-level providers are searched; nested columns are not found by their full
 			// path.
-			var x = (from t in addins where t.GetFullPath() == name select t);
+			var x = (from t in columns where t.GetFullPath() == name select t);
 			if (x == null || x.Count() == 0)
 				return (null);
 			return x.First().prop;
@@ -259,19 +259,19 @@ namespace TeltaZo
 		{
 			// Descriptors are listed breadth-first per level: all columns of a level before any of
 			// their sub-columns.
-			return (new PropertyDescriptorCollection(CopyPage(addins).ToArray()));
+			return (new PropertyDescriptorCollection(EnumDescriptors(columns).ToArray()));
 		}
 
 		partial class QueueStack : PropertyDescriptor
 		{
 			internal AddinProvider provider;
 			BindingList<T> bindingList;
-			bool tag;
+			bool browsable;
 
-			public QueueStack(BindingList<T> bindingList, AddinProvider provider, string propertyName, bool tag) : base(propertyName, null)
+			public QueueStack(BindingList<T> bindingList, AddinProvider provider, string propertyName, bool browsable) : base(propertyName, null)
 			{
 				this.bindingList = bindingList;
-				this.tag = tag;
+				this.browsable = browsable;
 				this.provider = provider;
 			}
 
@@ -280,7 +280,7 @@ namespace TeltaZo
 			public override Type PropertyType => provider.prop.FieldType();
 
 			public override bool CanResetValue(object component) => false;
-			public override bool IsBrowsable => tag;
+			public override bool IsBrowsable => browsable;
 			public override void ResetValue(object component) { }
 			public override bool ShouldSerializeValue(object component) => false;
 
@@ -291,7 +291,7 @@ namespace TeltaZo
 			public override object GetValue(object component)
 			{
 				object o = component;
-				foreach (AddinProvider p in provider.GetSubItems())
+				foreach (AddinProvider p in provider.GetChain())
 				{
 					if (o == null)
 						return null;
@@ -303,7 +303,7 @@ namespace TeltaZo
 			public override void SetValue(object component, object value)
 			{
 				object o = component;
-				List<AddinProvider> chain = provider.GetSubItems();
+				List<AddinProvider> chain = provider.GetChain();
 				for (int i = 0; i < chain.Count - 1 && o != null; i++)
 					o = chain[i].prop.GetValue(o);
 				if (o == null)
@@ -318,9 +318,9 @@ namespace TeltaZo
 			internal string name;
 			internal AddinProvider parent;
 			internal MemberInfo prop;
-			internal QueueStack stack;
+			internal QueueStack descriptor;
 			internal int id = (int)Defs.Null;
-			internal bool tag = false;
+			internal bool autoAdd = false;
 
 			internal List<AddinProvider> SubItems = new List<AddinProvider>();
 
@@ -329,7 +329,7 @@ namespace TeltaZo
 			/// The chain runs from the root down to this provider and is cached on first use, so
 			/// changing parent afterwards is not reflected.
 			/// </summary>
-			internal List<AddinProvider> GetSubItems()
+			internal List<AddinProvider> GetChain()
 			{
 				if (chain == null)
 				{
@@ -344,7 +344,7 @@ namespace TeltaZo
 			{
 				// Example: a column "Qty" under group "Lines" of type int gives "Lines/Qty/"
 				// followed by the public class name of int.
-				return (String.Join("/", GetSubItems().Select(t => t.name)) + '/' + ReflectUti.FriendlyName(prop.FieldType()));
+				return (String.Join("/", GetChain().Select(t => t.name)) + '/' + ReflectUti.FriendlyName(prop.FieldType()));
 			}
 		}
 
@@ -352,12 +352,12 @@ namespace TeltaZo
 		/// Yields each provider's descriptor, then recurses into sub-items, so parents always
 		/// precede their children.
 		/// </summary>
-		static IEnumerable<PropertyDescriptor> CopyPage(List<AddinProvider> provider)
+		static IEnumerable<PropertyDescriptor> EnumDescriptors(List<AddinProvider> columnList)
 		{
-			foreach (AddinProvider tl in provider)
-				yield return tl.stack;
-			foreach (AddinProvider tl in provider)
-				foreach (var d in CopyPage(tl.SubItems))
+			foreach (AddinProvider column in columnList)
+				yield return column.descriptor;
+			foreach (AddinProvider column in columnList)
+				foreach (var d in EnumDescriptors(column.SubItems))
 					yield return d;
 		}
 

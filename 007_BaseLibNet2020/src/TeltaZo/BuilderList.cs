@@ -78,9 +78,9 @@ namespace TeltaZo
             listChanged?.Invoke(this, new ListChangedEventArgs(ListChangedType.Reset, -1));
         }
 
-        void CopyPage(ListChangedType obj, int index = 0)
+        void RaiseListChanged(ListChangedType type, int index = 0)
         {
-            listChanged?.Invoke(this, new ListChangedEventArgs(obj, index));
+            listChanged?.Invoke(this, new ListChangedEventArgs(type, index));
         }
 
         /// <summary>
@@ -205,7 +205,7 @@ namespace TeltaZo
                 // Unlike the object indexer, this setter accepts null and so can empty the row.
                 obj = value;
                 onReplace?.Invoke(this, EventArgs.Empty);
-                CopyPage(ListChangedType.ItemChanged, index);
+                RaiseListChanged(ListChangedType.ItemChanged, index);
 
             }
         }
@@ -221,7 +221,7 @@ namespace TeltaZo
                     return;
                 obj = v;
                 onReplace?.Invoke(this, EventArgs.Empty);
-                CopyPage(ListChangedType.ItemChanged, index);
+                RaiseListChanged(ListChangedType.ItemChanged, index);
 
             }
         }
@@ -369,7 +369,7 @@ namespace TeltaZo
                 ReflectUti.SetValue(mi, component, MathUti.ScaleValue(value, mi.Attribute<ScaleAttribute>(), catalog.vScale, true));
                 // Raising ItemChanged for row 0 makes bound controls re-read every column after
                 // one member is edited.
-                catalog.CopyPage(ListChangedType.ItemChanged);
+                catalog.RaiseListChanged(ListChangedType.ItemChanged);
             }
 
             public override bool ShouldSerializeValue(object component)
