@@ -77,10 +77,10 @@ namespace TeltaZo
 			vField = CollectField(parent, o);
 		}
 
-		Dictionary<string, DataInterfaceBase<Control>.FieldInfo> CollectField(Control parent, object currentCategory = null)
+		Dictionary<string, DataInterfaceBase<Control>.FieldInfo> CollectField(Control parent, object o = null)
 		{
 			// The schema is reloaded before matching so the columns reflect the given category.
-			MakeSchema(currentCategory);
+			MakeSchema(o);
 			var dicField = new Dictionary<string, DataInterfaceBase<Control>.FieldInfo>();
 			if (parent == null)
 				return dicField;

@@ -70,14 +70,14 @@ namespace TeltaZo {
         /// taking the lock itself. Text, comment and whitespace nodes also reach the default
         /// branch, and they have no children, so they add nothing.
         /// </summary>
-        private static void loadNode(XmlNode defNode, string currentCategory, bool childFont) {
-            if (childFont) {
+        private static void loadNode(XmlNode defNode, string prefix, bool isCategory) {
+            if (isCategory) {
                 // Every element that is not a known field kind is treated as a category: its name
                 // plus a dot is appended to the prefix, so nesting builds dotted names, e.g.
                 // <fields><layout><grid><numeric name="width"/> registers "layout.grid.width". The
                 // root call passes false so the "fields" element itself adds nothing to the
                 // prefix.
-                currentCategory = currentCategory + defNode.Name + ".";
+                prefix = prefix + defNode.Name + ".";
             }
             foreach (XmlNode fldNode in defNode.ChildNodes) {
                 switch (fldNode.Name) {
@@ -89,7 +89,7 @@ namespace TeltaZo {
                             foreach (XmlAttribute attr in fldNode.Attributes) {
                                 switch (attr.Name) {
                                     case "name":
-                                        txt.name = currentCategory + attr.Value;
+                                        txt.name = prefix + attr.Value;
                                         break;
                                     case "label":
                                         txt.label = attr.Value;
@@ -144,7 +144,7 @@ namespace TeltaZo {
                             foreach (XmlAttribute attr in fldNode.Attributes) {
                                 switch (attr.Name) {
                                     case "name":
-                                        sel.name = currentCategory + attr.Value;
+                                        sel.name = prefix + attr.Value;
                                         break;
                                     case "label":
                                         sel.label = attr.Value;
@@ -194,7 +194,7 @@ namespace TeltaZo {
                             foreach (XmlAttribute attr in fldNode.Attributes) {
                                 switch (attr.Name) {
                                     case "name":
-                                        color.name = currentCategory + attr.Value;
+                                        color.name = prefix + attr.Value;
                                         break;
                                     case "label":
                                         color.label = attr.Value;
@@ -223,7 +223,7 @@ namespace TeltaZo {
                             foreach (XmlAttribute attr in fldNode.Attributes) {
                                 switch (attr.Name) {
                                     case "name":
-                                        radio.name = currentCategory + attr.Value;
+                                        radio.name = prefix + attr.Value;
                                         break;
                                     case "label":
                                         radio.label = attr.Value;
@@ -281,7 +281,7 @@ namespace TeltaZo {
                             foreach (XmlAttribute attr in fldNode.Attributes) {
                                 switch (attr.Name) {
                                     case "name":
-                                        chk.name = currentCategory + attr.Value;
+                                        chk.name = prefix + attr.Value;
                                         break;
                                     case "label":
                                         chk.label = attr.Value;
@@ -315,7 +315,7 @@ namespace TeltaZo {
                             foreach (XmlAttribute attr in fldNode.Attributes) {
                                 switch (attr.Name) {
                                     case "name":
-                                        num.name = currentCategory + attr.Value;
+                                        num.name = prefix + attr.Value;
                                         break;
                                     case "label":
                                         num.label = attr.Value;
@@ -371,7 +371,7 @@ namespace TeltaZo {
                             foreach (XmlAttribute attr in fldNode.Attributes) {
                                 switch (attr.Name) {
                                     case "name":
-                                        date.name = currentCategory + attr.Value;
+                                        date.name = prefix + attr.Value;
                                         break;
                                     case "label":
                                         date.label = attr.Value;
@@ -399,7 +399,7 @@ namespace TeltaZo {
                         // Unknown elements recurse as nested categories rather than being skipped,
                         // so a misspelled field kind silently becomes a category and its children
                         // are loaded under that extra prefix segment.
-                        loadNode(fldNode, currentCategory, true);
+                        loadNode(fldNode, prefix, true);
                         break;
                 }
             }

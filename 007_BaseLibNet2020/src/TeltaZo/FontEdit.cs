@@ -93,14 +93,14 @@ private string productName;
         {
             get
             {
-                return childFont;
+                return _fieldDefinition;
             }
             set
             {
-                childFont = value;
+                _fieldDefinition = value;
             }
         }
-        private string childFont;
+        private string _fieldDefinition;
 
         public void Clear()
         {

@@ -174,22 +174,22 @@ namespace TeltaZo
             remove { OnChangeHandler = (EventHandler)Delegate.Remove(OnChangeHandler, value); }
         }
 
-        string messageMap;
+        string unitValue;
         [Browsable(true)]
         [DefaultValue(null)]
         public string Unit
         {
-            get { return messageMap; }
-            set { messageMap = value; }
+            get { return unitValue; }
+            set { unitValue = value; }
         }
 
-        int childText;
+        int decimalsValue;
         [Browsable(true)]
         [DefaultValue(0)]
         public int Decimals
         {
-            get { return childText; }
-            set { childText = value; }
+            get { return decimalsValue; }
+            set { decimalsValue = value; }
         }
 
         /// <summary>

@@ -13,7 +13,7 @@ namespace TeltaZo
 {
     public class TreeLink : TreeList
     {
-        internal Stack<TreeListNode> nextColor;
+        internal Stack<TreeListNode> parents;
         RepositoryItem repositoryItem1;
         Pen dottedPen;
         TreeListNode rowDrag = null;
@@ -88,12 +88,12 @@ namespace TeltaZo
         }
 
         /// <summary>
-        /// The new node goes under the node on top of nextColor, or at root level (-1) when no
+        /// The new node goes under the node on top of parents, or at root level (-1) when no
         /// stack is set. userData becomes the Tag, which Find, FindByString and checkedList search.
         /// </summary>
         public TreeListNode AddNode(string title, object userData = null, int imageIndex = -1)
         {
-            var node = base.AppendNode(new object[] { title }, nextColor != null ? nextColor.Peek().Id : -1);
+            var node = base.AppendNode(new object[] { title }, parents != null ? parents.Peek().Id : -1);
             node.Tag = userData;
             node.ImageIndex = imageIndex;
             return node;
@@ -281,9 +281,9 @@ namespace TeltaZo
         /// </summary>
         public void Pop()
         {
-            nextColor.Pop();
-            if (nextColor.Count == 0)
-                nextColor = null;
+            parents.Pop();
+            if (parents.Count == 0)
+                parents = null;
         }
 
         IEnumerable<TreeListNode> EnumerateNodes(TreeListNode node)
