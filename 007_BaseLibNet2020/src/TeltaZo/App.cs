@@ -69,7 +69,7 @@ namespace TeltaZo
             }
             public override void Show(String message)
             {
-                DialogResult dr = MessageBox.Show(message);
+                MessageBox.Show(message);
             }
         }
 
@@ -83,21 +83,21 @@ namespace TeltaZo
 
         public static void Error(string title, string text)
         {
-            DialogResult dr = MessageBox.Show(text, title, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            MessageBox.Show(text, title, MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
         public static void Error(string Text)
         {
-            DialogResult dr = MessageBox.Show(Text, App.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            MessageBox.Show(Text, App.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
 
         public static void Message(string Text)
         {
-            DialogResult dr = MessageBox.Show(Text, App.ApplicationName);
+            MessageBox.Show(Text, App.ApplicationName);
         }
 
         public static void Message(string Title, string Text)
         {
-            DialogResult dr = MessageBox.Show(Text, Title);
+            MessageBox.Show(Text, Title);
         }
 
         public static DialogResult Message(string Title, string Text, System.Windows.Forms.MessageBoxButtons buttons, System.Windows.Forms.MessageBoxIcon icon = MessageBoxIcon.None, System.Windows.Forms.MessageBoxDefaultButton defaultButton = MessageBoxDefaultButton.Button1)
