@@ -160,19 +160,19 @@ namespace TeltaZo
 
         private void expanderButtonLayout()
         {
-            var swap = expanderButton.ImageOptions;
-            System.Drawing.Bitmap swapName;
+            var imageOptions = expanderButton.ImageOptions;
+            System.Drawing.Bitmap image;
             if (!this.Open)
             {
-                swapName = global::BaseLibNet2020.Properties.Resources.CfgNoProcessOpen_16_16;
+                image = global::BaseLibNet2020.Properties.Resources.CfgNoProcessOpen_16_16;
             }
             else
             {
-                swapName = global::BaseLibNet2020.Properties.Resources.CfgProcessOpen_16_16;
+                image = global::BaseLibNet2020.Properties.Resources.CfgProcessOpen_16_16;
             }
 
 
-            swap.Image = swapName;
+            imageOptions.Image = image;
 
             this.Height = this.Open ? this.SavedHeight : this._closedHeight;
         }

@@ -9,9 +9,9 @@ namespace TeltaZo
     {   
 
 
-        private string provider;
-private string productName;
-        private bool branch;
+        private string _TableName;
+private string _FieldName;
+        private bool _bRequired;
 
         public FontEdit()
             : base()
@@ -37,11 +37,11 @@ private string productName;
         {
             get
             {
-                return provider;
+                return _TableName;
             }
             set
             {
-                provider = value;
+                _TableName = value;
             }
         }
 
@@ -49,11 +49,11 @@ private string productName;
         {
             get
             {
-                return productName;
+                return _FieldName;
             }
             set
             {
-                productName = value;
+                _FieldName = value;
             }
         }
 
@@ -81,11 +81,11 @@ private string productName;
         {
             get
             {
-                return branch;
+                return _bRequired;
             }
             set
             {
-                branch = value;
+                _bRequired = value;
             }
         }
 

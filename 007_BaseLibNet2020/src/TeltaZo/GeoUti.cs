@@ -16,7 +16,7 @@ namespace TeltaZo
         /// Returns null when there is no current DaltaraGlobal. Callers then go straight to the
         /// public endpoint instead of the relay.
         /// </summary>
-        static string g_
+        static string relayUrl
         {
             get
             {
@@ -91,7 +91,7 @@ namespace TeltaZo
             {
                 Address i = new Address();
                 string locationXY;
-                if (g_ == null)
+                if (relayUrl == null)
                 {
                     string uri = "http://maps.googleapis.com/maps/api/geocode/json" + "?sensor=false&latlng="
                         + latitude.ToString(CultureInfo.InvariantCulture) + "," + longitude.ToString(CultureInfo.InvariantCulture);
@@ -101,7 +101,7 @@ namespace TeltaZo
                 }
                 else
                 {
-                    string uri = g_ + "?sensor=false&latlng="
+                    string uri = relayUrl + "?sensor=false&latlng="
                         + latitude.ToString(CultureInfo.InvariantCulture) + "," + longitude.ToString(CultureInfo.InvariantCulture);
                     // The request goes through the relay service with the full uri as its
                     // argument, and the reply is expected to be the raw JSON text.
@@ -259,7 +259,7 @@ namespace TeltaZo
 
             // When a relay address is configured, it travels as the wuri query parameter instead
             // of replacing the host.
-            if (g_ != null) sb.Append(String.Format("&wuri={0}", g_));
+            if (relayUrl != null) sb.Append(String.Format("&wuri={0}", relayUrl));
             if (mapInfo.markers != null)
             {
                 foreach (var marker in mapInfo.markers)

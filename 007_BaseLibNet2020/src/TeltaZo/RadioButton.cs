@@ -17,8 +17,8 @@ namespace TeltaZo
 		string fieldName;
 		bool loadComplete;
 		bool required = false;
-		string document;
-		string isLoaded;
+		string fieldDefinition;
+		string fieldValue;
 		string radioGroup;
 		EventHandler _onChanged;
 		bool _suspendChangeEvent;
@@ -105,11 +105,11 @@ namespace TeltaZo
 		{
 			get
 			{
-				return isLoaded;
+				return fieldValue;
 			}
 			set
 			{
-				isLoaded = value;
+				fieldValue = value;
 			}
 		}
 
@@ -127,8 +127,8 @@ namespace TeltaZo
 		/// </summary>
 		public string FieldDefinition
 		{
-			get { return document; }
-			set { document = value; }
+			get { return fieldDefinition; }
+			set { fieldDefinition = value; }
 		}
 
 		/// <summary>
