@@ -137,7 +137,7 @@ namespace TeltaZo
 
             try
             {
-                var p = Process.Start(proc);
+                Process.Start(proc);
             }
             catch (Win32Exception)
             {

@@ -163,7 +163,7 @@ namespace TeltaZo
                 // harmless.
                 fCallBack = RegisterWindowMessage("AppBarMessage");
                 abd.uCallbackMessage = fCallBack;
-                uint u = SHAppBarMessage((int)ABMsg.Abm_New, ref abd);
+                SHAppBarMessage((int)ABMsg.Abm_New, ref abd);
 
                 initialized = true;
                 // Set before positioning so that OnResize, triggered by MoveWindow, repositions
@@ -172,7 +172,7 @@ namespace TeltaZo
             }
             else
             {
-                uint u = SHAppBarMessage((int)ABMsg.Abm_Remove, ref abd);
+                SHAppBarMessage((int)ABMsg.Abm_Remove, ref abd);
                 initialized = false;
             }
         }
@@ -243,7 +243,7 @@ namespace TeltaZo
             }
             u = SHAppBarMessage((int)ABMsg.Abm_SetPos, ref abd);
             // The window is moved to the reserved area, not just the reservation recorded.
-            bool b = MoveWindow(abd.hWnd, abd.rc.left, abd.rc.top, abd.rc.right - abd.rc.left, abd.rc.bottom - abd.rc.top, true);
+            MoveWindow(abd.hWnd, abd.rc.left, abd.rc.top, abd.rc.right - abd.rc.left, abd.rc.bottom - abd.rc.top, true);
         }
         protected override void WndProc(ref System.Windows.Forms.Message m)
         {

@@ -343,7 +343,7 @@ namespace TeltaZo
                 {
                     var aForm = new Form();
                     var tab = new XtraTabControl();
-                    var tabPage = tab.TabPages.Add("");
+                    tab.TabPages.Add("");
                     aForm.Controls.Add(tab);
                     aForm.ShowInTaskbar = false;
                     aForm.Location = new Point(100, 100);

@@ -172,7 +172,7 @@ namespace TeltaZo
         {
             Key key = GetKey(item);
             // Keeps the dictionary in step with removals done through the base list.
-            bool bb = _dictionary.Remove(key);
+            _dictionary.Remove(key);
         }
 
         /// <summary>
@@ -221,7 +221,7 @@ namespace TeltaZo
             bool bb = base.Remove(item);
             if (bb)
             {
-                bool b = _dictionary.Remove(key);
+                _dictionary.Remove(key);
             }
             return bb;
         }
@@ -285,7 +285,7 @@ namespace TeltaZo
             if (item == null)
                 return;
 
-            bool mm = Remove(item);
+            Remove(item);
         }
 
         public override object AddNew()

@@ -602,7 +602,7 @@ namespace TeltaZo
 				return;
 			T val = value as T;
 			if (val == null) return;
-			bool rez = Remove(val);
+			Remove(val);
 		}
 
 		public void CopyTo(System.Array array, int index)

@@ -1120,15 +1120,15 @@ namespace TeltaZo
                     foreach (var f in faces)
                     {
                          Polyg3d pol = new Polyg3d();
-                         Polyg3d triang0 = pol.AddPolyClone(points[f.vertex[0]]),
-                              triang1 = pol.AddPolyClone(points[f.vertex[1]]),
-                              triang2 = pol.AddPolyClone(points[f.vertex[2]]);
+                         pol.AddPolyClone(points[f.vertex[0]]);
+                         pol.AddPolyClone(points[f.vertex[1]]);
+                         pol.AddPolyClone(points[f.vertex[2]]);
 
                          // A fourth vertex index below zero marks a triangle; zero or above marks
                          // a quad.
                          if (f.vertex[3] >= 0)
                          {
-                              Polyg3d triang3 = pol.AddPolyClone(points[f.vertex[3]]);
+                              pol.AddPolyClone(points[f.vertex[3]]);
                          }
 
                          pol.Fill = true;
@@ -1157,13 +1157,13 @@ namespace TeltaZo
                     foreach (var f in faces)
                     {
                          Polyg3d pol = new Polyg3d();
-                         Polyg3d triang0 = pol.AddPolyClone(l3d[f.vertex[0]]),
-                              triang1 = pol.AddPolyClone(l3d[f.vertex[1]]),
-                              triang2 = pol.AddPolyClone(l3d[f.vertex[2]]);
+                         pol.AddPolyClone(l3d[f.vertex[0]]);
+                         pol.AddPolyClone(l3d[f.vertex[1]]);
+                         pol.AddPolyClone(l3d[f.vertex[2]]);
 
                          if (f.vertex[3] >= 0)
                          {
-                              Polyg3d triang3 = pol.AddPolyClone(l3d[f.vertex[3]]);
+                              pol.AddPolyClone(l3d[f.vertex[3]]);
                          }
 
                          pol.Fill = true;
@@ -1185,7 +1185,7 @@ namespace TeltaZo
                     {
                          Point3d p3d = new Point3d(pt.p);
                          DoTransform(ref p3d);
-                         Polyg3d tr = pol.AddPolyClone(p3d);
+                         pol.AddPolyClone(p3d);
                     }
 
                     collector.AddPolyg(pol);

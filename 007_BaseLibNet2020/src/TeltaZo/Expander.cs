@@ -41,7 +41,7 @@ namespace TeltaZo
                 base.Initialize(component);
                 if (Control as Expander != null)
                 {
-                    bool retVal = EnableDesignMode(((Expander)Control).innerPanel, "DropZone");
+                    EnableDesignMode(((Expander)Control).innerPanel, "DropZone");
                 }
             }
 

@@ -472,7 +472,7 @@ namespace TeltaZo
             // the countdown with no callback. It returns false on timeout. The manual Reset right
             // after means one Set counts only once.
             bool b = resetEvent.WaitOne(delaySpan, false);   // reset
-            bool raised = resetEvent.Reset();
+            resetEvent.Reset();
             if (!b)
             {
                 if (enabled)
@@ -493,8 +493,8 @@ namespace TeltaZo
         {
             // Waits with no timeout, so Finish runs only at the next Reset or Dispose. Enabled is
             // not checked again here.
-            bool b = resetEvent.WaitOne();
-            bool raised = resetEvent.Reset();
+            resetEvent.WaitOne();
+            resetEvent.Reset();
             callback.Finish();
         }
 
@@ -504,7 +504,7 @@ namespace TeltaZo
         /// </summary>
         public void Reset()
         {
-            bool a = resetEvent.Set();
+            resetEvent.Set();
         }
 
         /// <summary>
@@ -516,7 +516,7 @@ namespace TeltaZo
                 return;
             disposed = true;
             // Wakes the worker so the loop can see disposed and end after the current cycle.
-            bool a = resetEvent.Set();
+            resetEvent.Set();
         }
 
         /// <summary>
@@ -591,7 +591,7 @@ namespace TeltaZo
         {
             // Called on the worker thread, so this is the worker's id. Finish reuses it to detach.
             this.workerThreadId = GetCurrentThreadId();
-            uint success = AttachThreadInput(workerThreadId, callerThreadId, true);
+            AttachThreadInput(workerThreadId, callerThreadId, true);
         }
 
         /// <summary>
@@ -599,7 +599,7 @@ namespace TeltaZo
         /// </summary>
         public virtual void Finish()
         {
-            uint success = AttachThreadInput(workerThreadId, callerThreadId, false);
+            AttachThreadInput(workerThreadId, callerThreadId, false);
         }
     }
 }
