@@ -274,11 +274,11 @@ namespace TeltaZo
                 CreateParams param = base.CreateParams;
                 // Caption and sizing border are removed so the client area fills the reserved
                 // strip.
-                param.Style &= (int)(~WS_THICKFRAME);
-                param.Style &= (int)(~WS_CAPTION);
+                param.Style &= ~WS_THICKFRAME;
+                param.Style &= ~WS_CAPTION;
                 // Replaces every other extended style: no activation on click and no taskbar
                 // button.
-                param.ExStyle = (int)WS_EX_NOACTIVATE | (int)WS_EX_TOOLWINDOW;
+                param.ExStyle = WS_EX_NOACTIVATE | WS_EX_TOOLWINDOW;
                 return param;
             }
         }

@@ -160,7 +160,7 @@ namespace TeltaZo
 			// box.
 			if (!definition.nativeLabel)
 			{
-				node.control = GetLabel((DataDefinitionAttribute)definition);
+				node.control = GetLabel(definition);
 			}
 
 			int num = ActivityResolver.GetInt32(4884);
@@ -284,7 +284,7 @@ namespace TeltaZo
 			node.leftOffsetSize = definition.leftOffsetSize;
 			newLine = ActivityResolver.GetInt32(4944) != 0;
 			separatorSize = ActivityResolver.GetInt32(4948);
-			node.control = GetLabel((DataDefinitionAttribute)definition);
+			node.control = GetLabel(definition);
 			ComboBoxEdit editor;
 			if (!definition.editEnable)
 			{

@@ -147,7 +147,7 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	node.newLine = newLine;
 	node.separatorSize = separatorSize;
 	node.leftOffsetSize = definition.leftOffsetSize;
-	node.control = this.GetLabel((AutoFieldsControl.DataDefinitionAttribute)definition);
+	node.control = this.GetLabel(definition);
 	// Inserts after every node whose index is equal or lower, so equal indexes keep the order they
 	// were added in; e.g. existing 1,3,3 and new 3 goes to position 3.
 	int position = 0;
@@ -271,7 +271,7 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	node.unitType = definition.unitType;
 	node.leftOffsetSize = definition.leftOffsetSize;
 	node.decimalPlaces = decimals;
-	node.control = this.GetLabel((AutoFieldsControl.DataDefinitionAttribute)definition);
+	node.control = this.GetLabel(definition);
 	LabelControl label = node.control as LabelControl;
 	if (label != null) {
 	label.Appearance.TextOptions.HAlignment = definition.alignment == System.Drawing.StringAlignment.Near ? HorzAlignment.Near : definition.alignment == System.Drawing.StringAlignment.Far ? HorzAlignment.Far : HorzAlignment.Center;
@@ -354,7 +354,7 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	node.newLine = newLine;
 	node.separatorSize = separatorSize;
 	node.leftOffsetSize = definition.leftOffsetSize;
-	node.control = this.GetLabel((AutoFieldsControl.DataDefinitionAttribute)definition);
+	node.control = this.GetLabel(definition);
 	LabelControl label = node.control as LabelControl;
 	if (label != null) {
 	label.Appearance.TextOptions.HAlignment = definition.alignment == System.Drawing.StringAlignment.Near ? HorzAlignment.Near : definition.alignment == System.Drawing.StringAlignment.Far ? HorzAlignment.Far : HorzAlignment.Center;

@@ -229,7 +229,7 @@ namespace TeltaZo
         separator = attribute.separatorSize;
       }
 
-      LabelControl labelControl = this.GetLabel((DataDefinitionAttribute)attribute);
+      LabelControl labelControl = this.GetLabel(attribute);
 
       // The label builder may return null. The node is still added, with a null control.
       if (labelControl != null)

@@ -561,7 +561,7 @@ namespace TeltaZo
 
       if (!definition.nativeLabel)
       {
-        node.control = this.GetLabel((DataDefinitionAttribute)definition);
+        node.control = this.GetLabel(definition);
       }
 
 

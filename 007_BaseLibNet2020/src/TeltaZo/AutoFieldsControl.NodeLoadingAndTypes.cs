@@ -87,7 +87,7 @@ namespace TeltaZo
                 }
                 else if (SelectionContext.SortBookmark(type, Activity.SortBookmark(PathLoader.SortBookmark())))
                 {
-                    double number = (double)TextFileSite.SortBookmark(ActionStream.SortBookmark(NetworkInvoker.SortBookmark(member, target)));
+                    double number = TextFileSite.SortBookmark(ActionStream.SortBookmark(NetworkInvoker.SortBookmark(member, target)));
 
                     if (ProcessInfo.SortBookmark(ref factor))
                     {
@@ -105,7 +105,7 @@ namespace TeltaZo
                 }
                 else if (SelectionContext.SortBookmark(type, Activity.SortBookmark(PathLoader.SortBookmark())))
                 {
-                    double number = (double)TextFileSite.SortBookmark(ActionStream.SortBookmark(NetworkInvoker.SortBookmark(member, target)));
+                    double number = TextFileSite.SortBookmark(ActionStream.SortBookmark(NetworkInvoker.SortBookmark(member, target)));
 
                     if (ProcessInfo.SortBookmark(ref factor))
                     {
