@@ -55,7 +55,7 @@ namespace BaseLibNet2020
             {
                 str = str.Substring(0, num);
             }
-            return ToolbarLoader.SortBookmark(str, (object)'&');
+            return ToolbarLoader.SortBookmark(str, '&');
         }
 
         /// <summary>

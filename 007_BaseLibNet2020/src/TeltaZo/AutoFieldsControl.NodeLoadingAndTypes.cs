@@ -45,7 +45,7 @@ namespace TeltaZo
                 // key and the table are present.
                 if (unitType != null && unitFactors != null)
                 {
-                    ActivityList.SortBookmark(ref factor, DeploymentConverter.SortBookmark(ToolboxSite.SortBookmark((object)ActivityResolver.GetDouble(0x3300), unitType, unitFactors, ActivityResolver.GetInt32(0x3308) != 0)));
+                    ActivityList.SortBookmark(ref factor, DeploymentConverter.SortBookmark(ToolboxSite.SortBookmark(ActivityResolver.GetDouble(0x3300), unitType, unitFactors, ActivityResolver.GetInt32(0x3308) != 0)));
                 }
 
                 // The decimals setting is read from decimalPlaces only when decimalPlaces passes this check.
@@ -160,13 +160,13 @@ namespace TeltaZo
                     // default and the common write step below does not write them again.
                     bool flag = EmulatorDictionary.SortBookmark(NetworkInvoker.SortBookmark(member, target));
 
-                    PaneInfo.SortBookmark(editor, (object)flag);
+                    PaneInfo.SortBookmark(editor, flag);
                 }
                 else if (SelectionContext.SortBookmark(type, Activity.SortBookmark(VectorStream.SortBookmark())))
                 {
                     System.Drawing.Color color = LineResolver.SortBookmark(NetworkInvoker.SortBookmark(member, target));
 
-                    PaneInfo.SortBookmark(editor, (object)color);
+                    PaneInfo.SortBookmark(editor, color);
                 }
                 else if (AssistantEditor.SortBookmark(type))
                 {
