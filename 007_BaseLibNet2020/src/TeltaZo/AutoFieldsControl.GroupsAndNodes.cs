@@ -40,7 +40,7 @@ namespace TeltaZo
 			/// The order defaults to int.MaxValue, which places an unordered caption after every
 			/// explicitly ordered field.
 			/// </summary>
-			public CaptionDefinitionAttribute(int labelSize = 1, int editSize = 1, int columnSize = 1, string label = null, string tooltip = null, bool visible = true, int index = 0, bool beginRow = false, int separatorSize = 0, bool enabled = true, string groupLabel = null, int groupIndex = 1, int maxLength = 0, bool noPrefixName = false, int order = 2147483647)
+			public CaptionDefinitionAttribute(int labelSize = 1, int editSize = 1, int columnSize = 1, string label = null, string tooltip = null, bool visible = true, int index = 0, bool beginRow = false, int separatorSize = 0, bool enabled = true, string groupLabel = null, int groupIndex = 1, int maxLength = 0, bool noPrefixName = false, int order = int.MaxValue)
 																																	            : base(FieldType.Caption, labelSize, editSize, columnSize, label, tooltip, visible, index, beginRow, separatorSize, enabled, groupLabel, groupIndex, noPrefixName, order)
 			                                                                 {}
 
@@ -61,7 +61,7 @@ namespace TeltaZo
 			public StringAlignment alignment;
 			public string dummyName; // contains name of the control that logically owns this label, e.g., the one to be moved up/down/left/right
 
-			public LabelDefinitionAttribute(int labelSize = 1, int editSize = 1, int columnSize = 1, string label = null, string tooltip = null, bool visible = true, int index = 0, bool beginRow = false, int separatorSize = 0, bool enabled = true, string groupLabel = null, int groupIndex = 1, int maxLength = 0, bool noPrefixName = false, int order = 2147483647)
+			public LabelDefinitionAttribute(int labelSize = 1, int editSize = 1, int columnSize = 1, string label = null, string tooltip = null, bool visible = true, int index = 0, bool beginRow = false, int separatorSize = 0, bool enabled = true, string groupLabel = null, int groupIndex = 1, int maxLength = 0, bool noPrefixName = false, int order = int.MaxValue)
 		                                          : base(FieldType.Label, labelSize, editSize, columnSize, label, tooltip, visible, index, beginRow, separatorSize, enabled, groupLabel, groupIndex, noPrefixName, order)
 		                                          { }
 
@@ -76,7 +76,7 @@ namespace TeltaZo
 			/// A dummy defaults to zero label, edit and column size, so unless sizes are given it
 			/// takes no grid space.
 			/// </summary>
-			public DummyDefinitionAttribute(int labelSize = 0, int editSize = 0, int columnSize = 0, string label = null, string tooltip = null, bool visible = true, int index = 0, bool beginRow = false, int separatorSize = 0, bool enabled = true, string groupLabel = null, int groupIndex = 1, int maxLength = 0, bool noPrefixName = false, int order = 2147483647)
+			public DummyDefinitionAttribute(int labelSize = 0, int editSize = 0, int columnSize = 0, string label = null, string tooltip = null, bool visible = true, int index = 0, bool beginRow = false, int separatorSize = 0, bool enabled = true, string groupLabel = null, int groupIndex = 1, int maxLength = 0, bool noPrefixName = false, int order = int.MaxValue)
 			                                         : base(FieldType.Dummy, labelSize, editSize, columnSize, label, tooltip, visible, index, beginRow, separatorSize, enabled, groupLabel, groupIndex, noPrefixName, order)
 			                                         { }
 
@@ -86,7 +86,7 @@ namespace TeltaZo
 		[AttributeUsage(AttributeTargets.Class | AttributeTargets.Field | AttributeTargets.Property, Inherited = true)]
 		public class SeparatorDefinitionAttribute : DataDefinitionAttribute
 		{
-			public SeparatorDefinitionAttribute(int labelSize = 1, int editSize = 1, int columnSize = 1, string label = null, string tooltip = null, bool visible = true, int index = 0, bool beginRow = false, int separatorSize = 0, bool enabled = true, string groupLabel = null, int groupIndex = 1, int maxLength = 0, bool noPrefixName = false, int order = 2147483647)
+			public SeparatorDefinitionAttribute(int labelSize = 1, int editSize = 1, int columnSize = 1, string label = null, string tooltip = null, bool visible = true, int index = 0, bool beginRow = false, int separatorSize = 0, bool enabled = true, string groupLabel = null, int groupIndex = 1, int maxLength = 0, bool noPrefixName = false, int order = int.MaxValue)
                                                    : base(FieldType.Separator, labelSize, editSize, columnSize, label, tooltip, visible, index, beginRow, separatorSize, enabled, groupLabel, groupIndex, noPrefixName, order)
                                                    { }
 
@@ -101,7 +101,7 @@ namespace TeltaZo
 			/// <summary>
 			/// The name-only overload below leaves every other setting at these defaults.
 			/// </summary>
-			public CustomDefinitionAttribute(int labelSize = 1, int editSize = 1, int columnSize = 1, double min = double.NaN, double max = double.NaN, int decimals = Int32.MaxValue, string label = null, string tooltip = null, bool visible = true, int index = 0, bool beginRow = false, int separatorSize = 0, bool enabled = true, string groupLabel = null, object unitType = null, int groupIndex = 1, bool noPrefixName = false, int order = 2147483647)
+			public CustomDefinitionAttribute(int labelSize = 1, int editSize = 1, int columnSize = 1, double min = double.NaN, double max = double.NaN, int decimals = Int32.MaxValue, string label = null, string tooltip = null, bool visible = true, int index = 0, bool beginRow = false, int separatorSize = 0, bool enabled = true, string groupLabel = null, object unitType = null, int groupIndex = 1, bool noPrefixName = false, int order = int.MaxValue)
 		                                      : base(FieldType.Custom, labelSize, editSize, columnSize, label, tooltip, visible, index, beginRow, separatorSize, enabled, groupLabel, groupIndex, noPrefixName, order)
 		                                      { }
 										      
@@ -114,7 +114,7 @@ namespace TeltaZo
 			public bool canAdd, canDelete;
 			public Type itemType;
 
-			public ListDefinitionAttribute(Type itemType = null, int labelSize = 1, int editSize = 1, int columnSize = 1, double min = double.NaN, double max = double.NaN, int decimals = Int32.MaxValue, string label = null, string tooltip = null, bool visible = true, int index = 0, bool beginRow = false, int separatorSize = 0, bool enabled = true, string groupLabel = null, object unitType = null, int groupIndex = 1, bool noPrefixName = false, int order = 2147483647)
+			public ListDefinitionAttribute(Type itemType = null, int labelSize = 1, int editSize = 1, int columnSize = 1, double min = double.NaN, double max = double.NaN, int decimals = Int32.MaxValue, string label = null, string tooltip = null, bool visible = true, int index = 0, bool beginRow = false, int separatorSize = 0, bool enabled = true, string groupLabel = null, object unitType = null, int groupIndex = 1, bool noPrefixName = false, int order = int.MaxValue)
 		                                 : base(FieldType.List, labelSize, editSize, columnSize, label, tooltip, visible, index, beginRow, separatorSize, enabled, groupLabel, groupIndex, noPrefixName, order)
 		                                 { this.itemType = itemType; }
 										      
