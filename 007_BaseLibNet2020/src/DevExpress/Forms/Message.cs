@@ -433,8 +433,8 @@ namespace DevExpress.Forms
             }
             // Tag 0 marks a control that is not one of the generated buttons. Handlers receive the
             // 0-based list index.
-            int num = Convert.ToInt32(buttonPressed.Tag);
-            if (num == 0)
+            int buttonNumber = Convert.ToInt32(buttonPressed.Tag);
+            if (buttonNumber == 0)
             {
                 return;
             }
@@ -445,7 +445,7 @@ namespace DevExpress.Forms
             {
                 return;
             }
-            buttonPressedEventHandler(buttonPressed, num - 1);
+            buttonPressedEventHandler(buttonPressed, buttonNumber - 1);
         }
 
         /// <summary>
@@ -462,25 +462,25 @@ namespace DevExpress.Forms
             this.CancelButton = this.btnCancel;
             // Finds the leftmost generated button so the check box can be tested for overlap with
             // it.
-            int num = 0;
+            int buttonsLeft = 0;
             for (int i = 0; i < this.buttonControls.Count; i++)
             {
-                int num2 = this.buttonControls[i].Left;
-                if (i == 0 || num > num2)
+                int left = this.buttonControls[i].Left;
+                if (i == 0 || buttonsLeft > left)
                 {
-                    num = num2;
+                    buttonsLeft = left;
                 }
             }
             if (this.chkOption.Visible && this.buttonControls != null)
             {
                 // When the check box would reach within 6 pixels of the buttons, it moves down one
                 // button row and the panel and form grow to match.
-                if (this.chkOption.Left + this.chkOption.Width >= num - 6)
+                if (this.chkOption.Left + this.chkOption.Width >= buttonsLeft - 6)
                 {
-                    int num3 = this.btnDetails.Height;
+                    int rowHeight = this.btnDetails.Height;
                     this.chkOption.Top = this.chkOption.Top + (6 + this.btnDetails.Height);
-                    this.pnlButtons.Height = this.pnlButtons.Height + num3;
-                    this.Height = this.Height + num3;
+                    this.pnlButtons.Height = this.pnlButtons.Height + rowHeight;
+                    this.Height = this.Height + rowHeight;
                     this.chkOption.Top = this.chkOption.Top;
                     this.pnlButtons.Height = this.pnlButtons.Height + 6;
                     this.Height = this.Height + 6;
