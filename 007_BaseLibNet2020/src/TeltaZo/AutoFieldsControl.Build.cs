@@ -9,11 +9,10 @@ using DevExpress.XtraEditors.Controls;
 
 namespace TeltaZo
 {
-    /// <summary>
-    /// The pieces of AutoFieldsControl that none of the other parts holds: the walk over the
-    /// object's members that calls the field builders and lays the groups out, and the state and
-    /// handlers the builders and the layout share.
-    /// </summary>
+    // AutoFieldsControl's build: the walk over the object's members that calls the field
+    // builders and lays the groups out, and the state and handlers the builders and the layout
+    // share.
+
     /// <summary>
     /// A list of file or folder paths.
     /// </summary>

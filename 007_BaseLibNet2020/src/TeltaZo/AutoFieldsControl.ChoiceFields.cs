@@ -269,7 +269,7 @@ namespace TeltaZo
 			}
 
 			// Layout values are copied onto the node before the editor exists, because the label
-			// at 255 is built from the same node.
+			// below is built from the same node.
 			Node node = new Node(this);
 			node.target = target;
 			node.member = member;
