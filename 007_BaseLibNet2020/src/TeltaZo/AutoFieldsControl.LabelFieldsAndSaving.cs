@@ -35,7 +35,7 @@ namespace TeltaZo
 
       // With no enclosing class definition on the stack, the shared static default supplies the
       // group label and size.
-      ClassDefinitionAttribute nodeAtt = classStack.PeekSecure() ?? defaultClassDefinition;
+      ClassDefinitionAttribute classDefinition = classStack.PeekSecure() ?? defaultClassDefinition;
 
 
       if (!attribute.visible)
@@ -69,25 +69,25 @@ namespace TeltaZo
 
       // Group key precedence is the attribute's groupLabel, then the class's groupLabel, then the
       // empty string. All ungrouped members share one empty-key group.
-      var sn = attribute.groupLabel ?? nodeAtt.groupLabel ?? string.Empty;
-      StreamHelper aggregator;
-      if (groups.ContainsKey(sn))
+      var groupLabel = attribute.groupLabel ?? classDefinition.groupLabel ?? string.Empty;
+      StreamHelper group;
+      if (groups.ContainsKey(groupLabel))
       {
-        aggregator = groups[sn];
+        group = groups[groupLabel];
       }
       else
       {
         // The first attribute to open a group fixes its index and size. Later members of the same
         // group do not change them. The empty-key group always gets -1 instead of a groupIndex.
-        aggregator = new StreamHelper()
+        group = new StreamHelper()
         {
-          definition = nodeAtt,
+          definition = classDefinition,
 
-          order = string.IsNullOrEmpty(sn) ? -1 : attribute.groupIndex,
-          name = sn,
-          category = nodeAtt.size
+          order = string.IsNullOrEmpty(groupLabel) ? -1 : attribute.groupIndex,
+          name = groupLabel,
+          category = classDefinition.size
         };
-        groups[sn] = aggregator;
+        groups[groupLabel] = group;
       }
 
       if (attribute.bold)
@@ -134,11 +134,11 @@ namespace TeltaZo
       // Finds the first node with a strictly greater index. Equal indexes keep arrival order: with
       // existing 1,3,3,5, a new 3 goes in at position 3, before the 5.
       var i = 0;
-      for (i = 0; i < aggregator.nodes.Count; ++i)
+      for (i = 0; i < group.nodes.Count; ++i)
       {
-        var item = aggregator.nodes[i];
-        int deff = item.index;
-        if (attribute.index < deff)
+        var item = group.nodes[i];
+        int nodeIndex = item.index;
+        if (attribute.index < nodeIndex)
         {
           break;
         }
@@ -146,7 +146,7 @@ namespace TeltaZo
 
       nodes.Add(n);
 
-      aggregator.nodes.Insert(i, n);
+      group.nodes.Insert(i, n);
 
 
       // Visibility is evaluated once on creation. SaveData re-evaluates it for every node after
@@ -177,7 +177,7 @@ namespace TeltaZo
         return true;
       }
 
-      ClassDefinitionAttribute nodeAtt = classStack.PeekSecure() ?? defaultClassDefinition;
+      ClassDefinitionAttribute classDefinition = classStack.PeekSecure() ?? defaultClassDefinition;
 
 
       if (!attribute.visible)
@@ -200,23 +200,23 @@ namespace TeltaZo
         }
       }
 
-      var sn = attribute.groupLabel ?? nodeAtt.groupLabel ?? string.Empty;
-      StreamHelper aggregator;
-      if (groups.ContainsKey(sn))
+      var groupLabel = attribute.groupLabel ?? classDefinition.groupLabel ?? string.Empty;
+      StreamHelper group;
+      if (groups.ContainsKey(groupLabel))
       {
-        aggregator = groups[sn];
+        group = groups[groupLabel];
       }
       else
       {
-        aggregator = new StreamHelper()
+        group = new StreamHelper()
         {
-          definition = nodeAtt,
+          definition = classDefinition,
 
-          order = string.IsNullOrEmpty(sn) ? -1 : attribute.groupIndex,
-          name = sn,
-          category = nodeAtt.size
+          order = string.IsNullOrEmpty(groupLabel) ? -1 : attribute.groupIndex,
+          name = groupLabel,
+          category = classDefinition.size
         };
-        groups[sn] = aggregator;
+        groups[groupLabel] = group;
       }
 
       if (attribute.beginRow)
@@ -269,11 +269,11 @@ namespace TeltaZo
 
 
       var i = 0;
-      for (i = 0; i < aggregator.nodes.Count; ++i)
+      for (i = 0; i < group.nodes.Count; ++i)
       {
-        var item = aggregator.nodes[i];
-        int deff = item.index;
-        if (attribute.index < deff)
+        var item = group.nodes[i];
+        int nodeIndex = item.index;
+        if (attribute.index < nodeIndex)
         {
           break;
         }
@@ -281,7 +281,7 @@ namespace TeltaZo
 
       nodes.Add(n);
 
-      aggregator.nodes.Insert(i, n);
+      group.nodes.Insert(i, n);
 
       return true; // goto next attribute
     }
@@ -307,7 +307,7 @@ namespace TeltaZo
         return true;
       }
 
-      ClassDefinitionAttribute nodeAtt = classStack.PeekSecure() ?? defaultClassDefinition;
+      ClassDefinitionAttribute classDefinition = classStack.PeekSecure() ?? defaultClassDefinition;
 
 
       if (!attribute.visible)
@@ -330,23 +330,23 @@ namespace TeltaZo
         }
       }
 
-      var sn = attribute.groupLabel ?? nodeAtt.groupLabel ?? string.Empty;
-      StreamHelper aggregator;
-      if (groups.ContainsKey(sn))
+      var groupLabel = attribute.groupLabel ?? classDefinition.groupLabel ?? string.Empty;
+      StreamHelper group;
+      if (groups.ContainsKey(groupLabel))
       {
-        aggregator = groups[sn];
+        group = groups[groupLabel];
       }
       else
       {
-        aggregator = new StreamHelper()
+        group = new StreamHelper()
         {
-          definition = nodeAtt,
+          definition = classDefinition,
 
-          order = string.IsNullOrEmpty(sn) ? -1 : attribute.groupIndex,
-          name = sn,
-          category = nodeAtt.size
+          order = string.IsNullOrEmpty(groupLabel) ? -1 : attribute.groupIndex,
+          name = groupLabel,
+          category = classDefinition.size
         };
-        groups[sn] = aggregator;
+        groups[groupLabel] = group;
       }
 
       if (attribute.beginRow)
@@ -387,11 +387,11 @@ namespace TeltaZo
       separator = 0;
 
       var i = 0;
-      for (i = 0; i < aggregator.nodes.Count; ++i)
+      for (i = 0; i < group.nodes.Count; ++i)
       {
-        var item = aggregator.nodes[i];
-        int deff = item.index;
-        if (attribute.index < deff)
+        var item = group.nodes[i];
+        int nodeIndex = item.index;
+        if (attribute.index < nodeIndex)
         {
           break;
         }
@@ -399,7 +399,7 @@ namespace TeltaZo
 
       nodes.Add(n);
 
-      aggregator.nodes.Insert(i, n);
+      group.nodes.Insert(i, n);
       return true; // goto next attribute
     }
 
@@ -413,7 +413,7 @@ namespace TeltaZo
     /// </summary>
     private bool AddField(Stack<ClassDefinitionAttribute> classStack, Dictionary<string, StreamHelper> groups, SeparatorDefinitionAttribute attribute, string fieldName, bool header, int separator, System.Reflection.MemberInfo member, object host)
     {
-      ClassDefinitionAttribute nodeAtt = classStack.PeekSecure() ?? defaultClassDefinition;
+      ClassDefinitionAttribute classDefinition = classStack.PeekSecure() ?? defaultClassDefinition;
 
 
       if (!attribute.visible)
@@ -436,23 +436,23 @@ namespace TeltaZo
         }
       }
 
-      var sn = attribute.groupLabel ?? nodeAtt.groupLabel ?? string.Empty;
-      StreamHelper aggregator;
-      if (groups.ContainsKey(sn))
+      var groupLabel = attribute.groupLabel ?? classDefinition.groupLabel ?? string.Empty;
+      StreamHelper group;
+      if (groups.ContainsKey(groupLabel))
       {
-        aggregator = groups[sn];
+        group = groups[groupLabel];
       }
       else
       {
-        aggregator = new StreamHelper()
+        group = new StreamHelper()
         {
-          definition = nodeAtt,
+          definition = classDefinition,
 
-          order = string.IsNullOrEmpty(sn) ? -1 : attribute.groupIndex,
-          name = sn,
-          category = nodeAtt.size
+          order = string.IsNullOrEmpty(groupLabel) ? -1 : attribute.groupIndex,
+          name = groupLabel,
+          category = classDefinition.size
         };
-        groups[sn] = aggregator;
+        groups[groupLabel] = group;
       }
 
       if (attribute.beginRow)
@@ -493,11 +493,11 @@ namespace TeltaZo
       separator = 0;
 
       var i = 0;
-      for (i = 0; i < aggregator.nodes.Count; ++i)
+      for (i = 0; i < group.nodes.Count; ++i)
       {
-        var item = aggregator.nodes[i];
-        int deff = item.index;
-        if (attribute.index < deff)
+        var item = group.nodes[i];
+        int nodeIndex = item.index;
+        if (attribute.index < nodeIndex)
         {
           break;
         }
@@ -505,7 +505,7 @@ namespace TeltaZo
 
       nodes.Add(n);
 
-      aggregator.nodes.Insert(i, n);
+      group.nodes.Insert(i, n);
       return true; // goto next attribute
     }
 
@@ -520,26 +520,26 @@ namespace TeltaZo
         return;
       }
 
-      var s = sender as EditDefault;
-      if (s == null)
+      var editor = sender as EditDefault;
+      if (editor == null)
       {
         return;
       }
 
-      var sn = s.Tag as Node;
-      if (sn == null)
+      var node = editor.Tag as Node;
+      if (node == null)
       {
         return;
       }
 
-      if (string.IsNullOrEmpty(sn.name))
+      if (string.IsNullOrEmpty(node.name))
       {
         return;
       }
 
-      var square = new OnDefaultValueArgs() { name = sn.name };
-      defaultValueHandler(this, square);
-      e.value = square.value;
+      var args = new OnDefaultValueArgs() { name = node.name };
+      defaultValueHandler(this, args);
+      e.value = args.value;
     }
 
     /// <summary>
