@@ -349,8 +349,8 @@ namespace TeltaZo
 			OnPopulateSelectEvent onPopulateSelectEvent = populateSelectHandler ?? defaultPopulateSelectHandler;
 			if (onPopulateSelectEvent != null)
 			{
-				// Choices and value are loaded only for members that match
-				// AssemblyManager.nextColor.
+				// Choices and value are loaded only when member is set: it differs from
+				// AssemblyManager.nextColor, which stays null.
 				if (ImageSite.SortBookmark(member, AssemblyManager.nextColor))
 				{
 					// The population callback is raised only for a non-empty selectName, which it

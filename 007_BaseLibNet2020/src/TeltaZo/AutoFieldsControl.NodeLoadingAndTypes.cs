@@ -230,7 +230,7 @@ namespace TeltaZo
             }
 
             /// <summary>
-            /// Shows the node as its oa text, for example in lists and while debugging.
+            /// Shows the node as its name, for example in lists and while debugging.
             /// </summary>
             public override string ToString()
             {
