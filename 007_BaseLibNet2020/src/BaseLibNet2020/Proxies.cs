@@ -4,7 +4,6 @@ namespace BaseLibNet2020
 {
 	internal sealed class ReferenceService
 	{
-		internal static string SortBookmark(global::System.Windows.Forms.Control c) => c.Name;
 		internal static string ControlName(global::System.Windows.Forms.Control c) => c.Name;
 	}
 	internal sealed class EmulatorHelper

@@ -39,7 +39,7 @@ namespace TeltaZo
 		{
 			get
 			{
-				return ReferenceService.SortBookmark(this);
+				return ReferenceService.ControlName(this);
 			}
 		}
 		/// <summary>

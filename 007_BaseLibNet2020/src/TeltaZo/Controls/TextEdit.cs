@@ -57,7 +57,7 @@ namespace TeltaZo.Controls
         {
             get
             {
-                return ReferenceService.SortBookmark(this);
+                return ReferenceService.ControlName(this);
             }
         }
 
