@@ -181,13 +181,11 @@ namespace BaseLibNet2020
 	}
 	internal sealed class NodeContext
 	{
-		internal static bool SortBookmark(int value) => global::TeltaZo.Defs.IsNull(value);
 		internal static bool IsNull(int value) => global::TeltaZo.Defs.IsNull(value);
 	}
 	internal sealed class NodeSettings
 	{
-		internal static string ToolTip(string text, bool checkMaxLength, bool useJson, string prefixDefault) => global::TeltaZo.CultureUti.Delocalize(text, checkMaxLength, useJson, prefixDefault);
-		internal static string SortBookmark(string text, bool checkMaxLength, bool useJson, string prefixDefault) => global::TeltaZo.CultureUti.Delocalize(text, checkMaxLength, useJson, prefixDefault);
+		internal static string Delocalize(string text, bool checkMaxLength, bool useJson, string prefixDefault) => global::TeltaZo.CultureUti.Delocalize(text, checkMaxLength, useJson, prefixDefault);
 	}
 	internal sealed class OptionsDictionary
 	{

@@ -76,7 +76,7 @@ namespace TeltaZo
 				group.definition = classDefinition;
 				group.order =
 				  ToolboxList.SortBookmark(groupLabel) ? ActivityResolver.GetInt32(4796) : definition.groupIndex;
-				group.name = NodeSettings.SortBookmark(groupLabel, ActivityResolver.GetInt32(4800) !=
+				group.name = NodeSettings.Delocalize(groupLabel, ActivityResolver.GetInt32(4800) !=
 																0, ActivityResolver.GetInt32(4804) !=
 																   0, this.messagePrefix);
 				group.category = classDefinition.size;
@@ -107,7 +107,7 @@ namespace TeltaZo
 			CheckEdit checkEdit = OptionsStream.SortBookmark();
 			ContextStack.SortBookmark(checkEdit, string.Empty);
 			PcitureList.SortBookmark(checkEdit, node);
-			SymbolQueue.SortBookmark(checkEdit, NodeSettings.SortBookmark(definition.tooltip,
+			SymbolQueue.SortBookmark(checkEdit, NodeSettings.Delocalize(definition.tooltip,
 						 ActivityResolver.GetInt32(4816) !=
 						 0, ActivityResolver.GetInt32(4820) !=
 							0, messagePrefix));
@@ -127,7 +127,7 @@ namespace TeltaZo
 					ControlConverter.SortBookmark(checkEdit,
 										(DevExpress.Utils.DefaultBoolean)ActivityResolver.GetInt32(4832));
 					ContextStack.SortBookmark(checkEdit,
-							NodeSettings.SortBookmark(definition.label, ActivityResolver.GetInt32(4836)
+							NodeSettings.Delocalize(definition.label, ActivityResolver.GetInt32(4836)
 					  != 0, ActivityResolver.GetInt32(4840) != 0, messagePrefix));
 					ClientOptions.SortBookmark(ConnectionHelper.SortBookmark(checkEdit),
 				   (DevExpress.Utils.HorzAlignment)(!definition.textOnTheRight ? ActivityResolver.GetInt32(4848) : ActivityResolver.GetInt32(4844)));
@@ -251,7 +251,7 @@ namespace TeltaZo
 				group.definition = classDefinition;
 				group.order =
 				  ToolboxList.SortBookmark(groupLabel) ? ActivityResolver.GetInt32(4924) : definition.groupIndex;
-				group.name = NodeSettings.SortBookmark(groupLabel, ActivityResolver.GetInt32(4928) !=
+				group.name = NodeSettings.Delocalize(groupLabel, ActivityResolver.GetInt32(4928) !=
 																0, ActivityResolver.GetInt32(4932) !=
 																   0, this.messagePrefix);
 				group.category = classDefinition.size;
@@ -289,7 +289,7 @@ namespace TeltaZo
 			if (!definition.editEnable)
 			{
 				ImageComboBoxEdit imageComboBoxEdit = StreamInvoker.SortBookmark();
-				SymbolQueue.SortBookmark(imageComboBoxEdit, NodeSettings.SortBookmark(definition.
+				SymbolQueue.SortBookmark(imageComboBoxEdit, NodeSettings.Delocalize(definition.
 						 tooltip, ActivityResolver.GetInt32(4952) !=
 						 0, ActivityResolver.GetInt32(4956) !=
 							0, messagePrefix));
@@ -302,7 +302,7 @@ namespace TeltaZo
 				Addin.SortBookmark(ConditionToken.ClosePlugin(
 									 imageComboBoxEdit), (DevExpress.Utils.DefaultBoolean)(ToolboxList.SortBookmark(definition.emptyString) ?
 								   ActivityResolver.GetInt32(4968) : ActivityResolver.GetInt32(4964)));
-				WindowQueue.SortBookmark(ConditionToken.ClosePlugin(imageComboBoxEdit), NodeSettings.SortBookmark(definition.emptyString, ActivityResolver.GetInt32(4972)
+				WindowQueue.SortBookmark(ConditionToken.ClosePlugin(imageComboBoxEdit), NodeSettings.Delocalize(definition.emptyString, ActivityResolver.GetInt32(4972)
 			  != 0, ActivityResolver.GetInt32(4976) != 0, messagePrefix));
 				// This repeats the outer condition, so inside this branch it is always true: the
 				// list is always fixed and never accepts typed text.
@@ -323,7 +323,7 @@ namespace TeltaZo
 			else
 			{
 				ComboBoxEdit comboBoxEdit = PcitureQueue.SortBookmark();
-				SymbolQueue.SortBookmark(comboBoxEdit, NodeSettings.SortBookmark(definition.tooltip, ActivityResolver.GetInt32(4988) !=
+				SymbolQueue.SortBookmark(comboBoxEdit, NodeSettings.Delocalize(definition.tooltip, ActivityResolver.GetInt32(4988) !=
 																0, ActivityResolver.GetInt32(4992) !=
 																   0, this.messagePrefix));
 				ControlConverter.SortBookmark(comboBoxEdit,
@@ -336,7 +336,7 @@ namespace TeltaZo
 								 (DevExpress.Utils.DefaultBoolean)(ToolboxList.SortBookmark(definition.emptyString) ?
 								 ActivityResolver.GetInt32(5004) : ActivityResolver.GetInt32(5000)));
 				WindowQueue.SortBookmark(ActivityTable.SortBookmark(comboBoxEdit),
-					NodeSettings.SortBookmark(definition.emptyString, ActivityResolver.GetInt32(5008) != 0, ActivityResolver.GetInt32(5012) != 0, messagePrefix));
+					NodeSettings.Delocalize(definition.emptyString, ActivityResolver.GetInt32(5008) != 0, ActivityResolver.GetInt32(5012) != 0, messagePrefix));
 				ServerHelper.SortBookmark(comboBoxEdit, combo_KeyDown);
 				View.SortBookmark(comboBoxEdit, editor_Validated);
 				PcitureList.SortBookmark(comboBoxEdit, node);
@@ -436,7 +436,7 @@ namespace TeltaZo
 					{
 						ImageComboBoxItem imageComboBoxItem =
 						  ComponentScope.SortBookmark();
-						DatabaseTree.SortBookmark(imageComboBoxItem, NodeSettings.SortBookmark(definition.
+						DatabaseTree.SortBookmark(imageComboBoxItem, NodeSettings.Delocalize(definition.
 						  emptyString, ActivityResolver.GetInt32(5028) != 0, ActivityResolver.GetInt32(5032) != 0, messagePrefix));
 						MenuFactory.SortBookmark(imageComboBoxItem, DBNull.Value);
 						TextFileScope.

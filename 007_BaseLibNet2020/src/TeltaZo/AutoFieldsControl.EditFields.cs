@@ -59,7 +59,7 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	// The unlabeled group gets Int32.MinValue so it sorts ahead of every titled group; a titled
 	// group keeps the groupIndex of the first field that creates it.
 	group.order = String.IsNullOrEmpty(groupLabel) ? Int32.MinValue : definition.groupIndex;
-	group.name = NodeSettings.ToolTip(groupLabel, false, false, messagePrefix);
+	group.name = NodeSettings.Delocalize(groupLabel, false, false, messagePrefix);
 	group.category = classDefinition.size;
 	groups[groupLabel] = group;
 	} // end if
@@ -95,7 +95,7 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	} // end if
 	editor.Tag = node;
 	editor.AllowHtmlTextInToolTip = DevExpress.Utils.DefaultBoolean.True;
-	editor.ToolTip = NodeSettings.ToolTip(definition.tooltip, false, false, messagePrefix);
+	editor.ToolTip = NodeSettings.Delocalize(definition.tooltip, false, false, messagePrefix);
 	property = member as PropertyInfo;
 	if (property != null) {
 	if (!property.CanWrite) {
@@ -119,7 +119,7 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	MemoEdit memo = new MemoEdit();
 	memo.Tag = node;
 	memo.AllowHtmlTextInToolTip = DevExpress.Utils.DefaultBoolean.True;
-	memo.ToolTip = NodeSettings.ToolTip(definition.tooltip, false, false, messagePrefix);
+	memo.ToolTip = NodeSettings.Delocalize(definition.tooltip, false, false, messagePrefix);
 	if (definition.maxLength > 0) {
 	memo.Properties.MaxLength = definition.maxLength;
 	} // end if
@@ -199,7 +199,7 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	} else {
 	group = new AutoFieldsControl.StreamHelper {definition= classDefinition};
 	group.order = String.IsNullOrEmpty(groupLabel) ? Int32.MinValue : definition.groupIndex;
-	group.name = NodeSettings.ToolTip(groupLabel, false, false, messagePrefix);
+	group.name = NodeSettings.Delocalize(groupLabel, false, false, messagePrefix);
 	group.category = classDefinition.size;
 	groups[groupLabel] = group;
 	} // end if
@@ -218,7 +218,7 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	// A null decimals setting counts as 0 before the scale adjusts it.
 	int decimals = NodeCollection.GetDecimals(NodeContext.IsNull(definition.decimals) ? 0 : definition.decimals, scale, false);
 	var spin = new SpinEdit();
-	spin.ToolTip = NodeSettings.ToolTip(definition.tooltip, false, false, messagePrefix);
+	spin.ToolTip = NodeSettings.Delocalize(definition.tooltip, false, false, messagePrefix);
 	spin.AllowHtmlTextInToolTip = DevExpress.Utils.DefaultBoolean.True;
 	// One step equals the last shown digit: 2 decimals give an increment of 0.01.
 	spin.Properties.Increment = (decimal)Math.Pow(10, -decimals);
@@ -316,7 +316,7 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	} else {
 	group = new AutoFieldsControl.StreamHelper {definition= classDefinition};
 	group.order = String.IsNullOrEmpty(groupLabel) ? Int32.MinValue : definition.groupIndex;
-	group.name = NodeSettings.ToolTip(groupLabel, false, false, messagePrefix);
+	group.name = NodeSettings.Delocalize(groupLabel, false, false, messagePrefix);
 	group.category = classDefinition.size;
 	groups[groupLabel] = group;
 	} // end if
@@ -335,7 +335,7 @@ public partial class AutoFieldsControl : DevExpress.XtraEditors.PanelControl, Sy
 	control.auto = this;
 	control.name = name;
 	control.fi = member;
-	control.ToolTip = NodeSettings.ToolTip(definition.tooltip, false, false, messagePrefix);
+	control.ToolTip = NodeSettings.Delocalize(definition.tooltip, false, false, messagePrefix);
 	control.AllowHtmlTextInToolTip = DevExpress.Utils.DefaultBoolean.True;
 	control.Enabled = definition.enabled;
 	control.EditValueChanging += new DevExpress.XtraEditors.Controls.ChangingEventHandler(editor_EditValueChanging);

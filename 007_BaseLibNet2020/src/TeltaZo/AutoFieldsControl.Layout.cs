@@ -408,7 +408,7 @@ namespace TeltaZo
       LabelControl label = new LabelControl();
       BaseLibNet2020.VectorDesigner.SortBookmark(label, BaseLibNet2020.ActivityResolver.GetInt32(4128) != 0);
       BaseLibNet2020.ControlConverter.SortBookmark(label, (DevExpress.Utils.DefaultBoolean)BaseLibNet2020.ActivityResolver.GetInt32(4132));
-      BaseLibNet2020.ContextStack.SortBookmark(label, BaseLibNet2020.NodeSettings.SortBookmark(definition.label, BaseLibNet2020.ActivityResolver.GetInt32(4136) != 0, BaseLibNet2020.ActivityResolver.GetInt32(4140) != 0, messagePrefix));
+      BaseLibNet2020.ContextStack.SortBookmark(label, BaseLibNet2020.NodeSettings.Delocalize(definition.label, BaseLibNet2020.ActivityResolver.GetInt32(4136) != 0, BaseLibNet2020.ActivityResolver.GetInt32(4140) != 0, messagePrefix));
       BaseLibNet2020.DriveLoader.SortBookmark(label, BaseLibNet2020.ActivityResolver.GetInt32(4144) != 0);
       // The auto-size mode depends on whether the label text contains a given text.
       BaseLibNet2020.StubTable.SortBookmark(label, (DevExpress.XtraEditors.LabelAutoSizeMode)(!BaseLibNet2020.PathQueue.SortBookmark(definition.label, BaseLibNet2020.EmulatorFactory.GetString(1790)) ? BaseLibNet2020.ActivityResolver.GetInt32(4152) : BaseLibNet2020.ActivityResolver.GetInt32(4148)));
@@ -502,7 +502,7 @@ namespace TeltaZo
         {
           definition = classDefinition,
           order = BaseLibNet2020.ToolboxList.SortBookmark(groupLabel) ? BaseLibNet2020.ActivityResolver.GetInt32(4672) : definition.groupIndex,
-          name = BaseLibNet2020.NodeSettings.SortBookmark(groupLabel, BaseLibNet2020.ActivityResolver.GetInt32(4676) != 0, BaseLibNet2020.ActivityResolver.GetInt32(4680) != 0, messagePrefix),
+          name = BaseLibNet2020.NodeSettings.Delocalize(groupLabel, BaseLibNet2020.ActivityResolver.GetInt32(4676) != 0, BaseLibNet2020.ActivityResolver.GetInt32(4680) != 0, messagePrefix),
           category = classDefinition.size,
         };
 
@@ -530,7 +530,7 @@ namespace TeltaZo
       CheckEdit checkEdit = new CheckEdit();
       BaseLibNet2020.ContextStack.SortBookmark(checkEdit, string.Empty);
       BaseLibNet2020.PcitureList.SortBookmark(checkEdit, node);
-      BaseLibNet2020.SymbolQueue.SortBookmark(checkEdit, BaseLibNet2020.NodeSettings.SortBookmark(definition.tooltip, BaseLibNet2020.ActivityResolver.GetInt32(4692) != 0, BaseLibNet2020.ActivityResolver.GetInt32(4696) != 0, messagePrefix));
+      BaseLibNet2020.SymbolQueue.SortBookmark(checkEdit, BaseLibNet2020.NodeSettings.Delocalize(definition.tooltip, BaseLibNet2020.ActivityResolver.GetInt32(4692) != 0, BaseLibNet2020.ActivityResolver.GetInt32(4696) != 0, messagePrefix));
       BaseLibNet2020.ControlConverter.SortBookmark(checkEdit, (DevExpress.Utils.DefaultBoolean)BaseLibNet2020.ActivityResolver.GetInt32(4700));
       BaseLibNet2020.LineSet.ClosePlugin(checkEdit, definition.enabled);
 
@@ -545,7 +545,7 @@ namespace TeltaZo
         {
           BaseLibNet2020.LineSite.SortBookmark(BaseLibNet2020.ConnectionHelper.SortBookmark(checkEdit), (DevExpress.Utils.DefaultBoolean)BaseLibNet2020.ActivityResolver.GetInt32(4704));
           BaseLibNet2020.ControlConverter.SortBookmark(checkEdit, (DevExpress.Utils.DefaultBoolean)BaseLibNet2020.ActivityResolver.GetInt32(4708));
-          BaseLibNet2020.ContextStack.SortBookmark(checkEdit, BaseLibNet2020.NodeSettings.SortBookmark(definition.label, BaseLibNet2020.ActivityResolver.GetInt32(4712) != 0, BaseLibNet2020.ActivityResolver.GetInt32(4716) != 0, messagePrefix));
+          BaseLibNet2020.ContextStack.SortBookmark(checkEdit, BaseLibNet2020.NodeSettings.Delocalize(definition.label, BaseLibNet2020.ActivityResolver.GetInt32(4712) != 0, BaseLibNet2020.ActivityResolver.GetInt32(4716) != 0, messagePrefix));
           BaseLibNet2020.ClientOptions.SortBookmark(BaseLibNet2020.ConnectionHelper.SortBookmark(checkEdit), (DevExpress.Utils.HorzAlignment)(!definition.textOnTheRight ? BaseLibNet2020.ActivityResolver.GetInt32(4724) : BaseLibNet2020.ActivityResolver.GetInt32(4720)));
           BaseLibNet2020.OutlineLayout.SortBookmark(BaseLibNet2020.BuilderInfo.SortBookmark(BaseLibNet2020.DialogToken.SortBookmark(BaseLibNet2020.ConnectionHelper.SortBookmark(checkEdit))), (DevExpress.Utils.HorzAlignment)(definition.alignment == StringAlignment.Near ? BaseLibNet2020.ActivityResolver.GetInt32(4740) : ((int)definition.alignment == BaseLibNet2020.ActivityResolver.GetInt32(4728) ? BaseLibNet2020.ActivityResolver.GetInt32(4736) : BaseLibNet2020.ActivityResolver.GetInt32(4732))));
         }

@@ -49,7 +49,7 @@ namespace TeltaZo
                 }
 
                 // The decimals setting is read from decimalPlaces only when decimalPlaces passes this check.
-                if (!NodeContext.SortBookmark(decimalPlaces))
+                if (!NodeContext.IsNull(decimalPlaces))
                 {
                     PageHelper.SortBookmark(ref decimals, decimalPlaces);
                 }

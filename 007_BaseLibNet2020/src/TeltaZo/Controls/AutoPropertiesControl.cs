@@ -459,7 +459,7 @@ namespace TeltaZo.Controls
                 return null;
             }
 
-            string result = BaseLibNet2020.NodeSettings.SortBookmark(definition.label, BaseLibNet2020.ActivityResolver.GetInt32(9256) != 0, BaseLibNet2020.ActivityResolver.GetInt32(9260) != 0, BaseLibNet2020.DialogStream.nextColor);
+            string result = BaseLibNet2020.NodeSettings.Delocalize(definition.label, BaseLibNet2020.ActivityResolver.GetInt32(9256) != 0, BaseLibNet2020.ActivityResolver.GetInt32(9260) != 0, BaseLibNet2020.DialogStream.nextColor);
             AutoFieldsControl.NumberDefinitionAttribute number = definition as AutoFieldsControl.NumberDefinitionAttribute;
             if (number != null)
             {
@@ -1337,7 +1337,7 @@ namespace TeltaZo.Controls
                             break;
                         }
 
-                        BaseLibNet2020.ContextStack.SortBookmark(editor, BaseLibNet2020.NodeSettings.SortBookmark(BaseLibNet2020.EmulatorFactory.GetString(20788), BaseLibNet2020.ActivityResolver.GetInt32(13912) != 0, BaseLibNet2020.ActivityResolver.GetInt32(13916) != 0, BaseLibNet2020.DialogStream.nextColor));
+                        BaseLibNet2020.ContextStack.SortBookmark(editor, BaseLibNet2020.NodeSettings.Delocalize(BaseLibNet2020.EmulatorFactory.GetString(20788), BaseLibNet2020.ActivityResolver.GetInt32(13912) != 0, BaseLibNet2020.ActivityResolver.GetInt32(13916) != 0, BaseLibNet2020.DialogStream.nextColor));
                         return;
                     }
                 }
@@ -1372,7 +1372,7 @@ namespace TeltaZo.Controls
                     BaseLibNet2020.ActivityList.SortBookmark(ref scale, BaseLibNet2020.DeploymentConverter.SortBookmark(BaseLibNet2020.ToolboxSite.SortBookmark((object)BaseLibNet2020.ActivityResolver.GetDouble(13936), scaleKey, scales, BaseLibNet2020.ActivityResolver.GetInt32(13944) != 0)));
                 }
 
-                if (!BaseLibNet2020.NodeContext.SortBookmark(precision))
+                if (!BaseLibNet2020.NodeContext.IsNull(precision))
                 {
                     BaseLibNet2020.PageHelper.SortBookmark(ref decimals, BaseLibNet2020.NodeCollection.SortBookmark(precision, BaseLibNet2020.MethodProvider.SortBookmark(ref scale), BaseLibNet2020.ActivityResolver.GetInt32(13948) != 0));
                 }
@@ -1710,7 +1710,7 @@ namespace TeltaZo.Controls
                     if (definition == null) return null;
                     string tooltip = definition.tooltip;
                     if (tooltip == null) return null;
-                    return BaseLibNet2020.NodeSettings.SortBookmark(tooltip, BaseLibNet2020.ActivityResolver.GetInt32(14020) != 0, BaseLibNet2020.ActivityResolver.GetInt32(14024) != 0, BaseLibNet2020.DialogStream.nextColor);
+                    return BaseLibNet2020.NodeSettings.Delocalize(tooltip, BaseLibNet2020.ActivityResolver.GetInt32(14020) != 0, BaseLibNet2020.ActivityResolver.GetInt32(14024) != 0, BaseLibNet2020.DialogStream.nextColor);
                 }
             }
 
@@ -1853,7 +1853,7 @@ namespace TeltaZo.Controls
 
             public override string ToString()
             {
-                return BaseLibNet2020.ViewEditor.SortBookmark(BaseLibNet2020.NodeSettings.SortBookmark(BaseLibNet2020.EmulatorFactory.GetString(20891), BaseLibNet2020.ActivityResolver.GetInt32(14040) != 0, BaseLibNet2020.ActivityResolver.GetInt32(14044) != 0, BaseLibNet2020.DialogStream.nextColor), (object)BaseLibNet2020.XmlFileConverter.SortBookmark(this));
+                return BaseLibNet2020.ViewEditor.SortBookmark(BaseLibNet2020.NodeSettings.Delocalize(BaseLibNet2020.EmulatorFactory.GetString(20891), BaseLibNet2020.ActivityResolver.GetInt32(14040) != 0, BaseLibNet2020.ActivityResolver.GetInt32(14044) != 0, BaseLibNet2020.DialogStream.nextColor), (object)BaseLibNet2020.XmlFileConverter.SortBookmark(this));
             }
         }
 
