@@ -145,10 +145,9 @@ namespace BaseLibNet2020
     /// </summary>
     internal sealed class LineSet
     {
-        internal static void ClosePlugin(global::System.Windows.Forms.Control c, bool enabled) => c.Enabled = enabled;
+        internal static void SetEnabled(global::System.Windows.Forms.Control c, bool enabled) => c.Enabled = enabled;
         internal static readonly LineSet nextColor;
         protected internal static readonly LineSet currentCategory;
-        internal static void SortBookmark(global::System.Windows.Forms.Control c, bool value) => c.Enabled = value;
     }
 }
 namespace BaseLibNet2020

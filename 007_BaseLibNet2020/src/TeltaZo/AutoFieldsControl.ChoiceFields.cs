@@ -139,7 +139,7 @@ namespace TeltaZo
 
 			ControlConverter.SortBookmark(checkEdit,
 											(DevExpress.Utils.DefaultBoolean)ActivityResolver.GetInt32(4868));
-			LineSet.ClosePlugin(checkEdit, definition.enabled);
+			LineSet.SetEnabled(checkEdit, definition.enabled);
 			View.SortBookmark(checkEdit, editor_Validated);
 			WindowSettings.SortBookmark(checkEdit, editor_GotFocus);
 			ServerHelper.SortBookmark(checkEdit, editor_KeyDown);
@@ -295,10 +295,10 @@ namespace TeltaZo
 							0, messagePrefix));
 				ControlConverter.SortBookmark(imageComboBoxEdit,
 												(DevExpress.Utils.DefaultBoolean)ActivityResolver.GetInt32(4960));
-				LineSet.ClosePlugin(imageComboBoxEdit, definition.enabled);
+				LineSet.SetEnabled(imageComboBoxEdit, definition.enabled);
 				GroupSite.SortBookmark(ConditionToken.ClosePlugin(
 											  imageComboBoxEdit), definition.readOnly);
-				LineSet.ClosePlugin(imageComboBoxEdit, definition.enabled);
+				LineSet.SetEnabled(imageComboBoxEdit, definition.enabled);
 				Addin.SortBookmark(ConditionToken.ClosePlugin(
 									 imageComboBoxEdit), (DevExpress.Utils.DefaultBoolean)(ToolboxList.SortBookmark(definition.emptyString) ?
 								   ActivityResolver.GetInt32(4968) : ActivityResolver.GetInt32(4964)));
@@ -328,10 +328,10 @@ namespace TeltaZo
 																   0, this.messagePrefix));
 				ControlConverter.SortBookmark(comboBoxEdit,
 												(DevExpress.Utils.DefaultBoolean)ActivityResolver.GetInt32(4996));
-				LineSet.ClosePlugin(comboBoxEdit, definition.enabled);
+				LineSet.SetEnabled(comboBoxEdit, definition.enabled);
 				GroupSite.SortBookmark(ActivityTable.SortBookmark(comboBoxEdit),
 								 definition.readOnly);
-				LineSet.ClosePlugin(comboBoxEdit, definition.enabled);
+				LineSet.SetEnabled(comboBoxEdit, definition.enabled);
 				Addin.SortBookmark(ActivityTable.SortBookmark(comboBoxEdit),
 								 (DevExpress.Utils.DefaultBoolean)(ToolboxList.SortBookmark(definition.emptyString) ?
 								 ActivityResolver.GetInt32(5004) : ActivityResolver.GetInt32(5000)));
@@ -468,11 +468,11 @@ namespace TeltaZo
 			  SortBookmark(editor))) ==
 				0 && !definition.editEnable)
 			{
-				LineSet.ClosePlugin(editor,
+				LineSet.SetEnabled(editor,
 								  ActivityResolver.GetInt32(5052) != 0);
 				if (node.control != null)
 				{
-					LineSet.ClosePlugin(node.control,
+					LineSet.SetEnabled(node.control,
 									  ActivityResolver.GetInt32(5056) != 0);
 				}
 			}

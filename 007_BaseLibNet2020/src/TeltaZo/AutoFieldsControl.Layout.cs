@@ -418,7 +418,7 @@ namespace TeltaZo
       // In the mode tested here the alignment is forced. Otherwise it follows the definition's
       // label alignment.
       BaseLibNet2020.OutlineLayout.SortBookmark(BaseLibNet2020.BuilderInfo.SortBookmark(BaseLibNet2020.OptionsDictionary.SortBookmark(label)), (int)BaseLibNet2020.PaneLoader.SortBookmark(this) == BaseLibNet2020.ActivityResolver.GetInt32(4156) ? (DevExpress.Utils.HorzAlignment)BaseLibNet2020.ActivityResolver.GetInt32(4160) : BaseLibNet2020.DeviceList.SortBookmark(definition.labelAlignment));
-      BaseLibNet2020.LineSet.ClosePlugin(label, definition.enabled);
+      BaseLibNet2020.LineSet.SetEnabled(label, definition.enabled);
 
       NumberDefinitionAttribute number = definition as NumberDefinitionAttribute;
       // A measure unit is added to the caption text only when it is non-empty and the unit target
@@ -532,7 +532,7 @@ namespace TeltaZo
       BaseLibNet2020.PcitureList.SortBookmark(checkEdit, node);
       BaseLibNet2020.SymbolQueue.SortBookmark(checkEdit, BaseLibNet2020.NodeSettings.Delocalize(definition.tooltip, BaseLibNet2020.ActivityResolver.GetInt32(4692) != 0, BaseLibNet2020.ActivityResolver.GetInt32(4696) != 0, messagePrefix));
       BaseLibNet2020.ControlConverter.SortBookmark(checkEdit, (DevExpress.Utils.DefaultBoolean)BaseLibNet2020.ActivityResolver.GetInt32(4700));
-      BaseLibNet2020.LineSet.ClosePlugin(checkEdit, definition.enabled);
+      BaseLibNet2020.LineSet.SetEnabled(checkEdit, definition.enabled);
 
       BaseLibNet2020.View.SortBookmark(checkEdit, new EventHandler(editor_Validated));
       BaseLibNet2020.WindowSettings.SortBookmark(checkEdit, new EventHandler(editor_GotFocus));

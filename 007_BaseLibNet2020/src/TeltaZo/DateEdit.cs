@@ -254,7 +254,7 @@ namespace TeltaZo
 			}
 			set
 			{
-				LineSet.SortBookmark(this, value);
+				LineSet.SetEnabled(this, value);
 			}
 		}
 		#endregion // IFieldChangeEvent 

@@ -959,7 +959,7 @@ namespace TeltaZo.Controls
             if (field.enabled == enable)
                 return;
             field.enabled = enable;
-            BaseLibNet2020.LineSet.ClosePlugin(BaseLibNet2020.TemplateTree.SortBookmark(BaseLibNet2020.TreeNodeTree.SortBookmark(BaseLibNet2020.StoreDesigner.SortBookmark(row))), enable);
+            BaseLibNet2020.LineSet.SetEnabled(BaseLibNet2020.TemplateTree.SortBookmark(BaseLibNet2020.TreeNodeTree.SortBookmark(BaseLibNet2020.StoreDesigner.SortBookmark(row))), enable);
         }
 
         /// <summary>

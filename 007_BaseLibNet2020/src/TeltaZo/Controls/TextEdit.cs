@@ -150,7 +150,7 @@ namespace TeltaZo.Controls
             }
             set
             {
-                LineSet.SortBookmark(this, value);
+                LineSet.SetEnabled(this, value);
             }
         }
 
