@@ -751,7 +751,7 @@ namespace BelleLio
     internal sealed class ProjectService
     {
         /// <summary>
-        /// Resets the caller's StubOptions: nextMessage and member become null, and instance
+        /// Resets the caller's StubOptions: type and member become null, and ignoreCase
         /// becomes false.
         /// </summary>
         internal static void DisableReference(ref StubOptions nextMessage)
@@ -886,9 +886,9 @@ namespace BelleLio
     /// </summary>
     internal struct StubOptions
     {
-        public Type nextMessage;
+        public Type type;
         public string member;
-        public bool instance;
+        public bool ignoreCase;
     }
 
     internal sealed class StubResolver

@@ -1499,7 +1499,7 @@ namespace TeltaZo
                 return null;
             if (ignoreCase)
                 text = text.ToLower();
-            var methodTypeKey = new StubOptions { nextMessage = type, member = text, instance = ignoreCase };
+            var methodTypeKey = new StubOptions { type = type, member = text, ignoreCase = ignoreCase };
             Object methodTypeValue;
             lock (methodTypeBackup)
             {

@@ -425,12 +425,12 @@ namespace TeltaZo
 
 		public String ReadContent(SerializableChildDef cd)
 		{
-			return this.aContainer.nextMessage;
+			return this.aContainer.Content;
 		}
 
 		public String ReadContent()
 		{
-			return this.aContainer.nextMessage;
+			return this.aContainer.Content;
 		}
 
 		private ActivatorSerializer aContainer
@@ -790,7 +790,7 @@ namespace TeltaZo
 		internal class ActivatorSerializer
 		{
 			internal String Name;
-			internal String nextMessage;
+			internal String Content;
 
 			internal Dictionary<String, Aspectage> Aspects = new Dictionary<String, Aspectage>();
 			internal List<ActivatorSerializer> Containers = new List<ActivatorSerializer>();
@@ -876,7 +876,7 @@ namespace TeltaZo
 						break;
 
 					case BelleLio.BinaryFormat.RecordKind.Content:
-						Container.nextMessage = BinaryReader.ReadString();
+						Container.Content = BinaryReader.ReadString();
 
 						break;
 
@@ -884,7 +884,7 @@ namespace TeltaZo
 						Container.Containers.Add(new ActivatorSerializer
 						{
 							Name = BinaryReader.ReadString(),
-							nextMessage = BinaryReader.ReadString()
+							Content = BinaryReader.ReadString()
 						});
 
 						break;

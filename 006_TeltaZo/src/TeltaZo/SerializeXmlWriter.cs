@@ -182,13 +182,13 @@ namespace TeltaZo {
             }
         }
 
-        private void WriteData(IList list, bool nextMessage) {
+        private void WriteData(IList list, bool saveType) {
             SerializeListAttribute listSet = saCurrent as SerializeListAttribute;
             string rowname = listSet == null ? "r" : listSet.rowName;
             bool defExcept = listSet == null ? false : listSet.emptyIsDefault;
             // A list attribute on the current member overrides the saveType flag passed in by the
             // caller.
-            if (listSet != null) nextMessage = listSet.saveType;
+            if (listSet != null) saveType = listSet.saveType;
             if (list == null || (defExcept && list.Count == 0)) return;
             Type typeList = list.GetType();
             // The choice is made on the declared element type. Arrays use their element type;
@@ -217,7 +217,7 @@ namespace TeltaZo {
 
                     // _type goes on each row because rows of a non-simple list may have different
                     // runtime types.
-                    if (nextMessage) {
+                    if (saveType) {
                         if (!StringUti.IsNull(ReflectUti.FriendlyName(row.GetType(), true)))
                             WriteAttribute(null, "_type", ReflectUti.FriendlyName(row.GetType(), true), null);
                     }
@@ -249,7 +249,7 @@ namespace TeltaZo {
         /// Dictionaries are tested before lists. A type implementing both is written as a
         /// dictionary.
         /// </summary>
-        private void WriteData(object o, string nextMessage = null) {
+        private void WriteData(object o, string excepts = null) {
             if (o is IDictionary) {
                 SerializeAttribute attr = ReflectUti.Attribute<SerializeAttribute>(o.GetType());
                 WriteData((IDictionary)o, attr == null || attr.saveType);
@@ -257,7 +257,7 @@ namespace TeltaZo {
                 SerializeAttribute attr = ReflectUti.Attribute<SerializeAttribute>(o.GetType());
                 WriteData((IList)o, attr == null || attr.saveType);
             } else {
-                Serializer.WriteAttributes(this, o, nextMessage);
+                Serializer.WriteAttributes(this, o, excepts);
                 Serializer.WriteChildren(this, o);
             }
         }

@@ -106,14 +106,14 @@ namespace TeltaZo
                 _forSave = true;
 
             }
-            internal Stream(StringStream owner, string nextMessage)
+            internal Stream(StringStream owner, string data)
             {
                 _owner = owner;
                 // Not valid base64 throws before the owner's data is changed.
-                var bb = Convert.FromBase64String(nextMessage);
+                var bb = Convert.FromBase64String(data);
                 Write(bb, 0, bb.Length);
                 _forSave = false;
-                owner._data = nextMessage;
+                owner._data = data;
                 this.Position = 0;
             }
             /// <summary>
