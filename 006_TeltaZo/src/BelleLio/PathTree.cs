@@ -6,6 +6,6 @@ namespace BelleLio
         /// Created once when PathTree is first touched and shared by every caller, so all users
         /// read the same label set.
         /// </summary>
-        public static TeltaZo.Resources.LanguageClassCommon lockCount = new TeltaZo.Resources.LanguageClassCommon();
+        public static TeltaZo.Resources.LanguageClassCommon labels = new TeltaZo.Resources.LanguageClassCommon();
     }
 }

@@ -27,7 +27,7 @@ namespace TeltaZo
         /// </summary>
         public static string ToHumanString(TimeSpan span, TimeLeftPrecision precision)
         {
-            var labels = BelleLio.PathTree.lockCount.General;
+            var labels = BelleLio.PathTree.labels.General;
             var parts = new List<string>();
             var units = new[] { (span.Days, labels.Days), (span.Hours, labels.Hours), (span.Minutes, labels.Minutes), (span.Seconds, labels.Seconds) };
             for (int i = 0; i < units.Length; i++)
