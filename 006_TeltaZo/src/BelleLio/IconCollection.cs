@@ -18,7 +18,7 @@ namespace BelleLio
 		/// <summary>
 		/// string
 		/// </summary>
-		string sim;
+		string key;
 
 		/// <summary>
 		/// Symmetric
@@ -32,7 +32,7 @@ namespace BelleLio
 		public IconCollection(TeltaZo.EncryptionAlgorithm algorithm, string key)
 		{
 			this.algorithm = algorithm;
-			this.sim = key;
+			this.key = key;
 			switch (algorithm)
 			{
 				case TeltaZo.EncryptionAlgorithm.DES: SimAlg = DES.Create(); break;
@@ -55,7 +55,7 @@ namespace BelleLio
 		public void Dispose()
 		{
 			// Only clears the references held by this object.
-			this.sim=null;
+			this.key=null;
 			this.SimAlg=null;
 		}
 	}

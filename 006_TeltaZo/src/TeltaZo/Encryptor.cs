@@ -14,7 +14,7 @@ namespace TeltaZo
 	///</remarks>
 	public class Encryptor : IDisposable 
 	{
-		IconCollection sss;
+		IconCollection cipher;
 				
 		/// <summary>
 		/// Encryptor constructor
@@ -23,7 +23,7 @@ namespace TeltaZo
 		/// <param name="key">Encryption key</param>
 		public Encryptor(EncryptionAlgorithm algID, string key)
 		{
-			sss=new IconCollection(algID, key);
+			cipher=new IconCollection(algID, key);
 		}
 
 		/// <summary>
@@ -37,7 +37,7 @@ namespace TeltaZo
 			// the final padded block is flushed into memstr; reading earlier would lose the last
 			// block. The using blocks dispose the streams again afterwards.
 			using (var memstr=new MemoryStream())
-			using (var codestr=new CryptoStream(memstr, sss.SimAlg.CreateEncryptor(), CryptoStreamMode.Write))
+			using (var codestr=new CryptoStream(memstr, cipher.SimAlg.CreateEncryptor(), CryptoStreamMode.Write))
 			using (var strw=new StreamWriter(codestr))
 			{
 				strw.Write(MainString);
@@ -60,7 +60,7 @@ namespace TeltaZo
 		{
 			// Disposing cs writes the final block and also closes target, so target cannot be
 			// written to after this call.
-			using (var cs=new CryptoStream(target, sss.SimAlg.CreateEncryptor(), CryptoStreamMode.Write))
+			using (var cs=new CryptoStream(target, cipher.SimAlg.CreateEncryptor(), CryptoStreamMode.Write))
 				source.CopyTo(cs);
 		}
 		
@@ -71,10 +71,10 @@ namespace TeltaZo
 		/// </summary>
 		public void Dispose()
 		{
-			// sss is null afterwards, so any later Encrypt call on this instance throws
+			// cipher is null afterwards, so any later Encrypt call on this instance throws
 			// NullReferenceException.
-			sss.Dispose();
-			sss=null;
+			cipher.Dispose();
+			cipher=null;
 		}
 
 		#endregion
@@ -125,7 +125,7 @@ namespace TeltaZo
 	///</remarks>
 	public class Decryptor : IDisposable
 	{
-		IconCollection sss;
+		IconCollection cipher;
 
 		/// <summary>
 		/// Decryptor constructor
@@ -134,7 +134,7 @@ namespace TeltaZo
 		/// <param name="key">Encryption key</param>
 		public Decryptor(EncryptionAlgorithm algID, string key)
 		{			
-			sss=new IconCollection(algID, key);
+			cipher=new IconCollection(algID, key);
 		}
 
 		/// <summary>
@@ -148,7 +148,7 @@ namespace TeltaZo
 			// FormatException, and a wrong key or algorithm typically fails with
 			// CryptographicException when the padding is removed.
 			using (var memstr=new MemoryStream(Convert.FromBase64String(MainString.Trim())))
-			using (var codestr=new CryptoStream(memstr, sss.SimAlg.CreateDecryptor(), CryptoStreamMode.Read))
+			using (var codestr=new CryptoStream(memstr, cipher.SimAlg.CreateDecryptor(), CryptoStreamMode.Read))
 			using (var strr=new StreamReader(codestr))
 			{
 				string st=strr.ReadToEnd();
@@ -171,14 +171,14 @@ namespace TeltaZo
 		public void Decrypt(Stream source, Stream target)
 		{
 			// Disposing cs also closes source.
-			using (var cs=new CryptoStream(source, sss.SimAlg.CreateDecryptor(), CryptoStreamMode.Read))
+			using (var cs=new CryptoStream(source, cipher.SimAlg.CreateDecryptor(), CryptoStreamMode.Read))
 				cs.CopyTo(target);
 		}
 
 		#region IDisposable Members
 
 		/// <summary>
-		/// Does nothing; sss keeps its references.
+		/// Does nothing; cipher keeps its references.
 		/// </summary>
 		public void Dispose()
 		{
