@@ -439,7 +439,7 @@ namespace SolverRuntime.AnalysisProcedure
                     double deltaModal;
                     deltaModal = err - errprec;
                     maxIter = Math.Max(iter, iter + (an.ConvergenceTolerance - err) / deltaModal);
-                    percent = ((double)iter) / maxIter * 100;
+                    percent = iter / maxIter * 100;
                     ProgressAnalysisEvent_RaiseEvent(percent);
                     errprec = err;
                 }
@@ -456,7 +456,7 @@ namespace SolverRuntime.AnalysisProcedure
                     double delta;
                     delta = errfinal - errprec;
                     maxIter = Math.Max(iter, iter + (an.ConvergenceTolerance - errfinal) / delta);
-                    percent = ((double)iter) / maxIter * 100;
+                    percent = iter / maxIter * 100;
                     if (percent > 90) { percent = 90; }
                     ProgressAnalysisEvent_RaiseEvent(percent);
                     errprec = errfinal;

@@ -304,7 +304,7 @@ namespace SolverRuntime.NumericalProcedure
                     eigII = Math.Max(konta, konta + (an.ConvergenceTolerance - err1) / errOld);
                     // finally compute the last percentage 
 
-                    erpC = ((double)konta / eigII) * 100;
+                    erpC = (konta / eigII) * 100;
                     prog.ProgressAnalysisEvent_RaiseEvent(erpC);
 
 
@@ -328,7 +328,7 @@ namespace SolverRuntime.NumericalProcedure
                     eigII = Math.Max(konta, konta + (an.ConvergenceTolerance - err) / errOld);
                     // finally compute the last percentage 
 
-                    erpC = ((double)konta / eigII) * 100;
+                    erpC = (konta / eigII) * 100;
 
                     // Progress is capped at 90% while iterating.
                     if (erpC > 90)

@@ -230,7 +230,7 @@ namespace SolverRuntime.NumericalProcedure
 
                     // Progress is capped at 95 percent, so it never reports completion while
                     // iterating.
-                    double progress = 100.0 * iter / Math.Max(1.0, (double)input.MaxIterations);
+                    double progress = 100.0 * iter / Math.Max(1.0, input.MaxIterations);
                     if (progress > 95.0)
                         progress = 95.0;
                     ReportProgress(input, progress);
@@ -386,7 +386,7 @@ namespace SolverRuntime.NumericalProcedure
                         double reportedError = input.ReportErrorAsPercentage ? 100.0 * error : error;
                         ReportError(input, iter, reportedError);
 
-                        double progress = 100.0 * iter / Math.Max(1.0, (double)input.MaxIterations);
+                        double progress = 100.0 * iter / Math.Max(1.0, input.MaxIterations);
                         if (progress > 95.0)
                             progress = 95.0;
                         ReportProgress(input, progress);
@@ -992,7 +992,7 @@ namespace SolverRuntime.NumericalProcedure
                 reportedError = input.ReportErrorAsPercentage ? 100.0 * error : error;
                 ReportError(input, iter, reportedError);
 
-                double progress = 100.0 * iter / Math.Max(1.0, (double)input.MaxIterations);
+                double progress = 100.0 * iter / Math.Max(1.0, input.MaxIterations);
                 if (progress > 95.0)
                     progress = 95.0;
                 ReportProgress(input, progress);
@@ -1312,7 +1312,7 @@ namespace SolverRuntime.NumericalProcedure
                 double reportedError = input.ReportErrorAsPercentage ? 100.0 * error : error;
                 ReportError(input, iter, reportedError);
 
-                double progress = 100.0 * iter / Math.Max(1.0, (double)input.MaxIterations);
+                double progress = 100.0 * iter / Math.Max(1.0, input.MaxIterations);
                 if (progress > 95.0)
                     progress = 95.0;
                 ReportProgress(input, progress);
