@@ -665,7 +665,7 @@ namespace TeltaZo
 											{
 												// Angles are stored as degrees, and an Angle in its
 												// null state is written as NaN.
-												r.Set(kp.Field.ColumnName, rw.DataValue is Angle && !((Angle)rw.DataValue).IsNull() ? (ni == null ? ((Angle)rw.DataValue).deg : MathUti.ScaleValue(((Angle)rw.DataValue).deg, ni.unit, vScale, true)) : (object)double.NaN);
+												r.Set(kp.Field.ColumnName, rw.DataValue is Angle && !((Angle)rw.DataValue).IsNull() ? (ni == null ? ((Angle)rw.DataValue).deg : MathUti.ScaleValue(((Angle)rw.DataValue).deg, ni.unit, vScale, true)) : double.NaN);
 											}
 											else
 											{
@@ -1126,10 +1126,10 @@ namespace TeltaZo
 						{
 							// Null-marker DateTime and TimeSpan values are sent as DBNull instead
 							// of their sentinel values.
-							if (kp.Value is DateTime && DateTimeUti.IsNull((DateTime)kp.Value) || kp.Value == (object)Defs.Null)
+							if (kp.Value is DateTime && DateTimeUti.IsNull((DateTime)kp.Value) || kp.Value == Defs.Null)
 								SqlUti.AddParameter(com, dc, DBNull.Value);
 							else
-								if (kp.Value is TimeSpan && TimeSpanUti.IsNull((TimeSpan)kp.Value) || kp.Value == (object)Defs.Null)
+								if (kp.Value is TimeSpan && TimeSpanUti.IsNull((TimeSpan)kp.Value) || kp.Value == Defs.Null)
 								SqlUti.AddParameter(com, dc, DBNull.Value);
 							else
 								SqlUti.AddParameter(com, dc, kp.Value);

@@ -437,7 +437,7 @@ namespace TeltaZo
 			if (Number != 1)
 			{
 				TwoInteger f = new TwoInteger();
-				f.i1 = (int)Number;
+				f.i1 = Number;
 				f.i2 = 1;
 				r.Add(f);
 			}
@@ -456,7 +456,7 @@ namespace TeltaZo
 			for (int i = 0; i < primes.Count && primes[i] <= max; i++)
 			{
 				TwoLong f = null;
-				for (long j = (long)primes[i]; Number % j == 0; Number /= j)
+				for (long j = primes[i]; Number % j == 0; Number /= j)
 				{
 					if (f == null)
 					{
@@ -705,7 +705,7 @@ namespace TeltaZo
 
 			if (value is int)
 			{
-				value = Defs.IsNull((int)value) ? int.MaxValue : (decimal)((int)value) * s;
+				value = Defs.IsNull((int)value) ? int.MaxValue : (int)value * s;
 			}
 			else if (value is double)
 			{
@@ -713,7 +713,7 @@ namespace TeltaZo
 			}
 			else if (value is decimal)
 			{
-				value = Defs.IsNull((decimal)value) ? decimal.MaxValue : (decimal)((decimal)value) * s;
+				value = Defs.IsNull((decimal)value) ? decimal.MaxValue : (decimal)value * s;
 			}
 
 			return value;

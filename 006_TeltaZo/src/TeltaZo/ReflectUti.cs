@@ -1738,7 +1738,7 @@ namespace TeltaZo
                             else
                             {
                                 sb.AppendLine(tabs + s);
-                                AppendText((String)null, value_val, level + 1);
+                                AppendText(null, value_val, level + 1);
                             }
                         }
                     }
@@ -1825,13 +1825,13 @@ namespace TeltaZo
                             foreach (var item in (IList)value_val)
                             {
                                 sb.Append(BaseLibNet2020.EmulatorFactory.GetString(16036) + ind++.ToString() + BaseLibNet2020.EmulatorFactory.GetString(16085));
-                                AppendHtml((String)null, item);
+                                AppendHtml(null, item);
                                 sb.Append(BaseLibNet2020.EmulatorFactory.GetString(16023));
                             }
                             sb.Append(BaseLibNet2020.EmulatorFactory.GetString(16023));
                         }
                         else
-                            AppendHtml((String)null, value_val);
+                            AppendHtml(null, value_val);
                     }
                 }
                 sb.Append(BaseLibNet2020.EmulatorFactory.GetString(16023));

@@ -38,7 +38,7 @@ public class SerializeXmlReader : ISerializerReader, IDisposable
 			return "";
 		}
 		if (type == typeof(int)) { 
-			return (int)0;
+			return 0;
 		}
 		if (type == typeof(long)) { 
 			return (long)0;
@@ -107,7 +107,7 @@ public class SerializeXmlReader : ISerializerReader, IDisposable
 					(o as ISerializeBeforeRead)?.OnBeforeRead();  // b4
 					if (o is ISerializable)
 					{
-						Serializer.ReadAttributes((ISerializerReader)this, o);
+						Serializer.ReadAttributes(this, o);
 						Serializer.ReadChildren(this, o);
 						((ISerializable)o).Read(this);
 					}
@@ -174,7 +174,7 @@ public class SerializeXmlReader : ISerializerReader, IDisposable
 				} else if (o is ISerializableAsValue && node.Attributes["Value"] != null) {
 					((ISerializableAsValue)o).SerializableValue = node.Attributes["Value"].Value;
 				} else if (o is ISerializable) {
-					Serializer.ReadAttributes((ISerializerReader)this, o);
+					Serializer.ReadAttributes(this, o);
 					Serializer.ReadChildren(this, o);
 					((ISerializable)o).Read(this);
 				}
@@ -239,7 +239,7 @@ public class SerializeXmlReader : ISerializerReader, IDisposable
 				((ISerializableAsValue)o).SerializableValue = node.InnerText;
 			}
 			else if (o is ISerializable) {
-				Serializer.ReadAttributes((ISerializerReader)this, o);
+				Serializer.ReadAttributes(this, o);
 				Serializer.ReadChildren(this, o);
 				((ISerializable)o).Read(this);
 			} 
@@ -295,7 +295,7 @@ public class SerializeXmlReader : ISerializerReader, IDisposable
 				node = n;
 				if (o is ISerializable)
 				{
-					Serializer.ReadAttributes((ISerializerReader)this, o);
+					Serializer.ReadAttributes(this, o);
 					Serializer.ReadChildren(this, o);
 					((ISerializable)o).Read(this);
 				}
@@ -386,7 +386,7 @@ public class SerializeXmlReader : ISerializerReader, IDisposable
 
 		if (o is ISerializable)
 		{
-			Serializer.ReadAttributes((ISerializerReader)this, o);
+			Serializer.ReadAttributes(this, o);
 			Serializer.ReadChildren(this, o);
 			((ISerializable)o).Read(this);
 		}
@@ -434,7 +434,7 @@ public class SerializeXmlReader : ISerializerReader, IDisposable
 
 				if (value is ISerializable)
 				{
-					Serializer.ReadAttributes((ISerializerReader)this, value);
+					Serializer.ReadAttributes(this, value);
 					Serializer.ReadChildren(this, value);
 					((ISerializable)value).Read(this);
 				}
@@ -522,7 +522,7 @@ public class SerializeXmlReader : ISerializerReader, IDisposable
 
 				if (v is ISerializable)
 				{
-					Serializer.ReadAttributes((ISerializerReader)this, v);
+					Serializer.ReadAttributes(this, v);
 					Serializer.ReadChildren(this, v);
 					((ISerializable)v).Read(this);
 				}
@@ -575,7 +575,7 @@ public class SerializeXmlReader : ISerializerReader, IDisposable
 			((ISerializableAsValue)o).SerializableValue = node.Attributes["Value"].Value;
 			return;
 		} 
-		Serializer.ReadAttributes((ISerializerReader)this, o);
+		Serializer.ReadAttributes(this, o);
 		Serializer.ReadChildren(this, o);
 		Serializer.RaiseAfterLoad(this, o);
 	}
@@ -623,15 +623,15 @@ public class SerializeXmlReader : ISerializerReader, IDisposable
 				}
 				if (type == typeof(double))
 				{
-					return StringUti.IsNull(attr.Value) ? (double)0 : double.Parse(attr.Value, CultureUti.ciUSA);
+					return StringUti.IsNull(attr.Value) ? 0 : double.Parse(attr.Value, CultureUti.ciUSA);
 				}
 				if (type == typeof(decimal))
 				{
-					return StringUti.IsNull(attr.Value) ? (decimal)0 : decimal.Parse(attr.Value, CultureUti.ciUSA);
+					return StringUti.IsNull(attr.Value) ? 0 : decimal.Parse(attr.Value, CultureUti.ciUSA);
 				}
 				if (type == typeof(float))
 				{
-					return StringUti.IsNull(attr.Value) ? (float)0 : float.Parse(attr.Value, CultureUti.ciUSA);
+					return StringUti.IsNull(attr.Value) ? 0 : float.Parse(attr.Value, CultureUti.ciUSA);
 				}
 				if (type == typeof(string))
 				{

@@ -312,7 +312,7 @@ namespace TeltaZo {
             } else if (value is string) {
                 string buf = (string)value;
                 if (StringUti.IsNull(buf)) return false;
-                str = (string)buf;
+                str = buf;
             } else if (value is DateTime) {
                 DateTime buf = (DateTime)value;
                 if (DateTimeUti.IsNull(buf)) return false;

@@ -1409,7 +1409,7 @@ namespace TeltaZo
 			// SELECT Upsert
 			using (var qu = new BuilderContext(tableName, connection))
 			{
-				var rs = ((DataInterfaceBase<BuilderContext.DriveLayout>)qu).GetRecord((object)null, false);
+				var rs = qu.GetRecord((object)null, false);
 				// recupero campi scrittura via query
 				SaveOnDb(rs, obj, schema, null, vScale, preferSerialize);
 				// upsert
