@@ -172,10 +172,10 @@ namespace SolverRuntime.LineSearch
                 }
                 if (printFlag == 0)
                 {
-                    DateTime yyy = DateTime.Now;
-                    if ((yyy - oldTime).TotalSeconds > 2.0)
+                    DateTime now = DateTime.Now;
+                    if ((now - oldTime).TotalSeconds > 2.0)
                     {
-                        oldTime = yyy;
+                        oldTime = now;
                         p.LogAnalysisEvent_RaiseEvent("BisectionLineSearch, iteration j=" + j.ToString() + ", eta(j)=" + eta.ToString() + ", Ratio |sj/s0|=" + Sj_1.ToString());
                         exitflag = true;
                     }
