@@ -16,8 +16,6 @@ using ModelLibrary.MacroKernel.MacroMath;
 using SolverRuntime.Solving;
 using UtilityLibrary.Tipi;
 using SolverRuntime.SparseEigen;
-using System;
-using System.Linq;
 
 namespace SolverRuntime
 {
