@@ -12,14 +12,14 @@ namespace TeltaZo
         internal MemberInfo fi;
         internal SerializeAttribute sa;
         /// <summary>
-        /// Type the attribute value is read as when Shared: the underlying type of a Nullable member.
+        /// Type the attribute value is read as when isNullable: the underlying type of a Nullable member.
         /// </summary>
         internal Type ft;
-        internal bool Shared;
+        internal bool isNullable;
         /// <summary>
         /// Written as an attribute (a simple value) rather than as a child element.
         /// </summary>
-        internal bool NotSave;
+        internal bool isAttribute;
     }
 
     /// <summary>
@@ -66,8 +66,8 @@ namespace TeltaZo
                     fi = mi,
                     sa = sa,
                     ft = underlying ?? mi.FieldType(),
-                    Shared = underlying != null,
-                    NotSave = Serializer.IsAttribute(mi) || (underlying != null && Serializer.IsAttribute(underlying)),
+                    isNullable = underlying != null,
+                    isAttribute = Serializer.IsAttribute(mi) || (underlying != null && Serializer.IsAttribute(underlying)),
                 };
             }
         }

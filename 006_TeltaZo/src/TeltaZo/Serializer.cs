@@ -111,10 +111,10 @@ namespace TeltaZo {
             ContextTree tree = new ContextTree();
             FieldList fl = FieldList.Get(obj.GetType());
             tree.loaded = new HashSet<string>();
-            foreach(SerializeFieldDef fd in fl.fields.Values.Where(z => z.NotSave)) {
+            foreach(SerializeFieldDef fd in fl.fields.Values.Where(z => z.isAttribute)) {
                 if(reader.HasAttribute(fd.sa.name, ReflectUti.FieldType(fd.fi))) {
                     bool b = tree.loaded.Add(fd.sa.name);
-                    ReflectUti.SetValue(fd.fi, obj, reader.ReadAttribute(fd.fi, fd.sa.name, fd.Shared ? fd.ft : ReflectUti.FieldType(fd.fi)));
+                    ReflectUti.SetValue(fd.fi, obj, reader.ReadAttribute(fd.fi, fd.sa.name, fd.isNullable ? fd.ft : ReflectUti.FieldType(fd.fi)));
                 } else {
                     if(fd.sa.saveAsContent) {
                         bool b = tree.loaded.Add(fd.sa.name);
@@ -151,7 +151,7 @@ namespace TeltaZo {
             foreach(SerializableChildDef cd in reader.Children) {
                 SerializeFieldDef fd;
                 if(fl.fields.TryGetValue(cd.Name, out fd)) {
-                    if(!fd.NotSave) {
+                    if(!fd.isAttribute) {
                         SerializeAttribute oldSa = reader.saCurrent;
                         reader.saCurrent = fd.sa;
                         try {
@@ -253,7 +253,7 @@ namespace TeltaZo {
             if(!StringUti.IsNull(excepts)) {
                 bool b = loaded.Add(excepts);
             }
-            foreach(SerializeFieldDef fd in fl.fields.Values.Where(z => z.NotSave && z.sa != null && !z.sa.dontSave)) {
+            foreach(SerializeFieldDef fd in fl.fields.Values.Where(z => z.isAttribute && z.sa != null && !z.sa.dontSave)) {
                 if(writer.fullSave || !fd.sa.saveOnlyFull) {
                     string name = fd.sa.name;
                     if(!loaded.Contains(name)) {
@@ -287,7 +287,7 @@ namespace TeltaZo {
 
         internal static void WriteChildren(this ISerializerWriter writer, object obj) {
             FieldList fl = FieldList.Get(obj.GetType());
-            foreach(SerializeFieldDef fd in fl.fields.Values.Where(z => !z.NotSave && z.sa != null && !z.sa.dontSave).OrderBy(z => (z.fi as FieldInfo) == null ? 1 : 0)) {
+            foreach(SerializeFieldDef fd in fl.fields.Values.Where(z => !z.isAttribute && z.sa != null && !z.sa.dontSave).OrderBy(z => (z.fi as FieldInfo) == null ? 1 : 0)) {
                 if(writer.fullSave || !fd.sa.saveOnlyFull) {
                     string name = fd.sa.name;
                     SerializeAttribute oldSa = writer.saCurrent;
