@@ -14,7 +14,7 @@ namespace TeltaZo
 		private static List<AutoExpiringObject> lst = new List<AutoExpiringObject>();
 		private static List<CancellationToken> lcancellationToken = new List<CancellationToken>();
 		private static int nextIndex = 0;
-		static CancellationToken cc = default(CancellationToken);
+		static CancellationToken _cancellationToken = default(CancellationToken);
 		bool internalExpire;
 		Action onEnd;
 		internal object syncRoot = new object();
@@ -26,8 +26,8 @@ namespace TeltaZo
 		
 		public static CancellationToken cancellationToken
 		{
-			private get { return AutoExpiringObject.cc; }
-			set { AutoExpiringObject.cc = value; }
+			private get { return AutoExpiringObject._cancellationToken; }
+			set { AutoExpiringObject._cancellationToken = value; }
 		}
 
 		public AutoExpiringObject(TimeSpan duration, Action onEnd = null, bool autoKeepAlive = true)
@@ -170,9 +170,9 @@ namespace TeltaZo
 			System.Threading.Thread t;
 			t = new System.Threading.Thread(() =>
 			{
-				bool lccc = false;
+				bool cancelled = false;
 
-				while (!lccc)
+				while (!cancelled)
 				{
 					Thread.Sleep(10);
 
@@ -184,16 +184,16 @@ namespace TeltaZo
 							continue;
 
 						// This token list is never filled, so this loop never stops the thread.
-						foreach (var ccc in lcancellationToken)
+						foreach (var token in lcancellationToken)
 						{
-							if (ccc.IsCancellationRequested)
+							if (token.IsCancellationRequested)
 							{
-								lccc = true;
+								cancelled = true;
 								break;
 							}
 						}
 
-						if (lccc)
+						if (cancelled)
 							continue;
 
 						AutoExpiringObject e = null;

@@ -76,13 +76,13 @@ namespace TeltaZo
         {
 
             var loadedAssemblies = AppDomain.CurrentDomain.GetAssemblies().ToList();
-            if (d_)
+            if (loadFolderAssemblies)
             {
                 if (!AppDomain.CurrentDomain.RelativeSearchPath.IsNull())
                     Directory.GetFiles(AppDomain.CurrentDomain.RelativeSearchPath, BaseLibNet2020.EmulatorFactory.GetString(14780)).ToList()
                       .ForEach(file => loadedAssemblies.Add(AppDomain.CurrentDomain.Load(AssemblyName.GetAssemblyName(file))));
             }
-            if (d_)
+            if (loadFolderAssemblies)
             {
                 if (!AppDomain.CurrentDomain.BaseDirectory.IsNull())
                     Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, BaseLibNet2020.EmulatorFactory.GetString(14780)).ToList()
@@ -2533,7 +2533,7 @@ namespace TeltaZo
         /// <summary>
         /// Se vero, RegisterAll carica anche le dll della cartella dell'applicazione
         /// </summary>
-        public static bool d_;
+        public static bool loadFolderAssemblies;
 
         /// <summary>
         /// Copia dell'enumerazione, da percorrere mentre l'originale cambia
