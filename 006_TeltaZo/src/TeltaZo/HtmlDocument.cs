@@ -12,7 +12,7 @@ namespace TeltaZo
 		
 		public HtmlDocument(string html)
 		{
-			AddBuilder(html);
+			Parse(html);
 		}
 		private static string KeepCommentLines(Match match)
 		{
@@ -24,7 +24,7 @@ namespace TeltaZo
 			if(lines<=0) return string.Empty;
 			return new string('\n', lines);
 		}
-		private void AddBuilder(string html)
+		private void Parse(string html)
 		{
 			int lineNumber	=0;
 			int columnNumber=0;
@@ -70,7 +70,7 @@ namespace TeltaZo
 								else _children.Add(new HtmlLiteral{_html=literal});
 								literal=string.Empty;
 							}
-							HtmlElement element=AddBuilder(html, ref i, out autoClosing);
+							HtmlElement element=ReadElement(html, ref i, out autoClosing);
 							if(element!=null)
 							{
 								if(autoClosing)
@@ -109,10 +109,10 @@ namespace TeltaZo
 				throw new HtmlDocumentException(string.Format("解析HTML发生错误({0})，发生在第{1}行，第{2}列",ex.Message,lineNumber+1,columnNumber+1)){line=lineNumber};
 			}			
 		}
-		private HtmlElement AddBuilder(string html, ref int i, out bool autoClosing)
+		private HtmlElement ReadElement(string html, ref int i, out bool autoClosing)
 		{
 			autoClosing=false;
-			string tagname=AddBuilder(html, ref i);
+			string tagname=ReadTagName(html, ref i);
 			if(tagname=="img" || tagname=="meta" || tagname=="link")
 			{
 				// img, meta and link are kept whole as literal text rather than parsed into
@@ -165,7 +165,7 @@ namespace TeltaZo
 				switch(html[i])
 				{
 					case ' ':
-						AddBuilder(html, ref i, tag);
+						ReadAttribute(html, ref i, tag);
 						break;
 					case '/':
 						if(html[i+1]!='>') throw new Exception("无效的Html标签");
@@ -177,12 +177,12 @@ namespace TeltaZo
 						autoClosing=(tag.name=="br");
 						return tag;
 					default:
-						AddBuilder(html, ref i, tag);
+						ReadAttribute(html, ref i, tag);
 						break;
 				}
 			}
 		}
-		private string AddBuilder(string html, ref int i)
+		private string ReadTagName(string html, ref int i)
 		{
 			string value	=string.Empty;
 			i=i+1;
@@ -216,7 +216,7 @@ namespace TeltaZo
 			}
 			throw new Exception("Xml格式发生错误");
 		}
-		private void AddBuilder(string html, ref int i, HtmlTag current)
+		private void ReadAttribute(string html, ref int i, HtmlTag current)
 		{
 			string name				=string.Empty;
 			StringBuilder value		=new StringBuilder();
