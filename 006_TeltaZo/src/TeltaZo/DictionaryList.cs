@@ -164,7 +164,7 @@ namespace TeltaZo
 				if (_key==null)
 				{
 					_key=new Indexer<TKey>();
-					_key.get=KeyBuilder;
+					_key.get=KeyAt;
 				}
 
 				return _key;
@@ -178,7 +178,7 @@ namespace TeltaZo
 				if (_value==null)
 				{
 					_value=new Indexer<TValue>();
-					_value.get=ValueBuilder;
+					_value.get=ValueAt;
 				}
 
 				return _value;
@@ -393,9 +393,9 @@ namespace TeltaZo
 
 		#endregion
 
-		private TKey KeyBuilder(int index) {return keyL[index];}
+		private TKey KeyAt(int index) {return keyL[index];}
 
-		private TValue ValueBuilder(int index) {return valueL[index];}
+		private TValue ValueAt(int index) {return valueL[index];}
 	}
 
 
