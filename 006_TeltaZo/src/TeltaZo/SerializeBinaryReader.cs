@@ -43,7 +43,7 @@ namespace TeltaZo
 					this._aNames.Add(binaryReader.ReadString());
 				}
 
-				if (getContainer(binaryReader) != BelleLio.BinaryFormat.RecordKind.Begin)
+				if (readRecordKind(binaryReader) != BelleLio.BinaryFormat.RecordKind.Begin)
 				{
 					throw new Exception(Define.Res("unknown_container"));
 				}
@@ -854,7 +854,7 @@ namespace TeltaZo
 
 			while (true)
 			{
-				var type = getContainer(BinaryReader);
+				var type = readRecordKind(BinaryReader);
 
 				if (type == BelleLio.BinaryFormat.RecordKind.End)
 				{
@@ -917,7 +917,7 @@ namespace TeltaZo
 			}
 		}
 
-		private static BelleLio.BinaryFormat.RecordKind getContainer(BinaryReader BinaryReader)
+		private static BelleLio.BinaryFormat.RecordKind readRecordKind(BinaryReader BinaryReader)
 		{
 			return (BelleLio.BinaryFormat.RecordKind)BinaryReader.ReadByte();
 		}
