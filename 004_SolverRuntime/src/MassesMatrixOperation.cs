@@ -29,7 +29,7 @@ namespace SolverRuntime
             {
                 // Quads carry seven weight components, while vertices, frames and solids carry
                 // six.
-                for (j = 0; j < 7; j++)
+                for (j = 0; j < Quad.Dofs; j++)
                 {
                     for (i = 0; i < el.Aff[j].N; i++)
                     {
