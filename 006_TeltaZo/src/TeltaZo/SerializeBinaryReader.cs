@@ -27,7 +27,7 @@ namespace TeltaZo
 			{
 				var signature = check.ReadInt32();
 
-				if (signature != 1998681050)
+				if (signature != BelleLio.BinaryFormat.Signature)
 				{
 					throw new Exception(Define.Res("unknown_format"));
 				}
