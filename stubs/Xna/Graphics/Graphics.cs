@@ -8,7 +8,7 @@ namespace Microsoft.Xna.Framework.Graphics
     {
     }
 
-    /// <summary>A 2D texture: its device and size (005's vertices keep slots for them).</summary>
+    /// <summary>A 2D texture: its device and size (Objects' vertices keep slots for them).</summary>
     public class Texture2D
     {
         public Texture2D(GraphicsDevice graphicsDevice, int width, int height)

@@ -1,4 +1,4 @@
-// Stands in for Microsoft.Xna.Framework.Input (XNA Framework): 001's MainWindow imports the namespace;
+// Stands in for Microsoft.Xna.Framework.Input (XNA Framework): WindowsHistra's MainWindow imports the namespace;
 // no keyboard or mouse polling is rebuilt.
 namespace Microsoft.Xna.Framework.Input
 {
