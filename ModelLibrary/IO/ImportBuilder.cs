@@ -31,16 +31,21 @@ namespace CommonIDEControls.CustomStandard
         }
 
         /// <summary>
-        /// The layer of that name, added (enabled, with the first material of the model) when the
-        /// model has none; it is marked as present in the imported file.
+        /// The layer of that name, added (enabled; lines take the model's first material that is not
+        /// masonry, fiber or geotechnical, faces its first masonry material, as the import windows'
+        /// material rules ask for the default handling) when the model has none; it is marked as
+        /// present in the imported file.
         /// </summary>
         public static Layer MarkLayer(Collections c, string name)
         {
             Layer layer = c.Layers.Collection.Values.FirstOrDefault(l => l.Name == name);
             if (layer == null)
             {
-                int material = c.Templates.Values.OfType<Objects.Material.MaterialBase>().Select(t => t.Key).DefaultIfEmpty(-1).First();
-                layer = new Layer { Name = name, MaterialKey_Line = material, MaterialKey_3DFace = material, MaterialKey_PolyFaceMesh = material };
+                var materials = c.Templates.Values.OfType<Objects.Material.MaterialBase>().ToList();
+                int material = materials.Select(t => t.Key).DefaultIfEmpty(-1).First();
+                int line = materials.Where(t => !(t is Objects.Material.MasonryMaterial || t is Objects.Material.FiberMaterial || t is Objects.Material.GeotecnicalMaterial)).Select(t => t.Key).DefaultIfEmpty(material).First();
+                int face = materials.OfType<Objects.Material.MasonryMaterial>().Select(t => t.Key).DefaultIfEmpty(material).First();
+                layer = new Layer { Name = name, MaterialKey_Line = line, MaterialKey_3DFace = face, MaterialKey_PolyFaceMesh = face };
                 c.Layers.Insert(layer);
             }
             layer.IsInDxf = true;
