@@ -1962,7 +1962,7 @@ namespace WindowsHistra.Wizard
                     drum2.QuadNumMinHorizontal = 1;
                     Mesher.DrumMesher.QuadNumMinHorizontal = 1;
                 }
-                if (wiz.CheckBoxDomeTop.IsChecked.Value)
+                if (dome2 != null)
                 {
                     dome2.Angles = k1;
                     dome2.QuadLengthMax = l;
