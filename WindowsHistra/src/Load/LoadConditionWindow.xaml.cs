@@ -80,18 +80,18 @@ namespace WindowsHistra.Load
             }
 
             UpdateListView(0);
-            // Filling the combo raises SelectionChanged, which writes Action into the currently
-            // selected condition; suspendEvents stops the handler from also overwriting its gammas
-            // and from rebuilding the list.
+            // Filling the combo and showing the first condition raise SelectionChanged, which writes
+            // Action into the currently selected condition; suspendEvents stops the handler from also
+            // overwriting its gammas and from rebuilding the list.
             suspendEvents = true;
             //Combo Box azioni
             foreach (ActionTable at in _actionTables.Values)
             {
                 comboBoxAction.Items.Add(at.Name);
             }
-            suspendEvents = false;
             //aggiornamento view
             UpdateValue();
+            suspendEvents = false;
 
         }
 
