@@ -402,18 +402,18 @@ namespace WindowsHistra.Response
 
             ComboBoxItem comboBoxItem = new ComboBoxItem();
             comboBoxItem.Content = "Last step";
-            comboBoxItem.Tag = -1;
+            comboBoxItem.Tag = -2;
             this.comboBoxStep.Items.Add(comboBoxItem);
 
             comboBoxItem = new ComboBoxItem();
             comboBoxItem.Content = "Max step";
-            comboBoxItem.Tag = -2;
+            comboBoxItem.Tag = -1;
             this.comboBoxStep.Items.Add(comboBoxItem);
 
             if (minStep.HasValue)
             {
                 // The explicit step entries run from 0 to minStep inclusive, after the two special
-                // entries with Tags -1 and -2.
+                // entries with Tags -2 and -1.
                 for (int i = 0; i <= minStep.Value; i++)
                 {
                     comboBoxItem = new ComboBoxItem();
@@ -658,15 +658,14 @@ namespace WindowsHistra.Response
 
                 if (this.step == -1)
                 {
-                    // With the "Last step" entry (Tag -1), the plotted λ is the largest absolute
-                    // value over all steps of that load position, not the final value.
+                    // With the "Max step" entry (Tag -1), the plotted λ is the largest absolute
+                    // value over all steps of that load position.
                     Ys[num++] = Math.Max(Math.Abs(Yvalues.Max()), Math.Abs(Yvalues.Min()));
                 }
                 else if (this.step == -2)
                 {
-                    // With the "Max step" entry (Tag -2), the plotted λ is the value of the final
-                    // step, so the two labels map to the opposite reductions of what their text
-                    // suggests.
+                    // With the "Last step" entry (Tag -2), the plotted λ is the value of the final
+                    // step.
                     Ys[num++] = Yvalues.Last();
                 }
                 else
