@@ -275,6 +275,8 @@ namespace WindowsHistra.Response
                     // Values pass through float for the unit conversion, so both the table and the
                     // curves carry single precision only.
                     float convD, convF, convN, convK, convUp0, convUp1, convFy0, convFy1;
+                    // Elastic stiffness of the spring run, in the same units, for the stored energy.
+                    double kEl = UnitsManagement.UnitSetDefault.ConvertFromBase(_spring.K > 0 ? _spring.K : 1, DimensionalFigureEnum.forcePerLength);
                     int i = 0;
                     foreach (var s in list)
                     {
@@ -299,12 +301,19 @@ namespace WindowsHistra.Response
                             Up0 = convUp0.ToString(),
                             Up1 = convUp1.ToString(),
                         });
-                        // Each state adds four plotted values. itU is the step index, dis and
-                        // forceT are the converted U and F, and its is the converted axial force
-                        // N, the abscissa of the force-axial graph.
+                        // Each state adds seven plotted values. itU is the step index, dis and
+                        // forceT are the converted U and F, the three energies follow from them,
+                        // and its is the converted axial force N, the abscissa of the force-axial
+                        // graph.
                         itU[i] = Convert.ToDouble(i);
                         dis[i] = Convert.ToDouble(convD);
                         forceT[i] = Convert.ToDouble(convF);
+                        // The total energy is the work done, summed by trapezoids from the unloaded
+                        // start; the elastic part is the stored F²/2K and the rest is dissipated.
+                        double d0 = i > 0 ? dis[i - 1] : 0, f0 = i > 0 ? forceT[i - 1] : 0;
+                        energy[i] = (i > 0 ? energy[i - 1] : 0) + (forceT[i] + f0) / 2 * (dis[i] - d0);
+                        energyel[i] = forceT[i] * forceT[i] / (2 * kEl);
+                        energyisterisi[i] = energy[i] - energyel[i];
                         its[i++] = Convert.ToDouble(convN);
                     }
                     GrapichsUserControlForceDisp.AddCurve(dis, forceT, ColorUnselected, "ResponseCurve", SymbolType.None, null, true, 2.5f);
