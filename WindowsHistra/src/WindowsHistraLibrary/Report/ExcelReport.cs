@@ -89,10 +89,10 @@ namespace WindowsHistraLibrary.Report
                 switch (FilterIndex)
                 {
                     case 1: //.xlsx
-                        xls.OpenConnection(FileName, ExtensionFilesEnum.ExcelByOLEDB);
+                        xls.OpenConnection(FileName, ExtensionFilesEnum.Excel2007By_OLEDB);
                         break;
                     case 2: //.xls
-                        xls.OpenConnection(FileName, ExtensionFilesEnum.Excel2007By_OLEDB);
+                        xls.OpenConnection(FileName, ExtensionFilesEnum.ExcelByOLEDB);
                         break;
                 }
 
