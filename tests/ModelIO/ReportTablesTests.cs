@@ -6,6 +6,8 @@ using ClosedXML.Excel;
 using Microsoft.Xna.Framework;
 using ModelLibrary;
 using Objects;
+using Objects.Analyses;
+using Objects.Others;
 using ReportLibrary;
 using UtilityLibrary;
 using UtilityLibrary.Tipi;
@@ -43,6 +45,22 @@ namespace Tests.ModelIO
                 Assert.Equal(offered.Select(CustomConverter.GetReportSheetName), wb.Worksheets.Select(w => w.Name));
                 Assert.Equal(4, wb.Worksheet(1).LastRowUsed().RowNumber());
             }
+        }
+
+        // The main compression table of the first item exported carries its own units row under
+        // its headers: the corner's coordinates and the stress.
+        [Fact]
+        public void MainCompressionUnitsRowMatchesItsHeaders()
+        {
+            var model = new Model(WizardEnum.WizardOpen, true) { PathSessionDir = dir };
+            Directory.CreateDirectory(dir);
+            var item = new TableItem { isSelected = true, Name = "A", StepValue = -1, Analysis = new Analysis { Key = 1, Name = "A", AnalysisTypeEnum = TypeAnalysisEnum.Static } };
+            string file = Path.Combine(dir, "report.xlsx");
+
+            ReportTables.Write(model, new List<ReportTableEnum> { ReportTableEnum.QuadMainCompression }, new List<TableItem> { item }, file);
+
+            using (var wb = new XLWorkbook(file))
+                Assert.Equal(new[] { "", "", "", "[L]", "[L]", "[L]", "[F/L2]" }, Enumerable.Range(1, 7).Select(c => wb.Worksheet(1).Cell(2, c).GetString()));
         }
     }
 }
