@@ -38,7 +38,7 @@ namespace Examples
             string output = Path.ChangeExtension(path, null) + "_export";
             DxfIO.SaveDxf(c, output + ".dxf", new object[] { SaveQuadDxfEnum.Face3D, 1.0, 5 });
             var xls = new ExcelManager();
-            xls.OpenConnection(output + ".xlsx", ExtensionFilesEnum.ExcelByOLEDB);
+            xls.OpenConnection(output + ".xlsx", ExtensionFilesEnum.Excel2007By_OLEDB);
             xls.NewSheet("Nodes", Node.GetExcelHeadersNodeCoordinate(), true);
             foreach (Node n in c.Nodes.Collection.Values)
                 xls.InsertDataInCurrentSheet(n.GetExcelValuesNodeCoordinate());

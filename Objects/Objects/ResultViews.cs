@@ -264,6 +264,7 @@ namespace Objects
         }
 
         public static string[] GetExcelHeadersQuadMainCompression() => new[] { "Step", "Quad", "Corner", "X", "Y", "Z", "Main compression" };
+        public static string[] GetExcelHeadersDimensionQuadMainCompression() => new[] { "", "", "", "[L]", "[L]", "[L]", "[F/L2]" };
 
         /// <summary>
         /// Row of corner jj of a face: its position and the main compressive stress there.

@@ -851,7 +851,7 @@ namespace WindowsHistraLibrary.Report
                             {
                                 xls.NewSheet(CustomConverter.GetReportSheetName(tabella), Quad.GetExcelHeadersQuadMainCompression(), true);
                                 if (Count == 1)
-                                    xls.InsertDataInCurrentSheet(new[] { "", "", "", "[L]", "[L]", "[L]", "[F/L2]" });
+                                    xls.InsertDataInCurrentSheet(Quad.GetExcelHeadersDimensionQuadMainCompression());
                             }
                             else
                             {
