@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 using TeltaZo;
 using Xunit;
 
@@ -22,6 +24,13 @@ namespace Tests.TeltaZo
         [Serialize("Shape")] public Shape shape;
         [Serialize("Section")] public Section section;
         [SerializeList("Sections")] public List<Section> sections = new List<Section>();
+    }
+
+    [Serializable]
+    public class Stored
+    {
+        public string label;
+        public List<double> values;
     }
 
     public class SerializeTests
@@ -58,6 +67,16 @@ namespace Tests.TeltaZo
             var back = SerializeJSonReader.ReadFromString<Member>("{\"Label\":\"x\",\"Section\":{\"TypeOf\":\"NoSuchType\",\"Name\":\"s\"}}");
             Assert.Equal("x", back.label);
             Assert.Null(back.section);
+        }
+
+        // The native (binary) form reads back the program's own types and plain values, and no
+        // other type.
+        [Fact]
+        public void NativeFormReadsOnlyOwnAndPlainTypes()
+        {
+            var back = (Stored)new Stored { label = "s", values = new List<double> { 1.5 } }.Serialize().Deserialize();
+            Assert.Equal(("s", 1.5), (back.label, back.values[0]));
+            Assert.Throws<SerializationException>(() => new System.Drawing.Point(1, 2).Serialize().Deserialize());
         }
     }
 }

@@ -2044,7 +2044,36 @@ namespace TeltaZo
         public static Object Deserialize(this String text)
         {
             using (var ms = new System.IO.MemoryStream(Convert.FromBase64String(text)))
-                return new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Deserialize(ms);
+                return new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter { Binder = new OwnTypesBinder() }.Deserialize(ms);
+        }
+
+        /// <summary>
+        /// Lets Deserialize make only the program's own types (those of this assembly and of the
+        /// assemblies that reference it) and plain values: primitives, enums, strings, decimals,
+        /// dates, times, guids, and arrays, lists and nullables of these.
+        /// </summary>
+        private sealed class OwnTypesBinder : System.Runtime.Serialization.SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                var type = Type.GetType(typeName + ", " + assemblyName, false);
+                if (type == null || !IsOwnOrPlain(type))
+                    throw new System.Runtime.Serialization.SerializationException(typeName);
+                return type;
+            }
+
+            private static bool IsOwnOrPlain(Type type)
+            {
+                if (type.IsArray)
+                    return IsOwnOrPlain(type.GetElementType());
+                if (type.IsGenericType && !type.GetGenericArguments().All(IsOwnOrPlain))
+                    return false;
+                var definition = type.IsGenericType ? type.GetGenericTypeDefinition() : type;
+                var own = typeof(ReflectUti).Assembly;
+                return type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal) || type == typeof(DateTime) || type == typeof(TimeSpan) || type == typeof(Guid)
+                    || definition == typeof(List<>) || definition == typeof(Nullable<>)
+                    || definition.Assembly == own || definition.Assembly.GetReferencedAssemblies().Any(a => a.Name == own.GetName().Name);
+            }
         }
 
         public static T Deserialize<T>(this String text) where T : class
