@@ -69,6 +69,14 @@ namespace Tests.TeltaZo
             Assert.Null(back.section);
         }
 
+        // A plain int or double item read by its type keeps the stored value.
+        [Fact]
+        public void XmlPlainItemsReadBackTheirValue()
+        {
+            Assert.Equal(5, SerializeXmlReader.ReadFromString("<v>5</v>", "v", typeof(int)));
+            Assert.Equal(2.5, SerializeXmlReader.ReadFromString("<v>2.5</v>", "v", typeof(double)));
+        }
+
         // The native (binary) form reads back the program's own types and plain values, and no
         // other type.
         [Fact]

@@ -117,7 +117,7 @@ public class SerializeXmlReader : ISerializerReader, IDisposable
 					}
 					else
 					{
-						_Read(o);
+						o = _Read(o);
 					}
 					(o as ISerializeAfterRead)?.OnAfterRead();  // after
 				}
@@ -301,7 +301,7 @@ public class SerializeXmlReader : ISerializerReader, IDisposable
 				}
 				else
 				{
-					_Read(o);
+					o = _Read(o);
 				}
 
 				(o as ISerializeAfterRead)?.OnAfterRead();
@@ -362,6 +362,8 @@ public class SerializeXmlReader : ISerializerReader, IDisposable
 			return null;
 		}
 		o = _Read(type);
+		if (o is string || o is int || o is double)
+			o = _Read(o);
 		
 		node = oldNode;
 		Read(Name, o);
@@ -540,16 +542,17 @@ public class SerializeXmlReader : ISerializerReader, IDisposable
 	}
 	
 	// este método lê o valor que está presente no nó atual (this.node)
-	private void _Read(object o) {
+	// and returns it: a string, int or double read is a new value, not the one passed in
+	private object _Read(object o) {
 		if (o is IDictionary)
 		{
 			_Read((IDictionary)o);
-			return;
+			return o;
 		}
 		if (o is IList)
 		{
 			_Read((IList)o);
-			return;
+			return o;
 		}
 
 		if (o is string)
@@ -573,11 +576,12 @@ public class SerializeXmlReader : ISerializerReader, IDisposable
 		if (o is ISerializableAsValue && node.Attributes["Value"] != null)
 		{
 			((ISerializableAsValue)o).SerializableValue = node.Attributes["Value"].Value;
-			return;
+			return o;
 		} 
 		Serializer.ReadAttributes(this, o);
 		Serializer.ReadChildren(this, o);
 		Serializer.RaiseAfterLoad(this, o);
+		return o;
 	}
 	
 	public bool HasAttribute(string name, Type type) {
