@@ -77,6 +77,15 @@ namespace Tests.TeltaZo
             Assert.Equal(2.5, SerializeXmlReader.ReadFromString("<v>2.5</v>", "v", typeof(double)));
         }
 
+        // The entry under the key's default (integer key 0) is read back; the XML is the writer's form.
+        [Fact]
+        public void DictionaryListReadKeepsTheDefaultKey()
+        {
+            var back = SerializeXmlReader.ReadFromString<DictionaryList<int, string>>("<d><k>0</k><v>zero</v><k>1</k><v>one</v></d>", "d");
+            Assert.Equal(new[] { 0, 1 }, back.Keys);
+            Assert.Equal(new[] { "zero", "one" }, back.Values);
+        }
+
         // The native (binary) form reads back the program's own types and plain values, and no
         // other type.
         [Fact]

@@ -356,25 +356,27 @@ namespace TeltaZo
 			this.Clear();
 
 			// Clear first, so the result replaces the old content. Entries are expected as k
-			// followed by v. A v with no preceding k is dropped, and a key equal to default(TKey)
-			// counts as absent, so such an entry is not restored.
+			// followed by v. A v with no preceding k is dropped.
 			TKey key=default(TKey);
+			bool hasKey=false;
 			foreach (var child in reader.Children)
 			{
 				if (child.Name==@"k")
 				{
 					key=child.Read<TKey>();
+					hasKey=true;
 					continue;
 				}
 
 				if (child.Name==@"v")
 				{
 					var value=child.Read<TValue>();
-					if (!key.Equals(default(TKey)))
+					if (hasKey)
 					{
 						this[key]=value;
 
 						key=default(TKey);
+						hasKey=false;
 					}
 				}
 			}
