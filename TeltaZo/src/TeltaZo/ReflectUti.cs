@@ -1046,7 +1046,7 @@ namespace TeltaZo
                 MemberInfo fi = sourceMi.fi;
                 var miOtherMi = miOther.fi;
                 var fp = fi.FieldType();
-                if (v == null || !fp.IsClass || fp == typeof(string) || deepCopy || (!fi.HasAttribute<DeepCopyAttribute>() && !fi.HasAttribute<SerializeAttribute>() && !SirioUti.HasInterface(fp, Type.GetTypeFromHandle(BuilderType.DisableReference()))))
+                if (v == null || !fp.IsClass || fp == typeof(string) || (!deepCopy && !fi.HasAttribute<DeepCopyAttribute>() && !fi.HasAttribute<SerializeAttribute>() && !SirioUti.HasInterface(fp, Type.GetTypeFromHandle(BuilderType.DisableReference()))))
                 {
                     if (!fp.IsClass || fp == typeof(string) || recursive)
                         miOtherMi.SetValue(target, v);
