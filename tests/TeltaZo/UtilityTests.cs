@@ -189,6 +189,19 @@ namespace Tests.TeltaZo
             Assert.Equal(("m", 2), (d.KeyAtIndex(0), d.Count));
         }
 
+        [Serialize("tagged")]
+        [Name("tag")]
+        class Tagged { }
+
+        // A second, different attribute type asked of the same type is looked up, not taken from the first answer.
+        [Fact]
+        public void AttributeLookupByAttributeType()
+        {
+            Assert.IsType<SerializeAttribute>(ReflectUti.Attribute(typeof(Tagged), typeof(SerializeAttribute)));
+            Assert.IsType<NameAttribute>(ReflectUti.Attribute(typeof(Tagged), typeof(NameAttribute)));
+            Assert.Null(ReflectUti.Attribute(typeof(Tagged), typeof(NullableAttribute)));
+        }
+
         [Theory]
         [InlineData(3.14159, 2, false, "3.14")]
         [InlineData(1234.5, 3, true, "1,234.5")]

@@ -30,7 +30,7 @@ namespace TeltaZo
 
         private static Dictionary<string, Assembly> assemblies = null;
 
-        private static Dictionary<Type, object> attributes = new Dictionary<Type, object>();
+        private static Dictionary<(Type, Type), object> attributes = new Dictionary<(Type, Type), object>();
 
         private static Dictionary<StubOptions, object> methodTypeBackup = new Dictionary<StubOptions, object>();
 
@@ -396,15 +396,15 @@ namespace TeltaZo
 
             lock (attributes)
             {
-                if (attributes.ContainsKey(type))
-                    return attributes.GetOrDefault(type, null);
+                if (attributes.ContainsKey((type, attr)))
+                    return attributes.GetOrDefault((type, attr), null);
                 foreach (var ca in type.GetCustomAttributes(true))
                     if (ca.GetType().IsAssignableFrom(attr) || ca.GetType().IsSubclassOf(attr))
                     {
-                        attributes[type] = ca;
+                        attributes[(type, attr)] = ca;
                         return ca;
                     }
-                attributes[type] = null;
+                attributes[(type, attr)] = null;
             }
             return null;
         }
