@@ -202,6 +202,13 @@ namespace Tests.TeltaZo
             Assert.Null(ReflectUti.Attribute(typeof(Tagged), typeof(NullableAttribute)));
         }
 
+        [Fact]
+        public void CloneOfListsOfStringsAndDecimals()
+        {
+            Assert.Equal(new[] { "a", "b" }, new List<string> { "a", "b" }.Clone());
+            Assert.Equal(new[] { 1.5m }, new List<decimal> { 1.5m }.Clone());
+        }
+
         [Theory]
         [InlineData(3.14159, 2, false, "3.14")]
         [InlineData(1234.5, 3, true, "1,234.5")]

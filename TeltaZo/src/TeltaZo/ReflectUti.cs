@@ -1931,7 +1931,7 @@ namespace TeltaZo
             foreach (var item in list)
             {
                 var ri = item;
-                if (!typeof(T).IsPrimitive)
+                if (!typeof(T).IsValueType && typeof(T) != typeof(string))
                 {
                     if (item is ICloneable<T> iclone)
                         ri = iclone.Clone();
