@@ -86,6 +86,13 @@ namespace Tests.TeltaZo
             Assert.Equal(new[] { "zero", "one" }, back.Values);
         }
 
+        [Fact]
+        public void JsonOfPlainValuesAtTopLevel()
+        {
+            Assert.Equal("\"abc\"", SerializeJSonWriter.WriteToString("abc"));
+            Assert.Equal("5", SerializeJSonWriter.WriteToString(5));
+        }
+
         // The native (binary) form reads back the program's own types and plain values, and no
         // other type.
         [Fact]

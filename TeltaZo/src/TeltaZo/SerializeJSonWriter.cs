@@ -347,6 +347,9 @@ namespace TeltaZo
 
                 return sb.ToString();
             }
+            else if (Serializer.IsAttribute(o.GetType()))
+                // A plain value has no member name to go under, so it is the JSON value itself.
+                return Json.Encode(o);
             else
             {
                 using (var wr = new SerializeJSonWriter())
