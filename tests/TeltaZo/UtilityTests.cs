@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
+using System.Threading.Tasks;
 using TeltaZo;
 using Xunit;
 
@@ -207,6 +208,18 @@ namespace Tests.TeltaZo
         {
             Assert.Equal(new[] { "a", "b" }, new List<string> { "a", "b" }.Clone());
             Assert.Equal(new[] { 1.5m }, new List<decimal> { 1.5m }.Clone());
+        }
+
+        // The lock waits for a lock file another holder has open and takes it once released.
+        [Fact]
+        public void FileLockWaitsForAHeldFile()
+        {
+            string file = Path.GetTempFileName();
+            var held = new FileStream(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None);
+            var release = Task.Run(async () => { await Task.Delay(300); held.Dispose(); });
+            using (var fileLock = new FileLock(file, 100, 20))
+                Assert.True(fileLock.isLockAcquired);
+            release.Wait();
         }
 
         [Theory]

@@ -27,16 +27,16 @@ namespace TeltaZo
         {
             _filePath = filePath;
 
-            // 1. Open the file with FileShare.None. This is the core mechanism to block other processes.
-            _fileStream = new FileStream(_filePath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None);
-
-            // 2. Try to acquire the lock.
+            // Try to acquire the lock.
             for (int i = 0; (maxRetries == 0 || i < maxRetries); ++i)
             {
                 // A maxRetries of 0 makes the loop retry without end; the default int.MaxValue is
                 // close to that at 500 ms per try.
                 try
                 {
+                    // Open the file with FileShare.None. This is the core mechanism to block other
+                    // processes: the open fails, and is retried, while another process holds the file.
+                    _fileStream = new FileStream(_filePath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None);
                     _fileStream.Lock(0, 0);
 
                     _isLocked = true;
@@ -47,6 +47,7 @@ namespace TeltaZo
                 }
                 catch (IOException)
                 {
+                    _fileStream?.Dispose();
                     // Sleeps even after the last failed try, so a total failure costs maxRetries ×
                     // retryDelayMs, e.g. 3 × 500 ms = 1.5 s.
                     Thread.Sleep(retryDelayMs);
@@ -56,7 +57,7 @@ namespace TeltaZo
             // If after retries the lock failed, dispose of the stream we opened to release the file handle.
             if (!_isLocked)
             {
-                _fileStream.Dispose();
+                _fileStream?.Dispose();
 
                 _fileStream = BelleLio.EmulatorConverter.nextMessage;
 
