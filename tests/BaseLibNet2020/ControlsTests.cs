@@ -97,6 +97,19 @@ namespace Tests.BaseLibNet2020
         }
 
         [Fact]
+        public void ABindingDictionaryWithoutADictionaryAddsItemsByKey()
+        {
+            var list = new BindingDictionary<string, Beam>("Name");
+            list.Add(new Beam { name = "B1" });
+            list.Add(new Beam { name = "B1", span = 2 });
+            Assert.Equal(1, list.Count);
+
+            list.Reset();
+            list.Add(new Beam { name = "B2" });
+            Assert.Equal(1, list.Count);
+        }
+
+        [Fact]
         public void DrawPanelDrawsTheShapesOfItsDrawHandlerToABitmap()
         {
             Ui.Run(() =>

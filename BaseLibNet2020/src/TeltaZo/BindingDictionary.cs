@@ -57,10 +57,11 @@ namespace TeltaZo
         public BindingDictionary(string keyName, Type newType = null, Dictionary<object, double> vScale = null)
             : base(null, newType, vScale, false)
         {
-            // This constructor has no dictionary until one is assigned through the property or
-            // through Reset.
+            // This constructor keeps its own dictionary until one is assigned through the property
+            // or through Reset.
             this.keyName = keyName;
             _list = new List<T>();
+            _dictionary = new Dictionary<Key, T>();
             Init();
         }
 
@@ -84,8 +85,9 @@ namespace TeltaZo
         public IDictionary<Key, T> dictionary
         {
             get { return _dictionary; }
-            // Assigning a dictionary rebuilds the list from it right away.
-            set { _dictionary = value; CopyFromDictionary(); }
+            // Assigning a dictionary rebuilds the list from it right away. Null gives an own empty
+            // one.
+            set { _dictionary = value ?? new Dictionary<Key, T>(); CopyFromDictionary(); }
         }
 
         /// <summary>
@@ -134,9 +136,9 @@ namespace TeltaZo
 
         public void Reset(IDictionary<Key, T> dictionary = null)
         {
-            // Passing null detaches the dictionary and leaves the list empty before bound controls
-            // are told to reset.
-            _dictionary = dictionary;
+            // Passing null detaches the dictionary for an own empty one and leaves the list empty
+            // before bound controls are told to reset.
+            _dictionary = dictionary ?? new Dictionary<Key, T>();
             CopyFromDictionary();
             Changed(ListChangedType.Reset, 0, null);
         }
