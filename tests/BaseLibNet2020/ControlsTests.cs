@@ -97,6 +97,22 @@ namespace Tests.BaseLibNet2020
         }
 
         [Fact]
+        public void BindingLeavesATextWithAnUnregisteredUnitKeyAsItIs()
+        {
+            Ui.Run(() =>
+            {
+                var ui = new UIDataInterface();
+                var label = new Label { Text = "Length [furlong]" };
+                ui.Controls.Add(label);
+
+                ui.Bind();
+
+                Assert.Equal("Length [furlong]", label.Text);
+                ui.Dispose();
+            });
+        }
+
+        [Fact]
         public void ABindingDictionaryWithoutADictionaryAddsItemsByKey()
         {
             var list = new BindingDictionary<string, Beam>("Name");

@@ -181,8 +181,10 @@ namespace TeltaZo
         List<SpinRange> spinRanges = new List<SpinRange>();
         public void ShowUnits()
         {
+            // A text whose key is not registered is left as it is.
             foreach (UnitLabel a in unitLabels)
-                a.Control.Text = string.Format(a.Template, unitNames[a.UnitKey]);
+                if (unitNames.TryGetValue(a.UnitKey, out string unitName))
+                    a.Control.Text = string.Format(a.Template, unitName);
 
             foreach (SpinRange a in spinRanges)
             {
