@@ -97,6 +97,33 @@ namespace Tests.BaseLibNet2020
         }
 
         [Fact]
+        public void GridObjectHelperInitializedWithAGridReportsTheFocusedRow()
+        {
+            Ui.Run(() =>
+            {
+                var fields = new Dictionary<string, AutoFieldsControl.DataDefinitionAttribute>
+                {
+                    ["Beam.Name"] = new AutoFieldsControl.StringDefinitionAttribute(label: "Name", columnSize: 80),
+                };
+                var helper = new GridObjectHelper(typeof(Beam)) { prefix = "Beam", vFieldsAttributes = fields };
+                object focused = null;
+                helper.OnFocusedRowChangedHandler += (s, e) => focused = e.row;
+                var grid = new DevExpress.XtraGrid.GridControl();
+                var form = new Form();
+                form.Controls.Add(grid);
+                helper.Init(grid);
+                var b2 = new Beam { name = "B2" };
+                grid.DataSource = new global::TeltaZo.BindingList<Beam>(new List<Beam> { new Beam { name = "B1" }, b2 });
+                form.Show();
+
+                grid.DataGridView.CurrentCell = grid.DataGridView.Rows[1].Cells[0];
+
+                Assert.Same(b2, focused);
+                form.Dispose();
+            });
+        }
+
+        [Fact]
         public void BindingLeavesATextWithAnUnregisteredUnitKeyAsItIs()
         {
             Ui.Run(() =>

@@ -47,6 +47,7 @@ namespace TeltaZo
         private GridControl gridControl;
         private GridView gridView;
         private bool eventsAttached;
+        private bool gridEventsAttached;
         private bool _canAdd;
         private bool _canDelete;
         private bool _hideNewRow;
@@ -188,9 +189,9 @@ namespace TeltaZo
             //------------
             //Default Options for all views
             //------------
-            if (!eventsAttached)
+            if (!gridEventsAttached)
             {
-                eventsAttached = true;
+                gridEventsAttached = true;
                 // This is attached only once, even though Init can be called again. Remove applies
                 // only while this helper's view has focus. It deletes the selected rows itself and
                 // marks the click as handled.
@@ -223,9 +224,8 @@ namespace TeltaZo
                 };
             }
 
-            // The view setup runs after the grid-level handlers are attached. It shares the
-            // eventsAttached flag with that setup. When entered through this path, the view's own
-            // handlers have therefore already been skipped.
+            // The view setup runs after the grid-level handlers are attached. It has its own
+            // flag, so the view's handlers are attached on this path too.
             Init(gridView);
 
             var I = 0;
