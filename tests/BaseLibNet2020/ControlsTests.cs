@@ -15,6 +15,17 @@ namespace Tests.BaseLibNet2020
         [Serialize("Loaded")] [AutoFieldsControl.CheckDefinition(label = "Loaded")] public bool loaded;
     }
 
+    [AutoFieldsControl.ClassDefinition("Ord")]
+    public class Order
+    {
+        [BindingExpandable] public List<OrderLine> Rows = new List<OrderLine>();
+    }
+
+    public class OrderLine
+    {
+        public double Qty;
+    }
+
     public class ControlsTests
     {
         // Numbers only: for a string or bool member ReflectUti.IsNull looks a method name up in the
@@ -120,6 +131,26 @@ namespace Tests.BaseLibNet2020
 
                 Assert.Same(b2, focused);
                 form.Dispose();
+            });
+        }
+
+        [Fact]
+        public void GridObjectHelperExpandsAGroupOfAClassUsedAsNamePrefix()
+        {
+            Ui.Run(() =>
+            {
+                var fields = new Dictionary<string, AutoFieldsControl.DataDefinitionAttribute>
+                {
+                    ["P.Ord.Rows.Qty"] = new AutoFieldsControl.NumberDefinitionAttribute(label: "Qty"),
+                };
+                var helper = new GridObjectHelper(typeof(Order)) { prefix = "P", vFieldsAttributes = fields, expandGrupsCount = 2 };
+                var grid = new DevExpress.XtraGrid.GridControl();
+
+                helper.Init(grid);
+
+                var view = (DevExpress.XtraGrid.Views.Grid.GridView)grid.MainView;
+                Assert.Equal(new[] { "Rows1.Qty", "Rows2.Qty" }, view.Columns.Cast<DevExpress.XtraGrid.Columns.GridColumn>().Select(c => c.FieldName));
+                grid.Dispose();
             });
         }
 

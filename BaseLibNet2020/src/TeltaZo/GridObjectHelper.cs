@@ -451,9 +451,10 @@ namespace TeltaZo
                 return;
 
             // Only attribute keys under this prefix are considered. With prefix "Ord" and an empty
-            // stack the start is "Ord."; with "Lines" on top of the stack it is "Ord.Lines.". Only
-            // the top of the stack is used, so nested levels do not chain.
-            string start = (prefixStack.Count == 0 ? prefix : prefix + "." + prefixStack.Peek()) + ".";
+            // stack the start is "Ord."; with only "Lines" on the stack it is "Ord.Lines.". The
+            // levels chain from the bottom of the stack, so "Lines" above a main class name "Doc"
+            // gives "Ord.Doc.Lines.".
+            string start = (prefixStack.Count == 0 ? prefix : prefix + "." + string.Join(".", prefixStack.Reverse())) + ".";
             HashSet<string> expanded = new HashSet<string>();
             var expGrp = vFieldsAttributes.Keys.Where(j => j.StartsWith(start));
 
