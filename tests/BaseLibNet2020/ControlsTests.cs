@@ -26,6 +26,12 @@ namespace Tests.BaseLibNet2020
         public double Qty;
     }
 
+    [AutoFieldsControl.ClassDefinition]
+    public class Note
+    {
+        [Serialize("Text")] public string Text;
+    }
+
     public class ControlsTests
     {
         // Numbers only: for a string or bool member ReflectUti.IsNull looks a method name up in the
@@ -150,6 +156,26 @@ namespace Tests.BaseLibNet2020
 
                 var view = (DevExpress.XtraGrid.Views.Grid.GridView)grid.MainView;
                 Assert.Equal(new[] { "Rows1.Qty", "Rows2.Qty" }, view.Columns.Cast<DevExpress.XtraGrid.Columns.GridColumn>().Select(c => c.FieldName));
+                grid.Dispose();
+            });
+        }
+
+        [Fact]
+        public void GridObjectHelperBuildsColumnsOfAClassDefinitionWithoutAName()
+        {
+            Ui.Run(() =>
+            {
+                var fields = new Dictionary<string, AutoFieldsControl.DataDefinitionAttribute>
+                {
+                    ["P.Text"] = new AutoFieldsControl.StringDefinitionAttribute(label: "Text"),
+                };
+                var helper = new GridObjectHelper(typeof(Note)) { prefix = "P", vFieldsAttributes = fields };
+                var grid = new DevExpress.XtraGrid.GridControl();
+
+                helper.Init(grid);
+
+                var view = (DevExpress.XtraGrid.Views.Grid.GridView)grid.MainView;
+                Assert.Equal(new[] { "Text" }, view.Columns.Cast<DevExpress.XtraGrid.Columns.GridColumn>().Select(c => c.FieldName));
                 grid.Dispose();
             });
         }

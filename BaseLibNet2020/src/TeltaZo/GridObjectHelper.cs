@@ -390,9 +390,9 @@ namespace TeltaZo
             if (ReflectUti.HasAttribute<ClassDefinitionAttribute>(objectType))
             {
                 ClassDefinitionAttribute att = ReflectUti.Attribute<ClassDefinitionAttribute>(objectType);
-                // The main class name becomes the first key level unless ignoreMainClass is set or
-                // the class does not ask to be used as a name prefix.
-                if (!ignoreMainClass && att.useAsNamePrefix)
+                // The main class name becomes the first key level unless ignoreMainClass is set,
+                // the class does not ask to be used as a name prefix or it has no name.
+                if (!ignoreMainClass && att.useAsNamePrefix && !string.IsNullOrEmpty(att.name))
                     vClassFiltersAccept.Push(att.name);
             }
             vClassStackAttribute = new Stack<ClassDefinitionAttribute>();
