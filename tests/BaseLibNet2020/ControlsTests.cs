@@ -181,6 +181,26 @@ namespace Tests.BaseLibNet2020
         }
 
         [Fact]
+        public void GridObjectHelperBuildsAColumnOfAMemberWithoutANameAttribute()
+        {
+            Ui.Run(() =>
+            {
+                var fields = new Dictionary<string, AutoFieldsControl.DataDefinitionAttribute>
+                {
+                    ["L.Qty"] = new AutoFieldsControl.NumberDefinitionAttribute(label: "Qty"),
+                };
+                var helper = new GridObjectHelper(typeof(OrderLine)) { prefix = "L", vFieldsAttributes = fields };
+                var grid = new DevExpress.XtraGrid.GridControl();
+
+                helper.Init(grid);
+
+                var view = (DevExpress.XtraGrid.Views.Grid.GridView)grid.MainView;
+                Assert.Equal(new[] { "Qty" }, view.Columns.Cast<DevExpress.XtraGrid.Columns.GridColumn>().Select(c => c.FieldName));
+                grid.Dispose();
+            });
+        }
+
+        [Fact]
         public void BindingLeavesATextWithAnUnregisteredUnitKeyAsItIs()
         {
             Ui.Run(() =>

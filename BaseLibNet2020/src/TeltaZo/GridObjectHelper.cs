@@ -518,7 +518,7 @@ namespace TeltaZo
                     {
                         // The filter name is the attribute name if one is set, otherwise the
                         // member name. For a dummy attribute with no name it is an empty string.
-                        string colCaption = cda.name ?? (memberFromAttribute != null ? ReflectUti.Name(memberFromAttribute, null, false, false) : string.Empty);
+                        string colCaption = cda.name ?? (memberFromAttribute != null ? ReflectUti.Name(memberFromAttribute, null, true, false) : string.Empty);
 
                         // Imposta Nome colonna nel filtro visto che è dummy
                         if (prefixStack.Count > 0 && !cda.noPrefixName)
@@ -568,7 +568,7 @@ namespace TeltaZo
                     NumberDefinitionAttribute numCda = currentDataAttribute as NumberDefinitionAttribute;
                     if (numCda != null && numCda.visible)
                     {
-                        string colCaption = numCda.name ?? (memberFromAttribute != null ? ReflectUti.Name(memberFromAttribute, null, false, false) : string.Empty);
+                        string colCaption = numCda.name ?? (memberFromAttribute != null ? ReflectUti.Name(memberFromAttribute, null, true, false) : string.Empty);
 
                         // Imposta Nome colonna nel filtro visto che è dummy
                         if (prefixStack.Count > 0 && !numCda.noPrefixName)
@@ -669,7 +669,7 @@ namespace TeltaZo
                     SelectDefinitionAttribute selCda = currentDataAttribute as SelectDefinitionAttribute;
                     if (selCda != null && selCda.visible)
                     {
-                        string colCaption = selCda.name ?? (memberFromAttribute != null ? ReflectUti.Name(memberFromAttribute, null, false, false) : string.Empty);
+                        string colCaption = selCda.name ?? (memberFromAttribute != null ? ReflectUti.Name(memberFromAttribute, null, true, false) : string.Empty);
 
                         // Imposta Nome colonna nel filtro visto che è dummy
                         if (prefixStack.Count > 0 && !selCda.noPrefixName)
@@ -728,7 +728,7 @@ namespace TeltaZo
                     CheckDefinitionAttribute chkCda = currentDataAttribute as CheckDefinitionAttribute;
                     if (chkCda != null && chkCda.visible)
                     {
-                        string colCaption = chkCda.name ?? (memberFromAttribute != null ? ReflectUti.Name(memberFromAttribute, null, false, false) : string.Empty);
+                        string colCaption = chkCda.name ?? (memberFromAttribute != null ? ReflectUti.Name(memberFromAttribute, null, true, false) : string.Empty);
 
                         // Imposta Nome colonna nel filtro visto che è dummy
                         if (prefixStack.Count > 0 && !chkCda.noPrefixName)
