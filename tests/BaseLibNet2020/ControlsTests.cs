@@ -217,6 +217,19 @@ namespace Tests.BaseLibNet2020
         }
 
         [Fact]
+        public void ATreeLinkSelectsSeveralNodesAndHidesItsColumnHeaders()
+        {
+            Ui.Run(() =>
+            {
+                var tree = new TreeLink();
+
+                Assert.True(tree.OptionsSelection.MultiSelect);
+                Assert.False(tree.OptionsView.ShowColumns);
+                tree.Dispose();
+            });
+        }
+
+        [Fact]
         public void ABindingDictionaryWithoutADictionaryAddsItemsByKey()
         {
             var list = new BindingDictionary<string, Beam>("Name");

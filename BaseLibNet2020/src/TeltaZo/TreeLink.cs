@@ -33,20 +33,18 @@ namespace TeltaZo
         {
             repositoryItem1 = new RepositoryItem();
 
-            // In the designer, only view options are set, and the method returns before
+            // The view options are always set. In the designer the method then returns before
             // ForceInitialize and the repository item are added.
+            this.OptionsView.ShowColumns = false;
+            this.OptionsView.ShowHorzLines = false;
+            this.OptionsView.ShowIndicator = false;
+            this.OptionsBehavior.Editable = false;
+            this.OptionsSelection.MultiSelect = true;
+            this.OptionsSelection.EnableAppearanceFocusedCell = false;
+            this.OptionsSelection.EnableAppearanceFocusedRow = false;
+            this.OptionsSelection.UseIndicatorForSelection = false;
             if (DesignMode)
-            {
-                this.OptionsView.ShowColumns = false;
-                this.OptionsView.ShowHorzLines = false;
-                this.OptionsView.ShowIndicator = false;
-                this.OptionsBehavior.Editable = false;
-                this.OptionsSelection.MultiSelect = true;
-                this.OptionsSelection.EnableAppearanceFocusedCell = false;
-                this.OptionsSelection.EnableAppearanceFocusedRow = false;
-                this.OptionsSelection.UseIndicatorForSelection = false;
                 return;
-            }
 
             this.ForceInitialize();
             this.RepositoryItems.Add(repositoryItem1);
