@@ -92,10 +92,10 @@ namespace TeltaZo
             InitializeComponent();
             AutoSize = false;
             BorderStyle = BorderStyle.None;
-            this.expanderButtonLayout();
             int height = this.Height;
             Size innerSize = this.innerPanel.Size;
             this._closedHeight = height - innerSize.Height;
+            this.expanderButtonLayout();
         }
 
         [Browsable(false)]
