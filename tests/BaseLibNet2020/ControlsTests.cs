@@ -140,64 +140,38 @@ namespace Tests.BaseLibNet2020
             });
         }
 
+        // The field names of the columns a GridObjectHelper builds for one attribute key.
+        static string[] ColumnsOf(Type type, string prefix, string key, AutoFieldsControl.DataDefinitionAttribute field, int expandGroups = 0)
+        {
+            string[] names = null;
+            Ui.Run(() =>
+            {
+                var fields = new Dictionary<string, AutoFieldsControl.DataDefinitionAttribute> { [key] = field };
+                var helper = new GridObjectHelper(type) { prefix = prefix, vFieldsAttributes = fields, expandGrupsCount = expandGroups };
+                var grid = new DevExpress.XtraGrid.GridControl();
+                helper.Init(grid);
+                names = ((DevExpress.XtraGrid.Views.Grid.GridView)grid.MainView).Columns.Cast<DevExpress.XtraGrid.Columns.GridColumn>().Select(c => c.FieldName).ToArray();
+                grid.Dispose();
+            });
+            return names;
+        }
+
         [Fact]
         public void GridObjectHelperExpandsAGroupOfAClassUsedAsNamePrefix()
         {
-            Ui.Run(() =>
-            {
-                var fields = new Dictionary<string, AutoFieldsControl.DataDefinitionAttribute>
-                {
-                    ["P.Ord.Rows.Qty"] = new AutoFieldsControl.NumberDefinitionAttribute(label: "Qty"),
-                };
-                var helper = new GridObjectHelper(typeof(Order)) { prefix = "P", vFieldsAttributes = fields, expandGrupsCount = 2 };
-                var grid = new DevExpress.XtraGrid.GridControl();
-
-                helper.Init(grid);
-
-                var view = (DevExpress.XtraGrid.Views.Grid.GridView)grid.MainView;
-                Assert.Equal(new[] { "Rows1.Qty", "Rows2.Qty" }, view.Columns.Cast<DevExpress.XtraGrid.Columns.GridColumn>().Select(c => c.FieldName));
-                grid.Dispose();
-            });
+            Assert.Equal(new[] { "Rows1.Qty", "Rows2.Qty" }, ColumnsOf(typeof(Order), "P", "P.Ord.Rows.Qty", new AutoFieldsControl.NumberDefinitionAttribute(label: "Qty"), 2));
         }
 
         [Fact]
         public void GridObjectHelperBuildsColumnsOfAClassDefinitionWithoutAName()
         {
-            Ui.Run(() =>
-            {
-                var fields = new Dictionary<string, AutoFieldsControl.DataDefinitionAttribute>
-                {
-                    ["P.Text"] = new AutoFieldsControl.StringDefinitionAttribute(label: "Text"),
-                };
-                var helper = new GridObjectHelper(typeof(Note)) { prefix = "P", vFieldsAttributes = fields };
-                var grid = new DevExpress.XtraGrid.GridControl();
-
-                helper.Init(grid);
-
-                var view = (DevExpress.XtraGrid.Views.Grid.GridView)grid.MainView;
-                Assert.Equal(new[] { "Text" }, view.Columns.Cast<DevExpress.XtraGrid.Columns.GridColumn>().Select(c => c.FieldName));
-                grid.Dispose();
-            });
+            Assert.Equal(new[] { "Text" }, ColumnsOf(typeof(Note), "P", "P.Text", new AutoFieldsControl.StringDefinitionAttribute(label: "Text")));
         }
 
         [Fact]
         public void GridObjectHelperBuildsAColumnOfAMemberWithoutANameAttribute()
         {
-            Ui.Run(() =>
-            {
-                var fields = new Dictionary<string, AutoFieldsControl.DataDefinitionAttribute>
-                {
-                    ["L.Qty"] = new AutoFieldsControl.NumberDefinitionAttribute(label: "Qty"),
-                };
-                var helper = new GridObjectHelper(typeof(OrderLine)) { prefix = "L", vFieldsAttributes = fields };
-                var grid = new DevExpress.XtraGrid.GridControl();
-
-                helper.Init(grid);
-
-                var view = (DevExpress.XtraGrid.Views.Grid.GridView)grid.MainView;
-                Assert.Equal(new[] { "Qty" }, view.Columns.Cast<DevExpress.XtraGrid.Columns.GridColumn>().Select(c => c.FieldName));
-                grid.Dispose();
-            });
+            Assert.Equal(new[] { "Qty" }, ColumnsOf(typeof(OrderLine), "L", "L.Qty", new AutoFieldsControl.NumberDefinitionAttribute(label: "Qty")));
         }
 
         [Fact]
