@@ -203,6 +203,43 @@ namespace Tests.TeltaZo
             Assert.Null(ReflectUti.Attribute(typeof(Tagged), typeof(NullableAttribute)));
         }
 
+        class Lines : List<string> { }
+
+        class Calls
+        {
+            [Name("sum")] public int Total(IList<int> values) { return values.Sum(); }
+            public int Plain() { return 1; }
+            public interface IShape { }
+            public class Square : IShape { }
+        }
+
+        // Method, type and assembly lookups: interface parameters and base types, a method by its own name, element
+        // types of arrays and non-generic lists, an assembly loaded after the first lookup.
+        [Fact]
+        public void ReflectionLookups()
+        {
+            var calls = new Calls();
+            Assert.Equal("Total", calls.GetMethod("sum", types: new[] { typeof(List<int>) })?.Name);
+            Assert.Equal(new[] { typeof(Calls.Square) }, typeof(Calls).NestedTypes(typeof(Calls.IShape)).Where(t => t.IsClass));
+            Assert.True(calls.HasMethod("Plain"));
+            Assert.Equal(typeof(int), ReflectUti.GetImplementedType(new int[0]));
+            Assert.Equal(typeof(string), ReflectUti.GetImplementedType(new Lines()));
+            Assert.NotNull(ReflectUti.FindAssembly("System"));
+            var name = "Later" + Guid.NewGuid().ToString("N");
+            System.Reflection.Emit.AssemblyBuilder.DefineDynamicAssembly(new System.Reflection.AssemblyName(name), System.Reflection.Emit.AssemblyBuilderAccess.Run);
+            Assert.NotNull(ReflectUti.FindAssembly(name));
+        }
+
+        // Stored integers convert to enum values; a boxed nullable gives its value.
+        [Fact]
+        public void ConversionsOfStoredValues()
+        {
+            Assert.Equal(DayOfWeek.Tuesday, ReflectUti.ConvertTo(2, typeof(DayOfWeek)));
+            Assert.Equal(DayOfWeek.Friday, ReflectUti.ConvertTo(5L, typeof(DayOfWeek?)));
+            Assert.Equal(DayOfWeek.Monday, ReflectUti.ChangeType(1, typeof(DayOfWeek)));
+            Assert.Equal(5, ReflectUti.NullableValue((int?)5));
+        }
+
         [Fact]
         public void CloneOfListsOfStringsAndDecimals()
         {

@@ -278,17 +278,18 @@ namespace TeltaZo
 
         public static System.Reflection.Assembly FindAssembly(String Name)
         {
-            if (assemblies == null)
+            if (assemblies == null || !assemblies.ContainsKey(Name))
             {
-                assemblies = new Dictionary<System.String, System.Reflection.Assembly>();
+                var loaded = new Dictionary<System.String, System.Reflection.Assembly>();
                 foreach (var ass in System.AppDomain.CurrentDomain.GetAssemblies())
                     try
                     {
-                        assemblies[ass.FullName.Split(',')[0]] = ass;
+                        loaded[ass.FullName.Split(',')[0]] = ass;
                     }
                     catch
                     {
                     }
+                assemblies = loaded;
             }
 
             if (assemblies.ContainsKey(Name))
@@ -326,7 +327,7 @@ namespace TeltaZo
         /// </summary>
         public static bool IsOrSubclassOf(this Type type, Type parentType)
         {
-            return type.IsAssignableFrom(parentType) || type.IsSubclassOf(parentType);
+            return parentType.IsAssignableFrom(type) || type.IsSubclassOf(parentType);
         }
 
         /// <summary>
@@ -829,6 +830,8 @@ namespace TeltaZo
                 {
                     if (value is String valueString)
                         return EnumFromName(target, valueString);
+                    if (tyF.IsPrimitive || value is Decimal)
+                        return Enum.ToObject(target, Convert.ToInt64(value));
                 }
                 if (target == typeof(TimeSpan))
                 {
@@ -2209,6 +2212,8 @@ namespace TeltaZo
         {
             if (value == null)
                 return null;
+            if (type.IsEnum && (value.GetType().IsPrimitive || value is decimal))
+                return Enum.ToObject(type, Convert.ToInt64(value));
             if (type.IsEnum)
                 return EnumFromName(type, value.ToString()) ?? null;
             if (type == typeof(int))
@@ -2241,7 +2246,7 @@ namespace TeltaZo
                 if (i.IsGenericType)
                     if (i.GetGenericTypeDefinition() == System.Type.GetTypeFromHandle(FileToken.DisableReference()))
                     {
-                        return list.GetType().GetGenericArguments()[0];
+                        return i.GetGenericArguments()[0];
                     }
             return null;
         }
@@ -2316,7 +2321,7 @@ namespace TeltaZo
             }
             if (types != null)
                 return obj.GetType().GetMethod(name, flags, types);
-            return null;
+            return obj.GetType().GetMethod(name, flags);
         }
 
         public static EventInfo GetEvent(this Object obj, String name, BindingFlags flags = BindingFlags.Default)
@@ -2545,7 +2550,7 @@ namespace TeltaZo
                 return null;
             var type = value.GetType();
             if (!type.IsNullable())
-                return null;
+                return value;
 
             var valueProperty = type.GetProperty(BaseLibNet2020.EmulatorFactory.GetString(11098));
             var hasValueProperty = type.GetProperty(BaseLibNet2020.EmulatorFactory.GetString(15744));
