@@ -240,6 +240,19 @@ namespace Tests.TeltaZo
             Assert.Equal(5, ReflectUti.NullableValue((int?)5));
         }
 
+        // Texts: negative numbers parse; a placeholder without its closing marker is kept as it is; a whole
+        // placeholder holding per-language JSON gives its text.
+        [Fact]
+        public void ParsingAndDelocalizingTexts()
+        {
+            Assert.True("-2.5".TryParseUSA(out double d));
+            Assert.True("-1.25".TryParseUSA(out decimal m));
+            Assert.Equal((-2.5, -1.25m), (d, m));
+            Assert.Equal("<%-key", CultureUti.Delocalize("<%-key"));
+            Assert.Equal("ab <%-key", CultureUti.Delocalize("ab <%-key"));
+            Assert.Equal("Hi", CultureUti.Delocalize("<%-{\"xx\":\"Hi\"}"));
+        }
+
         [Fact]
         public void CloneOfListsOfStringsAndDecimals()
         {

@@ -531,9 +531,8 @@ namespace TeltaZo
                 {
                     if (text.EndsWith("}"))
                     {
-                        // A whole text like "<%-{...}" drops only the '<' before the JSON is
-                        // parsed, so the remainder still starts with '%'.
-                        return JSonToCulture(text.Substring(1));
+                        // A whole text like "<%-{...}" drops the "<%-" before the JSON is parsed.
+                        return JSonToCulture(text.Substring(3));
                     }
                 }
             }
@@ -552,12 +551,11 @@ namespace TeltaZo
             while ((s = text.IndexOf("<%-", p)) >= 0)
             {
                 var e = text.IndexOf("%>", s + 2);
-                // A placeholder not at the very start with no closing "%>" stops the scan: the
-                // rest from p+1 is appended and p is set to -1 so the tail is not appended again
-                // below.
-                if (s != 0 && e < 0)
+                // A placeholder with no closing "%>" stops the scan: the rest from p is appended
+                // and p is set to -1 so the tail is not appended again below.
+                if (e < 0)
                 {
-                    sb.Append(text.Substring(p + 1));
+                    sb.Append(text.Substring(p));
                     p = -1;
                     break;
                 }

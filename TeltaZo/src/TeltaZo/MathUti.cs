@@ -583,13 +583,13 @@ namespace TeltaZo
 
 		public static bool TryParseUSA(this string text, out double v)
 		{
-			// AllowDecimalPoint alone rejects a leading sign and thousands separators.
-			return double.TryParse(text, System.Globalization.NumberStyles.AllowDecimalPoint, CultureUti.ciUSA, out v);
+			// A leading sign and a decimal point are allowed; thousands separators are not.
+			return double.TryParse(text, System.Globalization.NumberStyles.AllowDecimalPoint | System.Globalization.NumberStyles.AllowLeadingSign, CultureUti.ciUSA, out v);
 		}
 
 		public static bool TryParseUSA(this string text, out decimal v)
 		{
-			return decimal.TryParse(text, System.Globalization.NumberStyles.AllowDecimalPoint, CultureUti.ciUSA, out v);
+			return decimal.TryParse(text, System.Globalization.NumberStyles.AllowDecimalPoint | System.Globalization.NumberStyles.AllowLeadingSign, CultureUti.ciUSA, out v);
 		}
 
 		public static bool IsZero(this double v)
