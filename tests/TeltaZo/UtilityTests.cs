@@ -253,6 +253,22 @@ namespace Tests.TeltaZo
             Assert.Equal("Hi", CultureUti.Delocalize("<%-{\"xx\":\"Hi\"}"));
         }
 
+        // A black centre pixel leaves the full brightness as reference: white takes the new colour, black stays.
+        [Fact]
+        public void RecolorOfAnImageWithABlackCentre()
+        {
+            using (var image = new System.Drawing.Bitmap(3, 3))
+            {
+                using (var g = System.Drawing.Graphics.FromImage(image))
+                    g.Clear(System.Drawing.Color.White);
+                image.SetResolution(96, 96);
+                image.SetPixel(1, 1, System.Drawing.Color.Black);
+                var color = System.Drawing.Color.FromArgb(200, 100, 50);
+                using (var result = image.Recolor(color))
+                    Assert.Equal((color.ToArgb(), System.Drawing.Color.Black.ToArgb()), (result.GetPixel(0, 0).ToArgb(), result.GetPixel(1, 1).ToArgb()));
+            }
+        }
+
         [Fact]
         public void CloneOfListsOfStringsAndDecimals()
         {

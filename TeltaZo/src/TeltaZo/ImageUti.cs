@@ -34,12 +34,14 @@ namespace TeltaZo
 				g.DrawImage(InputImage, 0, 0, new Rectangle(0, 0, InputImage.Width, InputImage.Height), GraphicsUnit.Pixel);
 			}
 
-			// A black centre pixel gives zero here, making the ratio infinite or NaN for every
-			// pixel.
+			// A black centre pixel gives zero here; full brightness is then the reference, so the
+			// ratio stays finite.
 			double ModelBrightness = 0;
 
 			var PixelColor = original.GetPixel(original.Width / 2, original.Height / 2);
 			ModelBrightness = PixelColor.GetBrightness();
+			if (ModelBrightness == 0)
+				ModelBrightness = 1;
 			for (int y = 0; y < original.Height; y++)
 			{
 				for (int x = 0; x < original.Width; x++)
