@@ -24,6 +24,7 @@ namespace Tests.BaseLibNet2020
     public class OrderLine
     {
         public double Qty;
+        public string Code;
     }
 
     [AutoFieldsControl.ClassDefinition]
@@ -160,6 +161,7 @@ namespace Tests.BaseLibNet2020
         public void GridObjectHelperExpandsAGroupOfAClassUsedAsNamePrefix()
         {
             Assert.Equal(new[] { "Rows1.Qty", "Rows2.Qty" }, ColumnsOf(typeof(Order), "P", "P.Ord.Rows.Qty", new AutoFieldsControl.NumberDefinitionAttribute(label: "Qty"), 2));
+            Assert.Equal(new[] { "Rows1.Code", "Rows2.Code" }, ColumnsOf(typeof(Order), "P", "P.Ord.Rows.Code", new AutoFieldsControl.StringDefinitionAttribute(label: "Code"), 2));
         }
 
         [Fact]

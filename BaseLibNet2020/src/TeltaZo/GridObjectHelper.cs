@@ -533,6 +533,11 @@ namespace TeltaZo
                             continue;
 
                         colCorrente.FieldName = realName;
+                        if (!Defs.IsNull(index))
+                        {
+                            colCorrente.FieldName = string.Format("{0}{2}.{1}", prefixStack.Peek(), colCorrente.FieldName, index + 1);
+                            colCorrente.Caption = colCorrente.Caption + (index + 1);
+                        }
                         colCorrente.ToolTip = CultureUti.Delocalize(cda.tooltip, false, true, string.Empty);
                         RepositoryItem g = null;
                         // Nuovo per avere tutti i repos definiti all'interno della griglia
@@ -682,6 +687,11 @@ namespace TeltaZo
                         if (colCorrente == null)
                             continue;
                         colCorrente.FieldName = realName;
+                        if (!Defs.IsNull(index))
+                        {
+                            colCorrente.FieldName = string.Format("{0}{2}.{1}", prefixStack.Peek(), colCorrente.FieldName, index + 1);
+                            colCorrente.Caption = colCorrente.Caption + (index + 1);
+                        }
                         colCorrente.ToolTip = CultureUti.Delocalize(selCda.tooltip, false, true, string.Empty);
                         RepositoryItem h = null;
                         // Nuovo per avere tutti i repos definiti all'interno della griglia
@@ -742,6 +752,11 @@ namespace TeltaZo
                         if (colCorrente == null)
                             continue;
                         colCorrente.FieldName = realName;
+                        if (!Defs.IsNull(index))
+                        {
+                            colCorrente.FieldName = string.Format("{0}{2}.{1}", prefixStack.Peek(), colCorrente.FieldName, index + 1);
+                            colCorrente.Caption = colCorrente.Caption + (index + 1);
+                        }
                         colCorrente.ToolTip = CultureUti.Delocalize(chkCda.tooltip, false, true, string.Empty);
                         RepositoryItem k = null;
                         // Nuovo per avere tutti i repos definiti all'interno della griglia
