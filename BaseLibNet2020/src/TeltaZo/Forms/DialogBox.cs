@@ -218,9 +218,9 @@ namespace TeltaZo.Forms
             {
                 panel.Controls.Clear();
                 // Without append mode the designer OK and Cancel buttons are removed, and the
-                // panel is resized to fit the custom row. For example, 3 buttons with OK width 75
-                // and top 7 give 3*75 + 7*2 + 2*7 = 253.
-                panel.Width = _btnOK.Width * buttonsText.Length + spacing * (buttonsText.Length - 1) + 2 * margin;
+                // panel is resized to fit the custom row. For example, 3 buttons of width 75 (the
+                // OK width when customButtonsSize is not set) and top 7 give 3*75 + 7*2 + 2*7 = 253.
+                panel.Width = (_dialogBoxControl.customButtonsSize > 0 ? _dialogBoxControl.customButtonsSize : _btnOK.Width) * buttonsText.Length + spacing * (buttonsText.Length - 1) + 2 * margin;
             }
 
             int btnIndex = 0;
