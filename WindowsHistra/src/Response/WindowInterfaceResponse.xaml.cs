@@ -429,6 +429,8 @@ namespace WindowsHistra.Response
                     break;
                 case UtilityLibrary.Tipi.ResponseTypeEnum.Trasv_1:
                 case UtilityLibrary.Tipi.ResponseTypeEnum.TypeModel:
+                case UtilityLibrary.Tipi.ResponseTypeEnum.Trasv_2:
+                case UtilityLibrary.Tipi.ResponseTypeEnum.TypeModel2:
                     this.Title = "Interface " + _el.Key.ToString() + " - Transv";                    
                     springs = _el.GetTrasv();  
                     Label3.Content = "Transversal";
