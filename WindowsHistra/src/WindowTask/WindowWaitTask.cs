@@ -550,8 +550,7 @@ namespace WindowsHistra.WindowTask {
         /// <summary>
         /// The window closes only through EndTaskEvent, via
         /// dbOutputManager_EndLoadResultsTaskEvent. If ReadFileNumPartition never raises it, the
-        /// window stays open. AddStateNonLinearAnalysis runs after the read call returns, so it may
-        /// run after the close has already been queued.
+        /// window stays open.
         /// </summary>
         private void LoadResultsAdapticThread() {
 			UpdateUIinThread("Loading Adaptic results...");
@@ -562,8 +561,6 @@ namespace WindowsHistra.WindowTask {
             dbOutput.ProgressAnalysisEvent += new OutputManager.ProgressAnalysisEventHandler(dbOutputManager_ProgressAnalysisEvent);
 
             dbOutput.ReadFileNumPartition(_model,_AnalysisKey,_Combination, _SessionDirPathAbsolute,_UserFilePathAndName,_Step);
-
-            CommonOperations.AddStateNonLinearAnalysis(_model.Collections, _AnalysisKey, _Combination, _Step);
         }
 
         private void dbOutputManager_ProgressAnalysisEvent(double val)
@@ -577,13 +574,15 @@ namespace WindowsHistra.WindowTask {
 
         /// <summary>
         /// Chord rotations are set before nodal forces on beam-columns are computed from the loaded
-        /// results. Only then is the close queued.
+        /// results, and the state is stored. Only then is the close queued, so the caller resumes
+        /// after the worker has finished with the model's collections.
         /// </summary>
         private void dbOutputManager_EndLoadResultsTaskEvent()
         {
             GeometryFrameOperations.SetChordRotations(_model.Collections);
 
             _model.Collections.ComputeForcesOnNodeBeamColumn();
+            CommonOperations.AddStateNonLinearAnalysis(_model.Collections, _AnalysisKey, _Combination, _Step);
             UpdateUIinThread_EndThread();
         }
 
